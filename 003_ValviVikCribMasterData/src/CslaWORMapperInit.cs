@@ -1,0 +1,19 @@
+using Csla;
+using Csla.WORMapper.Cfg;
+
+namespace ValviVik.CribMaster.Data
+{
+    internal class CslaWORMapperInit : ICfgInitialize
+    {
+        #region ICfgInitialize Members
+
+        /// <summary>
+        /// No per-database setup is done when the object space loads.
+        /// </summary>
+        public void OnLoadObjectSpace(string databaseKey)
+        {
+        }
+
+        #endregion
+    }
+}

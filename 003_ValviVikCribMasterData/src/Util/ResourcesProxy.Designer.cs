@@ -1,0 +1,5 @@
+namespace ValviVik.CribMaster.Data.Util
+{
+    internal class ResourcesProxy
+    { }
+}

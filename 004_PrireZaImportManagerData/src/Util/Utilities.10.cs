@@ -1,0 +1,11 @@
+using WilsonORMapper;
+
+using PrireZa.ImportManager.Data;
+using PrireZa.ImportManager.Data.Interfaces;
+namespace PrireZa.ImportManager.Data.Util
+{
+    public partial class Utilities
+    {
+ 
+    }
+}    

@@ -1,0 +1,18 @@
+using System.Web;
+using System.Web.Mvc;
+using PrireZa.Web.Base.UI.Controllers;
+using PrireZa.ImportManager.Data;
+using ValviVik.CribMaster.Data;
+using PrireZa.Web.Base;
+
+namespace CMWeb.Areas.DataManager.Controllers
+{  
+    public class User4Controller : ValidationBaseController<User4Controller, pUser4>
+    {
+        public ActionResult GridPage(Job viewmodel)
+        {
+            ViewData["DefaultSiteID"] = viewmodel.SiteID;
+            return PartialView("_GridPage",GetObjectGrid("pUser4", viewmodel.JobID, ShowImportedRecords));
+        }
+    }
+}

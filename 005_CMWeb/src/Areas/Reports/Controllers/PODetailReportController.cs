@@ -1,0 +1,43 @@
+namespace CMWeb.Areas.Reports.Controllers
+{
+    using PrireZa.Web.Base.UI.Attributes;
+    using PrireZa.Web.Base.UI.Controllers;
+
+    using System.Web.Mvc;
+    using System.Web;
+
+    /// <summary>
+    /// Opens the purchase order detail report and serves its tab control on callback.
+    /// </summary>
+    public class PODetailReportController : ReportController
+    {
+        // Used during callback event
+        private static string _seq1;
+
+        // lastRangerBO
+        private static string RangerKey = "PODetailReport_lastRangerBOObject";
+
+        [CheckPermission]
+        [LicenseSecurity]
+        public ActionResult PODetailReport()
+        {
+            // Set before SetRangerSessionData so the session data belongs to this report.
+            ReportId = "17";
+            SetRangerSessionData(RangerKey);
+
+            return View();
+        }
+
+        public ActionResult OnCallback()
+        {
+            // Reuses the active object when present; otherwise looks up the selected report.
+            if (ActiveObject == null)
+                ActiveObject = GetSelectedReport();
+
+            ViewData["RptFriendlyName"] = _reportname;
+            ViewData["Sequence1"] = _seq1;
+
+            return PartialView("_PODetailReportTabControl", ActiveObject);
+        }
+    }
+}

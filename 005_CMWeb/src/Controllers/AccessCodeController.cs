@@ -1,0 +1,22 @@
+namespace CMWeb.Controllers
+{
+    #region Using Directives
+
+
+
+    using System.Web;
+    using System.Web.Mvc;
+
+    using PrireZa.Web.Base.UI.Controllers;
+    using PrireZa.Web.Base.UI.Attributes;
+
+    using ValviVik.CribMaster.Data;
+
+    #endregion
+
+    [CheckPermission]
+    [LicenseSecurity]
+    public class AccessCodeController : PropertyBasePageController<AccessCodeController, ACCESSCODE>
+    {
+    }
+}

@@ -1,0 +1,21 @@
+namespace CMWeb.Controllers
+{
+    #region Using Directives
+
+    
+
+    using System.Web.Mvc;
+
+    using PrireZa.Web.Base.UI.Controllers;
+    using PrireZa.Web.Base.UI.Attributes;
+    using ValviVik.CribMaster.Data;
+    using Csla;
+
+    #endregion
+
+    [CheckPermission]
+    [LicenseSecurity]
+    public class StatusReasonCodeController : PropertyBasePageController<StatusReasonCodeController, ValviVik.CribMaster.Data.StatusReasonCode>
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace ValviVik.CribMaster.Util
+{
+    public enum DefaultSortType
+    {
+        Ascending, Descending
+    };
+}

@@ -1,0 +1,9 @@
+[System.CodeDom.Compiler.GeneratedCodeAttribute("wsdl", "2.0.50727.42")]
+[System.SerializableAttribute()]
+[System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://location.dto.api.mobileview.selvirio.com")]
+public enum GatewayStatusDTO
+{
+	ACTIVE,
+	PASSIVE,
+	ERROR,
+}

@@ -1,0 +1,26 @@
+using System.Web.Services;
+using System.Diagnostics;
+using System.CodeDom.Compiler;
+using System.ComponentModel;
+using System.Web.Services.Protocols;
+using System;
+
+[GeneratedCodeAttribute("wsdl", "2.0.50727.42")]
+[System.Diagnostics.DebuggerStepThroughAttribute()]
+[DesignerCategoryAttribute("code")]
+public partial class findAssetsHistoryZoneCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
+    
+    private object[] results;
+    
+    internal findAssetsHistoryZoneCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
+            base(exception, cancelled, userState) {
+        this.results = results;
+    }
+    
+    public ZoneDTO[] Result {
+        get {
+            this.RaiseExceptionIfNecessary();
+            return ((ZoneDTO[])(this.results[0]));
+        }
+    }
+}
