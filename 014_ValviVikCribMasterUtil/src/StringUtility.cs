@@ -58,10 +58,8 @@ namespace ValviVik.CribMaster.Util
         {
             if (String.IsNullOrEmpty(source) || source.Length < 2)
                 return source;
-            StringBuilder sb = new StringBuilder();
+            StringBuilder sb = new StringBuilder().Append(source[0]);
             bool lastUpper = Char.IsUpper(source[0]);
-            // The loop starts at index 1, so the first character is never appended: "PartNumber"
-            // comes out as "art Number".
             for (int i = 1; i < source.Length; i++)
             {
                 if (Char.IsUpper(source[i]))
