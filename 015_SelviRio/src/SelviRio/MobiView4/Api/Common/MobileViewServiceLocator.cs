@@ -1,5 +1,6 @@
 using System;
 using System.Net.Security;
+using SelviRio.MobiView4.Api.Service.Locator;
 
 namespace SelviRio.MobiView4.Api.Common
 {

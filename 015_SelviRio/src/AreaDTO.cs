@@ -1,0 +1,23 @@
+using System;
+using System.CodeDom.Compiler;
+using System.ComponentModel;
+using System.Diagnostics;
+using System.Xml.Serialization;
+
+[Serializable]
+[XmlType(Namespace = "http://location.dto.api.mobileview.selvirio.com")]
+[DesignerCategory("code")]
+[GeneratedCode("wsdl", "2.0.50727.42")]
+[DebuggerStepThrough]
+public class AreaDTO
+{
+    public long id { get; set; }
+
+    [XmlElement(IsNullable = true)]
+    public string name { get; set; }
+
+    [XmlElement(IsNullable = true)]
+    public AreaDTO parent { get; set; }
+
+    public int version { get; set; }
+}

@@ -1,0 +1,13 @@
+using System.ComponentModel;
+using System.Web.Services;
+
+[System.CodeDom.Compiler.GeneratedCodeAttribute("wsdl", "2.0.50727.42")]
+[System.Diagnostics.DebuggerStepThroughAttribute()]
+[DesignerCategoryAttribute("code")]
+[WebServiceBindingAttribute(Name="MeasurementApiServiceSoapBinding", Namespace="http://service.api.mobileview.selvirio.com")]
+public class MeasurementApiService : SelviRio.MobiView4.Api.Common.ApiServiceBase {
+    
+    public MeasurementApiService() {
+        this.Url = "http://localhost/asset-manager-web/services/MeasurementApiService";
+    }
+}

@@ -1,0 +1,26 @@
+using System;
+using System.CodeDom.Compiler;
+using System.ComponentModel;
+using System.Diagnostics;
+using System.Xml.Serialization;
+
+[Serializable]
+[XmlType(Namespace = "http://location.dto.api.mobileview.selvirio.com")]
+[DesignerCategory("code")]
+[GeneratedCode("wsdl", "2.0.50727.42")]
+[DebuggerStepThrough]
+public class ZoneDTO
+{
+    public long id { get; set; }
+
+    [XmlElement(IsNullable = true)]
+    public MapDTO map { get; set; }
+
+    [XmlElement(IsNullable = true)]
+    public string name { get; set; }
+
+    [XmlArray(IsNullable = true)]
+    public PointDTO[] points { get; set; }
+
+    public int version { get; set; }
+}
