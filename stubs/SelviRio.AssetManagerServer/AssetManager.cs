@@ -44,11 +44,9 @@ namespace SelviRio.AssetManagerServer
 
         public string Version { get; set; } = "4.0 (stand-in)";
         public string ManagerId { get; set; } = "asset-manager-1";
-        public int Port { get; }
 
         public AssetManager(int port)
         {
-            Port = port;
             listener.Prefixes.Add("http://127.0.0.1:" + port + "/asset-manager-web/services/");
             services = new Dictionary<string, KeyValuePair<Type, object>> {
                 { "LocatorAPIService", new KeyValuePair<Type, object>(typeof(LocatorAPIService), new LocatorService(this)) },
