@@ -349,7 +349,7 @@ namespace ValviVik.CribMaster.Localization
                     }
                 case TranslationMode.TextOnly:
                     {
-                        Translate(control);
+                        TextDevEx(control);
                         break;
                     }
                 default:
