@@ -110,6 +110,20 @@ namespace CrystalDecisions.CrystalReports.Engine
 
         internal string Title { get { return Path.GetFileNameWithoutExtension(FileName ?? ""); } }
 
+        /// <summary>A viewer's report source: a ReportDocument, or the path of a report file to load.</summary>
+        internal static ReportDocument FromSource(object source)
+        {
+            ReportDocument report = source as ReportDocument;
+            if (source is string)
+            {
+                report = new ReportDocument();
+                report.Load((string)source);
+            }
+            else if (source != null && report == null)
+                throw new ArgumentException("The report source is neither a report nor a report file.");
+            return report;
+        }
+
         public void Load(string filename)
         {
             ReportClientDocument doc = new ReportClientDocument();

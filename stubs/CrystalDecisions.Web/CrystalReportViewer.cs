@@ -1,6 +1,5 @@
 // Stand-in for Crystal Reports' web report viewer (CrystalDecisions.Web): a plain web control that
 // renders the report's rows as an HTML table under a toolbar strip. It does not lay out report pages.
-using System;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using CrystalDecisions.CrystalReports.Engine;
@@ -18,14 +17,7 @@ namespace CrystalDecisions.Web
 
         protected override void RenderContents(HtmlTextWriter writer)
         {
-            ReportDocument report = ReportSource as ReportDocument;
-            if (ReportSource is string)
-            {
-                report = new ReportDocument();
-                report.Load((string)ReportSource);
-            }
-            else if (ReportSource != null && report == null)
-                throw new ArgumentException("The report source is neither a report nor a report file.");
+            ReportDocument report = ReportDocument.FromSource(ReportSource);
             writer.AddStyleAttribute(HtmlTextWriterStyle.BackgroundColor, System.Drawing.ColorTranslator.ToHtml(ToolbarStyle.BackColor));
             writer.RenderBeginTag(HtmlTextWriterTag.Div);
             writer.WriteEncodedText(report == null ? "" : report.Title);

@@ -51,14 +51,7 @@ namespace CrystalDecisions.Windows.Forms
             get { return _reportSource; }
             set
             {
-                ReportDocument report = value as ReportDocument;
-                if (value is string)
-                {
-                    report = new ReportDocument();
-                    report.Load((string)value);
-                }
-                else if (value != null && report == null)
-                    throw new ArgumentException("The report source is neither a report nor a report file.");
+                ReportDocument report = ReportDocument.FromSource(value);
                 _reportSource = value;
                 ShowReport(report == null ? null : report.Doc);
             }
