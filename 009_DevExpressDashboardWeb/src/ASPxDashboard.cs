@@ -17,8 +17,6 @@ using DevExpress.DataAccess.Web;
 using DevExpress.DashboardCommon;
 using DevExpress.DashboardCommon.Native;
 using DevExpress.DashboardCommon.Native.DashboardRestfulService;
-using DevExpress.DashboardCommon.Printing;
-using DevExpress.DashboardExport.Native;
 using DevExpress.DashboardWeb.Native;
 using DevExpress.Utils;
 using DevExpress.Utils.Design;
@@ -26,14 +24,12 @@ using DevExpress.Web;
 using DevExpress.Web.Internal;
 using System.Xml.Linq;
 using DevExpress.Web.Resources;
-using DevExpress.DataAccess.Excel;
 using System.Text;
 using System.Web;
 using System.Collections.Specialized;
 using System.Threading;
 using System.Web.Compilation;
 using System.Web.SessionState;
-using DevExpress.DashboardWeb.Designer.Native;
 namespace DevExpress.DashboardWeb {
     [ToolboxTabName("DX.16.2: Data & Analytics"), DXWebToolboxItem(true), System.Drawing.ToolboxBitmap(typeof(ResFinder), "Bitmaps256.ASPxDashboardDesigner.bmp"),
     Designer("DevExpress.DashboardWeb.Design.ASPxDashboardControlDesigner, DevExpress.Dashboard.v16.2.Web.Design, Version=16.2.6.0, Culture=neutral, PublicKeyToken=b88d1754d700e49a"),

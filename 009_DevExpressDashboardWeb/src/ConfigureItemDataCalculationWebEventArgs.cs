@@ -1,6 +1,4 @@
-using DevExpress.Data.ChartDataSource;
 using CS=DevExpress.DashboardCommon;
-using DevExpress.XtraCharts;
 
 namespace DevExpress.DashboardWeb
 {

@@ -232,3 +232,15 @@ namespace DevExpress.Web {
         }
     }
 }
+
+namespace DevExpress.Web {
+    // Design-time attributes of DevExpress's web controls (the property grid's auto-format and toolbox).
+    [AttributeUsage(AttributeTargets.Property)] public class AutoFormatDisableAttribute : Attribute { }
+    [AttributeUsage(AttributeTargets.Property)] public class AutoFormatEnableAttribute : Attribute { }
+    [AttributeUsage(AttributeTargets.Property)] public class AutoFormatUrlPropertyAttribute : Attribute { }
+    [AttributeUsage(AttributeTargets.Class)]
+    public class DXWebToolboxItemAttribute : Attribute {
+        public DXWebToolboxItemAttribute(bool visible) { Visible = visible; }
+        public bool Visible { get; private set; }
+    }
+}

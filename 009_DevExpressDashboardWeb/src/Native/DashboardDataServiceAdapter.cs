@@ -10,8 +10,6 @@ using System.Drawing;
 using DevExpress.XtraPivotGrid.Data;
 using DevExpress.Web.Internal;
 using DevExpress.DashboardCommon;
-using DevExpress.Xpo.Helpers;
-using DevExpress.XtraPrinting.Native.WebClientUIControl;
 using DevExpress.DashboardExport;
 using DevExpress.DashboardCommon.Service;
 

@@ -1,6 +1,5 @@
 using System;
 using System.Xml.Linq;
-using DevExpress.Data.Browsing;
 using DevExpress.DataAccess.ConnectionParameters;
 using DevExpress.DataAccess.Native.Web;
 using DevExpress.DataAccess.Sql;

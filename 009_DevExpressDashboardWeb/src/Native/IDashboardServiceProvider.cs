@@ -3,7 +3,6 @@ using DevExpress.DashboardCommon;
 using DevExpress.DashboardCommon.Native;
 using DevExpress.DataAccess.Sql;
 using DevExpress.DataAccess.Web;
-using DevExpress.Utils.Localization;
 using DevExpress.DashboardWeb.Localization;
 using DevExpress.DashboardCommon.Native.DashboardRestfulService;
 

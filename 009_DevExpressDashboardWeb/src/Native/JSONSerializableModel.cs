@@ -1,6 +1,4 @@
-using DevExpress.DashboardCommon.Viewer;
 using DevExpress.Utils;
-using DevExpress.Utils.Localization;
 
 namespace DevExpress.DashboardWeb.Native {
     /// <summary>

@@ -1,4 +1,3 @@
-using DevExpress.Data.Utils;
 
 namespace DevExpress.DashboardCommon {
     /// <summary>
