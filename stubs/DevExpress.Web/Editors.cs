@@ -8,6 +8,33 @@ namespace DevExpress.Web {
     public abstract class EditPropertiesBase {
         public string DisplayFormatString { get; set; }
         public string NullDisplayText { get; set; }
+        public string NullText { get; set; }
+        public ValidationSettings ValidationSettings { get; } = new ValidationSettings();
+        public EditClientSideEvents ClientSideEvents { get; } = new EditClientSideEvents();
+        public System.Web.UI.WebControls.Unit Width { get; set; }
+    }
+    public class ButtonEditProperties : TextBoxProperties { }
+    public class DropDownEditProperties : TextBoxProperties { }
+    public class TimeEditProperties : DateEditProperties { }
+    public class RadioButtonProperties : CheckBoxProperties { }
+    public class CheckBoxListProperties : ComboBoxProperties { }
+    public class RadioButtonListProperties : ComboBoxProperties { }
+    public class CalendarProperties {
+        public ImageProperties NextMonthImage { get; } = new ImageProperties();
+        public ImageProperties NextYearImage { get; } = new ImageProperties();
+        public ImageProperties PrevMonthImage { get; } = new ImageProperties();
+        public ImageProperties PrevYearImage { get; } = new ImageProperties();
+    }
+    public class ListBoxColumn {
+        public ListBoxColumn(string fieldName) { FieldName = fieldName; }
+        public ListBoxColumn(string fieldName, string caption) : this(fieldName) { Caption = caption; }
+        public string FieldName { get; set; }
+        public string Caption { get; set; }
+        public System.Web.UI.WebControls.Unit Width { get; set; }
+    }
+    public class ListBoxColumnCollection : Collection<ListBoxColumn> {
+        public ListBoxColumn Add(string fieldName) { var c = new ListBoxColumn(fieldName); Add(c); return c; }
+        public ListBoxColumn Add(string fieldName, string caption) { var c = new ListBoxColumn(fieldName, caption); Add(c); return c; }
     }
     public class TextBoxProperties : EditPropertiesBase {
         public int MaxLength { get; set; }
@@ -24,10 +51,13 @@ namespace DevExpress.Web {
     }
     public class DateEditProperties : EditPropertiesBase {
         public string EditFormatString { get; set; }
+        public CalendarProperties CalendarProperties { get; } = new CalendarProperties();
     }
     public class SpinEditProperties : EditPropertiesBase {
         public decimal MinValue { get; set; }
         public decimal MaxValue { get; set; }
+        public SpinEditNumberType NumberType { get; set; }
+        public int DecimalPlaces { get; set; }
     }
     public class ListEditItem {
         public ListEditItem() { }
@@ -45,5 +75,6 @@ namespace DevExpress.Web {
         public string TextField { get; set; }
         public string ValueField { get; set; }
         public Type ValueType { get; set; }
+        public ListBoxColumnCollection Columns { get; } = new ListBoxColumnCollection();
     }
 }

@@ -191,6 +191,16 @@ namespace DevExpress.Web.Internal {
             PropertyDescriptor descriptor = GetProperties(dataSource).Find(fieldName, false);
             return descriptor != null ? descriptor.PropertyType : null;
         }
+        /// <summary>A field's value in one data item (a DataRow's column, a dictionary's key or a property).</summary>
+        public static object GetValue(object item, string fieldName) {
+            if(item == null || string.IsNullOrEmpty(fieldName)) return null;
+            var row = item as System.Data.DataRow;
+            if(row != null) return row.Table.Columns.Contains(fieldName) ? row[fieldName] : null;
+            var dict = item as IDictionary;
+            if(dict != null) return dict[fieldName];
+            PropertyDescriptor p = TypeDescriptor.GetProperties(item).Find(fieldName, false);
+            return p != null ? p.GetValue(item) : null;
+        }
         public static PropertyDescriptorCollection GetProperties(object dataSource) {
             var typed = dataSource as ITypedList;
             if(typed != null) return typed.GetItemProperties(null);
