@@ -58,9 +58,22 @@ namespace DevExpress.XtraPivotGrid {
                 if(row(records[i]) && column(records[i])) result.Add(new PivotDrillDownDataRow(records[i], i));
             return new PivotDrillDownDataSource(result);
         }
+        /// <summary>The index of a value combination of an area's fields; no values give the grand total's index, unknown ones -1.</summary>
+        public static int GetIndex(IEnumerable<PivotGridFieldBase> fields, object dataSource, PivotArea area, object[] values) {
+            List<object[]> combinations = Combinations(fields.Where(f => f.Visible && f.Area == area).OrderBy(f => f.AreaIndex).ToList(), ToList(dataSource));
+            if(values == null || values.Length == 0) return combinations.Count;
+            return combinations.FindIndex(c => c.SequenceEqual(values));
+        }
         static Func<object, bool> Matcher(List<PivotGridFieldBase> fields, PivotArea area, List<object> records, int index) {
             var areaFields = fields.Where(f => f.Area == area).OrderBy(f => f.AreaIndex).ToList();
             if(areaFields.Count == 0) return r => true;
+            List<object[]> distinct = Combinations(areaFields, records);
+            if(index == distinct.Count) return r => true;
+            if(index < 0 || index > distinct.Count) throw new ArgumentOutOfRangeException("index");
+            object[] wanted = distinct[index];
+            return r => areaFields.Select(f => GetValue(r, f.FieldName)).SequenceEqual(wanted);
+        }
+        static List<object[]> Combinations(List<PivotGridFieldBase> areaFields, List<object> records) {
             IEnumerable<object[]> keys = records.Select(r => areaFields.Select(f => GetValue(r, f.FieldName)).ToArray());
             var comparer = Comparer<object>.Create(CompareValues);
             IOrderedEnumerable<object[]> ordered = null;
@@ -74,10 +87,7 @@ namespace DevExpress.XtraPivotGrid {
             var distinct = new List<object[]>();
             foreach(object[] key in ordered)
                 if(distinct.Count == 0 || !distinct[distinct.Count - 1].SequenceEqual(key)) distinct.Add(key);
-            if(index == distinct.Count) return r => true;
-            if(index < 0 || index > distinct.Count) throw new ArgumentOutOfRangeException("index");
-            object[] wanted = distinct[index];
-            return r => areaFields.Select(f => GetValue(r, f.FieldName)).SequenceEqual(wanted);
+            return distinct;
         }
         static int CompareValues(object a, object b) {
             if(a == null || a is DBNull) return b == null || b is DBNull ? 0 : -1;

@@ -12,6 +12,19 @@ namespace DevExpress.Utils {
         public string TabName { get; private set; }
     }
 
+    public enum FormatType { None, Numeric, DateTime, Custom }
+    /// <summary>How a value is shown: its kind and .NET format string.</summary>
+    public class FormatInfo {
+        public FormatType FormatType { get; set; }
+        public string FormatString { get; set; }
+        public string GetDisplayText(object value) {
+            if(value == null) return string.Empty;
+            var formattable = value as IFormattable;
+            return FormatType != FormatType.None && formattable != null && !string.IsNullOrEmpty(FormatString)
+                ? formattable.ToString(FormatString, null) : value.ToString();
+        }
+    }
+
     public static class Guard {
         public static void ArgumentNotNull(object value, string name) {
             if(value == null) throw new ArgumentNullException(name);

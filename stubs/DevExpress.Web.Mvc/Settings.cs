@@ -54,6 +54,7 @@ namespace DevExpress.Web.Mvc {
     public class RadioButtonSettings : EditorSettings<RadioButtonProperties> { }
     public class RadioButtonListSettings : EditorSettings<RadioButtonListProperties> { }
     public class ButtonSettings : SettingsBase {
+        public bool ClientEnabled { get; set; } = true;
         public string Text { get; set; }
         public bool UseSubmitBehavior { get; set; }
         public EditClientSideEvents ClientSideEvents { get; } = new EditClientSideEvents();
@@ -78,6 +79,7 @@ namespace DevExpress.Web.Mvc {
         public GridViewClientSideEvents ClientSideEvents { get; } = new GridViewClientSideEvents();
     }
     public class MVCxTabPage : CollectionItem {
+        public int Index { get { var c = Owner as MVCxTabPageCollection; return c != null ? c.IndexOf(this) : -1; } }
         public string Name { get; set; }
         public string Text { get; set; }
         public bool Visible { get; set; } = true;
@@ -86,6 +88,7 @@ namespace DevExpress.Web.Mvc {
         public void SetContent(Action content) { ContentMethod = o => content(); }
     }
     public class MVCxTabPageCollection : Collection<MVCxTabPage> {
+        protected override void InsertItem(int index, MVCxTabPage item) { item.Owner = this; base.InsertItem(index, item); }
         public MVCxTabPage Add(string text, string name) { var page = new MVCxTabPage { Text = text, Name = name }; Add(page); return page; }
         public MVCxTabPage Add(string text) { return Add(text, text); }
         public MVCxTabPage FindByName(string name) { return this.FirstOrDefault(p => p.Name == name); }
@@ -95,6 +98,7 @@ namespace DevExpress.Web.Mvc {
         public TabAlign TabAlign { get; set; }
         public int ActiveTabIndex { get; set; }
         public bool EnableTabScrolling { get; set; }
+        public bool SaveStateToCookies { get; set; }
         public GridViewClientSideEvents ClientSideEvents { get; } = new GridViewClientSideEvents();
     }
 
@@ -134,10 +138,10 @@ namespace DevExpress.Web.Mvc {
     }
     public class GridViewContextMenuSettings {
         public bool Enabled { get; set; }
-        public bool EnableRowMenu { get; set; }
-        public bool EnableColumnMenu { get; set; }
-        public bool EnableFooterMenu { get; set; }
-        public bool EnableGroupPanelMenu { get; set; }
+        public DefaultBoolean EnableRowMenu { get; set; }
+        public DefaultBoolean EnableColumnMenu { get; set; }
+        public DefaultBoolean EnableFooterMenu { get; set; }
+        public DefaultBoolean EnableGroupPanelMenu { get; set; }
     }
     public class GridViewTextSettings {
         public string GroupPanel { get; set; }
@@ -152,6 +156,7 @@ namespace DevExpress.Web.Mvc {
         public MVCxGridViewColumn(string fieldName) : base(fieldName) { }
         public MVCxGridViewColumn(string fieldName, string caption) : base(fieldName, caption) { }
         public MVCxGridViewColumn(string fieldName, MVCxGridViewColumnType columnType) : base(fieldName) { ColumnType = columnType; }
+        public MVCxGridViewColumn(string fieldName, string caption, MVCxGridViewColumnType columnType) : base(fieldName, caption) { ColumnType = columnType; }
         public MVCxGridViewColumnType ColumnType { get; set; }
         internal Action<GridViewDataItemTemplateContainer> DataItemTemplateContentMethod { get; private set; }
         public void SetDataItemTemplateContent(Action<GridViewDataItemTemplateContainer> contentMethod) { DataItemTemplateContentMethod = contentMethod; }
@@ -285,5 +290,11 @@ namespace DevExpress.Web.Mvc {
     public class SpreadsheetSettings : CallbackSettingsBase { }
     public class MVCxSpreadsheet : ASPxWebControl {
         public List<RibbonTab> RibbonTabs { get; } = new List<RibbonTab>();
+        /// <summary>Puts the standard ribbon tabs (File, Home, Insert, Page Layout, Formulas, Data, Review, View) in place.</summary>
+        public void CreateDefaultRibbonTabs(bool clearExistingTabs) {
+            if(clearExistingTabs) RibbonTabs.Clear();
+            foreach(string name in new[] { "File", "Home", "Insert", "PageLayout", "Formulas", "Data", "Review", "View" })
+                RibbonTabs.Add(new RibbonTab { Name = name, Text = name });
+        }
     }
 }

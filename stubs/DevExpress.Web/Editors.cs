@@ -5,7 +5,17 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 
 namespace DevExpress.Web {
+    public class EditButton {
+        public string Text { get; set; }
+        public bool Visible { get; set; } = true;
+    }
+    public class SpinButtons {
+        public bool ShowIncrementButtons { get; set; } = true;
+        public bool ShowLargeIncrementButtons { get; set; }
+    }
     public abstract class EditPropertiesBase {
+        public bool EncodeHtml { get; set; } = true;
+        public AppearanceStyle Style { get; } = new AppearanceStyle();
         public string DisplayFormatString { get; set; }
         public string NullDisplayText { get; set; }
         public string NullText { get; set; }
@@ -37,13 +47,18 @@ namespace DevExpress.Web {
         public ListBoxColumn Add(string fieldName, string caption) { var c = new ListBoxColumn(fieldName, caption); Add(c); return c; }
     }
     public class TextBoxProperties : EditPropertiesBase {
+        public bool Password { get; set; }
         public int MaxLength { get; set; }
     }
     public class MemoProperties : EditPropertiesBase {
         public int Rows { get; set; }
         public int MaxLength { get; set; }
     }
-    public class CheckBoxProperties : EditPropertiesBase { }
+    public class CheckBoxProperties : EditPropertiesBase {
+        public object ValueChecked { get; set; } = true;
+        public object ValueUnchecked { get; set; } = false;
+        public Type ValueType { get; set; }
+    }
     public class HyperLinkProperties : EditPropertiesBase {
         public string NavigateUrlFormatString { get; set; }
         public string TextField { get; set; }
@@ -52,11 +67,15 @@ namespace DevExpress.Web {
     public class DateEditProperties : EditPropertiesBase {
         public string EditFormatString { get; set; }
         public CalendarProperties CalendarProperties { get; } = new CalendarProperties();
+        public EditButton DropDownButton { get; } = new EditButton();
     }
     public class SpinEditProperties : EditPropertiesBase {
         public decimal MinValue { get; set; }
         public decimal MaxValue { get; set; }
         public SpinEditNumberType NumberType { get; set; }
+        public bool ShowOutOfRangeWarning { get; set; } = true;
+        public bool AllowNull { get; set; } = true;
+        public SpinButtons SpinButtons { get; } = new SpinButtons();
         public int DecimalPlaces { get; set; }
     }
     public class ListEditItem {
@@ -66,6 +85,7 @@ namespace DevExpress.Web {
         public object Value { get; set; }
     }
     public class ListEditItemCollection : Collection<ListEditItem> {
+        public void AddRange(IEnumerable<ListEditItem> items) { foreach(ListEditItem item in items) Add(item); }
         public ListEditItem Add(string text, object value) { var item = new ListEditItem(text, value); Add(item); return item; }
     }
     public class ComboBoxProperties : EditPropertiesBase {
@@ -76,5 +96,6 @@ namespace DevExpress.Web {
         public string ValueField { get; set; }
         public Type ValueType { get; set; }
         public ListBoxColumnCollection Columns { get; } = new ListBoxColumnCollection();
+        public EditButton DropDownButton { get; } = new EditButton();
     }
 }

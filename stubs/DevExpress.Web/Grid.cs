@@ -61,6 +61,8 @@ namespace DevExpress.Web {
         public bool Display { get; set; } = true;
         public string ErrorText { get; set; }
         public string ValidationGroup { get; set; }
+        public RegularExpressionValidationPattern RegularExpression { get; } = new RegularExpressionValidationPattern();
+        public static ValidationSettings CreateValidationSettings(object owner) { return new ValidationSettings(); }
         public void Assign(ValidationSettings source) {
             if(source == null) return;
             ErrorImage.Url = source.ErrorImage.Url;
@@ -71,6 +73,10 @@ namespace DevExpress.Web {
             ErrorText = source.ErrorText;
             ValidationGroup = source.ValidationGroup;
         }
+    }
+    public class RegularExpressionValidationPattern {
+        public string ValidationExpression { get; set; }
+        public string ErrorText { get; set; }
     }
     public enum ErrorDisplayMode { ImageWithText, ImageWithTooltip, Text, None }
     public enum ErrorTextPosition { Right, Left, Top, Bottom }
@@ -87,6 +93,7 @@ namespace DevExpress.Web {
 
     /// <summary>Client-side handlers of the grid-like controls (grid, pivot grid, tree list, panels, tabs).</summary>
     public class GridViewClientSideEvents : CallbackClientSideEventsBase {
+        public new string Init { get { return GetEventHandler("Init"); } set { SetEventHandler("Init", value); } }
         public string CellClick { get { return GetEventHandler("CellClick"); } set { SetEventHandler("CellClick", value); } }
         public string RowClick { get { return GetEventHandler("RowClick"); } set { SetEventHandler("RowClick", value); } }
         public string RowDblClick { get { return GetEventHandler("RowDblClick"); } set { SetEventHandler("RowDblClick", value); } }
@@ -107,6 +114,7 @@ namespace DevExpress.Web {
         public DefaultBoolean AllowAutoFilter { get; set; }
         public DefaultBoolean AllowHeaderFilter { get; set; }
         public DefaultBoolean AllowGroup { get; set; }
+        public DefaultBoolean AllowAutoFilterTextInputTimer { get; set; }
     }
 
     public abstract class WebColumnBase : CollectionItem {
@@ -124,6 +132,7 @@ namespace DevExpress.Web {
         }
     }
     public class GridViewColumn : WebColumnBase {
+        public int Index { get { var c = Owner as GridViewColumnCollection; return c != null ? c.IndexOf(this) : -1; } }
         public string ToolTip { get; set; }
         public bool ShowInCustomizationForm { get; set; } = true;
         protected internal ASPxGridView Grid { get { var c = Owner as GridViewColumnCollection; return c != null ? c.Grid : null; } }
@@ -161,6 +170,8 @@ namespace DevExpress.Web {
         public bool ShowEditButton { get; set; }
         public bool ShowDeleteButton { get; set; }
         public bool ShowClearFilterButton { get; set; }
+        public string HeaderTemplateContent { get; private set; }
+        public void SetHeaderTemplateContent(string content) { HeaderTemplateContent = content; }
         public GridViewSelectAllCheckBoxMode SelectAllCheckboxMode { get; set; }
         public Collection<GridViewCommandColumnCustomButton> CustomButtons { get; } = new Collection<GridViewCommandColumnCustomButton>();
     }
@@ -243,6 +254,7 @@ namespace DevExpress.Web {
         public ASPxGridViewClientJSPropertiesEventArgs(Dictionary<string, object> properties) : base(properties) { }
     }
     public class GridViewContextMenuItem : MenuItem {
+        public int VisibleIndex { get; set; } = -1;
         public GridViewContextMenuItem() { }
         public GridViewContextMenuItem(string text, string name) : base(text, name) { }
         public new GridViewContextMenuItemCollection Items { get { return (GridViewContextMenuItemCollection)base.Items; } }
@@ -266,11 +278,19 @@ namespace DevExpress.Web {
         }
         public GridViewDataColumn Column { get; private set; }
         public int VisibleIndex { get; private set; }
+        public int ItemIndex { get { return VisibleIndex; } }
         public object DataItem { get; private set; }
+        public ASPxGridView Grid { get { return Column.Grid; } }
         public string Text { get { return Convert.ToString(Internal.DataItemType.GetValue(DataItem, Column.FieldName)); } }
     }
 
     public class MenuItem : CollectionItem {
+        public object DataItem { get; set; }
+        public string ToolTip { get; set; }
+        public string Target { get; set; }
+        public string GroupName { get; set; }
+        public bool Checked { get; set; }
+        public bool ClientEnabled { get; set; } = true;
         MenuItemCollection items;
         public MenuItem() { }
         public MenuItem(string text, string name) { Text = text; Name = name; }
@@ -333,6 +353,7 @@ namespace DevExpress.Web {
     public delegate void FileUploadCompleteEventHandler(object sender, FileUploadCompleteEventArgs e);
 
     public abstract class ASPxEdit : ASPxWebControl {
+        public ValidationSettings ValidationSettings { get; } = new ValidationSettings();
         public object Value { get; set; }
         public bool ReadOnly { get; set; }
         public bool IsValid { get; set; } = true;
@@ -347,19 +368,43 @@ namespace DevExpress.Web {
 }
 
 namespace DevExpress.Web.Rendering {
-    public class GridViewTableDataCell : TableCell { }
+    public class GridViewTableDataCell : TableCell {
+        public GridViewDataColumn DataColumn { get; set; }
+    }
 }
 
 namespace DevExpress.Web.ASPxPivotGrid {
     using DevExpress.XtraPivotGrid;
+    public class PivotGridSortBySummaryInfo {
+        public string FieldName { get; set; }
+        public PivotSummaryType SummaryType { get; set; }
+    }
+    public class PivotGridImages {
+        public ImageProperties FieldValueCollapsed { get; } = new ImageProperties();
+        public ImageProperties FieldValueExpanded { get; } = new ImageProperties();
+        public ImageProperties HeaderActiveFilter { get; } = new ImageProperties();
+        public ImageProperties HeaderFilter { get; } = new ImageProperties();
+        public ImageProperties HeaderSortDown { get; } = new ImageProperties();
+        public ImageProperties HeaderSortUp { get; } = new ImageProperties();
+        public ImageProperties SortByColumn { get; } = new ImageProperties();
+    }
+    public class PrefilterControlImages {
+        public ImageProperties AddButton { get; } = new ImageProperties();
+        public ImageProperties AddButtonHot { get; } = new ImageProperties();
+        public ImageProperties RemoveButton { get; } = new ImageProperties();
+        public ImageProperties RemoveButtonHot { get; } = new ImageProperties();
+    }
     public class PivotGridField : PivotGridFieldBase {
+        public DevExpress.Utils.FormatInfo CellFormat { get; } = new DevExpress.Utils.FormatInfo();
+        public DevExpress.Utils.FormatInfo ValueFormat { get; } = new DevExpress.Utils.FormatInfo();
+        public PivotGridSortBySummaryInfo SortBySummaryInfo { get; } = new PivotGridSortBySummaryInfo();
+        public int GroupIndex { get; set; } = -1;
+        public int InnerGroupIndex { get; set; } = -1;
         public PivotGridField() { }
         public PivotGridField(string fieldName, PivotArea area) { FieldName = fieldName; Area = area; }
         public AppearanceStyle HeaderStyle { get; } = new AppearanceStyle();
         public AppearanceStyle CellStyle { get; } = new AppearanceStyle();
         public AppearanceStyle ValueStyle { get; } = new AppearanceStyle();
-        public string CellFormat { get; set; }
-        public string ValueFormat { get; set; }
         public bool ExpandedInFieldsGroup { get; set; } = true;
     }
     public class PivotGridFieldCollection : Collection<PivotGridField> {
@@ -377,6 +422,14 @@ namespace DevExpress.Web.ASPxPivotGrid {
     public class ASPxPivotGrid : ASPxDataWebControlBase {
         public PivotGridFieldCollection Fields { get; } = new PivotGridFieldCollection();
         public PivotGridWebGroupCollection Groups { get; } = new PivotGridWebGroupCollection();
+        public PivotGridImages Images { get; } = new PivotGridImages();
+        public PrefilterControlImages ImagesPrefilterControl { get; } = new PrefilterControlImages();
+        public bool Expanded { get; private set; } = true;
+        public void CollapseAll() { Expanded = false; }
+        public void ExpandAll() { Expanded = true; }
+        /// <summary>The row (column) of these field values in the drill-down layout; no values give the grand total's index, unknown values -1.</summary>
+        public int GetRowIndex(params object[] values) { return PivotDrillDown.GetIndex(Fields, DataSource, PivotArea.RowArea, values); }
+        public int GetColumnIndex(params object[] values) { return PivotDrillDown.GetIndex(Fields, DataSource, PivotArea.ColumnArea, values); }
         public List<PivotGridField> GetFieldsByArea(PivotArea area) {
             return Fields.Where(f => f.Visible && f.Area == area).OrderBy(f => f.AreaIndex).ToList();
         }
