@@ -257,12 +257,6 @@ namespace DevExpress.Web.Mvc {
         public MVCxPivotGridField Add(Action<MVCxPivotGridField> method) { var f = new MVCxPivotGridField(); Add(f); method(f); return f; }
         public MVCxPivotGridField Add(string fieldName, PivotArea area) { var f = new MVCxPivotGridField { FieldName = fieldName, Area = area }; Add(f); return f; }
     }
-    public class PivotCellDisplayTextEventArgs : EventArgs {
-        public PivotCellDisplayTextEventArgs(object value, string displayText) { Value = value; DisplayText = displayText; }
-        public object Value { get; private set; }
-        public string DisplayText { get; set; }
-    }
-    public delegate void PivotCellDisplayTextEventHandler(object sender, PivotCellDisplayTextEventArgs e);
 
     /// <summary>The pivot grid extension's settings; CreateDrillDownDataSource finds the records of one cell.</summary>
     public class PivotGridSettings : CallbackSettingsBase {

@@ -375,6 +375,12 @@ namespace DevExpress.Web.Rendering {
 
 namespace DevExpress.Web.ASPxPivotGrid {
     using DevExpress.XtraPivotGrid;
+    public class PivotCellDisplayTextEventArgs : EventArgs {
+        public PivotCellDisplayTextEventArgs(object value, string displayText) { Value = value; DisplayText = displayText; }
+        public object Value { get; private set; }
+        public string DisplayText { get; set; }
+    }
+    public delegate void PivotCellDisplayTextEventHandler(object sender, PivotCellDisplayTextEventArgs e);
     public class PivotGridSortBySummaryInfo {
         public string FieldName { get; set; }
         public PivotSummaryType SummaryType { get; set; }
