@@ -28,8 +28,8 @@
 // Rendering: the bands print in page order; a data band prints once per row of its data source (its
 // texts, or all the row's values where it has none); the group header bands just before it print
 // where their condition's value changes, the group footer bands just after it where a group ends.
-// A rendered document (SaveDocument/LoadDocument) is the report file with a <Rendered> element of
-// <Row Band=".." Data="true|false"><Cell>..</Cell></Row>.
+// A rendered document (SaveDocument/LoadDocument) is the report file, less its databases, with a
+// <Rendered> element of <Row Band=".." Data="true|false"><Cell>..</Cell></Row>.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -425,7 +425,7 @@ namespace Stimulsoft.Report
         {
             XElement root = new XElement("StiReport",
                 Dictionary.Variables.Select(v => new XElement("Variable", new XAttribute("Name", v.Name), new XAttribute("Category", v.Category ?? ""), new XAttribute("Value", v.Value ?? ""))),
-                Dictionary.Databases.OfType<StiSqlDatabase>().Select(d => new XElement("SqlDatabase", new XAttribute("Name", d.Name ?? ""), new XAttribute("ConnectionString", d.ConnectionString ?? ""))),
+                document ? null : Dictionary.Databases.OfType<StiSqlDatabase>().Select(d => new XElement("SqlDatabase", new XAttribute("Name", d.Name ?? ""), new XAttribute("ConnectionString", d.ConnectionString ?? ""))),
                 Dictionary.DataSources.Select(s =>
                 {
                     StiSqlSource sql = s as StiSqlSource;
