@@ -1,6 +1,5 @@
 using Csla.Core;
 using Csla.Validation;
-using ValviVik.CribMaster.AppInfrust.ConceptObjects;
 using Csla;
 using Csla.WORMapper.Util;
 

@@ -1,7 +1,6 @@
 using Csla.WORMapper.Util;
 
 using Csla;
-using Csla.Serialization;
 using WUT = Csla.WORMapper.Util;
 namespace Csla.WORMapper
 {

@@ -1,8 +1,6 @@
 using System.Web;
 
 using Csla.WORMapper.Util;
-using Csla.Properties;
-using Csla.Serialization;
 
 using WCV = Csla.WORMapper.Validation;
 namespace Csla.WORMapper

@@ -1,8 +1,5 @@
 using System;
-using Csla.Serialization;
-using Csla.Reflection;
 using Csla;
-using WilsonORMapper;
 
 namespace Csla.WORMapper
 {

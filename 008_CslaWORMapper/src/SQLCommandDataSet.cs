@@ -477,7 +477,7 @@ namespace Csla.WORMapper
             Internals.QueryHelper helper = Internals.QueryHelper.CreateForSelect(typeof(T), trans.ObjectSpace,
                 _fieldName, _filterFieldNames, _filterFieldValues);
             object oRetObj = helper.Select(trans);
-            _result = ValviVik.CribMaster.Util.DataHelper.GetValueOrDefault<V>(oRetObj);
+            _result = Csla.WORMapper.DataHelper.GetValueOrDefault<V>(oRetObj);
         }
     }
 

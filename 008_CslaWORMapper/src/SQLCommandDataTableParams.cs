@@ -1,6 +1,5 @@
 using System;
 #if NET20
-using Csla.Configuration;
 #endif
 using Csla.WORMapper;
 using Csla.WORMapper.Util;

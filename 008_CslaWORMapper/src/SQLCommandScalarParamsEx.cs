@@ -1,6 +1,5 @@
 using System;
 #if NET20
-using Csla.Configuration;
 #endif
 using System.Security.Principal;
 using Csla;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Text;
-using Csla.Serialization;
 using DevExpress.Data.Filtering;
 using DevExpress.Data.Filtering.Helpers;
 using DevExpress.Data.Db;

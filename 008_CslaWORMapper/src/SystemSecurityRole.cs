@@ -2,9 +2,7 @@ using System.Security.Principal;
 using System.Security.Permissions;
 
 using Csla;
-using Csla.Serialization;
 using Csla.Security;
-using Csla.Rules;
 using Csla.Validation;
 using Csla.Data;
 

@@ -11,8 +11,6 @@ using Wilson.ORMapper.Internals;
 
 using Csla;
 using Csla.Core;
-using Csla.Properties;
-using Csla.Serialization;
 namespace Csla.WORMapper
 {
 	/// <summary>

@@ -8,12 +8,9 @@ using System.Windows;
 using System.ComponentModel;
 using Wilson.ORMapper;
 using Wilson.ORMapper.Internals;
-using CodeMonkey.ModelDB;
 
 using Csla;
 using Csla.Core;
-using Csla.Properties;
-using Csla.Serialization;
 
 
 namespace Csla.WORMapper

@@ -5,11 +5,8 @@ using System.Xml.Serialization;
 using System.Windows;
 using System.ComponentModel;
 using Wilson.ORMapper;
-using CodeMonkey.ModelDB;
 using Csla;
 using Csla.Core;
-using Csla.Properties;
-using Csla.Serialization;
 
 using Csla.WORMapper;
 

@@ -8,8 +8,6 @@ using Wilson.ORMapper;
 
 using Csla;
 using Csla.Core;
-using Csla.Properties;
-using Csla.Serialization;
 using System.Linq.Expressions;
 using System.Reflection;
 using Csla.WORMapper.Util;

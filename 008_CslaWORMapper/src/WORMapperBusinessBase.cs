@@ -19,10 +19,8 @@ using Csla.WORMapper.Validation;
 using System.Data;
 using DevExpress.XtraEditors.DXErrorProvider;
 using System.Diagnostics;
-using Csla.WORMapper.Exceptions;
 using System.Linq;
 using System.Linq.Expressions;
-using Csla.WORMapper.Context;
 
 namespace Csla.WORMapper
 {
@@ -3572,9 +3570,9 @@ namespace Csla.WORMapper
                     // With no explicit field, the primary key is used. A key of another type, or a
                     // type with custom lookups, is qualified with its entity name.
                     if(!cmds.HasCustomLookups)
-                        fieldName = (_entityType==typeof(T))? WORMapperBusinessBase<T>.PrimaryKey: _entityType.Name + "." + ValviVik.CribMaster.Util.DataHelper.GetPrimaryKey(_entityType);
+                        fieldName = (_entityType==typeof(T))? WORMapperBusinessBase<T>.PrimaryKey: _entityType.Name + "." + Csla.WORMapper.DataHelper.GetPrimaryKey(_entityType);
                     else
-                        fieldName = (_entityType == typeof(T)) ? _entityType.Name + "." + WORMapperBusinessBase<T>.PrimaryKey : _entityType.Name + "." + ValviVik.CribMaster.Util.DataHelper.GetPrimaryKey(_entityType);
+                        fieldName = (_entityType == typeof(T)) ? _entityType.Name + "." + WORMapperBusinessBase<T>.PrimaryKey : _entityType.Name + "." + Csla.WORMapper.DataHelper.GetPrimaryKey(_entityType);
                 }
                 else
                     fieldName = _fieldName;

@@ -10,8 +10,6 @@ using Wilson.ORMapper.Internals;
 using ValviVik.CribMaster.Util;
 using System.Reflection;
 using Csla.Validation;
-using Csla.Serialization;
-using ValviVik.CribMaster.AppInfrust.ConceptObjects;
 using System.IO;
 
 namespace Csla.WORMapper

@@ -600,6 +600,7 @@ namespace Csla
         }
 
         object Core.ISavable.Save() { return Save(); }
+        void Core.ISavable.SaveComplete(object newObject) { OnSaved((T)newObject); }
 
         protected void OnSaved(T newObject)
         {

@@ -242,6 +242,7 @@ namespace Csla
         }
 
         object ISavable.Save() { return Save(); }
+        void ISavable.SaveComplete(object newObject) { _saved?.Invoke(this, new SavedEventArgs(newObject)); }
 
         public T Clone() { return (T)ObjectCloner.Clone(this); }
 

@@ -14,7 +14,7 @@ namespace Csla
     public static class Utilities
     {
         /// <summary>Converts a value to the desired type (nullable, enum, string and IConvertible aware).</summary>
-        public static object CoerceValue(Type desiredType, Type valueType, object value)
+        public static object CoerceValue(Type desiredType, Type valueType, object oldValue, object value)
         {
             if (value == null || value == DBNull.Value)
                 return desiredType.IsValueType && Nullable.GetUnderlyingType(desiredType) == null ? Activator.CreateInstance(desiredType) : null;
@@ -35,7 +35,7 @@ namespace Csla
 
         public static D CoerceValue<D>(Type valueType, object oldValue, object value)
         {
-            return (D)CoerceValue(typeof(D), valueType, value);
+            return (D)CoerceValue(typeof(D), valueType, oldValue, value);
         }
 
         /// <summary>Reads/writes a property or calls a method by name.</summary>
@@ -49,7 +49,7 @@ namespace Csla
                 case CallType.Let:
                 case CallType.Set:
                     PropertyInfo p = GetProperty(target.GetType(), methodName, flags);
-                    p.SetValue(target, CoerceValue(p.PropertyType, null, args[0]), null);
+                    p.SetValue(target, CoerceValue(p.PropertyType, null, null, args[0]), null);
                     return null;
                 default:
                     return target.GetType().GetMethod(methodName, flags).Invoke(target, args);
@@ -140,7 +140,7 @@ namespace Csla.Data
                     PropertyInfo tp = target.GetType().GetProperty(sp.Name, BindingFlags.Public | BindingFlags.Instance);
                     if (tp == null || !tp.CanWrite)
                         continue;
-                    tp.SetValue(target, Utilities.CoerceValue(tp.PropertyType, sp.PropertyType, sp.GetValue(source, null)), null);
+                    tp.SetValue(target, Utilities.CoerceValue(tp.PropertyType, sp.PropertyType, null, sp.GetValue(source, null)), null);
                 }
                 catch (Exception ex)
                 {
@@ -159,7 +159,7 @@ namespace Csla.Data
                     continue;
                 PropertyInfo tp = target.GetType().GetProperty(name, BindingFlags.Public | BindingFlags.Instance);
                 if (tp != null && tp.CanWrite)
-                    tp.SetValue(target, Utilities.CoerceValue(tp.PropertyType, null, entry.Value), null);
+                    tp.SetValue(target, Utilities.CoerceValue(tp.PropertyType, null, null, entry.Value), null);
             }
         }
     }

@@ -60,7 +60,7 @@ namespace Wilson.ORMapper
 
         public Context Context { get { return _context; } }
 
-        public QueryHelper QueryHelper { get { return new QueryHelper(_context.Provider); } }
+        public Helpers.QueryHelper QueryHelper { get { return new Helpers.QueryHelper(_context.Provider); } }
 
         public bool EnableDynamicSetter { get; set; }
 
@@ -266,7 +266,7 @@ namespace Wilson.ORMapper
 
         public DataSet GetDataSet(ObjectQuery query, string[] selectFields, Parameter[] parameters) { return Context.GetDataSet(this, query, selectFields, parameters); }
 
-        public IDataReader GetDataReader(Type objectType, CommandInfo commandInfo, string sql, Parameter[] parameters)
+        public IDataReader GetDataReader(Type objectType, CommandInfo commandInfo, string sql, params Parameter[] parameters)
         {
             return Context.Connection.GetDataReader(this, objectType, commandInfo, sql, parameters);
         }

@@ -23,7 +23,7 @@ namespace Wilson.ORMapper
 
     public enum PersistType { Persist, ReadOnly, Concurrent, Both }
 
-    public enum ConcurrencyType { None, Improved, Ignore }
+    public enum ConcurrencyType { None, Improved, Ignore, IncludeAll }
 
     public enum StringParameterType { Default, VarChar, NVarChar }
 
@@ -94,6 +94,10 @@ namespace Wilson.ORMapper
         }
     }
 
+}
+
+namespace Wilson.ORMapper.Helpers
+{
     /// <summary>Value helpers.</summary>
     public class QueryHelper
     {

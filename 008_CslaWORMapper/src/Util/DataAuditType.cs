@@ -1,9 +1,7 @@
 using Csla;
-using Csla.Rules;
 using Csla.Core;
 
 
-using WCO = Csla.WORMapper.Obj;
 using WUT = Csla.WORMapper.Util;
 
 namespace Csla.WORMapper.Util

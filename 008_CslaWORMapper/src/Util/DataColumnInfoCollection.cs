@@ -6,9 +6,8 @@ using System.Data;
 using System.Text;
 using Wilson.ORMapper;
 using Wilson.ORMapper.Internals;
-using ValviVik.PrireZa.Util;
+using ValviVik.CribMaster.Util;
 using ProviderNS = Csla.WORMapper.Util.Schema;
-using ValviVik.PrireZa.Diagnostics;
 
 namespace Csla.WORMapper.Util
 {

@@ -4,7 +4,6 @@ using Csla;
 using Csla.Core;
 using Csla.Security;
 
-using WOQ = WilsonORMapper;
 
 namespace Csla.WORMapper.Util
 {

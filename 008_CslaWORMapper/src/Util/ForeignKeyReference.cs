@@ -1,6 +1,5 @@
 using System;
 using Wilson.ORMapper;
-using ValviVik.PrireZa.Diagnostics;
 
 namespace Csla.WORMapper.Util
 {

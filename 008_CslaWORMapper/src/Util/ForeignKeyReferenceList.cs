@@ -1,6 +1,5 @@
 using System;
-using ValviVik.PrireZa.Diagnostics;
-using ValviVik.PrireZa.Util;
+using ValviVik.CribMaster.Util;
 
 
 namespace Csla.WORMapper.Util

@@ -1,6 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
-using ValviVik.PrireZa.Util;
+using ValviVik.CribMaster.Util;
 
 namespace Csla.WORMapper.Util
 {

@@ -7,7 +7,6 @@ using System.Configuration;
 using System.Text;
 using Wilson.ORMapper;
 using ValviVik.CribMaster.Util;
-using Csla.Util;
 using System.ComponentModel;
 using Wilson.ORMapper.Internals;
 using Csla.WORMapper.Internals;
@@ -721,7 +720,7 @@ namespace Csla.WORMapper.Util
       {
         // Without explicit columns, the foreign table's primary key is used; a single-column key
         // returns null and only the foreign column is compared.
-        columns = ValviVik.CribMaster.Util.DataHelper.Global.GetPrimaryKeys(ForeignType);
+        columns = Csla.WORMapper.DataHelper.Global.GetPrimaryKeys(ForeignType);
         // If the primary key is single, assume it is the foreign key
         // If this is the assumption, return null
         if (columns.GetLength(0) > 1)

@@ -1,4 +1,3 @@
-using CribMaster.Diagnostics;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

@@ -1,5 +1,3 @@
-using CribMaster.Diagnostics;
-using Csla.Serialization;
 using System;
 using System.Diagnostics;
 using System.IO;

@@ -91,7 +91,7 @@ namespace Csla.Core.FieldManager
         object IFieldData.Value
         {
             get { return _value; }
-            set { Value = value == null ? default(T) : (T)Utilities.CoerceValue(typeof(T), null, value); }
+            set { Value = value == null ? default(T) : (T)Utilities.CoerceValue(typeof(T), null, null, value); }
         }
 
         public virtual bool IsDirty
@@ -106,7 +106,6 @@ namespace Csla.Core.FieldManager
         bool ITrackStatus.IsSelfDirty { get { return IsDirty; } }
         bool ITrackStatus.IsDeleted { get { return _value is ITrackStatus c && c.IsDeleted; } }
         bool ITrackStatus.IsNew { get { return _value is ITrackStatus c && c.IsNew; } }
-        bool ITrackStatus.IsSavable { get { return IsDirty; } }
     }
 
     /// <summary>Holds the registered properties of each business type.</summary>

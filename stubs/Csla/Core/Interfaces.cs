@@ -32,7 +32,6 @@ namespace Csla.Core
         bool IsSelfDirty { get; }
         bool IsDeleted { get; }
         bool IsNew { get; }
-        bool IsSavable { get; }
     }
 
     public interface IParent
@@ -63,6 +62,7 @@ namespace Csla.Core
     public interface ISavable
     {
         object Save();
+        void SaveComplete(object newObject);
         event EventHandler<SavedEventArgs> Saved;
     }
 

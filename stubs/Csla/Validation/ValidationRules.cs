@@ -31,6 +31,8 @@ namespace Csla.Validation
 
         public RuleArgs(Core.IPropertyInfo propertyInfo) : this(propertyInfo.Name, propertyInfo.FriendlyName) { }
 
+        public RuleArgs(string propertyName, RuleSeverity severity) : this(propertyName) { _severity = severity; }
+
         public string PropertyName { get; private set; }
 
         public string PropertyFriendlyName { get; set; }
@@ -239,6 +241,7 @@ namespace Csla.Validation
             public RuleArgs Args;
             public int Priority;
             public string RuleName;
+            public RuleSeverity DefaultSeverity;
         }
 
         private class TypeRules
@@ -294,6 +297,7 @@ namespace Csla.Validation
                 Handler = handler,
                 Args = args,
                 Priority = priority,
+                DefaultSeverity = args.Severity,
                 RuleName = "rule://" + methodName + "/" + args
             });
         }
@@ -400,7 +404,7 @@ namespace Csla.Validation
             foreach (RuleMethod rule in rules.OrderBy(r => r.Priority).ToList())
             {
                 rule.Args.Description = null;
-                rule.Args.Severity = RuleSeverity.Error;
+                rule.Args.Severity = rule.DefaultSeverity;
                 rule.Args.StopProcessing = false;
                 bool ok = rule.Handler(_target, rule.Args);
                 _brokenRules.Replace(rule.RuleName, rule.Args.PropertyName, ok ? null : new BrokenRule(rule.RuleName, rule.Args));
@@ -563,7 +567,7 @@ namespace Csla.Validation
         public static bool MinValue<T>(object target, RuleArgs e) where T : IComparable
         {
             T min = (T)((DecoratedRuleArgs)e)["MinValue"];
-            T value = (T)Utilities.CoerceValue(typeof(T), null, Utilities.CallByName(target, e.PropertyName, CallType.Get));
+            T value = (T)Utilities.CoerceValue(typeof(T), null, null, Utilities.CallByName(target, e.PropertyName, CallType.Get));
             if (value.CompareTo(min) < 0)
             {
                 e.Description = string.Format("{0} can not be less than {1}", RuleArgs.GetPropertyName(target, e), min);
@@ -583,7 +587,7 @@ namespace Csla.Validation
         public static bool MaxValue<T>(object target, RuleArgs e) where T : IComparable
         {
             T max = (T)((DecoratedRuleArgs)e)["MaxValue"];
-            T value = (T)Utilities.CoerceValue(typeof(T), null, Utilities.CallByName(target, e.PropertyName, CallType.Get));
+            T value = (T)Utilities.CoerceValue(typeof(T), null, null, Utilities.CallByName(target, e.PropertyName, CallType.Get));
             if (value.CompareTo(max) > 0)
             {
                 e.Description = string.Format("{0} can not exceed {1}", RuleArgs.GetPropertyName(target, e), max);
