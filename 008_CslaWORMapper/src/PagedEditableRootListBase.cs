@@ -8,6 +8,7 @@ using System.Data;
 using Csla.Core;
 using Csla.WORMapper.Util;
 using Csla.WORMapper.Internals;
+using QueryHelper = Csla.WORMapper.Internals.QueryHelper;
 using Csla.Server;
 using Wilson.ORMapper;
 using Wilson.ORMapper.Internals;

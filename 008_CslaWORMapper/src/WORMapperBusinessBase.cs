@@ -15,6 +15,7 @@ using Csla.Data;
 using ValviVik.CribMaster.Util;
 using Csla.WORMapper.Util;
 using Csla.WORMapper.Internals;
+using QueryHelper = Csla.WORMapper.Internals.QueryHelper;
 using Csla.WORMapper.Validation;
 using System.Data;
 using DevExpress.XtraEditors.DXErrorProvider;

@@ -306,9 +306,9 @@ namespace Csla
             return saved;
         }
 
-        public void SaveItem(C item)
+        public C SaveItem(C item)
         {
-            SaveItem(IndexOf(item));
+            return SaveItem(IndexOf(item));
         }
 
         protected override void InsertItem(int index, C item)
@@ -396,6 +396,13 @@ namespace Csla
             public V Value { get; private set; }
 
             public override string ToString() { return Convert.ToString(Value); }
+        }
+
+        /// <summary>Criteria naming the list type.</summary>
+        [Serializable]
+        protected class Criteria : CriteriaBase
+        {
+            public Criteria(Type collectionType) : base(collectionType) { }
         }
 
         public V Value(K key)

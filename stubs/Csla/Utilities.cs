@@ -94,6 +94,17 @@ namespace Csla
         }
     }
 
+    /// <summary>Keeps a field out of n-level undo.</summary>
+    [AttributeUsage(AttributeTargets.Field)]
+    public sealed class NotUndoableAttribute : Attribute { }
+
+    /// <summary>Marks a DataPortal_* method to run on the client (all calls run locally here).</summary>
+    [AttributeUsage(AttributeTargets.Method)]
+    public sealed class RunLocalAttribute : Attribute { }
+}
+
+namespace Csla.Core
+{
     /// <summary>Deep copy through binary serialization.</summary>
     public static class ObjectCloner
     {
@@ -108,14 +119,29 @@ namespace Csla
             }
         }
     }
+}
 
-    /// <summary>Keeps a field out of n-level undo.</summary>
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class NotUndoableAttribute : Attribute { }
+namespace Csla.Serialization
+{
+    /// <summary>Serializes object graphs for the data portal.</summary>
+    public interface ISerializationFormatter
+    {
+        void Serialize(Stream serializationStream, object graph);
+        object Deserialize(Stream serializationStream);
+    }
 
-    /// <summary>Marks a DataPortal_* method to run on the client (all calls run locally here).</summary>
-    [AttributeUsage(AttributeTargets.Method)]
-    public sealed class RunLocalAttribute : Attribute { }
+    /// <summary>Hands out the formatter the data portal uses (binary serialization).</summary>
+    public static class SerializationFormatterFactory
+    {
+        private class BinaryFormatterWrapper : ISerializationFormatter
+        {
+            private readonly BinaryFormatter _formatter = new BinaryFormatter();
+            public void Serialize(Stream serializationStream, object graph) { _formatter.Serialize(serializationStream, graph); }
+            public object Deserialize(Stream serializationStream) { return _formatter.Deserialize(serializationStream); }
+        }
+
+        public static ISerializationFormatter GetFormatter() { return new BinaryFormatterWrapper(); }
+    }
 }
 
 namespace Csla.Data

@@ -60,7 +60,7 @@ namespace Wilson.ORMapper
 
         public Context Context { get { return _context; } }
 
-        public Helpers.QueryHelper QueryHelper { get { return new Helpers.QueryHelper(_context.Provider); } }
+        public QueryHelper QueryHelper { get { return new QueryHelper(_context.Provider); } }
 
         public bool EnableDynamicSetter { get; set; }
 

@@ -94,10 +94,7 @@ namespace Wilson.ORMapper
         }
     }
 
-}
 
-namespace Wilson.ORMapper.Helpers
-{
     /// <summary>Value helpers.</summary>
     public class QueryHelper
     {

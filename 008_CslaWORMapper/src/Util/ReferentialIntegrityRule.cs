@@ -10,6 +10,7 @@ using ValviVik.CribMaster.Util;
 using System.ComponentModel;
 using Wilson.ORMapper.Internals;
 using Csla.WORMapper.Internals;
+using QueryHelper = Csla.WORMapper.Internals.QueryHelper;
 
 namespace Csla.WORMapper.Util
 {

@@ -1,3 +1,4 @@
+using Csla.Serialization;
 using System;
 using System.Diagnostics;
 using System.IO;
