@@ -20,6 +20,7 @@ using ValviVik.CribMaster.Util;
 using Csla.WORMapper.Properties;
 using Csla.WORMapper.Config;
 using Csla.WORMapper.Util;
+using Debug = System.Diagnostics.Debug;
 
 namespace Csla.WORMapper
 {

@@ -81,8 +81,7 @@ namespace Csla.WORMapper
         /// </summary>
         public string[] GetPrimaryKeys(Type type)
         {
-            EntityMap map = GetEntityMap(type, GetDefaultObjectSpace(type));
-            return map.KeyFields.Select(k => k.Field).ToArray();
+            return GetPrimaryKey(GetEntityMap(type, GetDefaultObjectSpace(type)));
         }
 
         /// <summary>
@@ -95,11 +94,11 @@ namespace Csla.WORMapper
         }
 
         /// <summary>
-        /// The (first) key column of the map.
+        /// The key columns of the map.
         /// </summary>
-        public string GetPrimaryKey(EntityMap map)
+        public string[] GetPrimaryKey(EntityMap map)
         {
-            return map.KeyFields[0].Field;
+            return map.KeyFields.Select(k => k.Field).ToArray();
         }
 
         public bool IsExistentTable(string tableName)

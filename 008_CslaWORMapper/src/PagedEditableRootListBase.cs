@@ -17,6 +17,7 @@ using DevExpress.Data.Filtering;
 using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Diagnostics;
+using Debug = System.Diagnostics.Debug;
 
 namespace Csla.WORMapper
 {

@@ -1606,8 +1606,8 @@ namespace Csla.WORMapper
                 }
 
                 // The filter provider may change the criteria before the list is fetched.
-                if (FilterProvider.ChildListFilterProvider != null)
-                    FilterProvider.ChildListFilterProvider.RaiseOnFilterEvent(this, this, rule, criteria);
+                if (Util.FilterProvider.ChildListFilterProvider != null)
+                    Util.FilterProvider.ChildListFilterProvider.RaiseOnFilterEvent(this, this, rule, criteria);
 
                 list = WORMapperBusinessListBase<X>.Get(criteria);
             }
@@ -3583,7 +3583,7 @@ namespace Csla.WORMapper
                 if (!string.IsNullOrEmpty(Condition))
                     SQLHelper.AppendWhereSQL(ref whereClause, "AND", Condition);
 
-                QueryHelper helper = QueryHelper.CreateForParameterizedSQL(_entityType, space, whereClause, _arg);
+                QueryHelper helper = QueryHelper.CreateForParameterizedSQL(_entityType, space, whereClause, new[] { _arg });
                 Parameter[] parms = helper.Parameters;
                 int retVal = Convert.ToInt32(TransactionContext.GetTransactionContext(_databaseKey).ExecuteScalar(cmds.RecordCount(helper.WhereClause), parms));
 

@@ -139,7 +139,7 @@ namespace Csla.WORMapper
                 C newObj = obj as C;
                 if (Object.ReferenceEquals(newObj, null))
                     throw new FrameworkException("Object of type '{0}' in WORMapperEditableRootListBase '{1}' was null.", 
-                        new object[] { typeof(C).ToString()});
+                        new object[] { typeof(C).ToString(), GetType().Name });
                 // Each loaded item is initialised with false before it is added.
                 newObj.Init(false);
                 this.Add(newObj);

@@ -19,5 +19,8 @@ namespace Csla.WORMapper.Properties
 
         /// <summary>{0}: the table, {1}: the field, {2}: the value.</summary>
         internal const string IDS_MSG_RECORDNOTFOUND = "Record of type {0} does not exist for {1} value '{2}'. Select an existing value.";
+
+        /// <summary>{0}: the table, {1}: the saved key, {2}: the new key.</summary>
+        internal const string IDS_MSG_KEYWILLBERENAMED = "Saving renames the {0} record '{1}' to '{2}' and updates its references.";
     }
 }

@@ -53,7 +53,7 @@ namespace Csla.WORMapper.Util
         {
             failed = null;
 
-            bool status = ex.IsSerializable(ref failed);
+            bool status = TypeHelper.IsSerializable(ex, out failed);
 
             if (status)
             {
@@ -62,7 +62,7 @@ namespace Csla.WORMapper.Util
                 {
                     // Exceptions whose type name starts with Oracle.DataAccess fail validation
                     // even when serializable, so they are flattened as well.
-                    status = ex.ValidateException(ref failed, x => !x.GetType().FullName.StartsWith("Oracle.DataAccess"));
+                    status = TypeHelper.ValidateException(ex, out failed, x => !x.GetType().FullName.StartsWith("Oracle.DataAccess"));
                 }
 #pragma warning restore 618
             }

@@ -30,5 +30,17 @@ namespace Csla.WORMapper.Util
             return String.Format("object type {0}, value {1}",
                                  TypeToString(o), o.ToString());
         }
+
+        [System.Diagnostics.Conditional("DEBUG")]
+        public static void Assert(bool condition)
+        {
+            System.Diagnostics.Debug.Assert(condition);
+        }
+
+        [System.Diagnostics.Conditional("DEBUG")]
+        public static void WriteLine(string message)
+        {
+            System.Diagnostics.Debug.WriteLine(message);
+        }
     }
 }

@@ -83,6 +83,26 @@ namespace Csla.WORMapper.Util
         }
 
         /// <summary>
+        /// Given a data/foreign key, returns the cached business object when it was read for that key, else reads the object
+        /// for the key (none for a null or empty key) and makes it the reference, managed by the parent when one is given.
+        /// </summary>
+        /// <param name="parent">the object holding this cache, or null</param>
+        /// <param name="currentKey">the foreign/data-bound key used to determine the associated business object</param>
+        public T GetObject(ISyncEditLevel parent, object currentKey)
+        {
+            if (currentKey == null || (currentKey is string && ((string)currentKey).Length == 0))
+            {
+                if (_object != null)
+                    SetObjectReference(parent, null);
+                return null;
+            }
+
+            if (_object == null || !object.Equals(currentKey, _objectKey))
+                SetObjectReference(parent, WORMapperBusinessBase<T>.Get(currentKey));
+            return _object;
+        }
+
+        /// <summary>
         /// Test to see if a ISyncEditLevel(((IMappedBusinessObject)parent).ConcreteObject) declares this SingleObjectCache instance transient
         /// </summary>
         /// <param name="parent"></param>

@@ -129,7 +129,7 @@ namespace Csla.WORMapper.Validation
 
 					// Children kept in managed properties are not in ordinary fields, so they are
 					// reached through the field manager.
-					IBusinessObject mapperBO = BO as IBusinessObject;
+					Csla.WORMapper.IBusinessObject mapperBO = BO as Csla.WORMapper.IBusinessObject;
 					if (mapperBO != null)
 					{
 						foreach (IPropertyInfo piData in mapperBO.ManagedPropertyTable.Values)
