@@ -1,0 +1,67 @@
+using System;
+using System.Configuration;
+using Csla.WORMapper;
+using Wilson.ORMapper;
+using Xunit;
+
+namespace ValviVik.Tests.CslaWORMapper
+{
+    /// <summary>Configuring a database key (Cfg, DatabaseConfiguration).</summary>
+    [Collection("WORMapper database")]
+    public class ConfigurationTests
+    {
+        readonly WORMapperDatabase db;
+
+        public ConfigurationTests(WORMapperDatabase db)
+        {
+            this.db = db;
+        }
+
+        [Fact]
+        public void KeyIsSetUpFromTheMissingKeyHandlerAndReachesItsDatabase()
+        {
+            Assert.Equal(WORMapperDatabase.ConnectionString, Cfg.GetConnectionString("Base"));
+            Assert.Equal(WORMapperDatabase.Name, Cfg.GetDatabaseName("Base"));
+            Assert.InRange(Cfg.GetServerTime("Base"), DateTime.Now.AddMinutes(-5), DateTime.Now.AddMinutes(5));
+            Assert.Equal("Base", Cfg.GetDatabaseKey(typeof(Vendor)));
+            Assert.Same(Cfg.GetObjectSpace("Base"), Cfg.GetObjectSpace("Base"));
+            Assert.Equal(1, DatabaseResetter.Calls);
+        }
+
+        [Fact]
+        public void KeyWithoutConnectionOrMappingIsRefused()
+        {
+            Assert.Throws<ConfigurationErrorsException>(() => Cfg.GetObjectSpace("NoSuchKey"));
+
+            Cfg.MissingDatabaseKeyEventHandler unmapped = (sender, args) =>
+            {
+                if (args.DatabaseKey == "Unmapped")
+                {
+                    args.Connectionstring = WORMapperDatabase.ConnectionString;
+                    args.Handled = true;
+                }
+            };
+            Cfg.MissingDatabaseKey += unmapped;
+            try
+            {
+                var ex = Assert.Throws<InvalidOperationException>(() => Cfg.GetObjectSpace("Unmapped"));
+                Assert.Contains("No mapping assembly registered", ex.Message);
+            }
+            finally
+            {
+                Cfg.MissingDatabaseKey -= unmapped;
+            }
+        }
+
+        [Theory]
+        [InlineData("Data Source=127.0.0.1;Initial Catalog=CM;User ID=u;Password=p", Provider.MSSQL)]
+        [InlineData("Provider=Microsoft.Jet.OLEDB.4.0;Data Source=cm.mdb", Provider.Access)]
+        [InlineData("Provider=SQLOLEDB;Data Source=srv;Initial Catalog=CM", Provider.OLEDB)]
+        [InlineData("Data Source=ORCL;User ID=u;Password=p", Provider.MySQL)]
+        [InlineData("Data Source=cm.sdf", Provider.MSSQLCE)]
+        public void ProviderIsTakenFromTheConnectionString(string connectionString, Provider expected)
+        {
+            Assert.Equal(expected, Cfg.ConnectionStringProviderType(connectionString));
+        }
+    }
+}

@@ -1,0 +1,23 @@
+using Csla.WORMapper;
+using Csla.WORMapper.Util;
+
+[assembly: DatabaseReset]
+
+namespace ValviVik.Tests.CslaWORMapper
+{
+    /// <summary>
+    /// What an application sets up when a database key is mounted: every table of the tests'
+    /// mapping is in one schema.
+    /// </summary>
+    [DatabaseReset("OnDatabaseReset", "Base")]
+    public static class DatabaseResetter
+    {
+        public static int Calls;
+
+        public static void OnDatabaseReset(string databaseKey)
+        {
+            Calls++;
+            Cfg.TableSchemaComparer = (table1, table2) => true;
+        }
+    }
+}
