@@ -434,6 +434,12 @@ namespace Csla.Core
             HookChild(newValue);
         }
 
+        /// <summary>The managed properties registered for the type and its base types.</summary>
+        public static IList<IPropertyInfo> GetPropertyListCache(Type objectType)
+        {
+            return PropertyInfoManager.GetConsolidatedList(objectType);
+        }
+
         bool IManageProperties.HasManagedProperties { get { return FieldManager.HasFields; } }
         List<IPropertyInfo> IManageProperties.GetManagedProperties() { return FieldManager.GetRegisteredProperties(); }
         object IManageProperties.ReadProperty(IPropertyInfo propertyInfo) { return ReadProperty(propertyInfo); }

@@ -64,7 +64,7 @@ namespace Wilson.ORMapper
 
         public bool EnableDynamicSetter { get; set; }
 
-        public static bool CanCreateDynamicSetter { get { return true; } }
+        public bool CanCreateDynamicSetter { get { return true; } }
 
         /// <summary>An object space on the same mapping and database with its own tracking.</summary>
         public ObjectSpace IsolatedContext { get { return new ObjectSpace(_context); } }
@@ -163,6 +163,11 @@ namespace Wilson.ORMapper
         public ObjectReader GetObjectReader(ObjectQuery query)
         {
             return _context.GetObjectReader(null, query, true);
+        }
+
+        public ObjectReader GetObjectReader(ObjectQuery query, Parameter[] parameters)
+        {
+            return _context.GetObjectReader(null, query, true, parameters);
         }
 
         public ObjectReader GetObjectReader(Type objectType, string whereClause)
@@ -595,8 +600,8 @@ namespace Wilson.ORMapper.Internals
         private object Materialize(EntityMap map, Type type, DataRow row)
         {
             object obj = Activator.CreateInstance(type, true);
-            FieldMap[] fields = map.Fields;
-            for (int i = 0; i < fields.Length; i++)
+            List<FieldMap> fields = map.Fields;
+            for (int i = 0; i < fields.Count; i++)
                 fields[i].SetValue(obj, row[i]);
             (obj as IObjectNotification)?.OnMaterialized(new DataRowRecord(row));
             return obj;

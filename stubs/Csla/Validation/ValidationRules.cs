@@ -18,8 +18,8 @@ namespace Csla.Validation
     [Serializable]
     public class RuleArgs
     {
-        /// <summary>Resolves a property's display name for messages (set by the application).</summary>
-        public delegate string GetFriendlyPropertyNameHandler(object target, RuleArgs e);
+        /// <summary>Resolves a property's display name for messages (set by the application); false when it has none.</summary>
+        public delegate bool GetFriendlyPropertyNameHandler(object target, string propertyName, out string friendlyName);
 
         public static GetFriendlyPropertyNameHandler NameHandler { get; set; }
 
@@ -50,7 +50,9 @@ namespace Csla.Validation
         /// <summary>The display name of the rule's property: NameHandler's answer, else the friendly name, else the name.</summary>
         public static string GetPropertyName(object target, RuleArgs e)
         {
-            string result = NameHandler?.Invoke(target, e);
+            string result = null;
+            if (NameHandler != null && !NameHandler(target, e.PropertyName, out result))
+                result = null;
             if (string.IsNullOrEmpty(result))
                 result = string.IsNullOrEmpty(e.PropertyFriendlyName) ? e.PropertyName : e.PropertyFriendlyName;
             return result;
@@ -342,6 +344,23 @@ namespace Csla.Validation
             AddRule<T, RuleArgs>(handler, new RuleArgs(propertyInfo), 0);
         }
 
+        public void AddRule<T>(RuleHandler<T, RuleArgs> handler, Core.IPropertyInfo propertyInfo, int priority)
+        {
+            AddRule<T, RuleArgs>(handler, new RuleArgs(propertyInfo), priority);
+        }
+
+        /// <summary>A rule whose broken result has the given severity (unless the rule sets another).</summary>
+        public void AddRule<T>(RuleHandler<T, RuleArgs> handler, string propertyName, RuleSeverity severity)
+        {
+            AddRule<T, RuleArgs>(handler, new RuleArgs(propertyName, severity), 0);
+        }
+
+        public void AddRule<T, R>(RuleHandler<T, R> handler, R args, RuleSeverity severity) where R : RuleArgs
+        {
+            args.Severity = severity;
+            AddRule(handler, args, 0);
+        }
+
         public void AddRule<T, R>(RuleHandler<T, R> handler, R args) where R : RuleArgs
         {
             AddRule(handler, args, 0);
@@ -521,6 +540,7 @@ namespace Csla.Validation
         {
             public IntegerMinValueRuleArgs(string propertyName, int minValue) : base(propertyName) { this["MinValue"] = minValue; }
             public IntegerMinValueRuleArgs(string propertyName, string friendlyName, int minValue) : base(propertyName, friendlyName) { this["MinValue"] = minValue; }
+            public IntegerMinValueRuleArgs(Core.IPropertyInfo propertyInfo, int minValue) : base(propertyInfo) { this["MinValue"] = minValue; }
             public int MinValue { get { return (int)this["MinValue"]; } }
         }
 
@@ -541,6 +561,7 @@ namespace Csla.Validation
         {
             public IntegerMaxValueRuleArgs(string propertyName, int maxValue) : base(propertyName) { this["MaxValue"] = maxValue; }
             public IntegerMaxValueRuleArgs(string propertyName, string friendlyName, int maxValue) : base(propertyName, friendlyName) { this["MaxValue"] = maxValue; }
+            public IntegerMaxValueRuleArgs(Core.IPropertyInfo propertyInfo, int maxValue) : base(propertyInfo) { this["MaxValue"] = maxValue; }
             public int MaxValue { get { return (int)this["MaxValue"]; } }
         }
 
@@ -601,15 +622,27 @@ namespace Csla.Validation
         [Serializable]
         public class RegExRuleArgs : DecoratedRuleArgs
         {
-            public RegExRuleArgs(string propertyName, string regex) : base(propertyName) { this["Regex"] = new Regex(regex); }
-            public RegExRuleArgs(string propertyName, Regex regex) : base(propertyName) { this["Regex"] = regex; }
+            /// <summary>What a null value gives: broken, passed, or matched as an empty string.</summary>
+            public enum NullResultOptions { ReturnFalse, ReturnTrue, ConvertToEmptyString }
+
+            public RegExRuleArgs(string propertyName, string regex) : this(propertyName, regex, NullResultOptions.ConvertToEmptyString) { }
+            public RegExRuleArgs(string propertyName, Regex regex) : base(propertyName) { this["Regex"] = regex; this["NullResult"] = NullResultOptions.ConvertToEmptyString; }
+            public RegExRuleArgs(string propertyName, string regex, NullResultOptions nullResult) : base(propertyName) { this["Regex"] = new Regex(regex); this["NullResult"] = nullResult; }
             public Regex RegEx { get { return (Regex)this["Regex"]; } }
+            public NullResultOptions NullResult { get { return (NullResultOptions)this["NullResult"]; } }
         }
 
         public static bool RegExMatch(object target, RuleArgs e)
         {
             Regex regex = (Regex)((DecoratedRuleArgs)e)["Regex"];
             object value = Utilities.CallByName(target, e.PropertyName, CallType.Get);
+            if (value == null && e is RegExRuleArgs && ((RegExRuleArgs)e).NullResult != RegExRuleArgs.NullResultOptions.ConvertToEmptyString)
+            {
+                if (((RegExRuleArgs)e).NullResult == RegExRuleArgs.NullResultOptions.ReturnTrue)
+                    return true;
+                e.Description = string.Format("{0} is required", RuleArgs.GetPropertyName(target, e));
+                return false;
+            }
             if (!regex.IsMatch(value == null ? string.Empty : value.ToString()))
             {
                 e.Description = string.Format("{0} does not match regular expression", RuleArgs.GetPropertyName(target, e));
