@@ -121,6 +121,25 @@ namespace ValviVik.Tests.CslaWORMapper
         }
 
         [Fact]
+        public void RelatedObjectIsReadAgainOnlyWhenItsKeyChanges()
+        {
+            NewVendor("DEP1", "Dependency One");
+            NewVendor("DEP2", "Dependency Two");
+            Item item = Item.Create();
+            item.Description = "Related";
+            item.VendorNo = "DEP1";
+
+            Vendor first = item.VendorObject;
+            Assert.Equal("Dependency One", first.VendorName);
+            Assert.Same(first, item.VendorObject);
+
+            item.VendorNo = "DEP2";
+            Assert.Equal("Dependency Two", item.VendorObject.VendorName);
+            item.VendorNo = null;
+            Assert.Null(item.VendorObject);
+        }
+
+        [Fact]
         public void DirectDeleteNeedsAFilter()
         {
             Assert.Throws<ArgumentNullException>(() => Item.DeleteAllDirect(""));

@@ -132,9 +132,18 @@ namespace ValviVik.Tests.CslaWORMapper
             _databaseKey = "Base";
         }
 
+        private static DependencyPropertyInfo<Vendor, string> VendorObjectProperty =
+            (DependencyPropertyInfo<Vendor, string>)RegisterProperty(new DependencyPropertyInfo<Vendor, string>("VendorObject"));
+
         public int ItemNo
         {
             get { return _itemNo; }
+        }
+
+        /// <summary>The vendor named by VendorNo, read when the key changes.</summary>
+        public Vendor VendorObject
+        {
+            get { return GetDependencyProperty(VendorObjectProperty, _vendorNo); }
         }
 
         public string Description
