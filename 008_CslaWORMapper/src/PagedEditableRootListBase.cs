@@ -6,11 +6,9 @@ using System.Collections;
 using System.ComponentModel;
 using System.Data;
 using Csla.Core;
-using Csla.Reflection;
-using Csla.Serialization;
-using Csla.Serialization.Mobile;
 using Csla.WORMapper.Util;
 using Csla.WORMapper.Internals;
+using QueryHelper = Csla.WORMapper.Internals.QueryHelper;
 using Csla.Server;
 using Wilson.ORMapper;
 using Wilson.ORMapper.Internals;
@@ -19,6 +17,7 @@ using DevExpress.Data.Filtering;
 using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Diagnostics;
+using Debug = System.Diagnostics.Debug;
 
 namespace Csla.WORMapper
 {

@@ -15,14 +15,13 @@ using Csla.Data;
 using ValviVik.CribMaster.Util;
 using Csla.WORMapper.Util;
 using Csla.WORMapper.Internals;
+using QueryHelper = Csla.WORMapper.Internals.QueryHelper;
 using Csla.WORMapper.Validation;
 using System.Data;
 using DevExpress.XtraEditors.DXErrorProvider;
 using System.Diagnostics;
-using Csla.WORMapper.Exceptions;
 using System.Linq;
 using System.Linq.Expressions;
-using Csla.WORMapper.Context;
 
 namespace Csla.WORMapper
 {
@@ -1607,8 +1606,8 @@ namespace Csla.WORMapper
                 }
 
                 // The filter provider may change the criteria before the list is fetched.
-                if (FilterProvider.ChildListFilterProvider != null)
-                    FilterProvider.ChildListFilterProvider.RaiseOnFilterEvent(this, this, rule, criteria);
+                if (Util.FilterProvider.ChildListFilterProvider != null)
+                    Util.FilterProvider.ChildListFilterProvider.RaiseOnFilterEvent(this, this, rule, criteria);
 
                 list = WORMapperBusinessListBase<X>.Get(criteria);
             }
@@ -3572,9 +3571,9 @@ namespace Csla.WORMapper
                     // With no explicit field, the primary key is used. A key of another type, or a
                     // type with custom lookups, is qualified with its entity name.
                     if(!cmds.HasCustomLookups)
-                        fieldName = (_entityType==typeof(T))? WORMapperBusinessBase<T>.PrimaryKey: _entityType.Name + "." + ValviVik.CribMaster.Util.DataHelper.GetPrimaryKey(_entityType);
+                        fieldName = (_entityType==typeof(T))? WORMapperBusinessBase<T>.PrimaryKey: _entityType.Name + "." + Csla.WORMapper.DataHelper.GetPrimaryKey(_entityType);
                     else
-                        fieldName = (_entityType == typeof(T)) ? _entityType.Name + "." + WORMapperBusinessBase<T>.PrimaryKey : _entityType.Name + "." + ValviVik.CribMaster.Util.DataHelper.GetPrimaryKey(_entityType);
+                        fieldName = (_entityType == typeof(T)) ? _entityType.Name + "." + WORMapperBusinessBase<T>.PrimaryKey : _entityType.Name + "." + Csla.WORMapper.DataHelper.GetPrimaryKey(_entityType);
                 }
                 else
                     fieldName = _fieldName;
@@ -3584,7 +3583,7 @@ namespace Csla.WORMapper
                 if (!string.IsNullOrEmpty(Condition))
                     SQLHelper.AppendWhereSQL(ref whereClause, "AND", Condition);
 
-                QueryHelper helper = QueryHelper.CreateForParameterizedSQL(_entityType, space, whereClause, _arg);
+                QueryHelper helper = QueryHelper.CreateForParameterizedSQL(_entityType, space, whereClause, new[] { _arg });
                 Parameter[] parms = helper.Parameters;
                 int retVal = Convert.ToInt32(TransactionContext.GetTransactionContext(_databaseKey).ExecuteScalar(cmds.RecordCount(helper.WhereClause), parms));
 
