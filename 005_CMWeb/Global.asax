@@ -1,0 +1,1 @@
+<%@ Application Inherits="CMWeb.MvcApplication" Language="C#" %>
