@@ -3,9 +3,7 @@ using System.ComponentModel;
 using Csla.WORMapper;
 using Csla.WORMapper.Util;
 using Wilson.ORMapper;
-using ValviVik.CribMaster.Data.Csla;
 using ValviVik.CribMaster.Util;
-using ValviVik.CribMaster.Data.Activities;
 namespace ValviVik.CribMaster.Data
 {
 	/// <summary>

@@ -3,7 +3,6 @@ using System.ComponentModel;
 using Csla.WORMapper;
 using Csla.WORMapper.Util;
 using Wilson.ORMapper;
-using ValviVik.CribMaster.Data.Csla;
 using ValviVik.CribMaster.Util;
 namespace ValviVik.CribMaster.Data
 {

@@ -15,13 +15,13 @@ using Csla.WORMapper.Util;
 
 namespace ValviVik.CribMaster.Data
 {
-    [DefaultSortAttribute("AttributeSequence")]
+    [DefaultSortAttribute("AttributeSequence", DefaultSortType.Ascending)]
     [Serializable()] 
     [PermissionAttribute(PermissionType.Delete, "Common Numbering System:Delete Attribute Definition")]
     [DataObject(true)] 
     [PermissionAttribute(PermissionType.Edit, "Common Numbering System:Edit Attribute Definition")]
     [DatabaseKeyAttribute("CNS")]
-    [PermissionAttribute(PermissionType.New, "Common Numbering System:Edit Attribute Definition")]
+    [PermissionAttribute(PermissionType.Add, "Common Numbering System:Edit Attribute Definition")]
     [PermissionAttribute(PermissionType.View, "Common Numbering System:View")]
     [DisplayName("Attribute")]
     public class AttributeDef : PersistBase<AttributeDef>, ISequence, IPrimaryDescription, IAttributeValue, IObjectHelper, IComparable<AttributeDef>

@@ -13,7 +13,7 @@ namespace ValviVik.CribMaster.Data
     /// </summary>
     [Serializable]
     [DataObject(true)]
-    [DefaultSort("Sequence")]
+    [DefaultSort("Sequence", DefaultSortType.Ascending)]
     public class BarCodeMapping : PersistBase<BarCodeMapping>, ISequence, IObjectHelper, IComparable<BarCodeMapping>
     {
         /// <summary>

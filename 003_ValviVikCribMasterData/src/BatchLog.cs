@@ -15,8 +15,8 @@ namespace ValviVik.CribMaster.Data
 	/// <summary>
 	/// Business object for CRIB_BATCH_LOG
 	/// </summary>
-   [PermissionAttribute(PermissionType.Read, "Transaction:Batch Transactions")]
-   [PermissionAttribute(PermissionType.Read, "Transaction:Batch Transactions")]
+   [PermissionAttribute(PermissionType.View, "Transaction:Batch Transactions")]
+   [PermissionAttribute(PermissionType.View, "Transaction:Batch Transactions")]
    [PermissionAttribute(PermissionType.Save, "Transaction:Batch Transactions")]
    [PermissionAttribute(PermissionType.Edit, "Transaction:Batch Transactions")]
    [Serializable()]

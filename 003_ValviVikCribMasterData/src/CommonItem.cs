@@ -10,7 +10,6 @@ using ValviVik.CribMaster.Data.Util;
 using ValviVik.CribMaster.Data.Properties;
 using ValviVik.CribMaster.Util;
 using System.Reflection;
-using ValviVik.CribMaster.Util.Logging;
 using Csla.WORMapper;
 using Csla.WORMapper.Util;
 using ConnectionDescriptor = ValviVik.CribMaster.Util.ConnectionDescriptor;

@@ -8,14 +8,12 @@ using Csla.Data;
 using Csla.Validation;
 
 using ValviVik.CribMaster.Util;
-using ValviVik.CribMaster.Crystal;
 using ValviVik.CribMaster.Data;
 using ValviVik.CribMaster.Data.NameValueLists;
 using ValviVik.CribMaster.Data.Util;
 using ValviVik.CribMaster.Data.Properties;
 
 using Csla.WORMapper;
-using Csla.WORMapper.OQL;
 
 namespace ValviVik.CribMaster.Data
 {
@@ -24,7 +22,7 @@ namespace ValviVik.CribMaster.Data
 	/// type, range and list rules, with the stored value row.
 	/// </summary>
 	[Serializable]
-	[DefaultSort("AttributeSequence")]
+	[DefaultSort("AttributeSequence", DefaultSortType.Ascending)]
 	public class CommonItemAttributeValue : TransactionableObject<CommonItemAttributeValue>, IAttributeValue, IActiveRecord
 	{
 		private CommonItemAttributeValue() 

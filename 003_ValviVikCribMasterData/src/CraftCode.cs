@@ -4,7 +4,6 @@ using Csla;
 using Csla.Data;
 using Csla.WORMapper;
 using Csla.WORMapper.Util;
-using Csla.Serialization.Mobile;
 using ValviVik.CribMaster.Data.Util;
 using ValviVik.CribMaster.Util;
 using Wilson.ORMapper;
@@ -19,7 +18,7 @@ namespace ValviVik.CribMaster.Data
     [Permission(PermissionType.Add, "Employee:Edit Employee")]
     [Permission(PermissionType.Edit, "Employee:Edit Employee")]
     [Permission(PermissionType.Delete, "Employee:Edit Employee")]
-    [Permission(PermissionType.Get, "Employee:View Employee")]
+    [Permission(PermissionType.View, "Employee:View Employee")]
     [DatabaseReset("OnDatabaseReset")]
     public class CraftCode : PersistBase<CraftCode>, INameValueBase<string, CraftCode>, IPrimaryDescription, ISupportCustomFields, IObjectHelper, IComparable<CraftCode>
 	{

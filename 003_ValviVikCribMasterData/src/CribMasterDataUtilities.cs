@@ -5,7 +5,6 @@ using Csla.WORMapper;
 using Wilson.ORMapper;
 using Wilson.ORMapper.Internals;
 
-using Csla.Reflection;
 using System.Text.RegularExpressions;
 using ValviVik.CribMaster.Util;
 using ValviVik.CribMaster.Data.Properties;

@@ -4,12 +4,11 @@ using System.ComponentModel;
 using Csla;
 using Csla.Security;
 using Csla.WORMapper;
-using Csla.WORMapper.Cfg;
+using static Csla.WORMapper.Cfg;
 using Csla.WORMapper.Validation;
 using Csla.WORMapper.Util;
 using Wilson.ORMapper;
 using Csla.Data;
-using Csla.WORMapper.Queries;
 using Csla.Validation;
 using ValviVik.CribMaster.Data.Util;
 using ValviVik.CribMaster.Util;
@@ -22,11 +21,11 @@ namespace ValviVik.CribMaster.Data
     /// </summary>
     [Serializable()]
     [DataObject]
-    [DefaultSort("STATISTICSID", DefaultSortType.IdSort)]
-    [Permission(PermissionType.Create)]
+    [DefaultSort("STATISTICSID", DefaultSortType.Ascending)]
+    [Permission(PermissionType.Add)]
     [Permission(PermissionType.Delete, "writeCribMaster")]
-    [Permission(PermissionType.Read, null as string)]
-    [Permission(PermissionType.View, null as string)]
+    [Permission(PermissionType.View, (string)null)]
+    [Permission(PermissionType.View, (string)null)]
     public class CribStatistics : PersistBase<CribStatistics>, IObjectHelper, IComparable<CribStatistics>
     {
         private int _statisticsID;

@@ -3,12 +3,11 @@ using System.Data.SqlClient;
 using System.ComponentModel;
 using Csla;
 using Csla.WORMapper;
-using Csla.WORMapper.Cfg;
+using static Csla.WORMapper.Cfg;
 using Csla.WORMapper.Validation;
 using Csla.WORMapper.Util;
 using Wilson.ORMapper;
 using Csla.Data;
-using Csla.WORMapper.Queries;
 using Csla.Validation;
 
 namespace ValviVik.CribMaster.Data

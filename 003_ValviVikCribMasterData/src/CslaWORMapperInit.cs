@@ -1,5 +1,5 @@
 using Csla;
-using Csla.WORMapper.Cfg;
+using static Csla.WORMapper.Cfg;
 
 namespace ValviVik.CribMaster.Data
 {

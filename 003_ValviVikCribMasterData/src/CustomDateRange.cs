@@ -5,16 +5,13 @@ using System.Diagnostics;
 using Csla;
 using Csla.Data;
 using Csla.WORMapper;
-using Csla.WORMapper.Util.Diagnostics;
 using Csla.Serialization;
-using Csla.WORMapper.Util.Wx;
 using Csla.WORMapper.Util;
 using ValviVik.CribMaster.Data.Util;
 using ValviVik.CribMaster.Util;
 using ValviVik.CribMaster.Data.Security;
 using ValviVik.CribMaster.Data.NameValueLists;
 using Wilson.ORMapper;
-using Csla.WORMapper.Core;
 using Csla.Validation;
 using CslaValidation = Csla.Validation;
 

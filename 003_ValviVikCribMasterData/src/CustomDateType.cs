@@ -5,14 +5,11 @@ using Csla;
 using Csla.Data;
 using Csla.Serialization;
 using Csla.WORMapper;
-using Csla.WORMapper.Util.Diagnostics;
-using Csla.WORMapper.Util.Wx;
 using Csla.WORMapper.Util;
 using Wilson.ORMapper;
 using ValviVik.CribMaster.Data.Util;
 using ValviVik.CribMaster.Util;
 using ValviVik.CribMaster.Data.Security;
-using Csla.WORMapper.Core;
 using Csla.Validation;
 using CslaValidation = Csla.Validation;
 

@@ -7,7 +7,6 @@ using Csla;
 using Csla.Validation;
 using Csla.WORMapper;
 using Wilson.ORMapper;
-using ValviVik.CribMaster.Exceptions;
 using ValviVik.CribMaster.Util;
 using ValviVik.CribMaster.Data.Util;
 #endregion

@@ -14,7 +14,6 @@ using Csla.Validation;
 
 using Wilson.ORMapper;
 
-using CribMaster.CountDefs;
 using ValviVik.CribMaster.Util;
 using ValviVik.CribMaster.Data.Util;
 using ValviVik.CribMaster.Data.Properties;

@@ -15,10 +15,8 @@ using Csla.WORMapper.Util;
 using ValviVik.CribMaster.Util;
 using ValviVik.CribMaster.Data.Custom;
 using ValviVik.CribMaster.Data.Schema;
-using ValviVik.CribMaster.Data.Security.SecurityMgrProxy;
+using static ValviVik.CribMaster.Data.Security.SecurityMgrProxy;
 using ValviVik.CribMaster.Data.Util;
-using ValviVik.CribMaster.Util.Reporting;
-using ValviVik.CribMaster.Data.ReportCriteria;
 
 namespace ValviVik.CribMaster.Data
 {

@@ -12,8 +12,6 @@ using ValviVik.CribMaster.Data.Util;
 using ValviVik.CribMaster.Data;
 using System.Xml.Serialization;
 using Csla.Validation;
-using CR.Data;
-using ValviVik.CribMaster.Data.RMS;
 using ValviVik.CribMaster.Util;
 
 namespace ValviVik.CribMaster.Data

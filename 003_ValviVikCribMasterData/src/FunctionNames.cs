@@ -29,7 +29,7 @@ namespace ValviVik.CribMaster.Data
     /// </pre>
 	/// </summary>
 	[Serializable]
-    [DatabaseReset("OnDatabaseReset", "", ResetPriority.Dependent)]
+    [DatabaseReset("OnDatabaseReset", "", ResetPriority.Low)]
     [DataObject(true)]
     public class FunctionNames : PersistBase<FunctionNames>, IObjectHelper, IComparable<FunctionNames>
     {
@@ -666,7 +666,7 @@ namespace ValviVik.CribMaster.Data
         ///</summary>
         /// 
 		[ReadOnly(true)]
-        [Util.DisplayColumn("Security Options", 0)]
+        [CribMaster.Util.DisplayColumn("Security Options", 0)]
         public String FunctionName
         {
             get

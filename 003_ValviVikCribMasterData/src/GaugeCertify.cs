@@ -1,9 +1,7 @@
 using System;
 using System.ComponentModel;
 using Csla;
-using ValviVik.CribMaster.Data.Permission;
 using Csla.WORMapper;
-using Csla.WORMapper.Attributes;
 using Csla.WORMapper.Validation;
 using Csla.Validation;
 using Csla.WORMapper.Util;

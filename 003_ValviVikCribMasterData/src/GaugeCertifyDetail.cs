@@ -78,7 +78,7 @@ namespace ValviVik.CribMaster.Data
 		/// <summary>
 		/// Gets Description
 		/// </summary>
-		[Util.DisplayColumn("Description", 0)]
+		[CribMaster.Util.DisplayColumn("Description", 0)]
 		public string Description
 		{
 			get
@@ -91,7 +91,7 @@ namespace ValviVik.CribMaster.Data
 		/// <summary>
 		/// Gets Set Point
 		/// </summary>
-		[Util.DisplayColumn("SetPoint", 1)]
+		[CribMaster.Util.DisplayColumn("SetPoint", 1)]
 		public Decimal? SetPoint
 		{
 			get
@@ -104,7 +104,7 @@ namespace ValviVik.CribMaster.Data
 		/// <summary>
 		/// Units
 		/// </summary>
-		[Util.DisplayColumn("Units", 2)]
+		[CribMaster.Util.DisplayColumn("Units", 2)]
 		public string Units
 		{
 			get
@@ -119,7 +119,7 @@ namespace ValviVik.CribMaster.Data
 		/// <summary>
 		/// Tolerance
 		/// </summary>
-		[Util.DisplayColumn("Tolerance", 3)]
+		[CribMaster.Util.DisplayColumn("Tolerance", 3)]
 		public Decimal? Tolerance
 		{
 			get
@@ -132,7 +132,7 @@ namespace ValviVik.CribMaster.Data
 		/// <summary>
 		/// Min
 		/// </summary>
-		[Util.DisplayColumn("Min", 4)]
+		[CribMaster.Util.DisplayColumn("Min", 4)]
 		public Decimal? MinValue
 		{
 			get
@@ -145,7 +145,7 @@ namespace ValviVik.CribMaster.Data
 		/// <summary>
 		/// Max
 		/// </summary>
-		[Util.DisplayColumn("Max", 5)]
+		[CribMaster.Util.DisplayColumn("Max", 5)]
 		public Decimal? MaxValue
 		{
 			get
@@ -158,7 +158,7 @@ namespace ValviVik.CribMaster.Data
 		/// <summary>
 		/// Deviation
 		/// </summary>
-		[Util.DisplayColumn("Deviation", 7)]
+		[CribMaster.Util.DisplayColumn("Deviation", 7)]
 		public Decimal? Deviation
 		{
 			get
@@ -182,7 +182,7 @@ namespace ValviVik.CribMaster.Data
 		/// <summary>
 		/// Adjustment
 		/// </summary>
-		[Util.DisplayColumn("Adjustment", 9)]
+		[CribMaster.Util.DisplayColumn("Adjustment", 9)]
 		public Decimal? Adjustment
 		{
 			// Lifted decimal subtraction gives null when either reading is missing. With pre 10.3
@@ -253,7 +253,7 @@ namespace ValviVik.CribMaster.Data
 		/// <summary>
 		/// Gets or sets the PreMeasurement value
 		/// </summary>
-		[Util.DisplayColumn("Pre Calib", 6)]
+		[CribMaster.Util.DisplayColumn("Pre Calib", 6)]
 		public Decimal? PreMeasurement 
 		{
             get { return _preMeasurement; }
@@ -271,7 +271,7 @@ namespace ValviVik.CribMaster.Data
 		/// <summary>
 		/// Gets or sets the PostMeasurement value
 		/// </summary>
-		[Util.DisplayColumn("Post Calib", 8)]
+		[CribMaster.Util.DisplayColumn("Post Calib", 8)]
 		public Decimal? PostMeasurement 
 		{
             get { return _postMeasurement; }

@@ -167,7 +167,7 @@ namespace ValviVik.CribMaster.Data
 		/// </summary>
 		[System.ComponentModel.DataObjectField(true, true)]
 		[System.ComponentModel.ReadOnly(true)]
-		[Util.DisplayColumn("ID", 6)]
+		[CribMaster.Util.DisplayColumn("ID", 6)]
 		public int GaugeMeasureID 
 		{
             get { return _gaugeMeasureID; }
@@ -203,7 +203,7 @@ namespace ValviVik.CribMaster.Data
 		/// <summary>
 		/// Gets or sets the Description value
 		/// </summary>
-		[Util.DisplayColumn("Description", 0)]
+		[CribMaster.Util.DisplayColumn("Description", 0)]
 		public string Description 
 		{
             get { return _description; }
@@ -221,7 +221,7 @@ namespace ValviVik.CribMaster.Data
 		/// <summary>
 		/// Gets or sets the Standard value
 		/// </summary>
-		[Util.DisplayColumn("Set Point", 1)]
+		[CribMaster.Util.DisplayColumn("Set Point", 1)]
 		public Decimal? Standard 
 		{
             get { return _standard; }
@@ -239,7 +239,7 @@ namespace ValviVik.CribMaster.Data
 		/// <summary>
 		/// Gets or sets the Units value
 		/// </summary>
-		[Util.DisplayColumn("Units", 5)]
+		[CribMaster.Util.DisplayColumn("Units", 5)]
 		public string Units 
 		{
             get { return _units; }
@@ -257,7 +257,7 @@ namespace ValviVik.CribMaster.Data
 		/// <summary>
 		/// Gets or sets the Tolerance value
 		/// </summary>
-		[Util.DisplayColumn("Tolerance", 2)]
+		[CribMaster.Util.DisplayColumn("Tolerance", 2)]
 		public Decimal? Tolerance 
 		{
             get { return _tolerance; }
@@ -275,7 +275,7 @@ namespace ValviVik.CribMaster.Data
 		/// <summary>
 		/// Gets or sets the MinValue value
 		/// </summary>
-		[Util.DisplayColumn("Min", 3)]
+		[CribMaster.Util.DisplayColumn("Min", 3)]
 		public Decimal? MinValue 
 		{
             get { return _minValue; }
@@ -293,7 +293,7 @@ namespace ValviVik.CribMaster.Data
 		/// <summary>
 		/// Gets or sets the MaxValue value
 		/// </summary>
-		[Util.DisplayColumn("Max", 4)]
+		[CribMaster.Util.DisplayColumn("Max", 4)]
 		public Decimal? MaxValue 
 		{
             get { return _maxValue; }

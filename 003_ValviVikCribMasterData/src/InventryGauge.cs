@@ -3,7 +3,7 @@ namespace ValviVik.CribMaster.Data
     using Csla;
     using Csla.Core;
     using Csla.Validation;
-    using Csla.Validation.CommonRules;
+    using static Csla.Validation.CommonRules;
     using System;
     using System.ComponentModel;
     using Wilson.ORMapper;

@@ -2,7 +2,7 @@ namespace ValviVik.CribMaster.Data
 {
     using Csla;
     using Csla.Validation;
-    using Csla.Validation.CommonRules;
+    using static Csla.Validation.CommonRules;
     using System;
     using System.ComponentModel;
     using System.Xml.Serialization;
@@ -12,7 +12,7 @@ namespace ValviVik.CribMaster.Data
     using ValviVik.CribMaster.Util;
     using Resource = ValviVik.CribMaster.Data.Properties.Resource;
 
-    [Serializable, DataObject(true), DefaultSort("ItemClass")]
+    [Serializable, DataObject(true), DefaultSort("ItemClass", DefaultSortType.Ascending)]
     [DisplayName("Item Group")]
     public class ITEMCLASS: PersistBase<ITEMCLASS>, INameValueBase<string, ITEMCLASS>, IObjectHelper, IComparable<ITEMCLASS>
     {

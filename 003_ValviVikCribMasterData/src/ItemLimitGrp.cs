@@ -6,7 +6,6 @@ using System.Linq;
 using System.Reflection;
 
 using Csla;
-using Csla.Conversion;
 using System.Data;
 using System.Data.SqlClient;
 using Csla.WORMapper;
@@ -26,7 +25,7 @@ namespace ValviVik.CribMaster.Data {
 	/// </summary>
 	[Serializable()]
 	[DisplayName("Item Limit Group")]
-	[Permission(PermissionType.Create, "Inventory:Edit Item")]
+	[Permission(PermissionType.Add, "Inventory:Edit Item")]
 	[Permission(PermissionType.Edit, "Inventory:Edit Item")]
 	[Permission(PermissionType.Delete, "Inventory:Edit Item")]
 	[Permission(PermissionType.View, "Inventory:View Item")]

@@ -8,9 +8,6 @@ using Csla.WORMapper;
 using Wilson.ORMapper;
 
 using ValviVik.CribMaster.Util;
-using ValviVik.CribMaster.BusinessLibrary;
-using ValviVik.CribMaster.Data.BusinessRules;
-using Csla.ValviVikExtensions;
 
 namespace ValviVik.CribMaster.Data
 {

@@ -26,7 +26,7 @@ namespace ValviVik.CribMaster.Data {
 	DataContract(),
 	System.ComponentModel.DataObject(true)]
 	[Csla.WORMapper.Util.PermissionAttribute(PermissionType.Delete, "Gauge:Delete Gauge")]
-	[Csla.WORMapper.Util.PermissionAttribute(PermissionType.Create, "Gauge:Add Gauge")]
+	[Csla.WORMapper.Util.PermissionAttribute(PermissionType.Add, "Gauge:Add Gauge")]
 	[Csla.WORMapper.Util.PermissionAttribute(PermissionType.Edit,   "Gauge:Edit Gauge")]
 	[Csla.WORMapper.Util.PermissionAttribute(PermissionType.View,   "Gauge:View Gauge")]
 	[DisplayName("Serial ID")]

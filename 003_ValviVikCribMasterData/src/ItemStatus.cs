@@ -4,7 +4,6 @@ namespace ValviVik.CribMaster.Data
   using ValviVik.CribMaster.Util;
   using Csla.Data;
 	using Csla.WORMapper;
-  using Csla.WORMapper.Criteria;
   using Csla.WORMapper.Util;
   using Csla;
 
@@ -16,9 +15,9 @@ namespace ValviVik.CribMaster.Data
 	[System.ComponentModel.DataObject(true)]
   [System.Serializable()]
   [Csla.WORMapper.Util.PermissionAttribute(PermissionType.Delete, "Inventory:Edit Item")]
-  [Csla.WORMapper.Util.PermissionAttribute(PermissionType.Insert, "Inventory:Edit Item")]
-  [Csla.WORMapper.Util.PermissionAttribute(PermissionType.Update, "Inventory:Edit Item")]
-  [Csla.WORMapper.Util.PermissionAttribute(PermissionType.Read, "Inventory:View Item")]
+  [Csla.WORMapper.Util.PermissionAttribute(PermissionType.Add, "Inventory:Edit Item")]
+  [Csla.WORMapper.Util.PermissionAttribute(PermissionType.Edit, "Inventory:Edit Item")]
+  [Csla.WORMapper.Util.PermissionAttribute(PermissionType.View, "Inventory:View Item")]
   public class ItemStatus : PersistBase<ItemStatus>, INameValueBase<string, string>, Util.IPrimaryDescription, Wilson.ORMapper.IObjectHelper, System.IComparable<ItemStatus>
   {
     private String _itemStatusCode;

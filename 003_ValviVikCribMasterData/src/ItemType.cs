@@ -2,10 +2,7 @@ namespace ValviVik.CribMaster.Data
 {
   using System;
   using ValviVik.CribMaster.Util;
-	using ValviVik.CribMaster.Util.GlobalSetting;
-  using ValviVik.CribMaster.Properties;
   using Csla.WORMapper;
-  using Csla.WORMapper.Criteria;
   using Csla.WORMapper.Util;
   using Csla;
   using Csla.Data;

@@ -13,7 +13,6 @@ namespace ValviVik.CribMaster.Data {
     using Csla.Data;
     using Csla.Validation;
 
-    using ValviVik.CribMaster.Common;
     using ValviVik.CribMaster.Util;
 	using CsWORM = Csla.WORMapper;
 

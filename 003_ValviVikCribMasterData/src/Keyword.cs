@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Reflection;
 
 using Csla;
-using Csla.Conversion;
 using System.Data.SqlClient;
 using Csla.WORMapper;
 using Csla.WORMapper.Util;

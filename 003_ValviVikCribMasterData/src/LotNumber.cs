@@ -18,7 +18,7 @@ namespace ValviVik.CribMaster.Data
 	/// </summary>
 	[Serializable()]
 	[Csla.WORMapper.Util.Permission(Csla.WORMapper.Util.PermissionType.View, "Inventory:View Item")]
-	[Csla.WORMapper.Util.Permission(Csla.WORMapper.Util.PermissionType.Create, "Inventory:Add Item")]
+	[Csla.WORMapper.Util.Permission(Csla.WORMapper.Util.PermissionType.Add, "Inventory:Add Item")]
 	[Csla.WORMapper.Util.Permission(Csla.WORMapper.Util.PermissionType.Edit, "Inventory:Edit Item")]
 	[Csla.WORMapper.Util.Permission(Csla.WORMapper.Util.PermissionType.Delete, "Inventory:Delete Item")]
 	[DataObject(true)]

@@ -6,7 +6,7 @@ using System.Runtime.Serialization;
 using Csla;
 using Csla.Validation;
 using Csla.WORMapper;
-using ValviVik.CribMaster.Data.Security.SecurityMgrProxy;
+using static ValviVik.CribMaster.Data.Security.SecurityMgrProxy;
 using ValviVik.CribMaster.Data.Util;
 using DisplayColumn = ValviVik.CribMaster.Util.DisplayColumnAttribute;
 

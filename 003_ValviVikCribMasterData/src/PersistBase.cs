@@ -10,14 +10,12 @@ using Wilson.ORMapper;
 using Wilson.ORMapper.Internals;
 using Csla.WORMapper;
 using Csla.Validation;
-using Csla.Validation.RuleArgs;
+using static Csla.Validation.RuleArgs;
 using Csla.WORMapper.Util;
 
 using ValviVik.CribMaster.Util;
 using ValviVik.CribMaster.Data.Util;
 using ValviVik.CribMaster.Data.Properties;
-using ValviVik.CribMaster.Data.Csla;
-using ValviVik.CribMaster.Data.Server;
 using ValviVik.CribMaster.Data.Security;
 
 

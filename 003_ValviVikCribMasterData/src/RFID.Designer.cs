@@ -5,7 +5,6 @@ using System.ComponentModel;
 using Csla;
 using Csla.Data;
 using Wilson.ORMapper;
-using ValviVik.CribMaster.Data.Disconnected;
 using Csla.WORMapper;
 using ValviVik.CribMaster.Util;
 

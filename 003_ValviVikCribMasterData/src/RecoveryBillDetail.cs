@@ -8,10 +8,8 @@ using Csla.Validation;
 using Wilson.ORMapper;
 using Csla.WORMapper;
 using System.Net.Mail;
-using Csla.WORMapper.Extensions;
 using ValviVik.CribMaster.Util;
 using ValviVik.CribMaster.Data.Properties;
-using ValviVik.CribMaster.Data.misc;
 
 namespace ValviVik.CribMaster.Data
 {

@@ -16,9 +16,9 @@ using System.Linq;
 
 namespace ValviVik.CribMaster.Data
 {
-    [Csla.WORMapper.Util.Permission(Csla.WORMapper.Util.PermissionType.Create, null)]
+    [Csla.WORMapper.Util.Permission(Csla.WORMapper.Util.PermissionType.Add, null)]
     [Csla.WORMapper.Util.Permission(Csla.WORMapper.Util.PermissionType.Delete, "Reports:Schedule Reports")]
-    [Csla.WORMapper.Util.Permission(Csla.WORMapper.Util.PermissionType.Get, "Reports:View Scheduled Reports")]
+    [Csla.WORMapper.Util.Permission(Csla.WORMapper.Util.PermissionType.View, "Reports:View Scheduled Reports")]
     [Csla.WORMapper.Util.Permission(Csla.WORMapper.Util.PermissionType.Edit, "Reports:Schedule Reports")]
     [Serializable]
     [DataObject(true)]

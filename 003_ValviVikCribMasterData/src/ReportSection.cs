@@ -5,10 +5,8 @@ using Csla.WORMapper;
 using Csla.WORMapper.Util;
 using Wilson.ORMapper;
 using Csla;
-using ValviVik.CribMaster.Data.Security.SecurityMgrProxy;
+using static ValviVik.CribMaster.Data.Security.SecurityMgrProxy;
 using ValviVik.CribMaster.Data.Validation;
-using ValviVik.CribMaster.Common;
-using CribMasterConstants.Constants.General;
 
 // ****************************************************** 
 // Code for the ReportSection class 

@@ -5,7 +5,7 @@ using Csla.WORMapper;
 using Csla.WORMapper.Util;
 using Wilson.ORMapper;
 using Csla;
-using ValviVik.CribMaster.Data.Security.SecurityMgrProxy;
+using static ValviVik.CribMaster.Data.Security.SecurityMgrProxy;
 using ValviVik.CribMaster.Data.Security;
 using ValviVik.CribMaster.Data.Validation;
 

@@ -3,7 +3,6 @@ using System.Reflection;
 using System.ComponentModel;
 using Csla.WORMapper;
 using Csla.WORMapper.Util;
-using ValviVik.CribMaster.Application.Core;
 using ValviVik.CribMaster.Data.Util;
 using Csla;
 using Wilson.ORMapper;

@@ -10,7 +10,6 @@ using ValviVik.CribMaster.Util;
 using Csla.WORMapper;
 using System.Data;
 using System.Text;
-using ValviVik.CribMaster.App;
 namespace ValviVik.CribMaster.Data
 {
     #region class Reports

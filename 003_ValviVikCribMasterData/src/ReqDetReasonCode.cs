@@ -21,10 +21,10 @@ namespace ValviVik.CribMaster.Data
     [Serializable]
     [DataObject(true)]
     [DisplayName("Request Reason Code")]
-    [Permission(PermissionType.Get, "Purchasing:Research Requests")]
+    [Permission(PermissionType.View, "Purchasing:Research Requests")]
     [Permission(PermissionType.Save, "Purchasing:Research Requests")]
     [Permission(PermissionType.Delete, "Purchasing:Research Requests")]
-    [Permission(PermissionType.Create, "Purchasing:Research Requests")]
+    [Permission(PermissionType.Add, "Purchasing:Research Requests")]
     public class ReqDetReasonCode : PersistBase<ReqDetReasonCode>, IObjectHelper, IComparable<ReqDetReasonCode>
     {
 

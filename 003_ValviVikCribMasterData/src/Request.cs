@@ -18,8 +18,6 @@ using Csla.WORMapper;
 using Csla.WORMapper.Util;
 using Csla.WORMapper.Validation;
 using Csla.Validation;
-using Csla.WORMapper.Security;
-using CribMaster.BusinessRules;
 
 namespace ValviVik.CribMaster.Data
 {
@@ -27,8 +25,8 @@ namespace ValviVik.CribMaster.Data
 	/// Class which represents a Request
 	/// </summary>
 	[Serializable]
-    [DefaultSort("ReqNo", DefaultSortType.Desc)]
-	[Permission(PermissionType.Allow, "Purchasing:Request a Purchase")]
+    [DefaultSort("ReqNo", DefaultSortType.Descending)]
+	[Permission(PermissionType.Add, "Purchasing:Request a Purchase")]
 	[DataObject(true)]
 	public partial class Request :
 		PersistBase<Request>,

@@ -8,7 +8,7 @@ using Csla.WORMapper;
 using Csla.WORMapper.Util;
 using Csla.WORMapper.Validation;
 using Csla.Validation;
-using Csla.Validation.CommonRules;
+using static Csla.Validation.CommonRules;
 using ValviVik.CribMaster.Util;
 using ValviVik.CribMaster.Data.Util;
 using ValviVik.CribMaster.Data.NameValueLists;
@@ -17,7 +17,7 @@ namespace ValviVik.CribMaster.Data
 {
 	[Serializable]
 	[System.ComponentModel.DataObject(true)]
-	[DefaultSort("ReqDetSequence")]
+	[DefaultSort("ReqDetSequence", DefaultSortType.Ascending)]
 	public class RequestDetail : PersistBase<RequestDetail>, ISupportCustomFields, ISequence, IPrimaryDescription, IActiveRecord, ICheckDeleteConstraint, ILinkedFiles, ISimpleTransaction, Csla.Core.ITrackStatus, Wilson.ORMapper.IObjectHelper, IComparable<RequestDetail>
 	{
         private static DependencyPropertyInfo<AltVendor, int?> AltVendorObjectProperty = (DependencyPropertyInfo<AltVendor, int?>)RegisterProperty<AltVendor>(new DependencyPropertyInfo<AltVendor, int?>("AltVendor"));

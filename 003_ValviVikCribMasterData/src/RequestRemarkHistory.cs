@@ -17,7 +17,7 @@ namespace ValviVik.CribMaster.Data
 	/// The request remark history is a log of the remarks left with a request or detail.  Its primary purpose is to track and be able to show
 	/// the remarks left for a user, together with who entered each remark and when it was entered.
 	/// </summary>
-	[ValviVik.CribMaster.Util.DefaultSort("ReqRemDate", ValviVik.CribMaster.Util.DefaultSortType.Desc)]
+	[ValviVik.CribMaster.Util.DefaultSort("ReqRemDate", ValviVik.CribMaster.Util.DefaultSortType.Descending)]
 	[Serializable()]
 	[System.ComponentModel.DataObject(true)]
 	public class RequestRemarkHistory : PersistBase<RequestRemarkHistory>, Wilson.ORMapper.IObjectHelper, System.IComparable<RequestRemarkHistory>

@@ -6,7 +6,6 @@ using Wilson.ORMapper;
 using Csla.WORMapper;
 using Csla.WORMapper.Util;
 using Csla.Validation;
-using Csla.Properties;
 using ValviVik.CribMaster.Data.Util;
 using ValviVik.CribMaster.Data.NameValueLists;
 

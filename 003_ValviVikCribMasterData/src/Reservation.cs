@@ -8,7 +8,6 @@ using Wilson.ORMapper;
 using Csla.WORMapper;
 using Csla.WORMapper.Util;
 using Csla.Core;
-using Csla.Properties;
 using ValviVik.CribMaster.Data;
 using ValviVik.CribMaster.Data.NameValueLists;
 using ValviVik.CribMaster.Data.Security;
@@ -22,11 +21,11 @@ namespace ValviVik.CribMaster.Data
 	/// Reservation Records
 	/// </summary>
 	[Serializable()]
-    [PermissionAttribute(PermissionType.Load, "Transaction:Approve Reservations")]
-    [PermissionAttribute(PermissionType.Update, "Transaction:Approve Reservations")]
+    [PermissionAttribute(PermissionType.View, "Transaction:Approve Reservations")]
+    [PermissionAttribute(PermissionType.Edit, "Transaction:Approve Reservations")]
     [DefaultSortAttribute("ReservationNo", DefaultSortType.Descending)]
     [DataObject(true)]
-    [PermissionAttribute(PermissionType.Create, "Transaction:Approve Reservations")]
+    [PermissionAttribute(PermissionType.Add, "Transaction:Approve Reservations")]
     [PermissionAttribute(PermissionType.Delete, "Transaction:Approve Reservations")]
 	public partial class Reservation : PersistBase<Reservation>, 
 		ISupportCustomFields, IUserValuePrefix, IUserTableDataCache, IActiveRecord, IObjectHelper, IComparable<Reservation>

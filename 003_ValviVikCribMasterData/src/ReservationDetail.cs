@@ -16,7 +16,7 @@ namespace ValviVik.CribMaster.Data
     /// </summary>
     [Serializable]
     [DataObject(true)]
-    public class ReservationDetail : PersistBase<ReservationDetail>, ISupportCustomFields, IActiveRecord, IObjectHelper, IComparable<ReservationDetail>
+    public partial class ReservationDetail : PersistBase<ReservationDetail>, ISupportCustomFields, IActiveRecord, IObjectHelper, IComparable<ReservationDetail>
     {
         #region Statuses
         public enum Statuses : byte

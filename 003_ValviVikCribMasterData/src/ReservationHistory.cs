@@ -14,7 +14,7 @@ namespace ValviVik.CribMaster.Data
     /// </summary>
     [Serializable]
     [System.ComponentModel.DataObject]
-    public class ReservationHistory : PersistBase<ReservationHistory>
+    public partial class ReservationHistory : PersistBase<ReservationHistory>
         , IObjectHelper, IComparable<ReservationHistory>
     {
         private int _reservationHistoryNo;

@@ -6,13 +6,12 @@ using Csla.Core;
 using Csla.WORMapper;
 using Csla.WORMapper.Util;
 using Csla.Validation;
-using Csla.Validation.RuleArgs;
+using static Csla.Validation.RuleArgs;
 using Wilson.ORMapper;
 using ComponentModel = System.ComponentModel;
 
 using ValviVik.CribMaster.Data.Util;
 using ValviVik.CribMaster.Data.Security;
-using ValviVik.CribMaster.Data.Internals;
 
 namespace ValviVik.CribMaster.Data
 {

@@ -7,19 +7,14 @@ using Wilson.ORMapper;
 using System.Reflection;
 using System.Runtime.Serialization;
 using ValviVik.CribMaster.Data.Util;
-using CMUtil;
 using ValviVik.CribMaster.Util;
-using ValviVik.CribMaster.Util.Util;
-using ValviVik.CribMaster.Util.Config;
 using Csla.WORMapper;
-using ValviVik.CribMaster.Data.AuthCodes;
 using Csla.WORMapper.Util;
 using Csla.WORMapper.Validation;
-using CMCriticalSection = CMUtil.CriticalSection;
 
 namespace ValviVik.CribMaster.Data
 {
-	public partial class STATION : PersistBase<STATION>, Csla.WORMapper.ISupportCustomFields, ValviVik.CribMaster.Data.Util.ICribContext, Wilson.ORMapper.IObjectSetKey,
+	public partial class STATION : PersistBase<STATION>, ValviVik.CribMaster.Data.Util.ISupportCustomFields, ValviVik.CribMaster.Data.Util.ICribContext, Wilson.ORMapper.IObjectSetKey,
         ValviVik.CribMaster.Data.Util.IAcceptRfidAssignment, ValviVik.CribMaster.Data.Util.IPrimaryDescription, Csla.WORMapper.Validation.ICheckDeleteConstraint, ValviVik.CribMaster.Data.Util.IActiveRecord, ValviVik.CribMaster.Data.Util.ISiteIDContext,
         ValviVik.CribMaster.Data.Util.ILinkedFiles, Csla.WORMapper.ISimpleTransaction, Csla.Core.ITrackStatus, Wilson.ORMapper.IObjectHelper, IComparable<STATION>
     {

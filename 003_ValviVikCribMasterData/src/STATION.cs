@@ -10,10 +10,7 @@ using Csla.Validation;
 using Csla.WORMapper.Util;
 using Csla.WORMapper;
 using Csla.WORMapper.Validation;
-using Csla.WORMapper.Security;
 using Wilson.ORMapper;
-using Csla.WORMapper.DataSource;
-using Csla.WORMapper.Formatter;
 using ValviVik.CribMaster.Data.Util;
 
 namespace ValviVik.CribMaster.Data
@@ -25,9 +22,9 @@ namespace ValviVik.CribMaster.Data
     /// </summary>
     [Serializable]
     [PermissionAttribute(Csla.WORMapper.Util.PermissionType.Delete, "Crib/Bin:Delete Crib/Bin")]
-    [PermissionAttribute(Csla.WORMapper.Util.PermissionType.Write, "Crib/Bin:Add Crib/Bin")]
-    [PermissionAttribute(Csla.WORMapper.Util.PermissionType.Update, "Crib/Bin:Edit Crib/Bin")]
-    [PermissionAttribute(Csla.WORMapper.Util.PermissionType.Read, "Crib/Bin:View Crib/Bin")]
+    [PermissionAttribute(Csla.WORMapper.Util.PermissionType.Add, "Crib/Bin:Add Crib/Bin")]
+    [PermissionAttribute(Csla.WORMapper.Util.PermissionType.Edit, "Crib/Bin:Edit Crib/Bin")]
+    [PermissionAttribute(Csla.WORMapper.Util.PermissionType.View, "Crib/Bin:View Crib/Bin")]
     [DisplayName("Bin")]
     [DataObject(true)]
     [DataContractAttribute()]

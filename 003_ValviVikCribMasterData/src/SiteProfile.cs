@@ -29,7 +29,7 @@ namespace ValviVik.CribMaster.Data
   [PermissionAttribute(PermissionType.View, "Crib:View Crib")]
   [DataObject]
   [DataContract]
-  [PermissionAttribute(PermissionType.Create, "Crib:Edit Site Profile")]
+  [PermissionAttribute(PermissionType.Add, "Crib:Edit Site Profile")]
   [PermissionAttribute(PermissionType.Delete, "Crib:Edit Site Profile")]
   [PermissionAttribute(PermissionType.Edit, "Crib:Edit Site Profile")]
   public class SiteProfile : PersistBase<SiteProfile> ,

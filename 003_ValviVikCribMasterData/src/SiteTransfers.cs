@@ -13,20 +13,18 @@ using Wilson.ORMapper;
 using Csla.WORMapper;
 using Csla.WORMapper.Util;
 using Csla.Validation;
-using ValviVik.CribMaster.Util.Util;
 using ValviVik.CribMaster.Data;
 using ValviVik.CribMaster.Data.Util;
-using ValviVik.CribMaster.Resources;
  
 #endregion
 	
 	/// <summary>
 	/// Object representation of table '<see cref="SITETRANSFERS"/>'.
 	/// </summary>
-	[PermissionAttribute(PermissionType.CanFetch, "Misc:Data Warehouse Access")]
-    [PermissionAttribute( PermissionType.CanCreate )]
-    [PermissionAttribute( PermissionType.CanDelete )]
-    [PermissionAttribute( PermissionType.CanEdit )]
+	[PermissionAttribute(PermissionType.View, "Misc:Data Warehouse Access")]
+    [PermissionAttribute( PermissionType.Add )]
+    [PermissionAttribute( PermissionType.Delete )]
+    [PermissionAttribute( PermissionType.Edit )]
 	[DatabaseKey("WH")]
 	[DataObject(true)]
 	[Serializable]

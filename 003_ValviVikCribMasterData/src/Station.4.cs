@@ -11,12 +11,8 @@ using Csla.WORMapper;
 using Csla.WORMapper.Validation;
 using ValviVik.CribMaster.Data.Util;
 using ValviVik.CribMaster.Data.Properties;
-using ValviVik.rcrib;
-using ValviVik.CribMaster.WinLogic;
-using ValviVik.CribMaster.CrystalInterfaces;
 using ValviVik.CribMaster.Data.Ranger;
 using System.Linq;
-using ValviVik.CribMaster.Data.Queries;
 
 namespace ValviVik.CribMaster.Data
 {

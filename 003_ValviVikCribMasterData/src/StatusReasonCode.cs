@@ -13,10 +13,10 @@ namespace ValviVik.CribMaster.Data
     /// </summary>
     [Serializable]
     [DataObject(true)]
-    [Csla.WORMapper.Util.PermissionAttribute(Csla.WORMapper.Util.PermissionType.CreateBegin, "Misc:Define Status Reason Codes")]
-    [Csla.WORMapper.Util.PermissionAttribute(Csla.WORMapper.Util.PermissionType.WriteBegin, "Misc:Define Status Reason Codes")]
-    [Csla.WORMapper.Util.PermissionAttribute(Csla.WORMapper.Util.PermissionType.WriteConclude, "Misc:Define Status Reason Codes")]
-    [Csla.WORMapper.Util.PermissionAttribute(Csla.WORMapper.Util.PermissionType.CreateConclude, "Misc:Define Status Reason Codes")]
+    [Csla.WORMapper.Util.PermissionAttribute(Csla.WORMapper.Util.PermissionType.Add, "Misc:Define Status Reason Codes")]
+    [Csla.WORMapper.Util.PermissionAttribute(Csla.WORMapper.Util.PermissionType.Edit, "Misc:Define Status Reason Codes")]
+    [Csla.WORMapper.Util.PermissionAttribute(Csla.WORMapper.Util.PermissionType.Delete, "Misc:Define Status Reason Codes")]
+    [Csla.WORMapper.Util.PermissionAttribute(Csla.WORMapper.Util.PermissionType.View, "Misc:Define Status Reason Codes")]
     public class StatusReasonCode : PersistBase<StatusReasonCode>, IPrimaryDescription, Wilson.ORMapper.IObjectHelper, System.IComparable<StatusReasonCode>
     {
         static Csla.WORMapper.Util.ObjectCache<StatusReasonCode, string> _StatusReasonCodeCache;

@@ -2,10 +2,8 @@ using System;
 using System.ComponentModel;
 using Wilson.ORMapper;
 using Csla.WORMapper;
-using Csla.WORMapper.ContextChecking;
 using Csla.Validation;
 using Csla.WORMapper.Util;
-using Csla.WORMapper.Collections;
 
 
 namespace ValviVik.CribMaster.Data

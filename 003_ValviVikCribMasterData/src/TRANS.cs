@@ -36,12 +36,12 @@ namespace ValviVik.CribMaster.Data
     [Serializable()]
     [DisplayName("Transaction")]
     [DataObject(true)]
-    [Csla.WORMapper.Util.Permission(PermissionType.Get, null)]
+    [Csla.WORMapper.Util.Permission(PermissionType.Add, null)]
     [DatabaseReset("OnDatabaseReset", "Base")]
-	[Csla.WORMapper.Util.Permission(PermissionType.Fetch, "Transaction:View Transactions")]
+	[Csla.WORMapper.Util.Permission(PermissionType.View, "Transaction:View Transactions")]
 	[Csla.WORMapper.Util.Permission(PermissionType.Edit, "Transaction:Edit Transactions")]
 	[Csla.WORMapper.Util.Permission(PermissionType.Save, null)]
-    [ValviVik.CribMaster.Util.DefaultSort("Transnumber", DefaultSortType.Desc)]
+    [ValviVik.CribMaster.Util.DefaultSort("Transnumber", DefaultSortType.Descending)]
 #endregion
     public class TRANS : PersistBase<TRANS>, IUserValuePrefix, IBatchId, IUserTableDataCache, IActiveRecord, ISupportCustomFields, IObjectHelper, IComparable<TRANS>
     {

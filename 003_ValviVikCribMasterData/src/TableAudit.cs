@@ -5,10 +5,8 @@ using System.Runtime.CompilerServices;
 using Wilson.ORMapper;
 using Wilson.ORMapper.Internals;
 using Csla.WORMapper;
-using Csla.WORMapper.ContextChecking;
 using Csla.Validation;
 using Csla.WORMapper.Util;
-using Csla.WORMapper.Collections;
 using ValviVik.CribMaster.Util;
 using ValviVik.CribMaster.Data.Util;
 

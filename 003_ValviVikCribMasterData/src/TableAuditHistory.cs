@@ -1,9 +1,7 @@
 using System;
 using Csla;
 using Csla.Validation;
-using CR.Reports;
 using System.ComponentModel;
-using CR.ErrorReports;
 using Csla.WORMapper;
 using Csla.WORMapper.Util;
 using Wilson.ORMapper;

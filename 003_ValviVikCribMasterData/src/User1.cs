@@ -12,7 +12,7 @@ namespace ValviVik.CribMaster.Data
     [Permission(PermissionType.Add, "User1:Add"),
     Permission(PermissionType.Edit, "User1:Edit"),
     Permission(PermissionType.Delete, "User1:Delete"),
-    Permission(PermissionType.Read, "User1:View"),
+    Permission(PermissionType.View, "User1:View"),
     ]
     public class User1 : UserTable<User1, UserItem1>
     {

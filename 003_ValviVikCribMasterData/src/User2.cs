@@ -9,7 +9,7 @@ namespace ValviVik.CribMaster.Data
     /// User-defined lookup table 2, with the same permission set listed in a different order.
     /// </summary>
     [Serializable]
-    [Permission(PermissionType.Read, "User2:View"),
+    [Permission(PermissionType.View, "User2:View"),
      Permission(PermissionType.Edit, "User2:Edit"),
      Permission(PermissionType.Delete, "User2:Delete"),
      Permission(PermissionType.Add, "User2:Add")]

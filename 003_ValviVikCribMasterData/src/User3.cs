@@ -12,7 +12,7 @@ namespace ValviVik.CribMaster.Data
     [Permission(PermissionType.Add, "User3:Add"),
     Permission(PermissionType.Edit, "User3:Edit"),
     Permission(PermissionType.Delete, "User3:Delete"),
-    Permission(PermissionType.Read, "User3:View"),
+    Permission(PermissionType.View, "User3:View"),
     ]
     public class User3 : UserTable<User3, UserItem3>
     {

@@ -12,7 +12,7 @@ namespace ValviVik.CribMaster.Data
     [Permission(PermissionType.Add, "User4:Add"),
     Permission(PermissionType.Edit, "User4:Edit"),
     Permission(PermissionType.Delete, "User4:Delete"),
-    Permission(PermissionType.Read, "User4:View"),
+    Permission(PermissionType.View, "User4:View"),
     ]
     public class User4 : UserTable<User4, UserItem4>
     {

@@ -12,7 +12,7 @@ namespace ValviVik.CribMaster.Data
     [Permission(PermissionType.Add, "User5:Add"),
     Permission(PermissionType.Edit, "User5:Edit"),
     Permission(PermissionType.Delete, "User5:Delete"),
-    Permission(PermissionType.Read, "User5:View"),
+    Permission(PermissionType.View, "User5:View"),
     ]
     public class User5 : UserTable<User5, UserItem5>
     {

@@ -12,7 +12,7 @@ namespace ValviVik.CribMaster.Data
     [Permission(PermissionType.Add, "User6:Add"),
     Permission(PermissionType.Edit, "User6:Edit"),
     Permission(PermissionType.Delete, "User6:Delete"),
-    Permission(PermissionType.Read, "User6:View"),
+    Permission(PermissionType.View, "User6:View"),
     ]
     public class User6 : UserTable<User6, UserItem6>
     {

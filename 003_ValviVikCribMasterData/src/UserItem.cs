@@ -4,10 +4,10 @@ using Wilson.ORMapper;
 using Csla;
 using Csla.Data;
 using Csla.WORMapper;
-using Csla.Serialization.Mobile;
 using Csla.Validation;
 using ValviVik.CribMaster.Data.NameValueLists;
 using ValviVik.CribMaster.Data.Util;
+using ValviVik.CribMaster.Util;
 using System.ComponentModel;
 
 namespace ValviVik.CribMaster.Data

@@ -4,14 +4,12 @@ using System.ComponentModel;
 using Csla.WORMapper;
 using Csla.WORMapper.Util;
 using ValviVik.CribMaster.Data.Util;
-using ValviVik.CribMaster.Data.AuditInfrastructure;
 using ValviVik.CribMaster.Util;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using ValviVik.Crystal.Interface;
 using Csla.Validation;
-using ValviVik.Iso.Data.Core.Common;
 
 namespace ValviVik.CribMaster.Data
 {

@@ -2,7 +2,6 @@ namespace ValviVik.CribMaster.Data
 {
 using System;
 using Wilson.ORMapper;
-using Wilson.ORMapper.Metadata;
 using System.ComponentModel;
 
 /// <summary>

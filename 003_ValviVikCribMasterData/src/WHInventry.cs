@@ -1,5 +1,4 @@
 using System;
-using ValviVik.CribMaster.ObjectModel;
 using Csla.WORMapper.Util;
 
 namespace ValviVik.CribMaster.Data

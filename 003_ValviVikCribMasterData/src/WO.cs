@@ -15,32 +15,26 @@ using Csla.WORMapper;
 using Csla.WORMapper.Util;
 using Wilson.ORMapper;
 
-using ValviVik.CribMaster.Data.Mapping;
-using ValviVik.CribMaster.CustomCriteria;
-using ValviVik.CribMaster.SQLHelper;
 
-using CribMaster.Util;
 
 using ValviVik.CribMaster.Util;
-using ValviVik.CribMaster.Security.Data;
 using ValviVik.CribMaster.Data.Validation;
 using ValviVik.CribMaster.Data.Util;
 using ValviVik.CribMaster.Data.Security;
 using ValviVik.CribMaster.Data.Properties;
 
-using CustomFieldInterfaces;
 #endregion
 
 namespace ValviVik.CribMaster.Data
 {
 	[Serializable]
 	[DefaultSortAttribute("WONo", DefaultSortType.Descending)]
-	[Csla.WORMapper.Util.Permission(PermissionType.Update, "Work Order:Edit")]
-	[Csla.WORMapper.Util.Permission(PermissionType.Select, "Work Order:View")]
+	[Csla.WORMapper.Util.Permission(PermissionType.Edit, "Work Order:Edit")]
+	[Csla.WORMapper.Util.Permission(PermissionType.View, "Work Order:View")]
 	[DisplayName("Work Order")]
 	[Csla.WORMapper.Util.Permission(PermissionType.Delete, "Work Order:Delete")]
 	[System.ComponentModel.DataObject(true)]
-	[Csla.WORMapper.Util.Permission(PermissionType.Insert, "Work Order:Add")]
+	[Csla.WORMapper.Util.Permission(PermissionType.Add, "Work Order:Add")]
 	public class WO : PersistBase<WO>, Wilson.ORMapper.IObjectHelper, ISupportCustomFields, IExtendedDescription, IActiveRecord, IPrimaryDescription, IUserValuePrefix, IUserTableContext, IUserTableDataCache, IComparable<WO>
 	{
 /// <summary>

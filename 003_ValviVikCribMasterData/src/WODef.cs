@@ -19,7 +19,7 @@ namespace ValviVik.CribMaster.Data
     /// </summary>
     [Serializable()]
     [PermissionAttribute(PermissionType.View, "WO Template:View")]
-    [PermissionAttribute(PermissionType.Create, "WO Template:Add")]
+    [PermissionAttribute(PermissionType.Add, "WO Template:Add")]
     [PermissionAttribute(PermissionType.Delete, "WO Template:Delete")]
     [PermissionAttribute(PermissionType.Edit, "WO Template:Edit")]
     [DisplayName("Work Order Template"), DataObject(true)]

@@ -2,13 +2,10 @@ using Csla;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using ValviVik.CribMaster.Data.CustomCollections;
 using ValviVik.CribMaster.Util;
 using Csla.Validation;
 using ValviVik.CribMaster.Data.Properties;
-using ValviVik.CribMaster.CrystalInterfaces;
 using Wilson.ORMapper;
-using Wilson.ORMapper.Extensions;
 
 namespace ValviVik.CribMaster.Data {
 	[ValviVik.CribMaster.Util.DefaultSort(nameof(TaskSequence))]

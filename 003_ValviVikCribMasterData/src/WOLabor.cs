@@ -26,8 +26,8 @@ namespace ValviVik.CribMaster.Data
 	/// </summary>
 	[Serializable]
     [System.ComponentModel.DataObject(true)]
-	[PermissionAttribute(PermissionType.Read, "Work Order:Labor")]
-	[PermissionAttribute(PermissionType.Write, "Work Order:Labor")]
+	[PermissionAttribute(PermissionType.View, "Work Order:Labor")]
+	[PermissionAttribute(PermissionType.Edit, "Work Order:Labor")]
 	[PermissionAttribute(PermissionType.Delete, "Work Order:Labor")]
 	[PermissionAttribute(PermissionType.View, "Work Order:View")]
 	[DisplayName("WO Labor Record")]

@@ -5,7 +5,6 @@ using ValviVik.CribMaster.Data;
 using ValviVik.CribMaster.Util;
 using ValviVik.CribMaster.Data.Util;
 using System.Collections.Generic;
-using Csla.WORMapper.Util.Wx;
 using Csla;
 using CslaValidation = Csla.Validation;
 using Wilson.ORMapper;

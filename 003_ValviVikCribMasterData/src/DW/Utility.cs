@@ -17,7 +17,7 @@ namespace ValviVik.CribMaster.Data.DW
     /// <summary>
     /// Helper class used for translating or obtaining warehouse-related types.
     /// </summary>
-    [DatabaseReset("OnDatabaseReset", "WH", ResetPriority.UltraHigh)]
+    [DatabaseReset("OnDatabaseReset", "WH", ResetPriority.Critical)]
     public class Utility
     {
         #region type related methods

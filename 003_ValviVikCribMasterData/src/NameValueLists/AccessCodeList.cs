@@ -12,7 +12,7 @@ namespace ValviVik.CribMaster.Data.NameValueLists
     /// name OnDatabaseReset.
     /// </summary>
     [Serializable()]
-	[DatabaseReset("OnDatabaseReset", "Base", ResetPriority.Normal)]
+	[DatabaseReset("OnDatabaseReset", "Base", ResetPriority.Medium)]
     public class AccessCodeList : WORMapperNameValueListBase<string, string, ACCESSCODE, AccessCodeList>
     {
 		#region CSLA NVL Support

@@ -9,7 +9,7 @@ namespace ValviVik.CribMaster.Data.NameValueLists
     /// Marked for database reset with normal priority like the other cached code lists.
     /// </summary>
     [Serializable()]
-	[DatabaseReset("OnDatabaseReset", "Base", ResetPriority.Normal)]
+	[DatabaseReset("OnDatabaseReset", "Base", ResetPriority.Medium)]
     public class BuyerGroupList : WORMapperNameValueListBase<string, string, BuyerGroup, BuyerGroupList>
     {
 		#region CSLA NVL Support

@@ -1,5 +1,4 @@
 using System;
-using ValviVik.CribMaster.Common;
 
 namespace ValviVik.CribMaster.Data.NameValueLists {
     /// <summary>Summary description for AttributeTypeList</summary>

@@ -9,7 +9,7 @@ namespace ValviVik.CribMaster.Data.NameValueLists
     /// Keys are strings and each value is the whole CraftCode object instead of a display string.
     /// </summary>
     [Serializable()]
-	[DatabaseReset("OnDatabaseReset", "Base", ResetPriority.Normal)]
+	[DatabaseReset("OnDatabaseReset", "Base", ResetPriority.Medium)]
     public class CraftCodeList : WORMapperNameValueListBase<string, CraftCode, CraftCode, CraftCodeList>
     {
 		#region CSLA NVL Support

@@ -10,7 +10,7 @@ namespace ValviVik.CribMaster.Data.NameValueLists
   /// is reset and does not keep cached custom date types.
   /// </summary>
   [Serializable]
-  [DatabaseResetAttribute("OnDatabaseReset", "Base", ResetPriority.Normal)]
+  [DatabaseResetAttribute("OnDatabaseReset", "Base", ResetPriority.Medium)]
   public class CustomDateTypeList : WORMapperNameValueListBase<Int32, CustomDateType, CustomDateType, CustomDateTypeList>
   {
   }

@@ -6,7 +6,7 @@ using Csla.WORMapper.Util;
 namespace ValviVik.CribMaster.Data.NameValueLists
 {
     [Serializable()]
-	[DatabaseReset("OnDatabaseReset", "Base", ResetPriority.Normal)]
+	[DatabaseReset("OnDatabaseReset", "Base", ResetPriority.Medium)]
     public class CycleCountClassList : WORMapperNameValueListBase<int, CycleCountClass, CycleCountClass, CycleCountClassList>
     {
         #region Business Methods

@@ -7,7 +7,7 @@ using Csla.WORMapper.Util;
 namespace ValviVik.CribMaster.Data.NameValueLists
 {
     [Serializable()]
-	[DatabaseReset("OnDatabaseReset", "Base", ResetPriority.Normal)]
+	[DatabaseReset("OnDatabaseReset", "Base", ResetPriority.Medium)]
     public class ItemClassList : WORMapperNameValueListBase<string, ITEMCLASS, ITEMCLASS, ItemClassList>
     {
         /// <summary>

@@ -9,7 +9,7 @@ namespace ValviVik.CribMaster.Data.NameValueLists
     /// Marked for database reset with normal priority.
     /// </summary>
     [Serializable()]
-	[DatabaseReset("OnDatabaseReset", "Base", ResetPriority.Normal)]
+	[DatabaseReset("OnDatabaseReset", "Base", ResetPriority.Medium)]
     public class ItemStatusList : WORMapperNameValueListBase<string, string, ItemStatus, ItemStatusList>
     {
 		#region CSLA NVL Support

@@ -2,7 +2,6 @@ using System;
 using Csla;
 using Csla.Data;
 using Csla.WORMapper;
-using Csla.Serialization.Mobile;
 
 namespace ValviVik.CribMaster.Data.NameValueLists
 {

@@ -2,7 +2,6 @@ using System;
 using Csla;
 using Csla.Data;
 using Csla.WORMapper;
-using Csla.Serialization.Mobile;
 using ValviVik.CribMaster.Util;
 
 namespace ValviVik.CribMaster.Data.NameValueLists

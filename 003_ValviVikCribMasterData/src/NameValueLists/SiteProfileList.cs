@@ -11,7 +11,7 @@ namespace ValviVik.CribMaster.Data.NameValueLists
     /// reset.
     /// </summary>
     [Serializable()]
-	[DatabaseReset("OnDatabaseReset", "Base", ResetPriority.Normal)]
+	[DatabaseReset("OnDatabaseReset", "Base", ResetPriority.Medium)]
     public class SiteProfileList : WORMapperNameValueListBase<string, SiteProfile, SiteProfile, SiteProfileList>
     {
 		#region CSLA NVL Support

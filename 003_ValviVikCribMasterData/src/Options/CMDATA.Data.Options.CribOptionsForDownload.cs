@@ -1,5 +1,4 @@
 using System;
-using ValviVik.CribMaster.Common;
 using Csla;
 
 namespace ValviVik.CribMaster.Data.Options

@@ -2,7 +2,6 @@ using System;
 using Csla;
 using Csla.Serialization;
 using Csla.Validation;
-using ValviVik.CribMaster.Data.Inventory;
 using ValviVik.CribMaster.Data.Util;
 using System.ComponentModel;
 using Csla.WORMapper;

@@ -10,7 +10,6 @@ using ValviVik.CribMaster.Data.Query;
 using ValviVik.CribMaster.Data.Properties;
 using ValviVik.CribMaster.Data.Util;
 using ValviVik.CribMaster.Util;
-using ValviVik.CribMaster.Util.Security;
 
 namespace ValviVik.CribMaster.Data.Options
 {

@@ -3,13 +3,9 @@ using System;
 using Csla;
 using Csla.WORMapper;
 using Csla.WORMapper.Util;
-using ValviVik.CribMaster.Data.Inventory;
 using ValviVik.CribMaster.Util;
-using ValviVik.CribMaster.Util.Logging;
 using ValviVik.CribMaster.Data.NameValueLists;
-using ValviVik.CribMaster.Util.Security;
 using ValviVik.CribMaster.Data.Util;
-using ValviVik.CribMaster.Data.Util.Logging;
 using ValviVik.CribMaster.Data.Properties;
 
 

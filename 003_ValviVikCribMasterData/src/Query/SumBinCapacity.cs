@@ -1,7 +1,6 @@
 using System;
 using Csla;
 using Csla.Validation;
-using Csla.Properties;
 using Csla.WORMapper;
 using Csla.WORMapper.Util;
 

@@ -5,6 +5,7 @@ using Csla;
 using Csla.Validation;
 using Csla.Data;
 using ValviVik.CribMaster.Data.Util;
+using ValviVik.CribMaster.Util;
 using System.Xml;
 
 namespace ValviVik.CribMaster.Data.Ranger

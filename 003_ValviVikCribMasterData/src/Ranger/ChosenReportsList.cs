@@ -1,10 +1,10 @@
 using System;
 using ValviVik.CribMaster.Data.Util;
+using ValviVik.CribMaster.Util;
 
 using Csla;
 
 using System.Xml;
-using Csla.Configuration;
 
 namespace ValviVik.CribMaster.Data.Ranger
 {

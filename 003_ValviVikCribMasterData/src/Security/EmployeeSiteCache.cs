@@ -1,8 +1,5 @@
 using System.Collections.Generic;
-using Wilson.ORMapper.Attributes;
 using Wilson.ORMapper;
-using ValviVik.CribMaster.Application.Core;
-using Wilson.ORMapper.Historical;
 using Csla.WORMapper;
 using Csla.WORMapper.Util;
 

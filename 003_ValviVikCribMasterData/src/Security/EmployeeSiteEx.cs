@@ -2,7 +2,6 @@ using System;
 
 using Csla;
 using Csla.WORMapper.Util;
-using Csla.WORMapper.Mapping;
 using Csla.Core;
 using ValviVik.CribMaster.Data.Util;
 

@@ -6,8 +6,6 @@ using System.Reflection;
 using Wilson.ORMapper;
 using Wilson.ORMapper.Internals;
 using Csla.WORMapper;
-using Csla.WORMapper.Util.Postgres;
-using Csla.WORMapper.Configuration;
 using ValviVik.CribMaster.Util;
 using DatabaseResetAttribute=Csla.WORMapper.Util.DatabaseResetAttribute;
 using ResetPriority = Csla.WORMapper.Util.ResetPriority;

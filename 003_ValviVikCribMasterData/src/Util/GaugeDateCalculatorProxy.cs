@@ -1,6 +1,5 @@
 using Wilson.ORMapper;
 using Csla.WORMapper;
-using Csla.WORMapper.Util.Postgres;
 using System.Data.Common;
 
 namespace ValviVik.CribMaster.Data.Util

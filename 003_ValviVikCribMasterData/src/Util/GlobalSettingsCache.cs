@@ -2,6 +2,7 @@ using System;
 using System.Configuration;
 using System.Collections.Generic;
 using Csla;
+using Csla.WORMapper;
 using Csla.WORMapper.Util;
 
 

@@ -3,7 +3,6 @@ using ValviVik.CribMaster.Util;
 using System.Configuration;
 using System.CodeDom;
 using System.Data.SqlClient;
-using Csla.WORMapper.Util.Postgres;
 
 namespace ValviVik.CribMaster.Data.Util
 {

@@ -2,43 +2,6 @@ using System;
 
 namespace ValviVik.CribMaster.Data.Util {
     /// <summary>
-    /// Bit flags that describe how a status change is carried out. Values are single powers of two
-    /// so they combine with OR and are tested with AND; a new flag needs an unused bit or it will
-    /// read as an existing one.
-    /// </summary>
-    [Flags]
-    public enum SerialStatusTransitionFlags {
-        /// <summary>
-        /// Zero means no flags. GetStatusTransition treats a request of zero as matching any flags
-        /// on a table entry.
-        /// </summary>
-        Null = 0x0,
-        BinRequired = 0x1,
-        Remove = 0x2,
-        ReplenishParent = 0x4,
-        RetainParent = 0x8,
-        ExcludeIfParent = 0x10,       //not commonly used
-        /// <summary>
-        /// Gauge and Serial mark which kind of item may use a transition. An entry may carry both,
-        /// one, or neither.
-        /// </summary>
-        Gauge = 0x20,                 //valid for gauges
-        Serial = 0x40,                //valid for serial items
-        ParentRequired = 0x80,        //child status set to something else
-        NoConfirm = 0x100,            //used to indicate transactions that will not display the Confirmation Screen
-        /// <summary>
-        /// StartClock and StopClock are read together through GetClockFlags, so callers see only
-        /// these two bits when deciding whether a usage clock changes.
-        /// </summary>
-        StartClock = 0x200,
-        StopClock = 0x400,
-        Privileged = 0x800,           //needs extra care when doing these transitions, may call routines to do crossover
-        NoBinChange = 0x1000,
-        CheckCalibration = 0x2000,    //Certifies the gauge instead of changing the status
-        RetainEmployee = 0x4000,      //If transaction says an employee is required, this flag is used to bypass the requirement 
-    }
-
-    /// <summary>
     /// One allowed change from FromStatus to ToStatus, with the flags that govern it and an Access
     /// string. The fields are public and mutable, and the static tables hold shared instances, so
     /// changing a field on a returned object changes it for every later lookup.

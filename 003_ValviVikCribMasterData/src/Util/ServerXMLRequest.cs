@@ -3,7 +3,6 @@ using System.Text;
 
 using Csla;
 using Csla.WORMapper;
-using Csla.WORMapper.StoredProcedures;
 
 using ValviVik.CribMaster.Data;
 using ValviVik.CribMaster.Data.Util;

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using Csla;
 using Csla.WORMapper;
 
-using ValviVik.CribMaster.Data.Inventory;
 using ValviVik.CribMaster.Util;
 
 namespace ValviVik.CribMaster.Data.Util

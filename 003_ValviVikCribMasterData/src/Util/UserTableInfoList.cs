@@ -11,7 +11,7 @@ namespace ValviVik.CribMaster.Data.Util
     /// <summary>
     /// UserTableInfoList is a Singleton List.
     /// </summary>
-    [DatabaseResetAttribute("OnDatabaseReset", "Base", ResetPriority.ReadOnlyLists)]
+    [DatabaseResetAttribute("OnDatabaseReset", "Base", ResetPriority.Medium)]
     [Serializable]
     public class UserTableInfoList : BusinessListBase<UserTableInfoList, UserTableInfo>, IDebuggable
     {

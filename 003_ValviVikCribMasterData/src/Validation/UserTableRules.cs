@@ -2,8 +2,6 @@ using System;
 using Csla.Validation;
 using Wilson.ORMapper;
 using ValviVik.CribMaster.Util;
-using ValviVik.CribMaster.Log;
-using ValviVik.CribMaster.Common;
 using ValviVik.CribMaster.Data.Util;
 using ValviVik.CribMaster.Data.Properties;
 using Csla;

@@ -2,11 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Reflection;
-using ValviVik.PrireZa.Common;
-using ValviVik.PrireZa.Data.Custom;
-using ValviVik.PrireZa.Util;
 
-namespace ValviVik.PrireZa.Data.Util
+namespace ValviVik.CribMaster.Data.Util
 {
     /// <summary>
     /// Binding asks this type for its properties, so custom fields named by the derived class can

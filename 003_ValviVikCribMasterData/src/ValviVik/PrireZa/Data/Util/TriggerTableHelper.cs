@@ -2,9 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using Csla.WORMapper;
-using ValviVik.PrireZa.Util;
 
-namespace ValviVik.PrireZa.Data.Util
+namespace ValviVik.CribMaster.Data.Util
 {
     /// <summary>
     /// Used to determine if a table is enabled for pessimistic reload.

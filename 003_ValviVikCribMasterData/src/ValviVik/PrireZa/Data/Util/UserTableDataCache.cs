@@ -1,11 +1,9 @@
 using System;
 using System.ComponentModel;
 using Csla.Core;
-using ValviVik.PrireZa.Data.Util;
-using ValviVik.PrireZa.Util;
 
 
-namespace ValviVik.PrireZa.Data.Util
+namespace ValviVik.CribMaster.Data.Util
 {
     /// <summary>
     /// Provides user table caching capability.

@@ -1,7 +1,6 @@
 using Csla.Core;
-using ValviVik.PrireZa.Util;
 
-namespace ValviVik.PrireZa.Data.Util
+namespace ValviVik.CribMaster.Data.Util
 {
     /// <summary>
     /// represents user file data.
