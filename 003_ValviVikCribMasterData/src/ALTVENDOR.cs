@@ -6,6 +6,7 @@ using ValviVik.CribMaster.Data.Util;
 using System.Collections;
 using System.ComponentModel;
 using Csla;
+using Utilities = ValviVik.CribMaster.Data.Util.Utilities;
 using Csla.Validation;
 using ValviVik.CribMaster.Util;
 using System.Collections.Generic;
@@ -1650,7 +1651,7 @@ namespace ValviVik.CribMaster.Data
                     _prev = rightItem;
                 }
                 // Only the left side advances, so the next vendor can match the same item.
-                return AdvanceFlag.JustAdvanceLeft;
+                return AdvanceFlag.left;
             }
         }
 	    #endregion

@@ -4,6 +4,7 @@ using System.Reflection;
 using System.Collections;
 using System.ComponentModel;
 using Csla;
+using Utilities = ValviVik.CribMaster.Data.Util.Utilities;
 using Csla.WORMapper;
 using Csla.WORMapper.Validation;
 using Csla.WORMapper.Util;

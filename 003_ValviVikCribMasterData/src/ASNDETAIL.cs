@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using Csla;
+using Utilities = ValviVik.CribMaster.Data.Util.Utilities;
 using Csla.WORMapper;
 using Csla.WORMapper.Validation;
 using Csla.WORMapper.Util;

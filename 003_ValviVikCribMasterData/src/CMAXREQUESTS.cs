@@ -2,6 +2,7 @@ using System;
 using System.Data.SqlClient;
 using ValviVik.CribMaster.Data.Util;
 using Csla;
+using Utilities = ValviVik.CribMaster.Data.Util.Utilities;
 using Wilson.ORMapper;
 
 namespace ValviVik.CribMaster.Data

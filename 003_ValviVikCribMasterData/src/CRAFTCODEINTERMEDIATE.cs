@@ -434,13 +434,13 @@ namespace ValviVik.CribMaster.Data
 
 					// Every craft code with no limit still gets a row, so the grid lists all
 					// codes.
-					return AdvanceFlag.LeftOnly;
+					return AdvanceFlag.left;
 				}
 
 				protected override AdvanceFlag MatchedItem(CraftCode leftItem, IItemLimit rightItem)
 				{
 					_list.Add(new CraftCodeIntermediate(_item, leftItem, rightItem));
-					return AdvanceFlag.Both;
+					return AdvanceFlag.left | AdvanceFlag.right;
 				}
 
 				protected override AdvanceFlag UnmatchedRightItem(IItemLimit rightItem)
@@ -448,7 +448,7 @@ namespace ValviVik.CribMaster.Data
 					// we only want to display the limits for the current site,
 					// so if this item limit isn't associated with the left item, then
 					// we don't care about it.
-					return AdvanceFlag.RightOnly;
+					return AdvanceFlag.right;
 				}
 			}				
 		}		

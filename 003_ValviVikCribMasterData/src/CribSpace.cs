@@ -9,6 +9,7 @@ using Csla.WORMapper.Util;
 using Wilson.ORMapper;
 using Csla.Data;
 using Csla.Validation;
+using CommonRules = Csla.Validation.CommonRules;
 using ValviVik.CribMaster.Data.Util;
 using ValviVik.CribMaster.Util;
 

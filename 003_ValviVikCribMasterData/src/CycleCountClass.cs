@@ -4,6 +4,7 @@ using System;
 using System.ComponentModel;
 using System.Linq;
 using Csla;
+using Utilities = ValviVik.CribMaster.Data.Util.Utilities;
 using Csla.WORMapper;
 using Csla.Validation;
 using Wilson.ORMapper;

@@ -3,6 +3,7 @@ using System.Xml.Serialization;
 using System.Data.Common;
 using System.ComponentModel;
 using Csla;
+using Utilities = ValviVik.CribMaster.Data.Util.Utilities;
 using Csla.WORMapper;
 using Csla.Core;
 using Wilson.ORMapper;

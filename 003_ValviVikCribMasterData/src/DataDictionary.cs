@@ -1645,7 +1645,7 @@ namespace ValviVik.CribMaster.Data
 			protected override AdvanceFlag MatchedItem(DataDictionary leftItem, DataRow rightItem)
 			{
 				leftItem.SchemaStatus = DataDictionary.SchemaStatusType.Valid;
-				return AdvanceFlag.Both;
+				return AdvanceFlag.left | AdvanceFlag.right;
 			}
 
 			protected override AdvanceFlag UnmatchedLeftItem(DataDictionary leftItem)

@@ -13,6 +13,7 @@ using Wilson.ORMapper;
 using Util = ValviVik.CribMaster.Util;
 using Csla.WORMapper;
 using Csla.WORMapper.Util;
+using Debug = System.Diagnostics.Debug;
 
 #pragma warning disable 1591
 

@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using Wilson.ORMapper;
 using Csla;
+using Utilities = ValviVik.CribMaster.Data.Util.Utilities;
 using Csla.Validation;
 using Csla.WORMapper;
 using Csla.WORMapper.Util;

@@ -1,9 +1,11 @@
 using System;
 using System.ComponentModel;
 using Csla;
+using Utilities = ValviVik.CribMaster.Data.Util.Utilities;
 using Csla.WORMapper;
 using Csla.WORMapper.Validation;
 using Csla.Validation;
+using CommonRules = Csla.Validation.CommonRules;
 using Csla.WORMapper.Util;
 using ValviVik.CribMaster.Data.Security;
 using Wilson.ORMapper;

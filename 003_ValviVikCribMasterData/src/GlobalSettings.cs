@@ -2,6 +2,7 @@ using System;
 using System.Data.SqlClient;
 using System.Linq;
 using Csla;
+using Utilities = ValviVik.CribMaster.Data.Util.Utilities;
 using Csla.Data;
 using Wilson.ORMapper; // used for IObjectHelper
 

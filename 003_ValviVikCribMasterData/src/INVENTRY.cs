@@ -7,6 +7,7 @@ using System.Text;
 using Csla;
 using Csla.WORMapper;
 using Csla.WORMapper.Util;
+using Debug = System.Diagnostics.Debug;
 using Csla.Validation;
 using Csla.WORMapper.Validation;
 using System.Xml.Serialization;

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.ComponentModel;
 using Csla;
+using Utilities = ValviVik.CribMaster.Data.Util.Utilities;
 using Csla.Core;
 using Csla.Data;
 using Wilson.ORMapper;

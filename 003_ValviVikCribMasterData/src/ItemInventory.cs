@@ -4,6 +4,7 @@ using System.Runtime.Serialization;
 using Wilson.ORMapper;
 using ValviVik.CribMaster.Util;
 using Csla;
+using Utilities = ValviVik.CribMaster.Data.Util.Utilities;
 using Csla.Validation;
 using ValviVik.CribMaster.Data.Util;
 using ValviVik.CribMaster.Data;

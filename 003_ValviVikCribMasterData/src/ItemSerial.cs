@@ -8,12 +8,14 @@ using System.Reflection;
 using System.Runtime.Serialization;
 using System.Security.Cryptography;
 using Csla;
+using Utilities = ValviVik.CribMaster.Data.Util.Utilities;
 using Csla.Data;
 using Csla.Core;
 using Csla.Security;
 using Csla.Validation;
 using Csla.WORMapper;
 using Csla.WORMapper.Util;
+using Debug = System.Diagnostics.Debug;
 using ValviVik.CribMaster.Data.NameValueLists;
 using ValviVik.CribMaster.Data.Security;
 using ValviVik.CribMaster.Data.Util;
@@ -1440,7 +1442,7 @@ namespace ValviVik.CribMaster.Data {
 		{
 			// Assigning an equal value raises no change events and leaves the field's dirty state
 			// untouched.
-			if (EqualityComparer<T>.Default.Equals(field, value)) return false;
+			if (System.Collections.Generic.EqualityComparer<T>.Default.Equals(field, value)) return false;
 			OnPropertyChanging(propertyName, field, memberName);
 			field = value;
 			return true;

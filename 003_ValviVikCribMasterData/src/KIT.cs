@@ -9,6 +9,7 @@ namespace ValviVik.CribMaster.Data {
     using Wilson.ORMapper;
 
     using Csla;
+    using Utilities = ValviVik.CribMaster.Data.Util.Utilities;
     using Csla.Core;
     using Csla.Data;
     using Csla.Validation;

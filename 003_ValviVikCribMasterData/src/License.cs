@@ -19,7 +19,7 @@ using ValviVik.CribMaster.Util;
 	/// </summary>
 	[Serializable]
 	
-	[System.ComponentModel.DataObject(true)]public class License : PersistBase<License>, ValviVik.CribMaster.Data.Util.ISupportCustomFields, IObjectHelper, System.IComparable<License> 
+	[System.ComponentModel.DataObject(true)]public class License : PersistBase<License>, ValviVik.CribMaster.Data.ISupportCustomFields, IObjectHelper, System.IComparable<License> 
 	{
 		protected License() 
 		{}

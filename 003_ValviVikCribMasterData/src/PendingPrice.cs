@@ -7,6 +7,7 @@ using System.Diagnostics;
 using ValviVik.CribMaster.Data.Util;
 
 using Csla;
+using Utilities = ValviVik.CribMaster.Data.Util.Utilities;
 using Csla.Serialization;
 using Csla.WORMapper;
 using Csla.WORMapper.Util;

@@ -4,6 +4,7 @@ using System.Diagnostics;
 
 
 using Csla;
+using Utilities = ValviVik.CribMaster.Data.Util.Utilities;
 using Csla.Core;
 using Csla.Data;
 using Wilson.ORMapper;

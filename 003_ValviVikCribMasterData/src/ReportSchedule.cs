@@ -9,6 +9,7 @@ using ValviVik.CribMaster.Data.Ranger;
 using ValviVik.CribMaster.Data.Util;
 using ValviVik.CribMaster.Util;
 using Csla;
+using Utilities = ValviVik.CribMaster.Data.Util.Utilities;
 using Csla.Core;
 using Csla.Data;
 using Wilson.ORMapper;

@@ -18,6 +18,7 @@ using Csla.WORMapper;
 using Csla.WORMapper.Util;
 using Csla.WORMapper.Validation;
 using Csla.Validation;
+using CommonRules = Csla.Validation.CommonRules;
 
 namespace ValviVik.CribMaster.Data
 {

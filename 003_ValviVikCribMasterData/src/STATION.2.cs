@@ -9,6 +9,7 @@ namespace ValviVik.CribMaster.Data
 	using Csla;
 	using Csla.WORMapper;
 	using Csla.Validation;
+	using CommonRules = Csla.Validation.CommonRules;
 	using Csla.WORMapper.Validation;
 	using Csla.WORMapper.Util;	
 	using Wilson.ORMapper;

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Csla;
+using Utilities = ValviVik.CribMaster.Data.Util.Utilities;
 using Csla.Core;
 using Wilson.ORMapper;
 using System.Reflection;
@@ -14,7 +15,7 @@ using Csla.WORMapper.Validation;
 
 namespace ValviVik.CribMaster.Data
 {
-	public partial class STATION : PersistBase<STATION>, ValviVik.CribMaster.Data.Util.ISupportCustomFields, ValviVik.CribMaster.Data.Util.ICribContext, Wilson.ORMapper.IObjectSetKey,
+	public partial class STATION : PersistBase<STATION>, ValviVik.CribMaster.Data.ISupportCustomFields, ValviVik.CribMaster.Data.Util.ICribContext, Wilson.ORMapper.IObjectSetKey,
         ValviVik.CribMaster.Data.Util.IAcceptRfidAssignment, ValviVik.CribMaster.Data.Util.IPrimaryDescription, Csla.WORMapper.Validation.ICheckDeleteConstraint, ValviVik.CribMaster.Data.Util.IActiveRecord, ValviVik.CribMaster.Data.Util.ISiteIDContext,
         ValviVik.CribMaster.Data.Util.ILinkedFiles, Csla.WORMapper.ISimpleTransaction, Csla.Core.ITrackStatus, Wilson.ORMapper.IObjectHelper, IComparable<STATION>
     {

@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Runtime.Serialization;
 using Csla;
+using Utilities = ValviVik.CribMaster.Data.Util.Utilities;
 using Csla.WORMapper.Util;
 using Csla.WORMapper;
 using Csla.WORMapper.Validation;
@@ -57,7 +58,7 @@ namespace ValviVik.CribMaster.Data {
     }
 
     [DataMember]
-    [DisplayColumn("Critical Point")]
+    [DisplayColumn("Critical Point", -1)]
     public Nullable<int> CriticalPoint {
       get { return _criticalPoint; }
       set { if (_criticalPoint!=value) { OnPropertyChanging("CriticalPoint", _criticalPoint, "_criticalPoint"); _criticalPoint = value; OnPropertyChanged("CriticalPoint"); } }
@@ -143,7 +144,7 @@ namespace ValviVik.CribMaster.Data {
     }
 
     [DataMember]
-    [DisplayColumn("Storage Space")]
+    [DisplayColumn("Storage Space", -1)]
     public Nullable<Int16> StorageSpace {
       get { return _storageSpace; }
       set { if (_storageSpace!=value) { OnPropertyChanging("StorageSpace", _storageSpace, "_storageSpace"); _storageSpace = value; OnPropertyChanged("StorageSpace"); } }
@@ -239,7 +240,7 @@ namespace ValviVik.CribMaster.Data {
     }
 
     [DataMember]
-    [DisplayColumn("Bin Lot #")]
+    [DisplayColumn("Bin Lot #", -1)]
     public Nullable<int> StationLotNo {
       get { return _stationLotNo; }
       set { if (_stationLotNo!=value) { OnPropertyChanging("StationLotNo", _stationLotNo, "_stationLotNo"); _stationLotNo = value; OnPropertyChanged("StationLotNo"); } }
@@ -252,7 +253,7 @@ namespace ValviVik.CribMaster.Data {
     }
 
     [DataMember]
-    [DisplayColumn("Consigned Qty")]
+    [DisplayColumn("Consigned Qty", -1)]
     [ReadOnly(true)]
     public Nullable<int> ConsignedQuantity {
       get { return _consignedQuantity; }
@@ -281,7 +282,7 @@ namespace ValviVik.CribMaster.Data {
 
     [DataMember]
     [ReadOnly(true)]
-    [DisplayColumn("Avg Bin Quantity")]
+    [DisplayColumn("Avg Bin Quantity", -1)]
     public Nullable<decimal> AvgBinQuantity {
       get { return _avgBinQuantity; }
       internal set { if (_avgBinQuantity!=value) { OnPropertyChanging("AvgBinQuantity", _avgBinQuantity, "_avgBinQuantity"); _avgBinQuantity = value; OnPropertyChanged("AvgBinQuantity"); } }
@@ -323,7 +324,7 @@ namespace ValviVik.CribMaster.Data {
     public Nullable<Int16> ItemType { get { return _itemType; } }
     [DisplayColumn("Group", 2)]
     public string ItemClass { get { return _itemClass; } }
-    [DisplayColumn("Inv Comment")]
+    [DisplayColumn("Inv Comment", -1)]
     public string InvComments { get { return _invComments; } }
     [DisplayColumn("Inactive", 15)]
     public Nullable<bool> InactiveItem { get { return _inactiveItem; } }

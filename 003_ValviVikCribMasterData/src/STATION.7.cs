@@ -12,7 +12,7 @@ namespace ValviVik.CribMaster.Data {
     ///     Bin.
     /// </summary>
 	public partial class STATION : PersistBase<STATION>, 
-        ValviVik.CribMaster.Data.Util.ISupportCustomFields, 
+        ValviVik.CribMaster.Data.ISupportCustomFields, 
         ValviVik.CribMaster.Data.Util.ICribContext, 
         Wilson.ORMapper.IObjectSetKey,
         ValviVik.CribMaster.Data.Util.IAcceptRfidAssignment,

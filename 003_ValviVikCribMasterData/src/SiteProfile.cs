@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Csla;
 using Csla.Validation;
+using CommonRules = Csla.Validation.CommonRules;
 using System.Collections;
 using System.Collections.ObjectModel;
 using System.ComponentModel;

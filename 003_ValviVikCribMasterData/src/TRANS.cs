@@ -8,11 +8,13 @@ using System.Diagnostics;
 using Wilson.ORMapper;
 using Wilson.ORMapper.Internals;
 using Csla;
+using Utilities = ValviVik.CribMaster.Data.Util.Utilities;
 using Csla.Data;
 using Csla.Validation;
 using Csla.Core;
 using Csla.WORMapper;
 using Csla.WORMapper.Util;
+using Debug = System.Diagnostics.Debug;
 
 using ValviVik.CribMaster;
 using ValviVik.CribMaster.Util;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using Wilson.ORMapper;
 using Csla;
+using Utilities = ValviVik.CribMaster.Data.Util.Utilities;
 using Csla.WORMapper;
 using Csla.WORMapper.Util;
 using Csla.Core;

@@ -174,7 +174,7 @@ public class TableAudit : PersistBase<TableAudit>, IObjectHelper, IComparable<Ta
 
       protected override AdvanceFlag MatchedItem(TableAudit leftItem, ReferentialIntegrityRule rightItem)
         {
-        return AdvanceFlag.BOTH;
+        return AdvanceFlag.left | AdvanceFlag.right;
         }
 
       /// <summary>
@@ -193,7 +193,7 @@ public class TableAudit : PersistBase<TableAudit>, IObjectHelper, IComparable<Ta
             .AddRule(table, typeof(TableAuditHistory), "KeyValue", IntegrityRule.PREVENT__INSERT | IntegrityRule.PREVENT__UPDATE, String.Format("TABLENAME='{0}'", leftItem.TableName.ToUpperInvariant()) );
           }
 
-        return AdvanceFlag.LEFT; 
+        return AdvanceFlag.left; 
         }
       }
 

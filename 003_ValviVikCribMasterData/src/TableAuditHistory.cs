@@ -1,5 +1,6 @@
 using System;
 using Csla;
+using Utilities = ValviVik.CribMaster.Data.Util.Utilities;
 using Csla.Validation;
 using System.ComponentModel;
 using Csla.WORMapper;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Csla;
+using Utilities = ValviVik.CribMaster.Data.Util.Utilities;
 using Csla.Validation;
 using System.ComponentModel;
 using Csla.WORMapper;

@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Text;
 using Csla;
+using Utilities = ValviVik.CribMaster.Data.Util.Utilities;
 using Csla.Validation;
 using ValviVik.CribMaster.Util;
 using Wilson.ORMapper;

@@ -1,6 +1,7 @@
 using System;
 using Wilson.ORMapper;
 using Csla;
+using Utilities = ValviVik.CribMaster.Data.Util.Utilities;
 using System.Xml.Serialization;
 using System.ComponentModel;
 using ValviVik.CribMaster.Util;

@@ -6,6 +6,7 @@ using System.ComponentModel;
 using System.Runtime.Serialization;
 
 using Csla;
+using Utilities = ValviVik.CribMaster.Data.Util.Utilities;
 using Csla.Data;
 using Csla.Validation;
 using Csla.WORMapper;

@@ -547,7 +547,7 @@ namespace ValviVik.CribMaster.Data
                 leftItem.Item = rightItem;
                 // Advancing both sides assumes item numbers are unique in the INVENTRY list; later
                 // supplier rows for the same item may stay unmatched.
-                return AdvanceFlag.Both;
+                return AdvanceFlag.left | AdvanceFlag.right;
             }
         }
     #endregion

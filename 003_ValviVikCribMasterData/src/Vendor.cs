@@ -1,4 +1,5 @@
 using Csla;
+using Utilities = ValviVik.CribMaster.Data.Util.Utilities;
 using System;
 using System.ComponentModel;
 using Csla.WORMapper;

@@ -5,6 +5,7 @@ namespace ValviVik.CribMaster.Data
     using System.Linq;
     using System.Text;
     using Csla;
+    using Utilities = ValviVik.CribMaster.Data.Util.Utilities;
     using System.ComponentModel;
     using Csla.WORMapper;
     using Csla.WORMapper.Util;

@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using Csla;
+using Utilities = ValviVik.CribMaster.Data.Util.Utilities;
 using Csla.Validation;
 using ValviVik.CribMaster.Data.Util;
 using ValviVik.CribMaster.Data.NameValueLists;

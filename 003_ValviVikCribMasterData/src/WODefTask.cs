@@ -8,7 +8,7 @@ using ValviVik.CribMaster.Data.Properties;
 using Wilson.ORMapper;
 
 namespace ValviVik.CribMaster.Data {
-	[ValviVik.CribMaster.Util.DefaultSort(nameof(TaskSequence))]
+	[ValviVik.CribMaster.Util.DefaultSort(nameof(TaskSequence), ValviVik.CribMaster.Util.DefaultSortType.Ascending)]
 	[DataObject(true)]
 	[Serializable]
 	public class WODefTask : PersistBase<WODefTask>, ISequence, IObjectHelper, System.IComparable<WODefTask> {

@@ -1,5 +1,6 @@
 using System;
 using Csla;
+using Utilities = ValviVik.CribMaster.Data.Util.Utilities;
 using Csla.Validation;
 using Wilson.ORMapper;
 using Csla.WORMapper;

@@ -1,6 +1,7 @@
 using System;
 using Wilson.ORMapper;
 using Csla;
+using Utilities = ValviVik.CribMaster.Data.Util.Utilities;
 using Csla.WORMapper;
 using Csla.Validation;
 using ValviVik.CribMaster.Util;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Csla;
+using Utilities = ValviVik.CribMaster.Data.Util.Utilities;
 using Csla.Data;
 using Wilson.ORMapper;
 using ValviVik.CribMaster.Util;
@@ -8,6 +9,7 @@ using System.Data.SqlClient;
 using System.ComponentModel;
 using ValviVik.CribMaster.Data.Util;
 using Csla.Validation;
+using CommonRules = Csla.Validation.CommonRules;
 using Csla.WORMapper;
 using Csla.WORMapper.Util;
 using Csla.WORMapper.Validation;

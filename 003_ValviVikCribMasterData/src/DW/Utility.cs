@@ -248,7 +248,7 @@ namespace ValviVik.CribMaster.Data.DW
             protected override AdvanceFlag MatchedItem(FieldMap leftItem, DataRow rightItem)
             {
                 this.Result.Add(leftItem);
-                return AdvanceFlag.Both;
+                return AdvanceFlag.left | AdvanceFlag.right;
             }
 
             protected override AdvanceFlag UnmatchedLeftItem(FieldMap leftItem)

@@ -310,6 +310,15 @@ namespace ValviVik.CribMaster.Data.Util
         #region DB helper methods
 
         /// <summary>
+        /// Writes the object inside the given transaction; every save path ends here, so a
+        /// derived type that saves anything overrides it.
+        /// </summary>
+        public virtual void Update(TransactionContext transaction)
+        {
+            throw new NotSupportedException();
+        }
+
+        /// <summary>
         /// This is called only for root objects that open their own transaction, just before the
         /// transaction begins.
         /// </summary>

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Reflection;
+using ValviVik.CribMaster.Data.Custom;
 
 namespace ValviVik.CribMaster.Data.Util
 {
