@@ -33,8 +33,8 @@ namespace ValviVik.CribMaster.Data
 
         private static void AddClassReferentialIntegrityRules()
         {
-			IMPLEMENT_RELATEDTABLEEX("Inventry", "AccessCode", IntegrityRule.BypassDistributedTables);
-            ReferentialIntegrityRule rule = IMPLEMENT_RELATEDTABLEEX("Employee", "AccessCode", IntegrityRule.BypassBothDistributedTables | IntegrityRule.AllowOverridesBeCreated);
+			IMPLEMENT_RELATEDTABLEEX("Inventry", "AccessCode", IntegrityRule.DRT_REQUIRED);
+            ReferentialIntegrityRule rule = IMPLEMENT_RELATEDTABLEEX("Employee", "AccessCode", IntegrityRule.DRT_REQUIRED);
             // Employee rows hold access codes inside a text column, so the check matches the key
             // anywhere in it, e.g. key "A1" becomes "%A1%".
             rule.GetWhereClause = (key, objectspace, excludeself) =>

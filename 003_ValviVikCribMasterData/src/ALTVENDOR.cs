@@ -338,10 +338,10 @@ namespace ValviVik.CribMaster.Data
 			// Deleting an alternate vendor is refused while pending orders, items or PO details
 			// still reference it. Station overrides that reference it are cascaded or set to null
 			// instead.
-			IMPLEMENT_RELATEDTABLEEX("PendingOrder", "AltVendorNo", IntegrityRule.RESTRICT_DELETE);
-			IMPLEMENT_RELATEDTABLEEX("Inventry", "AltVendorNo", IntegrityRule.RESTRICT_DELETE);
-			IMPLEMENT_RELATEDTABLEEX("PODetail", "AltVendorNo", IntegrityRule.RESTRICT_DELETE);
-			IMPLEMENT_RELATEDTABLEEX("Station", "OvrAltVendorNo", IntegrityRule.CASCADE_DELETE | IntegrityRule.NULL_REFERENCE);
+			IMPLEMENT_RELATEDTABLEEX("PendingOrder", "AltVendorNo", IntegrityRule.DRT_REQUIRED);
+			IMPLEMENT_RELATEDTABLEEX("Inventry", "AltVendorNo", IntegrityRule.DRT_REQUIRED);
+			IMPLEMENT_RELATEDTABLEEX("PODetail", "AltVendorNo", IntegrityRule.DRT_REQUIRED);
+			IMPLEMENT_RELATEDTABLEEX("Station", "OvrAltVendorNo", IntegrityRule.DRT_DELETEREF | IntegrityRule.DRT_NULLIFYREF);
 		}
 
 		protected override void AddReferentialIntegrityRules()

@@ -45,7 +45,7 @@ namespace ValviVik.CribMaster.Data
         private static void AddClassReferentialIntegrityRules()
         {
             // An ASN row may not be deleted while ASNDetail rows still carry its ASNID.
-            IMPLEMENT_RELATEDTABLEEX("ASNDetail", "ASNID", IntegrityRule.RestrictDelete);
+            IMPLEMENT_RELATEDTABLEEX("ASNDetail", "ASNID", IntegrityRule.DRT_REQUIRED);
         }
 
         protected override void AddReferentialIntegrityRules()

@@ -73,9 +73,9 @@ namespace ValviVik.CribMaster.Data
         {
             // Both the task action code and the actual action code of WOTaskItem reference this
             // code, so each needs its own rule.
-            IMPLEMENT_RELATEDTABLEEX("TaskItem", "ActionCode", IntegrityRule.DiscardReferences);
-            IMPLEMENT_RELATEDTABLEEX("WOTaskItem", "TaskActionCode", IntegrityRule.DiscardReferences);
-            IMPLEMENT_RELATEDTABLEEX("WOTaskItem", "ActualActionCode", IntegrityRule.DiscardReferences);
+            IMPLEMENT_RELATEDTABLEEX("TaskItem", "ActionCode", IntegrityRule.DRT_NULLIFYREF);
+            IMPLEMENT_RELATEDTABLEEX("WOTaskItem", "TaskActionCode", IntegrityRule.DRT_NULLIFYREF);
+            IMPLEMENT_RELATEDTABLEEX("WOTaskItem", "ActualActionCode", IntegrityRule.DRT_NULLIFYREF);
         }
         #endregion
 

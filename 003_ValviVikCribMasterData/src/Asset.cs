@@ -197,19 +197,19 @@ namespace ValviVik.CribMaster.Data
 		{
             // User1-User6, WO and ItemSerial rows that reference this asset through AssetNo are
             // handled by Cascade. WODefSchedule and RunUnitsHistory rows are handled by Delete.
-            IMPLEMENT_RELATEDTABLEEX("User1",               "AssetNo", IntegrityRule.Cascade);
-            IMPLEMENT_RELATEDTABLEEX("User2",               "AssetNo", IntegrityRule.Cascade);
-            IMPLEMENT_RELATEDTABLEEX("User3",               "AssetNo", IntegrityRule.Cascade);
-            IMPLEMENT_RELATEDTABLEEX("User4",               "AssetNo", IntegrityRule.Cascade);
-            IMPLEMENT_RELATEDTABLEEX("User5",               "AssetNo", IntegrityRule.Cascade);
-            IMPLEMENT_RELATEDTABLEEX("User6",               "AssetNo", IntegrityRule.Cascade);
-            IMPLEMENT_RELATEDTABLEEX("WODefSchedule",       "AssetNo", IntegrityRule.Delete);
-            IMPLEMENT_RELATEDTABLEEX("WO",                  "AssetNo", IntegrityRule.Cascade);
-            IMPLEMENT_RELATEDTABLEEX("RunUnitsHistory",     "AssetNo", IntegrityRule.Delete);
+            IMPLEMENT_RELATEDTABLEEX("User1",               "AssetNo", IntegrityRule.DRT_DELETEREF);
+            IMPLEMENT_RELATEDTABLEEX("User2",               "AssetNo", IntegrityRule.DRT_DELETEREF);
+            IMPLEMENT_RELATEDTABLEEX("User3",               "AssetNo", IntegrityRule.DRT_DELETEREF);
+            IMPLEMENT_RELATEDTABLEEX("User4",               "AssetNo", IntegrityRule.DRT_DELETEREF);
+            IMPLEMENT_RELATEDTABLEEX("User5",               "AssetNo", IntegrityRule.DRT_DELETEREF);
+            IMPLEMENT_RELATEDTABLEEX("User6",               "AssetNo", IntegrityRule.DRT_DELETEREF);
+            IMPLEMENT_RELATEDTABLEEX("WODefSchedule",       "AssetNo", IntegrityRule.DRT_DELETEREF);
+            IMPLEMENT_RELATEDTABLEEX("WO",                  "AssetNo", IntegrityRule.DRT_DELETEREF);
+            IMPLEMENT_RELATEDTABLEEX("RunUnitsHistory",     "AssetNo", IntegrityRule.DRT_DELETEREF);
             // LinkedFiles rows are matched on KeyName plus a TableType filter for assets. NoError
             // keeps the rule from raising an error.
-            IMPLEMENT_RELATEDTABLEEX("LinkedFiles",			"KeyName\nTableType=" + ((int)ValviVik.CribMaster.Data.Util.LinkedTableTypes.Asset),	IntegrityRule.Delete | IntegrityRule.NoError);
-            IMPLEMENT_RELATEDTABLEEX("ItemSerial",          "AssetNo", IntegrityRule.Cascade);
+            IMPLEMENT_RELATEDTABLEEX("LinkedFiles",			"KeyName\nTableType=" + ((int)ValviVik.CribMaster.Data.Util.LinkedTableTypes.Asset),	IntegrityRule.DRT_DELETEREF);
+            IMPLEMENT_RELATEDTABLEEX("ItemSerial",          "AssetNo", IntegrityRule.DRT_DELETEREF);
 		}
 
 		protected override void AddReferentialIntegrityRules()

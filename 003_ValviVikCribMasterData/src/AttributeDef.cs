@@ -307,8 +307,8 @@ namespace ValviVik.CribMaster.Data
         {
             // Deleting a definition cascades to its attribute values, and its value lists are
             // cascade-deleted through AVLAttributeDefNo.
-            AttributeDef.IMPLEMENT_RELATEDTABLEEX("AttributeValue", "AttributeDefNo", IntegrityRule.Cascade);
-            AttributeDef.IMPLEMENT_RELATEDTABLEEX("AttributeValueList", "AVLAttributeDefNo", IntegrityRule.CascadeDelete);
+            AttributeDef.IMPLEMENT_RELATEDTABLEEX("AttributeValue", "AttributeDefNo", IntegrityRule.DRT_DELETEREF);
+            AttributeDef.IMPLEMENT_RELATEDTABLEEX("AttributeValueList", "AVLAttributeDefNo", IntegrityRule.DRT_DELETEREF);
         }
 
         #endregion

@@ -59,7 +59,7 @@ namespace ValviVik.CribMaster.Data
         {
             // Restrict means an attribute type cannot be deleted while any AttributeDef row still
             // refers to it through AttributeTypeNo.
-            IMPLEMENT_RELATEDTABLEEX("AttributeDef", "AttributeTypeNo", Csla.WORMapper.Util.IntegrityRule.Restrict);
+            IMPLEMENT_RELATEDTABLEEX("AttributeDef", "AttributeTypeNo", Csla.WORMapper.Util.IntegrityRule.DRT_REQUIRED);
         }
         #endregion
         #region Private Members

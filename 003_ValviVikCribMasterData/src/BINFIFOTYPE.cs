@@ -38,7 +38,7 @@ namespace ValviVik.CribMaster.Data
 		static void AddClassReferentialIntegrityRules()
 		{
 			IMPLEMENT_RELATEDTABLEEX("BinFIFO", "BinFIFOType",
-				Csla.WORMapper.Util.IntegrityRule.CascadeDelete);
+				Csla.WORMapper.Util.IntegrityRule.DRT_DELETEREF);
 		}
 
         protected override void AddReferentialIntegrityRules()

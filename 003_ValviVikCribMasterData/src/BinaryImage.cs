@@ -105,7 +105,7 @@ namespace ValviVik.CribMaster.Data
         static void AddClassReferentialIntegrityRules()
         {
             IMPLEMENT_RELATEDTABLEEX("ReportSchedule", "BinaryImageNo",
-                Csla.WORMapper.Util.IntegrityRule.NullReference);
+                Csla.WORMapper.Util.IntegrityRule.DRT_NULLIFYREF);
         }
 
     }

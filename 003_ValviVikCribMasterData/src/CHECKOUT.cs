@@ -284,7 +284,7 @@ namespace ValviVik.CribMaster.Data
             // the base handler has run.
             if (IsNew == false && IsDirtyField("_dATEDUE", out originalObj))
             {
-                EventLog.LogAnEvent(GetEventLogDueDateMessage(originalObj as DateTime?), EventLogTypes.BusinessLogic, "Due Date Changed", this.Id.ToString());
+                EventLog.LogAnEvent(GetEventLogDueDateMessage(originalObj as DateTime?), EventLogTypes.Information, "Due Date Changed", this.Id.ToString());
             }
         }
 

@@ -666,13 +666,13 @@ namespace ValviVik.CribMaster.Data
                 // A row in Inventry, AttributeValue (through AttributeCINo) and Transfers refers
                 // to a common item through the named column. Inventry uses the default-delete
                 // rule, while the other two cascade.
-                IMPLEMENT_RELATEDTABLEEX("Inventry", "CINo", IntegrityRule.FkOneToOneDefaultDelete);
+                IMPLEMENT_RELATEDTABLEEX("Inventry", "CINo", IntegrityRule.DRT_NULLIFYREF);
 
                 //late binded commonitem table referenced from attributeValue table as attributecino
-                IMPLEMENT_RELATEDTABLEEX("AttributeValue", "AttributeCINo", IntegrityRule.FkOneToOneCascade);
+                IMPLEMENT_RELATEDTABLEEX("AttributeValue", "AttributeCINo", IntegrityRule.DRT_DELETEREF);
 
                 //late binded commonitem table referenced from transfers as cino
-                IMPLEMENT_RELATEDTABLEEX("Transfers", "CINo", IntegrityRule.FkOneToOneCascade);
+                IMPLEMENT_RELATEDTABLEEX("Transfers", "CINo", IntegrityRule.DRT_DELETEREF);
         }
         /// <summary>
         /// Instances use the same static rule set as AddCNSRefIntRules registers for the type.

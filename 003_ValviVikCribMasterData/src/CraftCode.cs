@@ -69,12 +69,12 @@ namespace ValviVik.CribMaster.Data
         /// </summary>
         private static void AddClassReferentialIntegrityRules()
         {
-            CraftCode.IMPLEMENT_RELATEDTABLEEX("EmployeeCraft", "CraftCode", IntegrityRule.Cascade);
-            CraftCode.IMPLEMENT_RELATEDTABLEEX("ItemLimit", "CraftCode", IntegrityRule.Cascade);
-            CraftCode.IMPLEMENT_RELATEDTABLEEX("WO", "WOCraftCode", IntegrityRule.Cascade);
-            CraftCode.IMPLEMENT_RELATEDTABLEEX("WOLabor", "WOLaborCraftCode", IntegrityRule.Cascade);
-            CraftCode.IMPLEMENT_RELATEDTABLEEX("Task", "CraftCode", IntegrityRule.Cascade);
-            CraftCode.IMPLEMENT_RELATEDTABLEEX("ItemLimitGrpLimit", "CraftCode", IntegrityRule.Cascade);
+            CraftCode.IMPLEMENT_RELATEDTABLEEX("EmployeeCraft", "CraftCode", IntegrityRule.DRT_DELETEREF);
+            CraftCode.IMPLEMENT_RELATEDTABLEEX("ItemLimit", "CraftCode", IntegrityRule.DRT_DELETEREF);
+            CraftCode.IMPLEMENT_RELATEDTABLEEX("WO", "WOCraftCode", IntegrityRule.DRT_DELETEREF);
+            CraftCode.IMPLEMENT_RELATEDTABLEEX("WOLabor", "WOLaborCraftCode", IntegrityRule.DRT_DELETEREF);
+            CraftCode.IMPLEMENT_RELATEDTABLEEX("Task", "CraftCode", IntegrityRule.DRT_DELETEREF);
+            CraftCode.IMPLEMENT_RELATEDTABLEEX("ItemLimitGrpLimit", "CraftCode", IntegrityRule.DRT_DELETEREF);
         }
 
         protected override void AddReferentialIntegrityRules()

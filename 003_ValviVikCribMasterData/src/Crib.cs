@@ -337,47 +337,47 @@ namespace ValviVik.CribMaster.Data
         {
             // Cribs that are directly attached to the database with CribMember fields.
 
-            IMPLEMENT_RELATEDTABLEEX("Station", "Crib", IntegrityRule.Restricted);
+            IMPLEMENT_RELATEDTABLEEX("Station", "Crib", IntegrityRule.DRT_REQUIRED);
 
-            IMPLEMENT_RELATEDTABLEEX("Trans", "Crib", IntegrityRule.SetNull);
-            IMPLEMENT_RELATEDTABLEEX("PendingOrder", "Crib", IntegrityRule.CascadeDelete);
-            IMPLEMENT_RELATEDTABLEEX("PODetail", "Crib", IntegrityRule.SetNull);
+            IMPLEMENT_RELATEDTABLEEX("Trans", "Crib", IntegrityRule.DRT_NULLIFYREF);
+            IMPLEMENT_RELATEDTABLEEX("PendingOrder", "Crib", IntegrityRule.DRT_DELETEREF);
+            IMPLEMENT_RELATEDTABLEEX("PODetail", "Crib", IntegrityRule.DRT_NULLIFYREF);
 
-            IMPLEMENT_RELATEDTABLEEX("ItemInventory", "Crib", IntegrityRule.CascadeDelete);
-            IMPLEMENT_RELATEDTABLEEX("Inventry", "ItemStockFromCrib", IntegrityRule.Update);
-            IMPLEMENT_RELATEDTABLEEX("Crib", "ReturnToCrib", IntegrityRule.Update);
+            IMPLEMENT_RELATEDTABLEEX("ItemInventory", "Crib", IntegrityRule.DRT_DELETEREF);
+            IMPLEMENT_RELATEDTABLEEX("Inventry", "ItemStockFromCrib", (IntegrityRule)0);
+            IMPLEMENT_RELATEDTABLEEX("Crib", "ReturnToCrib", (IntegrityRule)0);
 
-            IMPLEMENT_RELATEDTABLEEX("Crib", "CribStockFromCrib", IntegrityRule.Update);
+            IMPLEMENT_RELATEDTABLEEX("Crib", "CribStockFromCrib", (IntegrityRule)0);
 
-            IMPLEMENT_RELATEDTABLEEX("Transfers", "TrackingCrib", IntegrityRule.Restricted);
+            IMPLEMENT_RELATEDTABLEEX("Transfers", "TrackingCrib", IntegrityRule.DRT_REQUIRED);
 
-            IMPLEMENT_RELATEDTABLEEX("BatchLog", "BatchCrib", IntegrityRule.Restricted);
-            IMPLEMENT_RELATEDTABLEEX("BatchLog", "BatchHomeCrib", IntegrityRule.Restricted);
-            IMPLEMENT_RELATEDTABLEEX("CribSpace", "Crib", IntegrityRule.Restricted);
+            IMPLEMENT_RELATEDTABLEEX("BatchLog", "BatchCrib", IntegrityRule.DRT_REQUIRED);
+            IMPLEMENT_RELATEDTABLEEX("BatchLog", "BatchHomeCrib", IntegrityRule.DRT_REQUIRED);
+            IMPLEMENT_RELATEDTABLEEX("CribSpace", "Crib", IntegrityRule.DRT_REQUIRED);
 
-            IMPLEMENT_RELATEDTABLEEX("Crib", "PrimaryCrib", IntegrityRule.Restricted);
-            IMPLEMENT_RELATEDTABLEEX("CribSpace", "Crib", IntegrityRule.CascadeDelete); // Purge space information with the crib or if linked record is delete.                
+            IMPLEMENT_RELATEDTABLEEX("Crib", "PrimaryCrib", IntegrityRule.DRT_REQUIRED);
+            IMPLEMENT_RELATEDTABLEEX("CribSpace", "Crib", IntegrityRule.DRT_DELETEREF); // Purge space information with the crib or if linked record is delete.                
 
-            IMPLEMENT_RELATEDTABLEEX("ItemSerial", "HomeCrib", IntegrityRule.Restricted);
+            IMPLEMENT_RELATEDTABLEEX("ItemSerial", "HomeCrib", IntegrityRule.DRT_REQUIRED);
 
-            IMPLEMENT_RELATEDTABLEEX("WO", "PartsCrib", IntegrityRule.AllowNull | IntegrityRule.Update);
-            IMPLEMENT_RELATEDTABLEEX("WODefSchedule", "PartsCrib", IntegrityRule.AllowNull | IntegrityRule.Update);
+            IMPLEMENT_RELATEDTABLEEX("WO", "PartsCrib", (IntegrityRule)0);
+            IMPLEMENT_RELATEDTABLEEX("WODefSchedule", "PartsCrib", (IntegrityRule)0);
 
-            IMPLEMENT_RELATEDTABLEEX("SecAuditHistory", "Crib", IntegrityRule.CascadeDelete);
-            IMPLEMENT_RELATEDTABLEEX("CycleCountSettings", "Crib", IntegrityRule.CascadeDelete);
+            IMPLEMENT_RELATEDTABLEEX("SecAuditHistory", "Crib", IntegrityRule.DRT_DELETEREF);
+            IMPLEMENT_RELATEDTABLEEX("CycleCountSettings", "Crib", IntegrityRule.DRT_DELETEREF);
 
-            IMPLEMENT_RELATEDTABLEEX("NetStatX", "StationNumber", IntegrityRule.CascadeDelete);
-            IMPLEMENT_RELATEDTABLEEX("NetStatX", "StationOwner", IntegrityRule.CascadeDelete);
+            IMPLEMENT_RELATEDTABLEEX("NetStatX", "StationNumber", IntegrityRule.DRT_DELETEREF);
+            IMPLEMENT_RELATEDTABLEEX("NetStatX", "StationOwner", IntegrityRule.DRT_DELETEREF);
 
-            IMPLEMENT_RELATEDTABLEEX("LinkedFiles", "KeyName\nTableType=10", IntegrityRule.CascadeDelete | IntegrityRule.AllowNull | IntegrityRule.PrimaryKeyChange);
+            IMPLEMENT_RELATEDTABLEEX("LinkedFiles", "KeyName\nTableType=10", IntegrityRule.DRT_DELETEREF);
 
-            IMPLEMENT_RELATEDTABLEEX("DeviceRouting", "DeviceCrib", IntegrityRule.Restricted);
-            IMPLEMENT_RELATEDTABLEEX("EmployeeCrib", "Crib", IntegrityRule.CascadeDelete);
-            IMPLEMENT_RELATEDTABLEEX("Request", "ReqCrib", IntegrityRule.Restricted | IntegrityRule.AllowNull);
+            IMPLEMENT_RELATEDTABLEEX("DeviceRouting", "DeviceCrib", IntegrityRule.DRT_REQUIRED);
+            IMPLEMENT_RELATEDTABLEEX("EmployeeCrib", "Crib", IntegrityRule.DRT_DELETEREF);
+            IMPLEMENT_RELATEDTABLEEX("Request", "ReqCrib", IntegrityRule.DRT_REQUIRED);
 
-            IMPLEMENT_RELATEDTABLEEX("RFID", "OverrideCrib", IntegrityRule.Restricted | IntegrityRule.AllowNull);
+            IMPLEMENT_RELATEDTABLEEX("RFID", "OverrideCrib", IntegrityRule.DRT_REQUIRED);
 
-            IMPLEMENT_RELATEDTABLEEX("Crib", "DeviceCrib", IntegrityRule.Restricted);
+            IMPLEMENT_RELATEDTABLEEX("Crib", "DeviceCrib", IntegrityRule.DRT_REQUIRED);
         }
 
         /// <summary>

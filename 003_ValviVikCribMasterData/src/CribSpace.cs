@@ -308,7 +308,7 @@ namespace ValviVik.CribMaster.Data
         private static void AddClassReferentialIntegrityRules()
         {
             // STATION rows are tied to this crib space by CribSpaceId, using the Cascade rule.
-            IMPLEMENT_RELATEDTABLEEX("STATION", "CribSpaceId", IntegrityRule.Cascade);
+            IMPLEMENT_RELATEDTABLEEX("STATION", "CribSpaceId", IntegrityRule.DRT_DELETEREF);
         }
 
         protected override void AddReferentialIntegrityRules()

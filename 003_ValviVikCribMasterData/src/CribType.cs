@@ -37,7 +37,7 @@ namespace ValviVik.CribMaster.Data
         private static void AddClassReferentialIntegrityRules()
         {
             // Crib rows reference this row through their CribType column, using the Cascade rule.
-            IMPLEMENT_RELATEDTABLEEX("Crib", "CribType", IntegrityRule.Cascade);
+            IMPLEMENT_RELATEDTABLEEX("Crib", "CribType", IntegrityRule.DRT_DELETEREF);
         }
 
         protected override void AddReferentialIntegrityRules()

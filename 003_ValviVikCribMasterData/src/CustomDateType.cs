@@ -64,8 +64,8 @@ namespace ValviVik.CribMaster.Data
     {
       // Deleting a type is governed by the ranges that use it as RangeType and by report schedules
       // that refer to it.
-      WORMapperBusinessBase<CustomDateType>.IMPLEMENT_RELATEDTABLEEX("CustomDateRange", "RangeType", IntegrityRule.When_Deleted);
-      WORMapperBusinessBase<CustomDateType>.IMPLEMENT_RELATEDTABLEEX("ReportSchedule", "CustomDateType", IntegrityRule.When_Deleted);
+      WORMapperBusinessBase<CustomDateType>.IMPLEMENT_RELATEDTABLEEX("CustomDateRange", "RangeType", IntegrityRule.DRT_REQUIRED);
+      WORMapperBusinessBase<CustomDateType>.IMPLEMENT_RELATEDTABLEEX("ReportSchedule", "CustomDateType", IntegrityRule.DRT_REQUIRED);
     }
 
     /// <summary>

@@ -23,10 +23,10 @@ namespace ValviVik.CribMaster.Data
         private static ObjectCache<CycleCountClass, int> _classCache;
         private static void AddClassReferentialIntegrityRules()
         {
-            IMPLEMENT_RELATEDTABLEEX("CycleCountSettings", "CycleCountClassNo", IntegrityRule.CascadeDelete | IntegrityRule.PreventOtherPrimaryKeyUpdates);
-            IMPLEMENT_RELATEDTABLEEX("Trans", "CycleCountClassNo", IntegrityRule.SetForeignKeyFieldToNull | IntegrityRule.PreventOtherPrimaryKeyUpdates);
-            IMPLEMENT_RELATEDTABLEEX("Inventry", "CycleCountClassNo", IntegrityRule.PreventDelete | IntegrityRule.PreventOtherPrimaryKeyUpdates);
-            IMPLEMENT_RELATEDTABLEEX("Station", "OvrCycleCountClassNo", IntegrityRule.PreventDelete | IntegrityRule.PreventOtherPrimaryKeyUpdates);
+            IMPLEMENT_RELATEDTABLEEX("CycleCountSettings", "CycleCountClassNo", IntegrityRule.DRT_DELETEREF);
+            IMPLEMENT_RELATEDTABLEEX("Trans", "CycleCountClassNo", IntegrityRule.DRT_NULLIFYREF);
+            IMPLEMENT_RELATEDTABLEEX("Inventry", "CycleCountClassNo", IntegrityRule.DRT_REQUIRED);
+            IMPLEMENT_RELATEDTABLEEX("Station", "OvrCycleCountClassNo", IntegrityRule.DRT_REQUIRED);
         }
 
         protected override void AddReferentialIntegrityRules()

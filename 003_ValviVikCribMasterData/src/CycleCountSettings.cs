@@ -690,7 +690,7 @@ namespace ValviVik.CribMaster.Data
         {
             // Item inventory rows that refer to this settings row give a warning only; they do not
             // block the change.
-            IMPLEMENT_RELATEDTABLEEX("ItemInventory", "CycleCountSettingsNo", IntegrityRule.WarningOnly);
+            IMPLEMENT_RELATEDTABLEEX("ItemInventory", "CycleCountSettingsNo", (IntegrityRule)0);
         }
 
         protected override void AddReferentialIntegrityRules()

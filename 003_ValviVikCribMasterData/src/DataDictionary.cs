@@ -721,7 +721,7 @@ namespace ValviVik.CribMaster.Data
 				}
 				else if (!string.IsNullOrEmpty(item.DataSrcTable))
 				{
-					// A built-in source table gets a rule that uses IntegrityRule.Destroy against
+					// A built-in source table gets a rule that uses IntegrityRule.DRT_DELETEREF against
 					// the base table's custom column. The rule is added only when both tables map
 					// to entity types.
 					Type primaryType = Csla.WORMapper.DataHelper.Global.GetEntityType(item.DataSrcTable);
@@ -732,7 +732,7 @@ namespace ValviVik.CribMaster.Data
 						{
 							ReferentialIntegrityRules.GetManager(item.DataSrcTable, true).AddRule(
 								new CustomToBuiltInTableReferentialIntegrityRule(primaryType, foreignType, 
-								item.ColumnName, IntegrityRule.Destroy));
+								item.ColumnName, IntegrityRule.DRT_DELETEREF));
 						}
 					}
 				}

@@ -156,7 +156,7 @@ namespace ValviVik.CribMaster.Data
         private static void AddClassReferentialIntegrityRules()
         {
             // A DeviceRouting cannot be deleted while DeviceSettings rows reference its DeviceID.
-            IMPLEMENT_RELATEDTABLEEX("DeviceSettings", "DeviceID", Csla.WORMapper.Util.IntegrityRule.RestrictIfChildrenExist);
+            IMPLEMENT_RELATEDTABLEEX("DeviceSettings", "DeviceID", Csla.WORMapper.Util.IntegrityRule.DRT_REQUIRED);
         }
 
         protected override void DataPortal_Create()

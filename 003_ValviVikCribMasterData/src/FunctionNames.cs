@@ -74,7 +74,7 @@ namespace ValviVik.CribMaster.Data
                 {
                     NodePermissionEventArgs e = new NodePermissionEventArgs(node, type);
                     // Any true value is stored as fPermit, and false is stored as fNone.
-                    e.AssignType = (bPermit == false ? PermissionAssignType.fNone : PermissionAssignType.fPermit);
+                    e.AssignType = (bPermit == false ? PermissionAssignType.fNone : PermissionAssignType.fDirect);
                     SetNodePermissionEvent(this, e);
                 }
             }
@@ -573,10 +573,10 @@ namespace ValviVik.CribMaster.Data
 
             // Functions that are still referenced by employee, report or group security rows
             // cannot be deleted, while their audit history rows are deleted along with them.
-            IMPLEMENT_RELATEDTABLEEX("EmployeeSecurityExt", "FunctionId", IntegrityRule.RestrictIfChildrenExist);
-            IMPLEMENT_RELATEDTABLEEX("ReportSecurity", "FunctionId", IntegrityRule.RestrictIfChildrenExist);
-            IMPLEMENT_RELATEDTABLEEX("SecurityGrpAccess", "FunctionId", IntegrityRule.RestrictIfChildrenExist);
-            IMPLEMENT_RELATEDTABLEEX("SecAuditHistory", "FunctionId", IntegrityRule.DeleteChildren);
+            IMPLEMENT_RELATEDTABLEEX("EmployeeSecurityExt", "FunctionId", IntegrityRule.DRT_REQUIRED);
+            IMPLEMENT_RELATEDTABLEEX("ReportSecurity", "FunctionId", IntegrityRule.DRT_REQUIRED);
+            IMPLEMENT_RELATEDTABLEEX("SecurityGrpAccess", "FunctionId", IntegrityRule.DRT_REQUIRED);
+            IMPLEMENT_RELATEDTABLEEX("SecAuditHistory", "FunctionId", IntegrityRule.DRT_DELETEREF);
 
             #endregion
         }

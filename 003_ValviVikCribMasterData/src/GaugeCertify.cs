@@ -266,9 +266,9 @@ namespace ValviVik.CribMaster.Data
         private static void AddClassReferentialIntegrityRules()
         {
             // Detail rows are deleted together with the record.
-            IMPLEMENT_RELATEDTABLEEX("GaugeCertifyDetail", "GaugeCertifyID", IntegrityRule.Delete);
+            IMPLEMENT_RELATEDTABLEEX("GaugeCertifyDetail", "GaugeCertifyID", IntegrityRule.DRT_DELETEREF);
             // Linked files are keyed by table type 3, the same value that LinkedTableType returns.
-            IMPLEMENT_RELATEDTABLEEX("LinkedFiles", "KeyName\nTableType=3", IntegrityRule.SetNull | IntegrityRule.Delete);
+            IMPLEMENT_RELATEDTABLEEX("LinkedFiles", "KeyName\nTableType=3", IntegrityRule.DRT_NULLIFYREF | IntegrityRule.DRT_DELETEREF);
         }
 
         protected override void AddReferentialIntegrityRules()

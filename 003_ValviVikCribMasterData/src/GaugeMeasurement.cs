@@ -43,7 +43,7 @@ namespace ValviVik.CribMaster.Data
 		{
 			// Restrict means a point that is still referenced by certification details cannot be
 			// deleted.
-			IMPLEMENT_RELATEDTABLEEX("GaugeCertifyDetail", "GaugeMeasureID", Csla.WORMapper.Util.IntegrityRule.Restrict);
+			IMPLEMENT_RELATEDTABLEEX("GaugeCertifyDetail", "GaugeMeasureID", Csla.WORMapper.Util.IntegrityRule.DRT_REQUIRED);
 		}
 
 		protected override void AddReferentialIntegrityRules()

@@ -253,7 +253,7 @@ namespace ValviVik.CribMaster.Data
                         {
                             if (kit.IsChangeVerificationRequired())
                             {
-                                KIT.SetAssemblyStatusForKit(transaction, ItemNumber, ItemSerial.AssemblyStatuses.RequiresVerification);
+                                KIT.SetAssemblyStatusForKit(transaction, ItemNumber, ItemSerial.AssemblyStatuses.VerifyRequired);
                                 break;
                             }
                         }
@@ -672,8 +672,8 @@ namespace ValviVik.CribMaster.Data
                 decimal issuePrice = 0;
                 if (this._price.HasValue)
                 {
-                    PriceTypes priceType = (PriceTypes)_priceType.GetValueOrDefault((short)PriceTypes.ActualCost);
-                    if (priceType == PriceTypes.ActualCost || priceType == PriceTypes.AverageCost)
+                    PriceTypes priceType = (PriceTypes)_priceType.GetValueOrDefault((short)PriceTypes.Fixed);
+                    if (priceType == PriceTypes.Fixed || priceType == PriceTypes.AverageCost)
                         issuePrice = this._price.Value;
                     else 
                     {
@@ -873,7 +873,7 @@ namespace ValviVik.CribMaster.Data
             bool exists = WORMapperBusinessBase<INVENTRY>.Exists(newItemNumber);
             if (!exists)
             {
-                reworkedItem = Csla.DataPortal.Create<INVENTRY>(new WORMapperBusinessBase<INVENTRY>.CreateCriteria(KeyGenerateType.Custom));
+                reworkedItem = Csla.DataPortal.Create<INVENTRY>(new WORMapperBusinessBase<INVENTRY>.CreateCriteria(KeyGenerateType.provided));
                 reworkedItem.ItemNumber = newItemNumber;
             }
             else
@@ -1210,7 +1210,7 @@ namespace ValviVik.CribMaster.Data
             if (target.Price.HasValue)
             {
                 if (target.PriceType == null)
-                    target.PriceType = (short)PriceTypes.ActualCost;
+                    target.PriceType = (short)PriceTypes.Fixed;
             }
             else
                 target.PriceType = null;
@@ -1415,7 +1415,7 @@ namespace ValviVik.CribMaster.Data
 
         bool IChildFactory<STATION>.CreateChild(IList<STATION> list, out STATION newChild)
         {
-            newChild = STATION.CreateChild(new WORMapperBusinessBase<STATION>.CreateCriteria(KeyGenerateType.Custom));
+            newChild = STATION.CreateChild(new WORMapperBusinessBase<STATION>.CreateCriteria(KeyGenerateType.provided));
             return true;
         }
 

@@ -30,7 +30,7 @@ namespace ValviVik.CribMaster.Data
 		{
 			// Deleting an interval type cascades to WODefSchedule rows that refer to it through
 			// IntervalType.
-			IMPLEMENT_RELATEDTABLEEX("WODefSchedule", "IntervalType", IntegrityRule.Cascade);
+			IMPLEMENT_RELATEDTABLEEX("WODefSchedule", "IntervalType", IntegrityRule.DRT_DELETEREF);
 		}
 
 

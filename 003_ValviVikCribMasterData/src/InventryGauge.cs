@@ -182,7 +182,7 @@ namespace ValviVik.CribMaster.Data
             if (IsCalibrationScheduleChanged())
             {
                 MarkProcessingNeededFunctions.MarkProcessingNeeded(
-                    ProcessingCodes.UPDATE_INVENTORYGAUGE, 0, 0, 0.0, ItemNumber);
+                    ProcessingCodes.CalcGaugeDatesByItem, 0, 0, 0.0, ItemNumber);
             }
         }
 

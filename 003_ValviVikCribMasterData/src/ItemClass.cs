@@ -34,7 +34,7 @@ namespace ValviVik.CribMaster.Data
 		static void AddClassReferentialIntegrityRules ()
 		{
 			var rr = ReferentialIntegrityRules.IMPLEMENT_RELATEDTABLEEX (
-				"Inventry", "ITEMCLASS", IntegrityRule.CheckParent);
+				"Inventry", "ITEMCLASS", IntegrityRule.DRT_REQUIRED);
 			rr.SetPrimaryColumnName("ItemClass");
         }
 

@@ -246,7 +246,7 @@ namespace ValviVik.CribMaster.Data
         private static void AddClassReferentialIntegrityRules()
         {
             // Deleting this record deletes the CycleCountDetail rows that share its CribBin.
-            ItemInventory.IMPLEMENT_RELATEDTABLEEX("CycleCountDetail", "CribBin", IntegrityRule.CascadeDelete);
+            ItemInventory.IMPLEMENT_RELATEDTABLEEX("CycleCountDetail", "CribBin", IntegrityRule.DRT_DELETEREF);
 
 
         }

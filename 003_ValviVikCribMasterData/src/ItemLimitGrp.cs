@@ -72,8 +72,8 @@ namespace ValviVik.CribMaster.Data {
 		/// </summary>
 		private static void AddClassReferentialIntegrityRules()
 		{
-			IMPLEMENT_RELATEDTABLEEX("ItemLimitGrpLimit", "ItemLimitGrpNo", IntegrityRule.Cascade);
-			IMPLEMENT_RELATEDTABLEEX("ItemLimitGrpExt", "ItemLimitGrpNo", IntegrityRule.Cascade);
+			IMPLEMENT_RELATEDTABLEEX("ItemLimitGrpLimit", "ItemLimitGrpNo", IntegrityRule.DRT_DELETEREF);
+			IMPLEMENT_RELATEDTABLEEX("ItemLimitGrpExt", "ItemLimitGrpNo", IntegrityRule.DRT_DELETEREF);
 		}
 #pragma warning restore 612
 

@@ -110,7 +110,7 @@ namespace ValviVik.CribMaster.Data {
 		{
 			// The given key is assigned before DataPortal_Create sets the defaults, and
 			// GenerateKey later keeps a non-blank ID.
-			if (criteria.GenerateType == KeyGenerateType.GIVEN) {
+			if (criteria.GenerateType == KeyGenerateType.provided) {
 				SerialID = criteria.KeyValue.ToString();
 			}
 			DataPortal_Create();
@@ -438,19 +438,19 @@ namespace ValviVik.CribMaster.Data {
 			// These rules decide what happens to dependent rows when a serial ID is deleted or
 			// re-keyed. Gauge rows cascade, checkout, transfer and kit-child rows block the
 			// action, and cycle count details have their serial ID set to null.
-			IMPLEMENT_RELATEDTABLEEX("Gauge", "SerialID", IntegrityRule.Cascade);
-			IMPLEMENT_RELATEDTABLEEX("CheckOut", "SerialID", IntegrityRule.Restricted);
-			IMPLEMENT_RELATEDTABLEEX("TRANS", "SerialID", IntegrityRule.Retain);
-			IMPLEMENT_RELATEDTABLEEX("ItemSerial", "ParentID", IntegrityRule.Restricted);
-			IMPLEMENT_RELATEDTABLEEX("Transfers", "KitSerialID", IntegrityRule.Restricted);
-			IMPLEMENT_RELATEDTABLEEX("LinkedFiles", "KeyName\nTableType=" + (int)LinkedTableTypes.ItemSerial, IntegrityRule.CascadeKey);	// (2/7/2010) Fix Broken Merge Updates
-			IMPLEMENT_RELATEDTABLEEX("SerialStatusHistory", "SerialID", IntegrityRule.CascadeKey);
-			IMPLEMENT_RELATEDTABLEEX("SerialStatusHistory", "ParentID", IntegrityRule.CascadeKey);
-			IMPLEMENT_RELATEDTABLEEX("Transfers", "SerialID", IntegrityRule.Restricted);
-			IMPLEMENT_RELATEDTABLEEX("RFID", "SerialID", IntegrityRule.Ignore);
-			IMPLEMENT_RELATEDTABLEEX("GaugeCertify", "MasterGaugeID", IntegrityRule.Restricted);
-			IMPLEMENT_RELATEDTABLEEX("GaugeCertify", "AltMasterGaugeID", IntegrityRule.Restricted);
-			IMPLEMENT_RELATEDTABLEEX("CycleCountDetail", "SerialID", IntegrityRule.SetToNull);	// (10/7/2009) Cycle Count Enhancements. (ItemSerial.SerialID setter does not currently modify its Gauge child, (so no cascade option), and that this
+			IMPLEMENT_RELATEDTABLEEX("Gauge", "SerialID", IntegrityRule.DRT_DELETEREF);
+			IMPLEMENT_RELATEDTABLEEX("CheckOut", "SerialID", IntegrityRule.DRT_REQUIRED);
+			IMPLEMENT_RELATEDTABLEEX("TRANS", "SerialID", (IntegrityRule)0);
+			IMPLEMENT_RELATEDTABLEEX("ItemSerial", "ParentID", IntegrityRule.DRT_REQUIRED);
+			IMPLEMENT_RELATEDTABLEEX("Transfers", "KitSerialID", IntegrityRule.DRT_REQUIRED);
+			IMPLEMENT_RELATEDTABLEEX("LinkedFiles", "KeyName\nTableType=" + (int)LinkedTableTypes.ItemSerial, IntegrityRule.DRT_DELETEREF);	// (2/7/2010) Fix Broken Merge Updates
+			IMPLEMENT_RELATEDTABLEEX("SerialStatusHistory", "SerialID", IntegrityRule.DRT_DELETEREF);
+			IMPLEMENT_RELATEDTABLEEX("SerialStatusHistory", "ParentID", IntegrityRule.DRT_DELETEREF);
+			IMPLEMENT_RELATEDTABLEEX("Transfers", "SerialID", IntegrityRule.DRT_REQUIRED);
+			IMPLEMENT_RELATEDTABLEEX("RFID", "SerialID", IntegrityRule.DRT_IGNOREREF);
+			IMPLEMENT_RELATEDTABLEEX("GaugeCertify", "MasterGaugeID", IntegrityRule.DRT_REQUIRED);
+			IMPLEMENT_RELATEDTABLEEX("GaugeCertify", "AltMasterGaugeID", IntegrityRule.DRT_REQUIRED);
+			IMPLEMENT_RELATEDTABLEEX("CycleCountDetail", "SerialID", IntegrityRule.DRT_NULLIFYREF);	// (10/7/2009) Cycle Count Enhancements. (ItemSerial.SerialID setter does not currently modify its Gauge child, (so no cascade option), and that this
 				// would prevent the deleting of a serial id but allow reuse of the CCD record.
 			TableAudit.OnAuditRulesLoaded -= new EventHandler(TableAudit_OnAuditRulesLoaded);
 			TableAudit.OnAuditRulesLoaded += new EventHandler(TableAudit_OnAuditRulesLoaded);

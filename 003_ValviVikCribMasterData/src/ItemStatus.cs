@@ -72,7 +72,7 @@ namespace ValviVik.CribMaster.Data
     /// </summary>
     private static void AddClassReferentialIntegrityRules()
     {
-      IMPLEMENT_RELATEDTABLEEX("Inventry", "ItemStatusCode", IntegrityRule.Delete);
+      IMPLEMENT_RELATEDTABLEEX("Inventry", "ItemStatusCode", IntegrityRule.DRT_DELETEREF);
     }
     protected override void AddReferentialIntegrityRules()
     {

@@ -75,7 +75,7 @@ namespace ValviVik.CribMaster.Data
     /// </summary>
     private static void AddClassReferentialIntegrityRules()
     {
-      IMPLEMENT_RELATEDTABLEEX("Inventry", "ItemType", IntegrityRule.Delete);
+      IMPLEMENT_RELATEDTABLEEX("Inventry", "ItemType", IntegrityRule.DRT_DELETEREF);
     }
     protected override void AddReferentialIntegrityRules()
     {

@@ -50,7 +50,7 @@ namespace ValviVik.CribMaster.Data {
 		{
 			// Cascade together with DeleteChild ties LinkedKeyword rows to the keyword's lifetime
 			// through KeywordNo.
-			IMPLEMENT_RELATEDTABLEEX("LinkedKeyword", "KeywordNo", IntegrityRule.Cascade | IntegrityRule.DeleteChild);
+			IMPLEMENT_RELATEDTABLEEX("LinkedKeyword", "KeywordNo", IntegrityRule.DRT_DELETEREF);
 		}
 #pragma warning restore 612
 

@@ -59,7 +59,7 @@ namespace ValviVik.CribMaster.Data {
 		/// DeleteChild on KeywordNo pairs with the Cascade | DeleteChild rule on Keyword.
 		/// </summary>
 		protected override void AddReferentialIntegrityRules() {
-			IMPLEMENT_RELATEDTABLEEX("Keyword", "KeywordNo", IntegrityRule.DeleteChild);
+			IMPLEMENT_RELATEDTABLEEX("Keyword", "KeywordNo", IntegrityRule.DRT_DELETEREF);
 		}
 #pragma warning restore 612
 		#endregion

@@ -90,10 +90,10 @@ namespace ValviVik.CribMaster.Data
 		/// </summary>
 		private static void AddClassReferentialIntegrityRules()
 		{
-			IMPLEMENT_RELATEDTABLEEX("Trans","LotNo",IntegrityRule.ExpectRelatedRecordsToExitToDelete);
-			IMPLEMENT_RELATEDTABLEEX("CheckOut","LotNo",IntegrityRule.ExpectRelatedRecordsToExitToDelete);
-			IMPLEMENT_RELATEDTABLEEX("RFID","LotNo",IntegrityRule.NullifyForeignKeyOnDelete);
-			IMPLEMENT_RELATEDTABLEEX("LinkedFiles","KeyName\nTableType=18",IntegrityRule.DeleteRelatedRecordsOnDelete|IntegrityRule.IncludeInExportedData);
+			IMPLEMENT_RELATEDTABLEEX("Trans","LotNo",IntegrityRule.DRT_REQUIRED);
+			IMPLEMENT_RELATEDTABLEEX("CheckOut","LotNo",IntegrityRule.DRT_REQUIRED);
+			IMPLEMENT_RELATEDTABLEEX("RFID","LotNo",IntegrityRule.DRT_NULLIFYREF);
+			IMPLEMENT_RELATEDTABLEEX("LinkedFiles","KeyName\nTableType=18",IntegrityRule.DRT_DELETEREF);
 		}
 
 		/// <summary>

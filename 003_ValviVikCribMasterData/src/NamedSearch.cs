@@ -37,8 +37,8 @@ namespace ValviVik.CribMaster.Data
 		private static void AddClassReferentialIntegrityRules()
 		{
 			// Child rows cannot outlive the search, so they are removed with it.
-			IMPLEMENT_RELATEDTABLEEX("NamedSearchField","NamedSearchNo",IntegrityRule.DeleteRelatedRecordsOnDelete);
-			IMPLEMENT_RELATEDTABLEEX("NamedSearchTBFilter","NamedSearchNo",IntegrityRule.DeleteRelatedRecordsOnDelete);
+			IMPLEMENT_RELATEDTABLEEX("NamedSearchField","NamedSearchNo",IntegrityRule.DRT_DELETEREF);
+			IMPLEMENT_RELATEDTABLEEX("NamedSearchTBFilter","NamedSearchNo",IntegrityRule.DRT_DELETEREF);
 		}
 
 		/// <summary>

@@ -416,7 +416,7 @@ namespace ValviVik.CribMaster.Data
         {
             // Deleting a pending order also deletes its Transfer rows, matching the DBXML cascade
             // rule.
-            IMPLEMENT_RELATEDTABLEEX("Transfers", "PendingOrderID", Csla.WORMapper.Util.IntegrityRule.CascadeDelete);
+            IMPLEMENT_RELATEDTABLEEX("Transfers", "PendingOrderID", Csla.WORMapper.Util.IntegrityRule.DRT_DELETEREF);
         }
 
         protected override void AddReferentialIntegrityRules()

@@ -41,7 +41,7 @@ namespace ValviVik.CribMaster.Data
             {
                 // A PendingOrderType still referenced by PendingOrder rows may not be deleted; the
                 // rule restricts rather than cascades.
-                IMPLEMENT_RELATEDTABLEEX("PendingOrder", "PendingOrderType", IntegrityRule.RestrictCascadesDeletes);
+                IMPLEMENT_RELATEDTABLEEX("PendingOrder", "PendingOrderType", IntegrityRule.DRT_REQUIRED);
             }
 
 			protected override void AddReferentialIntegrityRules()
@@ -187,6 +187,7 @@ namespace ValviVik.CribMaster.Data
 			, OffSiteAvailable = 3 
 			, NoMoreTransfers = 4 
 			, OpenTransfer = 5 
+			, Rework = 6 
 			
 	
 		        }

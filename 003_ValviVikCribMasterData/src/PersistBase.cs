@@ -47,7 +47,7 @@ namespace ValviVik.CribMaster.Data
 			{
 				// Uses the static category of T, registers the new object as inserted and marks it
 				// dirty.
-				Environment.GetDataManager(GetSchemaCategory()).ObjectSpace.StartTracking(this, InitialState.Inserted);
+				Cfg.GetObjectSpace(GetSchemaCategory().ToString()).StartTracking(this, InitialState.Inserted);
                 MarkDirty(true);
 			}
 		}
@@ -161,7 +161,7 @@ namespace ValviVik.CribMaster.Data
 						}
 						// History rows are written only for fields audited at Detail level. They
 						// use the caller's transaction and require a non-null primary key value.
-						if (ruleType == DataAuditType.Detail)
+						if (ruleType == DataAuditType.FieldLevel)
 						{
                             TableAuditHistory aud = TableAuditHistory.Create();
                             aud.TableName = AuditTableName.ToUpperInvariant();
@@ -199,7 +199,7 @@ namespace ValviVik.CribMaster.Data
 		protected override void OnRenamed(TransactionContext transaction, object oldKey, object newKey)
 		{
 			// Logs the rename with the type name in upper case.
-			EventLog.LogAnEvent(Resource.IDS_KEYSRENAMEDTOSINTABLES, EventLogTypes.Info, Resource.IDS_RENAME,
+			EventLog.LogAnEvent(Resource.IDS_KEYSRENAMEDTOSINTABLES, EventLogTypes.Information, Resource.IDS_RENAME,
 				Csla.WORMapper.Utility.GetKeyString(oldKey), 
 				Csla.WORMapper.Utility.GetKeyString(oldKey),
 				Csla.WORMapper.Utility.GetKeyString(newKey),

@@ -35,7 +35,7 @@ namespace ValviVik.CribMaster.Data
         {
             base.DataPortal_Create();
             // New tags start with an explicit NoStatus value instead of null.
-            Status = (short)RFIDStatus.NoStatus;
+            Status = (short)RFIDStatus.Unknown;
 
         }
 
@@ -96,7 +96,7 @@ namespace ValviVik.CribMaster.Data
             string lastEmployee)
         {
             // Null Status and LastCrib are left null rather than being turned into values.
-            if (Status != null) Status = (short)RFIDStatus.NoStatus;
+            if (Status != null) Status = (short)RFIDStatus.Unknown;
             if (LastCrib != null) LastCrib = 0;
             LastTransaction = lastTransaction;
             LastEmployee = lastEmployee;
@@ -533,23 +533,23 @@ namespace ValviVik.CribMaster.Data
         {
             // On delete, transactions and last-seen history go with the tag. Checkout, batch log
             // and child-tag links are nulled, so those rows outlive the tag.
-            IMPLEMENT_RELATEDTABLEEX("Trans", "TransRFIDNo", IntegrityRule.Delete);
-            IMPLEMENT_RELATEDTABLEEX("CheckOut", "CheckOutRFIDNo", IntegrityRule.Nullify);
-            IMPLEMENT_RELATEDTABLEEX("BatchLog", "BatchRFIDNo", IntegrityRule.Nullify);
-            IMPLEMENT_RELATEDTABLEEX("RFIDLastSeenHistory", "RFIDNo", IntegrityRule.Delete);
+            IMPLEMENT_RELATEDTABLEEX("Trans", "TransRFIDNo", IntegrityRule.DRT_DELETEREF);
+            IMPLEMENT_RELATEDTABLEEX("CheckOut", "CheckOutRFIDNo", IntegrityRule.DRT_NULLIFYREF);
+            IMPLEMENT_RELATEDTABLEEX("BatchLog", "BatchRFIDNo", IntegrityRule.DRT_NULLIFYREF);
+            IMPLEMENT_RELATEDTABLEEX("RFIDLastSeenHistory", "RFIDNo", IntegrityRule.DRT_DELETEREF);
 
             // RFIDCountDetail and RFIDActivity reference the tag by its RFID value
             ReferentialIntegrityRule rbHolding = IMPLEMENT_RELATEDTABLEEX("RFIDCountDetail",
-                "RFID", IntegrityRule.SetDefault);
+                "RFID", IntegrityRule.DRT_CLEARREF);
             // Without this, the rule would match on the primary key. Setting the primary column to
             // "RFID" makes these rows follow the tag value, which is also how OnSave finds them to
             // rename.
             rbHolding.SetPrimaryColumnName("RFID");
-            rbHolding = IMPLEMENT_RELATEDTABLEEX("RFIDActivity", "RFID", IntegrityRule.SetDefault);
+            rbHolding = IMPLEMENT_RELATEDTABLEEX("RFIDActivity", "RFID", IntegrityRule.DRT_CLEARREF);
             rbHolding.SetPrimaryColumnName("RFID");
 
             // RFID - hosted
-            IMPLEMENT_RELATEDTABLEEX("RFID", "ParentRFIDNo", IntegrityRule.Nullify);
+            IMPLEMENT_RELATEDTABLEEX("RFID", "ParentRFIDNo", IntegrityRule.DRT_NULLIFYREF);
         }
 
         /// <summary>

@@ -371,7 +371,7 @@ namespace ValviVik.CribMaster.Data
         {
             // Detail lines are linked through RecoveryBillNo and use ManualDelete when the bill is
             // deleted.
-            IMPLEMENT_RELATEDTABLEEX("RecoveryBillDetail", "RecoveryBillNo", IntegrityRule.ManualDelete);
+            IMPLEMENT_RELATEDTABLEEX("RecoveryBillDetail", "RecoveryBillNo", IntegrityRule.DRT_DELETEREF);
         }
 
         protected override void AddReferentialIntegrityRules()

@@ -331,7 +331,7 @@ namespace ValviVik.CribMaster.Data
 
         bool GetSavedCppScheduleType()
         {
-            return !(RangerBO.BinaryImageObject != null?RangerBO.BinaryImageObject.ImageSourceType == (int)BinaryImage.BinaryImageSources.AdHocReport:true);
+            return !(RangerBO.BinaryImageObject != null?RangerBO.BinaryImageObject.ImageSourceType == (int)BinaryImage.ImageSourceTypes.ScheduledReportNew:true);
         }
 
         public bool IsCustomInterval
@@ -660,7 +660,7 @@ namespace ValviVik.CribMaster.Data
                 if (isAdmin) return rawList;
                 foreach (ReportSchedule rs in rawList)
                 {
-                    if ((rs.RangerBO != null) && (rs.RangerBO.BinaryImageObject != null) && (rs.RangerBO.BinaryImageObject.ImageSourceType == (int)BinaryImage.BinaryImageSources.NonCribMasterReport))
+                    if ((rs.RangerBO != null) && (rs.RangerBO.BinaryImageObject != null) && (rs.RangerBO.BinaryImageObject.ImageSourceType == (int)BinaryImage.ImageSourceTypes.ScheduledReportFile))
                     {
                         EventLog.LogAnEvent("Report Sechedule Deleted - Could not Process report parameters", EventLogTypes.Medium, "Schedule-Bad Deleted", rs.ReportDescription);
                         rs.Delete();

@@ -84,7 +84,7 @@ namespace ValviVik.CribMaster.Data
 			
 			// A ReportSchedule row whose ExecuteInterval refers to this interval blocks deletion
 			// of the interval rather than cascading to it.
-			IMPLEMENT_RELATEDTABLEEX("ReportSchedule", "ExecuteInterval", IntegrityRule.Restrict);
+			IMPLEMENT_RELATEDTABLEEX("ReportSchedule", "ExecuteInterval", IntegrityRule.DRT_REQUIRED);
 		}
 		
 		protected override void AddReferentialIntegrityRules()

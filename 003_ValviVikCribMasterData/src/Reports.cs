@@ -825,8 +825,8 @@ namespace ValviVik.CribMaster.Data
         private static void AddClassReferentialIntegrityRules()
         {
             // Deleting a report cascades to its ReportSecurity and ReportSite rows.
-            Reports.IMPLEMENT_RELATEDTABLEEX("ReportSecurity", "ReportId", Csla.WORMapper.Util.IntegrityRule.Cascade);
-            Reports.IMPLEMENT_RELATEDTABLEEX("ReportSite", "ReportId", Csla.WORMapper.Util.IntegrityRule.Cascade);
+            Reports.IMPLEMENT_RELATEDTABLEEX("ReportSecurity", "ReportId", Csla.WORMapper.Util.IntegrityRule.DRT_DELETEREF);
+            Reports.IMPLEMENT_RELATEDTABLEEX("ReportSite", "ReportId", Csla.WORMapper.Util.IntegrityRule.DRT_DELETEREF);
         }
 
         /// <summary>

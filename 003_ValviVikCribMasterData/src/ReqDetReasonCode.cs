@@ -105,11 +105,11 @@ namespace ValviVik.CribMaster.Data
 
 
             // Add Referential Integrity Rules here for this object - this object is the parent/independant table.  The child/dependant is ReqDetReasonCodeExt
-            IMPLEMENT_RELATEDTABLEEX("ReqDetReasonCodeExt", "ReqDetReasonCode", IntegrityRule.Cascade);
+            IMPLEMENT_RELATEDTABLEEX("ReqDetReasonCodeExt", "ReqDetReasonCode", IntegrityRule.DRT_DELETEREF);
             // Cascade rules: a change to this code reaches these tables through the named columns.
             // For RequestStatusHistory the column is ReqDetStatusReasonCode, not ReqDetReasonCode.
-            IMPLEMENT_RELATEDTABLEEX("RequestDetail", "ReqDetReasonCode", IntegrityRule.Cascade);
-            IMPLEMENT_RELATEDTABLEEX("RequestStatusHistory", "ReqDetStatusReasonCode", IntegrityRule.Cascade);
+            IMPLEMENT_RELATEDTABLEEX("RequestDetail", "ReqDetReasonCode", IntegrityRule.DRT_DELETEREF);
+            IMPLEMENT_RELATEDTABLEEX("RequestStatusHistory", "ReqDetStatusReasonCode", IntegrityRule.DRT_DELETEREF);
 
         }
 

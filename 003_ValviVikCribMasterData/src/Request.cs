@@ -983,10 +983,10 @@ internal void CheckCloseStatus()
 			// A request with detail lines cannot be deleted; its status and remark history are
 			// deleted with it; requests split from it keep existing with their original number
 			// cleared.
-			IMPLEMENT_RELATEDTABLEEX("RequestDetail", "ReqNo", IntegrityRule.preventParentDeletion);
-			IMPLEMENT_RELATEDTABLEEX("RequestStatusHistory", "ReqNo", IntegrityRule.cascadeDeletion);
-			IMPLEMENT_RELATEDTABLEEX("RequestRemarkHistory", "ReqNo", IntegrityRule.cascadeDeletion);
-			IMPLEMENT_RELATEDTABLEEX("Request", "ReqOriginalReqNo", IntegrityRule.setFKToNull);
+			IMPLEMENT_RELATEDTABLEEX("RequestDetail", "ReqNo", IntegrityRule.DRT_REQUIRED);
+			IMPLEMENT_RELATEDTABLEEX("RequestStatusHistory", "ReqNo", IntegrityRule.DRT_DELETEREF);
+			IMPLEMENT_RELATEDTABLEEX("RequestRemarkHistory", "ReqNo", IntegrityRule.DRT_DELETEREF);
+			IMPLEMENT_RELATEDTABLEEX("Request", "ReqOriginalReqNo", IntegrityRule.DRT_NULLIFYREF);
         }
 
 		protected override void AddReferentialIntegrityRules()

@@ -568,13 +568,13 @@ namespace ValviVik.CribMaster.Data
         {
             
 	        FriendlyPropertyNameLookup.RegisterNameHandler(typeof(RequestDetail), new Csla.Validation.RuleArgs.GetFriendlyPropertyNameHandler(GetFriendlyPropertyName));
-	        IMPLEMENT_RELATEDTABLEEX("RequestRemarkHistory", "ReqDetNo", IntegrityRule.Cascade);
-	        IMPLEMENT_RELATEDTABLEEX("PendingOrder", "ReqDetNo", IntegrityRule.Cascade);
+	        IMPLEMENT_RELATEDTABLEEX("RequestRemarkHistory", "ReqDetNo", IntegrityRule.DRT_DELETEREF);
+	        IMPLEMENT_RELATEDTABLEEX("PendingOrder", "ReqDetNo", IntegrityRule.DRT_DELETEREF);
 	        // Restrict: a line that has purchase order details cannot be deleted.
-	        IMPLEMENT_RELATEDTABLEEX("PODETAIL", "ReqDetNo", IntegrityRule.Restrict);
-	        IMPLEMENT_RELATEDTABLEEX("RequestStatusHistory", "ReqDetNo", IntegrityRule.Cascade);
+	        IMPLEMENT_RELATEDTABLEEX("PODETAIL", "ReqDetNo", IntegrityRule.DRT_REQUIRED);
+	        IMPLEMENT_RELATEDTABLEEX("RequestStatusHistory", "ReqDetNo", IntegrityRule.DRT_DELETEREF);
 	        // Linked files are keyed by name plus table type 19, which matches LinkedTableType.
-	        IMPLEMENT_RELATEDTABLEEX("LinkedFiles", "KeyName\nTableType=19", IntegrityRule.ParentCascade |IntegrityRule.SpecialCase);
+	        IMPLEMENT_RELATEDTABLEEX("LinkedFiles", "KeyName\nTableType=19", IntegrityRule.DRT_DELETEREF);
         }
 
         protected override void AddReferentialIntegrityRules()

@@ -206,10 +206,10 @@ namespace ValviVik.CribMaster.Data
         {
             // Deleting a reservation cascades to its details and history, while work orders and
             // transactions only have their ReservationNo cleared.
-            IMPLEMENT_RELATEDTABLEEX("ReservationDetail", "ReservationNo", IntegrityRule.DeleteCascade);
-            IMPLEMENT_RELATEDTABLEEX("WO", "ReservationNo", IntegrityRule.ClearFields);
-            IMPLEMENT_RELATEDTABLEEX("TRANS", "ReservationNo", IntegrityRule.ClearFields);
-            IMPLEMENT_RELATEDTABLEEX("ReservationHistory", "ReservationNo", IntegrityRule.DeleteCascade);
+            IMPLEMENT_RELATEDTABLEEX("ReservationDetail", "ReservationNo", IntegrityRule.DRT_DELETEREF);
+            IMPLEMENT_RELATEDTABLEEX("WO", "ReservationNo", IntegrityRule.DRT_NULLIFYREF);
+            IMPLEMENT_RELATEDTABLEEX("TRANS", "ReservationNo", IntegrityRule.DRT_NULLIFYREF);
+            IMPLEMENT_RELATEDTABLEEX("ReservationHistory", "ReservationNo", IntegrityRule.DRT_DELETEREF);
         }
 
 		protected override void AddReferentialIntegrityRules()
@@ -342,10 +342,10 @@ namespace ValviVik.CribMaster.Data
             if (includeOpen)
                 sbFilterB.AppendFormat("RESERVATIONSTATUS IN({0},{1},{2}) AND (RESERVATIONDETAILSTATUS IS NULL OR RESERVATIONDETAILSTATUS < {3})",
                     (byte)ValviVik.CribMaster.Data.ReservationStatus.Statuses.Open, (byte)ValviVik.CribMaster.Data.ReservationStatus.Statuses.Approved,
-                    (byte)ValviVik.CribMaster.Data.ReservationStatus.Statuses.ApprovedBackorder, (byte)ValviVik.CribMaster.Data.ReservationDetail.Statuses.Filled);
+                    (byte)ValviVik.CribMaster.Data.ReservationStatus.Statuses.Partial, (byte)ValviVik.CribMaster.Data.ReservationDetail.Statuses.Complete);
             else
                 sbFilterB.AppendFormat("RESERVATIONSTATUS IN({0},{1}) AND (RESERVATIONDETAILSTATUS IS NULL OR RESERVATIONDETAILSTATUS < {2})",
-                    (byte)ValviVik.CribMaster.Data.ReservationStatus.Statuses.Approved, (byte)ValviVik.CribMaster.Data.ReservationStatus.Statuses.ApprovedBackorder, (byte)ValviVik.CribMaster.Data.ReservationDetail.Statuses.Filled);
+                    (byte)ValviVik.CribMaster.Data.ReservationStatus.Statuses.Approved, (byte)ValviVik.CribMaster.Data.ReservationStatus.Statuses.Partial, (byte)ValviVik.CribMaster.Data.ReservationDetail.Statuses.Complete);
             //add the order filter
 			if (orderOptionMask != OrderOptionFlags.Default)
 			{
@@ -571,11 +571,11 @@ namespace ValviVik.CribMaster.Data
 				reservationFill = GetFilledQuantity();
 				if (reservationFill > 0)
                 {
-                    status = (byte)ValviVik.CribMaster.Data.ReservationStatus.Statuses.ApprovedBackorder;
-                    this.ReservationStatus = (byte)ValviVik.CribMaster.Data.ReservationStatus.Statuses.ApprovedBackorder;
+                    status = (byte)ValviVik.CribMaster.Data.ReservationStatus.Statuses.Partial;
+                    this.ReservationStatus = (byte)ValviVik.CribMaster.Data.ReservationStatus.Statuses.Partial;
 					Update(transaction);
                 }
-				else if (reservationFill == 0 && oldStatus == (byte)ValviVik.CribMaster.Data.ReservationStatus.Statuses.ApprovedBackorder)
+				else if (reservationFill == 0 && oldStatus == (byte)ValviVik.CribMaster.Data.ReservationStatus.Statuses.Partial)
 				{
                     status = (byte)ValviVik.CribMaster.Data.ReservationStatus.Statuses.Approved;
                     this.ReservationStatus = (byte)ValviVik.CribMaster.Data.ReservationStatus.Statuses.Approved;
@@ -599,7 +599,7 @@ namespace ValviVik.CribMaster.Data
             return  WORMapperBusinessBase<ReservationDetail>.Sum<int>("RESERVATIONQUANTITY - RESERVATIONACTUALQUANTITY",
                 "RESERVATIONNO = {0} AND RESERVATIONQUANTITY > RESERVATIONACTUALQUANTITY AND " +
                 "(RESERVATIONDETAILSTATUS IS NULL OR RESERVATIONDETAILSTATUS < {1})",
-                ReservationNo, (byte)ReservationDetail.Statuses.Filled);
+                ReservationNo, (byte)ReservationDetail.Statuses.Complete);
         }
 
         /// <summary>
@@ -609,7 +609,7 @@ namespace ValviVik.CribMaster.Data
         {
             return WORMapperBusinessBase<ReservationDetail>.Sum<int>("RESERVATIONACTUALQUANTITY",
                 "RESERVATIONNO = {0} AND (RESERVATIONDETAILSTATUS IS NOT NULL AND RESERVATIONDETAILSTATUS > {1} AND RESERVATIONDETAILSTATUS < {2})",
-                ReservationNo, (byte)ReservationDetail.Statuses.Unfilled, (byte)ReservationDetail.Statuses.ReOrder);
+                ReservationNo, (byte)ReservationDetail.Statuses.Unfilled, (byte)ReservationDetail.Statuses.Complete);
         }
 
      #endregion
@@ -624,7 +624,7 @@ namespace ValviVik.CribMaster.Data
 			// detail lines are still loaded.
 			RecomputeReservationBins(false);
 
-			EventLog.LogAnEvent(Data.Properties.Resource.IDS_RESERVATIONDDELETED, EventLogTypes.Delete, Data.Properties.Resource.IDS_DELETE,
+			EventLog.LogAnEvent(Data.Properties.Resource.IDS_RESERVATIONDDELETED, EventLogTypes.Information, Data.Properties.Resource.IDS_DELETE,
 				ReservationNo.ToString(), ReservationNo);
 			base.Delete(transaction);
 		}

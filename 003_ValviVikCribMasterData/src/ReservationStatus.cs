@@ -35,7 +35,7 @@ namespace ValviVik.CribMaster.Data
         {
             // Registers the Reservation table as related through its ReservationStatus column,
             // with the DontCare rule passed for that link.
-            WORMapperBusinessBase<Data.ReservationStatus>.IMPLEMENT_RELATEDTABLEEX("Reservation", "ReservationStatus", IntegrityRule.DontCare);
+            WORMapperBusinessBase<Data.ReservationStatus>.IMPLEMENT_RELATEDTABLEEX("Reservation", "ReservationStatus", IntegrityRule.DRT_IGNOREREF);
         }
 
         override protected void AddReferentialIntegrityRules()

@@ -170,8 +170,8 @@ namespace ValviVik.CribMaster.Data
 						BinType != null && BinType == (int)BinTypes.Primary,
 						GlobalSettingsCache.Get("Purchasing", "ReservationsUseLeadTime", 1) == 0 ? 0 :
 							(OverrideAvgLeadTime != null ? (int)OverrideAvgLeadTime : (AvgLeadTime ?? 0)) + iMoreLeadDays,
-						Reservation.OrderOptionFlags.ComputedQuantity |
-							(iReservationOrderOption == 1 ? Reservation.OrderOptionFlags.AdHoc : Reservation.OrderOptionFlags.MinOrder));
+						Reservation.OrderOptionFlags.Additional |
+							(iReservationOrderOption == 1 ? Reservation.OrderOptionFlags.Default : (Reservation.OrderOptionFlags)0));
 				}
 
 				#endregion
@@ -317,8 +317,8 @@ namespace ValviVik.CribMaster.Data
 						BinType != null && BinType == (int)BinTypes.Primary,
 						GlobalSettingsCache.Get("Purchasing", "ReservationsUseLeadTime", 1) == 0 ? 0 :
 							(OverrideAvgLeadTime != null ? (int)OverrideAvgLeadTime : (AvgLeadTime ?? 0)) + iMoreLeadDays,
-						Reservation.OrderOptionFlags.MinimumQuantity |
-							(iReservationOrderOption == 2 ? Reservation.OrderOptionFlags.AdHoc : Reservation.OrderOptionFlags.MinOrder));
+						Reservation.OrderOptionFlags.Minimum |
+							(iReservationOrderOption == 2 ? Reservation.OrderOptionFlags.Default : (Reservation.OrderOptionFlags)0));
 				}
 
 				// Only the add quantity raises AdditionalNeeds; the minimum quantity acts as a

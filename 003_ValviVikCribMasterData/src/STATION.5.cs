@@ -49,10 +49,10 @@ namespace ValviVik.CribMaster.Data
                 sb.AppendFormat("ReservationCribBin={0}", CribBin);
                 // Only reservation lines in the New or Released status count as active. Lines in
                 // any other status do not block deletion.
-                sb.AppendFormat(" AND ReservationDetailStatus IN ({0},{1})", (int)ReservationDetailStatus.New, (int)ReservationDetailStatus.Released);
+                sb.AppendFormat(" AND ReservationDetailStatus IN ({0},{1})", (int)ReservationDetail.Statuses.Unfilled, (int)ReservationDetail.Statuses.Partial);
                 // A line counts only when its parent Reservation header is also Released, New or
                 // Printed. An open detail line under a header in any other status is ignored.
-                sb.AppendFormat(" AND EXISTS (SELECT ReservationNo FROM Reservation WHERE Reservation.ReservationNo=ReservationDetail.ReservationNo AND ReservationStatus IN ({0},{1},{2}))", (int)ReservationStatus.Released, (int)ReservationStatus.New, (int)ReservationStatus.Printed);
+                sb.AppendFormat(" AND EXISTS (SELECT ReservationNo FROM Reservation WHERE Reservation.ReservationNo=ReservationDetail.ReservationNo AND ReservationStatus IN ({0},{1},{2}))", (int)ReservationStatus.Statuses.Approved, (int)ReservationStatus.Statuses.Open, (int)ReservationStatus.Statuses.Partial);
                 // The count goes into the message, so the user sees how many active lines hold the
                 // bin.
                 count = ReservationDetail.Count(sb.GetFilterString(), sb.Parameters);

@@ -41,7 +41,7 @@ namespace ValviVik.CribMaster.Data
         }
         public static STATION Create(int nCrib)
         {
-            STATION theBin = Create(Csla.WORMapper.KeyGenerateType.Manual);
+            STATION theBin = Create(Csla.WORMapper.KeyGenerateType.provided);
             theBin.Crib = (short)nCrib;
             theBin.GenerateKey();
             return theBin;

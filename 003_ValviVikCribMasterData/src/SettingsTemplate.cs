@@ -65,9 +65,9 @@ namespace ValviVik.CribMaster.Data
     {
       // On delete, ATRSettings rows that point here have their reference set to null. The delete
       // is rejected while any SiteProfile or Crib still refers to this template.
-      IMPLEMENT_RELATEDTABLEEX("ATRSettings", "SettingsTemplateNo", Csla.WORMapper.Util.IntegrityRule.SetValueToNull);
-      IMPLEMENT_RELATEDTABLEEX("SiteProfile", "SiteSettingsTemplateNo", Csla.WORMapper.Util.IntegrityRule.RejectDelete);
-      IMPLEMENT_RELATEDTABLEEX("Crib", "CribSettingsTemplateNo", Csla.WORMapper.Util.IntegrityRule.RejectDelete);
+      IMPLEMENT_RELATEDTABLEEX("ATRSettings", "SettingsTemplateNo", Csla.WORMapper.Util.IntegrityRule.DRT_NULLIFYREF);
+      IMPLEMENT_RELATEDTABLEEX("SiteProfile", "SiteSettingsTemplateNo", Csla.WORMapper.Util.IntegrityRule.DRT_REQUIRED);
+      IMPLEMENT_RELATEDTABLEEX("Crib", "CribSettingsTemplateNo", Csla.WORMapper.Util.IntegrityRule.DRT_REQUIRED);
     }
 
     protected override void AddReferentialIntegrityRules()

@@ -474,77 +474,75 @@ namespace ValviVik.CribMaster.Data
       // whether references block a delete, are reset to the default value, are updated in bulk, or
       // are removed with the site as details.
       SiteProfile.IMPLEMENT_RELATEDTABLEEX("Crib", "SiteID",
-         IntegrityRule.NoDependent);
+         IntegrityRule.DRT_REQUIRED);
 
       SiteProfile.IMPLEMENT_RELATEDTABLEEX("PO", "SiteID",
-        IntegrityRule.SettingToDefaultValue |
-        IntegrityRule.BulkUpdate);
+        IntegrityRule.DRT_NULLIFYREF);
 
       SiteProfile.IMPLEMENT_RELATEDTABLEEX("Employee", "EmployeeSiteID",
-      IntegrityRule.NoDependent |
-      IntegrityRule.SettingToDefaultValue);
+      IntegrityRule.DRT_REQUIRED |
+      IntegrityRule.DRT_NULLIFYREF);
 
       SiteProfile.IMPLEMENT_RELATEDTABLEEX("User1", "UserSiteID",
-        IntegrityRule.NoDependent |
-        IntegrityRule.SettingToDefaultValue);
+        IntegrityRule.DRT_REQUIRED |
+        IntegrityRule.DRT_NULLIFYREF);
 
       SiteProfile.IMPLEMENT_RELATEDTABLEEX("User2", "UserSiteID",
-        IntegrityRule.NoDependent |
-        IntegrityRule.SettingToDefaultValue);
+        IntegrityRule.DRT_REQUIRED |
+        IntegrityRule.DRT_NULLIFYREF);
 
       SiteProfile.IMPLEMENT_RELATEDTABLEEX("User3", "UserSiteID",
-        IntegrityRule.NoDependent |
-        IntegrityRule.SettingToDefaultValue);
+        IntegrityRule.DRT_REQUIRED |
+        IntegrityRule.DRT_NULLIFYREF);
 
       SiteProfile.IMPLEMENT_RELATEDTABLEEX("User4", "UserSiteID",
-        IntegrityRule.NoDependent |
-        IntegrityRule.SettingToDefaultValue);
+        IntegrityRule.DRT_REQUIRED |
+        IntegrityRule.DRT_NULLIFYREF);
 
       SiteProfile.IMPLEMENT_RELATEDTABLEEX("User5", "UserSiteID",
-        IntegrityRule.NoDependent |
-        IntegrityRule.SettingToDefaultValue);
+        IntegrityRule.DRT_REQUIRED |
+        IntegrityRule.DRT_NULLIFYREF);
 
       SiteProfile.IMPLEMENT_RELATEDTABLEEX("User6", "UserSiteID",
-        IntegrityRule.NoDependent |
-        IntegrityRule.SettingToDefaultValue);
+        IntegrityRule.DRT_REQUIRED |
+        IntegrityRule.DRT_NULLIFYREF);
 
       SiteProfile.IMPLEMENT_RELATEDTABLEEX("RecoveryBill", "RecBillSiteID",
-        IntegrityRule.NoDependent |
-        IntegrityRule.SettingToDefaultValue);
+        IntegrityRule.DRT_REQUIRED |
+        IntegrityRule.DRT_NULLIFYREF);
 
       SiteProfile.IMPLEMENT_RELATEDTABLEEX("BlanketPO", "BlanketPOSiteID",
-        IntegrityRule.NoDependent |
-        IntegrityRule.SettingToDefaultValue);
+        IntegrityRule.DRT_REQUIRED |
+        IntegrityRule.DRT_NULLIFYREF);
 
       SiteProfile.IMPLEMENT_RELATEDTABLEEX("SiteProfile", "ParentSiteID",
-        IntegrityRule.NoDependent |
-        IntegrityRule.SettingToDefaultValue);
+        IntegrityRule.DRT_REQUIRED |
+        IntegrityRule.DRT_NULLIFYREF);
 
       SiteProfile.IMPLEMENT_RELATEDTABLEEX("BarCodeMapping", "SiteID",
-        IntegrityRule.DetailDependent |
-        IntegrityRule.SettingToDefaultValue);
+        IntegrityRule.DRT_DELETEREF |
+        IntegrityRule.DRT_NULLIFYREF);
 
       SiteProfile.IMPLEMENT_RELATEDTABLEEX("EmployeeSite", "SiteID",
-        IntegrityRule.DetailDependent );
+        IntegrityRule.DRT_DELETEREF );
 
       SiteProfile.IMPLEMENT_RELATEDTABLEEX("ATRSettings", "SiteID",
-        IntegrityRule.DetailDependent);
+        IntegrityRule.DRT_DELETEREF);
 
       SiteProfile.IMPLEMENT_RELATEDTABLEEX("ReportSite", "SiteID",
-        IntegrityRule.DetailDependent);
+        IntegrityRule.DRT_DELETEREF);
 
       SiteProfile.IMPLEMENT_RELATEDTABLEEX("CraftCode", "CraftCodeSiteID",
-       IntegrityRule.NoDependent);
+       IntegrityRule.DRT_REQUIRED);
 
       SiteProfile.IMPLEMENT_RELATEDTABLEEX("SecAuditHistory", "SiteID",
-       IntegrityRule.NoDependent);
+       IntegrityRule.DRT_REQUIRED);
 
       SiteProfile.IMPLEMENT_RELATEDTABLEEX("ItemLimitGrp", "SiteID",
-        IntegrityRule.NoDependent);
+        IntegrityRule.DRT_REQUIRED);
 
       SiteProfile.IMPLEMENT_RELATEDTABLEEX("ToolBag", "SiteID",
-        IntegrityRule.SettingToDefaultValue |
-        IntegrityRule.BulkUpdate);
+        IntegrityRule.DRT_NULLIFYREF);
 
     }
 

@@ -212,7 +212,7 @@ namespace ValviVik.CribMaster.Data
                     {
                         if (i.IncludeReworked.HasValue && i.IncludeReworked.Value != 0)
                         {
-                            MarkProcessingNeededFunctions.MarkProcessingNeeded(ProcessingCodes.NewStockFlag, 0, 0, 0, s.CribBin, DateTime.Now, null, null);
+                            MarkProcessingNeededFunctions.MarkProcessingNeeded(ProcessingCodes.UpdateBinRecord, 0, 0, 0, s.CribBin, DateTime.Now, null, null);
                         }
                     }
                 }

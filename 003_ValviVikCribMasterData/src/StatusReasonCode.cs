@@ -126,9 +126,9 @@ namespace ValviVik.CribMaster.Data
         /// </summary>
         private static void AddClassReferentialIntegrityRules()
         {
-            IMPLEMENT_RELATEDTABLEEX("SerialStatusHistory", "StatusReasonCode", Csla.WORMapper.Util.IntegrityRule.RestrictDemandDelete);
-            IMPLEMENT_RELATEDTABLEEX("StatusReasonCodeExt", "StatusReasonCode", Csla.WORMapper.Util.IntegrityRule.CascadeDemandDelete);
-            IMPLEMENT_RELATEDTABLEEX("ItemSerial", "StatusReasonCode", Csla.WORMapper.Util.IntegrityRule.RestrictDemandDelete);
+            IMPLEMENT_RELATEDTABLEEX("SerialStatusHistory", "StatusReasonCode", Csla.WORMapper.Util.IntegrityRule.DRT_REQUIRED);
+            IMPLEMENT_RELATEDTABLEEX("StatusReasonCodeExt", "StatusReasonCode", Csla.WORMapper.Util.IntegrityRule.DRT_DELETEREF);
+            IMPLEMENT_RELATEDTABLEEX("ItemSerial", "StatusReasonCode", Csla.WORMapper.Util.IntegrityRule.DRT_REQUIRED);
         }
 
         protected override void AddReferentialIntegrityRules()

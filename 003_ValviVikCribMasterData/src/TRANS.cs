@@ -901,7 +901,7 @@ namespace ValviVik.CribMaster.Data
         #region Database Access Creation Methods
         private static void AddClassReferentialIntegrityRules()
         {
-            IMPLEMENT_RELATEDTABLEEX("TRANSDETAIL", "TransNo", IntegrityRule.Cascade);
+            IMPLEMENT_RELATEDTABLEEX("TRANSDETAIL", "TransNo", IntegrityRule.DRT_DELETEREF);
         }
         #endregion
 

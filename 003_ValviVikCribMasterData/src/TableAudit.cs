@@ -190,7 +190,7 @@ public class TableAudit : PersistBase<TableAudit>, IObjectHelper, IComparable<Ta
           // The filter restricts the rule to history rows for this table; the name is upper-cased
           // to match stored TABLENAME values, for example "tool" becomes TABLENAME='TOOL'.
           ReferentialIntegrityRules.GetManager(table, true)
-            .AddRule(table, typeof(TableAuditHistory), "KeyValue", IntegrityRule.PREVENT__INSERT | IntegrityRule.PREVENT__UPDATE, String.Format("TABLENAME='{0}'", leftItem.TableName.ToUpperInvariant()) );
+            .AddRule(table, typeof(TableAuditHistory), "KeyValue", IntegrityRule.DRT_IGNOREREF, String.Format("TABLENAME='{0}'", leftItem.TableName.ToUpperInvariant()) );
           }
 
         return AdvanceFlag.left; 
@@ -278,7 +278,7 @@ public class TableAudit : PersistBase<TableAudit>, IObjectHelper, IComparable<Ta
     static void AddClassReferentialIntegrityRules()
       {
       // Deleting or renaming a table's audit row cascades to its TableAuditField rows.
-      IMPLEMENT_RELATEDTABLEEX("TableAuditField", "TableName", IntegrityRule.CASCADE_ALL);
+      IMPLEMENT_RELATEDTABLEEX("TableAuditField", "TableName", IntegrityRule.DRT_DELETEREF);
       }
 
     protected override void AddReferentialIntegrityRules()

@@ -649,10 +649,10 @@ namespace ValviVik.CribMaster.Data
         {
             // Tasks used by templates or holding items cannot be deleted; linked files of table
             // type 15 are deleted with the task.
-            IMPLEMENT_RELATEDTABLEEX("WODefTask", "TaskNo", Csla.WORMapper.Util.IntegrityRule.Prevent);
-            IMPLEMENT_RELATEDTABLEEX("WOTask", "TaskNo", Csla.WORMapper.Util.IntegrityRule.Restrict);
-            IMPLEMENT_RELATEDTABLEEX("TaskItem", "TaskNo", Csla.WORMapper.Util.IntegrityRule.Prevent);
-            IMPLEMENT_RELATEDTABLEEX("LinkedFiles", "KeyName\nTableType=15", Csla.WORMapper.Util.IntegrityRule.DeleteChild);
+            IMPLEMENT_RELATEDTABLEEX("WODefTask", "TaskNo", Csla.WORMapper.Util.IntegrityRule.DRT_REQUIRED);
+            IMPLEMENT_RELATEDTABLEEX("WOTask", "TaskNo", Csla.WORMapper.Util.IntegrityRule.DRT_REQUIRED);
+            IMPLEMENT_RELATEDTABLEEX("TaskItem", "TaskNo", Csla.WORMapper.Util.IntegrityRule.DRT_REQUIRED);
+            IMPLEMENT_RELATEDTABLEEX("LinkedFiles", "KeyName\nTableType=15", Csla.WORMapper.Util.IntegrityRule.DRT_DELETEREF);
         }
 
         /// <summary>

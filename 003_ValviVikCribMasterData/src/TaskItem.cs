@@ -190,7 +190,7 @@ namespace ValviVik.CribMaster.Data
 		static private void AddClassReferentialIntegrityRules()
 		{
 			// A task item cannot be deleted while a WOTaskItem row still refers to its TaskItemNo.
-			IMPLEMENT_RELATEDTABLEEX("WOTaskItem", "TaskItemNo", IntegrityRule.RestrictDelete);
+			IMPLEMENT_RELATEDTABLEEX("WOTaskItem", "TaskItemNo", IntegrityRule.DRT_REQUIRED);
 		}
 
 		/// <summary>

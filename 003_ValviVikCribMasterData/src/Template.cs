@@ -67,7 +67,7 @@ namespace ValviVik.CribMaster.Data
 		{
 			// A template cannot be deleted while ExtendUserData rows still refer to its
 			// TemplateID.
-			IMPLEMENT_RELATEDTABLEEX("ExtendUserData", "TemplateID", IntegrityRule.RestrictDelete);
+			IMPLEMENT_RELATEDTABLEEX("ExtendUserData", "TemplateID", IntegrityRule.DRT_REQUIRED);
 		}
 
 		/// <summary>

@@ -49,7 +49,7 @@ namespace ValviVik.CribMaster.Data
         private static void AddClassReferentialIntegrityRules()
         {
 			// Deleting a bag also deletes its ToolBagDetail rows, which are matched on ToolBagNo.
-			IMPLEMENT_RELATEDTABLEEX("ToolBagDetail", "ToolBagNo", Csla.WORMapper.Util.IntegrityRule.CASCADE);
+			IMPLEMENT_RELATEDTABLEEX("ToolBagDetail", "ToolBagNo", Csla.WORMapper.Util.IntegrityRule.DRT_DELETEREF);
 
             Util.UserTableInfo.AppendRefIntRules(typeof(ToolBag));
         }

@@ -23,7 +23,7 @@ namespace ValviVik.CribMaster.Data
 		static private void AddClassReferentialIntegrityRules()
 		{
 			// A button cannot be deleted while NamedSearchTBFilter rows still refer to it.
-			IMPLEMENT_RELATEDTABLEEX("NamedSearchTBFilter", "ToolbarFilterButtonId", IntegrityRule.RestrictDelete);
+			IMPLEMENT_RELATEDTABLEEX("NamedSearchTBFilter", "ToolbarFilterButtonId", IntegrityRule.DRT_REQUIRED);
 		}
 
 		/// <summary>

@@ -47,7 +47,7 @@ namespace ValviVik.CribMaster.Data
         {
             // A reason cannot be deleted while TransDetail rows still refer to it through
             // TransReasonCode.
-            IMPLEMENT_RELATEDTABLEEX("TransDetail", "TransReasonCode", IntegrityRule.PreventParentDeletion);
+            IMPLEMENT_RELATEDTABLEEX("TransDetail", "TransReasonCode", IntegrityRule.DRT_REQUIRED);
         }
         protected override void AddReferentialIntegrityRules()
         {

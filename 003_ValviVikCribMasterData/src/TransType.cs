@@ -26,7 +26,7 @@ namespace ValviVik.CribMaster.Data
         {
             // A type cannot be deleted while Trans rows still refer to it through TypeDescription,
             // which is not this table's key column.
-            IMPLEMENT_RELATEDTABLEEX("Trans", "TypeDescription", IntegrityRule.PreventParentDeletion);
+            IMPLEMENT_RELATEDTABLEEX("Trans", "TypeDescription", IntegrityRule.DRT_REQUIRED);
         }
         protected override void AddReferentialIntegrityRules()
         {

@@ -68,8 +68,8 @@ namespace ValviVik.CribMaster.Data
 		/// </summary>
 		private static void AddClassReferentialIntegrityRules()
 		{
-            IMPLEMENT_RELATEDTABLEEX("SiteProfile", "SiteUserOverrideNo", IntegrityRule.NoReferenceChecking);
-			IMPLEMENT_RELATEDTABLEEX("Crib", "CribUserOverrideNo", IntegrityRule.NoReferenceChecking);
+            IMPLEMENT_RELATEDTABLEEX("SiteProfile", "SiteUserOverrideNo", IntegrityRule.DRT_IGNOREREF);
+			IMPLEMENT_RELATEDTABLEEX("Crib", "CribUserOverrideNo", IntegrityRule.DRT_IGNOREREF);
 		}
 
 		/// <summary>

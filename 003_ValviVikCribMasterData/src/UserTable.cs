@@ -300,13 +300,13 @@ namespace ValviVik.CribMaster.Data
 
         private static void AddClassReferentialIntegrityRules()
         {
-            IMPLEMENT_RELATEDTABLEEX("UserItem", "ID", IntegrityRule.RestrictForAll);
+            IMPLEMENT_RELATEDTABLEEX("UserItem", "ID", IntegrityRule.DRT_REQUIRED);
             // The second argument holds the key column, then a newline, then an extra filter.
             // Assets are matched only when AssetTypeNo equals this table's number, for example
             // AssetTypeNo=3.
-            IMPLEMENT_RELATEDTABLEEX("Asset", string.Format("AssetID\nAssetTypeNo={0}", GetTableNumber()),IntegrityRule.Cascade);
+            IMPLEMENT_RELATEDTABLEEX("Asset", string.Format("AssetID\nAssetTypeNo={0}", GetTableNumber()),IntegrityRule.DRT_DELETEREF);
             // Linked files are matched by KeyName and by this table's linked-files type.
-            IMPLEMENT_RELATEDTABLEEX("LinkedFiles", string.Format("KeyName\nTableType={0}", GetLinkedFilesType()), IntegrityRule.CascadeForOwner);
+            IMPLEMENT_RELATEDTABLEEX("LinkedFiles", string.Format("KeyName\nTableType={0}", GetLinkedFilesType()), IntegrityRule.DRT_DELETEREF);
             UserTableInfo.AppendRefIntRules(typeof(T));
         }
 

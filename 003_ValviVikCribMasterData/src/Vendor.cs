@@ -964,31 +964,31 @@ namespace ValviVik.CribMaster.Data
                 if (this.OverrideBuildTime > 0 )
                     this.AvgBuildTime = this.OverrideBuildTime;
                 else
-                    MarkProcessingNeededFunctions.MarkProcessingNeeded(ProcessingCodes.VendorChange, 0, 0, 0, VendorNumber);
+                    MarkProcessingNeededFunctions.MarkProcessingNeeded(ProcessingCodes.RebuildBuildTime, 0, 0, 0, VendorNumber);
             }
         }
         private static void AddClassReferentialIntegrityRules()
         {
             // Ref Integrity for Child Table AltVendor
-            IMPLEMENT_RELATEDTABLEEX("AltVendor", "VendorNumber", IntegrityRule.RESTRICT | IntegrityRule.CASCADEDELETEALL);
+            IMPLEMENT_RELATEDTABLEEX("AltVendor", "VendorNumber", IntegrityRule.DRT_REQUIRED | IntegrityRule.DRT_DELETEREF);
             // Ref Integrity for Child Table Inventry
-            IMPLEMENT_RELATEDTABLEEX("Inventry", "VendorNumber", IntegrityRule.NOTDELETED);
+            IMPLEMENT_RELATEDTABLEEX("Inventry", "VendorNumber", IntegrityRule.DRT_REQUIRED);
             // Ref Integrity for Child Table PendingOrder
-            IMPLEMENT_RELATEDTABLEEX("PendingOrder", "VendorNumber", IntegrityRule.RESTRICT);
+            IMPLEMENT_RELATEDTABLEEX("PendingOrder", "VendorNumber", IntegrityRule.DRT_REQUIRED);
             // Ref Integrity for Child Table PO
-            IMPLEMENT_RELATEDTABLEEX("PO", "Vendor", IntegrityRule.SETTOORIGINAL);
+            IMPLEMENT_RELATEDTABLEEX("PO", "Vendor", (IntegrityRule)0);
             // Ref Integrity for Child Table PODetail
-            IMPLEMENT_RELATEDTABLEEX("PODetail", "VendorNumber", IntegrityRule.SETTOORIGINAL);
+            IMPLEMENT_RELATEDTABLEEX("PODetail", "VendorNumber", (IntegrityRule)0);
             // Ref Integrity for Child Table LinkedFiles
-            IMPLEMENT_RELATEDTABLEEX("LinkedFiles", "KeyName\nTableType=12", IntegrityRule.RESTRICT | IntegrityRule.CASCADEDELETE);
+            IMPLEMENT_RELATEDTABLEEX("LinkedFiles", "KeyName\nTableType=12", IntegrityRule.DRT_REQUIRED | IntegrityRule.DRT_DELETEREF);
             // Ref Integrity for Child Table BlanketPO
-            IMPLEMENT_RELATEDTABLEEX("BlanketPO", "VendorNumber", IntegrityRule.CASCADE);
+            IMPLEMENT_RELATEDTABLEEX("BlanketPO", "VendorNumber", IntegrityRule.DRT_DELETEREF);
             // Ref Integrity for Child Table Crib
-            IMPLEMENT_RELATEDTABLEEX("Crib", "CribVendorNumber", IntegrityRule.CASCADE);
+            IMPLEMENT_RELATEDTABLEEX("Crib", "CribVendorNumber", IntegrityRule.DRT_DELETEREF);
             // Ref Integrity for Child Table RecoveryBill
-            IMPLEMENT_RELATEDTABLEEX("RecoveryBill", "RecBillVendorNumber", IntegrityRule.CASCADE | IntegrityRule.CASCADEDELETE);
+            IMPLEMENT_RELATEDTABLEEX("RecoveryBill", "RecBillVendorNumber", IntegrityRule.DRT_DELETEREF);
             // Ref Integrity for Child Table RequestDetail
-            IMPLEMENT_RELATEDTABLEEX("RequestDetail", "ReqDetVendorNumber", IntegrityRule.NOTDELETED);
+            IMPLEMENT_RELATEDTABLEEX("RequestDetail", "ReqDetVendorNumber", IntegrityRule.DRT_REQUIRED);
         }
         protected override void AddReferentialIntegrityRules()
         {

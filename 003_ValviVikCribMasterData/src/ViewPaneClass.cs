@@ -30,8 +30,8 @@ using System.ComponentModel;
         {
 // The child table name and foreign key column are passed as strings. They must match the database
 // names exactly, or the rule points at nothing.
-IMPLEMENT_RELATEDTABLEEX("ToolbarFilterButton", "ViewPaneClassId", Csla.WORMapper.Util.IntegrityRule.PreventChildInsertIfNoParent);
-IMPLEMENT_RELATEDTABLEEX("NamedSearch", "ViewPaneClassId", Csla.WORMapper.Util.IntegrityRule.PreventChildInsertIfNoParent);
+IMPLEMENT_RELATEDTABLEEX("ToolbarFilterButton", "ViewPaneClassId", Csla.WORMapper.Util.IntegrityRule.DRT_REQUIRED);
+IMPLEMENT_RELATEDTABLEEX("NamedSearch", "ViewPaneClassId", Csla.WORMapper.Util.IntegrityRule.DRT_REQUIRED);
         }
 
         /// <summary>

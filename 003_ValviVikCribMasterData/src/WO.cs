@@ -403,17 +403,17 @@ public const string						NEW_WOID = "*New*";
 		#region Business Methods
 		private static void AddClassReferentialIntegrityRules()
 		{
-			Csla.WORMapper.WORMapperBusinessBase<WO>.IMPLEMENT_RELATEDTABLEEX("WOTask", "WONo", Csla.WORMapper.Util.IntegrityRule.Cascade);
-			Csla.WORMapper.WORMapperBusinessBase<WO>.IMPLEMENT_RELATEDTABLEEX("WOTaskItem", "WONo", Csla.WORMapper.Util.IntegrityRule.Cascade);
-			Csla.WORMapper.WORMapperBusinessBase<WO>.IMPLEMENT_RELATEDTABLEEX("WOLabor", "WONo", Csla.WORMapper.Util.IntegrityRule.Cascade);
-			Csla.WORMapper.WORMapperBusinessBase<WO>.IMPLEMENT_RELATEDTABLEEX("WODefSchedule", "WONo", Csla.WORMapper.Util.IntegrityRule.SetNull);
-			Csla.WORMapper.WORMapperBusinessBase<WO>.IMPLEMENT_RELATEDTABLEEX("WOLocationHistory", "WONo", Csla.WORMapper.Util.IntegrityRule.Cascade);
-			Csla.WORMapper.WORMapperBusinessBase<WO>.IMPLEMENT_RELATEDTABLEEX("Reservation", "ReservationWONo", Csla.WORMapper.Util.IntegrityRule.Restrict);
-			Csla.WORMapper.WORMapperBusinessBase<WO>.IMPLEMENT_RELATEDTABLEEX("TRANS", "WONo", Csla.WORMapper.Util.IntegrityRule.SetNull);
-			Csla.WORMapper.WORMapperBusinessBase<WO>.IMPLEMENT_RELATEDTABLEEX("WOStatusHistory", "WONo", Csla.WORMapper.Util.IntegrityRule.Cascade);
-			Csla.WORMapper.WORMapperBusinessBase<WO>.IMPLEMENT_RELATEDTABLEEX("PODetail", "WONo", Csla.WORMapper.Util.IntegrityRule.SetNull);
-			Csla.WORMapper.WORMapperBusinessBase<WO>.IMPLEMENT_RELATEDTABLEEX("PendingOrder", "WONo", Csla.WORMapper.Util.IntegrityRule.Cascade);
-			Csla.WORMapper.WORMapperBusinessBase<WO>.IMPLEMENT_RELATEDTABLEEX("LinkedFiles", "KeyName\nTableType=13", Csla.WORMapper.Util.IntegrityRule.CascadeLinkedFiles | Csla.WORMapper.Util.IntegrityRule.DependentOnFile);
+			Csla.WORMapper.WORMapperBusinessBase<WO>.IMPLEMENT_RELATEDTABLEEX("WOTask", "WONo", Csla.WORMapper.Util.IntegrityRule.DRT_DELETEREF);
+			Csla.WORMapper.WORMapperBusinessBase<WO>.IMPLEMENT_RELATEDTABLEEX("WOTaskItem", "WONo", Csla.WORMapper.Util.IntegrityRule.DRT_DELETEREF);
+			Csla.WORMapper.WORMapperBusinessBase<WO>.IMPLEMENT_RELATEDTABLEEX("WOLabor", "WONo", Csla.WORMapper.Util.IntegrityRule.DRT_DELETEREF);
+			Csla.WORMapper.WORMapperBusinessBase<WO>.IMPLEMENT_RELATEDTABLEEX("WODefSchedule", "WONo", Csla.WORMapper.Util.IntegrityRule.DRT_NULLIFYREF);
+			Csla.WORMapper.WORMapperBusinessBase<WO>.IMPLEMENT_RELATEDTABLEEX("WOLocationHistory", "WONo", Csla.WORMapper.Util.IntegrityRule.DRT_DELETEREF);
+			Csla.WORMapper.WORMapperBusinessBase<WO>.IMPLEMENT_RELATEDTABLEEX("Reservation", "ReservationWONo", Csla.WORMapper.Util.IntegrityRule.DRT_REQUIRED);
+			Csla.WORMapper.WORMapperBusinessBase<WO>.IMPLEMENT_RELATEDTABLEEX("TRANS", "WONo", Csla.WORMapper.Util.IntegrityRule.DRT_NULLIFYREF);
+			Csla.WORMapper.WORMapperBusinessBase<WO>.IMPLEMENT_RELATEDTABLEEX("WOStatusHistory", "WONo", Csla.WORMapper.Util.IntegrityRule.DRT_DELETEREF);
+			Csla.WORMapper.WORMapperBusinessBase<WO>.IMPLEMENT_RELATEDTABLEEX("PODetail", "WONo", Csla.WORMapper.Util.IntegrityRule.DRT_NULLIFYREF);
+			Csla.WORMapper.WORMapperBusinessBase<WO>.IMPLEMENT_RELATEDTABLEEX("PendingOrder", "WONo", Csla.WORMapper.Util.IntegrityRule.DRT_DELETEREF);
+			Csla.WORMapper.WORMapperBusinessBase<WO>.IMPLEMENT_RELATEDTABLEEX("LinkedFiles", "KeyName\nTableType=13", Csla.WORMapper.Util.IntegrityRule.DRT_DELETEREF);
 		}
 
 		protected override void AddReferentialIntegrityRules()
@@ -1827,7 +1827,7 @@ public const string						NEW_WOID = "*New*";
 			WORMapperBusinessListBase<ReservationDetail> rdl = ReservationDetail.GetList(
 				"RESERVATIONCRIBBIN IS NULL AND RESERVATIONCRIB IS NOT NULL "
 				+ "AND RESERVATIONNO IN (SELECT RESERVATIONNO FROM RESERVATION WHERE RESERVATIONTYPE = "
-				+ (int)Reservation.ReservationTypes.WorkOrder + " AND RESERVATIONSTATUS = " + (int)Reservation.ReservationStatus.Reserved +
+				+ (int)Reservation.ReservationTypes.System + " AND RESERVATIONSTATUS = " + (int)ReservationStatus.Statuses.Open +
 				") ");
 
 			foreach (ReservationDetail rd in rdl)
@@ -1888,7 +1888,7 @@ public const string						NEW_WOID = "*New*";
 							// skipped with no bin.
 							if (!s.IsValid)
 							{
-								EventLog.LogAnEvent("Could not auto-generate bin for reservation detail #{0}", EventLogTypes.Errors,
+								EventLog.LogAnEvent("Could not auto-generate bin for reservation detail #{0}", EventLogTypes.High,
 								                    "RebuildWOReservations", rd.ReservationDetailNo.ToString(), rd.ReservationDetailNo);
 								continue;
 							}
@@ -1914,7 +1914,7 @@ public const string						NEW_WOID = "*New*";
 						if (!s.IsValid)
 						{
 							EventLog.LogAnEvent(
-								"Could not auto-generate bin for reservation detail #{0}", EventLogTypes.Errors, "RebuildWOReservations",
+								"Could not auto-generate bin for reservation detail #{0}", EventLogTypes.High, "RebuildWOReservations",
 								rd.ReservationDetailNo.ToString(), rd.ReservationDetailNo);
 							continue;
 						}

@@ -178,13 +178,13 @@ namespace ValviVik.CribMaster.Data
         {
             // Cascade removes the dependent rows together with the template. Restrict blocks
             // deleting a template that work orders still reference.
-            IMPLEMENT_RELATEDTABLEEX("WODefTask", "WODefNo", IntegrityRule.Cascade);
-            IMPLEMENT_RELATEDTABLEEX("WO", "WODefNo", IntegrityRule.Restrict);
-            IMPLEMENT_RELATEDTABLEEX("WODefSchedule", "WODefNo", IntegrityRule.Cascade);
-            IMPLEMENT_RELATEDTABLEEX("TaskItem", "WODefNo", IntegrityRule.Cascade);
+            IMPLEMENT_RELATEDTABLEEX("WODefTask", "WODefNo", IntegrityRule.DRT_DELETEREF);
+            IMPLEMENT_RELATEDTABLEEX("WO", "WODefNo", IntegrityRule.DRT_REQUIRED);
+            IMPLEMENT_RELATEDTABLEEX("WODefSchedule", "WODefNo", IntegrityRule.DRT_DELETEREF);
+            IMPLEMENT_RELATEDTABLEEX("TaskItem", "WODefNo", IntegrityRule.DRT_DELETEREF);
             // Linked files are matched by a string key and the table type, not by a numeric
             // foreign key.
-            IMPLEMENT_RELATEDTABLEEX("LinkedFiles", "KeyName\nTableType=14", IntegrityRule.Cascade | IntegrityRule.StringKey);    
+            IMPLEMENT_RELATEDTABLEEX("LinkedFiles", "KeyName\nTableType=14", IntegrityRule.DRT_DELETEREF | IntegrityRule.DRT_REFISCHAR);    
         }
 
         /// <summary>

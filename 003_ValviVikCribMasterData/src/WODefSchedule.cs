@@ -755,7 +755,7 @@ namespace ValviVik.CribMaster.Data
 		{
 			// When this schedule is removed, reservation rows pointing at it have their schedule
 			// number set to null unless they are themselves being deleted.
-			Csla.WORMapper.WORMapperBusinessBase<WODefSchedule>.IMPLEMENT_RELATEDTABLEEX("Reservation", "ReservationWODefScheduleNo", IntegrityRule.NullIfNotDeleted);
+			Csla.WORMapper.WORMapperBusinessBase<WODefSchedule>.IMPLEMENT_RELATEDTABLEEX("Reservation", "ReservationWODefScheduleNo", IntegrityRule.DRT_NULLIFYREF);
 		}
 
         protected override void AddReferentialIntegrityRules()

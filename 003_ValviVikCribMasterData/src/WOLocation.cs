@@ -38,8 +38,8 @@ namespace ValviVik.CribMaster.Data
         {
             // The column name here is spelled "WOLocationID", while the history table uses
             // "WOLocationId". Keep each string matching its own table's column.
-            IMPLEMENT_RELATEDTABLEEX("WO", "WOLocationID", IntegrityRule.UnlinkRestricted);
-            IMPLEMENT_RELATEDTABLEEX("WOLocationHistory", "WOLocationId", IntegrityRule.UnlinkRestricted);
+            IMPLEMENT_RELATEDTABLEEX("WO", "WOLocationID", IntegrityRule.DRT_REQUIRED);
+            IMPLEMENT_RELATEDTABLEEX("WOLocationHistory", "WOLocationId", IntegrityRule.DRT_REQUIRED);
         }
 
         protected override void AddReferentialIntegrityRules()

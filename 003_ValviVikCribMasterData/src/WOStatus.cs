@@ -47,7 +47,7 @@ namespace ValviVik.CribMaster.Data
         private static void AddClassReferentialIntegrityRules()
         {
             // RestrictChild blocks removing a status while any WO row still uses its number.
-            IMPLEMENT_RELATEDTABLEEX("WO", "WOStatusNo", IntegrityRule.RestrictChild);
+            IMPLEMENT_RELATEDTABLEEX("WO", "WOStatusNo", IntegrityRule.DRT_REQUIRED);
         }
 
         protected override void AddReferentialIntegrityRules()

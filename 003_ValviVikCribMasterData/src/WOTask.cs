@@ -112,8 +112,8 @@ namespace ValviVik.CribMaster.Data
 
         private static void AddClassReferentialIntegrityRules()
         {
-            WORMapperBusinessBase<WOTask>.IMPLEMENT_RELATEDTABLEEX("WOTaskItem", "WOTaskNo", Csla.WORMapper.Util.IntegrityRule.Restrict);
-            WORMapperBusinessBase<WOTask>.IMPLEMENT_RELATEDTABLEEX("WOLabor", "WOTaskNo", Csla.WORMapper.Util.IntegrityRule.Cascade);
+            WORMapperBusinessBase<WOTask>.IMPLEMENT_RELATEDTABLEEX("WOTaskItem", "WOTaskNo", Csla.WORMapper.Util.IntegrityRule.DRT_REQUIRED);
+            WORMapperBusinessBase<WOTask>.IMPLEMENT_RELATEDTABLEEX("WOLabor", "WOTaskNo", Csla.WORMapper.Util.IntegrityRule.DRT_DELETEREF);
         }
 
         protected override void AddReferentialIntegrityRules()

@@ -28,8 +28,8 @@ namespace ValviVik.CribMaster.Data
 		{
 			// Rows in WO and WODef refer to a type through WOTypeNo, so both tables are registered
 			// as dependents of this row.
-			IMPLEMENT_RELATEDTABLEEX("WO", "WOTypeNo", IntegrityRule.CascadeReferralCheckDepth);
-			IMPLEMENT_RELATEDTABLEEX("WODef", "WOTypeNo", IntegrityRule.CascadeReferralCheckDepth);
+			IMPLEMENT_RELATEDTABLEEX("WO", "WOTypeNo", IntegrityRule.DRT_REQUIRED);
+			IMPLEMENT_RELATEDTABLEEX("WODef", "WOTypeNo", IntegrityRule.DRT_REQUIRED);
 		}
 		protected override void AddReferentialIntegrityRules()
 		{

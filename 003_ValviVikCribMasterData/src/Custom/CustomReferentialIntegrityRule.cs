@@ -31,7 +31,7 @@ namespace ValviVik.CribMaster.Data.Custom
     /// <param name="item">DataDictionary item that is the target of the rule</param>
     public CustomReferentialIntegrityRule(DataDictionary item) : base( typeof(CustomTableData),
       item.BaseTable.StartsWith("UDT") ? typeof(CustomTableData) : DataHelper.Global.GetEntityType(item.BaseTable),
-      item.ColumnName, IntegrityRule.On_Deletion_Of_Foreign_Key)
+      item.ColumnName, IntegrityRule.DRT_NULLIFYREF)
     {
       // Valid only when a joined table exists or the data source is a UDT table; otherwise
       // construction throws.

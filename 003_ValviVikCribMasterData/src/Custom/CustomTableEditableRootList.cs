@@ -130,7 +130,7 @@ public class CustomTableEditableRootList : EditableRootListBase<CustomTableData>
                 SaveErrorEventProxy.Invoke(this, e);
                 if (e.ExceptionAction == SaveErrorEventProxy.Action.ThrowException)
                     throw;
-                else if (e.ExceptionAction == SaveErrorEventProxy.Action.RefreshObject)
+                else if (e.ExceptionAction == SaveErrorEventProxy.Action.Reload)
                 {
                     try
                     {

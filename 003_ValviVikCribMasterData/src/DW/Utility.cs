@@ -139,7 +139,7 @@ namespace ValviVik.CribMaster.Data.DW
                 // This relies on the add call appending at the end of Fields; after a logged
                 // duplicate, nothing was added, so this step lands on the last field already
                 // present.
-                FieldMap field2 = m[m.Fields.Count - 1];
+                FieldMap field2 = m[m.FieldCount - 1];
                 field2.SetCustomMemberType(field.MemberType);
             }
             // Reset database commands for refresh.

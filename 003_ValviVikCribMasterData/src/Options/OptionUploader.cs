@@ -84,7 +84,7 @@ namespace ValviVik.CribMaster.Data.Options
                             }
                             else
                                 EventLog.LogAnEvent("Change for locked option '{0}' to '{1}' for crib {2} ignored", 
-                                    EventLogTypes.Warning, "OptionSync", o.Name, o.Name, ch.Value, ch.Crib);
+                                    EventLogTypes.Medium, "OptionSync", o.Name, o.Name, ch.Value, ch.Crib);
                         });
                     // Every crib that is found is updated, inside the caller's transaction.
                     c.Update(transaction);

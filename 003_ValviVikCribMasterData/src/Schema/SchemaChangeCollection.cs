@@ -379,25 +379,25 @@ namespace ValviVik.CribMaster.Data.Schema
 					context.ExecuteCommand("UPDATE EMPLOYEE SET EMPLOYEEACCESSLEVEL = {0} WHERE EMPLOYEESITEID = {1} AND (EMPLOYEEINACTIVE IS NULL OR EMPLOYEEINACTIVE <> 1) AND " +
                         "(EXISTS (SELECT * FROM EMPLOYEESECURITY es1 INNER JOIN SECURITYGRPACCESS sga1 on es1.SecurityGrpId = sga1.SecurityGrpId " +
 						"WHERE es1.EmployeeID = EMPLOYEE.ID) OR EXISTS (SELECT * FROM EMPLOYEESECURITYEXT ese1 where ese1.EmployeeID = EMPLOYEE.ID and ese1.SecurityType = {2}))", 
-						AccessLevels.alSiteManagement, CribMaster.DEFAULT_SITE_ID, AccessLevels.alSecurityManagement);
+						AccessLevels.alSiteManagement, SiteProfile.DEFAULTID, (int)ExtSecurityType.Grant);
 					// give all employees registered w/ a security group that give them security admin privieledges "site" for custom sites
 					context.ExecuteCommand("UPDATE EMPLOYEE SET EMPLOYEEACCESSLEVEL = {0} WHERE EMPLOYEESITEID <> {1} AND (EMPLOYEEINACTIVE IS NULL OR EMPLOYEEINACTIVE <> 1) AND " +
                         "(EXISTS (SELECT * FROM EMPLOYEESECURITY es1 INNER JOIN SECURITYGRPACCESS sga1 on es1.SecurityGrpId = sga1.SecurityGrpId " +
 						"WHERE es1.EmployeeID = EMPLOYEE.ID) OR EXISTS (SELECT * FROM EMPLOYEESECURITYEXT ese1 where ese1.EmployeeID = EMPLOYEE.ID and ese1.SecurityType = {2}))",
-						AccessLevels.alSiteLimited, CribMaster.DEFAULT_SITE_ID, AccessLevels.alSecurityManagement);
+						AccessLevels.alSiteLimited, SiteProfile.DEFAULTID, (int)ExtSecurityType.Grant);
 					if (bPerCrib)
 					{
 						// give all employees registered w/ per-crib security admin privileges for admin function a "Crib" access level
 						context.ExecuteCommand("UPDATE EMPLOYEE SET EMPLOYEEACCESSLEVEL = {0} WHERE EMPLOYEESITEID = {1} AND (EMPLOYEEINACTIVE IS NULL OR EMPLOYEEINACTIVE <> 1) AND " +
                             "EXISTS (SELECT * FROM VEmployeePermissions WHERE EMPLOYEEID = EMPLOYEE.ID AND FUNCTIONID={2} AND SCOPETYPE={3}) ", 
-							AccessLevels.alCribMusterManagement, CribMaster.DEFAULT_SITE_ID, nFcnID, ScopeTypes.stDepOnly);
+							AccessLevels.alCribMusterManagement, SiteProfile.DEFAULTID, nFcnID, ScopeTypes.stDepOnly);
 					}
 					else
 					{
 						// give all employees registered w/ per-crib security admin privileges for admin function a "Site" access level
 						context.ExecuteCommand("UPDATE EMPLOYEE SET EMPLOYEEACCESSLEVEL = {0} WHERE EMPLOYEESITEID = {1} AND (EMPLOYEEINACTIVE IS NULL OR EMPLOYEEINACTIVE <> 1) AND " +
                             "EXISTS (SELECT * FROM VEmployeePermissions WHERE EMPLOYEEID = EMPLOYEE.ID AND FUNCTIONID={2} AND SCOPETYPE={3}) ",
-							AccessLevels.alCribMusterManagement, CribMaster.DEFAULT_SITE_ID, nFcnID, ScopeTypes.stAllSites);
+							AccessLevels.alCribMusterManagement, SiteProfile.DEFAULTID, nFcnID, ScopeTypes.stAllSites);
 					}
 				}
 				else
@@ -406,7 +406,7 @@ namespace ValviVik.CribMaster.Data.Schema
 					context.ExecuteCommand("UPDATE EMPLOYEE SET EMPLOYEEACCESSLEVEL = {0} WHERE (EMPLOYEEINACTIVE IS NULL OR EMPLOYEEINACTIVE <> 1) AND " +
                         "(EXISTS (SELECT * FROM EMPLOYEESECURITY es1 INNER JOIN SECURITYGRPACCESS sga1 on es1.SecurityGrpId = sga1.SecurityGrpId " +
 						"WHERE es1.EmployeeID = EMPLOYEE.ID) OR EXISTS (SELECT * FROM EMPLOYEESECURITYEXT ese1 where ese1.EmployeeID = EMPLOYEE.ID and ese1.SecurityType = {1}))", 
-						AccessLevels.alSiteManagement, AccessLevels.alSecurityManagement);
+						AccessLevels.alSiteManagement, (int)ExtSecurityType.Grant);
 
 					// Per-crib access levels are set only when the legacy compatibility setting is
 					// 0.
@@ -449,7 +449,7 @@ namespace ValviVik.CribMaster.Data.Schema
 		{
 			// Every site other than the default one with no parent is placed under the default
 			// site; the default site keeps a null parent.
-			context.ExecuteCommand("UPDATE SITEPROFILE SET PARENTSITEID = {0} WHERE PARENTSITEID IS NULL AND SITEID <> {1}", CribMaster.DEFAULT_SITE_ID, CribMaster.DEFAULT_SITE_ID);
+			context.ExecuteCommand("UPDATE SITEPROFILE SET PARENTSITEID = {0} WHERE PARENTSITEID IS NULL AND SITEID <> {1}", SiteProfile.DEFAULTID, SiteProfile.DEFAULTID);
 		}
 		public static void UpgradePerCribSecurity(SchemaChangeProxy proxy, TransactionContext context)
 		{

@@ -16,6 +16,7 @@ namespace ValviVik.CribMaster.Data.Util
 	[Flags]
 	public enum POStatusTransitionFlags
 	{
+		None = 0x00,
 		MANUAL = 0x01,
 		AUTOMATIC						= 0x02,
 		RECEIPTS_NONE					= 0x04,

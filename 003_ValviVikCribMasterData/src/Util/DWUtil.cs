@@ -13,6 +13,7 @@ namespace ValviVik.CribMaster.Data.Util
 	[Flags]
 	public enum DelayedUpdateFlags
 	{
+		None							= 0x00000000 ,
 		CheckForAlert					= 0x00000001 ,
 			/// <summary>
 			/// These entries hold bits 0x2 to 0x100, so the later flags keep their values.

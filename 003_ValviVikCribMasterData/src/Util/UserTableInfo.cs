@@ -35,19 +35,19 @@ namespace ValviVik.CribMaster.Data.Util
 
         private static UserReferenceTable[] _aReferenceTables = new UserReferenceTable[] 
         { 
-            new UserReferenceTable("TRANS", null, IntegrityRule.Cascade),
-            new UserReferenceTable("EMPLOYEE", null, IntegrityRule.SetNull),
-            new UserReferenceTable("CHECKOUT", null, IntegrityRule.SetNull),
-            new UserReferenceTable("WODEF", "WODEF", IntegrityRule.SetNull),
+            new UserReferenceTable("TRANS", null, IntegrityRule.DRT_DELETEREF),
+            new UserReferenceTable("EMPLOYEE", null, IntegrityRule.DRT_NULLIFYREF),
+            new UserReferenceTable("CHECKOUT", null, IntegrityRule.DRT_NULLIFYREF),
+            new UserReferenceTable("WODEF", "WODEF", IntegrityRule.DRT_NULLIFYREF),
             new UserReferenceTable("WO", "WO"),
             new UserReferenceTable("WOLABOR", "WOLABOR"),
             new UserReferenceTable("ASSET", "ASSET"),
-            new UserReferenceTable("PODETAIL", null, IntegrityRule.Cascade),
-            new UserReferenceTable("PENDINGORDER", null, IntegrityRule.SetNull),
+            new UserReferenceTable("PODETAIL", null, IntegrityRule.DRT_DELETEREF),
+            new UserReferenceTable("PENDINGORDER", null, IntegrityRule.DRT_NULLIFYREF),
             new UserReferenceTable("RESERVATION", "RESERVATION"),
             new UserReferenceTable("REQUEST", "REQ"),
-            new UserReferenceTable("USEROVERRIDE", "DEFAULT", IntegrityRule.SetNull),
-            new UserReferenceTable("TOOLBAG", null, IntegrityRule.Cascade),
+            new UserReferenceTable("USEROVERRIDE", "DEFAULT", IntegrityRule.DRT_NULLIFYREF),
+            new UserReferenceTable("TOOLBAG", null, IntegrityRule.DRT_DELETEREF),
         };
 
         private int _nIndex;

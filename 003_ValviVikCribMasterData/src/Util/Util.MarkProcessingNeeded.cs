@@ -15,7 +15,7 @@ namespace ValviVik.CribMaster.Data.Util
         public static void DelayedUpdateBin(string key, int quantity, DelayedUpdateFlags flags)
         {
             // The flags become the integer parameter and the key travels as the string parameter.
-            var smj=ServerJobXMLRequest.Create(ProcessingCodes.LaControlUpdate, (int)flags, quantity);
+            var smj=ServerJobXMLRequest.Create(ProcessingCodes.UpdateBinRecord, (int)flags, quantity);
             smj.StringParam = key;
             smj.Save();
         }
@@ -70,7 +70,7 @@ namespace ValviVik.CribMaster.Data.Util
             p.TParam = tParm.Value;
             BinaryImage b = BinaryImage.Create();
             // The job is stored as a binary image marked as a process marker.
-            b.ImageSourceType = (int)BinaryImage.ImageSourceTypes.ProcessMarker;
+            b.ImageSourceType = (int)BinaryImage.ImageSourceTypes.CMServerTmpFile;
             b.FileName = "Mpn";
             b.FileExt = "Tmp";
             b.ImageDescription = "Mpn Job";
