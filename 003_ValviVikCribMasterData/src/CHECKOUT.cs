@@ -356,7 +356,7 @@ namespace ValviVik.CribMaster.Data
 				else if (target.IsSerialized)
 				{
 					// check for gauge cert date
-					if (target.ItemType == (short)Property.ItemType.Tool)
+					if (target.ItemType == (short)ItemTypes.Gauge)
 					{
 						Gauge tool;
 						// The cast to Gauge throws if the serial's Gauge is some other type. When

@@ -1088,7 +1088,7 @@ namespace ValviVik.CribMaster.Data
 
         public int LinkedTableType
         {
-            get { return (int)LinkedFiles.LinkedTableTypes.Crib; }
+            get { return (int)LinkedTableTypes.Crib; }
         }
         #endregion
 

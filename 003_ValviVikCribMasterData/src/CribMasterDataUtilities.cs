@@ -319,7 +319,7 @@ namespace ValviVik.CribMaster.Data
                 if (e2 != null)
                 {
                     byte accessType = e2.GetSiteAccessType(siteID);
-                    if (accessType == (byte)SITEACCESS.NoAccess)
+                    if (accessType == EmployeeSite.ACCESS_DENY)
                     {
                         e.Description = String.Format(ValviVik.CribMaster.Data.Properties.Resource.IDS_MSG_SITEACCESSREQUIRED, siteID);
                         valid = false;

@@ -1119,6 +1119,21 @@ namespace ValviVik.CribMaster.Data
             return result;
         }
 
+        /// <summary>
+        /// The item number and the item type (or serialization) cannot change in one save: a
+        /// renamed item keeps its type until the rename is saved.
+        /// </summary>
+        protected static bool NotAllowedIfKeyChanged(INVENTRY target, RuleArgs e)
+        {
+            string member = "_" + char.ToLowerInvariant(e.PropertyName[0]) + e.PropertyName.Substring(1);
+            if (!target.IsNew && target.IsDirtyField("_itemNumber") && target.IsDirtyField(member))
+            {
+                e.Description = string.Format("{0} cannot be changed together with the item number", e.PropertyName);
+                return false;
+            }
+            return true;
+        }
+
         protected static bool ItemTypeChangeRestriction(INVENTRY target, RuleArgs e)
         {
             bool result = true;

@@ -15,6 +15,9 @@ namespace ValviVik.CribMaster.Data
 	#region Partial RelatedTable Class - ReservationHistory
 	public partial class ReservationHistory
 	{
+		private static DependencyPropertyInfo<Reservation, int?> ReservationProperty =
+			(DependencyPropertyInfo<Reservation, int?>)RegisterProperty<Reservation>(new DependencyPropertyInfo<Reservation, int?>("Reservation"));
+
 		#region "Related Accessor: Reservation"
 		/// <summary>
 		/// Related Accessor is used to get a "Reservation" object that is 
@@ -26,7 +29,7 @@ namespace ValviVik.CribMaster.Data
 		public ValviVik.CribMaster.Data.Reservation Reservation
 		{
 			// Resolves the parent reservation through the shared ReservationNo.
-			get { return GetRelated<Reservation>(ReservationProperty); }
+			get { return GetDependencyProperty(ReservationProperty, ReservationNo); }
 		}
 		#endregion
 	}
@@ -45,7 +48,7 @@ namespace ValviVik.CribMaster.Data
         /// </remarks>
         public ValviVik.CribMaster.Data.Reservation Reservation
         {
-            get { return GetRelated<Reservation>(ReservationProperty); }
+            get { return ReservationObject; }
         }
         #endregion
 

@@ -252,7 +252,7 @@ namespace ValviVik.CribMaster.Data
 		
 		string Util.IPrimaryDescription.PrimaryDescription { get { return LotNumberMember; } }
 		
-		public int LinkedTableType { get { return (int)TableType.LotNo; } }
+		public int LinkedTableType { get { return (int)LinkedTableTypes.LotNo; } }
 
         #region Non-HBM - Added for offset indexer implementation
         /// <summary>

@@ -766,7 +766,7 @@ namespace ValviVik.CribMaster.Data
                 case 5: // monthly
                     if (fromDateTime != null)
                     {
-                        dtScheduled = new DateTime(dtFromDate.Value.Year, dtFromDate.Value.Month, dtFromDate.Value.Day, fromDateTime.Value.Hour, fromDateTime.Value.Minute, fromDateTime.Value.Second);
+                        DateTime? dtScheduled = new DateTime(dtFromDate.Value.Year, dtFromDate.Value.Month, dtFromDate.Value.Day, fromDateTime.Value.Hour, fromDateTime.Value.Minute, fromDateTime.Value.Second);
                         if ((dtScheduled.Value.Day == 1) && dtScheduled > dtFromDate)
                             dtScheduled = dtScheduled.Value.AddDays(-1.00);
                         dtFromDate = dtScheduled;

@@ -801,7 +801,7 @@ namespace ValviVik.CribMaster.Data
         /// </summary>
         public int LinkedTableType
         {
-            get { return (int)CribMaster.Util.Enumerations.LinkedTableType.Bin; }
+            get { return (int)LinkedTableTypes.Bin; }
         }
     }
 }

@@ -101,7 +101,7 @@ namespace ValviVik.CribMaster.Data
             // Each user table gets its own linked-files type, counted up from UserTable1. Table 3,
             // for example, maps to UserTable1 + 2. LinkedTableType below repeats the same formula,
             // so the two must stay in step.
-            return (int)LinkedFilesType.UserTable1 + GetTableNumber() - 1;
+            return (int)LinkedTableTypes.UserTable1 + GetTableNumber() - 1;
         }
 
         #endregion
@@ -541,7 +541,7 @@ namespace ValviVik.CribMaster.Data
             }
         }
 
-        public int LinkedTableType { get { return (int)LinkedFilesType.UserTable1 + GetTableNumber() - 1; } }
+        public int LinkedTableType { get { return (int)LinkedTableTypes.UserTable1 + GetTableNumber() - 1; } }
         
         #endregion
 

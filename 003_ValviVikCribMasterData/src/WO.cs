@@ -932,7 +932,7 @@ public const string						NEW_WOID = "*New*";
 			// table type.
 			string strSQL = string.Format(
 				@"INSERT INTO LINKEDFILES (KeyName, Description, FileName, TableType, PrintCodes) SELECT '{0}', Description, FileName, {1}, PrintCodes FROM LINKEDFILES WHERE KEYNAME = '{2}' AND TableType = {3} ",
-				woNo, (int)LinkedFiles.CriteriaFilters.WOFilter, woDefNo, (int)LinkedFiles.CriteriaFilters.WODefFilter);
+				woNo, (int)LinkedTableTypes.WorkOrder, woDefNo, (int)LinkedTableTypes.WODef);
 			context.ExecuteCommand(strSQL);
 		}
 

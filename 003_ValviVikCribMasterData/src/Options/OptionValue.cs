@@ -3,6 +3,7 @@ using Csla;
 using Csla.Serialization;
 using Csla.Validation;
 using ValviVik.CribMaster.Data.Util;
+using ValviVik.CribMaster.Data.NameValueLists;
 using System.ComponentModel;
 using Csla.WORMapper;
 using ValviVik.CribMaster.Util;

@@ -29,7 +29,7 @@ namespace ValviVik.CribMaster.Data.Util
             if(!bIncludeTemporary)
             {
                 // This excludes bin type 1, the temporary bins. Null bin types are kept.
-                filter.AppendWhereSQL(SQLOperator.AND, " (BinType IS NULL OR BinType <> 1) ");
+                filter.AppendWhereSQL("AND", " (BinType IS NULL OR BinType <> 1) ");
             }
 
             // The area filter can match bins across several cribs, which is why a later step
@@ -153,7 +153,7 @@ namespace ValviVik.CribMaster.Data.Util
                 {
                     // Only user-defined bins are returned for item-centric cribs. Area-centric
                     // cribs accept any bin type here.
-                    filter.AppendWhereSQL(SQLOperator.AND, "BINTYPE={0}", (int)BinType.UserDefined);
+                    filter.AppendWhereSQL("AND", "BINTYPE={0}", (int)STATION.BinTypes.Normal);
                 }
 
                 pStation = STATION.GetFirst(filter.GetFilterString(), "CRIBBIN", filter.Parameters);
@@ -178,7 +178,7 @@ namespace ValviVik.CribMaster.Data.Util
 
             if(!bIncludeTemporary)
             {
-                strFilter.AppendFormat(" AND (BINTYPE IS NULL OR BINTYPE <> {0})", (int)BinType.Temporary);
+                strFilter.AppendFormat(" AND (BINTYPE IS NULL OR BINTYPE <> {0})", (int)STATION.BinTypes.Temporary);
             }
 
             int nCount = STATION.Count(strFilter.GetFilterString(), strFilter.Parameters);

@@ -57,7 +57,7 @@ namespace ValviVik.CribMaster.Data.Util
                     // first retyped as an Item asset and saved within the caller's transaction.
                     if(!target.AssetObject.IsNew)
                     {
-                        target.AssetObject.AssetTypeNo = (short)AssetType.Item;
+                        target.AssetObject.AssetTypeNo = (short)AssetTypes.Item;
                         target.AssetObject.Update(transaction);
                     }
                     target.AssetObject = null;

@@ -1,4 +1,5 @@
 using Csla.Core;
+using ValviVik.CribMaster.Util;
 
 namespace ValviVik.CribMaster.Data.Util
 {
