@@ -1644,10 +1644,10 @@ namespace ValviVik.CribMaster.Data
                 // with extra _primaryvendor pointers inside the objects.
                 // The only case where there are going to be many in a group is when paging is on
                 if (ReferenceEquals(rightItem, _prev))
-                    leftItem.LoadDependencyProperty(INVENTRYObjectProperty, rightItem.Clone(), ref _);
+                    leftItem.LoadDependencyProperty(INVENTRYObjectProperty, rightItem.Clone(), out _);
                 else
                 {
-                    leftItem.LoadDependencyProperty(INVENTRYObjectProperty, rightItem, ref _);
+                    leftItem.LoadDependencyProperty(INVENTRYObjectProperty, rightItem, out _);
                     _prev = rightItem;
                 }
                 // Only the left side advances, so the next vendor can match the same item.

@@ -360,7 +360,7 @@ namespace ValviVik.CribMaster.Data
                     // is unchanged.
                     OnPropertyChanging("AttributeDefNo", _attributeDefNo, "_attributeDefNo");
                     _attributeDefNo = value;
-                    ((Csla.Core.BindableBase)this).OnPropertyChanged("AttributeDefNo");
+                    OnPropertyChanged("AttributeDefNo");
                 }
             }
         }
@@ -374,7 +374,7 @@ namespace ValviVik.CribMaster.Data
                 {
                     OnPropertyChanging("AttributeClassNo", _attributeClassNo, "_attributeClassNo");
                     _attributeClassNo = value;
-                    ((Csla.Core.BindableBase)this).OnPropertyChanged("AttributeClassNo");
+                    OnPropertyChanged("AttributeClassNo");
                     // Runs after the change notification, so the hook sees the new class number.
                     OnClassNoChanged();
                 }
@@ -391,7 +391,7 @@ namespace ValviVik.CribMaster.Data
                 {
                     OnPropertyChanging("AttributeName", _attributeName, "_attributeName");
                     _attributeName = value;
-                    ((Csla.Core.BindableBase)this).OnPropertyChanged("AttributeName");
+                    OnPropertyChanged("AttributeName");
                 }
             }
         }
@@ -406,7 +406,7 @@ namespace ValviVik.CribMaster.Data
                 {
                     OnPropertyChanging("AttributeTypeNo", _attributeTypeNo, "_attributeTypeNo");
                     _attributeTypeNo = value;
-                    ((Csla.Core.BindableBase)this).OnPropertyChanged("AttributeTypeNo");
+                    OnPropertyChanged("AttributeTypeNo");
                 }
             }
         }
@@ -421,7 +421,7 @@ namespace ValviVik.CribMaster.Data
                 {
                     OnPropertyChanging("AttributeIDCode", _attributeIDCode, "_attributeIDCode");
                     _attributeIDCode = value;
-                    ((Csla.Core.BindableBase)this).OnPropertyChanged("AttributeIDCode");
+                    OnPropertyChanged("AttributeIDCode");
                 }
             }
         }
@@ -436,7 +436,7 @@ namespace ValviVik.CribMaster.Data
                 {
                     OnPropertyChanging("AttributeSequence", _attributeSequence, "_attributeSequence");
                     _attributeSequence = value;
-                    ((Csla.Core.BindableBase)this).OnPropertyChanged("AttributeSequence");
+                    OnPropertyChanged("AttributeSequence");
                 }
             }
         }
@@ -451,7 +451,7 @@ namespace ValviVik.CribMaster.Data
                 {
                     OnPropertyChanging("AttributeDesc1Code", _attributeDesc1Code, "_attributeDesc1Code");
                     _attributeDesc1Code = value;
-                    ((Csla.Core.BindableBase)this).OnPropertyChanged("AttributeDesc1Code");
+                    OnPropertyChanged("AttributeDesc1Code");
                 }
             }
         }
@@ -466,7 +466,7 @@ namespace ValviVik.CribMaster.Data
                 {
                     OnPropertyChanging("AttributeDesc2Code", _attributeDesc2Code, "_attributeDesc2Code");
                     _attributeDesc2Code = value;
-                    ((Csla.Core.BindableBase)this).OnPropertyChanged("AttributeDesc2Code");
+                    OnPropertyChanged("AttributeDesc2Code");
                 }
             }
         }
@@ -480,7 +480,7 @@ namespace ValviVik.CribMaster.Data
                 {
                     OnPropertyChanging("ValueIDGenType", _valueIDGenType, "_valueIDGenType");
                     _valueIDGenType = value;
-                    ((Csla.Core.BindableBase)this).OnPropertyChanged("ValueIDGenType");
+                    OnPropertyChanged("ValueIDGenType");
                 }
             }
         }
@@ -494,7 +494,7 @@ namespace ValviVik.CribMaster.Data
                 {
                     OnPropertyChanging("ValueIDLen", _valueIDLen, "_valueIDLen");
                     _valueIDLen = value;
-                    ((Csla.Core.BindableBase)this).OnPropertyChanged("ValueIDLen");
+                    OnPropertyChanged("ValueIDLen");
                 }
             }
         }
@@ -508,7 +508,7 @@ namespace ValviVik.CribMaster.Data
                 {
                     OnPropertyChanging("ValueDesc1GenType", _valueDesc1GenType, "_valueDesc1GenType");
                     _valueDesc1GenType = value;
-                    ((Csla.Core.BindableBase)this).OnPropertyChanged("ValueDesc1GenType");
+                    OnPropertyChanged("ValueDesc1GenType");
                 }
             }
         }
@@ -522,7 +522,7 @@ namespace ValviVik.CribMaster.Data
                 {
                     OnPropertyChanging("ValueDesc1Len", _valueDesc1Len, "_valueDesc1Len");
                     _valueDesc1Len = value;
-                    ((Csla.Core.BindableBase)this).OnPropertyChanged("ValueDesc1Len");
+                    OnPropertyChanged("ValueDesc1Len");
                 }
             }
         }
@@ -536,7 +536,7 @@ namespace ValviVik.CribMaster.Data
                 {
                     OnPropertyChanging("ValueDesc2GenType", _valueDesc2GenType, "_valueDesc2GenType");
                     _valueDesc2GenType = value;
-                    ((Csla.Core.BindableBase)this).OnPropertyChanged("ValueDesc2GenType");
+                    OnPropertyChanged("ValueDesc2GenType");
                 }
             }
         }
@@ -550,7 +550,7 @@ namespace ValviVik.CribMaster.Data
                 {
                     OnPropertyChanging("ValueDesc2Len", _valueDesc2Len, "_valueDesc2Len");
                     _valueDesc2Len = value;
-                    ((Csla.Core.BindableBase)this).OnPropertyChanged("ValueDesc2Len");
+                    OnPropertyChanged("ValueDesc2Len");
                 }
             }
         }
@@ -565,7 +565,7 @@ namespace ValviVik.CribMaster.Data
                 {
                     OnPropertyChanging("AttributeComments", _attributeComments, "_attributeComments");
                     _attributeComments = value;
-                    ((Csla.Core.BindableBase)this).OnPropertyChanged("AttributeComments");
+                    OnPropertyChanged("AttributeComments");
                 }
             }
         }
@@ -580,7 +580,7 @@ namespace ValviVik.CribMaster.Data
                 {
                     OnPropertyChanging("AttributeDefinition", _attributeDefinition, "_attributeDefinition");
                     _attributeDefinition = value;
-                    ((Csla.Core.BindableBase)this).OnPropertyChanged("AttributeDefinition");
+                    OnPropertyChanged("AttributeDefinition");
                 }
             }
         }
@@ -594,7 +594,7 @@ namespace ValviVik.CribMaster.Data
                 {
                     OnPropertyChanging("ValueOptional", _valueOptional, "_valueOptional");
                     _valueOptional = value;
-                    ((Csla.Core.BindableBase)this).OnPropertyChanged("ValueOptional");
+                    OnPropertyChanged("ValueOptional");
                 }
             }
         }
@@ -608,7 +608,7 @@ namespace ValviVik.CribMaster.Data
                 {
                     OnPropertyChanging("UseValueList", _useValueList, "_useValueList");
                     _useValueList = value;
-                    ((Csla.Core.BindableBase)this).OnPropertyChanged("UseValueList");
+                    OnPropertyChanged("UseValueList");
                 }
             }
         }
@@ -622,7 +622,7 @@ namespace ValviVik.CribMaster.Data
                 {
                     OnPropertyChanging("AttributeMinValue", _attributeMinValue, "_attributeMinValue");
                     _attributeMinValue = value;
-                    ((Csla.Core.BindableBase)this).OnPropertyChanged("AttributeMinValue");
+                    OnPropertyChanged("AttributeMinValue");
                 }
             }
         }
@@ -636,7 +636,7 @@ namespace ValviVik.CribMaster.Data
                 {
                     OnPropertyChanging("AttributeMaxValue", _attributeMaxValue, "_attributeMaxValue");
                     _attributeMaxValue = value;
-                    ((Csla.Core.BindableBase)this).OnPropertyChanged("AttributeMaxValue");
+                    OnPropertyChanged("AttributeMaxValue");
                 }
             }
         }
@@ -650,7 +650,7 @@ namespace ValviVik.CribMaster.Data
                 {
                     OnPropertyChanging("OvrAVLAttributeDefNo", _ovrAVLAttributeDefNo, "_ovrAVLAttributeDefNo");
                     _ovrAVLAttributeDefNo = value;
-                    ((Csla.Core.BindableBase)this).OnPropertyChanged("OvrAVLAttributeDefNo");
+                    OnPropertyChanged("OvrAVLAttributeDefNo");
                 }
             }
         }
@@ -668,7 +668,7 @@ namespace ValviVik.CribMaster.Data
                     // Milliseconds are dropped after the assignment and before the change
                     // notification, so listeners and later comparisons see the truncated time.
                     Utilities.StripMilliseconds(ref _attributedefAdddate);
-                    ((Csla.Core.BindableBase)this).OnPropertyChanged("AttributedefAdddate");
+                    OnPropertyChanged("AttributedefAdddate");
                 }
             }
         }
@@ -683,7 +683,7 @@ namespace ValviVik.CribMaster.Data
                 {
                     OnPropertyChanging("AttributedefAdduid", _attributedefAdduid, "_attributedefAdduid");
                     _attributedefAdduid = value;
-                    ((Csla.Core.BindableBase)this).OnPropertyChanged("AttributedefAdduid");
+                    OnPropertyChanged("AttributedefAdduid");
                 }
             }
         }
@@ -701,7 +701,7 @@ namespace ValviVik.CribMaster.Data
                     // Truncated as for the add date, so stored and in-memory update times compare
                     // equal at whole seconds.
                     Utilities.StripMilliseconds(ref _attributedefUpdatedate);
-                    ((Csla.Core.BindableBase)this).OnPropertyChanged("AttributedefUpdatedate");
+                    OnPropertyChanged("AttributedefUpdatedate");
                 }
             }
         }
@@ -716,7 +716,7 @@ namespace ValviVik.CribMaster.Data
                 {
                     OnPropertyChanging("AttributedefUpdateuid", _attributedefUpdateuid, "_attributedefUpdateuid");
                     _attributedefUpdateuid = value;
-                    ((Csla.Core.BindableBase)this).OnPropertyChanged("AttributedefUpdateuid");
+                    OnPropertyChanged("AttributedefUpdateuid");
                 }
             }
         }
@@ -730,7 +730,7 @@ namespace ValviVik.CribMaster.Data
                 {
                     OnPropertyChanging("NonUnique", _nonUnique, "_nonUnique");
                     _nonUnique = value;
-                    ((Csla.Core.BindableBase)this).OnPropertyChanged("NonUnique");
+                    OnPropertyChanged("NonUnique");
                 }
             }
         }

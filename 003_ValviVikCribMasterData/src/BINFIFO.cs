@@ -18,6 +18,23 @@ namespace ValviVik.CribMaster.Data
 	[System.ComponentModel.DataObjectAttribute(true)]
 	public class BINFIFO : PersistBase<BINFIFO>, IObjectHelper, IComparable<BINFIFO>
 	{
+		/// <summary>
+		/// BINFIFOTYPE of a layer: stock that came into the bin (the BINFIFOTYPE table describes
+		/// the values).
+		/// </summary>
+		public enum BinFifoTypes : byte
+		{
+			In = 0
+		}
+
+		/// <summary>
+		/// BINFIFOSTATUS of a layer: still holding stock.
+		/// </summary>
+		public enum BinFifoStatuses : byte
+		{
+			Current = 0
+		}
+
         private System.Nullable<int> _binFIFOTransNo;
 		private string _binFIFOCribBin;
 		private byte _binFIFOType;

@@ -306,12 +306,12 @@ namespace ValviVik.CribMaster.Data
 				// Null passes the minimum checks. Pairing Limit with Days is enforced separately
 				// by the Required rules.
 				ValidationRules.AddRule(CustomRules.NullableMinValue<int>, new Csla.Validation.CommonRules.MinValueRuleArgs<int>("Limit", 0));
-				ValidationRules.AddRule(CheckLimitRequired, "Limit");
+				ValidationRules.AddRule<CraftCodeIntermediate>(CheckLimitRequired, "Limit");
 
 				ValidationRules.AddRule(CustomRules.NullableMinValue<int>, new Csla.Validation.CommonRules.MinValueRuleArgs<int>("Days", 0));
-				ValidationRules.AddRule(CheckDaysRequired, "Days");
+				ValidationRules.AddRule<CraftCodeIntermediate>(CheckDaysRequired, "Days");
 
-				ValidationRules.AddRule(GroupRequired, "ItemLimitOption");
+				ValidationRules.AddRule<CraftCodeIntermediate>(GroupRequired, "ItemLimitOption");
 
 				ValidationRules.AddDependentProperty("Limit", "ItemLimitOption");
 				ValidationRules.AddDependentProperty("Days", "ItemLimitOption");
@@ -326,7 +326,7 @@ namespace ValviVik.CribMaster.Data
 
 				if (target.Limit.HasValue && !target.Days.HasValue)
 				{
-					ret = Util.CustomRules.ValueRequiredForNullableField<int>(target, e);
+					ret = CustomRules.ValueRequiredForNullableField<int>(target, e);
 				}
 
 				return ret;
@@ -338,7 +338,7 @@ namespace ValviVik.CribMaster.Data
 
 				if (!target.Limit.HasValue && target.Days.HasValue)
 				{
-					ret = Util.CustomRules.ValueRequiredForNullableField<int>(target, e);
+					ret = CustomRules.ValueRequiredForNullableField<int>(target, e);
 				}
 
 				return ret;

@@ -393,7 +393,7 @@ namespace ValviVik.CribMaster.Data
                     
                     // Each value is cloned with CloneForCreate so the new item gets rows of its
                     // own and does not share the source's rows.
-                    CommonItemAttributeValue newvalue = CommonItemAttributeValue.Create(valueorig.AttributeDefObject, valueorig.AttributeValueObject.CloneForCreate(),  valueorig.IsOrphan);
+                    CommonItemAttributeValue newvalue = CommonItemAttributeValue.Create(valueorig.AttributeDefObject, valueorig.AttributeValueObject.CloneForCreate(),  valueorig.IsOrphan, newCI.CINo);
                     newCI.ValueList.Add(newvalue);
                 }
             }
@@ -457,26 +457,26 @@ namespace ValviVik.CribMaster.Data
             // CINumber carries both UniqueName and SetOverrideOnCINumber, and each description
             // carries a sync rule and an override rule. All of them run when that property's rules
             // are checked.
-            ValidationRules.AddRule(UniqueName, "CINumber");
+            ValidationRules.AddRule<CommonItem>(UniqueName, "CINumber");
 
             ValidationRules.AddRule(CustomRules.ValueRequiredForNullableField<Int32>, "ClassNo");
 
-            ValidationRules.AddRule(SyncDescription1, "CIDescription1");
+            ValidationRules.AddRule<CommonItem>(SyncDescription1, "CIDescription1");
 
-            ValidationRules.AddRule(SyncDescription2, "CIDescription2");
+            ValidationRules.AddRule<CommonItem>(SyncDescription2, "CIDescription2");
 
 
-            ValidationRules.AddRule(GenerateCINumberOnChangeOverride, "CINumberOvr");
+            ValidationRules.AddRule<CommonItem>(GenerateCINumberOnChangeOverride, "CINumberOvr");
 
-            ValidationRules.AddRule(GenerateDescription1OnChangeOverride, "CIDescription1Ovr");
+            ValidationRules.AddRule<CommonItem>(GenerateDescription1OnChangeOverride, "CIDescription1Ovr");
 
-            ValidationRules.AddRule(GenerateDescription2OnChangeOverride, "CIDescription2Ovr");
+            ValidationRules.AddRule<CommonItem>(GenerateDescription2OnChangeOverride, "CIDescription2Ovr");
 
-            ValidationRules.AddRule(SetOverrideOnCINumber, "CINumber");
+            ValidationRules.AddRule<CommonItem>(SetOverrideOnCINumber, "CINumber");
 
-            ValidationRules.AddRule(SetOverrideOnCIDescription1, "CIDescription1");
+            ValidationRules.AddRule<CommonItem>(SetOverrideOnCIDescription1, "CIDescription1");
 
-            ValidationRules.AddRule(SetOverrideOnCIDescription2, "CIDescription2");
+            ValidationRules.AddRule<CommonItem>(SetOverrideOnCIDescription2, "CIDescription2");
             
             
         }
@@ -692,14 +692,14 @@ namespace ValviVik.CribMaster.Data
                 ConnectionDescriptor config = Cfg.GetConnectionDescriptor(SchemaCategory.CNS.ToString());
                 if (config!=null  &&  config.DescriptorType != ConnectionDescriptor.DescriptorTypeEnum.EMAIL)
             {
-                ReferentialIntegrityRules.AddClassReferentialIntegrityRules(typeof(AttributeDef));
-                ReferentialIntegrityRules.AddClassReferentialIntegrityRules(typeof(AttributeType));
-                ReferentialIntegrityRules.AddClassReferentialIntegrityRules(typeof(ClassDef));
-                ReferentialIntegrityRules.AddClassReferentialIntegrityRules(typeof(CommonItem));
-                ReferentialIntegrityRules.AddClassReferentialIntegrityRules(typeof(AttributeValue));
-                ReferentialIntegrityRules.AddClassReferentialIntegrityRules(typeof(AttributeValue));
-                ReferentialIntegrityRules.AddClassReferentialIntegrityRules(typeof(AttributeValueList));
-                ReferentialIntegrityRules.AddClassReferentialIntegrityRules(typeof(ClassKeyword));
+                Csla.WORMapper.Util.ReferentialIntegrityRules.AddClassReferentialIntegrityRules(typeof(AttributeDef));
+                Csla.WORMapper.Util.ReferentialIntegrityRules.AddClassReferentialIntegrityRules(typeof(AttributeType));
+                Csla.WORMapper.Util.ReferentialIntegrityRules.AddClassReferentialIntegrityRules(typeof(ClassDef));
+                Csla.WORMapper.Util.ReferentialIntegrityRules.AddClassReferentialIntegrityRules(typeof(CommonItem));
+                Csla.WORMapper.Util.ReferentialIntegrityRules.AddClassReferentialIntegrityRules(typeof(AttributeValue));
+                Csla.WORMapper.Util.ReferentialIntegrityRules.AddClassReferentialIntegrityRules(typeof(AttributeValue));
+                Csla.WORMapper.Util.ReferentialIntegrityRules.AddClassReferentialIntegrityRules(typeof(AttributeValueList));
+                Csla.WORMapper.Util.ReferentialIntegrityRules.AddClassReferentialIntegrityRules(typeof(ClassKeyword));
             }
                      
                     

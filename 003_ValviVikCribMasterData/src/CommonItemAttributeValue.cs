@@ -215,12 +215,12 @@ namespace ValviVik.CribMaster.Data
 
 			switch (AttributeTypeNo)
 			{
-				case AttributeType.String:
+				case AttributeType.ATTRIBUTE_TYPE_TEXT:
 					{
 						strLocalValue = Value;
 						break;
 					}
-				case AttributeType.Integer:
+				case AttributeType.ATTRIBUTE_TYPE_INTEGER:
 					{
 						// Throws if FValue is null. The cast truncates any fractional part.
 						long vValue = (long)FValue.Value;
@@ -228,7 +228,7 @@ namespace ValviVik.CribMaster.Data
 						break;
 					}
 
-				case AttributeType.Decimal:
+				case AttributeType.ATTRIBUTE_TYPE_DECIMAL:
 					{
 						int nIndex = Value.IndexOf(".");
 
@@ -251,7 +251,7 @@ namespace ValviVik.CribMaster.Data
 						break;
 					}
 
-				case AttributeType.Fraction:
+				case AttributeType.ATTRIBUTE_TYPE_FRACTION:
 					{
 						// Keeps the text up to the end of the denominator's digits, dropping any
 						// suffix: "1 3/4in" gives "1 3/4". A '/' at index 0, or none at all,
@@ -377,15 +377,15 @@ namespace ValviVik.CribMaster.Data
 				}
 				else
 				{
-					nGuessType = target.AttributeTypeNo.GetValueOrDefault(AttributeType.String);
+					nGuessType = target.AttributeTypeNo.GetValueOrDefault(AttributeType.ATTRIBUTE_TYPE_TEXT);
 					szValue = target.Value;
 				}
 
-				if (!CommonItemMgr.IsTypeCompatible(target.AttributeTypeNo.GetValueOrDefault(AttributeType.String), nGuessType))
+				if (!CommonItemMgr.IsTypeCompatible(target.AttributeTypeNo.GetValueOrDefault(AttributeType.ATTRIBUTE_TYPE_TEXT), nGuessType))
 				{
 					retVal = false;
 					e.Description = string.Format(Resource.IDS_MSG_ATTRINVALIDVALUE, szValue, target.AttributeName
-																					, AttributeType.GetDescription(target.AttributeTypeNo.Value));
+																					, NameValueLists.AttributeTypeList.GetDescription(target.AttributeTypeNo.Value));
 				}
 				else if (pObj._nGuessType != 0)
 				{
@@ -394,7 +394,7 @@ namespace ValviVik.CribMaster.Data
 					if (!target.OvrFValue.GetValueOrDefault(false)) target.FValue = pObj.GetDecimalEquivalent();
 				}
 
-				if (target.AttributeTypeNo != AttributeType.String)
+				if (target.AttributeTypeNo != AttributeType.ATTRIBUTE_TYPE_TEXT)
 				{
 					// A missing bound counts as 0. When min >= max, including both missing, no
 					// range check is applied. A null FValue passes the min test and counts as 0
@@ -430,7 +430,7 @@ namespace ValviVik.CribMaster.Data
 			bool bOk = true;
 			if (target.UseValueList && !String.IsNullOrEmpty(target.Value))
 			{
-				AttributeValueListList list = target.AttributeDefObject.AttributeValueListList;
+				var list = target.AttributeDefObject.AttributeValueListList;
 				// The match is exact and case-sensitive against the list text.
 				bOk = list.FirstOrDefault(av => av.AVLText == target.Value) != null;
 

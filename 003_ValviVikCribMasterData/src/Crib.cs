@@ -858,7 +858,7 @@ namespace ValviVik.CribMaster.Data
                     // In an item-centric crib, bins of Unknown type are rejected. Primary bins are
                     // accepted only when the crib is its own primary crib, meaning PrimaryCrib is
                     // null, not positive, or equal to CribMember.
-                    if ((nBinType == STATION.BinTypes.Unknown) || 
+                    if ((nBinType == STATION.BinTypes.Normal) || 
                         ((nBinType == STATION.BinTypes.Primary) && (crib.GetPrimaryCrib() != crib.CribMember)))
                     {
                         bAllowed = false;

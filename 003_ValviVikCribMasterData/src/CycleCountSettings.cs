@@ -37,7 +37,7 @@ namespace ValviVik.CribMaster.Data
         private static WORMapperEditableRootList<CycleCountSettings> _defaults = null;
 
         private static DependencyPropertyInfo<CycleCountClass, int> CycleCountClassObjectProperty =
-            RegisterProperty<CycleCountClass>(new DependencyPropertyInfo<CycleCountClass, int>("CycleCountClassObject"));
+            (DependencyPropertyInfo<CycleCountClass, int>)RegisterProperty<CycleCountClass>(new DependencyPropertyInfo<CycleCountClass, int>("CycleCountClassObject"));
 
         #endregion
 
@@ -605,8 +605,8 @@ namespace ValviVik.CribMaster.Data
             ValidationRules.AddRule(CustomRules.ValueRequiredForNullableField<byte>, "CycleEndDay");
             ValidationRules.AddRule(CustomRules.NullableMinValue<byte>, new CommonRules.MinValueRuleArgs<byte>("CycleEndDay", 1));
             ValidationRules.AddRule(CustomRules.NullableMaxValue<byte>, new CommonRules.MaxValueRuleArgs<byte>("CycleEndDay", 31));
-            ValidationRules.AddRule(WarnInvalidEndDate, "CycleEndDate");
-            ValidationRules.AddRule(WarnInvalidStartDate, "StartDate");
+            ValidationRules.AddRule<CycleCountSettings>(WarnInvalidEndDate, "CycleEndDate");
+            ValidationRules.AddRule<CycleCountSettings>(WarnInvalidStartDate, "StartDate");
             // StartDate is computed from these properties, so any change to them must re-check its
             // warning.
             ValidationRules.AddDependentProperty("CycleEndDate", "StartDate");
@@ -615,7 +615,7 @@ namespace ValviVik.CribMaster.Data
             ValidationRules.AddDependentProperty("CycleDuration", "StartDate");
             ValidationRules.AddDependentProperty("CycleDuration", "CycleEndDate");
 
-            ValidationRules.AddRule(BlockDuplicateSettings, "CycleCountClassNo");
+            ValidationRules.AddRule<CycleCountSettings>(BlockDuplicateSettings, "CycleCountClassNo");
             // Changing the stock room re-runs the duplicate check, because a row is unique by
             // class and room together.
             ValidationRules.AddDependentProperty("Crib", "CycleCountClassNo");

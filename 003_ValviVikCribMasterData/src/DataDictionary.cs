@@ -171,7 +171,7 @@ namespace ValviVik.CribMaster.Data
 				// no mapped entity or column leaves the default of 20.
 				if (!IsNew && !FieldManager.FieldExists(FieldLengthProperty))
 				{
-					Type entityType = ValviVik.CribMaster.Util.DataHelper.Global.GetEntityType(BaseTable);
+					Type entityType = Csla.WORMapper.DataHelper.Global.GetEntityType(BaseTable);
 					if (entityType != null)
 					{
 						DataColumnInfo dci = DatabaseHelper.GetColumnInfo(entityType, ColumnName);
@@ -712,7 +712,7 @@ namespace ValviVik.CribMaster.Data
 					{
 						string tableName = !string.IsNullOrEmpty(item.JoinedTable) ? item.JoinedTable : item.DataSrcTable;
 						rule.SetPrimaryColumnName(DataDictionary.GetUDTTableKeyColumn(tableName));
-						ReferentialIntegrityRules.GetManager(tableName, true).AddRule(rule);
+						Csla.WORMapper.Util.ReferentialIntegrityRules.GetManager(tableName, true).AddRule(rule);
 						// Column info is checked only for built-in foreign entity types, not for
 						// rows held in CustomTableData.
 						if (rule.ForeignType != typeof(CustomTableData))
@@ -730,7 +730,7 @@ namespace ValviVik.CribMaster.Data
 						Type foreignType = Csla.WORMapper.DataHelper.Global.GetEntityType(item.BaseTable);
 						if (foreignType != null)
 						{
-							ReferentialIntegrityRules.GetManager(item.DataSrcTable, true).AddRule(
+							Csla.WORMapper.Util.ReferentialIntegrityRules.GetManager(item.DataSrcTable, true).AddRule(
 								new CustomToBuiltInTableReferentialIntegrityRule(primaryType, foreignType, 
 								item.ColumnName, IntegrityRule.DRT_DELETEREF));
 						}
@@ -1036,7 +1036,7 @@ namespace ValviVik.CribMaster.Data
 					// check indirectly for a valid table name.
 					if (DataDictionary.AllowedValidationTable(target.DataSrcTable))
 					{
-						target.DataSrcField = ValviVik.CribMaster.Util.DataHelper.Global.GetPrimaryKey(target.DataSrcTable);
+						target.DataSrcField = Csla.WORMapper.DataHelper.Global.GetPrimaryKey(target.DataSrcTable);
 					}
 					else
 					{

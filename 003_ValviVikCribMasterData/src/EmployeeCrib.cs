@@ -33,7 +33,7 @@ namespace ValviVik.CribMaster.Data
 		private int _employeeCribNo;
 		private string _employeeID;
 		private short _crib;
-		private byte? _cribAccessOption;
+		private byte _cribAccessOption;
 
 		[DataObjectField(true, true)]
 		public int EmployeeCribNo
@@ -78,7 +78,7 @@ namespace ValviVik.CribMaster.Data
 			}
 		}
 
-		public byte? CribAccessOption
+		public byte CribAccessOption
 		{
 			get { return _cribAccessOption; }
 			set
@@ -147,7 +147,7 @@ namespace ValviVik.CribMaster.Data
 						_crib = (short)value;
 						break;
 					case "_cribAccessOption":
-						_cribAccessOption = (byte?)value;
+						_cribAccessOption = (byte)value;
 						break;
 					default:
 						throw new Exception(string.Format("Mapping: IObjectHelper Set is missing member case {0}", memberName));

@@ -434,7 +434,7 @@ namespace ValviVik.CribMaster.Data
     private static void AddClassReferentialIntegrityRules()
     {
       // Certification records keyed by this SerialId are tied to the gauge for delete and update.
-      IMPLEMENT_RELATEDTABLEEX("GaugeCertify", NameOf.Property<GaugeCertify>(x => x.SerialId), IntegrityRule.DRT_DELETEREF); 
+      IMPLEMENT_RELATEDTABLEEX("GaugeCertify", NameOf.Property<GaugeCertify>(x => x.SerialID), IntegrityRule.DRT_DELETEREF); 
     }
 
     protected override void AddReferentialIntegrityRules()

@@ -33,7 +33,7 @@ namespace ValviVik.CribMaster.Data
 		/// </summary>
 		static void AddClassReferentialIntegrityRules ()
 		{
-			var rr = ReferentialIntegrityRules.IMPLEMENT_RELATEDTABLEEX (
+			var rr = IMPLEMENT_RELATEDTABLEEX (
 				"Inventry", "ITEMCLASS", IntegrityRule.DRT_REQUIRED);
 			rr.SetPrimaryColumnName("ItemClass");
         }

@@ -1260,7 +1260,7 @@ namespace ValviVik.CribMaster.Data {
 		{
 			bool result = true;
 			if (target.StatusSetter != null && !target.StatusSetter.IsValid) {
-				e.Description = target.StatusSetter.BrokenRulesCollection.ToString();
+				e.Description = ((Csla.WORMapper.Util.ICslaValidation)target.StatusSetter).BrokenRulesCollection.ToString();
 				e.Severity = RuleSeverity.Error;
 				result = false;
 			}

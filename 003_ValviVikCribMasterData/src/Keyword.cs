@@ -20,6 +20,14 @@ namespace ValviVik.CribMaster.Data {
 	[DataObject(true)]
 	public class Keyword : PersistBase<Keyword>, Wilson.ORMapper.IObjectHelper, IComparable<Keyword> {
 
+		/// <summary>
+		/// OBJECTTYPE: what a keyword value names.
+		/// </summary>
+		public enum ObjectTypes
+		{
+			ItemNumber = 0
+		}
+
 		#region Constructors
 
 		protected Keyword() {

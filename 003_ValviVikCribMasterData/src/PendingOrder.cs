@@ -196,7 +196,7 @@ namespace ValviVik.CribMaster.Data
 			}
 
 			// With no item number the filter holds only the crib access clause.
-			SecurityMgr.AppendCribAccessFilterEx(filter, "CRIB", "Purchasing:Review Requirements (Add Items)");
+			SecurityMgr.AppendCribAccessFilterEx(filter, "CRIB", new string[] { "Purchasing:Review Requirements (Add Items)" });
 			if (itemClause) filter.Append(')');
 			return filter;
 		}

@@ -17,7 +17,6 @@ namespace ValviVik.CribMaster.Data
     using ValviVik.CribMaster.Data.Util;
     using ValviVik.CribMaster.Util;
 
-    using NameValueLists = ValviVik.CribMaster.Data.NameValueLists;
 
     [Serializable()]
     [DefaultSort("RecBillCreateDate", DefaultSortType.Descending)]

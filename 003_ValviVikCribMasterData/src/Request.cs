@@ -1040,7 +1040,7 @@ internal void CheckCloseStatus()
             ValidationRules.AddRule<Request>(CribOptionallyRequired, "ReqCrib");
 
             UserFieldRules.AddValidationRules(this, ValidationRules, UserTableInfo.context.fAny);
-            UserFieldRules.AddDynamicFilteringValidationRules(this, ValidationRules, UserTableInfo.context.fAny);
+            UserFieldRules.AddDynamicFilteringValidationRules(this, ValidationRules, UserTableInfo.context.fAny, string.Empty);
 
             ValidationRules.AddRule<Request>(AtLeastOneLineRequiredForRouting, "ReqAssignedToID");
             ValidationRules.AddDependentProperty("LineItemCount", "ReqAssignedToID");

@@ -678,7 +678,7 @@ namespace ValviVik.CribMaster.Data
 				}
 				if (rd.IsDirty)
 				{
-					if (rd.IsDirtyProperty("_reservationCribBin", ref oldName))
+					if (rd.IsDirtyProperty("_reservationCribBin", out oldName))
 					{
 						if (oldName != null && !string.IsNullOrEmpty((string)oldName))
 							STATION.DelayedUpdateBin((string)oldName, DelayedUpdateFlags.ComputeOrderNeed);

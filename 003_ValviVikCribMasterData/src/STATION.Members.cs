@@ -253,7 +253,7 @@ namespace ValviVik.CribMaster.Data
         {
             if (string.IsNullOrEmpty(CribBin))
                 return 0;
-            return PODETAIL.Sum<int>("QUANTITY", "CRIBBIN={0} AND RECEIVED IS NULL AND RETURNEDDATE IS NULL", CribBin) ?? 0;
+            return PODETAIL.Sum<int>("QUANTITY", "CRIBBIN={0} AND RECEIVED IS NULL AND RETURNEDDATE IS NULL", CribBin);
         }
 
         /// <summary>

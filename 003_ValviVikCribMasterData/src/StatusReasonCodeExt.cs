@@ -84,8 +84,8 @@ public class StatusReasonCodeExt : PersistBase<StatusReasonCodeExt>, IDeferredDe
     /// </summary>
     protected override void AddKeyValidationRules()
       {
-      ValidationRules.AddRule(UniqueRecord, "StatusReasonCodeMember");
-      ValidationRules.AddRule(UniqueRecord, "SerialStatusNo");
+      ValidationRules.AddRule<StatusReasonCodeExt>(UniqueRecord, "StatusReasonCodeMember");
+      ValidationRules.AddRule<StatusReasonCodeExt>(UniqueRecord, "SerialStatusNo");
       }
 
 

@@ -34,7 +34,7 @@ public class SystemValue : PersistBase<SystemValue>, INameValueBase<Int32, Strin
     /// </summary>
     protected override void AddKeyValidationRules()
       {
-      ValidationRules.AddRule(UniqueSystemValue, "SVType");
+      ValidationRules.AddRule<SystemValue>(UniqueSystemValue, "SVType");
       ValidationRules.AddDependentProperty("SVType","SVNumber", true);
       }
     /// <summary>

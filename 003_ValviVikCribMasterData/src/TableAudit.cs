@@ -118,7 +118,7 @@ public class TableAudit : PersistBase<TableAudit>, IObjectHelper, IComparable<Ta
     /// </summary>
     internal static void LoadAuditRefIntRules(IList<TableAudit> tables)
       {
-      List<ReferentialIntegrityRule> rules = ReferentialIntegrityRules.GetForeignKeyRules(typeof(TableAuditHistory));
+      List<ReferentialIntegrityRule> rules = Csla.WORMapper.Util.ReferentialIntegrityRules.GetForeignKeyRules(typeof(TableAuditHistory));
       rules.Sort();
 
       RefIntRulesAdder.AddRules(tables, rules);
@@ -189,7 +189,7 @@ public class TableAudit : PersistBase<TableAudit>, IObjectHelper, IComparable<Ta
           Type table = DataHelper.Global.GetEntityType(leftItem.TableName);
           // The filter restricts the rule to history rows for this table; the name is upper-cased
           // to match stored TABLENAME values, for example "tool" becomes TABLENAME='TOOL'.
-          ReferentialIntegrityRules.GetManager(table, true)
+          Csla.WORMapper.Util.ReferentialIntegrityRules.GetManager(table, true)
             .AddRule(table, typeof(TableAuditHistory), "KeyValue", IntegrityRule.DRT_IGNOREREF, String.Format("TABLENAME='{0}'", leftItem.TableName.ToUpperInvariant()) );
           }
 

@@ -580,7 +580,7 @@ public const string						NEW_WOID = "*New*";
            get
             {
                 // A null type or status maps to key 0.
-                return WOType.GetList()[WOTypeNo ?? 0];
+                return NameValueLists.WOTypeList.GetList()[WOTypeNo ?? 0];
             }
             set
             {
@@ -593,7 +593,7 @@ public const string						NEW_WOID = "*New*";
         {	
            get
             {
-                return WOStatus.GetList()[WOStatusNo ?? 0];
+                return NameValueLists.WOStatusList.GetList()[WOStatusNo ?? 0];
             }
             set
             {
@@ -2182,7 +2182,7 @@ public const string						NEW_WOID = "*New*";
         public static bool HasStatusChangePermissionForType(short woTypeNo)
         {
             // Check user access for changing status of this type of WO
-            string securityObject = string.Format("Work Order Type:{0} - Change Status", WOType.GetDescription(woTypeNo));
+            string securityObject = string.Format("Work Order Type:{0} - Change Status", NameValueLists.WOTypeList.GetDescription(woTypeNo));
             return SecurityMgrProxy.SecurityMgr.CurrentUserHasAccessTo("Work Order:Status") &&
                 SecurityMgrProxy.SecurityMgr.CurrentUserHasAccessTo(securityObject);
         }
@@ -2190,7 +2190,7 @@ public const string						NEW_WOID = "*New*";
         public static bool HasAddPermissionForType(short woTypeNo)
         {
             // Check user access for adding this type of WO
-            string securityObject = string.Format("Work Order Type:{0} - Add", WOType.GetDescription(woTypeNo));
+            string securityObject = string.Format("Work Order Type:{0} - Add", NameValueLists.WOTypeList.GetDescription(woTypeNo));
             return SecurityMgrProxy.SecurityMgr.CurrentUserHasAccessTo(securityObject);
         }
 
@@ -2462,7 +2462,7 @@ public const string						NEW_WOID = "*New*";
 				!HasStatusChangePermission(target, (short?)target.WOStatusNo, false))
 			{
 				e.Description = string.Format(Resource.IDS_YOUARENOTAUTHORIZEDTOCHANGEWORKORDERSTATUS,
-					WOStatus.GetDescription((short)(target.WOStatusNo ?? 0)));
+					NameValueLists.WOStatusList.GetDescription((short)(target.WOStatusNo ?? 0)));
 				result = false;
 			}
 			return result;
@@ -2474,7 +2474,7 @@ public const string						NEW_WOID = "*New*";
 			if (SecurityMgrProxy.SecurityMgr.IsInteractive && target.IsNew && !HasAddPermissionForType(target.WOTypeNo ?? 0))
 			{
 				e.Description = string.Format(Resource.IDS_YOUARENOTAUTHORIZEDTOCREATEWOTYPE,
-					WOType.GetDescription((short)(target.WOTypeNo ?? 0)));
+					NameValueLists.WOTypeList.GetDescription((short)(target.WOTypeNo ?? 0)));
 				result = false;
 			}
 			return result;

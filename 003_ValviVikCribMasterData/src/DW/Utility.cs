@@ -298,7 +298,7 @@ namespace ValviVik.CribMaster.Data.DW
                 // the GuidNo property.
                 map.OverrideKey("_uniqueId", KeyType.Primary);
                 map.AddField("_uniqueId", GuidNoField, null, "GuidNo", string.Empty, PersistType.Both, session.Context.Provider, false);
-                if (session.CanCreateDynamicSetter)
+                if (ObjectSpace.CanCreateDynamicSetter)
                 {
                     // create dynamic methods up front so they're always available.  
                     map.GetFieldMap("GuidNo").FastSetter = FieldMap.CreateSetter(type, "_uniqueId");

@@ -741,6 +741,12 @@ namespace ValviVik.CribMaster.Data.Schema
         internal EnableAuditSchemaChange(string FileName, ChangeType operation, int rev, SchemaCategory nSchema)
             : this(FileName, operation, rev, nSchema, ChangeOption.Fields | ChangeOption.Setting)// All
         { }
+        /// <summary>
+        /// With no schema given, the table is in the base database.
+        /// </summary>
+        internal EnableAuditSchemaChange(string FileName, ChangeType operation, int rev)
+            : this(FileName, operation, rev, SchemaCategory.Base)
+        { }
         internal EnableAuditSchemaChange(string FileName, ChangeType operation, int rev, SchemaCategory nSchema, ChangeOption flags)
             : base(FileName, operation, rev)
         {

@@ -162,7 +162,7 @@ namespace ValviVik.CribMaster.Data.Schema
 		{
 			// Column info is read once in OnBeginTrans and cached under "FIELD_INFO"; a missing or
 			// non-matching entry makes colInfo null and the change is skipped.
-			Util.DataColumnInfo colInfo = proxy.ValueCache["FIELD_INFO"] as Util.DataColumnInfo;
+			Csla.WORMapper.Util.DataColumnInfo colInfo = proxy.ValueCache["FIELD_INFO"] as Csla.WORMapper.Util.DataColumnInfo;
 			// Runs only when the stored size differs, so repeating the step leaves the column
 			// untouched. Providers other than SQL Server, Oracle and Access are ignored.
 			if (colInfo != null && colInfo.ColumnSize != FieldSize)
@@ -209,7 +209,7 @@ namespace ValviVik.CribMaster.Data.Schema
 		}
 		public override void Update(SchemaChangeProxy proxy, TransactionContext transaction)
 		{
-			Util.DataColumnInfo colInfo = proxy.ValueCache["FIELD_INFO"] as Util.DataColumnInfo;
+			Csla.WORMapper.Util.DataColumnInfo colInfo = proxy.ValueCache["FIELD_INFO"] as Csla.WORMapper.Util.DataColumnInfo;
 			// FieldSize carries the requested nullability (1 means NULL, anything else NOT NULL)
 			// because the constructor packs the bool into the size slot.
 			bool bNull = FieldSize == 1;

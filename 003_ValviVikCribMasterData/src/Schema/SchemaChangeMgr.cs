@@ -80,9 +80,9 @@ namespace ValviVik.CribMaster.Data.Schema
 			new SQLFileSchemaChange("cAttributeValueList.sql", ChangeType.DCM_EXECFILE, 1 ),
 			new SQLFileSchemaChange("cClassDef.sql", ChangeType.DCM_EXECFILE, 1 ),
 			new SQLFileSchemaChange("cCommonItem.sql", ChangeType.DCM_EXECFILE, 1 ),
-			new SchemaChange("AttributeValueList", "AVLFValue", ChangeType.DCM_ADDFIELD, Wilson.ORMapper.DataTypeEnum.dbDouble, 0, 2 ),
-			new SchemaChange("AttributeValueList", "AVLOvrFValue", ChangeType.DCM_ADDFIELD, Wilson.ORMapper.DataTypeEnum.dbBoolean, 0, 2 ),
-			new SchemaChange("AttributeValue", "OvrFValue", ChangeType.DCM_ADDFIELD, Wilson.ORMapper.DataTypeEnum.dbBoolean, 0, 2 ),
+			new SchemaChange("AttributeValueList", "AVLFValue", ChangeType.DCM_ADDFIELD, DataTypeEnum.dbDouble, 0, 2 ),
+			new SchemaChange("AttributeValueList", "AVLOvrFValue", ChangeType.DCM_ADDFIELD, DataTypeEnum.dbBoolean, 0, 2 ),
+			new SchemaChange("AttributeValue", "OvrFValue", ChangeType.DCM_ADDFIELD, DataTypeEnum.dbBoolean, 0, 2 ),
 			new SQLFileSchemaChange("cClassKeyword.sql", ChangeType.DCM_EXECFILE, 3 ),
 			new SQLFileSchemaChange("uAuditClassDef.sql", ChangeType.DCM_EXECFILE, 4 ),
 			new SQLFileSchemaChange("uAuditAttributeDef.sql", ChangeType.DCM_EXECFILE, 5 ),
@@ -130,9 +130,9 @@ namespace ValviVik.CribMaster.Data.Schema
 
 
             //schema changes for release 700
-            new SchemaChange("Employee", "WindowsUserName", ChangeType.DCM_ADDFIELD, Wilson.ORMapper.DataTypeEnum.dbText, 64, FIRST_GEN2_REVISION),
+            new SchemaChange("Employee", "WindowsUserName", ChangeType.DCM_ADDFIELD, DataTypeEnum.dbText, 64, FIRST_GEN2_REVISION),
             //schema changes for release 701
-            new SchemaChange("ASN", "ShipmentNumber", ChangeType.DCM_ADDFIELD, Wilson.ORMapper.DataTypeEnum.dbLong, 0, FIRST_GEN2_REVISION+1),
+            new SchemaChange("ASN", "ShipmentNumber", ChangeType.DCM_ADDFIELD, DataTypeEnum.dbLong, 0, FIRST_GEN2_REVISION+1),
             new SchemaChange("Database Utilities", "RFID Definitions (View)", ChangeType.DCM_ADDACCESS, DataTypeEnum.dbNone, 0, FIRST_GEN2_REVISION+2, "Database Utilities", "RFID Definitions", null),
             new SchemaChange("ASNDetail", "ShipmentNumber", ChangeType.DCM_ADDFIELD,  DataTypeEnum.dbLong, 0, FIRST_GEN2_REVISION+3),
             //release 704
@@ -142,16 +142,16 @@ namespace ValviVik.CribMaster.Data.Schema
             //release 706
             new ExecuteFunctionSchemaChange( new SchemaChangeExecute(CustomChanges.CorrectLegacyUpdateRevision), "CorrectLegacyUpdateRevision", ChangeType.DCM_EXECFUNCTION, FIRST_GEN2_REVISION+6),
             //release 707
-            new SchemaChange("Employee", "EmployeeSiteID", ChangeType.DCM_ADDFIELD, Wilson.ORMapper.DataTypeEnum.dbText, 12, FIRST_GEN2_REVISION+7),
-            new SchemaChange("User1", "UserSiteID", ChangeType.DCM_ADDFIELD, Wilson.ORMapper.DataTypeEnum.dbText, 12, FIRST_GEN2_REVISION+7),
-            new SchemaChange("User2", "UserSiteID", ChangeType.DCM_ADDFIELD, Wilson.ORMapper.DataTypeEnum.dbText, 12, FIRST_GEN2_REVISION+7),
-            new SchemaChange("User3", "UserSiteID", ChangeType.DCM_ADDFIELD, Wilson.ORMapper.DataTypeEnum.dbText, 12, FIRST_GEN2_REVISION+7),
-            new SchemaChange("User4", "UserSiteID", ChangeType.DCM_ADDFIELD, Wilson.ORMapper.DataTypeEnum.dbText, 12, FIRST_GEN2_REVISION+7),
-            new SchemaChange("User5", "UserSiteID", ChangeType.DCM_ADDFIELD, Wilson.ORMapper.DataTypeEnum.dbText, 12, FIRST_GEN2_REVISION+7),
-            new SchemaChange("User6", "UserSiteID", ChangeType.DCM_ADDFIELD, Wilson.ORMapper.DataTypeEnum.dbText, 12, FIRST_GEN2_REVISION+7),
+            new SchemaChange("Employee", "EmployeeSiteID", ChangeType.DCM_ADDFIELD, DataTypeEnum.dbText, 12, FIRST_GEN2_REVISION+7),
+            new SchemaChange("User1", "UserSiteID", ChangeType.DCM_ADDFIELD, DataTypeEnum.dbText, 12, FIRST_GEN2_REVISION+7),
+            new SchemaChange("User2", "UserSiteID", ChangeType.DCM_ADDFIELD, DataTypeEnum.dbText, 12, FIRST_GEN2_REVISION+7),
+            new SchemaChange("User3", "UserSiteID", ChangeType.DCM_ADDFIELD, DataTypeEnum.dbText, 12, FIRST_GEN2_REVISION+7),
+            new SchemaChange("User4", "UserSiteID", ChangeType.DCM_ADDFIELD, DataTypeEnum.dbText, 12, FIRST_GEN2_REVISION+7),
+            new SchemaChange("User5", "UserSiteID", ChangeType.DCM_ADDFIELD, DataTypeEnum.dbText, 12, FIRST_GEN2_REVISION+7),
+            new SchemaChange("User6", "UserSiteID", ChangeType.DCM_ADDFIELD, DataTypeEnum.dbText, 12, FIRST_GEN2_REVISION+7),
             //release 708
-            new SchemaChange("Station", "UnitWeight", ChangeType.DCM_ADDFIELD, Wilson.ORMapper.DataTypeEnum.dbDouble, 0, FIRST_GEN2_REVISION+8),
-            new SchemaChange("RFIDLastSeenHistory", "RFIDDateFirstSeen", ChangeType.DCM_ADDFIELD, Wilson.ORMapper.DataTypeEnum.dbDate, 0, FIRST_GEN2_REVISION+8),
+            new SchemaChange("Station", "UnitWeight", ChangeType.DCM_ADDFIELD, DataTypeEnum.dbDouble, 0, FIRST_GEN2_REVISION+8),
+            new SchemaChange("RFIDLastSeenHistory", "RFIDDateFirstSeen", ChangeType.DCM_ADDFIELD, DataTypeEnum.dbDate, 0, FIRST_GEN2_REVISION+8),
             //release 709
             new SQLFileSchemaChange("VAltVendorWithBlanketPO.sql", ChangeType.DCM_ADDVIEW, FIRST_GEN2_REVISION+9),
             //release 710
@@ -159,7 +159,7 @@ namespace ValviVik.CribMaster.Data.Schema
             //release 711
             new SQLFileSchemaChange("VItemWithRelatedCribBin.sql", ChangeType.DCM_ADDVIEW, FIRST_GEN2_REVISION+11),
             //release 712
-            new SchemaChange("Vendor", "OverrideRptRexPO", ChangeType.DCM_ADDFIELD, Wilson.ORMapper.DataTypeEnum.dbText, 30, FIRST_GEN2_REVISION+12),
+            new SchemaChange("Vendor", "OverrideRptRexPO", ChangeType.DCM_ADDFIELD, DataTypeEnum.dbText, 30, FIRST_GEN2_REVISION+12),
             new AddReportSchemaChange((int)Report.RPT_Batch_Log, "Export Transactions (Csv)","Transactions.Rex",FIRST_GEN2_REVISION+13 ),
             new AddReportSchemaChange((int)Report.RPT_Batch_Log, "Export P21","P21.Rex",FIRST_GEN2_REVISION+13 ),
             new AddReportSchemaChange((int)Report.RPT_PO_Receipt, "Export Receipts (Csv)","POReceipts.Rex",FIRST_GEN2_REVISION+13 ),
@@ -240,7 +240,7 @@ namespace ValviVik.CribMaster.Data.Schema
 			 new SchemaChange("SiteProfile", "SiteWebLicenseCount", ChangeType.DCM_ADDFIELD, DataTypeEnum.dbLong, 0, 753 ),
 
             new ExecuteFunctionSchemaChange(new SchemaChangeExecute(CustomChanges.AddWebLicenseType), "", ChangeType.DCM_EXECFUNCTION, FIRST_GEN2_REVISION+54 ),
-            new SchemaChange("License", "LicenseSiteID", ChangeType.DCM_ADDFIELD, Wilson.ORMapper.DataTypeEnum.dbText, 12, FIRST_GEN2_REVISION+55),
+            new SchemaChange("License", "LicenseSiteID", ChangeType.DCM_ADDFIELD, DataTypeEnum.dbText, 12, FIRST_GEN2_REVISION+55),
 
 			new SchemaChange("NETSTATX", "LastSyncDate", ChangeType.DCM_ADDFIELD, DataTypeEnum.dbDate, 0, FIRST_GEN2_REVISION+56),
             new SchemaChange("NETSTATX", "ClientVersion", ChangeType.DCM_ADDFIELD, DataTypeEnum.dbText, 30, FIRST_GEN2_REVISION+57),

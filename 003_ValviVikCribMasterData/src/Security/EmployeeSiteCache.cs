@@ -141,7 +141,7 @@ namespace ValviVik.CribMaster.Data.Security
             {
                 case EmployeeSiteExList.GrantType.Default:
                 case EmployeeSiteExList.GrantType.Deny:
-                    SetSiteAccess(siteID, 0);
+                    SetSiteAccess(siteID, (byte)0);
                     break;
 
                 case EmployeeSiteExList.GrantType.Primary:
@@ -282,7 +282,7 @@ namespace ValviVik.CribMaster.Data.Security
             {
                 case EmployeeSiteExList.GrantType.Default:
                 case EmployeeSiteExList.GrantType.Deny:
-                    SetCribAccess(siteID, 0);
+                    SetCribAccess(siteID, (byte)0);
                     break;
 
                 case EmployeeSiteExList.GrantType.Primary:

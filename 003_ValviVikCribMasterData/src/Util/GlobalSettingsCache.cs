@@ -584,6 +584,20 @@ namespace ValviVik.CribMaster.Data.Util
             return Base.GetSetting(section, key, defaultValue);
         }
 
+        /// <summary>
+        /// The setting as T, read by the overload for int, bool or string; other types are
+        /// converted from the stored text.
+        /// </summary>
+        public static T Get<T>(string section, string key, T defaultValue)
+        {
+            if (typeof(T) == typeof(int))
+                return (T)(object)Get(section, key, (int)(object)defaultValue);
+            if (typeof(T) == typeof(bool))
+                return (T)(object)Get(section, key, (bool)(object)defaultValue);
+            string value = Get(section, key, defaultValue == null ? null : Convert.ToString(defaultValue, System.Globalization.CultureInfo.InvariantCulture));
+            return value == null ? defaultValue : (T)Convert.ChangeType(value, typeof(T), System.Globalization.CultureInfo.InvariantCulture);
+        }
+
         public static int Get(string section, string key, int defaultValue)
         {
             return Base.GetSetting(section, key, defaultValue);

@@ -63,7 +63,7 @@ namespace ValviVik.CribMaster.Data.Validation
         {
             String userFieldPrefix = UserTableInfo.GetUserFieldPrefix(target);
 
-            for (int i = 0; i < UserTableInfo.FieldCount; ++i)
+            for (int i = 0; i < UserTableInfoList.GlobalList.Count; ++i)
             {
                 UserTableInfo uTableInfo = UserTableInfoList.GlobalList[i];
                 String propertyName = userFieldPrefix + uTableInfo.FieldName;

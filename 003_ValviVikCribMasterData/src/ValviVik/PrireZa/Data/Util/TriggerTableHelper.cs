@@ -76,7 +76,7 @@ namespace ValviVik.CribMaster.Data.Util
 
             // An empty list setting splits into one empty name, which matches no real table.
             if (mode == MODE_LIST)            
-                tables = GlobalSettingsCache.Get("Advanced", "TriggerTableList", string.Empty).RemoveWhitespace().ToUpperInvariant().Split(',');            
+                tables = ValviVik.CribMaster.Util.StringUtility.RemoveWhitespace(GlobalSettingsCache.Get("Advanced", "TriggerTableList", string.Empty)).ToUpperInvariant().Split(',');            
             else                            
                 tables = Command<List<string>, TriggerTableListCommand>.Execute();
 
