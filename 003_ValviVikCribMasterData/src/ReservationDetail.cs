@@ -327,7 +327,7 @@ namespace ValviVik.CribMaster.Data
 			#region ReservationActualQuantity Rules
 			// The minimum-of-1 arguments name ReservationQuantity, although this rule sits with
 			// the actual quantity rules.
-			ValidationRules.AddRule<ReservationDetail>(CheckReservationQuantity, new CommonRules.IntegerMinValueRuleArgs("ReservationQuantity", 1));
+			ValidationRules.AddRule<ReservationDetail, RuleArgs>(CheckReservationQuantity, new CommonRules.IntegerMinValueRuleArgs("ReservationQuantity", 1));
          	// The actual quantity may be 0 but never negative.
          	ValidationRules.AddRule(CommonRules.IntegerMinValue, new CommonRules.IntegerMinValueRuleArgs("ReservationActualQuantity", 0));
             ValidationRules.AddRule<ReservationDetail>(SyncStatusWithActualQuantity, "ReservationActualQuantity");

@@ -143,7 +143,7 @@ namespace ValviVik.CribMaster.Data.DW
                 field2.SetCustomMemberType(field.MemberType);
             }
             // Reset database commands for refresh.
-            session.Context.Mappings.RefreshCommands(m.Type);
+            session.Context.Mappings.RefreshCommands(destType);
         }
         #endregion
 
@@ -298,13 +298,13 @@ namespace ValviVik.CribMaster.Data.DW
                 // the GuidNo property.
                 map.OverrideKey("_uniqueId", KeyType.Primary);
                 map.AddField("_uniqueId", GuidNoField, null, "GuidNo", string.Empty, PersistType.Both, session.Context.Provider, false);
-                if (ObjectSpace.CanCreateDynamicSetter)
+                if (session.CanCreateDynamicSetter)
                 {
                     // create dynamic methods up front so they're always available.  
                     map.GetFieldMap("GuidNo").FastSetter = FieldMap.CreateSetter(type, "_uniqueId");
                 }
                 // Reset database commands for refresh.
-                session.Context.Mappings.RefreshCommands(map.Type);
+                session.Context.Mappings.RefreshCommands(type);
                 return true;
             }
             return false;

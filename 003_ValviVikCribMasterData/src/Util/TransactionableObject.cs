@@ -1100,6 +1100,16 @@ namespace ValviVik.CribMaster.Data.Util
         }
 
         /// <summary>
+        /// Register a property holding an object read by its key (see GetDependencyProperty), named
+        /// by the property the expression reads.
+        /// </summary>
+        protected static DependencyPropertyInfo<P, K> RegisterProperty<P, K>(System.Linq.Expressions.Expression<Func<T, object>> propertyLambda)
+        {
+            System.Linq.Expressions.Expression body = propertyLambda.Body is System.Linq.Expressions.UnaryExpression ? ((System.Linq.Expressions.UnaryExpression)propertyLambda.Body).Operand : propertyLambda.Body;
+            return (DependencyPropertyInfo<P, K>)RegisterProperty<P>(new DependencyPropertyInfo<P, K>(((System.Linq.Expressions.MemberExpression)body).Member.Name));
+        }
+
+        /// <summary>
         /// Get the maximum field ordinal currently in use
         /// </summary>
         /// <returns></returns>
