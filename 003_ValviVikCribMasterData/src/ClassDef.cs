@@ -27,6 +27,7 @@ namespace ValviVik.CribMaster.Data
 		private static void AddClassReferentialIntegrityRules()
 		{
 			IMPLEMENT_RELATEDTABLEEX("AttributeDef", "AttributeClassNo", IntegrityRule.DRT_DELETEREF);
+			IMPLEMENT_RELATEDTABLEEX("ClassKeyword", "ClassNo", IntegrityRule.DRT_DELETEREF);
 			IMPLEMENT_RELATEDTABLEEX("CommonItem", "ClassNo", IntegrityRule.DRT_REQUIRED);
 		}
 
