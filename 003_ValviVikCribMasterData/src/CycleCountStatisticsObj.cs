@@ -5,16 +5,17 @@ namespace ValviVik.CribMaster.Data
 {
     /// <summary>
     /// The dates of the cycle a set of cycle count settings is in: the whole cycle (CycleDuration
-    /// days ending at CycleEndDate, rolled forward past today) and the current sub-cycle (a
-    /// GetSubcycleDuration-day step from the start). An override start (OvrCycleStartDate) wins.
+    /// months ending on day CycleEndDay of the month, at CycleEndDate rolled forward past today)
+    /// and the current sub-cycle (a GetSubcycleDuration-day step from the start). An override
+    /// start (OvrCycleStartDate) wins.
     /// </summary>
     [Serializable]
     public class CycleCountStatisticsObj
     {
         /// <summary>
-        /// Used when the settings give no cycle length.
+        /// Used when the settings give no cycle length (new settings default to 12 months).
         /// </summary>
-        private const int DefaultCycleDays = 365;
+        private const int DefaultCycleMonths = 12;
 
         public CycleCountStatisticsObj(CycleCountSettings settings)
         {
@@ -44,14 +45,19 @@ namespace ValviVik.CribMaster.Data
         public void CalcDates()
         {
             DateTime today = DateTimeHelper.CurrentDate;
-            int cycleDays = CacheObject.CycleDuration.GetValueOrDefault() > 0 ? CacheObject.CycleDuration.Value : DefaultCycleDays;
+            int cycleMonths = CacheObject.CycleDuration.GetValueOrDefault() > 0 ? CacheObject.CycleDuration.Value : DefaultCycleMonths;
 
-            // The cycle ends at its stored end date, moved on by whole cycles until it is not past.
-            DateTime end = CacheObject.CycleEndDate.HasValue ? CacheObject.CycleEndDate.Value.Date : today.AddDays(cycleDays - 1);
+            // The cycle ends at its stored end date (else one cycle from today), moved on by whole
+            // cycles until it is not past; each end falls on the end day of its month (the last
+            // day of a shorter month).
+            DateTime end = CacheObject.CycleEndDate.HasValue ? CacheObject.CycleEndDate.Value.Date : OnEndDay(today.AddMonths(cycleMonths));
+            int endDay = CacheObject.CycleEndDay.GetValueOrDefault() > 0 ? CacheObject.CycleEndDay.Value : end.Day;
             while (end < today)
-                end = end.AddDays(cycleDays);
+                end = OnEndDay(end.AddMonths(cycleMonths), endDay);
             EndDateTotal = end;
-            BeginDate = CacheObject.OvrCycleStartDate.HasValue ? CacheObject.OvrCycleStartDate.Value.Date : end.AddDays(1 - cycleDays);
+            BeginDate = CacheObject.OvrCycleStartDate.HasValue
+                ? CacheObject.OvrCycleStartDate.Value.Date
+                : OnEndDay(end.AddMonths(-cycleMonths), endDay).AddDays(1);
 
             // Sub-cycles run from the start in steps of the sub-cycle length.
             int subDays = Math.Max(1, CacheObject.GetSubcycleDuration());
@@ -59,6 +65,19 @@ namespace ValviVik.CribMaster.Data
             while (partial < today && partial < end)
                 partial = partial.AddDays(subDays);
             EndPartial = partial > end ? end : partial;
+        }
+
+        private DateTime OnEndDay(DateTime date)
+        {
+            return OnEndDay(date, CacheObject.CycleEndDay.GetValueOrDefault() > 0 ? CacheObject.CycleEndDay.Value : date.Day);
+        }
+
+        /// <summary>
+        /// The given day of the date's month, or the month's last day when the month is shorter.
+        /// </summary>
+        private static DateTime OnEndDay(DateTime date, int day)
+        {
+            return new DateTime(date.Year, date.Month, Math.Min(day, DateTime.DaysInMonth(date.Year, date.Month)));
         }
     }
 }
