@@ -1,4 +1,5 @@
 using System;
+using System.Linq.Expressions;
 using Csla.Validation;
 using Wilson.ORMapper.Internals;
 using Csla.WORMapper.Properties;
@@ -87,6 +88,47 @@ namespace Csla.WORMapper
             LoadProperty(propertyInfo, value);
             ((DependencyPropertyData<P, K>)FieldManager.GetFieldData(propertyInfo)).KeyValue = keyValue;
             return value;
+        }
+
+        /// <summary>
+        /// As GetDependencyProperty(propertyInfo, keyValue), also keeping the object in the
+        /// caller's own field.
+        /// </summary>
+        protected P GetDependencyProperty<P, K>(DependencyPropertyInfo<P, K> propertyInfo, ref P cache, K keyValue)
+            where P : WORMapperBusinessBase<P>
+        {
+            cache = GetDependencyProperty<P, K>(propertyInfo, keyValue);
+            return cache;
+        }
+
+        /// <summary>
+        /// Registers a property holding an object read by its key (see GetDependencyProperty),
+        /// named by the property the expression reads.
+        /// </summary>
+        protected static DependencyPropertyInfo<P, K> RegisterProperty<P, K>(Expression<Func<T, object>> propertyLambda)
+        {
+            Expression body = propertyLambda.Body is UnaryExpression ? ((UnaryExpression)propertyLambda.Body).Operand : propertyLambda.Body;
+            return (DependencyPropertyInfo<P, K>)RegisterProperty<P>(new DependencyPropertyInfo<P, K>(((MemberExpression)body).Member.Name));
+        }
+
+        /// <summary>
+        /// Caches the old value of a member whose field is named after the property ("Id" is
+        /// kept in "_id").
+        /// </summary>
+        protected void OnPropertyChanging(string propertyName, object oldValue)
+        {
+            OnPropertyChanging(propertyName, oldValue, "_" + char.ToLowerInvariant(propertyName[0]) + propertyName.Substring(1));
+        }
+
+        /// <summary>
+        /// Reads the item's row again into the same object (for values the database changed
+        /// past the object, such as those a procedure or trigger set), leaving it clean.
+        /// </summary>
+        public static void Refresh(T item)
+        {
+            T fresh = item.Refresh();
+            fresh.CopyFields(item);
+            item.MarkOld();
         }
 
         /// <summary>

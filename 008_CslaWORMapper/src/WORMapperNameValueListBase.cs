@@ -117,6 +117,14 @@ namespace Csla.WORMapper
         #region Public Methods
 
         /// <summary>
+        /// Returns the value (the description) of the key in the list, or the default when absent.
+        /// </summary>
+        public static V GetDescription(K key)
+        {
+            return GetList().Value(key);
+        }
+
+        /// <summary>
         /// Returns the singleton list, reading the entire list if necessary. Returns a new list on the dataportal if necessary.
         /// </summary>
         /// <returns>A populated singleton NameValueListBase-derived list object.</returns>

@@ -12,6 +12,11 @@ namespace Csla.WORMapper.Util
 		private string _permissions;
 		private PermissionType _permissionType;
 
+		/// <summary>
+		/// No role is given: the permission is granted to no one.
+		/// </summary>
+		public PermissionAttribute(PermissionType type) : this(type, null) { }
+
 		public PermissionAttribute(PermissionType type, string permissions)
 		{
 			_permissionType = type;

@@ -8,6 +8,7 @@ namespace Csla.WORMapper.Util
         Add = 0,
         Edit = 1,
         Delete = 2,
-        View=3
+        View=3,
+        Save=4
     }
 }
