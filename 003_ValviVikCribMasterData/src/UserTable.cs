@@ -300,7 +300,8 @@ namespace ValviVik.CribMaster.Data
 
         private static void AddClassReferentialIntegrityRules()
         {
-            IMPLEMENT_RELATEDTABLEEX("UserItem", "ID", IntegrityRule.DRT_REQUIRED);
+            // For all six tables: the items of UserN are in UserItemN (the table's digit appended).
+            IMPLEMENT_RELATEDTABLEEX("UserItem", "ID", IntegrityRule.DRT_REQUIRED | IntegrityRule.DRT_OFFSETTABLE);
             // The second argument holds the key column, then a newline, then an extra filter.
             // Assets are matched only when AssetTypeNo equals this table's number, for example
             // AssetTypeNo=3.

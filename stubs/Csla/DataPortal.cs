@@ -97,7 +97,7 @@ namespace Csla
             return Run(objectType, DataPortalOperations.Create, null, obj =>
             {
                 (obj as IDataPortalTarget)?.MarkNew();
-                InvokeRoot(obj, DataPortalOperations.Create, "DataPortal_Create", criteria == null ? new object[0] : new[] { criteria });
+                InvokeRoot(obj, DataPortalOperations.Create, "DataPortal_Create", CriteriaArgs(obj, "DataPortal_Create", criteria));
                 return obj;
             });
         }
@@ -111,7 +111,7 @@ namespace Csla
             return Run(objectType, DataPortalOperations.Fetch, null, obj =>
             {
                 (obj as IDataPortalTarget)?.MarkOld();
-                InvokeRoot(obj, DataPortalOperations.Fetch, "DataPortal_Fetch", criteria == null ? new object[0] : new[] { criteria });
+                InvokeRoot(obj, DataPortalOperations.Fetch, "DataPortal_Fetch", CriteriaArgs(obj, "DataPortal_Fetch", criteria));
                 return obj;
             });
         }
@@ -244,6 +244,21 @@ namespace Csla
             {
                 ApplicationContext.SetLogicalExecutionLocation(oldLocation);
             }
+        }
+
+        /// <summary>
+        /// The arguments for a root method: the criteria; with none, no argument when the object
+        /// has the parameterless form, else a null criteria.
+        /// </summary>
+        private static object[] CriteriaArgs(object obj, string method, object criteria)
+        {
+            if (criteria != null)
+                return new[] { criteria };
+            for (Type t = obj.GetType(); t != null; t = t.BaseType)
+                if (t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+                    .Any(m => m.Name == method && m.GetParameters().Length == 0))
+                    return new object[0];
+            return new object[] { null };
         }
 
         private static void InspectException(Type objectType, object businessObject, DataPortalOperations operation, Exception ex)

@@ -74,7 +74,7 @@ namespace ValviVik.Tests.CslaWORMapper
             Vendor hit;
             Assert.True(cache.PeekCache("CA3", out hit));
 
-            Assert.Throws<DataPortalException>(() => TransactionTests.SaveTwoVendors.Execute("FAILCA"));
+            Assert.Throws<DataPortalException>(() => TransactionTests.SaveTwoVendors.Execute("FAILCA", WORMapperDatabase.Key));
             Assert.False(cache.PeekCache("CA3", out hit));
             cache.FlushOnTransactionRollback = false;
         }

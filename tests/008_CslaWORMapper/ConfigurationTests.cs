@@ -20,11 +20,11 @@ namespace ValviVik.Tests.CslaWORMapper
         [Fact]
         public void KeyIsSetUpFromTheMissingKeyHandlerAndReachesItsDatabase()
         {
-            Assert.Equal(WORMapperDatabase.ConnectionString, Cfg.GetConnectionString("Base"));
-            Assert.Equal(WORMapperDatabase.Name, Cfg.GetDatabaseName("Base"));
-            Assert.InRange(Cfg.GetServerTime("Base"), DateTime.Now.AddMinutes(-5), DateTime.Now.AddMinutes(5));
-            Assert.Equal("Base", Cfg.GetDatabaseKey(typeof(Vendor)));
-            Assert.Same(Cfg.GetObjectSpace("Base"), Cfg.GetObjectSpace("Base"));
+            Assert.Equal(WORMapperDatabase.ConnectionString, Cfg.GetConnectionString(WORMapperDatabase.Key));
+            Assert.Equal(WORMapperDatabase.Name, Cfg.GetDatabaseName(WORMapperDatabase.Key));
+            Assert.InRange(Cfg.GetServerTime(WORMapperDatabase.Key), DateTime.Now.AddMinutes(-5), DateTime.Now.AddMinutes(5));
+            Assert.Equal(WORMapperDatabase.Key, Cfg.GetDatabaseKey(typeof(Vendor)));
+            Assert.Same(Cfg.GetObjectSpace(WORMapperDatabase.Key), Cfg.GetObjectSpace(WORMapperDatabase.Key));
             Assert.Equal(1, DatabaseResetter.Calls);
         }
 

@@ -7,9 +7,10 @@ namespace ValviVik.Tests.CslaWORMapper
 {
     /// <summary>
     /// What an application sets up when a database key is mounted: every table of the tests'
-    /// mapping is in one schema.
+    /// mapping is in one schema, and the referential-integrity rules are read again with the next
+    /// check (they are loaded once for all mounted keys, and reset only with "Base").
     /// </summary>
-    [DatabaseReset("OnDatabaseReset", "Base")]
+    [DatabaseReset("OnDatabaseReset", WORMapperDatabase.Key)]
     public static class DatabaseResetter
     {
         public static int Calls;
@@ -18,6 +19,7 @@ namespace ValviVik.Tests.CslaWORMapper
         {
             Calls++;
             Cfg.TableSchemaComparer = (table1, table2) => true;
+            ReferentialIntegrityRules.OnDatabaseReset("Base");
         }
     }
 }

@@ -19,12 +19,12 @@ namespace ValviVik.Tests.CslaWORMapper
 
         static void SetDatabaseKey()
         {
-            _databaseKey = "Base";
+            _databaseKey = WORMapperDatabase.Key;
         }
 
         static void AddClassReferentialIntegrityRules()
         {
-            IMPLEMENT_RELATEDTABLEEX("ITEM", "VendorNo", IntegrityRule.DRT_REQUIRED);
+            AddRefIntRule(typeof(Item), "VendorNo", IntegrityRule.DRT_REQUIRED);
         }
 
         protected override void AddReferentialIntegrityRules()
@@ -129,7 +129,7 @@ namespace ValviVik.Tests.CslaWORMapper
 
         static void SetDatabaseKey()
         {
-            _databaseKey = "Base";
+            _databaseKey = WORMapperDatabase.Key;
         }
 
         private static DependencyPropertyInfo<Vendor, string> VendorObjectProperty =

@@ -52,15 +52,15 @@ namespace ValviVik.Tests.CslaWORMapper
             NewVendor("SQLC", "Sql Co");
             NewItem("Clamp", "SQLC", 2);
 
-            Assert.Equal(1, SQLCommandParams.Execute("UPDATE ITEM SET Quantity = Quantity + {0} WHERE VendorNo = {1}", 5, "SQLC"));
-            Assert.Equal("Sql Co", SQLCommandScalarStringParams.Execute("SELECT VendorName FROM VENDOR WHERE VendorNo = {0}", "SQLC"));
-            Assert.Equal(string.Empty, SQLCommandScalarStringParams.Execute("SELECT VendorName FROM VENDOR WHERE VendorNo = {0}", "NONE"));
-            Assert.Equal(7, SQLCommandScalarParamsEx<int>.ExecuteScalar("SELECT Quantity FROM ITEM WHERE VendorNo = {0}", "SQLC"));
+            Assert.Equal(1, SQLCommandParams.Execute("UPDATE ITEM SET Quantity = Quantity + {0} WHERE VendorNo = {1}", WORMapperDatabase.Key, 5, "SQLC"));
+            Assert.Equal("Sql Co", SQLCommandScalarStringParams.ExecuteEx(WORMapperDatabase.Key, "SELECT VendorName FROM VENDOR WHERE VendorNo = {0}", "SQLC"));
+            Assert.Equal(string.Empty, SQLCommandScalarStringParams.ExecuteEx(WORMapperDatabase.Key, "SELECT VendorName FROM VENDOR WHERE VendorNo = {0}", "NONE"));
+            Assert.Equal(7, SQLCommandScalarParamsEx<int>.ExecuteEx(WORMapperDatabase.Key, "SELECT Quantity FROM ITEM WHERE VendorNo = {0}", "SQLC"));
 
-            DataTable table = SQLCommandDataTableParams.Execute("SELECT Description, Quantity FROM ITEM WHERE VendorNo = {0}", "Base", "SQLC");
+            DataTable table = SQLCommandDataTableParams.Execute("SELECT Description, Quantity FROM ITEM WHERE VendorNo = {0}", WORMapperDatabase.Key, "SQLC");
             Assert.Equal("Clamp", table.Rows[0]["Description"]);
 
-            DataSet set = SQLCommandDataSet.Execute("SELECT VendorNo FROM VENDOR WHERE VendorNo = 'SQLC'");
+            DataSet set = SQLCommandDataSet.Execute("SELECT VendorNo FROM VENDOR WHERE VendorNo = 'SQLC'", WORMapperDatabase.Key);
             Assert.Equal("SQLC", set.Tables[0].Rows[0][0]);
 
             Assert.Equal("Clamp", SQLCommandScalar<Item, string>.Execute("Description", "VendorNo", "SQLC"));

@@ -44,7 +44,7 @@ namespace ValviVik.Tests.CslaWORMapper
         public void CommitsAllOrRollsBackAll()
         {
             SaveTwoVendors.Callbacks.Clear();
-            SaveTwoVendors.Execute("OKTX");
+            SaveTwoVendors.Execute("OKTX", WORMapperDatabase.Key);
             Assert.Equal(2L, db.Scalar("SELECT COUNT(*) FROM VENDOR WHERE VendorNo LIKE 'OKTX%'"));
             Assert.Equal(TransactionContext.TransactionType.Commit, Assert.Single(SaveTwoVendors.Callbacks));
 
@@ -54,7 +54,7 @@ namespace ValviVik.Tests.CslaWORMapper
             TransactionContext.TransactionEvent += onRollback;
             try
             {
-                var ex = Assert.Throws<DataPortalException>(() => SaveTwoVendors.Execute("FAILTX"));
+                var ex = Assert.Throws<DataPortalException>(() => SaveTwoVendors.Execute("FAILTX", WORMapperDatabase.Key));
                 Assert.IsType<InvalidOperationException>(ex.BusinessException);
             }
             finally
@@ -63,7 +63,7 @@ namespace ValviVik.Tests.CslaWORMapper
             }
             Assert.Equal(0L, db.Scalar("SELECT COUNT(*) FROM VENDOR WHERE VendorNo LIKE 'FAILTX%'"));
             Assert.Equal(TransactionContext.TransactionType.Rollback, Assert.Single(SaveTwoVendors.Callbacks));
-            Assert.Equal(new[] { "Base" }, rolledBack);
+            Assert.Equal(new[] { WORMapperDatabase.Key }, rolledBack);
         }
     }
 }

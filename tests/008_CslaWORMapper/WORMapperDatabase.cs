@@ -10,11 +10,14 @@ namespace ValviVik.Tests.CslaWORMapper
     /// <summary>
     /// A fresh database for the 008 tests on the MariaDB that stands in for the database server
     /// (127.0.0.1, port from CM_DB_PORT, default 3306), made from the tests' schema script, and
-    /// the "Base" database key pointed at it through the mapping the tests bring.
+    /// a database key of the tests' own pointed at it through the mapping the tests bring (the
+    /// product's keys, such as "Base", stay free for the tests of the parts that own them).
     /// </summary>
     public class WORMapperDatabase
     {
         public const string Name = "cm_wormapper_tests";
+
+        public const string Key = "WORMapperTest";
 
         public static string Port
         {
@@ -36,10 +39,12 @@ namespace ValviVik.Tests.CslaWORMapper
                 Run(connection, Resource("WORMapperTest.sql"));
             }
 
-            Cfg.RegisterMappingAssembly("Base", typeof(WORMapperDatabase).Assembly, "WORMapperTest.config");
+            // The framework reads the server time through the product's "Base" key.
+            ValviVik.Tests.CribMasterData.CribMasterDatabase.EnsureBase();
+            Cfg.RegisterMappingAssembly(Key, typeof(WORMapperDatabase).Assembly, "WORMapperTest.config");
             Cfg.MissingDatabaseKey += (sender, args) =>
             {
-                if (args.DatabaseKey == "Base")
+                if (args.DatabaseKey == Key)
                 {
                     args.Connectionstring = ConnectionString;
                     args.ProviderName = "System.Data.SqlClient";

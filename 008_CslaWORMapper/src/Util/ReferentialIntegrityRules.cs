@@ -264,10 +264,11 @@ namespace Csla.WORMapper.Util
                             if (!_reentrancyCheck.ContainsKey(typeName)) // handles recursive references, but no results are lost
                             {
                                 String FullTypeName;
-                                // Names ending in CMDATA are used as they stand; other names are
-                                // qualified with the Base mapping assembly so Type.GetType can
-                                // find them.
-                                if (typeName.EndsWith("CMDATA"))
+                                // Names ending in CMDATA, or naming their assembly (the types of
+                                // another key's mapping assembly), are used as they stand; other
+                                // names are qualified with the Base mapping assembly so
+                                // Type.GetType can find them.
+                                if (typeName.EndsWith("CMDATA") || typeName.Contains(","))
                                     FullTypeName = typeName;
                                 else
                                 {
