@@ -6,6 +6,7 @@ using ValviVik.CribMaster.Data.Util;
 using System.Collections;
 using System.ComponentModel;
 using Csla;
+using Utilities = ValviVik.CribMaster.Data.Util.Utilities;
 using Csla.Validation;
 using ValviVik.CribMaster.Util;
 using System.Collections.Generic;
@@ -337,10 +338,10 @@ namespace ValviVik.CribMaster.Data
 			// Deleting an alternate vendor is refused while pending orders, items or PO details
 			// still reference it. Station overrides that reference it are cascaded or set to null
 			// instead.
-			IMPLEMENT_RELATEDTABLEEX("PendingOrder", "AltVendorNo", IntegrityRule.RESTRICT_DELETE);
-			IMPLEMENT_RELATEDTABLEEX("Inventry", "AltVendorNo", IntegrityRule.RESTRICT_DELETE);
-			IMPLEMENT_RELATEDTABLEEX("PODetail", "AltVendorNo", IntegrityRule.RESTRICT_DELETE);
-			IMPLEMENT_RELATEDTABLEEX("Station", "OvrAltVendorNo", IntegrityRule.CASCADE_DELETE | IntegrityRule.NULL_REFERENCE);
+			IMPLEMENT_RELATEDTABLEEX("PendingOrder", "AltVendorNo", IntegrityRule.DRT_REQUIRED);
+			IMPLEMENT_RELATEDTABLEEX("Inventry", "AltVendorNo", IntegrityRule.DRT_REQUIRED);
+			IMPLEMENT_RELATEDTABLEEX("PODetail", "AltVendorNo", IntegrityRule.DRT_REQUIRED);
+			IMPLEMENT_RELATEDTABLEEX("Station", "OvrAltVendorNo", IntegrityRule.DRT_DELETEREF | IntegrityRule.DRT_NULLIFYREF);
 		}
 
 		protected override void AddReferentialIntegrityRules()
@@ -1643,14 +1644,14 @@ namespace ValviVik.CribMaster.Data
                 // with extra _primaryvendor pointers inside the objects.
                 // The only case where there are going to be many in a group is when paging is on
                 if (ReferenceEquals(rightItem, _prev))
-                    leftItem.LoadDependencyProperty(INVENTRYObjectProperty, rightItem.Clone(), ref _);
+                    leftItem.LoadDependencyProperty(INVENTRYObjectProperty, rightItem.Clone(), out _);
                 else
                 {
-                    leftItem.LoadDependencyProperty(INVENTRYObjectProperty, rightItem, ref _);
+                    leftItem.LoadDependencyProperty(INVENTRYObjectProperty, rightItem, out _);
                     _prev = rightItem;
                 }
                 // Only the left side advances, so the next vendor can match the same item.
-                return AdvanceFlag.JustAdvanceLeft;
+                return AdvanceFlag.left;
             }
         }
 	    #endregion

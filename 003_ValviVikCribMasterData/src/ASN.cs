@@ -4,6 +4,7 @@ using System.Reflection;
 using System.Collections;
 using System.ComponentModel;
 using Csla;
+using Utilities = ValviVik.CribMaster.Data.Util.Utilities;
 using Csla.WORMapper;
 using Csla.WORMapper.Validation;
 using Csla.WORMapper.Util;
@@ -44,7 +45,7 @@ namespace ValviVik.CribMaster.Data
         private static void AddClassReferentialIntegrityRules()
         {
             // An ASN row may not be deleted while ASNDetail rows still carry its ASNID.
-            IMPLEMENT_RELATEDTABLEEX("ASNDetail", "ASNID", IntegrityRule.RestrictDelete);
+            IMPLEMENT_RELATEDTABLEEX("ASNDetail", "ASNID", IntegrityRule.DRT_REQUIRED);
         }
 
         protected override void AddReferentialIntegrityRules()

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Csla;
+using Utilities = ValviVik.CribMaster.Data.Util.Utilities;
 using System.Collections;
 using System.ComponentModel;
 using Wilson.ORMapper;
@@ -15,13 +16,13 @@ using Csla.WORMapper.Util;
 
 namespace ValviVik.CribMaster.Data
 {
-    [DefaultSortAttribute("AttributeSequence")]
+    [DefaultSortAttribute("AttributeSequence", DefaultSortType.Ascending)]
     [Serializable()] 
     [PermissionAttribute(PermissionType.Delete, "Common Numbering System:Delete Attribute Definition")]
     [DataObject(true)] 
     [PermissionAttribute(PermissionType.Edit, "Common Numbering System:Edit Attribute Definition")]
     [DatabaseKeyAttribute("CNS")]
-    [PermissionAttribute(PermissionType.New, "Common Numbering System:Edit Attribute Definition")]
+    [PermissionAttribute(PermissionType.Add, "Common Numbering System:Edit Attribute Definition")]
     [PermissionAttribute(PermissionType.View, "Common Numbering System:View")]
     [DisplayName("Attribute")]
     public class AttributeDef : PersistBase<AttributeDef>, ISequence, IPrimaryDescription, IAttributeValue, IObjectHelper, IComparable<AttributeDef>
@@ -306,8 +307,8 @@ namespace ValviVik.CribMaster.Data
         {
             // Deleting a definition cascades to its attribute values, and its value lists are
             // cascade-deleted through AVLAttributeDefNo.
-            AttributeDef.IMPLEMENT_RELATEDTABLEEX("AttributeValue", "AttributeDefNo", IntegrityRule.Cascade);
-            AttributeDef.IMPLEMENT_RELATEDTABLEEX("AttributeValueList", "AVLAttributeDefNo", IntegrityRule.CascadeDelete);
+            AttributeDef.IMPLEMENT_RELATEDTABLEEX("AttributeValue", "AttributeDefNo", IntegrityRule.DRT_DELETEREF);
+            AttributeDef.IMPLEMENT_RELATEDTABLEEX("AttributeValueList", "AVLAttributeDefNo", IntegrityRule.DRT_DELETEREF);
         }
 
         #endregion
@@ -359,7 +360,7 @@ namespace ValviVik.CribMaster.Data
                     // is unchanged.
                     OnPropertyChanging("AttributeDefNo", _attributeDefNo, "_attributeDefNo");
                     _attributeDefNo = value;
-                    ((Csla.Core.BindableBase)this).OnPropertyChanged("AttributeDefNo");
+                    OnPropertyChanged("AttributeDefNo");
                 }
             }
         }
@@ -373,7 +374,7 @@ namespace ValviVik.CribMaster.Data
                 {
                     OnPropertyChanging("AttributeClassNo", _attributeClassNo, "_attributeClassNo");
                     _attributeClassNo = value;
-                    ((Csla.Core.BindableBase)this).OnPropertyChanged("AttributeClassNo");
+                    OnPropertyChanged("AttributeClassNo");
                     // Runs after the change notification, so the hook sees the new class number.
                     OnClassNoChanged();
                 }
@@ -390,7 +391,7 @@ namespace ValviVik.CribMaster.Data
                 {
                     OnPropertyChanging("AttributeName", _attributeName, "_attributeName");
                     _attributeName = value;
-                    ((Csla.Core.BindableBase)this).OnPropertyChanged("AttributeName");
+                    OnPropertyChanged("AttributeName");
                 }
             }
         }
@@ -405,7 +406,7 @@ namespace ValviVik.CribMaster.Data
                 {
                     OnPropertyChanging("AttributeTypeNo", _attributeTypeNo, "_attributeTypeNo");
                     _attributeTypeNo = value;
-                    ((Csla.Core.BindableBase)this).OnPropertyChanged("AttributeTypeNo");
+                    OnPropertyChanged("AttributeTypeNo");
                 }
             }
         }
@@ -420,7 +421,7 @@ namespace ValviVik.CribMaster.Data
                 {
                     OnPropertyChanging("AttributeIDCode", _attributeIDCode, "_attributeIDCode");
                     _attributeIDCode = value;
-                    ((Csla.Core.BindableBase)this).OnPropertyChanged("AttributeIDCode");
+                    OnPropertyChanged("AttributeIDCode");
                 }
             }
         }
@@ -435,7 +436,7 @@ namespace ValviVik.CribMaster.Data
                 {
                     OnPropertyChanging("AttributeSequence", _attributeSequence, "_attributeSequence");
                     _attributeSequence = value;
-                    ((Csla.Core.BindableBase)this).OnPropertyChanged("AttributeSequence");
+                    OnPropertyChanged("AttributeSequence");
                 }
             }
         }
@@ -450,7 +451,7 @@ namespace ValviVik.CribMaster.Data
                 {
                     OnPropertyChanging("AttributeDesc1Code", _attributeDesc1Code, "_attributeDesc1Code");
                     _attributeDesc1Code = value;
-                    ((Csla.Core.BindableBase)this).OnPropertyChanged("AttributeDesc1Code");
+                    OnPropertyChanged("AttributeDesc1Code");
                 }
             }
         }
@@ -465,7 +466,7 @@ namespace ValviVik.CribMaster.Data
                 {
                     OnPropertyChanging("AttributeDesc2Code", _attributeDesc2Code, "_attributeDesc2Code");
                     _attributeDesc2Code = value;
-                    ((Csla.Core.BindableBase)this).OnPropertyChanged("AttributeDesc2Code");
+                    OnPropertyChanged("AttributeDesc2Code");
                 }
             }
         }
@@ -479,7 +480,7 @@ namespace ValviVik.CribMaster.Data
                 {
                     OnPropertyChanging("ValueIDGenType", _valueIDGenType, "_valueIDGenType");
                     _valueIDGenType = value;
-                    ((Csla.Core.BindableBase)this).OnPropertyChanged("ValueIDGenType");
+                    OnPropertyChanged("ValueIDGenType");
                 }
             }
         }
@@ -493,7 +494,7 @@ namespace ValviVik.CribMaster.Data
                 {
                     OnPropertyChanging("ValueIDLen", _valueIDLen, "_valueIDLen");
                     _valueIDLen = value;
-                    ((Csla.Core.BindableBase)this).OnPropertyChanged("ValueIDLen");
+                    OnPropertyChanged("ValueIDLen");
                 }
             }
         }
@@ -507,7 +508,7 @@ namespace ValviVik.CribMaster.Data
                 {
                     OnPropertyChanging("ValueDesc1GenType", _valueDesc1GenType, "_valueDesc1GenType");
                     _valueDesc1GenType = value;
-                    ((Csla.Core.BindableBase)this).OnPropertyChanged("ValueDesc1GenType");
+                    OnPropertyChanged("ValueDesc1GenType");
                 }
             }
         }
@@ -521,7 +522,7 @@ namespace ValviVik.CribMaster.Data
                 {
                     OnPropertyChanging("ValueDesc1Len", _valueDesc1Len, "_valueDesc1Len");
                     _valueDesc1Len = value;
-                    ((Csla.Core.BindableBase)this).OnPropertyChanged("ValueDesc1Len");
+                    OnPropertyChanged("ValueDesc1Len");
                 }
             }
         }
@@ -535,7 +536,7 @@ namespace ValviVik.CribMaster.Data
                 {
                     OnPropertyChanging("ValueDesc2GenType", _valueDesc2GenType, "_valueDesc2GenType");
                     _valueDesc2GenType = value;
-                    ((Csla.Core.BindableBase)this).OnPropertyChanged("ValueDesc2GenType");
+                    OnPropertyChanged("ValueDesc2GenType");
                 }
             }
         }
@@ -549,7 +550,7 @@ namespace ValviVik.CribMaster.Data
                 {
                     OnPropertyChanging("ValueDesc2Len", _valueDesc2Len, "_valueDesc2Len");
                     _valueDesc2Len = value;
-                    ((Csla.Core.BindableBase)this).OnPropertyChanged("ValueDesc2Len");
+                    OnPropertyChanged("ValueDesc2Len");
                 }
             }
         }
@@ -564,7 +565,7 @@ namespace ValviVik.CribMaster.Data
                 {
                     OnPropertyChanging("AttributeComments", _attributeComments, "_attributeComments");
                     _attributeComments = value;
-                    ((Csla.Core.BindableBase)this).OnPropertyChanged("AttributeComments");
+                    OnPropertyChanged("AttributeComments");
                 }
             }
         }
@@ -579,7 +580,7 @@ namespace ValviVik.CribMaster.Data
                 {
                     OnPropertyChanging("AttributeDefinition", _attributeDefinition, "_attributeDefinition");
                     _attributeDefinition = value;
-                    ((Csla.Core.BindableBase)this).OnPropertyChanged("AttributeDefinition");
+                    OnPropertyChanged("AttributeDefinition");
                 }
             }
         }
@@ -593,7 +594,7 @@ namespace ValviVik.CribMaster.Data
                 {
                     OnPropertyChanging("ValueOptional", _valueOptional, "_valueOptional");
                     _valueOptional = value;
-                    ((Csla.Core.BindableBase)this).OnPropertyChanged("ValueOptional");
+                    OnPropertyChanged("ValueOptional");
                 }
             }
         }
@@ -607,7 +608,7 @@ namespace ValviVik.CribMaster.Data
                 {
                     OnPropertyChanging("UseValueList", _useValueList, "_useValueList");
                     _useValueList = value;
-                    ((Csla.Core.BindableBase)this).OnPropertyChanged("UseValueList");
+                    OnPropertyChanged("UseValueList");
                 }
             }
         }
@@ -621,7 +622,7 @@ namespace ValviVik.CribMaster.Data
                 {
                     OnPropertyChanging("AttributeMinValue", _attributeMinValue, "_attributeMinValue");
                     _attributeMinValue = value;
-                    ((Csla.Core.BindableBase)this).OnPropertyChanged("AttributeMinValue");
+                    OnPropertyChanged("AttributeMinValue");
                 }
             }
         }
@@ -635,7 +636,7 @@ namespace ValviVik.CribMaster.Data
                 {
                     OnPropertyChanging("AttributeMaxValue", _attributeMaxValue, "_attributeMaxValue");
                     _attributeMaxValue = value;
-                    ((Csla.Core.BindableBase)this).OnPropertyChanged("AttributeMaxValue");
+                    OnPropertyChanged("AttributeMaxValue");
                 }
             }
         }
@@ -649,7 +650,7 @@ namespace ValviVik.CribMaster.Data
                 {
                     OnPropertyChanging("OvrAVLAttributeDefNo", _ovrAVLAttributeDefNo, "_ovrAVLAttributeDefNo");
                     _ovrAVLAttributeDefNo = value;
-                    ((Csla.Core.BindableBase)this).OnPropertyChanged("OvrAVLAttributeDefNo");
+                    OnPropertyChanged("OvrAVLAttributeDefNo");
                 }
             }
         }
@@ -667,7 +668,7 @@ namespace ValviVik.CribMaster.Data
                     // Milliseconds are dropped after the assignment and before the change
                     // notification, so listeners and later comparisons see the truncated time.
                     Utilities.StripMilliseconds(ref _attributedefAdddate);
-                    ((Csla.Core.BindableBase)this).OnPropertyChanged("AttributedefAdddate");
+                    OnPropertyChanged("AttributedefAdddate");
                 }
             }
         }
@@ -682,7 +683,7 @@ namespace ValviVik.CribMaster.Data
                 {
                     OnPropertyChanging("AttributedefAdduid", _attributedefAdduid, "_attributedefAdduid");
                     _attributedefAdduid = value;
-                    ((Csla.Core.BindableBase)this).OnPropertyChanged("AttributedefAdduid");
+                    OnPropertyChanged("AttributedefAdduid");
                 }
             }
         }
@@ -700,7 +701,7 @@ namespace ValviVik.CribMaster.Data
                     // Truncated as for the add date, so stored and in-memory update times compare
                     // equal at whole seconds.
                     Utilities.StripMilliseconds(ref _attributedefUpdatedate);
-                    ((Csla.Core.BindableBase)this).OnPropertyChanged("AttributedefUpdatedate");
+                    OnPropertyChanged("AttributedefUpdatedate");
                 }
             }
         }
@@ -715,7 +716,7 @@ namespace ValviVik.CribMaster.Data
                 {
                     OnPropertyChanging("AttributedefUpdateuid", _attributedefUpdateuid, "_attributedefUpdateuid");
                     _attributedefUpdateuid = value;
-                    ((Csla.Core.BindableBase)this).OnPropertyChanged("AttributedefUpdateuid");
+                    OnPropertyChanged("AttributedefUpdateuid");
                 }
             }
         }
@@ -729,7 +730,7 @@ namespace ValviVik.CribMaster.Data
                 {
                     OnPropertyChanging("NonUnique", _nonUnique, "_nonUnique");
                     _nonUnique = value;
-                    ((Csla.Core.BindableBase)this).OnPropertyChanged("NonUnique");
+                    OnPropertyChanged("NonUnique");
                 }
             }
         }

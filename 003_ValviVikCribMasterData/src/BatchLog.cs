@@ -2,6 +2,7 @@
 
 using System;
 using Csla;
+using Utilities = ValviVik.CribMaster.Data.Util.Utilities;
 using Csla.WORMapper;
 using Csla.WORMapper.Util;
 using ValviVik.CribMaster.Data.Util;
@@ -15,8 +16,8 @@ namespace ValviVik.CribMaster.Data
 	/// <summary>
 	/// Business object for CRIB_BATCH_LOG
 	/// </summary>
-   [PermissionAttribute(PermissionType.Read, "Transaction:Batch Transactions")]
-   [PermissionAttribute(PermissionType.Read, "Transaction:Batch Transactions")]
+   [PermissionAttribute(PermissionType.View, "Transaction:Batch Transactions")]
+   [PermissionAttribute(PermissionType.View, "Transaction:Batch Transactions")]
    [PermissionAttribute(PermissionType.Save, "Transaction:Batch Transactions")]
    [PermissionAttribute(PermissionType.Edit, "Transaction:Batch Transactions")]
    [Serializable()]

@@ -306,12 +306,12 @@ namespace ValviVik.CribMaster.Data
 				// Null passes the minimum checks. Pairing Limit with Days is enforced separately
 				// by the Required rules.
 				ValidationRules.AddRule(CustomRules.NullableMinValue<int>, new Csla.Validation.CommonRules.MinValueRuleArgs<int>("Limit", 0));
-				ValidationRules.AddRule(CheckLimitRequired, "Limit");
+				ValidationRules.AddRule<CraftCodeIntermediate>(CheckLimitRequired, "Limit");
 
 				ValidationRules.AddRule(CustomRules.NullableMinValue<int>, new Csla.Validation.CommonRules.MinValueRuleArgs<int>("Days", 0));
-				ValidationRules.AddRule(CheckDaysRequired, "Days");
+				ValidationRules.AddRule<CraftCodeIntermediate>(CheckDaysRequired, "Days");
 
-				ValidationRules.AddRule(GroupRequired, "ItemLimitOption");
+				ValidationRules.AddRule<CraftCodeIntermediate>(GroupRequired, "ItemLimitOption");
 
 				ValidationRules.AddDependentProperty("Limit", "ItemLimitOption");
 				ValidationRules.AddDependentProperty("Days", "ItemLimitOption");
@@ -326,7 +326,7 @@ namespace ValviVik.CribMaster.Data
 
 				if (target.Limit.HasValue && !target.Days.HasValue)
 				{
-					ret = Util.CustomRules.ValueRequiredForNullableField<int>(target, e);
+					ret = CustomRules.ValueRequiredForNullableField<int>(target, e);
 				}
 
 				return ret;
@@ -338,7 +338,7 @@ namespace ValviVik.CribMaster.Data
 
 				if (!target.Limit.HasValue && target.Days.HasValue)
 				{
-					ret = Util.CustomRules.ValueRequiredForNullableField<int>(target, e);
+					ret = CustomRules.ValueRequiredForNullableField<int>(target, e);
 				}
 
 				return ret;
@@ -434,13 +434,13 @@ namespace ValviVik.CribMaster.Data
 
 					// Every craft code with no limit still gets a row, so the grid lists all
 					// codes.
-					return AdvanceFlag.LeftOnly;
+					return AdvanceFlag.left;
 				}
 
 				protected override AdvanceFlag MatchedItem(CraftCode leftItem, IItemLimit rightItem)
 				{
 					_list.Add(new CraftCodeIntermediate(_item, leftItem, rightItem));
-					return AdvanceFlag.Both;
+					return AdvanceFlag.left | AdvanceFlag.right;
 				}
 
 				protected override AdvanceFlag UnmatchedRightItem(IItemLimit rightItem)
@@ -448,7 +448,7 @@ namespace ValviVik.CribMaster.Data
 					// we only want to display the limits for the current site,
 					// so if this item limit isn't associated with the left item, then
 					// we don't care about it.
-					return AdvanceFlag.RightOnly;
+					return AdvanceFlag.right;
 				}
 			}				
 		}		

@@ -10,7 +10,6 @@ using ValviVik.CribMaster.Data.Util;
 using ValviVik.CribMaster.Data.Properties;
 using ValviVik.CribMaster.Util;
 using System.Reflection;
-using ValviVik.CribMaster.Util.Logging;
 using Csla.WORMapper;
 using Csla.WORMapper.Util;
 using ConnectionDescriptor = ValviVik.CribMaster.Util.ConnectionDescriptor;
@@ -394,7 +393,7 @@ namespace ValviVik.CribMaster.Data
                     
                     // Each value is cloned with CloneForCreate so the new item gets rows of its
                     // own and does not share the source's rows.
-                    CommonItemAttributeValue newvalue = CommonItemAttributeValue.Create(valueorig.AttributeDefObject, valueorig.AttributeValueObject.CloneForCreate(),  valueorig.IsOrphan);
+                    CommonItemAttributeValue newvalue = CommonItemAttributeValue.Create(valueorig.AttributeDefObject, valueorig.AttributeValueObject.CloneForCreate(),  valueorig.IsOrphan, newCI.CINo);
                     newCI.ValueList.Add(newvalue);
                 }
             }
@@ -458,26 +457,26 @@ namespace ValviVik.CribMaster.Data
             // CINumber carries both UniqueName and SetOverrideOnCINumber, and each description
             // carries a sync rule and an override rule. All of them run when that property's rules
             // are checked.
-            ValidationRules.AddRule(UniqueName, "CINumber");
+            ValidationRules.AddRule<CommonItem>(UniqueName, "CINumber");
 
             ValidationRules.AddRule(CustomRules.ValueRequiredForNullableField<Int32>, "ClassNo");
 
-            ValidationRules.AddRule(SyncDescription1, "CIDescription1");
+            ValidationRules.AddRule<CommonItem>(SyncDescription1, "CIDescription1");
 
-            ValidationRules.AddRule(SyncDescription2, "CIDescription2");
+            ValidationRules.AddRule<CommonItem>(SyncDescription2, "CIDescription2");
 
 
-            ValidationRules.AddRule(GenerateCINumberOnChangeOverride, "CINumberOvr");
+            ValidationRules.AddRule<CommonItem>(GenerateCINumberOnChangeOverride, "CINumberOvr");
 
-            ValidationRules.AddRule(GenerateDescription1OnChangeOverride, "CIDescription1Ovr");
+            ValidationRules.AddRule<CommonItem>(GenerateDescription1OnChangeOverride, "CIDescription1Ovr");
 
-            ValidationRules.AddRule(GenerateDescription2OnChangeOverride, "CIDescription2Ovr");
+            ValidationRules.AddRule<CommonItem>(GenerateDescription2OnChangeOverride, "CIDescription2Ovr");
 
-            ValidationRules.AddRule(SetOverrideOnCINumber, "CINumber");
+            ValidationRules.AddRule<CommonItem>(SetOverrideOnCINumber, "CINumber");
 
-            ValidationRules.AddRule(SetOverrideOnCIDescription1, "CIDescription1");
+            ValidationRules.AddRule<CommonItem>(SetOverrideOnCIDescription1, "CIDescription1");
 
-            ValidationRules.AddRule(SetOverrideOnCIDescription2, "CIDescription2");
+            ValidationRules.AddRule<CommonItem>(SetOverrideOnCIDescription2, "CIDescription2");
             
             
         }
@@ -667,13 +666,13 @@ namespace ValviVik.CribMaster.Data
                 // A row in Inventry, AttributeValue (through AttributeCINo) and Transfers refers
                 // to a common item through the named column. Inventry uses the default-delete
                 // rule, while the other two cascade.
-                IMPLEMENT_RELATEDTABLEEX("Inventry", "CINo", IntegrityRule.FkOneToOneDefaultDelete);
+                IMPLEMENT_RELATEDTABLEEX("Inventry", "CINo", IntegrityRule.DRT_NULLIFYREF);
 
                 //late binded commonitem table referenced from attributeValue table as attributecino
-                IMPLEMENT_RELATEDTABLEEX("AttributeValue", "AttributeCINo", IntegrityRule.FkOneToOneCascade);
+                IMPLEMENT_RELATEDTABLEEX("AttributeValue", "AttributeCINo", IntegrityRule.DRT_DELETEREF);
 
                 //late binded commonitem table referenced from transfers as cino
-                IMPLEMENT_RELATEDTABLEEX("Transfers", "CINo", IntegrityRule.FkOneToOneCascade);
+                IMPLEMENT_RELATEDTABLEEX("Transfers", "CINo", IntegrityRule.DRT_DELETEREF);
         }
         /// <summary>
         /// Instances use the same static rule set as AddCNSRefIntRules registers for the type.
@@ -693,14 +692,14 @@ namespace ValviVik.CribMaster.Data
                 ConnectionDescriptor config = Cfg.GetConnectionDescriptor(SchemaCategory.CNS.ToString());
                 if (config!=null  &&  config.DescriptorType != ConnectionDescriptor.DescriptorTypeEnum.EMAIL)
             {
-                ReferentialIntegrityRules.AddClassReferentialIntegrityRules(typeof(AttributeDef));
-                ReferentialIntegrityRules.AddClassReferentialIntegrityRules(typeof(AttributeType));
-                ReferentialIntegrityRules.AddClassReferentialIntegrityRules(typeof(ClassDef));
-                ReferentialIntegrityRules.AddClassReferentialIntegrityRules(typeof(CommonItem));
-                ReferentialIntegrityRules.AddClassReferentialIntegrityRules(typeof(AttributeValue));
-                ReferentialIntegrityRules.AddClassReferentialIntegrityRules(typeof(AttributeValue));
-                ReferentialIntegrityRules.AddClassReferentialIntegrityRules(typeof(AttributeValueList));
-                ReferentialIntegrityRules.AddClassReferentialIntegrityRules(typeof(ClassKeyword));
+                Csla.WORMapper.Util.ReferentialIntegrityRules.AddClassReferentialIntegrityRules(typeof(AttributeDef));
+                Csla.WORMapper.Util.ReferentialIntegrityRules.AddClassReferentialIntegrityRules(typeof(AttributeType));
+                Csla.WORMapper.Util.ReferentialIntegrityRules.AddClassReferentialIntegrityRules(typeof(ClassDef));
+                Csla.WORMapper.Util.ReferentialIntegrityRules.AddClassReferentialIntegrityRules(typeof(CommonItem));
+                Csla.WORMapper.Util.ReferentialIntegrityRules.AddClassReferentialIntegrityRules(typeof(AttributeValue));
+                Csla.WORMapper.Util.ReferentialIntegrityRules.AddClassReferentialIntegrityRules(typeof(AttributeValue));
+                Csla.WORMapper.Util.ReferentialIntegrityRules.AddClassReferentialIntegrityRules(typeof(AttributeValueList));
+                Csla.WORMapper.Util.ReferentialIntegrityRules.AddClassReferentialIntegrityRules(typeof(ClassKeyword));
             }
                      
                     

@@ -3,13 +3,13 @@ using System.Data.SqlClient;
 using System.ComponentModel;
 using Csla;
 using Csla.WORMapper;
-using Csla.WORMapper.Cfg;
+using static Csla.WORMapper.Cfg;
 using Csla.WORMapper.Validation;
 using Csla.WORMapper.Util;
 using Wilson.ORMapper;
 using Csla.Data;
-using Csla.WORMapper.Queries;
 using Csla.Validation;
+using CommonRules = Csla.Validation.CommonRules;
 using ValviVik.CribMaster.Data.Util;
 using ValviVik.CribMaster.Util;
 
@@ -308,7 +308,7 @@ namespace ValviVik.CribMaster.Data
         private static void AddClassReferentialIntegrityRules()
         {
             // STATION rows are tied to this crib space by CribSpaceId, using the Cascade rule.
-            IMPLEMENT_RELATEDTABLEEX("STATION", "CribSpaceId", IntegrityRule.Cascade);
+            IMPLEMENT_RELATEDTABLEEX("STATION", "CribSpaceId", IntegrityRule.DRT_DELETEREF);
         }
 
         protected override void AddReferentialIntegrityRules()

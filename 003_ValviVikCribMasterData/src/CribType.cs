@@ -3,12 +3,11 @@ using System.Data.SqlClient;
 using System.ComponentModel;
 using Csla;
 using Csla.WORMapper;
-using Csla.WORMapper.Cfg;
+using static Csla.WORMapper.Cfg;
 using Csla.WORMapper.Validation;
 using Csla.WORMapper.Util;
 using Wilson.ORMapper;
 using Csla.Data;
-using Csla.WORMapper.Queries;
 using Csla.Validation;
 
 namespace ValviVik.CribMaster.Data
@@ -38,7 +37,7 @@ namespace ValviVik.CribMaster.Data
         private static void AddClassReferentialIntegrityRules()
         {
             // Crib rows reference this row through their CribType column, using the Cascade rule.
-            IMPLEMENT_RELATEDTABLEEX("Crib", "CribType", IntegrityRule.Cascade);
+            IMPLEMENT_RELATEDTABLEEX("Crib", "CribType", IntegrityRule.DRT_DELETEREF);
         }
 
         protected override void AddReferentialIntegrityRules()

@@ -5,14 +5,11 @@ using Csla;
 using Csla.Data;
 using Csla.Serialization;
 using Csla.WORMapper;
-using Csla.WORMapper.Util.Diagnostics;
-using Csla.WORMapper.Util.Wx;
 using Csla.WORMapper.Util;
 using Wilson.ORMapper;
 using ValviVik.CribMaster.Data.Util;
 using ValviVik.CribMaster.Util;
 using ValviVik.CribMaster.Data.Security;
-using Csla.WORMapper.Core;
 using Csla.Validation;
 using CslaValidation = Csla.Validation;
 
@@ -67,8 +64,8 @@ namespace ValviVik.CribMaster.Data
     {
       // Deleting a type is governed by the ranges that use it as RangeType and by report schedules
       // that refer to it.
-      WORMapperBusinessBase<CustomDateType>.IMPLEMENT_RELATEDTABLEEX("CustomDateRange", "RangeType", IntegrityRule.When_Deleted);
-      WORMapperBusinessBase<CustomDateType>.IMPLEMENT_RELATEDTABLEEX("ReportSchedule", "CustomDateType", IntegrityRule.When_Deleted);
+      WORMapperBusinessBase<CustomDateType>.IMPLEMENT_RELATEDTABLEEX("CustomDateRange", "RangeType", IntegrityRule.DRT_REQUIRED);
+      WORMapperBusinessBase<CustomDateType>.IMPLEMENT_RELATEDTABLEEX("ReportSchedule", "CustomDateType", IntegrityRule.DRT_REQUIRED);
     }
 
     /// <summary>

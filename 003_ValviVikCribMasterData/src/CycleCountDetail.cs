@@ -4,10 +4,10 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using Csla;
+using Utilities = ValviVik.CribMaster.Data.Util.Utilities;
 using Csla.Validation;
 using Csla.WORMapper;
 using Wilson.ORMapper;
-using ValviVik.CribMaster.Exceptions;
 using ValviVik.CribMaster.Util;
 using ValviVik.CribMaster.Data.Util;
 #endregion

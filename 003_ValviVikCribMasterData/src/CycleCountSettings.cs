@@ -14,7 +14,6 @@ using Csla.Validation;
 
 using Wilson.ORMapper;
 
-using CribMaster.CountDefs;
 using ValviVik.CribMaster.Util;
 using ValviVik.CribMaster.Data.Util;
 using ValviVik.CribMaster.Data.Properties;
@@ -38,7 +37,7 @@ namespace ValviVik.CribMaster.Data
         private static WORMapperEditableRootList<CycleCountSettings> _defaults = null;
 
         private static DependencyPropertyInfo<CycleCountClass, int> CycleCountClassObjectProperty =
-            RegisterProperty<CycleCountClass>(new DependencyPropertyInfo<CycleCountClass, int>("CycleCountClassObject"));
+            (DependencyPropertyInfo<CycleCountClass, int>)RegisterProperty<CycleCountClass>(new DependencyPropertyInfo<CycleCountClass, int>("CycleCountClassObject"));
 
         #endregion
 
@@ -606,8 +605,8 @@ namespace ValviVik.CribMaster.Data
             ValidationRules.AddRule(CustomRules.ValueRequiredForNullableField<byte>, "CycleEndDay");
             ValidationRules.AddRule(CustomRules.NullableMinValue<byte>, new CommonRules.MinValueRuleArgs<byte>("CycleEndDay", 1));
             ValidationRules.AddRule(CustomRules.NullableMaxValue<byte>, new CommonRules.MaxValueRuleArgs<byte>("CycleEndDay", 31));
-            ValidationRules.AddRule(WarnInvalidEndDate, "CycleEndDate");
-            ValidationRules.AddRule(WarnInvalidStartDate, "StartDate");
+            ValidationRules.AddRule<CycleCountSettings>(WarnInvalidEndDate, "CycleEndDate");
+            ValidationRules.AddRule<CycleCountSettings>(WarnInvalidStartDate, "StartDate");
             // StartDate is computed from these properties, so any change to them must re-check its
             // warning.
             ValidationRules.AddDependentProperty("CycleEndDate", "StartDate");
@@ -616,7 +615,7 @@ namespace ValviVik.CribMaster.Data
             ValidationRules.AddDependentProperty("CycleDuration", "StartDate");
             ValidationRules.AddDependentProperty("CycleDuration", "CycleEndDate");
 
-            ValidationRules.AddRule(BlockDuplicateSettings, "CycleCountClassNo");
+            ValidationRules.AddRule<CycleCountSettings>(BlockDuplicateSettings, "CycleCountClassNo");
             // Changing the stock room re-runs the duplicate check, because a row is unique by
             // class and room together.
             ValidationRules.AddDependentProperty("Crib", "CycleCountClassNo");
@@ -691,7 +690,7 @@ namespace ValviVik.CribMaster.Data
         {
             // Item inventory rows that refer to this settings row give a warning only; they do not
             // block the change.
-            IMPLEMENT_RELATEDTABLEEX("ItemInventory", "CycleCountSettingsNo", IntegrityRule.WarningOnly);
+            IMPLEMENT_RELATEDTABLEEX("ItemInventory", "CycleCountSettingsNo", (IntegrityRule)0);
         }
 
         protected override void AddReferentialIntegrityRules()

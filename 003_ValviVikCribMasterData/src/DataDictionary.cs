@@ -15,10 +15,8 @@ using Csla.WORMapper.Util;
 using ValviVik.CribMaster.Util;
 using ValviVik.CribMaster.Data.Custom;
 using ValviVik.CribMaster.Data.Schema;
-using ValviVik.CribMaster.Data.Security.SecurityMgrProxy;
+using static ValviVik.CribMaster.Data.Security.SecurityMgrProxy;
 using ValviVik.CribMaster.Data.Util;
-using ValviVik.CribMaster.Util.Reporting;
-using ValviVik.CribMaster.Data.ReportCriteria;
 
 namespace ValviVik.CribMaster.Data
 {
@@ -173,7 +171,7 @@ namespace ValviVik.CribMaster.Data
 				// no mapped entity or column leaves the default of 20.
 				if (!IsNew && !FieldManager.FieldExists(FieldLengthProperty))
 				{
-					Type entityType = ValviVik.CribMaster.Util.DataHelper.Global.GetEntityType(BaseTable);
+					Type entityType = Csla.WORMapper.DataHelper.Global.GetEntityType(BaseTable);
 					if (entityType != null)
 					{
 						DataColumnInfo dci = DatabaseHelper.GetColumnInfo(entityType, ColumnName);
@@ -714,7 +712,7 @@ namespace ValviVik.CribMaster.Data
 					{
 						string tableName = !string.IsNullOrEmpty(item.JoinedTable) ? item.JoinedTable : item.DataSrcTable;
 						rule.SetPrimaryColumnName(DataDictionary.GetUDTTableKeyColumn(tableName));
-						ReferentialIntegrityRules.GetManager(tableName, true).AddRule(rule);
+						Csla.WORMapper.Util.ReferentialIntegrityRules.GetManager(tableName, true).AddRule(rule);
 						// Column info is checked only for built-in foreign entity types, not for
 						// rows held in CustomTableData.
 						if (rule.ForeignType != typeof(CustomTableData))
@@ -723,7 +721,7 @@ namespace ValviVik.CribMaster.Data
 				}
 				else if (!string.IsNullOrEmpty(item.DataSrcTable))
 				{
-					// A built-in source table gets a rule that uses IntegrityRule.Destroy against
+					// A built-in source table gets a rule that uses IntegrityRule.DRT_DELETEREF against
 					// the base table's custom column. The rule is added only when both tables map
 					// to entity types.
 					Type primaryType = Csla.WORMapper.DataHelper.Global.GetEntityType(item.DataSrcTable);
@@ -732,9 +730,9 @@ namespace ValviVik.CribMaster.Data
 						Type foreignType = Csla.WORMapper.DataHelper.Global.GetEntityType(item.BaseTable);
 						if (foreignType != null)
 						{
-							ReferentialIntegrityRules.GetManager(item.DataSrcTable, true).AddRule(
+							Csla.WORMapper.Util.ReferentialIntegrityRules.GetManager(item.DataSrcTable, true).AddRule(
 								new CustomToBuiltInTableReferentialIntegrityRule(primaryType, foreignType, 
-								item.ColumnName, IntegrityRule.Destroy));
+								item.ColumnName, IntegrityRule.DRT_DELETEREF));
 						}
 					}
 				}
@@ -1038,7 +1036,7 @@ namespace ValviVik.CribMaster.Data
 					// check indirectly for a valid table name.
 					if (DataDictionary.AllowedValidationTable(target.DataSrcTable))
 					{
-						target.DataSrcField = ValviVik.CribMaster.Util.DataHelper.Global.GetPrimaryKey(target.DataSrcTable);
+						target.DataSrcField = Csla.WORMapper.DataHelper.Global.GetPrimaryKey(target.DataSrcTable);
 					}
 					else
 					{
@@ -1647,7 +1645,7 @@ namespace ValviVik.CribMaster.Data
 			protected override AdvanceFlag MatchedItem(DataDictionary leftItem, DataRow rightItem)
 			{
 				leftItem.SchemaStatus = DataDictionary.SchemaStatusType.Valid;
-				return AdvanceFlag.Both;
+				return AdvanceFlag.left | AdvanceFlag.right;
 			}
 
 			protected override AdvanceFlag UnmatchedLeftItem(DataDictionary leftItem)

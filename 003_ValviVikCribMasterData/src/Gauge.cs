@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using Wilson.ORMapper;
 using Csla;
+using Utilities = ValviVik.CribMaster.Data.Util.Utilities;
 using Csla.Validation;
 using Csla.WORMapper;
 using Csla.WORMapper.Util;
@@ -433,7 +434,7 @@ namespace ValviVik.CribMaster.Data
     private static void AddClassReferentialIntegrityRules()
     {
       // Certification records keyed by this SerialId are tied to the gauge for delete and update.
-      IMPLEMENT_RELATEDTABLEEX("GaugeCertify", NameOf.Property<GaugeCertify>(x => x.SerialId), IntegrityRule.DeleteUpdateIntegrityNotUsedAnymore); 
+      IMPLEMENT_RELATEDTABLEEX("GaugeCertify", NameOf.Property<GaugeCertify>(x => x.SerialID), IntegrityRule.DRT_DELETEREF); 
     }
 
     protected override void AddReferentialIntegrityRules()

@@ -7,6 +7,7 @@ using System.Text;
 using Csla;
 using Csla.WORMapper;
 using Csla.WORMapper.Util;
+using Debug = System.Diagnostics.Debug;
 using Csla.Validation;
 using Csla.WORMapper.Validation;
 using System.Xml.Serialization;
@@ -252,7 +253,7 @@ namespace ValviVik.CribMaster.Data
                         {
                             if (kit.IsChangeVerificationRequired())
                             {
-                                KIT.SetAssemblyStatusForKit(transaction, ItemNumber, ItemSerial.AssemblyStatuses.RequiresVerification);
+                                KIT.SetAssemblyStatusForKit(transaction, ItemNumber, ItemSerial.AssemblyStatuses.VerifyRequired);
                                 break;
                             }
                         }
@@ -671,8 +672,8 @@ namespace ValviVik.CribMaster.Data
                 decimal issuePrice = 0;
                 if (this._price.HasValue)
                 {
-                    PriceTypes priceType = (PriceTypes)_priceType.GetValueOrDefault((short)PriceTypes.ActualCost);
-                    if (priceType == PriceTypes.ActualCost || priceType == PriceTypes.AverageCost)
+                    PriceTypes priceType = (PriceTypes)_priceType.GetValueOrDefault((short)PriceTypes.Fixed);
+                    if (priceType == PriceTypes.Fixed || priceType == PriceTypes.AverageCost)
                         issuePrice = this._price.Value;
                     else 
                     {
@@ -872,7 +873,7 @@ namespace ValviVik.CribMaster.Data
             bool exists = WORMapperBusinessBase<INVENTRY>.Exists(newItemNumber);
             if (!exists)
             {
-                reworkedItem = Csla.DataPortal.Create<INVENTRY>(new WORMapperBusinessBase<INVENTRY>.CreateCriteria(KeyGenerateType.Custom));
+                reworkedItem = Csla.DataPortal.Create<INVENTRY>(new WORMapperBusinessBase<INVENTRY>.CreateCriteria(KeyGenerateType.provided));
                 reworkedItem.ItemNumber = newItemNumber;
             }
             else
@@ -1118,6 +1119,21 @@ namespace ValviVik.CribMaster.Data
             return result;
         }
 
+        /// <summary>
+        /// The item number and the item type (or serialization) cannot change in one save: a
+        /// renamed item keeps its type until the rename is saved.
+        /// </summary>
+        protected static bool NotAllowedIfKeyChanged(INVENTRY target, RuleArgs e)
+        {
+            string member = "_" + char.ToLowerInvariant(e.PropertyName[0]) + e.PropertyName.Substring(1);
+            if (!target.IsNew && target.IsDirtyField("_itemNumber") && target.IsDirtyField(member))
+            {
+                e.Description = string.Format("{0} cannot be changed together with the item number", e.PropertyName);
+                return false;
+            }
+            return true;
+        }
+
         protected static bool ItemTypeChangeRestriction(INVENTRY target, RuleArgs e)
         {
             bool result = true;
@@ -1209,7 +1225,7 @@ namespace ValviVik.CribMaster.Data
             if (target.Price.HasValue)
             {
                 if (target.PriceType == null)
-                    target.PriceType = (short)PriceTypes.ActualCost;
+                    target.PriceType = (short)PriceTypes.Fixed;
             }
             else
                 target.PriceType = null;
@@ -1414,7 +1430,7 @@ namespace ValviVik.CribMaster.Data
 
         bool IChildFactory<STATION>.CreateChild(IList<STATION> list, out STATION newChild)
         {
-            newChild = STATION.CreateChild(new WORMapperBusinessBase<STATION>.CreateCriteria(KeyGenerateType.Custom));
+            newChild = STATION.CreateChild(new WORMapperBusinessBase<STATION>.CreateCriteria(KeyGenerateType.provided));
             return true;
         }
 

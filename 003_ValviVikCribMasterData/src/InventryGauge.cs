@@ -3,7 +3,7 @@ namespace ValviVik.CribMaster.Data
     using Csla;
     using Csla.Core;
     using Csla.Validation;
-    using Csla.Validation.CommonRules;
+    using static Csla.Validation.CommonRules;
     using System;
     using System.ComponentModel;
     using Wilson.ORMapper;
@@ -182,7 +182,7 @@ namespace ValviVik.CribMaster.Data
             if (IsCalibrationScheduleChanged())
             {
                 MarkProcessingNeededFunctions.MarkProcessingNeeded(
-                    ProcessingCodes.UPDATE_INVENTORYGAUGE, 0, 0, 0.0, ItemNumber);
+                    ProcessingCodes.CalcGaugeDatesByItem, 0, 0, 0.0, ItemNumber);
             }
         }
 

@@ -4,6 +4,7 @@ using System.Runtime.Serialization;
 using Wilson.ORMapper;
 using ValviVik.CribMaster.Util;
 using Csla;
+using Utilities = ValviVik.CribMaster.Data.Util.Utilities;
 using Csla.Validation;
 using ValviVik.CribMaster.Data.Util;
 using ValviVik.CribMaster.Data;
@@ -245,7 +246,7 @@ namespace ValviVik.CribMaster.Data
         private static void AddClassReferentialIntegrityRules()
         {
             // Deleting this record deletes the CycleCountDetail rows that share its CribBin.
-            ItemInventory.IMPLEMENT_RELATEDTABLEEX("CycleCountDetail", "CribBin", IntegrityRule.CascadeDelete);
+            ItemInventory.IMPLEMENT_RELATEDTABLEEX("CycleCountDetail", "CribBin", IntegrityRule.DRT_DELETEREF);
 
 
         }

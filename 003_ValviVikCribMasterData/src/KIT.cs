@@ -9,11 +9,11 @@ namespace ValviVik.CribMaster.Data {
     using Wilson.ORMapper;
 
     using Csla;
+    using Utilities = ValviVik.CribMaster.Data.Util.Utilities;
     using Csla.Core;
     using Csla.Data;
     using Csla.Validation;
 
-    using ValviVik.CribMaster.Common;
     using ValviVik.CribMaster.Util;
 	using CsWORM = Csla.WORMapper;
 

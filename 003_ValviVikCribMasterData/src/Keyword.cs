@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Reflection;
 
 using Csla;
-using Csla.Conversion;
 using System.Data.SqlClient;
 using Csla.WORMapper;
 using Csla.WORMapper.Util;
@@ -20,6 +19,14 @@ namespace ValviVik.CribMaster.Data {
 	[Serializable()]
 	[DataObject(true)]
 	public class Keyword : PersistBase<Keyword>, Wilson.ORMapper.IObjectHelper, IComparable<Keyword> {
+
+		/// <summary>
+		/// OBJECTTYPE: what a keyword value names.
+		/// </summary>
+		public enum ObjectTypes
+		{
+			ItemNumber = 0
+		}
 
 		#region Constructors
 
@@ -51,7 +58,7 @@ namespace ValviVik.CribMaster.Data {
 		{
 			// Cascade together with DeleteChild ties LinkedKeyword rows to the keyword's lifetime
 			// through KeywordNo.
-			IMPLEMENT_RELATEDTABLEEX("LinkedKeyword", "KeywordNo", IntegrityRule.Cascade | IntegrityRule.DeleteChild);
+			IMPLEMENT_RELATEDTABLEEX("LinkedKeyword", "KeywordNo", IntegrityRule.DRT_DELETEREF);
 		}
 #pragma warning restore 612
 

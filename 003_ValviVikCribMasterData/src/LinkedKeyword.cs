@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Reflection;
 
 using Csla;
-using Csla.Conversion;
 using System.Data.SqlClient;
 using Csla.WORMapper;
 using Csla.WORMapper.Util;
@@ -60,7 +59,7 @@ namespace ValviVik.CribMaster.Data {
 		/// DeleteChild on KeywordNo pairs with the Cascade | DeleteChild rule on Keyword.
 		/// </summary>
 		protected override void AddReferentialIntegrityRules() {
-			IMPLEMENT_RELATEDTABLEEX("Keyword", "KeywordNo", IntegrityRule.DeleteChild);
+			IMPLEMENT_RELATEDTABLEEX("Keyword", "KeywordNo", IntegrityRule.DRT_DELETEREF);
 		}
 #pragma warning restore 612
 		#endregion

@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Collections.Generic;
 using Csla;
+using Utilities = ValviVik.CribMaster.Data.Util.Utilities;
 using Csla.WORMapper;
 using Csla.WORMapper.Util;
 using Csla.Validation;
@@ -18,7 +19,7 @@ namespace ValviVik.CribMaster.Data
 	/// </summary>
 	[Serializable()]
 	[Csla.WORMapper.Util.Permission(Csla.WORMapper.Util.PermissionType.View, "Inventory:View Item")]
-	[Csla.WORMapper.Util.Permission(Csla.WORMapper.Util.PermissionType.Create, "Inventory:Add Item")]
+	[Csla.WORMapper.Util.Permission(Csla.WORMapper.Util.PermissionType.Add, "Inventory:Add Item")]
 	[Csla.WORMapper.Util.Permission(Csla.WORMapper.Util.PermissionType.Edit, "Inventory:Edit Item")]
 	[Csla.WORMapper.Util.Permission(Csla.WORMapper.Util.PermissionType.Delete, "Inventory:Delete Item")]
 	[DataObject(true)]
@@ -89,10 +90,10 @@ namespace ValviVik.CribMaster.Data
 		/// </summary>
 		private static void AddClassReferentialIntegrityRules()
 		{
-			IMPLEMENT_RELATEDTABLEEX("Trans","LotNo",IntegrityRule.ExpectRelatedRecordsToExitToDelete);
-			IMPLEMENT_RELATEDTABLEEX("CheckOut","LotNo",IntegrityRule.ExpectRelatedRecordsToExitToDelete);
-			IMPLEMENT_RELATEDTABLEEX("RFID","LotNo",IntegrityRule.NullifyForeignKeyOnDelete);
-			IMPLEMENT_RELATEDTABLEEX("LinkedFiles","KeyName\nTableType=18",IntegrityRule.DeleteRelatedRecordsOnDelete|IntegrityRule.IncludeInExportedData);
+			IMPLEMENT_RELATEDTABLEEX("Trans","LotNo",IntegrityRule.DRT_REQUIRED);
+			IMPLEMENT_RELATEDTABLEEX("CheckOut","LotNo",IntegrityRule.DRT_REQUIRED);
+			IMPLEMENT_RELATEDTABLEEX("RFID","LotNo",IntegrityRule.DRT_NULLIFYREF);
+			IMPLEMENT_RELATEDTABLEEX("LinkedFiles","KeyName\nTableType=18",IntegrityRule.DRT_DELETEREF);
 		}
 
 		/// <summary>
@@ -251,7 +252,7 @@ namespace ValviVik.CribMaster.Data
 		
 		string Util.IPrimaryDescription.PrimaryDescription { get { return LotNumberMember; } }
 		
-		public int LinkedTableType { get { return (int)TableType.LotNo; } }
+		public int LinkedTableType { get { return (int)LinkedTableTypes.LotNo; } }
 
         #region Non-HBM - Added for offset indexer implementation
         /// <summary>

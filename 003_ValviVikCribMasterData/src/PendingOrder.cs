@@ -4,9 +4,10 @@ using System.ComponentModel;
 using System.Linq;
 using System.Runtime.Serialization;
 using Csla;
+using Utilities = ValviVik.CribMaster.Data.Util.Utilities;
 using Csla.Validation;
 using Csla.WORMapper;
-using ValviVik.CribMaster.Data.Security.SecurityMgrProxy;
+using static ValviVik.CribMaster.Data.Security.SecurityMgrProxy;
 using ValviVik.CribMaster.Data.Util;
 using DisplayColumn = ValviVik.CribMaster.Util.DisplayColumnAttribute;
 
@@ -195,7 +196,7 @@ namespace ValviVik.CribMaster.Data
 			}
 
 			// With no item number the filter holds only the crib access clause.
-			SecurityMgr.AppendCribAccessFilterEx(filter, "CRIB", "Purchasing:Review Requirements (Add Items)");
+			SecurityMgr.AppendCribAccessFilterEx(filter, "CRIB", new string[] { "Purchasing:Review Requirements (Add Items)" });
 			if (itemClause) filter.Append(')');
 			return filter;
 		}
@@ -415,7 +416,7 @@ namespace ValviVik.CribMaster.Data
         {
             // Deleting a pending order also deletes its Transfer rows, matching the DBXML cascade
             // rule.
-            IMPLEMENT_RELATEDTABLEEX("Transfers", "PendingOrderID", Csla.WORMapper.Util.IntegrityRule.CascadeDelete);
+            IMPLEMENT_RELATEDTABLEEX("Transfers", "PendingOrderID", Csla.WORMapper.Util.IntegrityRule.DRT_DELETEREF);
         }
 
         protected override void AddReferentialIntegrityRules()

@@ -17,7 +17,6 @@ namespace ValviVik.CribMaster.Data
     using ValviVik.CribMaster.Data.Util;
     using ValviVik.CribMaster.Util;
 
-    using NameValueLists = ValviVik.CribMaster.Data.NameValueLists;
 
     [Serializable()]
     [DefaultSort("RecBillCreateDate", DefaultSortType.Descending)]
@@ -371,7 +370,7 @@ namespace ValviVik.CribMaster.Data
         {
             // Detail lines are linked through RecoveryBillNo and use ManualDelete when the bill is
             // deleted.
-            IMPLEMENT_RELATEDTABLEEX("RecoveryBillDetail", "RecoveryBillNo", IntegrityRule.ManualDelete);
+            IMPLEMENT_RELATEDTABLEEX("RecoveryBillDetail", "RecoveryBillNo", IntegrityRule.DRT_DELETEREF);
         }
 
         protected override void AddReferentialIntegrityRules()

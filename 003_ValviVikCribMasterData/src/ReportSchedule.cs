@@ -9,6 +9,7 @@ using ValviVik.CribMaster.Data.Ranger;
 using ValviVik.CribMaster.Data.Util;
 using ValviVik.CribMaster.Util;
 using Csla;
+using Utilities = ValviVik.CribMaster.Data.Util.Utilities;
 using Csla.Core;
 using Csla.Data;
 using Wilson.ORMapper;
@@ -16,9 +17,9 @@ using System.Linq;
 
 namespace ValviVik.CribMaster.Data
 {
-    [Csla.WORMapper.Util.Permission(Csla.WORMapper.Util.PermissionType.Create, null)]
+    [Csla.WORMapper.Util.Permission(Csla.WORMapper.Util.PermissionType.Add, null)]
     [Csla.WORMapper.Util.Permission(Csla.WORMapper.Util.PermissionType.Delete, "Reports:Schedule Reports")]
-    [Csla.WORMapper.Util.Permission(Csla.WORMapper.Util.PermissionType.Get, "Reports:View Scheduled Reports")]
+    [Csla.WORMapper.Util.Permission(Csla.WORMapper.Util.PermissionType.View, "Reports:View Scheduled Reports")]
     [Csla.WORMapper.Util.Permission(Csla.WORMapper.Util.PermissionType.Edit, "Reports:Schedule Reports")]
     [Serializable]
     [DataObject(true)]
@@ -330,7 +331,7 @@ namespace ValviVik.CribMaster.Data
 
         bool GetSavedCppScheduleType()
         {
-            return !(RangerBO.BinaryImageObject != null?RangerBO.BinaryImageObject.ImageSourceType == (int)BinaryImage.BinaryImageSources.AdHocReport:true);
+            return !(RangerBO.BinaryImageObject != null?RangerBO.BinaryImageObject.ImageSourceType == (int)BinaryImage.ImageSourceTypes.ScheduledReportNew:true);
         }
 
         public bool IsCustomInterval
@@ -659,7 +660,7 @@ namespace ValviVik.CribMaster.Data
                 if (isAdmin) return rawList;
                 foreach (ReportSchedule rs in rawList)
                 {
-                    if ((rs.RangerBO != null) && (rs.RangerBO.BinaryImageObject != null) && (rs.RangerBO.BinaryImageObject.ImageSourceType == (int)BinaryImage.BinaryImageSources.NonCribMasterReport))
+                    if ((rs.RangerBO != null) && (rs.RangerBO.BinaryImageObject != null) && (rs.RangerBO.BinaryImageObject.ImageSourceType == (int)BinaryImage.ImageSourceTypes.ScheduledReportFile))
                     {
                         EventLog.LogAnEvent("Report Sechedule Deleted - Could not Process report parameters", EventLogTypes.Medium, "Schedule-Bad Deleted", rs.ReportDescription);
                         rs.Delete();
@@ -765,7 +766,7 @@ namespace ValviVik.CribMaster.Data
                 case 5: // monthly
                     if (fromDateTime != null)
                     {
-                        dtScheduled = new DateTime(dtFromDate.Value.Year, dtFromDate.Value.Month, dtFromDate.Value.Day, fromDateTime.Value.Hour, fromDateTime.Value.Minute, fromDateTime.Value.Second);
+                        DateTime? dtScheduled = new DateTime(dtFromDate.Value.Year, dtFromDate.Value.Month, dtFromDate.Value.Day, fromDateTime.Value.Hour, fromDateTime.Value.Minute, fromDateTime.Value.Second);
                         if ((dtScheduled.Value.Day == 1) && dtScheduled > dtFromDate)
                             dtScheduled = dtScheduled.Value.AddDays(-1.00);
                         dtFromDate = dtScheduled;

@@ -18,8 +18,7 @@ using Csla.WORMapper;
 using Csla.WORMapper.Util;
 using Csla.WORMapper.Validation;
 using Csla.Validation;
-using Csla.WORMapper.Security;
-using CribMaster.BusinessRules;
+using CommonRules = Csla.Validation.CommonRules;
 
 namespace ValviVik.CribMaster.Data
 {
@@ -27,8 +26,8 @@ namespace ValviVik.CribMaster.Data
 	/// Class which represents a Request
 	/// </summary>
 	[Serializable]
-    [DefaultSort("ReqNo", DefaultSortType.Desc)]
-	[Permission(PermissionType.Allow, "Purchasing:Request a Purchase")]
+    [DefaultSort("ReqNo", DefaultSortType.Descending)]
+	[Permission(PermissionType.Add, "Purchasing:Request a Purchase")]
 	[DataObject(true)]
 	public partial class Request :
 		PersistBase<Request>,
@@ -984,10 +983,10 @@ internal void CheckCloseStatus()
 			// A request with detail lines cannot be deleted; its status and remark history are
 			// deleted with it; requests split from it keep existing with their original number
 			// cleared.
-			IMPLEMENT_RELATEDTABLEEX("RequestDetail", "ReqNo", IntegrityRule.preventParentDeletion);
-			IMPLEMENT_RELATEDTABLEEX("RequestStatusHistory", "ReqNo", IntegrityRule.cascadeDeletion);
-			IMPLEMENT_RELATEDTABLEEX("RequestRemarkHistory", "ReqNo", IntegrityRule.cascadeDeletion);
-			IMPLEMENT_RELATEDTABLEEX("Request", "ReqOriginalReqNo", IntegrityRule.setFKToNull);
+			IMPLEMENT_RELATEDTABLEEX("RequestDetail", "ReqNo", IntegrityRule.DRT_REQUIRED);
+			IMPLEMENT_RELATEDTABLEEX("RequestStatusHistory", "ReqNo", IntegrityRule.DRT_DELETEREF);
+			IMPLEMENT_RELATEDTABLEEX("RequestRemarkHistory", "ReqNo", IntegrityRule.DRT_DELETEREF);
+			IMPLEMENT_RELATEDTABLEEX("Request", "ReqOriginalReqNo", IntegrityRule.DRT_NULLIFYREF);
         }
 
 		protected override void AddReferentialIntegrityRules()
@@ -1041,7 +1040,7 @@ internal void CheckCloseStatus()
             ValidationRules.AddRule<Request>(CribOptionallyRequired, "ReqCrib");
 
             UserFieldRules.AddValidationRules(this, ValidationRules, UserTableInfo.context.fAny);
-            UserFieldRules.AddDynamicFilteringValidationRules(this, ValidationRules, UserTableInfo.context.fAny);
+            UserFieldRules.AddDynamicFilteringValidationRules(this, ValidationRules, UserTableInfo.context.fAny, string.Empty);
 
             ValidationRules.AddRule<Request>(AtLeastOneLineRequiredForRouting, "ReqAssignedToID");
             ValidationRules.AddDependentProperty("LineItemCount", "ReqAssignedToID");

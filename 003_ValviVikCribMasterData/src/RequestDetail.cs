@@ -4,11 +4,12 @@ using System.Linq;
 using System.Text;
 using System.ComponentModel;
 using Csla;
+using Utilities = ValviVik.CribMaster.Data.Util.Utilities;
 using Csla.WORMapper;
 using Csla.WORMapper.Util;
 using Csla.WORMapper.Validation;
 using Csla.Validation;
-using Csla.Validation.CommonRules;
+using static Csla.Validation.CommonRules;
 using ValviVik.CribMaster.Util;
 using ValviVik.CribMaster.Data.Util;
 using ValviVik.CribMaster.Data.NameValueLists;
@@ -17,7 +18,7 @@ namespace ValviVik.CribMaster.Data
 {
 	[Serializable]
 	[System.ComponentModel.DataObject(true)]
-	[DefaultSort("ReqDetSequence")]
+	[DefaultSort("ReqDetSequence", DefaultSortType.Ascending)]
 	public class RequestDetail : PersistBase<RequestDetail>, ISupportCustomFields, ISequence, IPrimaryDescription, IActiveRecord, ICheckDeleteConstraint, ILinkedFiles, ISimpleTransaction, Csla.Core.ITrackStatus, Wilson.ORMapper.IObjectHelper, IComparable<RequestDetail>
 	{
         private static DependencyPropertyInfo<AltVendor, int?> AltVendorObjectProperty = (DependencyPropertyInfo<AltVendor, int?>)RegisterProperty<AltVendor>(new DependencyPropertyInfo<AltVendor, int?>("AltVendor"));
@@ -567,13 +568,13 @@ namespace ValviVik.CribMaster.Data
         {
             
 	        FriendlyPropertyNameLookup.RegisterNameHandler(typeof(RequestDetail), new Csla.Validation.RuleArgs.GetFriendlyPropertyNameHandler(GetFriendlyPropertyName));
-	        IMPLEMENT_RELATEDTABLEEX("RequestRemarkHistory", "ReqDetNo", IntegrityRule.Cascade);
-	        IMPLEMENT_RELATEDTABLEEX("PendingOrder", "ReqDetNo", IntegrityRule.Cascade);
+	        IMPLEMENT_RELATEDTABLEEX("RequestRemarkHistory", "ReqDetNo", IntegrityRule.DRT_DELETEREF);
+	        IMPLEMENT_RELATEDTABLEEX("PendingOrder", "ReqDetNo", IntegrityRule.DRT_DELETEREF);
 	        // Restrict: a line that has purchase order details cannot be deleted.
-	        IMPLEMENT_RELATEDTABLEEX("PODETAIL", "ReqDetNo", IntegrityRule.Restrict);
-	        IMPLEMENT_RELATEDTABLEEX("RequestStatusHistory", "ReqDetNo", IntegrityRule.Cascade);
+	        IMPLEMENT_RELATEDTABLEEX("PODETAIL", "ReqDetNo", IntegrityRule.DRT_REQUIRED);
+	        IMPLEMENT_RELATEDTABLEEX("RequestStatusHistory", "ReqDetNo", IntegrityRule.DRT_DELETEREF);
 	        // Linked files are keyed by name plus table type 19, which matches LinkedTableType.
-	        IMPLEMENT_RELATEDTABLEEX("LinkedFiles", "KeyName\nTableType=19", IntegrityRule.ParentCascade |IntegrityRule.SpecialCase);
+	        IMPLEMENT_RELATEDTABLEEX("LinkedFiles", "KeyName\nTableType=19", IntegrityRule.DRT_DELETEREF);
         }
 
         protected override void AddReferentialIntegrityRules()

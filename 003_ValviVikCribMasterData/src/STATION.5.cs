@@ -2,24 +2,20 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Csla;
+using Utilities = ValviVik.CribMaster.Data.Util.Utilities;
 using Csla.Core;
 using Wilson.ORMapper;
 using System.Reflection;
 using System.Runtime.Serialization;
 using ValviVik.CribMaster.Data.Util;
-using CMUtil;
 using ValviVik.CribMaster.Util;
-using ValviVik.CribMaster.Util.Util;
-using ValviVik.CribMaster.Util.Config;
 using Csla.WORMapper;
-using ValviVik.CribMaster.Data.AuthCodes;
 using Csla.WORMapper.Util;
 using Csla.WORMapper.Validation;
-using CMCriticalSection = CMUtil.CriticalSection;
 
 namespace ValviVik.CribMaster.Data
 {
-	public partial class STATION : PersistBase<STATION>, Csla.WORMapper.ISupportCustomFields, ValviVik.CribMaster.Data.Util.ICribContext, Wilson.ORMapper.IObjectSetKey,
+	public partial class STATION : PersistBase<STATION>, ValviVik.CribMaster.Data.ISupportCustomFields, ValviVik.CribMaster.Data.Util.ICribContext, Wilson.ORMapper.IObjectSetKey,
         ValviVik.CribMaster.Data.Util.IAcceptRfidAssignment, ValviVik.CribMaster.Data.Util.IPrimaryDescription, Csla.WORMapper.Validation.ICheckDeleteConstraint, ValviVik.CribMaster.Data.Util.IActiveRecord, ValviVik.CribMaster.Data.Util.ISiteIDContext,
         ValviVik.CribMaster.Data.Util.ILinkedFiles, Csla.WORMapper.ISimpleTransaction, Csla.Core.ITrackStatus, Wilson.ORMapper.IObjectHelper, IComparable<STATION>
     {
@@ -53,10 +49,10 @@ namespace ValviVik.CribMaster.Data
                 sb.AppendFormat("ReservationCribBin={0}", CribBin);
                 // Only reservation lines in the New or Released status count as active. Lines in
                 // any other status do not block deletion.
-                sb.AppendFormat(" AND ReservationDetailStatus IN ({0},{1})", (int)ReservationDetailStatus.New, (int)ReservationDetailStatus.Released);
+                sb.AppendFormat(" AND ReservationDetailStatus IN ({0},{1})", (int)ReservationDetail.Statuses.Unfilled, (int)ReservationDetail.Statuses.Partial);
                 // A line counts only when its parent Reservation header is also Released, New or
                 // Printed. An open detail line under a header in any other status is ignored.
-                sb.AppendFormat(" AND EXISTS (SELECT ReservationNo FROM Reservation WHERE Reservation.ReservationNo=ReservationDetail.ReservationNo AND ReservationStatus IN ({0},{1},{2}))", (int)ReservationStatus.Released, (int)ReservationStatus.New, (int)ReservationStatus.Printed);
+                sb.AppendFormat(" AND EXISTS (SELECT ReservationNo FROM Reservation WHERE Reservation.ReservationNo=ReservationDetail.ReservationNo AND ReservationStatus IN ({0},{1},{2}))", (int)ReservationStatus.Statuses.Approved, (int)ReservationStatus.Statuses.Open, (int)ReservationStatus.Statuses.Partial);
                 // The count goes into the message, so the user sees how many active lines hold the
                 // bin.
                 count = ReservationDetail.Count(sb.GetFilterString(), sb.Parameters);
@@ -805,7 +801,7 @@ namespace ValviVik.CribMaster.Data
         /// </summary>
         public int LinkedTableType
         {
-            get { return (int)CribMaster.Util.Enumerations.LinkedTableType.Bin; }
+            get { return (int)LinkedTableTypes.Bin; }
         }
     }
 }

@@ -11,12 +11,8 @@ using Csla.WORMapper;
 using Csla.WORMapper.Validation;
 using ValviVik.CribMaster.Data.Util;
 using ValviVik.CribMaster.Data.Properties;
-using ValviVik.rcrib;
-using ValviVik.CribMaster.WinLogic;
-using ValviVik.CribMaster.CrystalInterfaces;
 using ValviVik.CribMaster.Data.Ranger;
 using System.Linq;
-using ValviVik.CribMaster.Data.Queries;
 
 namespace ValviVik.CribMaster.Data
 {
@@ -216,7 +212,7 @@ namespace ValviVik.CribMaster.Data
                     {
                         if (i.IncludeReworked.HasValue && i.IncludeReworked.Value != 0)
                         {
-                            MarkProcessingNeededFunctions.MarkProcessingNeeded(ProcessingCodes.NewStockFlag, 0, 0, 0, s.CribBin, DateTime.Now, null, null);
+                            MarkProcessingNeededFunctions.MarkProcessingNeeded(ProcessingCodes.UpdateBinRecord, 0, 0, 0, s.CribBin, DateTime.Now, null, null);
                         }
                     }
                 }

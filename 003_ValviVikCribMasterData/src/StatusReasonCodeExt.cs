@@ -2,10 +2,8 @@ using System;
 using System.ComponentModel;
 using Wilson.ORMapper;
 using Csla.WORMapper;
-using Csla.WORMapper.ContextChecking;
 using Csla.Validation;
 using Csla.WORMapper.Util;
-using Csla.WORMapper.Collections;
 
 
 namespace ValviVik.CribMaster.Data
@@ -86,8 +84,8 @@ public class StatusReasonCodeExt : PersistBase<StatusReasonCodeExt>, IDeferredDe
     /// </summary>
     protected override void AddKeyValidationRules()
       {
-      ValidationRules.AddRule(UniqueRecord, "StatusReasonCodeMember");
-      ValidationRules.AddRule(UniqueRecord, "SerialStatusNo");
+      ValidationRules.AddRule<StatusReasonCodeExt>(UniqueRecord, "StatusReasonCodeMember");
+      ValidationRules.AddRule<StatusReasonCodeExt>(UniqueRecord, "SerialStatusNo");
       }
 
 

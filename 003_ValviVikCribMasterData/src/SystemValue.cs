@@ -2,10 +2,8 @@ using System;
 using System.ComponentModel;
 using Wilson.ORMapper;
 using Csla.WORMapper;
-using Csla.WORMapper.ContextChecking;
 using Csla.Validation;
 using Csla.WORMapper.Util;
-using Csla.WORMapper.Collections;
 
 
 namespace ValviVik.CribMaster.Data
@@ -36,7 +34,7 @@ public class SystemValue : PersistBase<SystemValue>, INameValueBase<Int32, Strin
     /// </summary>
     protected override void AddKeyValidationRules()
       {
-      ValidationRules.AddRule(UniqueSystemValue, "SVType");
+      ValidationRules.AddRule<SystemValue>(UniqueSystemValue, "SVType");
       ValidationRules.AddDependentProperty("SVType","SVNumber", true);
       }
     /// <summary>

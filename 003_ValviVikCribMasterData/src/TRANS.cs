@@ -8,11 +8,13 @@ using System.Diagnostics;
 using Wilson.ORMapper;
 using Wilson.ORMapper.Internals;
 using Csla;
+using Utilities = ValviVik.CribMaster.Data.Util.Utilities;
 using Csla.Data;
 using Csla.Validation;
 using Csla.Core;
 using Csla.WORMapper;
 using Csla.WORMapper.Util;
+using Debug = System.Diagnostics.Debug;
 
 using ValviVik.CribMaster;
 using ValviVik.CribMaster.Util;
@@ -36,12 +38,12 @@ namespace ValviVik.CribMaster.Data
     [Serializable()]
     [DisplayName("Transaction")]
     [DataObject(true)]
-    [Csla.WORMapper.Util.Permission(PermissionType.Get, null)]
+    [Csla.WORMapper.Util.Permission(PermissionType.Add, null)]
     [DatabaseReset("OnDatabaseReset", "Base")]
-	[Csla.WORMapper.Util.Permission(PermissionType.Fetch, "Transaction:View Transactions")]
+	[Csla.WORMapper.Util.Permission(PermissionType.View, "Transaction:View Transactions")]
 	[Csla.WORMapper.Util.Permission(PermissionType.Edit, "Transaction:Edit Transactions")]
 	[Csla.WORMapper.Util.Permission(PermissionType.Save, null)]
-    [ValviVik.CribMaster.Util.DefaultSort("Transnumber", DefaultSortType.Desc)]
+    [ValviVik.CribMaster.Util.DefaultSort("Transnumber", DefaultSortType.Descending)]
 #endregion
     public class TRANS : PersistBase<TRANS>, IUserValuePrefix, IBatchId, IUserTableDataCache, IActiveRecord, ISupportCustomFields, IObjectHelper, IComparable<TRANS>
     {
@@ -899,7 +901,7 @@ namespace ValviVik.CribMaster.Data
         #region Database Access Creation Methods
         private static void AddClassReferentialIntegrityRules()
         {
-            IMPLEMENT_RELATEDTABLEEX("TRANSDETAIL", "TransNo", IntegrityRule.Cascade);
+            IMPLEMENT_RELATEDTABLEEX("TRANSDETAIL", "TransNo", IntegrityRule.DRT_DELETEREF);
         }
         #endregion
 

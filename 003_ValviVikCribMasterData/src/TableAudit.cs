@@ -5,10 +5,8 @@ using System.Runtime.CompilerServices;
 using Wilson.ORMapper;
 using Wilson.ORMapper.Internals;
 using Csla.WORMapper;
-using Csla.WORMapper.ContextChecking;
 using Csla.Validation;
 using Csla.WORMapper.Util;
-using Csla.WORMapper.Collections;
 using ValviVik.CribMaster.Util;
 using ValviVik.CribMaster.Data.Util;
 
@@ -120,7 +118,7 @@ public class TableAudit : PersistBase<TableAudit>, IObjectHelper, IComparable<Ta
     /// </summary>
     internal static void LoadAuditRefIntRules(IList<TableAudit> tables)
       {
-      List<ReferentialIntegrityRule> rules = ReferentialIntegrityRules.GetForeignKeyRules(typeof(TableAuditHistory));
+      List<ReferentialIntegrityRule> rules = Csla.WORMapper.Util.ReferentialIntegrityRules.GetForeignKeyRules(typeof(TableAuditHistory));
       rules.Sort();
 
       RefIntRulesAdder.AddRules(tables, rules);
@@ -176,7 +174,7 @@ public class TableAudit : PersistBase<TableAudit>, IObjectHelper, IComparable<Ta
 
       protected override AdvanceFlag MatchedItem(TableAudit leftItem, ReferentialIntegrityRule rightItem)
         {
-        return AdvanceFlag.BOTH;
+        return AdvanceFlag.left | AdvanceFlag.right;
         }
 
       /// <summary>
@@ -191,11 +189,11 @@ public class TableAudit : PersistBase<TableAudit>, IObjectHelper, IComparable<Ta
           Type table = DataHelper.Global.GetEntityType(leftItem.TableName);
           // The filter restricts the rule to history rows for this table; the name is upper-cased
           // to match stored TABLENAME values, for example "tool" becomes TABLENAME='TOOL'.
-          ReferentialIntegrityRules.GetManager(table, true)
-            .AddRule(table, typeof(TableAuditHistory), "KeyValue", IntegrityRule.PREVENT__INSERT | IntegrityRule.PREVENT__UPDATE, String.Format("TABLENAME='{0}'", leftItem.TableName.ToUpperInvariant()) );
+          Csla.WORMapper.Util.ReferentialIntegrityRules.GetManager(table, true)
+            .AddRule(table, typeof(TableAuditHistory), "KeyValue", IntegrityRule.DRT_IGNOREREF, String.Format("TABLENAME='{0}'", leftItem.TableName.ToUpperInvariant()) );
           }
 
-        return AdvanceFlag.LEFT; 
+        return AdvanceFlag.left; 
         }
       }
 
@@ -280,7 +278,7 @@ public class TableAudit : PersistBase<TableAudit>, IObjectHelper, IComparable<Ta
     static void AddClassReferentialIntegrityRules()
       {
       // Deleting or renaming a table's audit row cascades to its TableAuditField rows.
-      IMPLEMENT_RELATEDTABLEEX("TableAuditField", "TableName", IntegrityRule.CASCADE_ALL);
+      IMPLEMENT_RELATEDTABLEEX("TableAuditField", "TableName", IntegrityRule.DRT_DELETEREF);
       }
 
     protected override void AddReferentialIntegrityRules()

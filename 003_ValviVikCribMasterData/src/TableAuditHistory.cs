@@ -1,9 +1,8 @@
 using System;
 using Csla;
+using Utilities = ValviVik.CribMaster.Data.Util.Utilities;
 using Csla.Validation;
-using CR.Reports;
 using System.ComponentModel;
-using CR.ErrorReports;
 using Csla.WORMapper;
 using Csla.WORMapper.Util;
 using Wilson.ORMapper;

@@ -101,7 +101,7 @@ namespace ValviVik.CribMaster.Data
             // Each user table gets its own linked-files type, counted up from UserTable1. Table 3,
             // for example, maps to UserTable1 + 2. LinkedTableType below repeats the same formula,
             // so the two must stay in step.
-            return (int)LinkedFilesType.UserTable1 + GetTableNumber() - 1;
+            return (int)LinkedTableTypes.UserTable1 + GetTableNumber() - 1;
         }
 
         #endregion
@@ -300,13 +300,14 @@ namespace ValviVik.CribMaster.Data
 
         private static void AddClassReferentialIntegrityRules()
         {
-            IMPLEMENT_RELATEDTABLEEX("UserItem", "ID", IntegrityRule.RestrictForAll);
+            // For all six tables: the items of UserN are in UserItemN (the table's digit appended).
+            IMPLEMENT_RELATEDTABLEEX("UserItem", "ID", IntegrityRule.DRT_REQUIRED | IntegrityRule.DRT_OFFSETTABLE);
             // The second argument holds the key column, then a newline, then an extra filter.
             // Assets are matched only when AssetTypeNo equals this table's number, for example
             // AssetTypeNo=3.
-            IMPLEMENT_RELATEDTABLEEX("Asset", string.Format("AssetID\nAssetTypeNo={0}", GetTableNumber()),IntegrityRule.Cascade);
+            IMPLEMENT_RELATEDTABLEEX("Asset", string.Format("AssetID\nAssetTypeNo={0}", GetTableNumber()),IntegrityRule.DRT_DELETEREF);
             // Linked files are matched by KeyName and by this table's linked-files type.
-            IMPLEMENT_RELATEDTABLEEX("LinkedFiles", string.Format("KeyName\nTableType={0}", GetLinkedFilesType()), IntegrityRule.CascadeForOwner);
+            IMPLEMENT_RELATEDTABLEEX("LinkedFiles", string.Format("KeyName\nTableType={0}", GetLinkedFilesType()), IntegrityRule.DRT_DELETEREF);
             UserTableInfo.AppendRefIntRules(typeof(T));
         }
 
@@ -541,7 +542,7 @@ namespace ValviVik.CribMaster.Data
             }
         }
 
-        public int LinkedTableType { get { return (int)LinkedFilesType.UserTable1 + GetTableNumber() - 1; } }
+        public int LinkedTableType { get { return (int)LinkedTableTypes.UserTable1 + GetTableNumber() - 1; } }
         
         #endregion
 

@@ -15,32 +15,26 @@ using Csla.WORMapper;
 using Csla.WORMapper.Util;
 using Wilson.ORMapper;
 
-using ValviVik.CribMaster.Data.Mapping;
-using ValviVik.CribMaster.CustomCriteria;
-using ValviVik.CribMaster.SQLHelper;
 
-using CribMaster.Util;
 
 using ValviVik.CribMaster.Util;
-using ValviVik.CribMaster.Security.Data;
 using ValviVik.CribMaster.Data.Validation;
 using ValviVik.CribMaster.Data.Util;
 using ValviVik.CribMaster.Data.Security;
 using ValviVik.CribMaster.Data.Properties;
 
-using CustomFieldInterfaces;
 #endregion
 
 namespace ValviVik.CribMaster.Data
 {
 	[Serializable]
 	[DefaultSortAttribute("WONo", DefaultSortType.Descending)]
-	[Csla.WORMapper.Util.Permission(PermissionType.Update, "Work Order:Edit")]
-	[Csla.WORMapper.Util.Permission(PermissionType.Select, "Work Order:View")]
+	[Csla.WORMapper.Util.Permission(PermissionType.Edit, "Work Order:Edit")]
+	[Csla.WORMapper.Util.Permission(PermissionType.View, "Work Order:View")]
 	[DisplayName("Work Order")]
 	[Csla.WORMapper.Util.Permission(PermissionType.Delete, "Work Order:Delete")]
 	[System.ComponentModel.DataObject(true)]
-	[Csla.WORMapper.Util.Permission(PermissionType.Insert, "Work Order:Add")]
+	[Csla.WORMapper.Util.Permission(PermissionType.Add, "Work Order:Add")]
 	public class WO : PersistBase<WO>, Wilson.ORMapper.IObjectHelper, ISupportCustomFields, IExtendedDescription, IActiveRecord, IPrimaryDescription, IUserValuePrefix, IUserTableContext, IUserTableDataCache, IComparable<WO>
 	{
 /// <summary>
@@ -409,17 +403,17 @@ public const string						NEW_WOID = "*New*";
 		#region Business Methods
 		private static void AddClassReferentialIntegrityRules()
 		{
-			Csla.WORMapper.WORMapperBusinessBase<WO>.IMPLEMENT_RELATEDTABLEEX("WOTask", "WONo", Csla.WORMapper.Util.IntegrityRule.Cascade);
-			Csla.WORMapper.WORMapperBusinessBase<WO>.IMPLEMENT_RELATEDTABLEEX("WOTaskItem", "WONo", Csla.WORMapper.Util.IntegrityRule.Cascade);
-			Csla.WORMapper.WORMapperBusinessBase<WO>.IMPLEMENT_RELATEDTABLEEX("WOLabor", "WONo", Csla.WORMapper.Util.IntegrityRule.Cascade);
-			Csla.WORMapper.WORMapperBusinessBase<WO>.IMPLEMENT_RELATEDTABLEEX("WODefSchedule", "WONo", Csla.WORMapper.Util.IntegrityRule.SetNull);
-			Csla.WORMapper.WORMapperBusinessBase<WO>.IMPLEMENT_RELATEDTABLEEX("WOLocationHistory", "WONo", Csla.WORMapper.Util.IntegrityRule.Cascade);
-			Csla.WORMapper.WORMapperBusinessBase<WO>.IMPLEMENT_RELATEDTABLEEX("Reservation", "ReservationWONo", Csla.WORMapper.Util.IntegrityRule.Restrict);
-			Csla.WORMapper.WORMapperBusinessBase<WO>.IMPLEMENT_RELATEDTABLEEX("TRANS", "WONo", Csla.WORMapper.Util.IntegrityRule.SetNull);
-			Csla.WORMapper.WORMapperBusinessBase<WO>.IMPLEMENT_RELATEDTABLEEX("WOStatusHistory", "WONo", Csla.WORMapper.Util.IntegrityRule.Cascade);
-			Csla.WORMapper.WORMapperBusinessBase<WO>.IMPLEMENT_RELATEDTABLEEX("PODetail", "WONo", Csla.WORMapper.Util.IntegrityRule.SetNull);
-			Csla.WORMapper.WORMapperBusinessBase<WO>.IMPLEMENT_RELATEDTABLEEX("PendingOrder", "WONo", Csla.WORMapper.Util.IntegrityRule.Cascade);
-			Csla.WORMapper.WORMapperBusinessBase<WO>.IMPLEMENT_RELATEDTABLEEX("LinkedFiles", "KeyName\nTableType=13", Csla.WORMapper.Util.IntegrityRule.CascadeLinkedFiles | Csla.WORMapper.Util.IntegrityRule.DependentOnFile);
+			Csla.WORMapper.WORMapperBusinessBase<WO>.IMPLEMENT_RELATEDTABLEEX("WOTask", "WONo", Csla.WORMapper.Util.IntegrityRule.DRT_DELETEREF);
+			Csla.WORMapper.WORMapperBusinessBase<WO>.IMPLEMENT_RELATEDTABLEEX("WOTaskItem", "WONo", Csla.WORMapper.Util.IntegrityRule.DRT_DELETEREF);
+			Csla.WORMapper.WORMapperBusinessBase<WO>.IMPLEMENT_RELATEDTABLEEX("WOLabor", "WONo", Csla.WORMapper.Util.IntegrityRule.DRT_DELETEREF);
+			Csla.WORMapper.WORMapperBusinessBase<WO>.IMPLEMENT_RELATEDTABLEEX("WODefSchedule", "WONo", Csla.WORMapper.Util.IntegrityRule.DRT_NULLIFYREF);
+			Csla.WORMapper.WORMapperBusinessBase<WO>.IMPLEMENT_RELATEDTABLEEX("WOLocationHistory", "WONo", Csla.WORMapper.Util.IntegrityRule.DRT_DELETEREF);
+			Csla.WORMapper.WORMapperBusinessBase<WO>.IMPLEMENT_RELATEDTABLEEX("Reservation", "ReservationWONo", Csla.WORMapper.Util.IntegrityRule.DRT_REQUIRED);
+			Csla.WORMapper.WORMapperBusinessBase<WO>.IMPLEMENT_RELATEDTABLEEX("TRANS", "WONo", Csla.WORMapper.Util.IntegrityRule.DRT_NULLIFYREF);
+			Csla.WORMapper.WORMapperBusinessBase<WO>.IMPLEMENT_RELATEDTABLEEX("WOStatusHistory", "WONo", Csla.WORMapper.Util.IntegrityRule.DRT_DELETEREF);
+			Csla.WORMapper.WORMapperBusinessBase<WO>.IMPLEMENT_RELATEDTABLEEX("PODetail", "WONo", Csla.WORMapper.Util.IntegrityRule.DRT_NULLIFYREF);
+			Csla.WORMapper.WORMapperBusinessBase<WO>.IMPLEMENT_RELATEDTABLEEX("PendingOrder", "WONo", Csla.WORMapper.Util.IntegrityRule.DRT_DELETEREF);
+			Csla.WORMapper.WORMapperBusinessBase<WO>.IMPLEMENT_RELATEDTABLEEX("LinkedFiles", "KeyName\nTableType=13", Csla.WORMapper.Util.IntegrityRule.DRT_DELETEREF);
 		}
 
 		protected override void AddReferentialIntegrityRules()
@@ -586,7 +580,7 @@ public const string						NEW_WOID = "*New*";
            get
             {
                 // A null type or status maps to key 0.
-                return WOType.GetList()[WOTypeNo ?? 0];
+                return NameValueLists.WOTypeList.GetList()[WOTypeNo ?? 0];
             }
             set
             {
@@ -599,7 +593,7 @@ public const string						NEW_WOID = "*New*";
         {	
            get
             {
-                return WOStatus.GetList()[WOStatusNo ?? 0];
+                return NameValueLists.WOStatusList.GetList()[WOStatusNo ?? 0];
             }
             set
             {
@@ -938,7 +932,7 @@ public const string						NEW_WOID = "*New*";
 			// table type.
 			string strSQL = string.Format(
 				@"INSERT INTO LINKEDFILES (KeyName, Description, FileName, TableType, PrintCodes) SELECT '{0}', Description, FileName, {1}, PrintCodes FROM LINKEDFILES WHERE KEYNAME = '{2}' AND TableType = {3} ",
-				woNo, (int)LinkedFiles.CriteriaFilters.WOFilter, woDefNo, (int)LinkedFiles.CriteriaFilters.WODefFilter);
+				woNo, (int)LinkedTableTypes.WorkOrder, woDefNo, (int)LinkedTableTypes.WODef);
 			context.ExecuteCommand(strSQL);
 		}
 
@@ -1833,7 +1827,7 @@ public const string						NEW_WOID = "*New*";
 			WORMapperBusinessListBase<ReservationDetail> rdl = ReservationDetail.GetList(
 				"RESERVATIONCRIBBIN IS NULL AND RESERVATIONCRIB IS NOT NULL "
 				+ "AND RESERVATIONNO IN (SELECT RESERVATIONNO FROM RESERVATION WHERE RESERVATIONTYPE = "
-				+ (int)Reservation.ReservationTypes.WorkOrder + " AND RESERVATIONSTATUS = " + (int)Reservation.ReservationStatus.Reserved +
+				+ (int)Reservation.ReservationTypes.System + " AND RESERVATIONSTATUS = " + (int)ReservationStatus.Statuses.Open +
 				") ");
 
 			foreach (ReservationDetail rd in rdl)
@@ -1894,7 +1888,7 @@ public const string						NEW_WOID = "*New*";
 							// skipped with no bin.
 							if (!s.IsValid)
 							{
-								EventLog.LogAnEvent("Could not auto-generate bin for reservation detail #{0}", EventLogTypes.Errors,
+								EventLog.LogAnEvent("Could not auto-generate bin for reservation detail #{0}", EventLogTypes.High,
 								                    "RebuildWOReservations", rd.ReservationDetailNo.ToString(), rd.ReservationDetailNo);
 								continue;
 							}
@@ -1920,7 +1914,7 @@ public const string						NEW_WOID = "*New*";
 						if (!s.IsValid)
 						{
 							EventLog.LogAnEvent(
-								"Could not auto-generate bin for reservation detail #{0}", EventLogTypes.Errors, "RebuildWOReservations",
+								"Could not auto-generate bin for reservation detail #{0}", EventLogTypes.High, "RebuildWOReservations",
 								rd.ReservationDetailNo.ToString(), rd.ReservationDetailNo);
 							continue;
 						}
@@ -2188,7 +2182,7 @@ public const string						NEW_WOID = "*New*";
         public static bool HasStatusChangePermissionForType(short woTypeNo)
         {
             // Check user access for changing status of this type of WO
-            string securityObject = string.Format("Work Order Type:{0} - Change Status", WOType.GetDescription(woTypeNo));
+            string securityObject = string.Format("Work Order Type:{0} - Change Status", NameValueLists.WOTypeList.GetDescription(woTypeNo));
             return SecurityMgrProxy.SecurityMgr.CurrentUserHasAccessTo("Work Order:Status") &&
                 SecurityMgrProxy.SecurityMgr.CurrentUserHasAccessTo(securityObject);
         }
@@ -2196,7 +2190,7 @@ public const string						NEW_WOID = "*New*";
         public static bool HasAddPermissionForType(short woTypeNo)
         {
             // Check user access for adding this type of WO
-            string securityObject = string.Format("Work Order Type:{0} - Add", WOType.GetDescription(woTypeNo));
+            string securityObject = string.Format("Work Order Type:{0} - Add", NameValueLists.WOTypeList.GetDescription(woTypeNo));
             return SecurityMgrProxy.SecurityMgr.CurrentUserHasAccessTo(securityObject);
         }
 
@@ -2468,7 +2462,7 @@ public const string						NEW_WOID = "*New*";
 				!HasStatusChangePermission(target, (short?)target.WOStatusNo, false))
 			{
 				e.Description = string.Format(Resource.IDS_YOUARENOTAUTHORIZEDTOCHANGEWORKORDERSTATUS,
-					WOStatus.GetDescription((short)(target.WOStatusNo ?? 0)));
+					NameValueLists.WOStatusList.GetDescription((short)(target.WOStatusNo ?? 0)));
 				result = false;
 			}
 			return result;
@@ -2480,7 +2474,7 @@ public const string						NEW_WOID = "*New*";
 			if (SecurityMgrProxy.SecurityMgr.IsInteractive && target.IsNew && !HasAddPermissionForType(target.WOTypeNo ?? 0))
 			{
 				e.Description = string.Format(Resource.IDS_YOUARENOTAUTHORIZEDTOCREATEWOTYPE,
-					WOType.GetDescription((short)(target.WOTypeNo ?? 0)));
+					NameValueLists.WOTypeList.GetDescription((short)(target.WOTypeNo ?? 0)));
 				result = false;
 			}
 			return result;

@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using Csla;
+using Utilities = ValviVik.CribMaster.Data.Util.Utilities;
 using Csla.Validation;
 using ValviVik.CribMaster.Data.Util;
 using ValviVik.CribMaster.Data.NameValueLists;
@@ -754,7 +755,7 @@ namespace ValviVik.CribMaster.Data
 		{
 			// When this schedule is removed, reservation rows pointing at it have their schedule
 			// number set to null unless they are themselves being deleted.
-			Csla.WORMapper.WORMapperBusinessBase<WODefSchedule>.IMPLEMENT_RELATEDTABLEEX("Reservation", "ReservationWODefScheduleNo", IntegrityRule.NullIfNotDeleted);
+			Csla.WORMapper.WORMapperBusinessBase<WODefSchedule>.IMPLEMENT_RELATEDTABLEEX("Reservation", "ReservationWODefScheduleNo", IntegrityRule.DRT_NULLIFYREF);
 		}
 
         protected override void AddReferentialIntegrityRules()

@@ -17,7 +17,7 @@ namespace ValviVik.CribMaster.Data.DW
     /// <summary>
     /// Helper class used for translating or obtaining warehouse-related types.
     /// </summary>
-    [DatabaseReset("OnDatabaseReset", "WH", ResetPriority.UltraHigh)]
+    [DatabaseReset("OnDatabaseReset", "WH", ResetPriority.Critical)]
     public class Utility
     {
         #region type related methods
@@ -139,11 +139,11 @@ namespace ValviVik.CribMaster.Data.DW
                 // This relies on the add call appending at the end of Fields; after a logged
                 // duplicate, nothing was added, so this step lands on the last field already
                 // present.
-                FieldMap field2 = m[m.Fields.Count - 1];
+                FieldMap field2 = m[m.FieldCount - 1];
                 field2.SetCustomMemberType(field.MemberType);
             }
             // Reset database commands for refresh.
-            session.Context.Mappings.RefreshCommands(m.Type);
+            session.Context.Mappings.RefreshCommands(destType);
         }
         #endregion
 
@@ -248,7 +248,7 @@ namespace ValviVik.CribMaster.Data.DW
             protected override AdvanceFlag MatchedItem(FieldMap leftItem, DataRow rightItem)
             {
                 this.Result.Add(leftItem);
-                return AdvanceFlag.Both;
+                return AdvanceFlag.left | AdvanceFlag.right;
             }
 
             protected override AdvanceFlag UnmatchedLeftItem(FieldMap leftItem)
@@ -304,7 +304,7 @@ namespace ValviVik.CribMaster.Data.DW
                     map.GetFieldMap("GuidNo").FastSetter = FieldMap.CreateSetter(type, "_uniqueId");
                 }
                 // Reset database commands for refresh.
-                session.Context.Mappings.RefreshCommands(map.Type);
+                session.Context.Mappings.RefreshCommands(type);
                 return true;
             }
             return false;

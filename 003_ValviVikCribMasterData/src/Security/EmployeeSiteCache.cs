@@ -1,8 +1,5 @@
 using System.Collections.Generic;
-using Wilson.ORMapper.Attributes;
 using Wilson.ORMapper;
-using ValviVik.CribMaster.Application.Core;
-using Wilson.ORMapper.Historical;
 using Csla.WORMapper;
 using Csla.WORMapper.Util;
 
@@ -144,7 +141,7 @@ namespace ValviVik.CribMaster.Data.Security
             {
                 case EmployeeSiteExList.GrantType.Default:
                 case EmployeeSiteExList.GrantType.Deny:
-                    SetSiteAccess(siteID, 0);
+                    SetSiteAccess(siteID, (byte)0);
                     break;
 
                 case EmployeeSiteExList.GrantType.Primary:
@@ -285,7 +282,7 @@ namespace ValviVik.CribMaster.Data.Security
             {
                 case EmployeeSiteExList.GrantType.Default:
                 case EmployeeSiteExList.GrantType.Deny:
-                    SetCribAccess(siteID, 0);
+                    SetCribAccess(siteID, (byte)0);
                     break;
 
                 case EmployeeSiteExList.GrantType.Primary:

@@ -310,6 +310,15 @@ namespace ValviVik.CribMaster.Data.Util
         #region DB helper methods
 
         /// <summary>
+        /// Writes the object inside the given transaction; every save path ends here, so a
+        /// derived type that saves anything overrides it.
+        /// </summary>
+        public virtual void Update(TransactionContext transaction)
+        {
+            throw new NotSupportedException();
+        }
+
+        /// <summary>
         /// This is called only for root objects that open their own transaction, just before the
         /// transaction begins.
         /// </summary>
@@ -1088,6 +1097,16 @@ namespace ValviVik.CribMaster.Data.Util
             // fixes the ordinals. For example, if the highest is 4, the next property gets 5.
             info.Ordinal = GetMaxOrdinal() + 1;
             return (FieldMappedProperty<P>)RegisterProperty<P>(typeof(T), info);
+        }
+
+        /// <summary>
+        /// Register a property holding an object read by its key (see GetDependencyProperty), named
+        /// by the property the expression reads.
+        /// </summary>
+        protected static DependencyPropertyInfo<P, K> RegisterProperty<P, K>(System.Linq.Expressions.Expression<Func<T, object>> propertyLambda)
+        {
+            System.Linq.Expressions.Expression body = propertyLambda.Body is System.Linq.Expressions.UnaryExpression ? ((System.Linq.Expressions.UnaryExpression)propertyLambda.Body).Operand : propertyLambda.Body;
+            return (DependencyPropertyInfo<P, K>)RegisterProperty<P>(new DependencyPropertyInfo<P, K>(((System.Linq.Expressions.MemberExpression)body).Member.Name));
         }
 
         /// <summary>

@@ -2,8 +2,6 @@ using System;
 using Csla.Validation;
 using Wilson.ORMapper;
 using ValviVik.CribMaster.Util;
-using ValviVik.CribMaster.Log;
-using ValviVik.CribMaster.Common;
 using ValviVik.CribMaster.Data.Util;
 using ValviVik.CribMaster.Data.Properties;
 using Csla;
@@ -65,7 +63,7 @@ namespace ValviVik.CribMaster.Data.Validation
         {
             String userFieldPrefix = UserTableInfo.GetUserFieldPrefix(target);
 
-            for (int i = 0; i < UserTableInfo.FieldCount; ++i)
+            for (int i = 0; i < UserTableInfoList.GlobalList.Count; ++i)
             {
                 UserTableInfo uTableInfo = UserTableInfoList.GlobalList[i];
                 String propertyName = userFieldPrefix + uTableInfo.FieldName;

@@ -2,9 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using Csla.WORMapper;
-using ValviVik.PrireZa.Util;
 
-namespace ValviVik.PrireZa.Data.Util
+namespace ValviVik.CribMaster.Data.Util
 {
     /// <summary>
     /// Used to determine if a table is enabled for pessimistic reload.
@@ -77,7 +76,7 @@ namespace ValviVik.PrireZa.Data.Util
 
             // An empty list setting splits into one empty name, which matches no real table.
             if (mode == MODE_LIST)            
-                tables = GlobalSettingsCache.Get("Advanced", "TriggerTableList", string.Empty).RemoveWhitespace().ToUpperInvariant().Split(',');            
+                tables = ValviVik.CribMaster.Util.StringUtility.RemoveWhitespace(GlobalSettingsCache.Get("Advanced", "TriggerTableList", string.Empty)).ToUpperInvariant().Split(',');            
             else                            
                 tables = Command<List<string>, TriggerTableListCommand>.Execute();
 

@@ -1,7 +1,7 @@
 using Csla.Core;
-using ValviVik.PrireZa.Util;
+using ValviVik.CribMaster.Util;
 
-namespace ValviVik.PrireZa.Data.Util
+namespace ValviVik.CribMaster.Data.Util
 {
     /// <summary>
     /// represents user file data.
