@@ -1,0 +1,207 @@
+using System;
+using System.Security.Principal;
+using System.Web;
+using Csla.WORMapper;
+using ValviVik.CribMaster.Data;
+using ValviVik.CribMaster.Data.Security;
+using ValviVik.CribMaster.Data.Util;
+
+namespace ValviVik.CribMaster.BOL.WxUser
+{
+    /// <summary>
+    /// The identity of a logged-on employee. Name is the employee id, so the principal's identity
+    /// name is the id every transaction records.
+    /// </summary>
+    [Serializable]
+    public class WxIdentity : IIdentity
+    {
+        public const string SuperUserId = "*";
+
+        string _employeeId;
+        string _employeeName;
+        bool _isAuthenticated;
+        bool _isSuperUser;
+
+        protected WxIdentity()
+        {
+        }
+
+        public string EmployeeId { get { return _employeeId; } }
+
+        /// <summary>
+        /// The employee's name (the id when the employee has none).
+        /// </summary>
+        public string Name { get { return string.IsNullOrEmpty(_employeeName) ? _employeeId : _employeeName; } }
+
+        public string AuthenticationType { get { return "Csla"; } }
+
+        public bool IsAuthenticated { get { return _isAuthenticated; } }
+
+        public bool IsSuperUser { get { return _isSuperUser; } }
+
+        /// <summary>
+        /// Checks an id and password. The super user "*" logs on with the configured super user
+        /// password (empty unless set); any other id must be an employee whose stored password
+        /// equals the one given. A failed check gives an unauthenticated identity.
+        /// </summary>
+        public static WxIdentity GetUserIdentity(string id, string password)
+        {
+            WxIdentity identity = new WxIdentity { _employeeId = id ?? string.Empty };
+            if (id == SuperUserId)
+            {
+                string superPassword = GlobalSettingsCache.Get("Security", "SuperUserPassword", string.Empty);
+                identity._isSuperUser = true;
+                identity._isAuthenticated = string.Equals(superPassword, password ?? string.Empty, StringComparison.Ordinal);
+                return identity;
+            }
+            if (string.IsNullOrEmpty(id))
+                return identity;
+
+            EMPLOYEE emp = SecurityManager.Global.GetCachedEmployee(id);
+            if (emp != null && PasswordMatches(emp, password))
+            {
+                identity._employeeId = emp.Id;
+                identity._employeeName = emp.Name;
+                identity._isAuthenticated = true;
+            }
+            return identity;
+        }
+
+        /// <summary>
+        /// Identity of an employee whose credential was already checked.
+        /// </summary>
+        public static WxIdentity GetUserIdentity(EMPLOYEE emp)
+        {
+            if (emp == null)
+                throw new ArgumentNullException("emp");
+            return new WxIdentity { _employeeId = emp.Id, _employeeName = emp.Name, _isAuthenticated = true };
+        }
+
+        internal static bool PasswordMatches(EMPLOYEE emp, string password)
+        {
+            string stored = emp.EmployeePassword ?? string.Empty;
+            return string.Equals(stored.TrimEnd(), (password ?? string.Empty).TrimEnd(), StringComparison.Ordinal);
+        }
+    }
+
+    /// <summary>
+    /// Principal of the logged-on employee.
+    /// </summary>
+    [Serializable]
+    public class WxPrincipal : Csla.Security.BusinessPrincipalBase
+    {
+        protected WxPrincipal(IIdentity identity) : base(identity)
+        {
+        }
+
+        /// <summary>
+        /// A role is a permission name ("Group:Function"): the employee holds it when the security
+        /// manager grants it.
+        /// </summary>
+        public override bool IsInRole(string role)
+        {
+            return SecurityManager.Global.CurrentUserHasAccessTo(role);
+        }
+
+        /// <summary>
+        /// Makes the identity the current user (null logs off: an unauthenticated user).
+        /// </summary>
+        public static void Login(WxIdentity identity)
+        {
+            if (identity == null)
+                identity = WxIdentity.GetUserIdentity(string.Empty, null);
+            Csla.ApplicationContext.User = new WxPrincipal(identity);
+            SecurityManager.Global.ResetCurrent();
+        }
+
+        public static void Logout()
+        {
+            Login(null);
+        }
+    }
+
+    /// <summary>
+    /// A log-on credential: an employee and the application role to run in.
+    /// </summary>
+    [Serializable]
+    public class WxCredential
+    {
+        public static ContextHelper.ApplicationRoleType DefaultAppRole
+        {
+            get { return ContextHelper.ApplicationRoleType.None; }
+        }
+
+        public string UserID { get; set; }
+        public string Passwd { get; set; }
+        public EMPLOYEE Employee { get; set; }
+        public ContextHelper.ApplicationRoleType ApplicationRole { get; set; }
+
+        /// <summary>
+        /// Valid when it names an employee, or a user id with a password check to come.
+        /// </summary>
+        public bool IsValid
+        {
+            get { return Employee != null || !string.IsNullOrEmpty(UserID); }
+        }
+
+        /// <summary>
+        /// Credential of an employee. With verified true the employee's password is taken as
+        /// checked and the credential logs on directly; otherwise only the id and stored password
+        /// are carried.
+        /// </summary>
+        public static WxCredential Create(EMPLOYEE e, bool verified)
+        {
+            WxCredential credential = new WxCredential { ApplicationRole = DefaultAppRole };
+            if (e != null)
+            {
+                credential.UserID = e.Id;
+                credential.Passwd = e.EmployeePassword;
+                if (verified)
+                    credential.Employee = e;
+            }
+            return credential;
+        }
+    }
+
+    /// <summary>
+    /// Sets a new password of an employee when the employee is saved. The change is applied only
+    /// when the credential names the same employee and, if a verification was given, both entries
+    /// agree.
+    /// </summary>
+    [Serializable]
+    public class PasswordChanger : IPasswordChanger
+    {
+        protected PasswordChanger()
+        {
+        }
+
+        public static PasswordChanger Create()
+        {
+            return new PasswordChanger();
+        }
+
+        public string NewPasswd { get; set; }
+        public string VerificationPasswd { get; set; }
+        public WxCredential Credential { get; set; }
+
+        public string GetError()
+        {
+            if (VerificationPasswd != null && !string.Equals(NewPasswd, VerificationPasswd, StringComparison.Ordinal))
+                return "The new password and its verification do not match.";
+            if (NewPasswd != null && NewPasswd.Length > 32)
+                return "The password is longer than 32 characters.";
+            return null;
+        }
+
+        void IPasswordChanger.ApplyTo(EMPLOYEE employee)
+        {
+            string error = GetError();
+            if (error != null)
+                throw new InvalidOperationException(error);
+            if (Credential != null && !string.IsNullOrEmpty(Credential.UserID)
+                && !string.Equals(Credential.UserID, employee.Id, StringComparison.OrdinalIgnoreCase))
+                throw new InvalidOperationException("The password change is for another employee.");
+            employee.EmployeePassword = NewPasswd ?? string.Empty;
+        }
+    }
+}
