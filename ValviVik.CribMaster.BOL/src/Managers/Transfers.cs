@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Csla.Validation;
 using Csla.WORMapper;
+using Csla.WORMapper.Validation;
 using ValviVik.CribMaster.Data;
 using ValviVik.CribMaster.Data.Util;
 using ValviVik.CribMaster.BOL.Util;
@@ -387,7 +388,12 @@ namespace ValviVik.CribMaster.BOL.Managers
                 transfer.LotNo = tr.LotNo;
 
             if (!inTransit && tr.IsFlagSet(TransferFlags.Complete | TransferFlags.Initiate | TransferFlags.TrackingOverride))
-                Move(transaction, tr, transfer, StockHelper.GetStation(transfer.CribBinFrom), "TROUT", -qty, ref batchId);
+            {
+                // A component taken out of a kit bin comes out of the kit, not out of the bin's stock.
+                STATION from = StockHelper.GetStation(transfer.CribBinFrom);
+                bool fromSameItem = string.Equals(from.Item, transfer.ItemNumber, StringComparison.OrdinalIgnoreCase);
+                Move(transaction, tr, transfer, from, "TROUT", fromSameItem ? -qty : 0, ref batchId);
+            }
 
             if (tr.IsFlagSet(TransferFlags.Complete))
             {
@@ -427,7 +433,9 @@ namespace ValviVik.CribMaster.BOL.Managers
 
         void Move(TransactionContext transaction, TransferRequest tr, Transfers transfer, STATION station, string type, int delta, ref int batchId)
         {
-            TRANS trans = StockHelper.NewTrans(station, type, Math.Abs(delta == 0 ? tr.TsfQuantity : delta));
+            // Transfers in are kept with a negative quantity (stock into the bin), transfers out positive.
+            int qty = Math.Abs(delta == 0 ? tr.TsfQuantity : delta);
+            TRANS trans = StockHelper.NewTrans(station, type, type == "TRIN" ? -qty : qty);
             trans.Item = transfer.ItemNumber;
             trans.OtherCribBin = type == "TROUT" ? transfer.CribBinTo : transfer.CribBinFrom;
             trans.SerialID = transfer.SerialId;

@@ -4,6 +4,7 @@ using System.Linq;
 using Csla;
 using Csla.Validation;
 using Csla.WORMapper;
+using Csla.WORMapper.Validation;
 using ValviVik.CribMaster.Data;
 using ValviVik.CribMaster.Data.Util;
 using ValviVik.CribMaster.BOL.Util;
@@ -322,7 +323,6 @@ namespace ValviVik.CribMaster.BOL.Managers.IssueManager
         {
             Reservation r = Reservation.Create();
             r.ReservedForEmployee = EmployeeID;
-            r.ReservationCrib = (short)ContextHelper.CurrentCrib;
             r.ReservationWONo = WONo;
             foreach (IssueBin bin in _binList)
             {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Csla.Validation;
 using Csla.WORMapper;
+using Csla.WORMapper.Validation;
 using ValviVik.CribMaster.Data;
 using ValviVik.CribMaster.Data.Util;
 using ValviVik.CribMaster.BOL.Util;
