@@ -55,6 +55,7 @@ namespace ValviVik.CribMaster.BOL
                 SecurityMgrProxy.SecurityMgr = new WxUser.SecurityManager.CurrentUserPermissions();
             STATION.SetQuantityChangeFactory(BinQuantityChanger.Create);
             ItemSerial.StatusSetterFactory = s => StatusSetter.Create(s);
+            ReportSchedule.RangerBOFactory = id => Ranger.RangerBO.Create(id);
         }
 
         static object GetValue(string key)
