@@ -19,7 +19,6 @@ namespace ValviVik.CribMaster.BOL.WxUser.SecurityManager
         const byte GlobalAccessLevel = (byte)EmployeeCribAccess.Global;
 
         static readonly Dictionary<string, EMPLOYEE> _employees = new Dictionary<string, EMPLOYEE>(StringComparer.OrdinalIgnoreCase);
-        [ThreadStatic] static EmployeeSiteCache _siteCache;
 
         /// <summary>
         /// The EMPLOYEE of the logged-on user; null when nobody (or the super user) is logged on.
@@ -79,7 +78,6 @@ namespace ValviVik.CribMaster.BOL.WxUser.SecurityManager
         {
             lock (_employees)
                 _employees.Clear();
-            _siteCache = null;
         }
 
         public static bool CurrentUserHasAccessTo(string permissions)
@@ -144,26 +142,14 @@ namespace ValviVik.CribMaster.BOL.WxUser.SecurityManager
                 return null;
             if (emp.EmployeeAccessLevel.GetValueOrDefault() == GlobalAccessLevel)
                 return SecurityScope.Primary;
-            EmployeeSiteCache cache = SiteCache;
-            cache.Attach(emp);
-            switch (cache.GetCribAccessType(crib))
+            switch (emp.GetSiteCribAccessType(crib))
             {
-                case (byte)EmployeeCribAccess.Primary:
+                case EmployeeSite.ACCESS_PRIMARY:
                     return SecurityScope.Primary;
-                case (byte)EmployeeCribAccess.Secondary:
+                case EmployeeSite.ACCESS_SECONDARY:
                     return SecurityScope.Secondary;
                 default:
                     return null;
-            }
-        }
-
-        static EmployeeSiteCache SiteCache
-        {
-            get
-            {
-                if (_siteCache == null)
-                    _siteCache = new EmployeeSiteCache();
-                return _siteCache;
             }
         }
 

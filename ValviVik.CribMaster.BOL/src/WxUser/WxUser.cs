@@ -134,6 +134,11 @@ namespace ValviVik.CribMaster.BOL.WxUser
         public string UserID { get; set; }
         public string Passwd { get; set; }
         public EMPLOYEE Employee { get; set; }
+
+        /// <summary>
+        /// The employee the credential was made from (checked or not).
+        /// </summary>
+        internal EMPLOYEE Target { get; set; }
         public ContextHelper.ApplicationRoleType ApplicationRole { get; set; }
 
         /// <summary>
@@ -156,6 +161,7 @@ namespace ValviVik.CribMaster.BOL.WxUser
             {
                 credential.UserID = e.Id;
                 credential.Passwd = e.EmployeePassword;
+                credential.Target = e;
                 if (verified)
                     credential.Employee = e;
             }
@@ -164,44 +170,60 @@ namespace ValviVik.CribMaster.BOL.WxUser
     }
 
     /// <summary>
-    /// Sets a new password of an employee when the employee is saved. The change is applied only
-    /// when the credential names the same employee and, if a verification was given, both entries
-    /// agree.
+    /// Sets a new password of an employee when the employee is saved (EMPLOYEE writes it after
+    /// its own row). The change is refused when a verification was given and the two entries
+    /// differ.
     /// </summary>
     [Serializable]
-    public class PasswordChanger : IPasswordChanger
+    public class PasswordChanger : TransactionableObject<PasswordChanger>
     {
+        string _newPasswd;
+        string _verificationPasswd;
+
         protected PasswordChanger()
         {
         }
 
-        public static PasswordChanger Create()
+        public new static PasswordChanger Create()
         {
-            return new PasswordChanger();
+            PasswordChanger p = new PasswordChanger();
+            p.ValidationRules.CheckRules();
+            return p;
         }
 
-        public string NewPasswd { get; set; }
-        public string VerificationPasswd { get; set; }
+        public string NewPasswd { get { return _newPasswd; } set { SetProperty("NewPasswd", ref _newPasswd, value); } }
+        public string VerificationPasswd { get { return _verificationPasswd; } set { SetProperty("VerificationPasswd", ref _verificationPasswd, value); } }
         public WxCredential Credential { get; set; }
 
-        public string GetError()
+        protected override void AddBusinessRules()
         {
-            if (VerificationPasswd != null && !string.Equals(NewPasswd, VerificationPasswd, StringComparison.Ordinal))
-                return "The new password and its verification do not match.";
-            if (NewPasswd != null && NewPasswd.Length > 32)
-                return "The password is longer than 32 characters.";
-            return null;
+            ValidationRules.AddRule(PasswordValid, "NewPasswd");
+            ValidationRules.AddDependentProperty("VerificationPasswd", "NewPasswd");
         }
 
-        void IPasswordChanger.ApplyTo(EMPLOYEE employee)
+        static bool PasswordValid(object target, Csla.Validation.RuleArgs e)
         {
-            string error = GetError();
-            if (error != null)
-                throw new InvalidOperationException(error);
-            if (Credential != null && !string.IsNullOrEmpty(Credential.UserID)
-                && !string.Equals(Credential.UserID, employee.Id, StringComparison.OrdinalIgnoreCase))
-                throw new InvalidOperationException("The password change is for another employee.");
+            PasswordChanger p = (PasswordChanger)target;
+            if (p.VerificationPasswd != null && !string.Equals(p.NewPasswd, p.VerificationPasswd, StringComparison.Ordinal))
+                return Util.StockHelper.RuleFails(e, "The new password and its verification do not match.");
+            if (p.NewPasswd != null && p.NewPasswd.Length > 32)
+                return Util.StockHelper.RuleFails(e, "The password is longer than 32 characters.");
+            return true;
+        }
+
+        public override void Update(TransactionContext transaction)
+        {
+            if (!IsValid)
+                throw new Csla.WORMapper.Validation.ValidationExceptionEx(this);
+            EMPLOYEE employee = Credential == null ? null : (Credential.Target ?? WORMapperBusinessBase<EMPLOYEE>.Get(Credential.UserID));
+            if (employee == null)
+                throw new InvalidOperationException("The password change names no employee.");
+            // Detached first: the employee's save must not apply this change again.
+            if (employee.PasswordChanger != null)
+                employee.PasswordChanger = null;
             employee.EmployeePassword = NewPasswd ?? string.Empty;
+            employee.Update(transaction);
+            MarkOld();
         }
     }
 }
