@@ -143,7 +143,7 @@ namespace ValviVik.CribMaster.Data.DW
                 field2.SetCustomMemberType(field.MemberType);
             }
             // Reset database commands for refresh.
-            session.Context.Mappings.RefreshCommands(m.Type);
+            session.Context.Mappings.RefreshCommands(destType);
         }
         #endregion
 
@@ -304,7 +304,7 @@ namespace ValviVik.CribMaster.Data.DW
                     map.GetFieldMap("GuidNo").FastSetter = FieldMap.CreateSetter(type, "_uniqueId");
                 }
                 // Reset database commands for refresh.
-                session.Context.Mappings.RefreshCommands(map.Type);
+                session.Context.Mappings.RefreshCommands(type);
                 return true;
             }
             return false;
