@@ -89,6 +89,35 @@ namespace ValviVik.CribMaster.BOL.Util
         }
     }
 
+    /// <summary>
+    /// Stores an object serialized in a binary image row.
+    /// </summary>
+    public static class BinaryImageHelper<T> where T : BinaryImage
+    {
+        public enum ImageSourceTypes
+        {
+            GridViewLayoutCache = BinaryImage.ImageSourceTypes.WebGridLayout
+        }
+
+        public static object DeserializeBinary(T image)
+        {
+            if (image == null || image.ImageData == null || image.ImageData.Length == 0)
+                return null;
+            using (MemoryStream ms = new MemoryStream(image.ImageData))
+                return new BinaryFormatter().Deserialize(ms);
+        }
+
+        public static void SerializeBinary(T image, object value)
+        {
+            using (MemoryStream ms = new MemoryStream())
+            {
+                new BinaryFormatter().Serialize(ms, value);
+                image.ImageData = ms.ToArray();
+            }
+            image.ImageSize = image.ImageData.Length;
+        }
+    }
+
     public static class BinHelperFunctions
     {
         /// <summary>
