@@ -218,11 +218,10 @@ namespace ValviVik.CribMaster.BOL.WxUser
             EMPLOYEE employee = Credential == null ? null : (Credential.Target ?? WORMapperBusinessBase<EMPLOYEE>.Get(Credential.UserID));
             if (employee == null)
                 throw new InvalidOperationException("The password change names no employee.");
-            // Detached first: the employee's save must not apply this change again.
-            if (employee.PasswordChanger != null)
-                employee.PasswordChanger = null;
+            // The employee row is being written by its own save: only its password column is
+            // set here, and the object keeps the new password too.
+            WORMapperBusinessBase<EMPLOYEE>.SetField(transaction, "EmployeePassword", employee.Id, NewPasswd ?? string.Empty);
             employee.EmployeePassword = NewPasswd ?? string.Empty;
-            employee.Update(transaction);
             MarkOld();
         }
     }
