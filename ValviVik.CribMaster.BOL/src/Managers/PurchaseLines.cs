@@ -383,17 +383,41 @@ namespace ValviVik.CribMaster.BOL.Managers
         public int BinQuantity { get; private set; }
         public int Maximum { get; private set; }
         public int OnOrder { get; private set; }
-        public int SuggestedQuantity { get; set; }
+        public int? SuggestedQuantity { get; set; }
 
         public int GetSuggestedQuantity()
         {
             return Math.Max(0, Maximum - BinQuantity - OnOrder);
         }
+
+        /// <summary>
+        /// Orders the suggested quantity for the bin (a manual pending order).
+        /// </summary>
+        public void DoFill()
+        {
+            if (SuggestedQuantity.GetValueOrDefault() <= 0)
+                return;
+            STATION st = WORMapperBusinessBase<STATION>.Get(CribBin);
+            if (st == null)
+                throw new InvalidOperationException(string.Format("Crib bin '{0}' does not exist.", CribBin));
+            PendingOrder p = PendingOrder.Create();
+            p.ItemNumber = st.Item;
+            p.CribBin = st.CribBin;
+            p.Crib = st.Crib;
+            p.Quantity = SuggestedQuantity;
+            p.NeedQuantity = SuggestedQuantity;
+            p.PendingOrderType = (byte)ValviVik.CribMaster.Data.PendingOrderType.Types.Manual;
+            INVENTRY item = st.InventoryItem;
+            if (item != null && item.PrimaryVendor != null)
+                p.VendorNumber = item.PrimaryVendor.VendorNumber;
+            p.Save();
+            SuggestedQuantity = null;
+        }
     }
 
     /// <summary>
-    /// The bins of a crib (or of all cribs of a site) below their maximum; saving creates the
-    /// pending orders that fill them.
+    /// The bins of a crib (or of all cribs of a site) below their maximum; each bin filled gets a
+    /// pending order for what it lacks.
     /// </summary>
     [Serializable]
     public class FillCribToMax : TransactionableObject<FillCribToMax>
@@ -426,7 +450,7 @@ namespace ValviVik.CribMaster.BOL.Managers
                     IList<STATION> bins = _allCribs
                         ? WORMapperBusinessBase<STATION>.GetList("MAXIMUM > 0 AND CRIB IN (SELECT CRIB FROM CRIB WHERE SITEID={0})", "CRIBBIN", _siteID ?? SiteProfile.DEFAULTID)
                         : WORMapperBusinessBase<STATION>.GetList("MAXIMUM > 0 AND CRIB={0}", "CRIBBIN", _crib);
-                    _binList = bins.Select(b => new FillBin(b)).Where(b => b.SuggestedQuantity > 0).ToList();
+                    _binList = bins.Select(b => new FillBin(b)).Where(b => b.GetSuggestedQuantity() > 0).ToList();
                 }
                 return _binList;
             }
@@ -434,26 +458,6 @@ namespace ValviVik.CribMaster.BOL.Managers
 
         public void ResetBinList()
         {
-            _binList = null;
-        }
-
-        public override void Update(TransactionContext transaction)
-        {
-            foreach (FillBin bin in BinList.Where(b => b.SuggestedQuantity > 0))
-            {
-                STATION st = StockHelper.GetStation(bin.CribBin);
-                PendingOrder p = PendingOrder.Create();
-                p.ItemNumber = st.Item;
-                p.CribBin = st.CribBin;
-                p.Crib = st.Crib;
-                p.Quantity = bin.SuggestedQuantity;
-                p.NeedQuantity = bin.SuggestedQuantity;
-                p.PendingOrderType = (byte)ValviVik.CribMaster.Data.PendingOrderType.Types.Manual;
-                INVENTRY item = st.InventoryItem;
-                if (item != null && item.PrimaryVendor != null)
-                    p.VendorNumber = item.PrimaryVendor.VendorNumber;
-                p.Update(transaction);
-            }
             _binList = null;
         }
     }

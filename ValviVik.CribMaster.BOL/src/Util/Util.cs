@@ -250,52 +250,6 @@ namespace ValviVik.CribMaster.BOL.Util
         }
     }
 
-    [Serializable]
-    public class PropertyPageInfo
-    {
-        public PropertyPageInfo(string controllerName, string actionName)
-        {
-            ControllerName = controllerName;
-            ActionName = actionName;
-        }
-
-        public string ControllerName { get; private set; }
-        public string ActionName { get; private set; }
-    }
-
-    /// <summary>
-    /// The property page of each entity type (the site's controller that shows it).
-    /// </summary>
-    public static class PropertyPageHelper
-    {
-        static readonly Dictionary<Type, PropertyPageInfo> _lookupTable = new Dictionary<Type, PropertyPageInfo>
-        {
-            { typeof(INVENTRY), new PropertyPageInfo("Inventory", "Properties") },
-            { typeof(STATION), new PropertyPageInfo("CribBin", "Properties") },
-            { typeof(Crib), new PropertyPageInfo("Crib", "Properties") },
-            { typeof(CraftCode), new PropertyPageInfo("CraftCode", "Properties") },
-            { typeof(KIT), new PropertyPageInfo("Kit", "Properties") },
-            { typeof(LotNumber), new PropertyPageInfo("LotNumber", "Properties") },
-            { typeof(PO), new PropertyPageInfo("Purchasing", "Properties") },
-            { typeof(PODETAIL), new PropertyPageInfo("PurchasingOrderDetail", "Properties") },
-            { typeof(Reservation), new PropertyPageInfo("Reservation", "Properties") },
-            { typeof(ReservationDetail), new PropertyPageInfo("ReservationDetail", "Properties") },
-            { typeof(ItemSerial), new PropertyPageInfo("SerialInformation", "Properties") },
-            { typeof(SiteProfile), new PropertyPageInfo("SiteProfile", "Properties") },
-            { typeof(SerialStatusHistory), new PropertyPageInfo("StatusHistory", "Properties") },
-            { typeof(VENDOR), new PropertyPageInfo("Supplier", "Properties") },
-            { typeof(TRANS), new PropertyPageInfo("Transactions", "Properties") },
-        };
-
-        public static Dictionary<Type, PropertyPageInfo> LookupTable { get { return _lookupTable; } }
-
-        public static bool HasViewOrEditPermission(Type entityType)
-        {
-            return SecurityMgrProxy.HasObjectPermission(entityType, PermissionType.View)
-                || SecurityMgrProxy.HasObjectPermission(entityType, PermissionType.Edit);
-        }
-    }
-
     /// <summary>
     /// What refers to an entity (its foreign key references), and deleting it when nothing
     /// required refers to it.

@@ -608,6 +608,12 @@ namespace ValviVik.CribMaster.BOL.Managers.KitManager
         }
     }
 
+}
+
+namespace ValviVik.CribMaster.BOL.Managers
+{
+    using ValviVik.CribMaster.BOL.Managers.KitManager;
+
     public class KitDefManager
     {
         public enum KitTypes
@@ -616,11 +622,6 @@ namespace ValviVik.CribMaster.BOL.Managers.KitManager
             MRP = 1
         }
     }
-}
-
-namespace ValviVik.CribMaster.BOL.Managers
-{
-    using ValviVik.CribMaster.BOL.Managers.KitManager;
 
     /// <summary>
     /// The choices of an automatic completion of a kit's transfer batch.
