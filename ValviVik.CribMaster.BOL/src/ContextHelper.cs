@@ -161,17 +161,45 @@ namespace ValviVik.CribMaster.BOL
         }
 
         /// <summary>
+        /// The identity of the logged-on user: the principal's, or (in a web session, whose
+        /// requests each start with the forms principal) the one logged on in this session.
+        /// </summary>
+        internal static WxIdentity CurrentIdentity
+        {
+            get
+            {
+                var user = Csla.ApplicationContext.User;
+                WxIdentity identity = user == null ? null : user.Identity as WxIdentity;
+                if (identity == null)
+                {
+                    WxPrincipal principal = GetValue("Principal") as WxPrincipal;
+                    identity = principal == null ? null : principal.Identity as WxIdentity;
+                }
+                return identity != null && identity.IsAuthenticated ? identity : null;
+            }
+        }
+
+        internal static void SetPrincipal(WxPrincipal principal)
+        {
+            HttpContext http = HttpContext.Current;
+            if (http != null && http.Session != null)
+                SetValue("Principal", principal);
+        }
+
+        /// <summary>
         /// Employee id of the logged-on user; empty when nobody is logged on.
         /// </summary>
         public static string UserID
         {
             get
             {
+                WxIdentity identity = CurrentIdentity;
+                if (identity != null)
+                    return identity.EmployeeId;
                 var user = Csla.ApplicationContext.User;
                 if (user == null || user.Identity == null || !user.Identity.IsAuthenticated)
                     return string.Empty;
-                WxIdentity identity = user.Identity as WxIdentity;
-                return identity != null ? identity.EmployeeId : (user.Identity.Name ?? string.Empty);
+                return user.Identity.Name ?? string.Empty;
             }
         }
 

@@ -41,9 +41,8 @@ namespace ValviVik.CribMaster.BOL.WxUser.SecurityManager
         {
             get
             {
-                var user = Csla.ApplicationContext.User;
-                WxIdentity identity = user == null ? null : user.Identity as WxIdentity;
-                return identity != null && identity.IsAuthenticated && identity.IsSuperUser;
+                WxIdentity identity = ContextHelper.CurrentIdentity;
+                return identity != null ? identity.IsSuperUser : ContextHelper.UserID == WxIdentity.SuperUserId;
             }
         }
 

@@ -110,7 +110,9 @@ namespace ValviVik.CribMaster.BOL.WxUser
         {
             if (identity == null)
                 identity = WxIdentity.GetUserIdentity(string.Empty, null);
-            Csla.ApplicationContext.User = new WxPrincipal(identity);
+            WxPrincipal principal = new WxPrincipal(identity);
+            Csla.ApplicationContext.User = principal;
+            ContextHelper.SetPrincipal(principal);
             SecurityManager.Global.ResetCurrent();
         }
 
