@@ -11,7 +11,6 @@ using ValviVik.Crystal.Interface;
 
 using ValviVik.CribMaster.BOL;
 using ValviVik.CribMaster.BOL.Ranger;
-using ValviVik.CribMaster.BOL.Importing;
 using ValviVik.CribMaster.BOL.Managers;
 using ValviVik.CribMaster.Util;
 

@@ -111,7 +111,8 @@ namespace ValviVik.CribMaster.Data
 		Low = 3,
 		Information = 4,
 		PDTConnection = 5,
-		CMGate = 6
+		CMGate = 6,
+		Error = 7
 	}
 	#endregion
 

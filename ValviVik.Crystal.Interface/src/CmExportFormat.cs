@@ -3,8 +3,10 @@ namespace ValviVik.Crystal.Interface
     /// <summary>
     /// The export formats callers ask for. CmCrystal (001) names them in one set of names and
     /// CmCrystalReport (002) in another; where both name the same format (CmCrystalReport maps Html3
-    /// to HTML 4.0 and Html3_2 to HTML 3.2), the two names share one value, so a request made with
-    /// either name exports the same way.
+    /// to HTML 4.0, Html3_2 to HTML 3.2, Image to Word, ExcelWorkbook to tab-separated text,
+    /// PrintableText to character-separated values, StructuredText to quoted comma-separated values
+    /// and TabText to text), the two names share one value, so a request made with either name
+    /// exports the same way.
     /// </summary>
     public enum CmExportFormat
     {
@@ -31,17 +33,17 @@ namespace ValviVik.Crystal.Interface
         Excel80,
         Excel80Tabular,
         Rtf,
-        WordForWindows,
         Image,
-        Text,
-        TextForPrinter,
         PrintableText,
         StructuredText,
         TabText,
-        TabSeparatedText,
-        CharSeparatedValues,
-        Csv,
         Xml,
-        StimulsoftReport
+        StimulsoftReport,
+        WordForWindows = Image,
+        Text = TabText,
+        TextForPrinter = TabText,
+        TabSeparatedText = ExcelWorkbook,
+        CharSeparatedValues = PrintableText,
+        Csv = StructuredText
     }
 }

@@ -102,6 +102,9 @@ namespace CrystalDecisions.CrystalReports.Engine
         {
             get
             {
+                // A report whose file is named (FileName) is loaded on first use.
+                if (_doc == null && !string.IsNullOrEmpty(FileName))
+                    Load(FileName);
                 if (_doc == null)
                     throw new InvalidOperationException("Load report failed: no report is loaded.");
                 return _doc;

@@ -56,7 +56,16 @@ namespace Stimulsoft.Report.Dictionary
                 ?? Databases.OfType<StiSqlDatabase>().FirstOrDefault();
             if (db == null)
                 throw new InvalidOperationException("The report has no database for the data source \"" + source.Name + "\".");
-            using (MySqlConnection connection = new MySqlConnection(db.ConnectionString))
+            // A SQL Server connection string names the port after a comma ("Data Source=host,port"),
+            // which MySqlConnector would read as a second host.
+            MySqlConnectionStringBuilder cs = new MySqlConnectionStringBuilder(db.ConnectionString);
+            int comma = cs.Server.IndexOf(',');
+            if (comma > 0)
+            {
+                cs.Port = uint.Parse(cs.Server.Substring(comma + 1).Trim());
+                cs.Server = cs.Server.Substring(0, comma);
+            }
+            using (MySqlConnection connection = new MySqlConnection(cs.ConnectionString))
             using (MySqlCommand command = connection.CreateCommand())
             {
                 command.CommandText = report.Fill(source.SqlCommand, null, null);

@@ -74,7 +74,8 @@ namespace Stimulsoft.Report
             Pages = new StiPagesCollection { new StiPage { Name = "Page1" } };
         }
 
-        public string ReportFile { get; set; }
+        /// <summary>The file the report was loaded from or saved to; empty for one loaded from data.</summary>
+        public string ReportFile { get; set; } = string.Empty;
         public StiDictionary Dictionary { get; private set; }
         public StiPagesCollection Pages { get; private set; }
         public StiPrinterSettings PrinterSettings { get; set; } = new StiPrinterSettings();

@@ -196,7 +196,7 @@ namespace ValviVik.Tests.Crystal2008
         [InlineData(CmExportFormat.Pdf, "%PDF-1.4")]
         [InlineData(CmExportFormat.TabText, "ItemNumber Description Crib Cost\nA1         Drill       1    5")]
         [InlineData(CmExportFormat.Xml, "<Field Name=\"ITEM.Description\">Drill</Field>")]
-        [InlineData(CmExportFormat.Csv, "%PDF-1.4")] // a format the engine does not map becomes PDF
+        [InlineData(CmExportFormat.Excel50, "%PDF-1.4")] // a format the engine does not map becomes PDF
         public void ExportWritesTheFormatTheRequestMapsTo(CmExportFormat format, string expected)
         {
             CmCrystalReport rpt = ReportFiles.Open(ReportFiles.Items(true));

@@ -21,7 +21,7 @@ namespace ValviVik.CribMaster.BOL.Managers.ReportDesigner
         [Serializable]
         public class GetStiReportCommand : CommandWithArg<byte[], GetStiReportCommand, string>
         {
-            protected GetStiReportCommand()
+            public GetStiReportCommand()
             {
             }
 

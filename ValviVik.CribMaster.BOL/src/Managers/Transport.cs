@@ -30,7 +30,8 @@ namespace ValviVik.CribMaster.BOL.Managers
     /// to a web (ftp/http) address. A destination is written as a raw address:
     /// "mailto:a@b;c@d?subject=...&amp;type=PDF", "file:folder/name.pdf?type=PDF",
     /// "archive:name?type=PDF", "local:name", "ftp://user:password@host/path/name?type=PDF";
-    /// an address without a scheme is a list of e-mail recipients.
+    /// a file name decorated with its format ("Csv:name.Csv", as CmCrystal.EmbellishFileName
+    /// writes it) is a local file of that format; any other address is a list of e-mail recipients.
     /// </summary>
     [Serializable]
     public class TransportManager
@@ -85,6 +86,12 @@ namespace ValviVik.CribMaster.BOL.Managers
                 { "RTF", new KeyValuePair<CmExportFormat, string>(CmExportFormat.Rtf, ".rtf") },
                 { "HTML", new KeyValuePair<CmExportFormat, string>(CmExportFormat.Html40, ".html") },
                 { "MRT", new KeyValuePair<CmExportFormat, string>(CmExportFormat.StimulsoftReport, ".mdc") },
+                { "STI", new KeyValuePair<CmExportFormat, string>(CmExportFormat.StimulsoftReport, ".mrt") },
+                { "RPT", new KeyValuePair<CmExportFormat, string>(CmExportFormat.CrystalReports, ".rpt") },
+                { "XML", new KeyValuePair<CmExportFormat, string>(CmExportFormat.Xml, ".xml") },
+                { "DOC", new KeyValuePair<CmExportFormat, string>(CmExportFormat.WordForWindows, ".doc") },
+                { "CSV", new KeyValuePair<CmExportFormat, string>(CmExportFormat.Csv, ".csv") },
+                { "TXT", new KeyValuePair<CmExportFormat, string>(CmExportFormat.TextForPrinter, ".txt") },
             };
 
         readonly List<AddedFileInfo> _files = new List<AddedFileInfo>();
@@ -241,6 +248,13 @@ namespace ValviVik.CribMaster.BOL.Managers
                 int slash = path.LastIndexOf('/');
                 args.WebPath = slash >= 0 ? path.Substring(0, slash) : string.Empty;
                 args.ExportFileName = slash >= 0 ? path.Substring(slash + 1) : path;
+            }
+            else if (raw.Length > 4 && raw[3] == ':' && Formats.TryGetValue(raw.Substring(0, 3), out format))
+            {
+                args.ReportDisposition = TransportScheme.Local;
+                args.ExportFileName = raw.Substring(4);
+                args.cmExportFormat = format.Key;
+                args.DesiredExtension = format.Value;
             }
             else
             {
