@@ -23,6 +23,7 @@ namespace Csla.Core
         [NotUndoable] private bool _disableIEditableObject;
         [NotUndoable] [NonSerialized] private IParent _parent;
         [NotUndoable] [NonSerialized] private ValidationRules _validationRules;
+        [NotUndoable] private BrokenRule[] _serializedBrokenRules;
         private FieldDataManager _fieldManager;
 
         protected BusinessBase()
@@ -263,6 +264,13 @@ namespace Csla.Core
             }
         }
 
+        /// <summary>The broken rules travel with the object (a copy keeps its warnings).</summary>
+        [OnSerializing]
+        private void OnSerializingHandler(StreamingContext context)
+        {
+            _serializedBrokenRules = _validationRules == null ? null : new List<BrokenRule>(_validationRules.GetBrokenRules()).ToArray();
+        }
+
         [OnDeserialized]
         private void OnDeserializedHandler(StreamingContext context)
         {
@@ -270,6 +278,10 @@ namespace Csla.Core
                 foreach (object child in _fieldManager.GetChildren())
                     HookChild(child);
             InitializeBusinessRules();
+            if (_serializedBrokenRules != null)
+                foreach (BrokenRule rule in _serializedBrokenRules)
+                    _validationRules.GetBrokenRules().Replace(rule.RuleName, rule.Property, rule);
+            _serializedBrokenRules = null;
             OnDeserialized(context);
         }
 

@@ -19,6 +19,8 @@ namespace ValviVik.Tests.CribMasterData
     {
         public const string Name = "cm_data_tests";
 
+        public static readonly TestSecurity Security = new TestSecurity();
+
         static readonly object _lock = new object();
         static bool _created;
 
@@ -63,6 +65,7 @@ namespace ValviVik.Tests.CribMasterData
                         args.Handled = true;
                     }
                 };
+                ValviVik.CribMaster.Data.Security.SecurityMgrProxy.SecurityMgr = Security;
                 _created = true;
             }
         }

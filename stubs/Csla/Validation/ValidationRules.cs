@@ -51,7 +51,8 @@ namespace Csla.Validation
         public static string GetPropertyName(object target, RuleArgs e)
         {
             string result = null;
-            if (NameHandler != null && !NameHandler(target, e.PropertyName, out result))
+            // The handler looks the name up by the object's type, so it needs the object.
+            if (target != null && NameHandler != null && !NameHandler(target, e.PropertyName, out result))
                 result = null;
             if (string.IsNullOrEmpty(result))
                 result = string.IsNullOrEmpty(e.PropertyFriendlyName) ? e.PropertyName : e.PropertyFriendlyName;

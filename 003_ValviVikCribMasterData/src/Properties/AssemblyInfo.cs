@@ -1,3 +1,0 @@
-// Cfg runs the [DatabaseReset] classes only of assemblies that carry the attribute themselves
-// (the settings initializer, the schema upgrade check, the caches and name/value lists here).
-[assembly: Csla.WORMapper.Util.DatabaseReset]

@@ -1,0 +1,74 @@
+using Csla;
+using Csla.Validation;
+using ValviVik.CribMaster.Data;
+using Xunit;
+
+namespace ValviVik.Tests.CribMasterData
+{
+    /// <summary>Entities through the data portal: create, save, fetch, delete, rules and referential integrity.</summary>
+    [Collection("CribMaster database")]
+    public class EntityTests
+    {
+        internal static VENDOR NewVendor(string number, string name)
+        {
+            VENDOR vendor = VENDOR.Create();
+            vendor.VendorNumber = number;
+            vendor.VendorName = name;
+            return vendor.Save();
+        }
+
+        [Fact]
+        public void CreatesFetchesSavesAndDeletesAnEntity()
+        {
+            NewVendor("V1", "Acme");
+            Assert.Equal("Acme", CribMasterDatabase.Scalar("SELECT VendorName FROM VENDOR WHERE VendorNumber = 'V1'"));
+
+            VENDOR vendor = VENDOR.Get("V1");
+            vendor.VendorName = "Acme Tools";
+            vendor.Save();
+            Assert.Equal("Acme Tools", VENDOR.Get("V1").VendorName);
+
+            VENDOR.DeleteByKey("V1");
+            Assert.Null(VENDOR.Get("V1"));
+        }
+
+        [Fact]
+        public void RequiredFieldLeftEmptyIsRefused()
+        {
+            Stock.Crib(10);
+            Crib crib = Crib.Create();
+            crib.CribMember = 11;
+            crib.Name = "No site";
+            Assert.False(crib.IsValid);
+            Assert.Contains("SiteID", crib.BrokenRulesCollection[0].Property);
+            Assert.ThrowsAny<ValidationException>(() => crib.Save());
+            Assert.Null(Crib.Get((short)11));
+        }
+
+        [Fact]
+        public void AccessCodeOfAnItemIsNotDeleted()
+        {
+            ACCESSCODE code = ACCESSCODE.Create();
+            code.AccessCode = "AC1";
+            code.AccessCodeDescription = "Restricted";
+            code.Save();
+            Stock.Item("RI1", "AC1");
+
+            Assert.Throws<DataPortalException>(() => ACCESSCODE.DeleteByKey("AC1"));
+            Assert.NotNull(ACCESSCODE.Get("AC1"));
+        }
+
+        [Fact]
+        public void DeletedVendorTakesItsBlanketOrdersAlong()
+        {
+            NewVendor("V3", "Blanket Co");
+            BlanketPO blanket = BlanketPO.Create();
+            blanket.BlanketNumber = "B-1";
+            blanket.VendorNumber = "V3";
+            blanket.Save();
+
+            VENDOR.DeleteByKey("V3");
+            Assert.Equal(0L, CribMasterDatabase.Scalar("SELECT COUNT(*) FROM BLANKETPO WHERE VendorNumber = 'V3'"));
+        }
+    }
+}
