@@ -395,6 +395,18 @@ namespace Csla.WORMapper
         }
 
         /// <summary>
+        /// A child added through AddNew takes the parent's key and is told of its new parent (for
+        /// example to number itself among its siblings).
+        /// </summary>
+        protected override object AddNewCore()
+        {
+            C child = (C)base.AddNewCore();
+            SetChildForeignKey(child);
+            child.OnNewParent(this);
+            return child;
+        }
+
+        /// <summary>
         /// Returns true only when the parent is a BusinessBase that implements IChildForeignKey.
         /// </summary>
         private bool SetChildForeignKey(C child)
