@@ -2973,6 +2973,13 @@ CREATE TABLE `_SESSIONDATA` (
   PRIMARY KEY (`SessionDataKey`)
 );
 
+-- Tables the given SQL names that no class maps: an employee's security groups per scope.
+CREATE TABLE `EMPLOYEESECURITY` (
+  `EmployeeID` VARCHAR(12) NOT NULL,
+  `SecurityGrpId` INT NOT NULL,
+  `ScopeType` TINYINT UNSIGNED NULL
+);
+
 -- SQL Server functions that the given SQL calls.
 CREATE FUNCTION DB_NAME() RETURNS VARCHAR(64) DETERMINISTIC RETURN DATABASE();
 CREATE FUNCTION GETDATE() RETURNS DATETIME NOT DETERMINISTIC RETURN NOW();

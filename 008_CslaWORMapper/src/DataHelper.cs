@@ -101,9 +101,22 @@ namespace Csla.WORMapper
             return map.KeyFields.Select(k => k.Field).ToArray();
         }
 
+        /// <summary>
+        /// Whether the key's database has the table (asked on the server side of the data portal,
+        /// so rules on the client can call it).
+        /// </summary>
         public bool IsExistentTable(string tableName)
         {
-            return IsExistentTable(TransactionContext.GetTransactionContext(_databaseKey), tableName);
+            return CommandWithArg<bool, TableExistsCommand, string>.Execute(_databaseKey, tableName);
+        }
+
+        [Serializable]
+        private class TableExistsCommand : CommandWithArg<bool, TableExistsCommand, string>
+        {
+            protected override void DataPortal_Execute()
+            {
+                _result = IsExistentTable(TransactionContext.GetTransactionContext(_databaseKey), _arg);
+            }
         }
 
         /// <summary>
@@ -120,9 +133,13 @@ namespace Csla.WORMapper
                 "SELECT COUNT(*) FROM INFORMATION_SCHEMA.TABLES WHERE TABLE_SCHEMA = DATABASE() AND TABLE_NAME = {0}", tableName) ?? 0) > 0;
         }
 
+        /// <summary>
+        /// Whether the table has the column, mapped or not (a user-defined field's column is not).
+        /// </summary>
         public static bool IsExistentField(TransactionContext context, string tableName, string fieldName)
         {
-            return GetDataColumnInfo(context, tableName, fieldName) != null;
+            return Convert.ToInt32(context.GetScalar<int>(
+                "SELECT COUNT(*) FROM INFORMATION_SCHEMA.COLUMNS WHERE TABLE_SCHEMA = DATABASE() AND TABLE_NAME = {0} AND COLUMN_NAME = {1}", tableName, fieldName) ?? 0) > 0;
         }
 
         /// <summary>

@@ -66,6 +66,7 @@ namespace ValviVik.Tests.CribMasterData
                     }
                 };
                 ValviVik.CribMaster.Data.Security.SecurityMgrProxy.SecurityMgr = Security;
+                ItemSerial.AdditionalRulesProxy = new NoFurtherRules();
                 _created = true;
             }
         }

@@ -76,6 +76,21 @@ namespace ValviVik.Tests.CribMasterData
             Assert.False(SerialStatusTransition.StatusAllowsCribBin(GaugeStatuses.Scrapped));
         }
 
+        [Fact]
+        public void NewSerialIsStoredUnassigned()
+        {
+            CribMasterDatabase.Scalar("INSERT IGNORE INTO ITEMTYPE (ItemType) VALUES (2)");
+            INVENTRY item = Stock.Item("SI1");
+            item.ItemType = (short)ItemTypes.Durable;
+            item.Serialized = 1;
+            item.Save();
+            ItemSerial serial = ItemSerial.Create();
+            serial.SerialID = "SN-1";
+            serial.ItemNumber = "SI1";
+            serial.Save();
+            Assert.Equal(0, CribMasterDatabase.Scalar("SELECT Status FROM ITEMSERIAL WHERE SerialID = 'SN-1'"));
+        }
+
         /// <summary>Opens a work order, assigns and closes it (on the server, in one transaction).</summary>
         [Serializable]
         public class AssignAndClose : TransactionalCommand<AssignAndClose, string>

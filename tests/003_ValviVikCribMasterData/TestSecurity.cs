@@ -2,6 +2,7 @@ using System;
 using Csla.WORMapper;
 using ValviVik.CribMaster.Data;
 using ValviVik.CribMaster.Data.Security;
+using ValviVik.CribMaster.Data.Util;
 
 namespace ValviVik.Tests.CribMasterData
 {
@@ -58,6 +59,14 @@ namespace ValviVik.Tests.CribMasterData
         }
 
         public void VerifyTransactionPermission(TRANS pTrans)
+        {
+        }
+    }
+
+    /// <summary>The business layer's further serial rules: none in 003's own tests.</summary>
+    public class NoFurtherRules : IAddBusinessRulesProxy
+    {
+        public void AddBusinessRules(Csla.Validation.ValidationRules rules)
         {
         }
     }

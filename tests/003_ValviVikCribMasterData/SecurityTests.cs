@@ -1,0 +1,59 @@
+using ValviVik.CribMaster.Data;
+using ValviVik.CribMaster.Data.Security;
+using Csla.WORMapper.Util;
+using Xunit;
+
+namespace ValviVik.Tests.CribMasterData
+{
+    /// <summary>Permissions from security groups and personal grants, and the permission attributes of the classes.</summary>
+    [Collection("CribMaster database")]
+    public class SecurityTests
+    {
+        static EMPLOYEE NewEmployee(string id)
+        {
+            EMPLOYEE employee = EMPLOYEE.Create();
+            employee.Id = id;
+            employee.Name = "Employee " + id;
+            return employee.Save();
+        }
+
+        [Fact]
+        public void GroupGrantsTheFunctionsItHolds()
+        {
+            CribMasterDatabase.Scalar(
+                "INSERT INTO FUNCTIONNAMES (FunctionId, FunctionGrpName, FunctionName) VALUES (901, 'Misc', NULL), (902, 'Misc', 'Item Access'), (903, 'Misc', 'Reports');" +
+                "INSERT INTO SECURITYGRP (SecurityGrpId, SecurityGrpName) VALUES (91, 'Clerks');" +
+                "INSERT INTO SECURITYGRPACCESS (SecurityGrpId, FunctionId) VALUES (91, 902);" +
+                "INSERT INTO EMPLOYEESECURITY (EmployeeID, SecurityGrpId, ScopeType) VALUES ('SEC1', 91, 0)");
+            FunctionNames.OnDatabaseReset("Base");
+            EMPLOYEE clerk = NewEmployee("SEC1");
+            EMPLOYEE other = NewEmployee("SEC2");
+
+            Assert.True(clerk.HasAllPermissions("Misc:Item Access", 10));
+            Assert.False(clerk.HasAllPermissions("Misc:Reports", 10));
+            Assert.False(clerk.HasAllPermissions("Misc", 10));
+            Assert.False(other.HasAllPermissions("Misc:Item Access", 10));
+
+            try
+            {
+                CribMasterDatabase.Security.CurrentEmployee = clerk;
+                Assert.True(SecurityMgrProxy.HasObjectPermission(typeof(ACCESSCODE), PermissionType.Edit, 10));
+                CribMasterDatabase.Security.CurrentEmployee = other;
+                Assert.False(SecurityMgrProxy.HasObjectPermission(typeof(ACCESSCODE), PermissionType.Edit, 10));
+            }
+            finally
+            {
+                CribMasterDatabase.Security.CurrentEmployee = null;
+            }
+        }
+
+        [Fact]
+        public void ViewsAreOnlySavedAndRolelessPermissionsDenied()
+        {
+            Assert.False(SecurityMgrProxy.HasObjectPermission(typeof(VSecAuditHistory), PermissionType.Edit, 10));
+            Assert.True(SecurityMgrProxy.HasObjectPermission(typeof(VSecAuditHistory), PermissionType.Save, 10));
+            Assert.False(SecurityMgrProxy.HasObjectPermission(typeof(SiteTransfers), PermissionType.Add, 10));
+            Assert.True(SecurityMgrProxy.HasObjectPermission(typeof(ACCESSCODE), PermissionType.Add, 10));
+        }
+    }
+}
