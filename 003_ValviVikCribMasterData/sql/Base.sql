@@ -2410,107 +2410,6 @@ CREATE TABLE `USERXREF` (
   PRIMARY KEY (`UserXRefNo`)
 );
 
-CREATE TABLE `VALTVENDORWITHBLANKETPO` (
-  `AllowAsSubstitute` TINYINT UNSIGNED NULL,
-  `AutoPurchase` SMALLINT NULL,
-  `BlanketNumber` VARCHAR(20) NULL,
-  `BlanketPOInactive` BOOLEAN NULL,
-  `BlanketPONo` INT NULL,
-  `BreakQuantity1` INT NULL,
-  `BreakQuantity2` INT NULL,
-  `BreakQuantity3` INT NULL,
-  `BreakQuantity4` INT NULL,
-  `BreakQuantity5` INT NULL,
-  `BreakQuantity6` INT NULL,
-  `CaseSize` INT NULL,
-  `Comments` VARCHAR(255) NULL,
-  `Cost` DECIMAL(19,4) NULL,
-  `Cost1` DECIMAL(19,4) NULL,
-  `Cost2` DECIMAL(19,4) NULL,
-  `Cost3` DECIMAL(19,4) NULL,
-  `Cost4` DECIMAL(19,4) NULL,
-  `Cost5` DECIMAL(19,4) NULL,
-  `Cost6` DECIMAL(19,4) NULL,
-  `DistCost` DECIMAL(19,4) NULL,
-  `ExpirationDate` DATETIME NULL,
-  `ItemNumber` VARCHAR(12) NULL,
-  `MinOrder` INT NULL,
-  `PriceExpiration` DATETIME NULL,
-  `RecNumber` INT NOT NULL,
-  `SalesTaxable` SMALLINT NULL,
-  `UnitOfMeasure` VARCHAR(20) NULL,
-  `VendorItemNumber` VARCHAR(12) NULL,
-  `VendorNumber` VARCHAR(12) NULL,
-  PRIMARY KEY (`RecNumber`)
-);
-
-CREATE TABLE `VCRIBITEMSUMMARY` (
-  `CINo` INT NULL,
-  `CINumber` VARCHAR(12) NULL,
-  `ClassNo` INT NULL,
-  `Crib` SMALLINT NULL,
-  `Description1` VARCHAR(255) NULL,
-  `Description2` VARCHAR(255) NULL,
-  `EnableSiteTransfers` BOOLEAN NULL,
-  `Item` VARCHAR(12) NULL,
-  `ItemType` SMALLINT NULL,
-  `Manufacturer` VARCHAR(50) NULL,
-  `MfrNumber` VARCHAR(20) NULL,
-  `Name` VARCHAR(50) NULL,
-  `Serialized` INT NULL,
-  `SumBinQuantity` INT NULL,
-  `SumMonthlyUsage` INT NULL,
-  `SumOnOrder` INT NULL,
-  `SumQuantity` INT NULL
-);
-
-CREATE TABLE `VCRIBRELATEDITEMSUMMARY` (
-  `AccessCode` VARCHAR(20) NULL,
-  `AltVendorNo` INT NULL,
-  `CINo` INT NULL,
-  `CINumber` VARCHAR(12) NULL,
-  `CIRevision` INT NULL,
-  `ClassNo` INT NULL,
-  `Comments` VARCHAR(255) NULL,
-  `Crib` SMALLINT NULL,
-  `DefaultQty` INT NULL,
-  `Description1` VARCHAR(255) NULL,
-  `Description2` VARCHAR(255) NULL,
-  `EnableSiteTransfers` BOOLEAN NULL,
-  `InactiveItem` BOOLEAN NULL,
-  `IssueUnitOfMeasure` VARCHAR(20) NULL,
-  `ItemClass` VARCHAR(50) NULL,
-  `ItemFODControl` TINYINT UNSIGNED NULL,
-  `ItemNumber` VARCHAR(12) NULL,
-  `ItemRelationshipId` INT NULL,
-  `ItemStatusCode` VARCHAR(20) NULL,
-  `ItemType` SMALLINT NULL,
-  `Manufacturer` VARCHAR(50) NULL,
-  `MfrNumber` VARCHAR(20) NULL,
-  `Name` VARCHAR(50) NULL,
-  `Precedence` INT NULL,
-  `Predefined` BOOLEAN NULL,
-  `Price` DECIMAL(19,4) NULL,
-  `PriceType` SMALLINT NULL,
-  `RelatedItemNumber` VARCHAR(12) NULL,
-  `RelatedQuantity` INT NULL,
-  `RelationshipCode` VARCHAR(20) NULL,
-  `RelationshipTypeId` INT NULL,
-  `RelationshipTypeName` VARCHAR(50) NULL,
-  `RequiresInspection` TINYINT UNSIGNED NULL,
-  `Restricted` SMALLINT NULL,
-  `ReworkedItemNumber` VARCHAR(12) NULL,
-  `SpecialInstructions` VARCHAR(255) NULL,
-  `SumBinQuantity` INT NULL,
-  `SumMonthlyUsage` INT NULL,
-  `SumOnOrder` INT NULL,
-  `SumQuantity` INT NULL,
-  `TrackLotNumber` BOOLEAN NULL,
-  `UPCCode` VARCHAR(20) NULL,
-  `UsageType` INT NULL,
-  `VendorNumber` VARCHAR(12) NULL
-);
-
 CREATE TABLE `VENDOR` (
   `AlertEMailAddress` VARCHAR(255) NULL,
   `AvgBuildTime` INT NULL,
@@ -2554,201 +2453,6 @@ CREATE TABLE `VIEWPANECLASS` (
   `ViewName` VARCHAR(50) NULL,
   `ViewPaneClassId` INT NOT NULL,
   PRIMARY KEY (`ViewPaneClassId`)
-);
-
-CREATE TABLE `VITEMWITHRELATEDCRIBBIN` (
-  `AccessCode` VARCHAR(20) NULL,
-  `AltVendorNo` INT NULL,
-  `BinCapacity` INT NULL,
-  `BinComments` VARCHAR(255) NULL,
-  `BinQuantity` INT NULL,
-  `CINo` INT NULL,
-  `CINumber` VARCHAR(12) NULL,
-  `CIRevision` INT NULL,
-  `ClassNo` INT NULL,
-  `Comments` VARCHAR(255) NULL,
-  `Crib` SMALLINT NULL,
-  `CribBin` VARCHAR(12) NULL,
-  `DefaultQty` INT NULL,
-  `Description1` VARCHAR(255) NULL,
-  `Description2` VARCHAR(255) NULL,
-  `InactiveItem` BOOLEAN NULL,
-  `IssueUnitOfMeasure` VARCHAR(20) NULL,
-  `ItemClass` VARCHAR(50) NULL,
-  `ItemFODControl` TINYINT UNSIGNED NULL,
-  `ItemNumber` VARCHAR(12) NULL,
-  `ItemRelationshipId` INT NULL,
-  `ItemStatusCode` VARCHAR(20) NULL,
-  `ItemType` SMALLINT NULL,
-  `Manufacturer` VARCHAR(50) NULL,
-  `MfrNumber` VARCHAR(20) NULL,
-  `OnOrder` INT NULL,
-  `PendingRework` INT NULL,
-  `Precedence` INT NULL,
-  `Predefined` BOOLEAN NULL,
-  `Price` DECIMAL(19,4) NULL,
-  `PriceType` SMALLINT NULL,
-  `Quantity` INT NULL,
-  `RelatedItemNumber` VARCHAR(12) NULL,
-  `RelatedQuantity` INT NULL,
-  `RelationshipCode` VARCHAR(20) NULL,
-  `RelationshipComment` VARCHAR(255) NULL,
-  `RelationshipTypeId` INT NULL,
-  `RelationshipTypeName` VARCHAR(50) NULL,
-  `RelationshipWODefNo` INT NULL,
-  `RequiresInspection` TINYINT UNSIGNED NULL,
-  `Restricted` SMALLINT NULL,
-  `ReworkedItemNumber` VARCHAR(12) NULL,
-  `Serialized` INT NULL,
-  `SpecialInstructions` VARCHAR(255) NULL,
-  `StopOrdering` BOOLEAN NULL,
-  `TrackLotNumber` BOOLEAN NULL,
-  `UPCCode` VARCHAR(20) NULL,
-  `UsageType` INT NULL,
-  `UseCheckList` BOOLEAN NULL,
-  `VendorNumber` VARCHAR(12) NULL
-);
-
-CREATE TABLE `VPENDINGWITHALTVENDOR` (
-  `AVCost` DECIMAL(19,4) NULL,
-  `AVMinOrder` INT NULL,
-  `AVSalesTaxable` SMALLINT NULL,
-  `AllowAsSubstitute` TINYINT UNSIGNED NULL,
-  `AltVendorComment` VARCHAR(255) NULL,
-  `AltVendorNo` INT NULL,
-  `AutoPurchase` SMALLINT NULL,
-  `AvgLeadTime` INT NULL,
-  `BinCapacity` INT NULL,
-  `BinComment` VARCHAR(255) NULL,
-  `BlanketNumber` VARCHAR(20) NULL,
-  `BlanketPONo` INT NULL,
-  `BreakQuantity1` INT NULL,
-  `BreakQuantity2` INT NULL,
-  `BreakQuantity3` INT NULL,
-  `BreakQuantity4` INT NULL,
-  `BreakQuantity5` INT NULL,
-  `BreakQuantity6` INT NULL,
-  `BuyerGroupID` VARCHAR(20) NULL,
-  `CINo` INT NULL,
-  `CINumber` VARCHAR(12) NULL,
-  `CaseSize` INT NULL,
-  `Comments` VARCHAR(255) NULL,
-  `ConfirmNumber` VARCHAR(20) NULL,
-  `Consignment` INT NULL,
-  `Cost` DECIMAL(19,4) NULL,
-  `Cost1` DECIMAL(19,4) NULL,
-  `Cost2` DECIMAL(19,4) NULL,
-  `Cost3` DECIMAL(19,4) NULL,
-  `Cost4` DECIMAL(19,4) NULL,
-  `Cost5` DECIMAL(19,4) NULL,
-  `Cost6` DECIMAL(19,4) NULL,
-  `CostFlag` INT NULL,
-  `Crib` SMALLINT NULL,
-  `CribBin` VARCHAR(12) NULL,
-  `DatePromised` DATETIME NULL,
-  `DateRequired` DATETIME NULL,
-  `Description1` VARCHAR(255) NULL,
-  `Description2` VARCHAR(255) NULL,
-  `DistCost` DECIMAL(19,4) NULL,
-  `ExpirationDate` DATETIME NULL,
-  `Id` INT NOT NULL,
-  `InventryComment` VARCHAR(255) NULL,
-  `ItemClass` VARCHAR(50) NULL,
-  `ItemNumber` VARCHAR(12) NULL,
-  `ItemType` SMALLINT NULL,
-  `ItemWithOrder` BOOLEAN NULL,
-  `MinOrder` INT NULL,
-  `MinOrderQuantity` INT NULL,
-  `MonthlyUsage` INT NULL,
-  `NeedQuantity` INT NULL,
-  `OriginalPODetail` INT NULL,
-  `OverrideAvgLeadTime` INT NULL,
-  `OverrideMonthlyUsage` INT NULL,
-  `PendingOrderBatchID` INT NULL,
-  `PendingOrderDate` DATETIME NULL,
-  `PendingOrderType` TINYINT UNSIGNED NULL,
-  `PendingOrderUPCCode` VARCHAR(20) NULL,
-  `PendingRework` INT NULL,
-  `PriceExpiration` DATETIME NULL,
-  `Quantity` INT NULL,
-  `ReqDetNo` INT NULL,
-  `RequiresInspection` TINYINT UNSIGNED NULL,
-  `ReworkedItemNumber` VARCHAR(12) NULL,
-  `SalesTaxable` SMALLINT NULL,
-  `ShortDesc` VARCHAR(50) NULL,
-  `Special` VARCHAR(50) NULL,
-  `StationAutoPurchase` BOOLEAN NULL,
-  `StationQuantity` INT NULL,
-  `StockFromCribBin` VARCHAR(12) NULL,
-  `SuggestedQuantity` INT NULL,
-  `Type` INT NULL,
-  `UPCCode` VARCHAR(20) NULL,
-  `UnitOfMeasure` VARCHAR(20) NULL,
-  `UsageThisMonth` INT NULL,
-  `User1` VARCHAR(50) NULL,
-  `User2` VARCHAR(50) NULL,
-  `User3` VARCHAR(50) NULL,
-  `User4` VARCHAR(50) NULL,
-  `User5` VARCHAR(50) NULL,
-  `User6` VARCHAR(50) NULL,
-  `VendorItemNumber` VARCHAR(12) NULL,
-  `VendorNumber` VARCHAR(12) NULL,
-  `WONo` INT NULL,
-  PRIMARY KEY (`Id`)
-);
-
-CREATE TABLE `VREQUESTDETAILSTATUS` (
-  `SVDescription` VARCHAR(255) NULL,
-  `SVName` VARCHAR(50) NULL,
-  `SVNumber` INT NOT NULL,
-  PRIMARY KEY (`SVNumber`)
-);
-
-CREATE TABLE `VRFIDSTATUS` (
-  `CRIB` SMALLINT NULL,
-  `CRIBBIN` VARCHAR(12) NULL,
-  `DESCRIPTION1` VARCHAR(255) NULL,
-  `DESCRIPTION2` VARCHAR(255) NULL,
-  `EMPLOYEEID` VARCHAR(12) NULL,
-  `HOMECRIB` INT NULL,
-  `ITEMNUMBER` VARCHAR(12) NULL,
-  `LASTCRIB` INT NULL,
-  `LASTEMPLOYEE` VARCHAR(50) NULL,
-  `LASTEMPLOYEENAME` VARCHAR(50) NULL,
-  `LASTTRANSACTION` DATETIME NULL,
-  `PARENTRFIDNO` INT NULL,
-  `READCOUNT` INT NULL,
-  `RFID` VARCHAR(20) NULL,
-  `RFIDNO` INT NOT NULL,
-  `SERIALID` VARCHAR(16) NULL,
-  `SERIALIDCRIBBIN` VARCHAR(12) NULL,
-  `SERIALSTATUS` INT NULL,
-  `STATUS` SMALLINT NULL,
-  PRIMARY KEY (`RFIDNO`)
-);
-
-CREATE TABLE `VSECAUDITHISTORY` (
-  `AuditDescriptor1` VARCHAR(50) NULL,
-  `AuditDescriptor2` VARCHAR(50) NULL,
-  `AuditUIDName` VARCHAR(12) NULL,
-  `CRIB` INT NULL,
-  `CribName` VARCHAR(50) NULL,
-  `EmployeeId` VARCHAR(12) NULL,
-  `FunctionGrpName` VARCHAR(50) NULL,
-  `FunctionId` INT NULL,
-  `FunctionName` VARCHAR(50) NULL,
-  `NAME` VARCHAR(50) NULL,
-  `SVName` VARCHAR(50) NULL,
-  `SecAuditDate` DATETIME NULL,
-  `SecAuditHistoryNo` INT NOT NULL AUTO_INCREMENT,
-  `SecAuditType` TINYINT UNSIGNED NULL,
-  `SecAuditUID` VARCHAR(12) NULL,
-  `SecScopeType` TINYINT UNSIGNED NULL,
-  `SecScopeTypeDescription` VARCHAR(255) NULL,
-  `SecurityGrpDescription` VARCHAR(255) NULL,
-  `SecurityGrpId` INT NULL,
-  `SecurityGrpName` VARCHAR(50) NULL,
-  PRIMARY KEY (`SecAuditHistoryNo`)
 );
 
 CREATE TABLE `WO` (
@@ -2979,6 +2683,121 @@ CREATE TABLE `EMPLOYEESECURITY` (
   `SecurityGrpId` INT NOT NULL,
   `ScopeType` TINYINT UNSIGNED NULL
 );
+
+-- Views the V* classes read, worked out from their columns (the product's view scripts are not in
+-- the repository).
+CREATE VIEW VALTVENDORWITHBLANKETPO AS
+SELECT a.RecNumber, a.ItemNumber, a.VendorNumber, a.VendorItemNumber, a.UnitOfMeasure, a.Cost, a.DistCost,
+  a.MinOrder, a.CaseSize, a.AutoPurchase, a.AllowAsSubstitute, a.SalesTaxable, a.PriceExpiration, a.Comments,
+  a.BreakQuantity1, a.BreakQuantity2, a.BreakQuantity3, a.BreakQuantity4, a.BreakQuantity5, a.BreakQuantity6,
+  a.Cost1, a.Cost2, a.Cost3, a.Cost4, a.Cost5, a.Cost6,
+  a.BlanketPONo, b.BlanketNumber, b.InactiveBlanketPO AS BlanketPOInactive, b.ExpirationDate
+FROM ALTVENDOR a LEFT JOIN BLANKETPO b ON b.BlanketPONo = a.BlanketPONo;
+
+-- One row per crib and item: the item's data and the sums over its bins in the crib.
+CREATE VIEW VCRIBITEMSUMMARY AS
+SELECT s.Crib, s.Item, c.Name, c.EnableSiteTransfers, i.CINo, i.CINumber, i.ClassNo, i.Description1,
+  i.Description2, i.ItemType, i.Manufacturer, i.MfrNumber, i.Serialized,
+  SUM(s.BinQuantity) AS SumBinQuantity, SUM(s.MonthlyUsage) AS SumMonthlyUsage,
+  SUM(s.OnOrder) AS SumOnOrder, SUM(s.Quantity) AS SumQuantity
+FROM STATION s INNER JOIN INVENTRY i ON i.ItemNumber = s.Item INNER JOIN CRIB c ON c.Crib = s.Crib
+GROUP BY s.Crib, s.Item, c.Name, c.EnableSiteTransfers, i.CINo, i.CINumber, i.ClassNo, i.Description1,
+  i.Description2, i.ItemType, i.Manufacturer, i.MfrNumber, i.Serialized;
+
+-- An item's related items (ITEMRELATIONSHIP) with the related item's data and, per crib, the sums
+-- over the related item's bins.
+CREATE VIEW VCRIBRELATEDITEMSUMMARY AS
+SELECT r.ItemRelationshipId, r.ItemNumber, r.RelatedItemNumber, r.RelatedQuantity, r.RelationshipCode,
+  r.RelationshipTypeId, t.RelationshipTypeDescription AS RelationshipTypeName, t.Predefined, t.UsageType,
+  r.Precedence, r.SpecialInstructions, s.Crib, c.Name, c.EnableSiteTransfers,
+  i.AccessCode, i.AltVendorNo, i.CINo, i.CINumber, i.CIRevision, i.ClassNo, i.Comments, i.DefaultQty,
+  i.Description1, i.Description2, i.InactiveItem, i.IssueUnitOfMeasure, i.ItemClass, i.ItemFODControl,
+  i.ItemStatusCode, i.ItemType, i.Manufacturer, i.MfrNumber, i.Price, i.PriceType, i.RequiresInspection,
+  i.Restricted, i.ReworkedItemNumber, i.TrackLotNumber, i.UPCCode, i.VendorNumber,
+  SUM(s.BinQuantity) AS SumBinQuantity, SUM(s.MonthlyUsage) AS SumMonthlyUsage,
+  SUM(s.OnOrder) AS SumOnOrder, SUM(s.Quantity) AS SumQuantity
+FROM ITEMRELATIONSHIP r INNER JOIN INVENTRY i ON i.ItemNumber = r.RelatedItemNumber
+  INNER JOIN STATION s ON s.Item = r.RelatedItemNumber INNER JOIN CRIB c ON c.Crib = s.Crib
+  LEFT JOIN RELATIONSHIPTYPE t ON t.RelationshipTypeId = r.RelationshipTypeId
+GROUP BY r.ItemRelationshipId, r.ItemNumber, r.RelatedItemNumber, r.RelatedQuantity, r.RelationshipCode,
+  r.RelationshipTypeId, t.RelationshipTypeDescription, t.Predefined, t.UsageType, r.Precedence,
+  r.SpecialInstructions, s.Crib, c.Name, c.EnableSiteTransfers, i.AccessCode, i.AltVendorNo, i.CINo,
+  i.CINumber, i.CIRevision, i.ClassNo, i.Comments, i.DefaultQty, i.Description1, i.Description2,
+  i.InactiveItem, i.IssueUnitOfMeasure, i.ItemClass, i.ItemFODControl, i.ItemStatusCode, i.ItemType,
+  i.Manufacturer, i.MfrNumber, i.Price, i.PriceType, i.RequiresInspection, i.Restricted,
+  i.ReworkedItemNumber, i.TrackLotNumber, i.UPCCode, i.VendorNumber;
+
+-- An item's related items with each bin that holds the related item.
+CREATE VIEW VITEMWITHRELATEDCRIBBIN AS
+SELECT r.ItemRelationshipId, r.ItemNumber, r.RelatedItemNumber, r.RelatedQuantity, r.RelationshipCode,
+  r.Comments AS RelationshipComment, r.RelationshipWODefNo, r.RelationshipTypeId,
+  t.RelationshipTypeDescription AS RelationshipTypeName, t.Predefined, t.UsageType, r.Precedence,
+  r.SpecialInstructions, s.Crib, s.CribBin, s.BinCapacity, s.Comments AS BinComments, s.BinQuantity,
+  s.OnOrder, s.PendingRework, s.Quantity, s.StopOrdering,
+  i.AccessCode, i.AltVendorNo, i.CINo, i.CINumber, i.CIRevision, i.ClassNo, i.Comments, i.DefaultQty,
+  i.Description1, i.Description2, i.InactiveItem, i.IssueUnitOfMeasure, i.ItemClass, i.ItemFODControl,
+  i.ItemStatusCode, i.ItemType, i.Manufacturer, i.MfrNumber, i.Price, i.PriceType, i.RequiresInspection,
+  i.Restricted, i.ReworkedItemNumber, i.Serialized, i.TrackLotNumber, i.UPCCode, i.UseCheckList,
+  i.VendorNumber
+FROM ITEMRELATIONSHIP r INNER JOIN INVENTRY i ON i.ItemNumber = r.RelatedItemNumber
+  INNER JOIN STATION s ON s.Item = r.RelatedItemNumber
+  LEFT JOIN RELATIONSHIPTYPE t ON t.RelationshipTypeId = r.RelationshipTypeId;
+
+-- Pending orders with the supplier (ALTVENDOR) row, its blanket order, the item and the bin.
+CREATE VIEW VPENDINGWITHALTVENDOR AS
+SELECT p.Id, p.ItemNumber, p.CribBin, p.Crib, p.Quantity, p.NeedQuantity, p.SuggestedQuantity,
+  p.MinOrderQuantity, p.VendorNumber, p.VendorItemNumber, p.AltVendorNo, p.Cost, p.DistCost, p.CostFlag,
+  p.Comments, p.ConfirmNumber, p.DatePromised, p.DateRequired, p.Description1, p.Description2,
+  p.ItemWithOrder, p.OriginalPODetail, p.PendingOrderBatchID, p.PendingOrderDate, p.PendingOrderType,
+  p.PendingOrderUPCCode, p.ReqDetNo, p.RequiresInspection, p.SalesTaxable, p.Special, p.Type, p.WONo,
+  p.User1, p.User2, p.User3, p.User4, p.User5, p.User6,
+  a.Cost AS AVCost, a.MinOrder AS AVMinOrder, a.SalesTaxable AS AVSalesTaxable, a.AllowAsSubstitute,
+  a.Comments AS AltVendorComment, a.AutoPurchase, a.BlanketPONo, b.BlanketNumber, b.ExpirationDate,
+  a.BreakQuantity1, a.BreakQuantity2, a.BreakQuantity3, a.BreakQuantity4, a.BreakQuantity5, a.BreakQuantity6,
+  a.CaseSize, a.Cost1, a.Cost2, a.Cost3, a.Cost4, a.Cost5, a.Cost6, a.MinOrder, a.PriceExpiration,
+  a.UnitOfMeasure,
+  i.BuyerGroupID, i.CINo, i.CINumber, i.Comments AS InventryComment, i.ItemClass, i.ItemType,
+  i.ReworkedItemNumber, i.ShortDesc, i.UPCCode,
+  s.AvgLeadTime, s.BinCapacity, s.Comments AS BinComment, s.Consignment, s.MonthlyUsage,
+  s.OverrideAvgLeadTime, s.OverrideMonthlyUsage, s.PendingRework, s.StationAutoPurchase,
+  s.Quantity AS StationQuantity, s.StockFromCribBin, s.UsageThisMonth
+FROM PENDINGORDER p LEFT JOIN ALTVENDOR a ON a.RecNumber = p.AltVendorNo
+  LEFT JOIN BLANKETPO b ON b.BlanketPONo = a.BlanketPONo
+  LEFT JOIN INVENTRY i ON i.ItemNumber = p.ItemNumber
+  LEFT JOIN STATION s ON s.CribBin = p.CribBin;
+
+-- The request-detail statuses (system values of category 40).
+CREATE VIEW VREQUESTDETAILSTATUS AS
+SELECT SVNumber, SVName, SVDescription FROM SYSTEMVALUE WHERE SVType = 40;
+
+-- RFID tags with their serial, item, bin crib and last employee.
+CREATE VIEW VRFIDSTATUS AS
+SELECT r.RFIDNo AS RFIDNO, r.RFID, r.ParentRFIDNo AS PARENTRFIDNO, r.ItemNumber AS ITEMNUMBER,
+  r.SerialID AS SERIALID, r.CribBin AS CRIBBIN, s.Crib AS CRIB, r.Status AS STATUS,
+  r.EmployeeID AS EMPLOYEEID, r.LastCrib AS LASTCRIB, r.LastEmployee AS LASTEMPLOYEE,
+  e.Name AS LASTEMPLOYEENAME, r.LastTransaction AS LASTTRANSACTION, r.ReadCount AS READCOUNT,
+  i.Description1 AS DESCRIPTION1, i.Description2 AS DESCRIPTION2, ser.HomeCrib AS HOMECRIB,
+  ser.CribBin AS SERIALIDCRIBBIN, ser.Status AS SERIALSTATUS
+FROM RFID r LEFT JOIN INVENTRY i ON i.ItemNumber = r.ItemNumber
+  LEFT JOIN ITEMSERIAL ser ON ser.SerialID = r.SerialID
+  LEFT JOIN STATION s ON s.CribBin = r.CribBin
+  LEFT JOIN EMPLOYEE e ON e.ID = r.LastEmployee;
+
+-- Security audit entries with the names of the employee, the changer, crib, function and group,
+-- and the action (system values of category 30).
+CREATE VIEW VSECAUDITHISTORY AS
+SELECT h.SecAuditHistoryNo, h.SecAuditDate, h.SecAuditType, sv.SVName, h.SecAuditUID,
+  u.Name AS AuditUIDName, h.EmployeeId, e.Name AS NAME, h.SecScopeType,
+  CASE h.SecScopeType WHEN 1 THEN 'Secondary' ELSE 'Primary' END AS SecScopeTypeDescription,
+  h.Crib AS CRIB, c.Name AS CribName, h.FunctionId, f.FunctionGrpName, f.FunctionName,
+  h.SecurityGrpId, g.SecurityGrpName, g.SecurityGrpName AS SecurityGrpDescription,
+  h.AuditDescriptor1, h.AuditDescriptor2
+FROM SECAUDITHISTORY h LEFT JOIN EMPLOYEE e ON e.ID = h.EmployeeId
+  LEFT JOIN EMPLOYEE u ON u.ID = h.SecAuditUID
+  LEFT JOIN CRIB c ON c.Crib = h.Crib
+  LEFT JOIN FUNCTIONNAMES f ON f.FunctionId = h.FunctionId
+  LEFT JOIN SECURITYGRP g ON g.SecurityGrpId = h.SecurityGrpId
+  LEFT JOIN SYSTEMVALUE sv ON sv.SVType = 30 AND sv.SVNumber = h.SecAuditType;
 
 -- SQL Server functions that the given SQL calls.
 CREATE FUNCTION DB_NAME() RETURNS VARCHAR(64) DETERMINISTIC RETURN DATABASE();

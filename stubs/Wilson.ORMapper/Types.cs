@@ -11,8 +11,9 @@ namespace Wilson.ORMapper
     /// </summary>
     public enum Provider
     {
-        MsSql = 0, MSSQL = 0, Access = 1, Oracle = 2, Sqlite = 3, MySQL = 4, SqlClient2005 = 5, OracleODP = 6,
-        MsSql2000, Sql2000, SqlDotNet, SqlClient, SQLClient, SQLClientXml, MSSqlServer, MSSqlServerCE, MSSQLCE, MSOLAP,
+        // SqlDotNet: the SQL Server .NET provider, the one a SQL Server connection string gets.
+        MsSql = 0, MSSQL = 0, SqlDotNet = 0, Access = 1, Oracle = 2, Sqlite = 3, MySQL = 4, SqlClient2005 = 5, OracleODP = 6,
+        MsSql2000, Sql2000, SqlClient, SQLClient, SQLClientXml, MSSqlServer, MSSqlServerCE, MSSQLCE, MSOLAP,
         OracleManaged, OracleDirect, OracleClient, OracleDotNET, OleDbOracle, MSAccess, Jet, JetOLEDB,
         OleDb, OLEDB, Odbc, GenericOdbc, GenericOle, Postgres, SQLite
     }

@@ -1,5 +1,8 @@
+using System.Security.Principal;
+using Csla;
 using ValviVik.CribMaster.Data;
 using ValviVik.CribMaster.Data.Security;
+using ValviVik.CribMaster.Data.Util;
 using Csla.WORMapper.Util;
 using Xunit;
 
@@ -54,6 +57,34 @@ namespace ValviVik.Tests.CribMasterData
             Assert.True(SecurityMgrProxy.HasObjectPermission(typeof(VSecAuditHistory), PermissionType.Save, 10));
             Assert.False(SecurityMgrProxy.HasObjectPermission(typeof(SiteTransfers), PermissionType.Add, 10));
             Assert.True(SecurityMgrProxy.HasObjectPermission(typeof(ACCESSCODE), PermissionType.Add, 10));
+        }
+
+        [Fact]
+        public void SiteAccessGrantIsAuditedWhenAskedFor()
+        {
+            Stock.Crib(10);
+            GlobalSettingsCache.Write("Options", "AuditEmployeeSecurity", true);
+            var user = ApplicationContext.User;
+            ApplicationContext.User = new GenericPrincipal(new GenericIdentity("SEC9"), new string[0]);
+            try
+            {
+                NewEmployee("SEC9");
+                EMPLOYEE employee = NewEmployee("SEC3");
+                EmployeeSite site = employee.EmployeeSiteList.AddNew();
+                site.SiteID = "S1";
+                site.SiteAccessOption = EmployeeSite.ACCESS_PRIMARY;
+                employee.Save();
+
+                VSecAuditHistory entry = Assert.Single(VSecAuditHistory.GetList("EmployeeId = {0}", string.Empty, "SEC3"));
+                Assert.Equal("Employee SEC3", entry.NAME);
+                Assert.Equal("Employee SEC9", entry.AuditUIDName);
+                Assert.Equal(EmployeeSite.ACCESS_PRIMARY, EMPLOYEE.Get("SEC3").GetSiteAccessType("S1"));
+            }
+            finally
+            {
+                ApplicationContext.User = user;
+                GlobalSettingsCache.Write("Options", "AuditEmployeeSecurity", false);
+            }
         }
     }
 }
