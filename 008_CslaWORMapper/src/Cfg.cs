@@ -1155,6 +1155,12 @@ namespace Csla.WORMapper
             {
                 ConnectionStringSettings css = Cfg.GetConnectionSettings(_databaseKey);
 
+                // A key whose connection the MissingDatabaseKey handlers gave has no entry in the
+                // configuration file; its mounted configuration holds the connection.
+                DatabaseConfiguration mounted;
+                if (css == null && LookupTable.TryGetValue(_databaseKey, out mounted) && mounted != null)
+                    css = new ConnectionStringSettings(_databaseKey, mounted.ConnectionString);
+
                 if (css != null)
                 {
                     _result = ConnectionDescriptor.CreateFromConnectionStringSettings(css);

@@ -19,10 +19,14 @@ namespace ValviVik.Tests.CribMasterData
     {
         public const string Name = "cm_data_tests";
 
+        /// <summary>The warehouse database ("WH"), made from its own script when a test needs it.</summary>
+        public const string WarehouseName = "cm_data_wh_tests";
+
         public static readonly TestSecurity Security = new TestSecurity();
 
         static readonly object _lock = new object();
         static bool _created;
+        static bool _warehouse;
 
         public static string Port
         {
@@ -32,7 +36,12 @@ namespace ValviVik.Tests.CribMasterData
         /// <summary>The connection string in the SQL Server form the product's settings use.</summary>
         public static string ConnectionString
         {
-            get { return "Data Source=127.0.0.1," + Port + ";Initial Catalog=" + Name + ";User ID=cribmaster;Password=cribmaster"; }
+            get { return ConnectionStringOf(Name); }
+        }
+
+        static string ConnectionStringOf(string database)
+        {
+            return "Data Source=127.0.0.1," + Port + ";Initial Catalog=" + database + ";User ID=cribmaster;Password=cribmaster";
         }
 
         public CribMasterDatabase()
@@ -47,20 +56,15 @@ namespace ValviVik.Tests.CribMasterData
             {
                 if (_created)
                     return;
-                using (var connection = new MySqlConnection("Server=127.0.0.1;Port=" + Port + ";User ID=cribmaster;Password=cribmaster;AllowUserVariables=true"))
-                {
-                    connection.Open();
-                    Run(connection, "DROP DATABASE IF EXISTS " + Name + "; CREATE DATABASE " + Name + "; USE " + Name + ";");
-                    Run(connection, Resource("Base.sql"));
-                }
+                Create(Name, "Base.sql");
                 Assembly data = typeof(GlobalSettings).Assembly;
                 Cfg.RegisterMappingAssembly("Base", data);
                 Cfg.RegisterMappingAssembly("CNS", data, "CNS.config");
                 Cfg.MissingDatabaseKey += (sender, args) =>
                 {
-                    if (args.DatabaseKey == "Base" || args.DatabaseKey == "CNS")
+                    if (args.DatabaseKey == "Base" || args.DatabaseKey == "CNS" || args.DatabaseKey == "WH" && _warehouse)
                     {
-                        args.Connectionstring = ConnectionString;
+                        args.Connectionstring = ConnectionStringOf(args.DatabaseKey == "WH" ? WarehouseName : Name);
                         args.ProviderName = "System.Data.SqlClient";
                         args.Handled = true;
                     }
@@ -68,6 +72,29 @@ namespace ValviVik.Tests.CribMasterData
                 ValviVik.CribMaster.Data.Security.SecurityMgrProxy.SecurityMgr = Security;
                 ItemSerial.AdditionalRulesProxy = new NoFurtherRules();
                 _created = true;
+            }
+        }
+
+        /// <summary>Creates the warehouse database once per process; "WH" points at it from then on.</summary>
+        public static void EnsureWarehouse()
+        {
+            EnsureBase();
+            lock (_lock)
+            {
+                if (_warehouse)
+                    return;
+                Create(WarehouseName, "WH.sql");
+                _warehouse = true;
+            }
+        }
+
+        static void Create(string database, string script)
+        {
+            using (var connection = new MySqlConnection("Server=127.0.0.1;Port=" + Port + ";User ID=cribmaster;Password=cribmaster"))
+            {
+                connection.Open();
+                Run(connection, "DROP DATABASE IF EXISTS " + database + "; CREATE DATABASE " + database + "; USE " + database + ";");
+                Run(connection, Resource(script));
             }
         }
 
@@ -90,7 +117,12 @@ namespace ValviVik.Tests.CribMasterData
         /// <summary>Runs SQL straight on the test database (to set up or look at rows).</summary>
         public static object Scalar(string sql)
         {
-            using (var connection = new MySqlConnection("Server=127.0.0.1;Port=" + Port + ";Database=" + Name + ";User ID=cribmaster;Password=cribmaster"))
+            return Scalar(Name, sql);
+        }
+
+        public static object Scalar(string database, string sql)
+        {
+            using (var connection = new MySqlConnection("Server=127.0.0.1;Port=" + Port + ";Database=" + database + ";User ID=cribmaster;Password=cribmaster"))
             {
                 connection.Open();
                 using (var command = new MySqlCommand(sql, connection))
