@@ -1,4 +1,6 @@
 using ValviVik.CribMaster.Data;
+using ValviVik.CribMaster.Data.Schema;
+using ValviVik.CribMaster.Data.Util;
 using Xunit;
 
 namespace ValviVik.Tests.CribMasterData
@@ -7,6 +9,16 @@ namespace ValviVik.Tests.CribMasterData
     [Collection("CribMaster database")]
     public class WarehouseTests
     {
+        /// <summary>The schema check of the warehouse database, on the server as at its mounting.</summary>
+        [System.Serializable]
+        public class CheckWarehouse : Csla.WORMapper.Command<bool, CheckWarehouse>
+        {
+            protected override void DataPortal_Execute()
+            {
+                new SchemaChangeMgr(SchemaCategory.WH).CheckDatabase();
+            }
+        }
+
         public WarehouseTests()
         {
             CribMasterDatabase.EnsureWarehouse();
@@ -30,6 +42,33 @@ namespace ValviVik.Tests.CribMasterData
             Assert.Contains(transfer.BrokenRulesCollection, r => r.Property == "FromSiteNo" && r.Description.Contains("99"));
             transfer.FromSiteNo = 7;
             Assert.DoesNotContain(transfer.BrokenRulesCollection, r => r.Property == "FromSiteNo");
+        }
+
+        [Fact]
+        public void DatabaseWithoutSettingsGetsThemFromTheSqlFileAndAsksForTheUpgrade()
+        {
+            string wh = CribMasterDatabase.WarehouseName;
+            CribMasterDatabase.Scalar(wh, "DROP TABLE GLOBALSETTINGS");
+            // The SQL files beside the test assembly (the runner loads a copy of it elsewhere).
+            string ini = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "cm_sqlpath_test.ini");
+            var previous = LocalSettingsCache.Provider;
+            LocalSettingsCache.Provider = new IniFileLocalSettingsProvider(ini);
+            LocalSettingsCache.Write("Settings", "SQLPath", System.IO.Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "SQL"));
+            try
+            {
+                var ex = Assert.Throws<Csla.DataPortalException>(() => CheckWarehouse.Execute("WH"));
+                Assert.True(ex.BusinessException is SchemaChangeMgr.SchemaChangeException, ex.BusinessException.Message);
+                Assert.Contains("upgrade required", ex.BusinessException.Message);
+                Assert.Equal(-1, CribMasterDatabase.Scalar(wh, "SELECT `Int` FROM GLOBALSETTINGS WHERE KeyName = 'WHDatabase_UpdateRevision'"));
+            }
+            finally
+            {
+                LocalSettingsCache.Provider = previous;
+                System.IO.File.Delete(ini);
+                CribMasterDatabase.Scalar(wh, "CREATE TABLE IF NOT EXISTS GLOBALSETTINGS LIKE " + CribMasterDatabase.Name + ".GLOBALSETTINGS;" +
+                    "DELETE FROM GLOBALSETTINGS WHERE KeyName LIKE 'WHDatabase%';" +
+                    "INSERT INTO GLOBALSETTINGS (KeyName, `Int`) VALUES ('WHDatabase_UpdateRevision2', 0), ('WHDatabase_UpdateRevision', 8)");
+            }
         }
     }
 }
