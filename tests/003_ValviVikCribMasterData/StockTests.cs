@@ -2,12 +2,13 @@ using System;
 using Csla;
 using Csla.WORMapper;
 using ValviVik.CribMaster.Data;
+using ValviVik.CribMaster.Data.Util;
 using Xunit;
 
 namespace ValviVik.Tests.CribMasterData
 {
     /// <summary>
-    /// Issues, transfers and receipts as far as 003's own classes carry them (the stock
+    /// Issues, returns, transfers and receipts as far as 003's own classes carry them (the stock
     /// managers that move bin quantities are the business layer's): the TRANS, CHECKOUT,
     /// TRANSFERS, STATIONHISTORY and TRANSRECEIPT rows they write.
     /// </summary>
@@ -60,6 +61,31 @@ namespace ValviVik.Tests.CribMasterData
 
             Assert.Equal(1, CribMasterDatabase.Scalar("SELECT Quantity FROM TRANS WHERE Transnumber = " + issue.Transnumber));
             Assert.Equal(3, CribMasterDatabase.Scalar("SELECT Quantity FROM TRANS WHERE TypeDescription = 'XTRAN' AND BatchId = " + issue.Transnumber));
+        }
+
+        [Fact]
+        public void BackDatedReturnRaisesTheLaterBinQuantities()
+        {
+            DateTime today = DateTime.Today;
+            CribMasterDatabase.Scalar(string.Format(
+                "INSERT INTO TRANS (CribBin, Item, TypeDescription, Transdate, Binqty, Quantity) VALUES " +
+                "('10-S07', 'ST7', 'ISSUE', '{0:yyyy-MM-dd}', 10, 2), ('10-S07', 'ST7', 'ISSUE', '{1:yyyy-MM-dd}', 8, 2)",
+                today.AddDays(-2), today.AddDays(-1)));
+            GlobalSettingsCache.Write("Options", "SyncBatchTrans", true);
+            try
+            {
+                int? transBinQty = null;
+                int stationQty = 8;
+                TRANS.GetStationAndTransBinQty(today.AddDays(-3), "10-S07", ref transBinQty, ref stationQty, -3);
+
+                Assert.Equal(11, stationQty);
+                Assert.Equal(15, transBinQty);
+                Assert.Equal("13,11", CribMasterDatabase.Scalar("SELECT GROUP_CONCAT(Binqty ORDER BY Transdate) FROM TRANS WHERE CribBin = '10-S07'"));
+            }
+            finally
+            {
+                GlobalSettingsCache.Write("Options", "SyncBatchTrans", false);
+            }
         }
 
         [Fact]
