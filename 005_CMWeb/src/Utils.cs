@@ -14,7 +14,6 @@ using CMWeb.Areas.Reports.Models;
 using System.IO;
 using Stimulsoft.Report;
 using Stimulsoft.Report.Dictionary;
-using Csla.WORMapper.SQLGenerator;
 using CMWeb.Areas.Reports.Controllers;
 
 public static class Utils

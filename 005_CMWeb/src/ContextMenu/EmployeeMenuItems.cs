@@ -1,6 +1,4 @@
-using ValviVik.CribMaster.Manager;
 using CMWeb.Managers;
-using CribMaster.Services;
 using DevExpress.Web;
 using ValviVik.CribMaster.Data;
 

@@ -1,8 +1,6 @@
 using DevExpress.Web;
 using ValviVik.CribMaster.Data;
-using ValviVik.CribMaster.Manager;
 using CMWeb.Managers;
-using CribMaster.Services;
 
 namespace CMWeb.ContextMenu
 {

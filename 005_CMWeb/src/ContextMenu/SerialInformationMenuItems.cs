@@ -1,10 +1,7 @@
-using ValviVik.CribMaster.Manager;
 using CMWeb.Managers;
-using CribMaster.Services;
 using DevExpress.Web;
 using ValviVik.CribMaster.Data;
 using PrireZa.Web.Base;
-using ValviVik.CribMaster.Data.UIEntities;
 
 namespace CMWeb.ContextMenu
 {

@@ -22,13 +22,11 @@ namespace CMWeb.Controllers
     using ValviVik.CribMaster.BOL.Managers;
     using ValviVik.CribMaster.BOL.Managers.Receiving;
     using ValviVik.CribMaster.BOL.Managers.SerialItemManager;
-    using ValviVik.CribMaster.BOL.Managers.TransferRequest;
     using ValviVik.CribMaster.BOL.Properties;
     using ValviVik.CribMaster.BOL.WxUser;
     using ValviVik.CribMaster.Data;
     using ValviVik.CribMaster.Data.Security;
     using ValviVik.CribMaster.Data.Util;
-    using ValviVik.CribMaster.Data.Util.AttributesHelper;
     using ValviVik.CribMaster.Localization;
 
     public class CompleteTransfersController : PropertyBasePageController<CompleteTransfersController, Transfers>, ICMModel, ISiteIDContext
@@ -896,7 +894,7 @@ public ActionResult _ItemSerialCheckGrid()
             var result = string.Empty;
             var msg = string.Empty;
             TransferRequest transferRequest = GetTransferRequest(Id);
-            if (transferRequest.TransferStatus != TransferStatuses.None)
+            if (transferRequest.TransferStatus != TransferRequest.TransferStatuses.None)
             {
                 msg = string.Format(Resources.IDS_MSG_TRANSFERSERIALIDCANNOTBECHANGED);
             }
@@ -1178,7 +1176,7 @@ public ActionResult _ItemSerialCheckGrid()
                 // unit or has no serial ID yet. That holds for a completion, a transfer not yet
                 // initiated, or one with no PO detail. The selector is prepared here and the
                 // caller stops the loop on SerialIDRequired.
-                if (tr.Serialized && (tr.Quantity > 1 || string.IsNullOrEmpty(tr.SerialId)) && ((flag & TransferFlags.Complete) == TransferFlags.Complete || tr.TransferStatus != TransferStatuses.Initiated || tr.PODetailID == 0))
+                if (tr.Serialized && (tr.Quantity > 1 || string.IsNullOrEmpty(tr.SerialId)) && ((flag & TransferFlags.Complete) == TransferFlags.Complete || tr.TransferStatus != TransferRequest.TransferStatuses.Initiated || tr.PODetailID == 0))
                 {
                     _selector = new SerialIDSelector();
                     _selector.TargetQuantity = tr.TsfQuantity;

@@ -7,13 +7,8 @@ using ValviVik.CribMaster.Data;
 using ValviVik.CribMaster.Data.Util;
 
 using ValviVik.CribMaster.BOL;
-using CMWeb.UI.Helper;
 using Csla.WORMapper;
-using CMWeb.ReportConstructors;
-using DevExpress.XtraReports.UI;
-using CMWeb.UI;
 using System;
-using CMWeb.UI.Attributes;
 
 
 namespace CMWeb.Controllers

@@ -1,10 +1,6 @@
 #region BOL
 using ValviVik.CribMaster.BOL;
-using ValviVik.CribMaster.BOL.Help;
 using ValviVik.CribMaster.BOL.Managers;
-using ValviVik.CribMaster.BOL.Messaging;
-using ValviVik.CribMaster.BOL.Security;
-using ValviVik.CribMaster.BOL.Validation;
 #endregion
 
 #region BOL(Data)
@@ -14,11 +10,8 @@ using Csla.WORMapper;
 #endregion
 
 #region CMWeb
-using PrireZa.Web.Base.Models.Help;
-using CMWeb.Resources;
 using PrireZa.Web.Base.Session;
 using PrireZa.Web.Base;
-using PrireZa.Web.Base.Util.Localization;
 #endregion
 
 #region dotLess

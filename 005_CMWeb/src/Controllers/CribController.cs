@@ -12,20 +12,16 @@ using ValviVik.CribMaster.BOL;
 using System.Diagnostics;
 using PrireZa.Web.Base.UI.Controllers;
 
-using ValviVik.CribMaster.BOL.Localize;
 using PrireZa.Web.Base;
 using Csla.WORMapper;
 using ValviVik.CribMaster.Data.Util;
 using Csla.WORMapper.Util;
 using ValviVik.CribMaster.Data.Security;
 using ValviVik.CribMaster.Util;
-using ValviVik.CribMaster.Data.UserOverride;
 using ValviVik.CribMaster.BOL.Managers;
-using CMWeb.Common;
 using PrireZa.Web.Base.Util;
 using System.Web.UI;
 using System.Web.Mvc.Ajax;
-using ValviVik.CribMaster.BOL.Util.TypeHelpers;
 using PrireZa.Web.Base.Session;
 
 namespace CMWeb.Controllers

@@ -6,7 +6,6 @@ using System.Text;
 using System.Web;
 using System.Web.Mvc;
 using PrireZa.Web.Base;
-using PrireZa.Web.Base.Controllers;
 using PrireZa.Web.Base.Session;
 using PrireZa.Web.Base.UI.Attributes;
 using PrireZa.Web.Base.UI.Controllers;

@@ -3,14 +3,10 @@ using System.Web;
 using System.Web.Mvc;
 
 using ValviVik.CribMaster.Data;
-using ValviVik.CribMaster.Enumeration;
-using ValviVik.CribMaster.Enumeration.DataSource;
 
 using PrireZa.Web.Base.UI.Controllers;
 using PrireZa.Web.Base.UI.Attributes;
 
-using PrireZa.Web.Base.UI.Security;
-using PrireZa.Web.Base.UI.Models;
 
 namespace CMWeb.Controllers
 {

@@ -5,7 +5,6 @@ using PrireZa.Web.Base.UI.Controllers;
 using PrireZa.Web.Base.Util.Helper;
 using ValviVik.CribMaster.BOL;
 using ValviVik.CribMaster.BOL.Managers;
-using ValviVik.CribMaster.BOL.Validation;
 using ValviVik.CribMaster.Data;
 using ValviVik.CribMaster.Data.Util;
 using ValviVik.CribMaster.Localization;
@@ -23,6 +22,7 @@ using System.Linq;
 using System.Web.Mvc;
 using System.Reflection;
 using BrokenRule = Csla.Validation.BrokenRule;
+using SerialItemManager = ValviVik.CribMaster.BOL.Managers.SerialItemManager;
 
 namespace CMWeb.Controllers
 {

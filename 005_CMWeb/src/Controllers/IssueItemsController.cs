@@ -16,7 +16,6 @@ using Csla.Core;
 using ValviVik.CribMaster.BOL.Managers;
 using PrireZa.Web.Base.Session;
 using ValviVik.CribMaster.BOL.Managers.SerialItemManager;
-using ValviVik.CribMaster.BOL.Managers.SubstitutionManager;
 using Csla.Validation;
 using ValviVik.CribMaster.Data.Util;
 using ValviVik.CribMaster.Data;

@@ -10,10 +10,7 @@ using ValviVik.CribMaster.BOL;
 using ValviVik.CribMaster.Data.Util;
 using System.Collections;
 using ValviVik.CribMaster.BOL.Util;
-using ValviVik.CribMaster.Common;
-using ValviVik.CribMaster.Data.POCO;
 using ValviVik.CribMaster.Data.NameValueLists;
-using ValviVik.CribMaster.BOL.Printing;
 using ValviVik.CribMaster.Localization;
 using System.Reflection;
 using ValviVik.CribMaster.Util;
@@ -27,9 +24,8 @@ using DevExpress.Data.Filtering;
 using Csla.WORMapper;
 using Csla.WORMapper.Validation;
 using Csla.Validation;
-using ValviVik.CribMaster.BOL.SecurityObjects;
-using ValviVik.UI.Web.Mvc5.Models;
 using Csla;
+using KitManager = ValviVik.CribMaster.BOL.Managers.KitManager;
 
 namespace CMWeb.Controllers
 {

@@ -24,7 +24,6 @@ using ValviVik.CribMaster.BOL;
 using ValviVik.CribMaster.BOL.Managers;
 using ValviVik.CribMaster.Data;
 using ValviVik.CribMaster.Data.Util;
-using PrireZa.Web.Base.Rest;
 
 namespace CMWeb.Controllers
 {

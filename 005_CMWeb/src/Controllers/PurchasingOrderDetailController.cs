@@ -8,7 +8,6 @@ namespace CMWeb.Controllers
 	using System.Web.Mvc;
 	using PrireZa.Web.Base.UI.Attributes;
 	using PrireZa.Web.Base.UI.Controllers;
-	using PrireZa.Web.Base.UI.Extensions;
 	using PrireZa.Web.Base.Session;
 	using ValviVik.CribMaster.BOL;
 

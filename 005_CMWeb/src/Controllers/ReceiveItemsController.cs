@@ -9,10 +9,8 @@ using System.Text;
 using ValviVik.CribMaster.BOL.Managers;
 using ValviVik.CribMaster.Data.Util;
 using PrireZa.Web.Base.UI.Controllers;
-using PrireZa.Web.Base.UI.Interfaces;
 using PrireZa.Web.Base;
 using ValviVik.CribMaster.Data.Security;
-using ValviVik.CribMaster.Web.Helpers;
 using ValviVik.CribMaster.Localization;
 
 namespace CMWeb.Controllers

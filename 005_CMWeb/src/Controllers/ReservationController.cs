@@ -8,13 +8,11 @@ using Csla.WORMapper;
 
 using ValviVik.CribMaster.BOL;
 using ValviVik.CribMaster.BOL.Managers.KitManager;
-using ValviVik.CribMaster.BOL.Util.VMI;
 using ValviVik.CribMaster.Data;
 using ValviVik.CribMaster.Data.Util;
 using ValviVik.CribMaster.Localization;
 
 using PrireZa.Web.Base;
-using PrireZa.Web.Base.Attributes;
 using PrireZa.Web.Base.Session;
 using PrireZa.Web.Base.UI.Attributes;
 using PrireZa.Web.Base.UI.Controllers;

@@ -7,10 +7,8 @@ using Csla.WORMapper;
 
 using ValviVik.CribMaster.Data;
 using ValviVik.CribMaster.Localization;
-using ValviVik.CribMaster.Validation;
 
 using PrireZa.Web.Base;
-using PrireZa.Web.Base.Attributes;
 using PrireZa.Web.Base.Session;
 using PrireZa.Web.Base.UI.Attributes;
 using PrireZa.Web.Base.UI.Controllers;

@@ -22,21 +22,18 @@ using PrireZa.Web.Base.Session;
 using Csla.Validation;
 
 using ValviVik.CribMaster.BOL.Managers.IssueManager;
-using ValviVik.CribMaster.BOL.Managers.TransactManager;
 using ValviVik.CribMaster.Data;
 using ValviVik.CribMaster.Data.Security;
 using ValviVik.CribMaster.Data.Util;
 using ValviVik.CribMaster.Localization;
 using ValviVik.CribMaster.Util;
 using ValviVik.CribMaster.BOL.Managers;
-using Csla.ExceptionHandling;
 using Csla.WORMapper;
 using Csla.WORMapper.Validation;
 using PrireZa.Web.Base.UI.Attributes;
 using PrireZa.Web.Base.Util.Helper;
 using PrireZa.Web.Base.UI.Controllers;
 using Csla.Core;
-using PrireZa.Web.Base.ExceptionHandling;
 
 namespace CMWeb.Controllers
 {

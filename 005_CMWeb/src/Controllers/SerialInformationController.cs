@@ -3,7 +3,6 @@ using Csla;
 using Csla.WORMapper;
 using DevExpress.Data.Filtering;
 using ValviVik.CribMaster.BOL;
-using ValviVik.CribMaster.BOL.Managers.ItemManager;
 using ValviVik.CribMaster.BOL.Managers.SerialItemManager;
 using ValviVik.CribMaster.Data;
 using ValviVik.CribMaster.Data.NameValueLists;

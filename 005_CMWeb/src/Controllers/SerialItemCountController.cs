@@ -6,27 +6,19 @@ using System.Web.Mvc;
 using Csla;
 using PrireZa.Web.Base;
 using PrireZa.Web.Base.UI.Controllers;
-using PrireZa.Web.ViewModel;
 using ValviVik.CribMaster.BOL;
 using ValviVik.CribMaster.Data;
 using ValviVik.CribMaster.BOL.Managers;
 using ValviVik.CribMaster.Data.Util;
 using ValviVik.CribMaster.Data.Validation;
-using PrireZa.Web.Base.Filtering;
 using Csla.WORMapper;
 using Csla.Core;
 using ValviVik.CribMaster.Util;
-using PrireZa.Web.Base.ExceptionHandling;
 using ValviVik.CribMaster.BOL.Util;
-using ValviVik.CribMaster.BOL.Interfaces;
 using ValviVik.CribMaster.Data.Security;
-using ValviVik.Log;
-using PrireZa.Web.Base.UI.Helpers;
 using PrireZa.Web.Base.UI.Attributes;
 using PrireZa.Web.Base.Session;
 using ValviVik.CribMaster.BOL.Managers.SerialItemManager;
-using PrireZa.Web.Models;
-using ValviVik.CribMaster.Report.Global;
 
 namespace CMWeb.Controllers
 {

@@ -6,8 +6,6 @@ using PrireZa.Web.Base.UI.Controllers;
 using PrireZa.Web.Base.UI;
 using ValviVik.CribMaster.Data;
 using ValviVik.CribMaster.Data.Util;
-using PrireZa.Web.Base.ExceptionHandling;
-using PrireZa.Web.Base.ViewModel;
 using ValviVik.CribMaster.BOL;
 using PrireZa.Web.Base;
 using Csla.WORMapper;
@@ -15,7 +13,6 @@ using Csla;
 using PrireZa.Web.Base.Session;
 using DevExpress.Web.Mvc;
 using DevExpress.XtraEditors.DXErrorProvider;
-using ValviVik.CribMaster.Data.UserOverride;
 using ValviVik.CribMaster.Util;
 
 namespace CMWeb.Controllers

@@ -9,8 +9,6 @@ using PrireZa.Web.Base;
 using Csla.WORMapper;
 using ValviVik.CribMaster.Data;
 using ValviVik.CribMaster.BOL;
-using PrireZa.Web.Base.Lookup;
-using PrireZa.Web.Base.ExceptionHandling;
 using Csla;
 using ValviVik.CribMaster.BOL.Managers;
 using ValviVik.CribMaster.BOL.Util;

@@ -5,15 +5,8 @@ using System.Web;
 
 using ValviVik.CribMaster.Data;
 using ValviVik.CribMaster.Data.Util;
-using ValviVik.CribMaster.Data.DataReaders;
-using PrireZa.Web.Base.Filtering;
 using PrireZa.Web.Base.UI.Controllers;
 using PrireZa.Web.Base;
-using PrireZa.Web.ViewModel;
-using PrireZa.Web.Base.Helpers;
-using PrireZa.Web.Helpers;
-using Csla.WORMapper.Query;
-using PrireZa.Web.Base.ExceptionHandling;
 using ValviVik.CribMaster.BOL;
 using PrireZa.Web.Base.Session;
 using Csla;
@@ -22,11 +15,8 @@ using DevExpress.Data.Filtering;
 using DevExpress.Data;
 using DevExpress.Web.Mvc;
 using DevExpress.XtraPivotGrid;
-using ValviVik.CribMaster.Data.Commands;
 
 using Csla.WORMapper.Util;
-using DevExpress.Data.Linq;
-using DevExpress.Web.Data;
 using PrireZa.Web.Base.UI.Attributes;
 
 namespace CMWeb.Controllers

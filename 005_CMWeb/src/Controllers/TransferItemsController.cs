@@ -1,13 +1,9 @@
 using PrireZa.Web.Base;
-using PrireZa.Web.Base.Localization;
-using PrireZa.Web.Base.Model;
 using PrireZa.Web.Base.Session;
 using PrireZa.Web.Base.UI.Attributes;
 using PrireZa.Web.Base.UI.Controllers;
 using PrireZa.Web.Base.Util;
-using PrireZa.Web.Base.UI.Controls.BIC;
 using PrireZa.Web.Base.Util.Helper;
-using PrireZa.Web.Base.Util.Helper.Mobil;
 using Csla.Core;
 using Csla.Validation;
 using Csla.WORMapper;
@@ -16,16 +12,11 @@ using System.Web;
 using System.Web.Mvc;
 using ValviVik.CribMaster.BOL;
 using ValviVik.CribMaster.BOL.Managers;
-using ValviVik.CribMaster.BOL.Parameters;
 using ValviVik.CribMaster.BOL.Properties;
 using ValviVik.CribMaster.Data;
 using ValviVik.CribMaster.Data.Util;
 using System.ComponentModel;
-using PrireZa.Web.Base.Services;
-using PrireZa.Web.Base.UI.Controllers.PropertyGrid;
 using Csla;
-using PrireZa.Web.Base.Workflow;
-using Csla.BoilerPlateReport;
 
 
 namespace CMWeb.Controllers

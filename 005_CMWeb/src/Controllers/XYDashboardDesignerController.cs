@@ -8,7 +8,6 @@ using CMWeb.Areas.Reports.Models;
 using DevExpress.DashboardCommon;
 using DevExpress.Web.Mvc;
 using DevExpress.Data.Filtering;
-using DevExpress.XtraReports.UI;
 
 namespace CMWeb.Controllers
 {

@@ -5,24 +5,15 @@ using ValviVik.CribMaster.BOL;
 using ValviVik.CribMaster.Data;
 
 using Csla.Core.FieldManager;
-using ValviVik.CribMaster.Data.Util.Model;
 using PrireZa.Web.Base.Managers;
 using PrireZa.Web.Base.UI.Controllers;
 using DevExpress.Web.Mvc;
 using PrireZa.Web.Base.UI;
 using PrireZa.Web.Base.Security;
 using PrireZa.Web.Base;
-using GetAssemblyByName = ValviVik.CribMaster.Data.Util.Utilities.GetAssemblyByName;
-using ValviVik.CribMaster.Util.Print;
-using Csla.Reflection;
 using ValviVik.CribMaster.Localization;
-using PrireZa.Web.DAL;
-using ValviVik.CribMaster.BOL.ObjectHelper;
-using CMWeb.Models.ModelData;
-using ValviVik.CribMaster.Data.Util.Utilities;
 using ValviVik.CribMaster.BOL.Managers;
 using Csla;
-using Csla.Objects;
 using Csla.Data;
 using ValviVik.CribMaster.BOL.Managers.Receiving;
 

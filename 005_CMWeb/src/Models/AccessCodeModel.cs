@@ -3,7 +3,6 @@ using ValviVik.CribMaster.Data;
 using Csla.WORMapper;
 using PrireZa.Web.Base;
 using System.ComponentModel.DataAnnotations;
-using Shared.Helpers;
 
 namespace CMWeb.Models
 {

@@ -1,4 +1,3 @@
-using CMHelper;
 using CMWeb.Areas.Reports.Models.Dtos;
 using Csla.WORMapper;
 using System;

@@ -13,7 +13,6 @@ using ValviVik.CribMaster.Data.Util;
 using ValviVik.CribMaster.Localization;
 using static CMWeb.Areas.Reports.Models.Dtos.OpenPODetailsDto;
 using CMWeb.Areas.Reports.Models.Dtos;
-using static CMWeb.Controllers.ApiControllers.Helpers.Utils;
 
 namespace CMWeb.Controllers.ApiControllers
 {

@@ -1,5 +1,4 @@
 using CMWeb.Areas.Reports.Models;
-using CMWeb.Areas.Reports.Helpers.Functions;
 using CMWeb.Areas.Reports.Models.Dtos;
 using System;
 using System.Collections.Generic;

@@ -1,6 +1,5 @@
 using PrireZa.ImportManager.Data;
 using CMWeb.Util;
-using PrireZa.ImportManager.Data.Enum;
 using PrireZa.Web.Base;
 using PrireZa.Web.Base.Session;
 using PrireZa.Web.Base.UI.Controllers;
@@ -23,7 +22,6 @@ using System.Web.Mvc.Ajax;
 using System.Linq;
 using Csla.Validation;
 using PrireZa.Web.Base.UI.Attributes;
-using ValviVik.CribMaster.Data.Enum;
 
 namespace CMWeb.Areas.DataManager.Controllers
 {

@@ -7,7 +7,6 @@ using ValviVik.CribMaster.Util;
 using ValviVik.CribMaster.Data;
 using ValviVik.CribMaster.Data.Security;
 using ValviVik.CribMaster.BOL.Util;
-using ValviVik.CribMaster.Util.DataHelper;
 using PrireZa.ImportManager.Data;
 using PrireZa.ImportManager.Data.Util;
 using PrireZa.Web.Base;

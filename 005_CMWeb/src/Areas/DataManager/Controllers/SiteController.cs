@@ -5,7 +5,6 @@ using System.Web;
 using System.Web.Mvc;
 using PrireZa.ImportManager.Data;
 using PrireZa.Web.Base.UI.Controllers;
-using PrireZa.Web.Base.Mvc;
 using Csla.WORMapper;
 using ValviVik.CribMaster.Data;
 using PrireZa.Web.Base;

@@ -5,16 +5,13 @@ using System.Web;
 using System.Web.UI;
 using System.Web.Mvc;
 using PrireZa.Web.Base;
-using PrireZa.Web.Base.QueryFilter;
 using PrireZa.Web.Base.UI.Controllers;
 using PrireZa.Web.Base.Session;
 using PrireZa.ImportManager.Data;
 using PrireZa.ImportManager.Data.SolGenSizeCalculations;
-using PrireZa.ImportManager.ExportClasses;
 using Csla.WORMapper;
 using PrireZa.Web.Base.Util;
 using CMWeb.Areas.ItemAnalyzer.Models;
-using DevExpress.PivotGrid.OLAP.Mdx;
 using DevExpress.Web.Mvc;
 
 

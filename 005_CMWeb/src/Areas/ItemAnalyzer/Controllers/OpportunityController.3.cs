@@ -10,7 +10,6 @@ using System.Web.Mvc;
 using CrystalDecisions.CrystalReports.Engine;
 using CrystalDecisions.Shared;
 using PrireZa.Web.Base.UI.Controllers;
-using PrireZa.Web.Base.UI.Plugins.CribMaster2;
 using PrireZa.ImportManager.Data;
 using PrireZa.Web.Base.Session;
 using PrireZa.Web.Base.Util;

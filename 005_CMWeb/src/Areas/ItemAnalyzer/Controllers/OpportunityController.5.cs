@@ -1,7 +1,6 @@
 using ClosedXML.Excel;
 using PrireZa.ImportManager.Data;
 using PrireZa.Web.Base;
-using PrireZa.Web.Base.Areas.Utilities.Services;
 using PrireZa.Web.Base.UI.Controllers;
 using DevExpress.Web.Mvc;
 using DevExpress.Web;
@@ -17,25 +16,14 @@ using System.Linq;
 using System.Xml.Linq;
 using Csla;
 using Csla.Data;
-using PrireZa.Web.Base.Constants;
 using DevExpress.DataAccess.ConnectionParameters;
 using DevExpress.Web.Mvc.Internal;
-using DevExpress.Dashboard;
 using DevExpress.DataAccess.Sql;
-using DevExpress.DataProcessing;
 using DevExpress.Utils;
 using CrystalDecisions.CrystalReports.Engine;
-using DevExpress.XtraReports.UI;
-using DevExpress.XtraPrinting;
-using DevExpress.XtraReports.Parameters;
 using CrystalDecisions.Shared;
-using PrireZa.ImportManager.Data.Exports;
-using PrireZa.Web.Mvc.Utilities.Services;
 using PrireZa.Web.Base.Session;
-using PrireZa.ImportManager.Data.Property.ExportPVM;
-using ValviVik.CribMaster.Thread;
 using PrireZa.ImportManager.Data.SolGenSizeCalculations;
-using PrireZa.ImportManager.Data.Property;
 using Csla.WORMapper;
 using System.Web;
 
@@ -43,7 +31,6 @@ namespace CMWeb.Areas.ItemAnalyzer.Controllers
 {
     public partial class OpportunityController : PropertyBasePageController<OpportunityController, Opportunity>, ICMModel
     {
-        public List<CalcItemModel> CalcTable { get; set; }
 
         public JsonResult ExportToExcel(string tab1, string tab2, string tab3, string tab4, string tab5)
         {

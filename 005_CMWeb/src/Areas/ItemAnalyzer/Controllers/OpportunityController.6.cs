@@ -1,16 +1,9 @@
-using CribMaster.Base;
-using CribMaster.Base.CalculationModels;
-using CribMaster.Base.Converters;
 using PrireZa.ImportManager;
 using PrireZa.ImportManager.Data;
-using PrireZa.ImportManager.DataPortals;
 using PrireZa.Web.Base;
-using PrireZa.Web.Base.ScriptExtensionMethods;
 using PrireZa.Web.Base.UI;
 using PrireZa.Web.Base.UI.Controllers;
-using PrireZa.Web.Base.UI.Modals;
 using CMWeb.Areas.ItemAnalyzer.Models;
-using CMWeb.Common.UI.ViewModels;
 using System;
 using System.Collections.Generic;
 using System.Web;
@@ -31,7 +24,7 @@ namespace CMWeb.Areas.ItemAnalyzer.Controllers
         /// Replenishment and 12 ReplenishmentData elements, and the method returns the Prostock(s)
         /// element.
         /// </summary>
-        private static XElement GenerateMachineXml(bool hideProLock, string[] repfreq, string[] machines, List<CalcItemModel> temp, XElement xroot, XElement xrow, SolGenSizeCalculations.SizingSolution x)
+        private static XElement GenerateMachineXml(bool hideProLock, string[] repfreq, string[] machines, List<CalcItemModel> temp, XElement xroot, XElement xrow, PrireZa.ImportManager.Data.SolGenSizeCalculations.SizingSolution x)
         {
             // These locals are shared by every branch and reassigned before each use, so no value
             // carries from one machine or frequency to the next. Only xrow outlives an iteration,

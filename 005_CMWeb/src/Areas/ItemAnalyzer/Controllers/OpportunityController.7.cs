@@ -1,30 +1,19 @@
-extern alias Win;
 
 using System;
 using System.Collections.Generic;
 using Csla.Validation;
 using System.Web;
 using System.Web.Mvc;
-using Win::System;
-using CribMaster.Localization;
 using PrireZa.ImportManager;
 using PrireZa.ImportManager.Data;
-using CribMaster.Util;
 using CMWeb.Models;
-using CribMaster.CRM.Data;
 using PrireZa.Web.Base;
-using CMWeb.Areas.ExcelView.Models;
 using Csla;
 using PrireZa.Web.Base.UI.Controllers;
-using CribMaster.Utilities.Data;
 using DevExpress.Web.Mvc;
 using ClosedXML.Excel;
-using CribMaster.BillOfLading.Data;
 using CMWeb.Areas.ItemAnalyzer.Models;
-using CMWeb.Areas.ItemAnalyzer.ViewModels;
 using System.Xml.Linq;
-using CMWeb.Areas.Database.Controllers;
-using CMWeb.Models.MasterDataDetail;
 
 namespace CMWeb.Areas.ItemAnalyzer.Controllers
 {

@@ -11,13 +11,11 @@ using System.Reflection;
 using Csla.WORMapper;
 using PrireZa.ImportManager;
 using PrireZa.ImportManager.Data;
-using PrireZa.ImportManager.Data.Base;
 using PrireZa.Web.Base;
 using PrireZa.Web.Base.UI.Controllers;
 
 using Cm = PrireZa.Web.Base;
 using IMD = PrireZa.ImportManager.Data;
-using IMD_B = PrireZa.ImportManager.Data.Base;
 using CMWeb.Areas.ItemAnalyzer.Models;
 
 namespace CMWeb.Areas.ItemAnalyzer.Controllers

@@ -12,10 +12,7 @@ using Csla.WORMapper;
 using System.Xml.Linq;
 using Csla;
 using CMWeb.Areas.ItemAnalyzer.Models;
-using WilsonORMapper;
-using CMUtil;
 using ClosedXML.Excel;
-using CMBOLComplete;
 
 namespace CMWeb.Areas.ItemAnalyzer.Controllers {
     public partial class OpportunityController : PrireZa.Web.Base.UI.Controllers.PropertyBasePageController<OpportunityController, Opportunity>, ICMModel {

@@ -7,7 +7,6 @@ using PrireZa.Web.Base.UI.Controllers;
 using ValviVik.CribMaster.BOL;
 using ValviVik.CribMaster.Data;
 using ValviVik.CribMaster.Data.NameValueLists;
-using ValviVik.CribMaster.Exceptions;
 
 namespace CMWeb.Areas.Reports.Controllers
 {

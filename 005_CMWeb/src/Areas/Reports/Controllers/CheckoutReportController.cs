@@ -9,7 +9,6 @@ namespace CMWeb.Areas.Reports.Controllers
     using ValviVik.CribMaster.BOL;
     using ValviVik.CribMaster.Data;
     using ValviVik.CribMaster.Data.NameValueLists;
-    using ValviVik.CribMaster.Exceptions;
 
     /// <summary>
     /// Opens the checkout report and serves its tab control on callback.

@@ -16,7 +16,6 @@ using Csla.WORMapper;
 using System.Data;
 using DevExpress.XtraPivotGrid;
 using DevExpress.Web.Mvc;
-using PrireZa.Web.Base.UI.Extras;
 using System.Drawing.Imaging;
 using System.Linq;
 using PrireZa.Web.Base.UI;

@@ -11,7 +11,6 @@ using Csla.WORMapper;
 using ValviVik.CribMaster.BOL.Util;
 using ValviVik.CribMaster.Data;
 using ValviVik.CribMaster.Data.NameValueLists;
-using ValviVik.CribMaster.Exceptions;
 
 namespace CMWeb.Areas.Reports.Controllers
 {

@@ -1,6 +1,5 @@
 using System.Web;
 using System.Web.Mvc;
-using CMWeb.Models.Maintenance;
 using PrireZa.Web.Base.UI.Attributes;
 using PrireZa.Web.Base.UI.Controllers;
 

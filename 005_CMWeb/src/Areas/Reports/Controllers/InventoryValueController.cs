@@ -1,9 +1,6 @@
 using CMWeb.Areas.Reports.Models;
 using PrireZa.Web.Base.UI.Controllers;
-using PrireZa.Web.Base.UI.Utilities;
 using DevExpress.Web.Mvc;
-using DevExpress.XtraReports.UI;
-using CyroLio.Web.UI.Controllers;
 using Stimulsoft.Report;
 using Stimulsoft.Report.Mvc;
 using System;
@@ -13,10 +10,7 @@ using System.Linq;
 using System.Web.Mvc;
 using PrireZa.Web.Base.UI.Attributes;
 using Csla.WORMapper;
-using CyroLio.Web.UI.Utilities;
 using DevExpress.XtraPivotGrid;
-using PrireZa.Web.Base.Classes;
-using CyroLio.Web.UI.Extension;
 
 
 namespace CMWeb.Areas.Reports.Controllers

@@ -1,5 +1,4 @@
 using CMWeb.Areas.Reports.Models;
-using PrireZa.Web.Base.Manager.Reports;
 using PrireZa.Web.Base.UI.Attributes;
 using PrireZa.Web.Base.UI.Controllers;
 using DevExpress.Data.Filtering;
@@ -12,7 +11,6 @@ using System.Web.Mvc;
 using ValviVik.CribMaster.BOL.Managers;
 using Csla.WORMapper;
 using DevExpress.Web.Mvc;
-using DevReportApps;
 using Stimulsoft.Report;
 using Stimulsoft.Report.Mvc;
 using ValviVik.CribMaster.Data;

@@ -14,7 +14,6 @@ using Stimulsoft.Report;
 using Stimulsoft.Report.Components;
 using Stimulsoft.Report.Mvc;
 using ValviVik.CribMaster.BOL.Managers;
-using ValviVik.CribMaster.Data.Enumerations;
 using ValviVik.CribMaster.Data;
 using ValviVik.CribMaster.Data.Util;
 using ValviVik.CribMaster.BOL.WxUser;

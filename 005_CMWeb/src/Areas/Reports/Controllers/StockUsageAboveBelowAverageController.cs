@@ -7,8 +7,6 @@ using DevExpress.XtraPivotGrid;
 using System.Data;
 using Stimulsoft.Report.Mvc;
 using Stimulsoft.Report;
-using CMBOL;
-using CMLocalization;
 using Csla.WORMapper;
 using CMWeb.Areas.Reports.Models;
 

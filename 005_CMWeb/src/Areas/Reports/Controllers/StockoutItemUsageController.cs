@@ -8,7 +8,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Web.Mvc;
-using ValviVik.CribMaster.Data.DashBoard;
 using Csla.WORMapper;
 using Stimulsoft.Report;
 using Stimulsoft.Report.Mvc;

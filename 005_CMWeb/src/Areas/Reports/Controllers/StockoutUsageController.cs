@@ -8,13 +8,11 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Web.Mvc;
-using ValviVik.CribMaster.Data.DashBoard;
 using ValviVik.CribMaster.BOL.Managers;
 using Csla.WORMapper;
 using Stimulsoft.Report;
 using Stimulsoft.Report.Mvc;
 using ValviVik.CribMaster.Data;
-using ValviVik.CribMaster.BOL.Managers.Application;
 
 namespace CMWeb.Areas.Reports.Controllers
 {

@@ -6,22 +6,16 @@ using DevExpress.Web.Mvc;
 
 using Csla;
 using Csla.WORMapper;
-using Csla.WORMapper.Query;
 
 using ValviVik.CribMaster.Data;
 using ValviVik.CribMaster.Util;
 using ValviVik.CribMaster.BOL;
-using ValviVik.CribMaster.BOL.Utilities;
 using ValviVik.CribMaster.BOL.WxUser;
 
 using PrireZa.Web.Base.UI.Controllers;
 using PrireZa.Web.Base.UI.Attributes;
-using PrireZa.Web.Base.Cache;
-using PrireZa.Web.Base.App_GlobalResources;
 using PrireZa.Web.Base.Session;
 
-using CMWeb.Areas.Reports.Models.ViewModel;
-using PrireZa.Web.Base.UI.Models;
 
 namespace CMWeb.Areas.Reports.Controllers
 {

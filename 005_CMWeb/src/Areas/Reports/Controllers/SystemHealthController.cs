@@ -10,7 +10,6 @@ using Csla.WORMapper.Util;
 using PrireZa.Web.Base.UI.Attributes;
 using PrireZa.Web.Base.UI.Controllers;
 using DevExpress.DataAccess.ConnectionParameters;
-using DevExpress.Dashboard.Web.Mvc;
 using ValviVik.CribMaster.BOL;
 using ValviVik.CribMaster.BOL.Managers;
 using ValviVik.CribMaster.BOL.WxUser;

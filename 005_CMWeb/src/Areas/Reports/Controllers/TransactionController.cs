@@ -1,12 +1,9 @@
 #region Imports
 
-using ValviVik.CribMaster.Data.Util.Compat;
 using ValviVik.CribMaster.Data.NameValueLists;
 using ValviVik.CribMaster.Data;
-using PrireZa.Web.Base.Controllers;
 using PrireZa.Web.Base.UI.Attributes;
 using PrireZa.Web.Base.UI.Controllers;
-using PrireZa.Web.Base.UI.MVC;
 using System.Web.Mvc;
 using CMWeb.Areas.Reports.Models;
 using ValviVik.CribMaster.BOL;

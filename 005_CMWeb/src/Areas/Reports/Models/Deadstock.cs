@@ -1,11 +1,6 @@
 using PrireZa.Web.Base.Session;
 using System;
 using System.ComponentModel.DataAnnotations;
-using ValviVik.CribMaster.Base.Report;
-using ValviVik.CribMaster.Base.Sites;
-using ValviVik.CribMaster.Globalization;
-using ValviVik.StoresClient.Enums;
-using ValviVik.StoresClient.Reports;
 
 namespace CMWeb.Areas.Reports.Models {
 	public class DeadstockReportModel {

@@ -3,12 +3,7 @@ using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.ComponentModel;
 using System.ComponentModel.DataAnnotations;
-using ValviVik.StoresClient.Reports;
-using ValviVik.StoresClient.Enums;
 using PrireZa.Web.Base.Session;
-using ValviVik.CribMaster.Globalization;
-using ValviVik.CribMaster.Base.Sites;
-using ValviVik.CribMaster.Base.Report;
 using ValviVik.CribMaster.Localization;
 using DevExpress.Web;
 using DevExpress.XtraPivotGrid;
@@ -16,7 +11,6 @@ using DevExpress.Web.ASPxPivotGrid;
 using DevExpress.Web.Mvc;
 using PrireZa.Web.Base;
 using System.Web.UI;
-using ValviVik.CribMaster.Base.Users;
 
 namespace CMWeb.Areas.Reports.Models {
 	public class LowstockReportModel {
