@@ -15,6 +15,7 @@ using System.IO;
 using Stimulsoft.Report;
 using Stimulsoft.Report.Dictionary;
 using CMWeb.Areas.Reports.Controllers;
+using SecurityManager = ValviVik.CribMaster.BOL.WxUser.SecurityManager;
 
 public static class Utils
 {

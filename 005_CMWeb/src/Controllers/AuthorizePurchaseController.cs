@@ -27,6 +27,8 @@ using ValviVik.CribMaster.BOL.WxUser;
 using PrireZa.Web.Base.Session;
 using ValviVik.CribMaster.Data.Security;
 using ValviVik.CribMaster.Localization;
+using SecurityManager = ValviVik.CribMaster.BOL.WxUser.SecurityManager;
+using Debug = System.Diagnostics.Debug;
 
 namespace CMWeb.Controllers {
     public class AuthorizePurchaseController : PropertyBasePageController<AuthorizePurchaseController, ValviVik.CribMaster.Data.PendingOrder>, ICMModel, ISiteIDContext {
@@ -182,7 +184,7 @@ namespace CMWeb.Controllers {
             _status = status;
             _step = string.IsNullOrEmpty(step) ? 0 : Convert.ToInt32(step);
             if ("APPROVE".Equals(Request["newpostatus"])) {
-                NewPOStatus = POStatuses.Pending;
+                NewPOStatus = POStatuses.Requested;
                 _purchaser.NewPOStatus = NewPOStatus;
             }
             List<EachOrderData> list = _purchaser.EachOrderList.ToList();
@@ -491,7 +493,7 @@ namespace CMWeb.Controllers {
             LoadAltVendorList(CurrentOrder);
 
             if (CurrentOrder != null && CurrentOrder.Crib.HasValue) {
-                if (!SecurityMgrProxy.HasObjectPermission(typeof(Crib), PermissionType.Read, Convert.ToInt32(CurrentOrder.Crib))) CurrentOrder.CribBin = string.Empty;
+                if (!SecurityMgrProxy.HasObjectPermission(typeof(Crib), PermissionType.View, Convert.ToInt32(CurrentOrder.Crib))) CurrentOrder.CribBin = string.Empty;
             }
         }
 
@@ -677,12 +679,12 @@ namespace CMWeb.Controllers {
             purchaser.AllBuyers = IsAllBuyers;
             PendingOrder.SelectionFlags flag = 0;
             if (ActionType == PurchaseActionType.Purchase)
-                flag = PendingOrder.SelectionFlags.sfActivePO;
-            purchaser.SelectionFlags = flag | (IsAllSites ? PendingOrder.SelectionFlags.sfAllSites : (PendingOrder.SelectionFlags)0);
+                flag = PendingOrder.SelectionFlags.ReviewedOnly;
+            purchaser.SelectionFlags = flag | (IsAllSites ? PendingOrder.SelectionFlags.All : (PendingOrder.SelectionFlags)0);
             purchaser.IncludeAutoPurchase = IsAutoPurchased;
             purchaser.BatchId = BatchId;
             if (purchaser.Action == PurchaseActionType.ReturnOneItem)
-                purchaser.NewPOStatus = POStatuses.Received;
+                purchaser.NewPOStatus = POStatuses.Closed;
             else purchaser.NewPOStatus = NewPOStatus;
         }
         #endregion

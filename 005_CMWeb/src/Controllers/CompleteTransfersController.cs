@@ -28,6 +28,7 @@ namespace CMWeb.Controllers
     using ValviVik.CribMaster.Data.Security;
     using ValviVik.CribMaster.Data.Util;
     using ValviVik.CribMaster.Localization;
+    using SecurityManager = ValviVik.CribMaster.BOL.WxUser.SecurityManager;
 
     public class CompleteTransfersController : PropertyBasePageController<CompleteTransfersController, Transfers>, ICMModel, ISiteIDContext
     {
@@ -487,7 +488,7 @@ public ActionResult _ItemSerialCheckGrid()
                 transferRequest.TsfQuantity = transferRequest.Quantity;
                 if (!transferRequest.IsValid)
                 {
-                    BrokenRulesAnalyzer.GetFirstBrokenRule(transferRequest, RuleSeverity.Error, ref msg);
+                    BrokenRulesAnalyzer.GetFirstBrokenRule(transferRequest, RuleSeverity.Error, out msg);
                     return Json(new { Success = false, ResultMessage = msg});
                 }
                 else
@@ -496,7 +497,7 @@ public ActionResult _ItemSerialCheckGrid()
                     // with a status skips the warning check.
                     if (string.IsNullOrEmpty(status))
                     {
-                        if (BrokenRulesAnalyzer.GetFirstBrokenRule(transferRequest, RuleSeverity.Warning, ref issueWarning))
+                        if (BrokenRulesAnalyzer.GetFirstBrokenRule(transferRequest, RuleSeverity.Warning, out issueWarning))
                             return Json(new { Success = true, IssueWarning = issueWarning });
                     }
                     // A reset is saved alone through a new manager, independent of the session
@@ -1246,7 +1247,7 @@ public ActionResult _ItemSerialCheckGrid()
             bool success = true;
             if (!transferRequest.IsValid)
             {
-                BrokenRulesAnalyzer.GetFirstBrokenRule(transferRequest, RuleSeverity.Warning, ref error);
+                BrokenRulesAnalyzer.GetFirstBrokenRule(transferRequest, RuleSeverity.Warning, out error);
                 status = RequestStatus.CancelTransfer;
                 return false;
             }
@@ -1516,9 +1517,9 @@ public ActionResult _ItemSerialCheckGrid()
             BinQuantityChanger mgr = BinQtyChger;
             if (mgr == null || forceNew)
             {
-                // Read permission is checked only when creating a new changer, not when reusing
+                // View permission is checked only when creating a new changer, not when reusing
                 // one from the session.
-                if (!SecurityMgrProxy.HasObjectPermission(typeof(BinQuantityChanger), PermissionType.Read))
+                if (!SecurityMgrProxy.HasObjectPermission(typeof(BinQuantityChanger), PermissionType.View))
                     throw new InvalidOperationException("Access is denied");
 
                 if (CurrentStation != null)

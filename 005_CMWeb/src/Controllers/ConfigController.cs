@@ -85,7 +85,7 @@ namespace CMWeb.Controllers
            if (c != null)
            {
                var emp = WORMapperBusinessBase<ValviVik.CribMaster.Data.EMPLOYEE>.Get(ContextHelper.UserID);
-               if (emp.GetSiteCribAccessType(c.CribMember) == ValviVik.CribMaster.BOL.ReferenceData.AccessType.None)
+               if (emp.GetSiteCribAccessType(c.CribMember) == (byte)ValviVik.CribMaster.BOL.ReferenceData.AccessType.None)
                {
                    errmsg = ValviVik.CribMaster.Localization.MultiLanguageHelper.Localize("AccessDenied");
                }
@@ -138,7 +138,7 @@ namespace CMWeb.Controllers
                 var cribSiteId = c.SiteID;
 
                 var emp = WORMapperBusinessBase<ValviVik.CribMaster.Data.EMPLOYEE>.Get(ContextHelper.UserID);
-                if (emp.GetSiteCribAccessType(c.CribMember) == ValviVik.CribMaster.BOL.ReferenceData.AccessType.None)
+                if (emp.GetSiteCribAccessType(c.CribMember) == (byte)ValviVik.CribMaster.BOL.ReferenceData.AccessType.None)
                 {
                     err = ValviVik.CribMaster.Localization.MultiLanguageHelper.Localize("AccessDenied");
                 }

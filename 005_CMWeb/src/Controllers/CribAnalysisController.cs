@@ -47,7 +47,7 @@ namespace CMWeb.Controllers
                     ScaleError = null,
                     LedState = null,
                     Image = null,
-                    ItemDescriptionType = s.ItemTypeDescription,
+                    ItemDescriptionType = s.InventoryItem?.ItemTypeDescription,
                     Description1 = s.Description1,
                     Description2 = s.Description2,
                     BinType = s.BinType

@@ -72,7 +72,7 @@ namespace CMWeb.Controllers
             if (binQtyChanger == null && !ActiveObject.IsNew)
             {
                 // bin qty chanager is new for every request so you have to check for permission every time
-                if (!ValviVik.CribMaster.Data.Security.SecurityMgrProxy.HasObjectPermission(typeof(ValviVik.CribMaster.BOL.Managers.BinQuantityChanger), Csla.WORMapper.Util.PermissionType.Enable))
+                if (!ValviVik.CribMaster.Data.Security.SecurityMgrProxy.HasObjectPermission(typeof(ValviVik.CribMaster.BOL.Managers.BinQuantityChanger), Csla.WORMapper.Util.PermissionType.Edit))
                     throw new PrireZa.Web.Base.PermissionException();
                 binQtyChanger = ValviVik.CribMaster.BOL.Managers.BinQuantityChanger.Create(ActiveObject);
                 OnCreateObject(binQtyChanger);
@@ -151,7 +151,7 @@ namespace CMWeb.Controllers
             int crib = Request.Params["crib"] != null ? Convert.ToInt32(Request.Params["crib"]) : SelectedCrib;
             if (Id == "-1")
             {
-                if (!ValviVik.CribMaster.Data.Security.SecurityMgrProxy.HasObjectPermission(typeof(STATION), Csla.WORMapper.Util.PermissionType.Enable))
+                if (!ValviVik.CribMaster.Data.Security.SecurityMgrProxy.HasObjectPermission(typeof(STATION), Csla.WORMapper.Util.PermissionType.Add))
                     throw new PrireZa.Web.Base.PermissionException();
                 ActiveObject = STATION.Create(crib);
                 if (Request.Params["NewCribBin"] != null)
@@ -430,7 +430,7 @@ namespace CMWeb.Controllers
                 string sPeriodID = string.Format("Prev{0}", i);
                 int? qtyPrevPeriod = DevExpress.Web.Mvc.EditorExtension.GetValue<int?>(sPeriodID);
                 if (qtyPrevPeriod.HasValue && qtyPrevPeriod != obj.StationHistory.GetPropertyValue(sPeriodID) as int?)
-                    ReflectHelper.SetPropertyValue(manager: obj.StationHistory, propName: sPeriodID, value: qtyPrevPeriod);
+                    ReflectHelper.SetPropertyValue(obj.StationHistory, sPeriodID, qtyPrevPeriod);
             }
         }
 

@@ -23,6 +23,8 @@ using PrireZa.Web.Base.Util;
 using System.Web.UI;
 using System.Web.Mvc.Ajax;
 using PrireZa.Web.Base.Session;
+using Debug = System.Diagnostics.Debug;
+using static ValviVik.CribMaster.Data.UserOverride;
 
 namespace CMWeb.Controllers
 {
@@ -47,7 +49,7 @@ namespace CMWeb.Controllers
             {
                 if (ActiveObject.IsNew)
                 {
-                    if (!SecurityMgrProxy.HasObjectPermission(typeof(Crib), PermissionType.Create))
+                    if (!SecurityMgrProxy.HasObjectPermission(typeof(Crib), PermissionType.Add))
                         throw new PermissionException();
                     ActiveObject.SiteID = ContextHelper.SiteID;
                 }
@@ -73,11 +75,11 @@ namespace CMWeb.Controllers
             ActiveObject = WORMapperBusinessBase<Crib>.Get(ModelId);
             if (ActiveObject != null)
             {
-                if (ActiveObject.IsNew && !SecurityMgrProxy.HasObjectPermission(typeof(Crib), PermissionType.Create))
+                if (ActiveObject.IsNew && !SecurityMgrProxy.HasObjectPermission(typeof(Crib), PermissionType.Add))
                     throw new PermissionException();
 
                 //Edit or View Permission is required
-                if (!SecurityMgrProxy.HasObjectPermission(ActiveObject, PermissionType.Update) &&
+                if (!SecurityMgrProxy.HasObjectPermission(ActiveObject, PermissionType.Edit) &&
                     !SecurityMgrProxy.HasObjectPermission(ActiveObject, PermissionType.View))
                 {
                     ActiveObject = null;

@@ -93,7 +93,7 @@ namespace CMWeb.Controllers
             BinQuantityChanger changer = BinQtyChger;
             if (changer == null || forceNew)
             {
-                if (!ValviVik.CribMaster.Data.Security.SecurityMgrProxy.HasObjectPermission(typeof(BinQuantityChanger), Csla.WORMapper.Util.PermissionType.WRITE))
+                if (!ValviVik.CribMaster.Data.Security.SecurityMgrProxy.HasObjectPermission(typeof(BinQuantityChanger), Csla.WORMapper.Util.PermissionType.Edit))
                     throw new System.InvalidOperationException("Access is denied");
                 if (CurrentStation != null)
                 {

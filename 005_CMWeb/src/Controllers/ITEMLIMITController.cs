@@ -228,7 +228,7 @@ namespace CMWeb.Controllers {
                     if (ccitem != null) {
                         var empcraft = ccitem.EmployeeCraftList;
 
-                        if (empcraft != null && ccitem.HaveData) {
+                        if (empcraft != null && ((IItemLimit)ccitem).HaveData) {
                             GridEmployeeEnabled = true;
                             foreach (EmployeeCraft x in empcraft)
                                 _lookuplimit[x.EmployeeID] = x;
@@ -371,7 +371,7 @@ namespace CMWeb.Controllers {
                         // The craft code list is loaded once per session state. DefaultInterval is
                         // reset to 0 each time that list is loaded.
                         if (CMSession.Controller["CraftCodeList"] == null) {
-                            CMSession.Controller["CraftCodeList"] = GetSelectedTypeGrid<CraftCode>(PermissionType.ReadOnly) as IList<CraftCode>;
+                            CMSession.Controller["CraftCodeList"] = GetSelectedTypeGrid<CraftCode>(PermissionType.View) as IList<CraftCode>;
                             CraftCodeIntermediate.DefaultInterval = 0;
                         }
                         CraftCodeIntermediateList = CraftCodeIntermediate.GetList(ilg, CMSession.Controller["CraftCodeList"] as IList<CraftCode>, ContextHelper.SelectedSiteID);
@@ -387,7 +387,7 @@ namespace CMWeb.Controllers {
                         }
                     }
                     if (CMSession.Controller["CraftCodeList"] == null) {
-                        CMSession.Controller["CraftCodeList"] = GetSelectedTypeGrid<CraftCode>(PermissionType.ReadOnly) as IList<CraftCode>;
+                        CMSession.Controller["CraftCodeList"] = GetSelectedTypeGrid<CraftCode>(PermissionType.View) as IList<CraftCode>;
                         CraftCodeIntermediate.DefaultInterval = 0;
                     }
 

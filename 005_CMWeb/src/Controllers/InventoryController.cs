@@ -23,6 +23,7 @@ using System.Web.Mvc;
 using System.Reflection;
 using BrokenRule = Csla.Validation.BrokenRule;
 using SerialItemManager = ValviVik.CribMaster.BOL.Managers.SerialItemManager;
+using ExceptionHelper = PrireZa.Web.Base.Util.Helper.ExceptionHelper;
 
 namespace CMWeb.Controllers
 {
@@ -1139,7 +1140,7 @@ namespace CMWeb.Controllers
 
 			if (CMSession.Controller["CraftCodeList"] == null)
 			{
-				CMSession.Controller["CraftCodeList"] = GetSelectedTypeGrid<CraftCode>(PermissionType.Limits, null) as IList<CraftCode>;
+				CMSession.Controller["CraftCodeList"] = GetSelectedTypeGrid<CraftCode>(PermissionType.View, null) as IList<CraftCode>;
 				CraftCodeIntermediate.DefaultInterval = 0;
 				
 			}

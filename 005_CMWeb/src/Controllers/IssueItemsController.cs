@@ -113,7 +113,7 @@ namespace CMWeb.Controllers
 			ValviVik.CribMaster.BOL.Managers.BinQuantityChanger binQtyChger = BinQtyChger;
 			if (binQtyChger == null)
 			{
-				if (!ValviVik.CribMaster.Data.Security.SecurityMgrProxy.HasObjectPermission(typeof(ValviVik.CribMaster.BOL.Managers.BinQuantityChanger), Csla.WORMapper.Util.PermissionType.Create))
+				if (!ValviVik.CribMaster.Data.Security.SecurityMgrProxy.HasObjectPermission(typeof(ValviVik.CribMaster.BOL.Managers.BinQuantityChanger), Csla.WORMapper.Util.PermissionType.Add))
 					throw new PrireZa.Web.Base.PermissionException();
 
 				binQtyChger = ValviVik.CribMaster.BOL.Managers.BinQuantityChanger.Create(CurrentStation);
@@ -151,7 +151,7 @@ namespace CMWeb.Controllers
 				IssueManager result = CMSession.Page["issuemanager"] as IssueManager;
 				if (result == null)
 				{
-					if (!ValviVik.CribMaster.Data.Security.SecurityMgrProxy.HasObjectPermission(typeof(ValviVik.CribMaster.BOL.Managers.IssueManager.IssueManager), Csla.WORMapper.Util.PermissionType.Create))
+					if (!ValviVik.CribMaster.Data.Security.SecurityMgrProxy.HasObjectPermission(typeof(ValviVik.CribMaster.BOL.Managers.IssueManager.IssueManager), Csla.WORMapper.Util.PermissionType.Add))
 						throw new PrireZa.Web.Base.PermissionException();
 					result = IssueManager.Create();
 					CMSession.Page["issuemanager"] = result;
@@ -169,7 +169,7 @@ namespace CMWeb.Controllers
 			ValviVik.CribMaster.BOL.Managers.IssueManager.IssueManager issueManager = IssueMgr;
 			if (issueManager == null)
 			{
-				if (!ValviVik.CribMaster.Data.Security.SecurityMgrProxy.HasObjectPermission(typeof(ValviVik.CribMaster.BOL.Managers.IssueManager.IssueManager), Csla.WORMapper.Util.PermissionType.Create))
+				if (!ValviVik.CribMaster.Data.Security.SecurityMgrProxy.HasObjectPermission(typeof(ValviVik.CribMaster.BOL.Managers.IssueManager.IssueManager), Csla.WORMapper.Util.PermissionType.Add))
 					throw new PrireZa.Web.Base.PermissionException();
 				issueManager = IssueManager.Create();
 				CMSession.Page["issuemanager"] = issueManager;
@@ -1193,22 +1193,22 @@ namespace CMWeb.Controllers
 			if (r != null)
 			{
 				// The && binds tighter than ||, so the reissue setting and the employee check only
-				// limit the Checked_OUT case; Checked_IN and Calib_Out pass without them.
-				if (r.IsStatus(GaugeStatuses.Checked_IN) ||
-				  r.IsStatus(GaugeStatuses.Calib_Out) ||
-				  r.IsStatus(GaugeStatuses.Checked_OUT) /* already issued, but reissuing */ &&
+				// limit the CheckedOut case; CheckedIn and InCalibration pass without them.
+				if (r.IsStatus(GaugeStatuses.CheckedIn) ||
+				  r.IsStatus(GaugeStatuses.InCalibration) ||
+				  r.IsStatus(GaugeStatuses.CheckedOut) /* already issued, but reissuing */ &&
 					ValviVik.CribMaster.Data.Util.GlobalSettingsCache.Get("Options", "EnableSerialIDReissue", false) &&
 					!string.Equals(GetSelectedIssueMgr().EmployeeID, r.SerialIDEmployee))
 				{
 					/* Reissuing by another employee */
-					if (!r.IsStatus(GaugeStatuses.Checked_OUT))
+					if (!r.IsStatus(GaugeStatuses.CheckedOut))
 					{
 						if (!SerialItemManager.CanIssueGauge(r)) return null;
 					}
 
 					// A checked-out serial needs the reissue permission for its crib and then goes
 					// through as a reissue, which skips the stock checks further on.
-					if (r.IsStatus(GaugeStatuses.Checked_OUT))
+					if (r.IsStatus(GaugeStatuses.CheckedOut))
 					{
 						errorStatus = ValviVik.CribMaster.BOL.Properties.Resources.IDS_MSG_CONFIRMSERIALIDREISSUE;
 
@@ -1559,7 +1559,7 @@ namespace CMWeb.Controllers
 							break;
 						}
 
-						if (!r.IsItemType(ItemTypes.Tool))
+						if (!r.IsItemType(ItemTypes.Durable))
 						{
 							ValviVik.CribMaster.BOL.Util.BinHelperFunctions.RecordOutOfStock(String.Empty,
 								 r.ItemNumber, r.Description1);
@@ -2133,7 +2133,7 @@ namespace CMWeb.Controllers
 					}
 					else
 						Csla.WORMapper.Validation.BrokenRulesAnalyzer
-							.GetFirstBrokenRule(r, ref error);
+							.GetFirstBrokenRule(r, out error);
 				}
 				catch (ValidationExceptionEx exc)
 				{

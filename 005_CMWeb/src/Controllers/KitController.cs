@@ -70,7 +70,7 @@ namespace CMWeb.Controllers
                     id = "TemplateID";
                 string value = DevExpress.Web.Mvc.EditorExtension.GetValue<string>(id);
 
-                PropertyInfo propInfo = Util.ReflectHelper.GetProperty(obj.GetType(), id, BindingFlags.Instance | BindingFlags.Public);
+                PropertyInfo propInfo = ReflectHelper.GetProperty(obj.GetType(), id, BindingFlags.Instance | BindingFlags.Public);
                 if (propInfo != null && value != "null")
                 {
                         if (propInfo.PropertyType.Equals(typeof(string)) && propInfo.CanWrite)
@@ -130,7 +130,7 @@ namespace CMWeb.Controllers
             if (bItemsForKits)
                 sbFilter.AppendFormat("INACTIVEITEM IS NULL OR INACTIVEITEM=0");
             else
-                sbFilter.AppendFormat("ITEMTYPE={0} AND (INACTIVEITEM IS NULL OR INACTIVEITEM=0)", (int)ValviVik.CribMaster.Common.ItemType.Kit);
+                sbFilter.AppendFormat("ITEMTYPE={0} AND (INACTIVEITEM IS NULL OR INACTIVEITEM=0)", (int)ItemTypes.Kit);
 
             if (Filter != null && !Filter.IsEmpty)
             {
@@ -800,7 +800,7 @@ namespace CMWeb.Controllers
         }
 
         /// <summary>
-        /// Status protocol: an empty status is the first call. A serial in KittingNeeded returns a
+        /// Status protocol: an empty status is the first call. A serial in TransferPending returns a
         /// confirmation message together with that status value. Status "1" also prints the
         /// transfer report. "9" means done.
         /// </summary>
@@ -820,10 +820,10 @@ namespace CMWeb.Controllers
                     {
                         ItemSerial sObj = InspectKitBOM.GetItemSerialObject();
 
-                        if (sObj.IsAssemblyStatus(ItemSerial.AssemblyStatuses.KittingNeeded))
+                        if (sObj.IsAssemblyStatus(ItemSerial.AssemblyStatuses.TransferPending))
                         {
-                            messages = string.Format(ValviVik.CribMaster.BOL.Properties.Resources.IDS_MSG_CHANGEUNVERIFIEDKITWITHTRANSFERS, InspectKitBOM.KitSerialId, AssemblyStatusList.GetDescription((int)ItemSerial.AssemblyStatuses.KittingNeeded));
-                            status = ((int)ItemSerial.AssemblyStatuses.KittingNeeded).ToString();
+                            messages = string.Format(ValviVik.CribMaster.BOL.Properties.Resources.IDS_MSG_CHANGEUNVERIFIEDKITWITHTRANSFERS, InspectKitBOM.KitSerialId, AssemblyStatusList.GetDescription((int)ItemSerial.AssemblyStatuses.TransferPending));
+                            status = ((int)ItemSerial.AssemblyStatuses.TransferPending).ToString();
                         }
                     }
                 }
@@ -889,7 +889,7 @@ namespace CMWeb.Controllers
                     if (InspectKitBOM.HasMissingComponents(out missingComponents))
                         errorMsg = string.Format(ValviVik.CribMaster.BOL.Properties.Resources.IDS_MSG_ASSEMBLYCOMPONENTSMISSINGCANNOTMARKCOMPLETE, InspectKitBOM.KitSerialId, (int)KitDefManager.KitTypes.MRP, missingComponents[0].ItemNumber);
                     else if (Transfers.Count("KITSERIALID={0}", InspectKitBOM.KitSerialId) > 0)
-                        errorMsg = string.Format(ValviVik.CribMaster.BOL.Properties.Resources.IDS_MSG_ASSEMBLYCOMPONENTSMISSINGCANNOTMARKCOMPLETE, InspectKitBOM.KitSerialId, (int)KitDefManager.KitTypes.MRP, InspectKitBOM.CribBin, AssemblyStatusList.GetDescription((int)ItemSerial.AssemblyStatuses.Unknown));
+                        errorMsg = string.Format(ValviVik.CribMaster.BOL.Properties.Resources.IDS_MSG_ASSEMBLYCOMPONENTSMISSINGCANNOTMARKCOMPLETE, InspectKitBOM.KitSerialId, (int)KitDefManager.KitTypes.MRP, InspectKitBOM.CribBin, AssemblyStatusList.GetDescription((int)ItemSerial.AssemblyStatuses.Completed));
                 }
 
                 if (string.IsNullOrEmpty(errorMsg))
@@ -901,7 +901,7 @@ namespace CMWeb.Controllers
                     }
                     else if (status == "1")
                     {
-                        sObj.AssemblyStatus = (byte)ItemSerial.AssemblyStatuses.Unknown;
+                        sObj.AssemblyStatus = (byte)ItemSerial.AssemblyStatuses.Completed;
                         sObj.Save();
                         status = "9";
                     }
@@ -941,7 +941,7 @@ namespace CMWeb.Controllers
                     if (InspectKitBOM.HasMissingComponents(out missingComponents))
                         errorMsg = string.Format(ValviVik.CribMaster.BOL.Properties.Resources.IDS_MSG_ASSEMBLYCOMPONENTSMISSINGCANNOTMARKCOMPLETE, InspectKitBOM.KitSerialId, (int)KitDefManager.KitTypes.MRP, missingComponents[0].ItemNumber);
                     else if (Transfers.Count("KITSERIALID={0}", InspectKitBOM.KitSerialId) > 0)
-                        errorMsg = string.Format(ValviVik.CribMaster.BOL.Properties.Resources.IDS_MSG_ASSEMBLYCOMPONENTSMISSINGCANNOTMARKCOMPLETE, InspectKitBOM.KitSerialId, (int)KitDefManager.KitTypes.MRP, InspectKitBOM.CribBin, AssemblyStatusList.GetDescription((int)ItemSerial.AssemblyStatuses.Unknown));
+                        errorMsg = string.Format(ValviVik.CribMaster.BOL.Properties.Resources.IDS_MSG_ASSEMBLYCOMPONENTSMISSINGCANNOTMARKCOMPLETE, InspectKitBOM.KitSerialId, (int)KitDefManager.KitTypes.MRP, InspectKitBOM.CribBin, AssemblyStatusList.GetDescription((int)ItemSerial.AssemblyStatuses.Completed));
                 }
 
                 if (string.IsNullOrEmpty(errorMsg))
@@ -953,7 +953,7 @@ namespace CMWeb.Controllers
                     }
                     else if (status == "2")
                     {
-                        sObj.AssemblyStatus = (byte)ItemSerial.AssemblyStatuses.Unknown;
+                        sObj.AssemblyStatus = (byte)ItemSerial.AssemblyStatuses.Completed;
                         sObj.Save();
                         status = "9";
                     }

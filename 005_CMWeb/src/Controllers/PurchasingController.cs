@@ -455,10 +455,10 @@ namespace CMWeb.Controllers
                 bool requested = bool.TrueString.Equals(parsedFilterParam[6].Split(':')[1], StringComparison.CurrentCultureIgnoreCase);
                 bool kitted = bool.TrueString.Equals(parsedFilterParam[7].Split(':')[1], StringComparison.CurrentCultureIgnoreCase);
 
-                if (newPO) statusFilterList.Add(POStatuses.New);
-                if (cancelled) statusFilterList.Add(POStatuses.Cancelled);
-                if (partiallyReceived) statusFilterList.Add(POStatuses.PartiallyReceived);
-                if (received) statusFilterList.Add(POStatuses.Received);
+                if (newPO) statusFilterList.Add(POStatuses.Ordered);
+                if (cancelled) statusFilterList.Add(POStatuses.Rejected);
+                if (partiallyReceived) statusFilterList.Add(POStatuses.Partial);
+                if (received) statusFilterList.Add(POStatuses.Closed);
                 if (closed) statusFilterList.Add(POStatuses.Closed);
                 if (replenished) statusFilterList.Add(POStatuses.Replenished);
                 if (requested) statusFilterList.Add(POStatuses.Requested);

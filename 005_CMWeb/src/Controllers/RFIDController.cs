@@ -451,7 +451,7 @@ namespace CMWeb.Controllers
 
                             // This short-circuit &saves& processing cycles.
                             if (_status == 3 ||
-                                !ExceptionHelper.ShowWarningsOrErrors(otherTag, out _messageStr, out warnStr))
+                                !ExceptionHelper.ShowWarningsOrErrors(otherTag, ref _messageStr, ref warnStr))
                                 otherTag = otherTag.Save();
                             else
                                 _status = 3; // halt processing cycles.
@@ -501,11 +501,11 @@ namespace CMWeb.Controllers
                                         rfid.ItemNumber = ItemID;
                                         rfid.CribBin = ID;
                                     }
-                    rfid.SetStatus(RFIDStatus.Issued, 0, DateTimeHelper.Now, EMPLOYEE.GetCurrentUserId());
+                    rfid.SetStatus(RFIDStatus.Out, 0, DateTimeHelper.Now, EMPLOYEE.GetCurrentUserId());
 
                     // This short-circuit & saves & processing cycles.
                     if (_status == 4 ||
-                        !ExceptionHelper.ShowWarningsOrErrors(rfid, out _messageStr, out warnStr))
+                        !ExceptionHelper.ShowWarningsOrErrors(rfid, ref _messageStr, ref warnStr))
                     {
                         rfid = rfid.Save();
                         assignCount++;
@@ -559,7 +559,7 @@ namespace CMWeb.Controllers
 
                             // This short-circuit & saves & processing cycles.
                             if (_status == 6 ||
-                                !ExceptionHelper.ShowWarningsOrErrors(rfidItem, out _messageStr, out warnStr))
+                                !ExceptionHelper.ShowWarningsOrErrors(rfidItem, ref _messageStr, ref warnStr))
                             {
                                 rfidItem = rfidItem.Save();
                                 if (isAssigned == 2)

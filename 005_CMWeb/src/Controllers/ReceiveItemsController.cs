@@ -12,6 +12,7 @@ using PrireZa.Web.Base.UI.Controllers;
 using PrireZa.Web.Base;
 using ValviVik.CribMaster.Data.Security;
 using ValviVik.CribMaster.Localization;
+using PrireZa.Web.Base.Session;
 
 namespace CMWeb.Controllers
 {
@@ -25,21 +26,21 @@ namespace CMWeb.Controllers
             {
                 // The selector is created lazily once per page session, after a permission check,
                 // and then shared by every action.
-                ValviVik.CribMaster.BOL.Managers.Receiving.ReceiveSelector selector = Session.CMSession.Page["ReceiveSelector"] as ValviVik.CribMaster.BOL.Managers.Receiving.ReceiveSelector;
+                ValviVik.CribMaster.BOL.Managers.Receiving.ReceiveSelector selector = CMSession.Page["ReceiveSelector"] as ValviVik.CribMaster.BOL.Managers.Receiving.ReceiveSelector;
 
                 if (selector == null)
                 {
-                    if (!SecurityMgrProxy.HasObjectPermission(typeof(ValviVik.CribMaster.BOL.Managers.IssueManager.ReturnManager), Csla.WORMapper.Util.PermissionType.Get))
+                    if (!SecurityMgrProxy.HasObjectPermission(typeof(ValviVik.CribMaster.BOL.Managers.IssueManager.ReturnManager), Csla.WORMapper.Util.PermissionType.View))
                         throw new PermissionException();
                     selector = ValviVik.CribMaster.BOL.Managers.Receiving.ReceiveSelector.Create();
-                    Session.CMSession.Page["ReceiveSelector"] = selector;
+                    CMSession.Page["ReceiveSelector"] = selector;
                 }
 
                 return selector;
             }
             set
             {
-                Session.CMSession.Page["ReceiveSelector"] = value;
+                CMSession.Page["ReceiveSelector"] = value;
             }
         }
 
@@ -47,13 +48,13 @@ namespace CMWeb.Controllers
         {
             get
             {
-                ValviVik.CribMaster.BOL.Managers.Receiving.ReceiveOneItemList list = Session.CMSession.Page["ReceiveOneItemList"] as ValviVik.CribMaster.BOL.Managers.Receiving.ReceiveOneItemList;
+                ValviVik.CribMaster.BOL.Managers.Receiving.ReceiveOneItemList list = CMSession.Page["ReceiveOneItemList"] as ValviVik.CribMaster.BOL.Managers.Receiving.ReceiveOneItemList;
 
                 return list;
             }
             set
             {
-                Session.CMSession.Page["ReceiveOneItemList"] = value;
+                CMSession.Page["ReceiveOneItemList"] = value;
             }
         }
         
@@ -63,9 +64,9 @@ namespace CMWeb.Controllers
             {
                 // One binding source per page session. Grid edits and lookups by key all go
                 // through its DataSource.
-                if (Session.CMSession.Page["receiveListBindingSource"] == null)
-                    Session.CMSession.Page["receiveListBindingSource"] = new BindingSource<ValviVik.CribMaster.BOL.Managers.Receiving.ReceiveOneItem>();
-                return Session.CMSession.Page["receiveListBindingSource"] as BindingSource<ValviVik.CribMaster.BOL.Managers.Receiving.ReceiveOneItem>;
+                if (CMSession.Page["receiveListBindingSource"] == null)
+                    CMSession.Page["receiveListBindingSource"] = new BindingSource<ValviVik.CribMaster.BOL.Managers.Receiving.ReceiveOneItem>();
+                return CMSession.Page["receiveListBindingSource"] as BindingSource<ValviVik.CribMaster.BOL.Managers.Receiving.ReceiveOneItem>;
             }
         }
 
@@ -80,11 +81,11 @@ namespace CMWeb.Controllers
             get
             {
                 // Mode defaults to Receive when the page session holds no value yet.
-                return (Session.CMSession.Page["_mode"] == null ? mode.Receive : (mode)Session.CMSession.Page["_mode"]);
+                return (CMSession.Page["_mode"] == null ? mode.Receive : (mode)CMSession.Page["_mode"]);
             }
             set
             {
-                Session.CMSession.Page["_mode"] = value;
+                CMSession.Page["_mode"] = value;
             }
         }
 
@@ -146,8 +147,8 @@ namespace CMWeb.Controllers
                         {
                             // LotNumberOkay finds the item again by this unique id. Only the last
                             // skipped item is remembered, because each one overwrites these keys.
-                            Session.CMSession.Controller["LotNumberItemNumber"] = item.Item;
-                            Session.CMSession.Controller["LotNumberReceiveId"] = item.GetUniqueId();
+                            CMSession.Controller["LotNumberItemNumber"] = item.Item;
+                            CMSession.Controller["LotNumberReceiveId"] = item.GetUniqueId();
                             ViewData["LotNumberItemNumber"] = item.Item;
                             // Error text for the broken rules has already been added to
                             // errorMessage at this point, even though the item is only skipped.
@@ -282,7 +283,7 @@ namespace CMWeb.Controllers
                 if (_selector.Crib.HasValue)
                 {
                     sb = sb.AppendFormat("Crib={0}", _selector.Crib);
-                    ValviVik.CribMaster.Data.SQLHelper.AppendWhereSQL(ref filter, "AND", sb.ToString());
+                    Csla.WORMapper.SQLHelper.AppendWhereSQL(ref filter, "AND", sb.ToString());
                     sb.Clear();
                 }
                 if (!String.IsNullOrEmpty(_selector.PONumber))
@@ -290,7 +291,7 @@ namespace CMWeb.Controllers
                     // Single quotes are doubled because the PO number is placed inside a SQL
                     // string literal.
                     sb = sb.AppendFormat("VendorPONumber='{0}'", _selector.PONumber.Replace("'", "''"));
-                    ValviVik.CribMaster.Data.SQLHelper.AppendWhereSQL(ref filter, "AND", sb.ToString());
+                    Csla.WORMapper.SQLHelper.AppendWhereSQL(ref filter, "AND", sb.ToString());
                 }
 
             }
@@ -580,7 +581,7 @@ namespace CMWeb.Controllers
 
                 // The pending scrap object lives in global session until UpdateConfirmScrapPopUp
                 // saves it.
-                Session.CMSession.Global["scrapper"] = item;
+                CMSession.Global["scrapper"] = item;
     
                 foreach (Csla.Validation.BrokenRule item1 in item.BrokenRulesCollection)
                     ModelState.AddModelError(item1.Property, item1.Description);
@@ -597,9 +598,9 @@ namespace CMWeb.Controllers
                 ValviVik.CribMaster.BOL.Managers.Receiving.ScrapOneItem item = null;
                 Dictionary<string, string> propertiesInError = null;
 
-                if (Session.CMSession.Global["scrapper"] != null)
+                if (CMSession.Global["scrapper"] != null)
                 {
-                    item = Session.CMSession.Global["scrapper"] as ValviVik.CribMaster.BOL.Managers.Receiving.ScrapOneItem;
+                    item = CMSession.Global["scrapper"] as ValviVik.CribMaster.BOL.Managers.Receiving.ScrapOneItem;
                     item.ScrapQuantity = ScrapQuantity;
                     item.TransReasonCode = (TransReasonCode.Equals("null", StringComparison.CurrentCultureIgnoreCase)) ? null : TransReasonCode;
                     item.Comment = Comment;
@@ -671,18 +672,18 @@ namespace CMWeb.Controllers
         {
             get
             {
-                List<ValviVik.CribMaster.BOL.Managers.Receiving.FailOneItem> list = Session.CMSession.Page["FailOneItemList"] as List<ValviVik.CribMaster.BOL.Managers.Receiving.FailOneItem>;
+                List<ValviVik.CribMaster.BOL.Managers.Receiving.FailOneItem> list = CMSession.Page["FailOneItemList"] as List<ValviVik.CribMaster.BOL.Managers.Receiving.FailOneItem>;
 
                 if (list == null)
                 {
                     list = new List<ValviVik.CribMaster.BOL.Managers.Receiving.FailOneItem>();
-                    Session.CMSession.Page["FailOneItemList"] = list;
+                    CMSession.Page["FailOneItemList"] = list;
                 }
                 return list;
             }
             set
             {
-                Session.CMSession.Page["FailOneItemList"] = value;
+                CMSession.Page["FailOneItemList"] = value;
             }
         }
 
@@ -983,7 +984,7 @@ namespace CMWeb.Controllers
             {
                 // The permission check runs only when a new changer is about to be created. A
                 // changer already on the station is reused.
-                if (!ValviVik.CribMaster.Data.Security.SecurityMgrProxy.HasObjectPermission(typeof(ValviVik.CribMaster.BOL.Managers.BinQuantityChanger), Csla.WORMapper.Util.PermissionType.Get))
+                if (!ValviVik.CribMaster.Data.Security.SecurityMgrProxy.HasObjectPermission(typeof(ValviVik.CribMaster.BOL.Managers.BinQuantityChanger), Csla.WORMapper.Util.PermissionType.View))
                     throw new InvalidOperationException("Access is denied");
 
                 if (CurrentStation != null)
@@ -1023,11 +1024,11 @@ namespace CMWeb.Controllers
         {
             get
             {
-                return (Session.CMSession.Controller["STATIONBindingSource"] as ValviVik.CribMaster.Data.STATION);
+                return (CMSession.Controller["STATIONBindingSource"] as ValviVik.CribMaster.Data.STATION);
             }
             set
             {
-                Session.CMSession.Controller["STATIONBindingSource"] = value;
+                CMSession.Controller["STATIONBindingSource"] = value;
             }
         }
 
@@ -1037,7 +1038,7 @@ namespace CMWeb.Controllers
             // The station is taken from global session only when an Id is passed. Otherwise the
             // one already on this controller is reused.
             if (!string.IsNullOrEmpty(Id))
-                CurrentStation = Session.CMSession.Global["STATION_obj_receiveitems_receiveitems_"] as ValviVik.CribMaster.Data.STATION;
+                CurrentStation = CMSession.Global["STATION_obj_receiveitems_receiveitems_"] as ValviVik.CribMaster.Data.STATION;
             return this.PartialView("_BinQtyChanger", GetSelectedBinQtyChger());
         }
 
@@ -1055,7 +1056,7 @@ namespace CMWeb.Controllers
             try
             {
                 item = receiveListBindingSource.List.Cast<ValviVik.CribMaster.BOL.Managers.Receiving.ReceiveOneItem>()
-                    .FirstOrDefault(q => q.GetUniqueId().ToString().Equals(Session.CMSession.Controller["LotNumberReceiveId"].ToString(), StringComparison.CurrentCultureIgnoreCase));
+                    .FirstOrDefault(q => q.GetUniqueId().ToString().Equals(CMSession.Controller["LotNumberReceiveId"].ToString(), StringComparison.CurrentCultureIgnoreCase));
                 // The lot number goes to the item whose unique id CheckValid stored. A missing
                 // key, no match or a non-numeric lot lands in the catch block.
                 item.LotNo = Convert.ToInt32(lotNo);

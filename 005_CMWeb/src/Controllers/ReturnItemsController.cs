@@ -74,9 +74,9 @@ namespace CMWeb.Controllers
             var rtnMgr = ReturnMgr;
             if (rtnMgr == null)
             {
-                // Creating a manager requires Get permission on ReturnManager; without it a
+                // Creating a manager requires View permission on ReturnManager; without it a
                 // PermissionException is thrown.
-                if (!SecurityMgrProxy.HasObjectPermission(typeof(ReturnManager), Csla.WORMapper.Util.PermissionType.Get)) throw new PermissionException();
+                if (!SecurityMgrProxy.HasObjectPermission(typeof(ReturnManager), Csla.WORMapper.Util.PermissionType.View)) throw new PermissionException();
                 rtnMgr = ReturnManager.Create();
                 CMSession.Page["returnmanager"] = rtnMgr;
             }
@@ -94,7 +94,7 @@ namespace CMWeb.Controllers
                 ReturnManager rtnMgr = CMSession.Page["returnmanager"] as ReturnManager;
                 if (rtnMgr == null)
                 {
-                    if (!SecurityMgrProxy.HasObjectPermission(typeof(ReturnManager), Csla.WORMapper.Util.PermissionType.Get)) throw new PermissionException();
+                    if (!SecurityMgrProxy.HasObjectPermission(typeof(ReturnManager), Csla.WORMapper.Util.PermissionType.View)) throw new PermissionException();
                     rtnMgr = ReturnManager.Create();
                     CMSession.Page["returnmanager"] = rtnMgr;
                 }
@@ -378,7 +378,7 @@ namespace CMWeb.Controllers
         {
             if (GlobalSettingsCache.Get("Options", "VerifyKit", true) 
                 && (int)retBin.Action == (int)ReturnCodes.Return
-                && (int)retBin.ItemType == (int)ItemTypes.Assembly)
+                && (int)retBin.ItemType == (int)ItemTypes.Kit)
             {
                 // Display Locked Assemblies can't be inspected/re-delivered error message
                 var isLockedAssembly = retBin.ItemSerialObject != null && 

@@ -218,7 +218,7 @@ namespace CMWeb.Controllers
                 model.SuggestedQuantity = 1;
                 model.NeedQuantity = 1;
                 model.Crib = (short)Crib.CurrentCribNo;
-                model.PendingOrderType = (byte)PendingOrderType.Purchase;
+                model.PendingOrderType = (byte)PendingOrderType.Types.Manual;
 
                 pendingOrderBindingSource.Current = model;
             }
@@ -739,7 +739,7 @@ namespace CMWeb.Controllers
             purchaseItemObject = new ReviewOrdersSelector(ActionTypeRequest);
             purchaseItemObject.IncludeAutoPurchase = isAutoPurchased;
 
-            PendingOrder.SelectionFlags flag = PendingOrder.SelectionFlags.NoFlagging;
+            PendingOrder.SelectionFlags flag = PendingOrder.SelectionFlags.ThisSite;
 
             //In the case of updating the supplier, the window needs to show all orders (include purchased and unpurchased) 
             //so that users can verify that the data has been properly updated.
@@ -747,13 +747,13 @@ namespace CMWeb.Controllers
                 flag = PendingOrder.SelectionFlags.IncludePurchase;
 
             if (WxSystem.ApplicationRole == ContextHelper.ApplicationRoleType.RMX)
-                purchaseItemObject.SelectionFlags = PendingOrder.SelectionFlags.NoFlagging;
+                purchaseItemObject.SelectionFlags = PendingOrder.SelectionFlags.ThisSite;
             else
             {
                 if (IsAllSites == false)
-                    purchaseItemObject.SelectionFlags = PendingOrder.SelectionFlags.SpecifiedSite;  // default
+                    purchaseItemObject.SelectionFlags = PendingOrder.SelectionFlags.ThisSite;  // default
                 else
-                    purchaseItemObject.SelectionFlags = PendingOrder.SelectionFlags.AllSites;
+                    purchaseItemObject.SelectionFlags = PendingOrder.SelectionFlags.All;
             }
 
             AllOrders = purchaseItemObject.PendingOrders;
@@ -811,7 +811,7 @@ namespace CMWeb.Controllers
                 // The pending-orders processing mark is set only when the Purchasing setting
                 // allows it. The setting defaults to true when absent.
                 if (GlobalSettingsCache.Get("Purchasing", "AutoPurchaseReviewedItems", true))
-                    MarkProcessingNeededFunctions.MarkProcessingNeeded(ProcessingCodes.PENDING_ORDERS, 2, Crib.CurrentCribNo);
+                    MarkProcessingNeededFunctions.MarkProcessingNeeded(ProcessingCodes.DoAutoPurchase, 2, Crib.CurrentCribNo);
             }
             catch(Exception ex)
             {

@@ -216,13 +216,13 @@ namespace CMWeb.Controllers
                 bool viewInactiveGauges = System.Boolean.TrueString.Equals(values[4].Split(':')[1], System.StringComparison.CurrentCultureIgnoreCase);
 
                 if (viewGauges)
-                    itemTypes.Add((int)ItemSerial.ItemTypes.Gauge);
+                    itemTypes.Add((int)ItemTypes.Gauge);
 
                 if (viewWelds)
-                    itemTypes.Add((int)ItemSerial.ItemTypes.WeldTorch);
+                    itemTypes.Add((int)ItemTypes.WeldTorch);
 
                 if (viewIT)
-                    itemTypes.Add((int)ItemSerial.ItemTypes.InspectionTool);
+                    itemTypes.Add((int)ItemTypes.InspectionTool);
 
                 CriteriaOperator criteria1 = null;
                 CriteriaOperator tempCriteria1 = null;
@@ -230,9 +230,9 @@ namespace CMWeb.Controllers
                     tempCriteria1 = new InOperator("ItemType", itemTypes);
                 if(!viewInactiveGauges)
                 {
-                    // Unless inactive gauges are requested, items in the GagingInactive, Lost or
+                    // Unless inactive gauges are requested, items in the Inactive, Lost or
                     // Scrapped status are left out, whatever their item type.
-                    criteria1 = (new InOperator("Status", new int[] { (int)GaugeStatuses.GagingInactive, (int)GaugeStatuses.Lost, (int)GaugeStatuses.Scrapped })).Not();
+                    criteria1 = (new InOperator("Status", new int[] { (int)GaugeStatuses.Inactive, (int)GaugeStatuses.Lost, (int)GaugeStatuses.Scrapped })).Not();
                 }
 
                 // This is raw SQL that refers to the ITEMSERIAL table by name, so it only works
@@ -319,26 +319,26 @@ namespace CMWeb.Controllers
 
         public void SetDefaultCribBin()
         {
-            // A default bin is chosen only for a new item whose pending status is still NewHold or
-            // GagingActive. A status the user picked otherwise is left alone.
-            if (statusSetterBindingSource != null && this.ActiveObject.IsNew && (statusSetterBindingSource.Status == GaugeStatuses.ISDNewHold || statusSetterBindingSource.Status == GaugeStatuses.GagingActive))
+            // A default bin is chosen only for a new item whose pending status is still Unassigned or
+            // CheckedIn. A status the user picked otherwise is left alone.
+            if (statusSetterBindingSource != null && this.ActiveObject.IsNew && (statusSetterBindingSource.Status == GaugeStatuses.Unassigned || statusSetterBindingSource.Status == GaugeStatuses.CheckedIn))
             {
                 if (!string.IsNullOrEmpty(this.ActiveObject.ItemNumber) && this.ActiveObject.Item != null)
                 {
-                    // If a bin is found in the current crib, the item becomes GagingActive. If
-                    // not, it falls back to NewHold with no bin, so a new item is never active
+                    // If a bin is found in the current crib, the item becomes CheckedIn. If
+                    // not, it falls back to Unassigned with no bin, so a new item is never active
                     // without a bin.
                     if (LoadDefaultCribBin())
-                        statusSetterBindingSource.Status = GaugeStatuses.GagingActive;
+                        statusSetterBindingSource.Status = GaugeStatuses.CheckedIn;
                     else
                     {
-                        statusSetterBindingSource.Status = GaugeStatuses.ISDNewHold;
+                        statusSetterBindingSource.Status = GaugeStatuses.Unassigned;
                         statusSetterBindingSource.CribBin = null;
                     }
                 }
                 else
                 {
-                    statusSetterBindingSource.Status = GaugeStatuses.ISDNewHold;
+                    statusSetterBindingSource.Status = GaugeStatuses.Unassigned;
                     statusSetterBindingSource.CribBin = null;
                 }
             }
@@ -410,31 +410,31 @@ namespace CMWeb.Controllers
             bool cribBinEnabled = true;
             // The bin editor is turned off when the transition allows a blank bin or marks the bin
             // as not valid, or when the user has no access to the item's crib.
-            if (transition.IsFlagSet(SerialStatusTransitionFlags.AllowBlankCribBin | SerialStatusTransitionFlags.BinNotValid) || !ValviVik.CribMaster.BOL.WxUser.SecurityManager.Global.CurrentUserHasAccessToCrib(this.ActiveObject.GetCrib()))
+            if (transition.IsFlagSet(SerialStatusTransitionFlags.Remove | SerialStatusTransitionFlags.NoBinChange) || !ValviVik.CribMaster.BOL.WxUser.SecurityManager.Global.CurrentUserHasAccessToCrib(this.ActiveObject.GetCrib()))
             {
                 cribBinEnabled = false;
             }
 
             this.ViewData["CribBinEnabled"] = cribBinEnabled;
 
-            if (transition.IsFlagSet(SerialStatusTransitionFlags.AllowBlankCribBin))
+            if (transition.IsFlagSet(SerialStatusTransitionFlags.Remove))
             {
                 // The second flag test repeats the outer one. What decides the branch is whether
                 // the status actually changed: a change clears the bin and marks it as allowed
                 // blank, and no change puts back the item's own bin.
                 if (statusSetterBindingSource.PreviousStatus != statusSetterBindingSource.Status &&
-                    transition.IsFlagSet(SerialStatusTransitionFlags.AllowBlankCribBin))
+                    transition.IsFlagSet(SerialStatusTransitionFlags.Remove))
                 {
                     statusSetterBindingSource.CribBin = null;
-                    statusSetterBindingSource.Flags |= SerialStatusTransitionFlags.AllowBlankCribBin;
+                    statusSetterBindingSource.Flags |= SerialStatusTransitionFlags.Remove;
                 }
                 else
                 {
                     statusSetterBindingSource.CribBin = this.ActiveObject.CribBin;
-                    statusSetterBindingSource.Flags &= ~SerialStatusTransitionFlags.AllowBlankCribBin;
+                    statusSetterBindingSource.Flags &= ~SerialStatusTransitionFlags.Remove;
                 }
             }
-            else if (transition.IsFlagSet(SerialStatusTransitionFlags.CribBinRequired))
+            else if (transition.IsFlagSet(SerialStatusTransitionFlags.BinRequired))
             {
                 // For statuses that need a bin, a bin already chosen is kept. Otherwise the item's
                 // current bin is used, and only then a default bin from the current crib.
@@ -519,10 +519,10 @@ namespace CMWeb.Controllers
                 }
 
                 // A certification request with no explicit status moves the pending status to
-                // CalibrateInactive. This runs after the status list is loaded, so the list still
+                // InCalibration. This runs after the status list is loaded, so the list still
                 // reflects the current transitions.
                 if (string.IsNullOrEmpty(newStatusSetter_Status) && !string.IsNullOrEmpty(certFlag))
-                    statusSetterBindingSource.Status = GaugeStatuses.CalibrateInactive;
+                    statusSetterBindingSource.Status = GaugeStatuses.InCalibration;
 
                 this.ViewData["certFlag"] = certFlag;
 
@@ -692,7 +692,7 @@ namespace CMWeb.Controllers
                     CMSession.Page["CribBin_SerialIDItemNumberFilter"] = string.Empty;
 
                 // Each entry has the form "Field:value" for the client to apply. For example,
-                // "Status:GagingActive" or "CribBin:" when no bin is set.
+                // "Status:CheckedIn" or "CribBin:" when no bin is set.
                 fieldValuesToChange[0] = String.Format("{0}:{1}", "Status", statusSetterBindingSource.Status.ToString());
                 fieldValuesToChange[1] = String.Format("{0}:{1}", "CribBin", statusSetterBindingSource.CribBin);
                 fieldValuesToChange[2] = String.Format("{0}:{1}", "Manufacturer", ActiveObject.Manufacturer);
@@ -747,12 +747,12 @@ namespace CMWeb.Controllers
 
             string transactionID = string.Empty;
             this.ActiveObject.StatusSetter.CribBin = string.Empty;
-            // Clearing the bin of a status that needs a bin puts the item back to NewHold, and the
+            // Clearing the bin of a status that needs a bin puts the item back to Unassigned, and the
             // transaction id "0" signals that change. Otherwise an empty id is returned.
             SerialStatusTransition transition = SerialStatusTransition.GetNullStatusTransition(this.ActiveObject.StatusSetter.Status);
-            if (transition.IsFlagSet(SerialStatusTransitionFlags.CribBinRequired))
+            if (transition.IsFlagSet(SerialStatusTransitionFlags.BinRequired))
             {
-                this.ActiveObject.StatusSetter.Status = GaugeStatuses.ISDNewHold;
+                this.ActiveObject.StatusSetter.Status = GaugeStatuses.Unassigned;
                 transactionID = string.Format("{0}", 0);
             }
 

@@ -34,9 +34,9 @@ namespace CMWeb.Controllers
                 if (_ActiveObject == null)
                 {
                     // A fresh object is created only when none is cached, and creating one
-                    // requires AddNew permission on the count type; without it the request fails
+                    // requires Add permission on the count type; without it the request fails
                     // with a PermissionException.
-                    if (!SecurityMgrProxy.HasObjectPermission(typeof(SerialItemCountObject), Csla.WORMapper.Util.PermissionType.AddNew)) throw new PermissionException();
+                    if (!SecurityMgrProxy.HasObjectPermission(typeof(SerialItemCountObject), Csla.WORMapper.Util.PermissionType.Add)) throw new PermissionException();
                     _ActiveObject = SerialItemCountObject.Create();
                     CMSession.Page["SerialItemCountObject"] = _ActiveObject;
                 }

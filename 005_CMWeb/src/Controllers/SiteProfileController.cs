@@ -14,6 +14,7 @@ using PrireZa.Web.Base.Session;
 using DevExpress.Web.Mvc;
 using DevExpress.XtraEditors.DXErrorProvider;
 using ValviVik.CribMaster.Util;
+using static ValviVik.CribMaster.Data.UserOverride;
 
 namespace CMWeb.Controllers
 {

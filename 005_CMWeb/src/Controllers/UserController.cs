@@ -9,6 +9,7 @@ using ValviVik.CribMaster.BOL.Managers;
 using ValviVik.CribMaster.Data;
 using ValviVik.CribMaster.Data.Util;
 using ValviVik.CribMaster.Util;
+using Csla.WORMapper;
 
 namespace CMWeb.Controllers
 {

@@ -5,6 +5,7 @@ using System.Web.UI;
 using PrireZa.Web.Base;
 using System.Security;
 using ValviVik.CribMaster.BOL;
+using WxUser = ValviVik.CribMaster.BOL.WxUser;
 
 namespace CMWeb.Models
 {

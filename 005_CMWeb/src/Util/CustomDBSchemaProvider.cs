@@ -1,7 +1,6 @@
-using System;
 using System.Configuration;
 using System.Linq;
-using Csla.WORMapper.Util;
+using Csla.WORMapper;
 using DevExpress.DataAccess.Sql;
 using DevExpress.Xpo.DB;
 

@@ -7,6 +7,7 @@ using System.Linq;
 using System.Web;
 using System.Web.Http;
 using System.Web.Http.Cors;
+using System.Data;
 
 namespace CMWeb.Controllers.ApiControllers
 {

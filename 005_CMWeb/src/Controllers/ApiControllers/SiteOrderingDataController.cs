@@ -13,6 +13,7 @@ using ValviVik.CribMaster.Data.Util;
 using ValviVik.CribMaster.Localization;
 using static CMWeb.Areas.Reports.Models.Dtos.OpenPODetailsDto;
 using CMWeb.Areas.Reports.Models.Dtos;
+using static Utils;
 
 namespace CMWeb.Controllers.ApiControllers
 {

@@ -359,7 +359,7 @@ namespace CMWeb.Areas.DataManager.Controllers
             // In this case, if an employee exists, BrokenRules.Count, validation
             // will respond with a ObjectAlreadyExists response, so, we need to evaluate
             // as if an employee existing on DB was a broken rule. 
-            CMSession.Page["Employee_BrokenRulesObject"] = PrireZa.Web.Base.Util.Utilities.CreateCribMasterRecord("pEmployee", w.ToString(), "RuleCheck", activeJob.JobID.ToString(), ref validRecords, ref brokenRecords);
+            CMSession.Page["Employee_BrokenRulesObject"] = PrireZa.Web.Base.Util.Utilities.CreateCribMasterRecord("pEmployee", w.ToString(), "RuleCheck", activeJob.JobID.ToString(), out validRecords, out brokenRecords);
 
             html.AppendLine("<div class='even'>"
                             + string.Format("<div class='area-4'>{0}</div>", MultiLanguageHelper.Localize("Employee"))
@@ -380,7 +380,7 @@ namespace CMWeb.Areas.DataManager.Controllers
             // In this case, if a bin exists, BrokenRules.Count, validation
             // will respond with a ObjectAlreadyExists response, so, we need to evaluate
             // as if a bin existing on DB was a broken rule. 
-            CMSession.Page["CribBin_BrokenRulesObject"] = PrireZa.Web.Base.Util.Utilities.CreateCribMasterRecord("pStation", w.ToString(), "RuleCheck", activeJob.JobID.ToString(), ref validRecords, ref brokenRecords);
+            CMSession.Page["CribBin_BrokenRulesObject"] = PrireZa.Web.Base.Util.Utilities.CreateCribMasterRecord("pStation", w.ToString(), "RuleCheck", activeJob.JobID.ToString(), out validRecords, out brokenRecords);
 
             html.AppendLine("<div class='even'>"
                             + string.Format("<div class='area-4'>{0}</div>", MultiLanguageHelper.Localize("CribBins"))
@@ -412,27 +412,27 @@ namespace CMWeb.Areas.DataManager.Controllers
                             // In this case, if a User 'object' exists, BrokenRules.Count, validation
                             // will respond with a ObjectAlreadyExists response, so, we need to evaluate
                             // as if a a User 'object' existing on DB was a broken rule. 
-                            CMSession.Page["User1_BrokenRulesObject"] = PrireZa.Web.Base.Util.Utilities.CreateCribMasterRecord(pendingTableName, w.ToString(), "RuleCheck", activeJob.JobID.ToString(), ref validRecords, ref brokenRecords);
+                            CMSession.Page["User1_BrokenRulesObject"] = PrireZa.Web.Base.Util.Utilities.CreateCribMasterRecord(pendingTableName, w.ToString(), "RuleCheck", activeJob.JobID.ToString(), out validRecords, out brokenRecords);
                             break;
                         case 2:
                             PrireZa.ImportManager.Data.Util.Utilities.CreateXmlImport<pUser2>(tableName, typeof(ValviVik.CribMaster.Data.User2), activeJob.JobID, w);
-                            CMSession.Page["User2_BrokenRulesObject"] = PrireZa.Web.Base.Util.Utilities.CreateCribMasterRecord(pendingTableName, w.ToString(), "RuleCheck", activeJob.JobID.ToString(), ref validRecords, ref brokenRecords);
+                            CMSession.Page["User2_BrokenRulesObject"] = PrireZa.Web.Base.Util.Utilities.CreateCribMasterRecord(pendingTableName, w.ToString(), "RuleCheck", activeJob.JobID.ToString(), out validRecords, out brokenRecords);
                             break;
                         case 3:
                             PrireZa.ImportManager.Data.Util.Utilities.CreateXmlImport<pUser3>(tableName, typeof(ValviVik.CribMaster.Data.User3), activeJob.JobID, w);
-                            CMSession.Page["User3_BrokenRulesObject"] = PrireZa.Web.Base.Util.Utilities.CreateCribMasterRecord(pendingTableName, w.ToString(), "RuleCheck", activeJob.JobID.ToString(), ref validRecords, ref brokenRecords);
+                            CMSession.Page["User3_BrokenRulesObject"] = PrireZa.Web.Base.Util.Utilities.CreateCribMasterRecord(pendingTableName, w.ToString(), "RuleCheck", activeJob.JobID.ToString(), out validRecords, out brokenRecords);
                             break;
                         case 4:
                             PrireZa.ImportManager.Data.Util.Utilities.CreateXmlImport<pUser4>(tableName, typeof(ValviVik.CribMaster.Data.User4), activeJob.JobID, w);
-                            CMSession.Page["User4_BrokenRulesObject"] = PrireZa.Web.Base.Util.Utilities.CreateCribMasterRecord(pendingTableName, w.ToString(), "RuleCheck", activeJob.JobID.ToString(), ref validRecords, ref brokenRecords);
+                            CMSession.Page["User4_BrokenRulesObject"] = PrireZa.Web.Base.Util.Utilities.CreateCribMasterRecord(pendingTableName, w.ToString(), "RuleCheck", activeJob.JobID.ToString(), out validRecords, out brokenRecords);
                             break;
                         case 5:
                             PrireZa.ImportManager.Data.Util.Utilities.CreateXmlImport<pUser5>(tableName, typeof(ValviVik.CribMaster.Data.User5), activeJob.JobID, w);
-                            CMSession.Page["User5_BrokenRulesObject"] = PrireZa.Web.Base.Util.Utilities.CreateCribMasterRecord(pendingTableName, w.ToString(), "RuleCheck", activeJob.JobID.ToString(), ref validRecords, ref brokenRecords);
+                            CMSession.Page["User5_BrokenRulesObject"] = PrireZa.Web.Base.Util.Utilities.CreateCribMasterRecord(pendingTableName, w.ToString(), "RuleCheck", activeJob.JobID.ToString(), out validRecords, out brokenRecords);
                             break;
                         case 6:
                             PrireZa.ImportManager.Data.Util.Utilities.CreateXmlImport<pUser6>(tableName, typeof(ValviVik.CribMaster.Data.User6), activeJob.JobID, w);
-                            CMSession.Page["User6_BrokenRulesObject"] = PrireZa.Web.Base.Util.Utilities.CreateCribMasterRecord(pendingTableName, w.ToString(), "RuleCheck", activeJob.JobID.ToString(), ref validRecords, ref brokenRecords);
+                            CMSession.Page["User6_BrokenRulesObject"] = PrireZa.Web.Base.Util.Utilities.CreateCribMasterRecord(pendingTableName, w.ToString(), "RuleCheck", activeJob.JobID.ToString(), out validRecords, out brokenRecords);
                             break;
                     }
 

@@ -301,7 +301,7 @@ namespace CMWeb.Areas.DataManager.Controllers
             {
                 try
                 {
-                    Utilities.CreatePendingRecord<pItem>(obj);
+                    PrireZa.ImportManager.Data.Util.Utilities.CreatePendingRecord<pItem>(obj);
                 }
                 catch (Exception ex)
                 {
@@ -329,7 +329,7 @@ namespace CMWeb.Areas.DataManager.Controllers
             {
                 try
                 {
-                    Utilities.UpdatePendingRecord<pItem>(obj);
+                    PrireZa.ImportManager.Data.Util.Utilities.UpdatePendingRecord<pItem>(obj);
                 }
                 catch (Exception ex)
                 {
@@ -356,7 +356,7 @@ namespace CMWeb.Areas.DataManager.Controllers
             {
                 try
                 {
-                    Utilities.DeletePendingObject<pItem>(itemID);
+                    PrireZa.ImportManager.Data.Util.Utilities.DeletePendingObject<pItem>(itemID);
                 }
                 catch (Exception ex)
                 {

@@ -43,10 +43,10 @@ namespace CMWeb.Areas.DataManager.Controllers
                     if (!String.IsNullOrEmpty(TypeName))
                     {
                         //use "p" in front of the type name because we are dealing with pending objects only in import manager as of now. Refer to Global class
-                        string DefaultNameSpace = Global.DefaultNameSpace = "CribMaster.ImportManager.Data";
-                        string DefaultAssembly = Global.DefaultAssembly = "CribMaster.ImportManager.Data";
+                        string DefaultNameSpace = Cfg.DefaultNameSpace = "CribMaster.ImportManager.Data";
+                        string DefaultAssembly = "CribMaster.ImportManager.Data";
                         
-                        _type = Global.GetEntityType("p" + TypeName);
+                        _type = DataHelper.Global.GetEntityType("p" + TypeName);
                     }
                 }
                 return _type;
@@ -105,7 +105,7 @@ namespace CMWeb.Areas.DataManager.Controllers
                 tmp = GetNewObjectFromSession();
                 if (tmp == null)
                 {
-                    tmp = GetSelectedTypeObject<T>(PermissionType.Create);
+                    tmp = GetSelectedTypeObject<T>(PermissionType.Add);
                     this.OnCreateObject(tmp);
                 }
             }

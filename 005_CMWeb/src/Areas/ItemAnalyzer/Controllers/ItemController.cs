@@ -258,7 +258,7 @@ namespace CMWeb.Areas.ItemAnalyzer.Controllers
             {
                 if (viewmodel.CustomerItemNumber == null && ((viewmodel.ManufacturerName == null && viewmodel.MfrPartNumber == null) || viewmodel.DefaultIssueType == null))
                 {
-                    msg = "ItemCreationError".Localize();
+                    msg = MultiLanguageHelper.Localize("ItemCreationError");
                 }
                 if (msg == string.Empty)
                 {
@@ -268,7 +268,7 @@ namespace CMWeb.Areas.ItemAnalyzer.Controllers
                             viewmodel = viewmodel.Save();
                         else
                         {
-                            msg = "OppItemAlreadyExists".Localize();
+                            msg = MultiLanguageHelper.Localize("OppItemAlreadyExists");
                         }
                 }
 
@@ -399,7 +399,7 @@ namespace CMWeb.Areas.ItemAnalyzer.Controllers
                 ItemBuilder.MultipleSizePreference = RepositoryBuilder.MultipleSizeOption.SmallestSize;
 
             await Task.Run(()=> ItemBuilder.SaveItemsToRepositotyAsync() );
-            return Json(new { responseText = "SavingItems".Localize(), success = true });
+            return Json(new { responseText = MultiLanguageHelper.Localize("SavingItems"), success = true });
         }
 
         public ActionResult GetSaveRepositoryStatus()
@@ -409,7 +409,7 @@ namespace CMWeb.Areas.ItemAnalyzer.Controllers
         public ActionResult CancelRepoBuilder()
         {
             ItemBuilder.CancelAsync();
-            return Json(new { responseText = "Cancelled".Localize() });
+            return Json(new { responseText = MultiLanguageHelper.Localize("Cancelled") });
         }
 
         object ICMModel.Create(Type modelType)

@@ -181,7 +181,7 @@ namespace CMWeb.Areas.ItemAnalyzer.Controllers
             {
                 try
                 {
-                    PrireZa.ImportManager.Data.Util.Utilities.UpdatePendingRecord(obj);
+                    PrireZa.ImportManager.Data.Util.Utilities.UpdatePendingRecord<Opportunity>(obj);
 
                 }
                 catch (Exception e)
@@ -573,7 +573,7 @@ namespace CMWeb.Areas.ItemAnalyzer.Controllers
                     SalesItemStatuses salesItemStatus; 
                     byte? matchStatus;
                     pSalesItem vaultItem = PrireZa.ImportManager.Data.Util.Utilities.GetSalesItemMatch(viewmodel, out salesItemStatus, out matchStatus, null);
-                    if(salesItemStatus == SalesItemStatuses.WaitingApprove && vaultItem != null && status == "undefined")
+                    if(salesItemStatus == SalesItemStatuses.Match && vaultItem != null && status == "undefined")
                     {
                         message = "We have detected a match between the current record and an existing vault record.<br>Do you want to override the current record with the vault's values?";
                         duplicateFound = true;

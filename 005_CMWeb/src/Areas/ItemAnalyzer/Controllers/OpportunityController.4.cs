@@ -193,7 +193,7 @@ namespace CMWeb.Areas.ItemAnalyzer.Controllers
                 {
                     if (oppItemChecks.ContainsKey(oppItem.OpportunityItemID.ToString()))
                     {
-                        Utilities.CreatepSalesItemRecord(oppItem, ref cnt, overWriteAll);
+                        PrireZa.Web.Base.Util.Utilities.CreatepSalesItemRecord(oppItem, ref cnt, overWriteAll);
                         cnt++;
                     }
                 }

@@ -292,22 +292,22 @@ namespace CMWeb.Areas.ItemAnalyzer.Controllers
                         // The identifier and text columns are forced to Text, so that values such
                         // as part numbers are kept as typed instead of being read as numbers or
                         // dates.
-                        cell.DataType = XLCellValues.Text;
+                        cell.DataType = XLDataType.Text;
                         cell = sheet.Cell(r + i, c).CellRight(copy_col_offset++);
                         cell.Value = item.CustomerItemNumber;
-                        cell.DataType = XLCellValues.Text;
+                        cell.DataType = XLDataType.Text;
                         cell = sheet.Cell(r + i, c).CellRight(copy_col_offset++);
                         cell.Value = item.EndUserNumber;
-                        cell.DataType = XLCellValues.Text;
+                        cell.DataType = XLDataType.Text;
                         cell = sheet.Cell(r + i, c).CellRight(copy_col_offset++);
                         cell.Value = item.ManufacturerName;
-                        cell.DataType = XLCellValues.Text;
+                        cell.DataType = XLDataType.Text;
                         cell = sheet.Cell(r + i, c).CellRight(copy_col_offset++);
                         cell.Value = item.MfrPartNumber;
-                        cell.DataType = XLCellValues.Text;
+                        cell.DataType = XLDataType.Text;
                         cell = sheet.Cell(r + i, c).CellRight(copy_col_offset++);
                         cell.Value = item.ItemDescription;
-                        cell.DataType = XLCellValues.Text;
+                        cell.DataType = XLDataType.Text;
                         sheet.Cell(r + i, c).CellRight(copy_col_offset++).Value = item.ItemLength;
                         sheet.Cell(r + i, c).CellRight(copy_col_offset++).Value = item.ItemWidth;
                         sheet.Cell(r + i, c).CellRight(copy_col_offset++).Value = item.ItemHeight;

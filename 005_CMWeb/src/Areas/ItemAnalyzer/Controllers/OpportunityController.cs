@@ -13,6 +13,7 @@ using System.Xml.Linq;
 using Csla;
 using CMWeb.Areas.ItemAnalyzer.Models;
 using ClosedXML.Excel;
+using PrireZa.Web.Base.UI.Controllers;
 
 namespace CMWeb.Areas.ItemAnalyzer.Controllers {
     public partial class OpportunityController : PrireZa.Web.Base.UI.Controllers.PropertyBasePageController<OpportunityController, Opportunity>, ICMModel {

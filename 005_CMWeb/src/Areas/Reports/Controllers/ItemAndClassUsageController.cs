@@ -18,6 +18,7 @@ using ValviVik.CribMaster.Localization;
 using Stimulsoft.Report;
 using Stimulsoft.Report.Dictionary;
 using Stimulsoft.Report.Components;
+using SecurityManager = ValviVik.CribMaster.BOL.WxUser.SecurityManager;
 
 namespace CMWeb.Areas.Reports.Controllers
 {
@@ -423,7 +424,7 @@ namespace CMWeb.Areas.Reports.Controllers
             // report wins.
             if (Session["SelectedItemClass_ItemAndClassUsage"] != null)
             {
-                report.Dictionary.Variables.Add("Dates", new DateTimeRange(reportModel.FromDate, reportModel.ToDate.Value.AddDays(1).AddSeconds(-1)));
+                report.Dictionary.Variables.Add("Dates", new DateTimeRange(reportModel.FromDate.Value, reportModel.ToDate.Value.AddDays(1).AddSeconds(-1)));
 
                 // "(None)" is the label the chart query gives to rows with no group. It is mapped
                 // back to an IS NULL test so that drilling on it finds those rows.
@@ -466,7 +467,7 @@ namespace CMWeb.Areas.Reports.Controllers
             }
             else if (Session["SelectedItemNumber_ItemAndClassUsage"] != null)
             {
-                report.Dictionary.Variables.Add("Dates", new DateTimeRange(reportModel.FromDate, reportModel.ToDate.Value.AddDays(1).AddSeconds(-1)));
+                report.Dictionary.Variables.Add("Dates", new DateTimeRange(reportModel.FromDate.Value, reportModel.ToDate.Value.AddDays(1).AddSeconds(-1)));
 
                 report.Dictionary.Variables.Add("vItems", "Item = '" + Session["SelectedItemNumber_ItemAndClassUsage"].ToString().Replace("'", "''") + "'");
 

@@ -22,6 +22,7 @@ using TransportManager = ValviVik.CribMaster.BOL.Managers.TransportManager;
 using Csla.WORMapper.Util;
 using Microsoft.CSharp.RuntimeBinder;
 using System.Text;
+using SecurityManager = ValviVik.CribMaster.BOL.WxUser.SecurityManager;
 
 namespace CMWeb.Areas.Reports.Controllers
 {

@@ -28,6 +28,7 @@ using ItemTypeList = ValviVik.CribMaster.Data.NameValueLists.ItemTypeList;
 using CMSession = PrireZa.Web.Base.Session.CMSession;
 using DevExpress.Web.ASPxPivotGrid;
 using ValviVik.CribMaster.Data;
+using SecurityManager = ValviVik.CribMaster.BOL.WxUser.SecurityManager;
 
 #endregion
 
@@ -345,7 +346,7 @@ namespace CMWeb.Areas.Reports.Controllers
                 Utils.SetConsignmentVariable(model.Consignment, report);
 
                 if (gridTotal == GridTotals.GT)
-                    report.Dictionary.Variables.Add("Dates", new Stimulsoft.Report.DateTimeRange(model.FromDate, model.ToDate.Value.AddDays(1).AddSeconds(-1)));
+                    report.Dictionary.Variables.Add("Dates", new Stimulsoft.Report.DateTimeRange(model.FromDate.Value, model.ToDate.Value.AddDays(1).AddSeconds(-1)));
                 else
                     report.Dictionary.Variables.Add("Dates", new Stimulsoft.Report.DateTimeRange(fromDate, toDate));
             }
@@ -357,7 +358,7 @@ namespace CMWeb.Areas.Reports.Controllers
 
 
                 if (gridTotal == GridTotals.RT)
-                    report.Dictionary.Variables.Add("Dates", new Stimulsoft.Report.DateTimeRange(model.FromDate, model.ToDate.Value.AddDays(1).AddSeconds(-1)));
+                    report.Dictionary.Variables.Add("Dates", new Stimulsoft.Report.DateTimeRange(model.FromDate.Value, model.ToDate.Value.AddDays(1).AddSeconds(-1)));
                 else
                     report.Dictionary.Variables.Add("Dates", new Stimulsoft.Report.DateTimeRange(fromDate, toDate.AddDays(1).AddSeconds(-1)));
 

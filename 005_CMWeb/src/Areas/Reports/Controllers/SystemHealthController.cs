@@ -20,6 +20,7 @@ using ValviVik.CribMaster.Localization;
 using Stimulsoft.Report;
 using Stimulsoft.Report.Mvc;
 using CMWeb.Areas.Reports.Models;
+using SecurityManager = ValviVik.CribMaster.BOL.WxUser.SecurityManager;
 
 namespace CMWeb.Areas.Reports.Controllers
 {
