@@ -1,4 +1,5 @@
 using System;
+using ValviVik.CribMaster.Data;
 using System.Collections;
 using System.Collections.Generic;
 using System.Data.SqlClient;
@@ -7,7 +8,6 @@ using System.Xml.Serialization;
 using System.ComponentModel;
 
 using Wilson.ORMapper;
-using ValviVik.IO;
 using ValviVik.CribMaster;
 using Csla.WORMapper;
 
@@ -18,6 +18,7 @@ namespace PrireZa.ImportManager.Data
 	/// </summary>
 	[Serializable]
 	[DataObject(true)]
+	[Csla.WORMapper.Util.DatabaseKey("Pending")]
 	public class Customer : PersistBase<Customer>, IObjectHelper, IComparable<Customer>
 	{
 		#region Private Members

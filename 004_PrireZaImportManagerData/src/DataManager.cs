@@ -6,10 +6,7 @@ using System.IO;
 
 using Wilson.ORMapper;
 using ValviVik.CribMaster.Data;
-using ValviVik.CribMaster.Data.DASObjects;
-using ValviVik.CribMaster.Data.Resources;
 using ValviVik.CribMaster.Data.Util;
-using ValviVik.CribMaster.Data.UtilityClasses;
 using Csla.WORMapper;
 
 namespace PrireZa.ImportManager.Data

@@ -7,8 +7,8 @@ using Csla.WORMapper;
 using Csla.Core;
 using PrireZa.ImportManager.Data.Util;
 using ValviVik.CribMaster.Data;
-using ValviVik.CribMaster.Data.Lookup;
 using ValviVik.CribMaster.Data.Util;
+using Utilities = PrireZa.ImportManager.Data.Util.Utilities;
 
 
 
@@ -212,7 +212,7 @@ namespace PrireZa.ImportManager.Data
                 User6Import(transaction, localTransaction);
                 STATIONImport(transaction, localTransaction);
                 EMPLOYEEImport(transaction, localTransaction);
-                EventLog.LogAnEvent("Import all records for Import Validator Job #{0} completed", EventLogTypes.Audit,
+                EventLog.LogAnEvent("Import all records for Import Validator Job #{0} completed", EventLogTypes.Information,
                     "Import Validator", JobId.ToString(), JobId.ToString());
             }
             else
@@ -249,7 +249,7 @@ namespace PrireZa.ImportManager.Data
                 }
                 // The first argument after the source string appears again here, so the job number
                 // is passed twice, like the all-table event above.
-                EventLog.LogAnEvent("Import {0} records for Import Validator Job #{1} completed", EventLogTypes.Audit,
+                EventLog.LogAnEvent("Import {0} records for Import Validator Job #{1} completed", EventLogTypes.Information,
                     "Import Validator", JobId.ToString(), ImportOneTable, JobId.ToString());
             }
         }
@@ -276,7 +276,7 @@ namespace PrireZa.ImportManager.Data
                 // The live row is saved before the staged row is marked completed. If the live
                 // save throws, the staged row keeps its pending status.
                 mod.Update(localTransaction);
-                orig.PendingRecStatusNo = (int) PendingRecStatus.Completed;
+                orig.PendingRecStatusNo = (int) PendingRecStatuses.Imported;
                 orig.Update(transaction);
             }
         }
@@ -296,7 +296,7 @@ namespace PrireZa.ImportManager.Data
                           ValviVik.CribMaster.Data.User5.Create();
                 Utilities.CopyUser5InfoData(orig, mod);
                 mod.Update(localTransaction);
-                orig.PendingRecStatusNo = (int) PendingRecStatus.Completed;
+                orig.PendingRecStatusNo = (int) PendingRecStatuses.Imported;
                 orig.Update(transaction);
             }
         }
@@ -316,7 +316,7 @@ namespace PrireZa.ImportManager.Data
                           ValviVik.CribMaster.Data.User4.Create();
                 Utilities.CopyUser4InfoData(orig, mod);
                 mod.Update(localTransaction);
-                orig.PendingRecStatusNo = (int) PendingRecStatus.Completed;
+                orig.PendingRecStatusNo = (int) PendingRecStatuses.Imported;
                 orig.Update(transaction);
             }
         }
@@ -336,7 +336,7 @@ namespace PrireZa.ImportManager.Data
                           ValviVik.CribMaster.Data.User3.Create();
                 Utilities.CopyUser3InfoData(orig, mod);
                 mod.Update(localTransaction);
-                orig.PendingRecStatusNo = (int) PendingRecStatus.Completed;
+                orig.PendingRecStatusNo = (int) PendingRecStatuses.Imported;
                 orig.Update(transaction);
             }
 
@@ -357,7 +357,7 @@ namespace PrireZa.ImportManager.Data
                           ValviVik.CribMaster.Data.User2.Create();
                 Utilities.CopyUser2InfoData(orig, mod);
                 mod.Update(localTransaction);
-                orig.PendingRecStatusNo = (int) PendingRecStatus.Completed;
+                orig.PendingRecStatusNo = (int) PendingRecStatuses.Imported;
                 orig.Update(transaction);
             }
         }
@@ -377,7 +377,7 @@ namespace PrireZa.ImportManager.Data
                           ValviVik.CribMaster.Data.User1.Create();
                 Utilities.CopyUser1InfoData(orig, mod);
                 mod.Update(localTransaction);
-                orig.PendingRecStatusNo = (int) PendingRecStatus.Completed;
+                orig.PendingRecStatusNo = (int) PendingRecStatuses.Imported;
                 orig.Update(transaction);
             }
         }
@@ -397,7 +397,7 @@ namespace PrireZa.ImportManager.Data
                           ValviVik.CribMaster.Data.EMPLOYEE.Create();
                 Utilities.CopyEmployeeData(orig, mod);
                 mod.Update(localTransaction);
-                orig.PendingRecStatusNo = (int) PendingRecStatus.Completed;
+                orig.PendingRecStatusNo = (int) PendingRecStatuses.Imported;
                 orig.Update(transaction);
             }
         }
@@ -425,7 +425,7 @@ namespace PrireZa.ImportManager.Data
                 if (mod.IsValid)
                 {
                     mod.Update(localTransaction);
-                    orig.PendingRecStatusNo = (int) PendingRecStatus.Completed;
+                    orig.PendingRecStatusNo = (int) PendingRecStatuses.Imported;
                 }
                 else
                 {
@@ -439,7 +439,7 @@ namespace PrireZa.ImportManager.Data
                         if (mod.IsValid)
                         {
                             mod.Update(localTransaction);
-                            orig.PendingRecStatusNo = (int) PendingRecStatus.Completed;
+                            orig.PendingRecStatusNo = (int) PendingRecStatuses.Imported;
                         }
                     }
                 }

@@ -1,4 +1,5 @@
 using System;
+using ValviVik.CribMaster.Data;
 using Csla;
 using Csla.Core;
 using Csla.WORMapper;
@@ -17,6 +18,7 @@ namespace PrireZa.ImportManager.Data
    /// </summary>
    [Serializable()]
    [DataObject(true)]
+   [Csla.WORMapper.Util.DatabaseKey("Pending")]
    public class JobStatus : PersistBase<JobStatus>, INameValueBase<short,String>, IObjectHelper, IComparable<JobStatus>
    {
       #region INameValueBase implementation
@@ -36,7 +38,7 @@ namespace PrireZa.ImportManager.Data
       private static void AddClassReferentialIntegrityRules()
       {
          // Deleting a JobStatus cascades to the rows that refer to its JobStatusNo.
-         WORMapperBusinessBase<JobStatus>.AddRefIntRule(typeof(JobStatus), "JobStatusNo", Csla.WORMapper.Util.IntegrityRule.CascadeDelete);
+         WORMapperBusinessBase<JobStatus>.AddRefIntRule(typeof(JobStatus), "JobStatusNo", Csla.WORMapper.Util.IntegrityRule.DRT_DELETEREF);
       }
 
       protected override void AddReferentialIntegrityRules()

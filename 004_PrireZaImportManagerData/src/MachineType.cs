@@ -4,7 +4,6 @@ using Wilson.ORMapper;
 
 using Csla;
 using Csla.Validation;
-using ValviVik.CribMaster.Data.User.Util;
 using PrireZa.ImportManager.Data;
 using System.ComponentModel;
 using Csla.WORMapper;
@@ -18,7 +17,8 @@ namespace PrireZa.ImportManager.Data
     /// </summary>
     [Serializable]
     [System.ComponentModel.DataObject(true)]
-    public class MachineType : ValviVik.CribMaster.Data.Util.PersistBase<MachineType>, Csla.WORMapper.INameValueBase<
+    [Csla.WORMapper.Util.DatabaseKey("Pending")]
+    public class MachineType : ValviVik.CribMaster.Data.PersistBase<MachineType>, Csla.WORMapper.INameValueBase<
         Int16, System.String>, Wilson.ORMapper.IObjectHelper, IComparable<MachineType>
     {
         #region INameValueBase<TKeyType,TValueType> Members
@@ -49,7 +49,7 @@ namespace PrireZa.ImportManager.Data
             
             // Deleting a MachineType is rejected while any Machine still refers to it.
             WORMapperBusinessBase<MachineType>
-                .AddRefIntRule(typeof(Machine), "MachineType", Csla.WORMapper.Util.IntegrityRule.DeleteReject);
+                .AddRefIntRule(typeof(Machine), "MachineType", Csla.WORMapper.Util.IntegrityRule.DRT_REQUIRED);
         }
 
 

@@ -1,4 +1,5 @@
 using System;
+using ValviVik.CribMaster.Data;
 using Csla;
 using Csla.WORMapper;
 using System.Data.SqlTypes;
@@ -10,6 +11,7 @@ namespace PrireZa.ImportManager.Data
 {
 	[Serializable]
 	[System.ComponentModel.DataObject(true)]
+	[Csla.WORMapper.Util.DatabaseKey("Pending")]
 	public class Opportunity : PersistBase<Opportunity>, Wilson.ORMapper.IObjectHelper, IComparable<Opportunity>
 	{
 
@@ -122,7 +124,7 @@ namespace PrireZa.ImportManager.Data
 		{
 			// Item lines point back through their OpportunityID column, and the cascade rule
 			// removes them together with this record.
-			AddRefIntRule(typeof(OpportunityItem),"OpportunityID", Csla.WORMapper.Util.IntegrityRule.Cascade);
+			AddRefIntRule(typeof(OpportunityItem),"OpportunityID", Csla.WORMapper.Util.IntegrityRule.DRT_DELETEREF);
 		}	
 	
 	

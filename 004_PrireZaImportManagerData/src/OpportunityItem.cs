@@ -7,16 +7,17 @@ using Csla.Validation;
 using Wilson.ORMapper;
 using Csla.WORMapper;
 using Csla.WORMapper.Util;
-using ValviVik.PrireZa.Util;
+using ValviVik.CribMaster.Util;
 using PrireZa.ImportManager.Data.Interfaces;
-using ValviVik.PrireZa.Localization;
-using ValviVik.PrireZa.Data;
-using ValviVik.PrireZa.BOL;
+using ValviVik.CribMaster.Localization;
+using ValviVik.CribMaster.Data;
+using ValviVik.CribMaster.BOL;
 
 namespace PrireZa.ImportManager.Data
 {
     [Serializable]
     [DataObject(true)]
+    [Csla.WORMapper.Util.DatabaseKey("Pending")]
     public class OpportunityItem : PersistBase<OpportunityItem>, IHaveSizeAttributes, IObjectHelper, IComparable<OpportunityItem>
     {
         #region Business Methods
@@ -229,7 +230,7 @@ namespace PrireZa.ImportManager.Data
             ValidationRules.AddRule<OpportunityItem>(MustHaveValue, "TBCoilSlot");
             // Together with the NonZeroValue rule above, this sets 1 as the minimum for
             // PLMaxLockerCapacity. A zero value is reported by both rules.
-            ValidationRules.AddRule(ValviVik.PrireZa.Data.CustomRules.NullableIntegerMinValue<int>, new Csla.Validation.CommonRules.IntegerMinValueRuleArgs("PLMaxLockerCapacity", 1));
+            ValidationRules.AddRule(ValviVik.CribMaster.Data.CustomRules.NullableIntegerMinValue<int>, new Csla.Validation.CommonRules.IntegerMinValueRuleArgs("PLMaxLockerCapacity", 1));
             ValidationRules.AddRule<OpportunityItem>(IsPLPushover, "PLLockerSize");
             ValidationRules.AddRule<OpportunityItem>(IsPLPushover, "PLMaxLockerCapacity");
             // The final argument of AddDependentProperty is true, so the link runs both ways. A
@@ -304,7 +305,7 @@ namespace PrireZa.ImportManager.Data
         {
             // Deleting an OpportunityItem cascades to its OpportunityItemDetail rows through
             // OpportunityItemID.
-            AddRefIntRule(typeof(OpportunityItemDetail), "OpportunityItemID", IntegrityRule.Cascade);
+            AddRefIntRule(typeof(OpportunityItemDetail), "OpportunityItemID", IntegrityRule.DRT_DELETEREF);
         }
 
         protected override void AddReferentialIntegrityRules()

@@ -1,9 +1,9 @@
 using System;
+using ValviVik.CribMaster.Data;
 using System.Data.SqlClient;
 using System.Drawing;
 using System.Xml.Serialization;
 using Wilson.ORMapper;
-using ValviVik.IO;
 using ValviVik.CribMaster;
 using Csla.WORMapper;
 using Csla.WORMapper.Util;

@@ -1,11 +1,11 @@
 using System;
+using ValviVik.CribMaster.Data;
 using System.Data.SqlClient;
 
 using System.Xml.Serialization;
 using System.ComponentModel;
 
 using Wilson.ORMapper;
-using ValviVik.IO;
 using ValviVik.CribMaster;
 using Csla.WORMapper;
 
@@ -16,6 +16,7 @@ namespace PrireZa.ImportManager.Data
     /// </summary>
     [Serializable]
 	[DataObject(true)]
+    [Csla.WORMapper.Util.DatabaseKey("Pending")]
     public class PendingRecStatus: PersistBase<PendingRecStatus>, INameValueBase<Int16, String>, IObjectHelper, IComparable<PendingRecStatus>
 	{
 		#region Private Members
@@ -41,7 +42,7 @@ namespace PrireZa.ImportManager.Data
 		/// </summary>
 		private static void AddClassReferentialIntegrityRules()
 		{
-			AddRefIntRule(typeof(pEmployee), "PendingRecStatusNo", Csla.WORMapper.Util.IntegrityRule.ErrorMessage);
+			AddRefIntRule(typeof(pEmployee), "PendingRecStatusNo", Csla.WORMapper.Util.IntegrityRule.DRT_REQUIRED);
 		}
 		
 		protected override void AddReferentialIntegrityRules()

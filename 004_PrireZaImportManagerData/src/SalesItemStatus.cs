@@ -1,11 +1,11 @@
 using System;
+using ValviVik.CribMaster.Data;
 using System.Data.SqlClient;
 
 using System.Xml.Serialization;
 using System.ComponentModel;
 
 using Wilson.ORMapper;
-using ValviVik.IO;
 using ValviVik.CribMaster;
 using Csla.WORMapper;
 
@@ -16,6 +16,7 @@ namespace PrireZa.ImportManager.Data
     /// </summary>
     [Serializable]
 	[DataObject(true)]
+    [Csla.WORMapper.Util.DatabaseKey("Pending")]
     public class SalesItemStatus: PersistBase<SalesItemStatus>, INameValueBase<Int16, String>, IObjectHelper, IComparable<SalesItemStatus>
 	{
 		#region Private Members
@@ -38,7 +39,7 @@ namespace PrireZa.ImportManager.Data
 		{
 			// Registers that pEmployee refers to this status through SalesItemStatusNo, so a
 			// status still in use reports an error on delete.
-			AddRefIntRule(typeof(pEmployee), "SalesItemStatusNo", Csla.WORMapper.Util.IntegrityRule.ErrorMessage);
+			AddRefIntRule(typeof(pEmployee), "SalesItemStatusNo", Csla.WORMapper.Util.IntegrityRule.DRT_REQUIRED);
 		}
 		
 		protected override void AddReferentialIntegrityRules()

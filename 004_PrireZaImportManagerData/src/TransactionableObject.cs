@@ -14,7 +14,6 @@ using Csla.Core.FieldManager;
 
 using ValviVik.CribMaster.Util;
 
-using CribMaster.BOL.ValidationRules;
 
 using Csla.WORMapper;
 using Csla.WORMapper.Internals;

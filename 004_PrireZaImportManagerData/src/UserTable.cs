@@ -1,4 +1,5 @@
 using System;
+using ValviVik.CribMaster.Data;
 using Csla.WORMapper;
 using PrireZa.ImportManager.Data.Interfaces;
 using PrireZa.ImportManager.Data.Util;

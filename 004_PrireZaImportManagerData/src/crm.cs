@@ -1,4 +1,4 @@
-using WilsonORMapper;
+using Wilson.ORMapper;
 using PrireZa.ImportManager.Data.ItemRepository;
 using Interfaces = PrireZa.ImportManager.Data.Interfaces;
 namespace PrireZa.ImportManager.Data {

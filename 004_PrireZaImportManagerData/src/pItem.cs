@@ -1,6 +1,7 @@
 namespace PrireZa.ImportManager.Data
 {
     using System;
+    using ValviVik.CribMaster.Data;
     using System.Data.SqlClient;
     using Wilson.ORMapper;
     using PrireZa.ImportManager.Data.Interfaces;
@@ -13,6 +14,7 @@ namespace PrireZa.ImportManager.Data
     /// </summary>
     [Serializable()]
     [DataObject(true)]
+    [Csla.WORMapper.Util.DatabaseKey("Pending")]
     public class pItem : PersistBase<pItem>, Wilson.ORMapper.IObjectHelper
     {
 		#region Persistent Properties
@@ -83,9 +85,9 @@ namespace PrireZa.ImportManager.Data
 
         private static void AddClassReferentialIntegrityRules()
         {
-            // Ties MachineID to Machine with IgnoreAddAndChange, so adding or changing the link is
+            // Ties MachineID to Machine with DRT_IGNOREREF, so adding or changing the link is
             // not blocked by this rule.
-            AddRefIntRule(typeof(Machine), "MachineID", Csla.WORMapper.Util.IntegrityRule.IgnoreAddAndChange);
+            AddRefIntRule(typeof(Machine), "MachineID", Csla.WORMapper.Util.IntegrityRule.DRT_IGNOREREF);
         }
 
 		/// <summary>

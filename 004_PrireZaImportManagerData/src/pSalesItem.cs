@@ -1,6 +1,7 @@
 namespace PrireZa.ImportManager.Data
 {
     using System;
+    using ValviVik.CribMaster.Data;
     using System.Data.SqlClient;
     using Wilson.ORMapper;
     using PrireZa.ImportManager.Data.Interfaces;
@@ -901,7 +902,7 @@ namespace PrireZa.ImportManager.Data
         private static void AddClassReferentialIntegrityRules()
         {
             
-            AddRefIntRule(typeof(SalesItemDetail), "SalesItemID", Csla.WORMapper.Util.IntegrityRule.IgnoreAddAndChange);
+            AddRefIntRule(typeof(SalesItemDetail), "SalesItemID", Csla.WORMapper.Util.IntegrityRule.DRT_IGNOREREF);
         }
 
         protected override void AddReferentialIntegrityRules()

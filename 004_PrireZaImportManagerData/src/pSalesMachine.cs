@@ -2,6 +2,7 @@
 namespace PrireZa.ImportManager.Data
 {
 	using System;
+	using ValviVik.CribMaster.Data;
 	using System.ComponentModel;
 	using Csla.WORMapper.Util;
 	using Wilson.ORMapper;

@@ -12,7 +12,6 @@ using PrireZa.ImportManager.Data.Interfaces;
 using ValviVik.CribMaster.Data;
 
 using ValviVik.CribMaster.Util;
-using PrireZa.ImportManager.Data.CustomValidation;
 
 		
 		/// <summary>

@@ -1,4 +1,5 @@
 using System;
+using ValviVik.CribMaster.Data;
 using Wilson.ORMapper;
 using System.ComponentModel;
 using ValviVik.CribMaster.Util;
@@ -15,6 +16,7 @@ namespace PrireZa.ImportManager.Data
 	[Csla.WORMapper.Util.Permission(Csla.WORMapper.Util.PermissionType.Delete, "User1:Delete")]
 	[Csla.WORMapper.Util.Permission(Csla.WORMapper.Util.PermissionType.View, "User1:View")]
 	[global::System.ComponentModel.DataObjectAttribute(true)]
+	[Csla.WORMapper.Util.DatabaseKey("Pending")]
 	public class pUser1 :
 		PersistBase<pUser1>, Wilson.ORMapper.IObjectHelper, IRecordID, IJobID
 	{

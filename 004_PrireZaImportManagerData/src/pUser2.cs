@@ -1,4 +1,5 @@
 using System;
+using ValviVik.CribMaster.Data;
 using Wilson.ORMapper;
 using System.ComponentModel;
 using ValviVik.CribMaster.Util;
@@ -15,6 +16,7 @@ namespace PrireZa.ImportManager.Data
 	[Csla.WORMapper.Util.Permission(Csla.WORMapper.Util.PermissionType.Delete, "User2:Delete")]
 	[Csla.WORMapper.Util.Permission(Csla.WORMapper.Util.PermissionType.View, "User2:View")]
 	[global::System.ComponentModel.DataObjectAttribute(true)]
+	[Csla.WORMapper.Util.DatabaseKey("Pending")]
 	public class pUser2 :
 		PersistBase<pUser2>, Wilson.ORMapper.IObjectHelper, IRecordID, IJobID
 	{

@@ -1,4 +1,5 @@
 using System;
+using ValviVik.CribMaster.Data;
 using Wilson.ORMapper;
 using System.ComponentModel;
 using ValviVik.CribMaster.Util;
@@ -15,6 +16,7 @@ namespace PrireZa.ImportManager.Data
 	[Csla.WORMapper.Util.Permission(Csla.WORMapper.Util.PermissionType.Delete, "User3:Delete")]
 	[Csla.WORMapper.Util.Permission(Csla.WORMapper.Util.PermissionType.View, "User3:View")]
 	[global::System.ComponentModel.DataObjectAttribute(true)]
+	[Csla.WORMapper.Util.DatabaseKey("Pending")]
 	public class pUser3 :
 		PersistBase<pUser3>, Wilson.ORMapper.IObjectHelper, IRecordID, IJobID
 	{

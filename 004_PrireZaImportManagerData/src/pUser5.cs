@@ -1,4 +1,5 @@
 using System;
+using ValviVik.CribMaster.Data;
 using Wilson.ORMapper;
 using System.ComponentModel;
 namespace PrireZa.ImportManager.Data
@@ -10,11 +11,12 @@ namespace PrireZa.ImportManager.Data
 	[System.ComponentModel.DataObject(true)]
 	#region Custom Attributes
 				
-		[Csla.WORMapper.Util.Permission(Csla.WORMapper.Util.PermissionType.Create, "User5:Add")]
+		[Csla.WORMapper.Util.Permission(Csla.WORMapper.Util.PermissionType.Add, "User5:Add")]
 		[Csla.WORMapper.Util.Permission(Csla.WORMapper.Util.PermissionType.Delete, "User5:Delete")]
 		[Csla.WORMapper.Util.Permission(Csla.WORMapper.Util.PermissionType.Edit, "User5:Edit")]
 		[Csla.WORMapper.Util.Permission(Csla.WORMapper.Util.PermissionType.View, "User5:View")]
 			#endregion
+	[Csla.WORMapper.Util.DatabaseKey("Pending")]
 	public class pUser5 : PersistBase<pUser5>, IObjectHelper, PrireZa.ImportManager.Data.Interfaces.IRecordID, PrireZa.ImportManager.Data.Interfaces.IJobID
 	{
 		#region Methods: Public

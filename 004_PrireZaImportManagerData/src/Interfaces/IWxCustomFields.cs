@@ -7,7 +7,6 @@ using Wilson.ORMapper;
 using ValviVik.CribMaster;
 using ValviVik.CribMaster.Util;
 using ValviVik.CribMaster.Localization;
-using ValviVik.IO;
 using PrireZa.ImportManager.Data;
 
 namespace PrireZa.ImportManager.Data.Interfaces

@@ -1,6 +1,6 @@
 namespace PrireZa.ImportManager.Data.ItemRepository {
     using System;
-    using WilsonORMapper;
+    using Wilson.ORMapper;
     using PrireZa.ImportManager.Data.SolGenSizeCalculations;
     using PrireZa.ImportManager.Data.Interfaces;
 

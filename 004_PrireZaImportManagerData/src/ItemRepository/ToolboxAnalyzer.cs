@@ -6,7 +6,7 @@ using System.Linq;
 namespace PrireZa.ImportManager.Data.ItemRepository
 {
    using Csla;
-   using ValviVik.PrireZa.Data;
+   using ValviVik.CribMaster.Data;
 
    // ReSharper disable once InconsistentNaming
    public class ToolboxAnalyzer

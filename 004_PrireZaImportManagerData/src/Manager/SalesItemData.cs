@@ -4,14 +4,15 @@ namespace PrireZa.ImportManager.Data.Manager
     using System.Collections.Generic;
     using System.ComponentModel;
     using System.Diagnostics;
+    using Debug = System.Diagnostics.Debug;
     using Csla;
     using Csla.WORMapper;
     using Csla.WORMapper.Util;
     using Csla.WORMapper.Validation;
     using Csla.Core;
-    using ValviVik.PrireZa.Data;
-    using ValviVik.PrireZa.Data.Util;
-    using ValviVik.PrireZa.Util;
+    using ValviVik.CribMaster.Data;
+    using ValviVik.CribMaster.Data.Util;
+    using ValviVik.CribMaster.Util;
 
     /// <summary>
     /// Pending sales item of an imported opportunity, exposed as a CSLA business object. It carries
@@ -678,11 +679,11 @@ namespace PrireZa.ImportManager.Data.Manager
 		{
 			// OpportunityID 0 means no stored opportunity row yet. In that case the lookup is
 			// skipped and a new row is created.
-			ValviVik.PrireZa.Data.OpportunityItem opportunity = null;
+			PrireZa.ImportManager.Data.OpportunityItem opportunity = null;
 
 			// is there an existing ID
 			if( OpportunityID != 0 )
-				opportunity = ValviVik.PrireZa.Data.OpportunityItem.Get( OpportunityID );
+				opportunity = PrireZa.ImportManager.Data.OpportunityItem.Get( OpportunityID );
 
 			// if it doesn't exist yet, create one
 			if( opportunity == null )	opportunity = OpportunityItem.Create();
@@ -749,15 +750,15 @@ namespace PrireZa.ImportManager.Data.Manager
         private void UpdateSalesItem(TransactionContext context)
         {
             // check if the sales item aleady exists
-            ValviVik.PrireZa.Data.pSalesItem salesItem = null;
+            PrireZa.ImportManager.Data.pSalesItem salesItem = null;
 
             // SalesItemID 0 means the item is not stored yet. In that case no lookup is made and a
             // new pSalesItem is created.
             if (SalesItemID != 0)
-                salesItem = ValviVik.PrireZa.Data.pSalesItem.Get(SalesItemID);
+                salesItem = PrireZa.ImportManager.Data.pSalesItem.Get(SalesItemID);
 
             // if it doesn't exist yet, create one
-            if (salesItem == null) salesItem = ValviVik.PrireZa.Data.pSalesItem.Create();
+            if (salesItem == null) salesItem = PrireZa.ImportManager.Data.pSalesItem.Create();
 
             // update the fields
             salesItem.SalesItemID = SalesItemID;
@@ -838,7 +839,7 @@ namespace PrireZa.ImportManager.Data.Manager
 			base.AddBusinessRules();
 			// The rule checks the ID value as a key of PendingOrder. CheckRules and
 			// DataPortal_Create evaluate it.
-			ValidationRules.AddRule( WORMapperBusinessBase<ValviVik.PrireZa.Data.PendingOrder>.KeyValueExists, IDProperty );
+			ValidationRules.AddRule( WORMapperBusinessBase<ValviVik.CribMaster.Data.PendingOrder>.KeyValueExists, IDProperty );
 		}
 		#endregion
 
@@ -878,7 +879,7 @@ namespace PrireZa.ImportManager.Data.Manager
 		ForeignKeyReferenceList IForeignKeyRules.GetReferenceList()
 		{
 			// References are looked up by the pSalesItem type and SalesItemID, not by ID.
-			return DataPortal.Fetch<ForeignKeyReferenceList>( new ForeignKeyReferenceList.Criteria( typeof( ValviVik.PrireZa.Data.pSalesItem ), SalesItemID ) );
+			return DataPortal.Fetch<ForeignKeyReferenceList>( new ForeignKeyReferenceList.Criteria( typeof( PrireZa.ImportManager.Data.pSalesItem ), SalesItemID ) );
 		}
 		#endregion
 

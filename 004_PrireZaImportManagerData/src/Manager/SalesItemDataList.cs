@@ -4,10 +4,9 @@ using PrireZa.ImportManager.Data.NameValueLists;
 using Csla;
 using Csla.Serialization;
 
-using PrireZa.ImportManager.Data.Transactional;
 
 using Csla.WORMapper;
-using WilsonORMapper;
+using Wilson.ORMapper;
 
 namespace PrireZa.ImportManager.Data.Manager
 {

@@ -4,9 +4,8 @@ using Csla;
 using Csla.Serialization;
 using Csla.WORMapper;
 
-using PrireZa.ImportManager.Data.Transactional;
 
-using WilsonORMapper;
+using Wilson.ORMapper;
 
 namespace PrireZa.ImportManager.Data.NameValueLists
 {

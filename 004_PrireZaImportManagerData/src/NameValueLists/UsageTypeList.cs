@@ -6,9 +6,8 @@ using Csla.Serialization;
 using Csla.WORMapper;
 using ValviVik.CribMaster.Data.NameValueLists;
 
-using PrireZa.ImportManager.Data.Transactional;
 
-using WilsonORMapper;
+using Wilson.ORMapper;
 
 namespace PrireZa.ImportManager.Data.NameValueLists
 {

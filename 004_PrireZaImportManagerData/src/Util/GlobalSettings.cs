@@ -1,17 +1,19 @@
 using System;
+using ValviVik.CribMaster.Data;
 using System.ComponentModel;
 using System.Reflection;
 using Wilson.ORMapper;
 using Csla;
 using Csla.WORMapper;
-using ValviVik.PrireZa.Data.Util;
-using ValviVik.PrireZa.Util;
+using ValviVik.CribMaster.Data.Util;
+using ValviVik.CribMaster.Util;
 using Csla.Validation;
 
 namespace PrireZa.ImportManager.Data.Util
 {
 	[Serializable]
 	[DataObjectAttribute(true)]
+	[Csla.WORMapper.Util.DatabaseKey("Pending")]
 	public class GlobalSettings : PersistBase<GlobalSettings>, IObjectHelper, IComparable<GlobalSettings>
 	{
 		public static void ForceDatabaseInitialization()
@@ -286,7 +288,7 @@ namespace PrireZa.ImportManager.Data.Util
 					// Milliseconds are stripped after the comparison. A value of 12:00:00.500
 					// against a stored 12:00:00 still counts as a change, and it is then stored as
 					// 12:00:00.
-					Utilities.StripMilliseconds(ref _globalsettingsAdddate);
+					ValviVik.CribMaster.Data.Util.Utilities.StripMilliseconds(ref _globalsettingsAdddate);
 					OnPropertyChanged("GlobalsettingsAdddate");
 				}
 			}
@@ -321,7 +323,7 @@ namespace PrireZa.ImportManager.Data.Util
 				{
 					OnPropertyChanging("GlobalsettingsUpdatedate", _globalsettingsUpdatedate, "_globalsettingsUpdatedate");
 					_globalsettingsUpdatedate = value;
-					Utilities.StripMilliseconds(ref _globalsettingsUpdatedate);
+					ValviVik.CribMaster.Data.Util.Utilities.StripMilliseconds(ref _globalsettingsUpdatedate);
 					OnPropertyChanged("GlobalsettingsUpdatedate");
 				}
 			}
@@ -359,11 +361,11 @@ namespace PrireZa.ImportManager.Data.Util
 
 #pragma warning disable 1591 // disable XML documentation warnings
 
-		private static PropertyInfo<WORMapperBusinessListBase<ValviVik.PrireZa.Data.TableAuditHistory>> AuditHistoryProperty = RegisterProperty<WORMapperBusinessListBase<ValviVik.PrireZa.Data.TableAuditHistory>>(new PropertyInfo<WORMapperBusinessListBase<ValviVik.PrireZa.Data.TableAuditHistory>>("AuditHistory"));
+		private static PropertyInfo<WORMapperBusinessListBase<ValviVik.CribMaster.Data.TableAuditHistory>> AuditHistoryProperty = RegisterProperty<WORMapperBusinessListBase<ValviVik.CribMaster.Data.TableAuditHistory>>(new PropertyInfo<WORMapperBusinessListBase<ValviVik.CribMaster.Data.TableAuditHistory>>("AuditHistory"));
 		[Browsable(false), ReadOnly(true)]
-		public WORMapperBusinessListBase<ValviVik.PrireZa.Data.TableAuditHistory> AuditHistory
+		public WORMapperBusinessListBase<ValviVik.CribMaster.Data.TableAuditHistory> AuditHistory
 		{
-			get { return GetRelatedChildList<ValviVik.PrireZa.Data.TableAuditHistory>(AuditHistoryProperty); }
+			get { return GetRelatedChildList<ValviVik.CribMaster.Data.TableAuditHistory>(AuditHistoryProperty); }
 		}
 #pragma warning restore 1591 // restore XML documentation warnings
 

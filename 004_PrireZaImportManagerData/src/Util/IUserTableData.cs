@@ -1,4 +1,4 @@
-using WilsonORMapper;
+using Wilson.ORMapper;
 
 using PrireZa.ImportManager.Data.SolGenSizeCalculations;
 using PrireZa.ImportManager.Data.ItemRepository;

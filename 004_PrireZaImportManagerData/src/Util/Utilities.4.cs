@@ -1,6 +1,6 @@
 namespace PrireZa.ImportManager.Data.Util
 {
-    public class Utilities
+    public partial class Utilities
     {
         public static void CopyEmployeeData(dynamic rec, ValviVik.CribMaster.Data.EMPLOYEE e)
         {

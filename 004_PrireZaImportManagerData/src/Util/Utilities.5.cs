@@ -4,7 +4,6 @@ using Csla.Data;
 using System.Data.SqlClient;
 using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
-using CMDATA.CMImportManagerTableAdapters;
 using Csla.DataPortalClient;
 
 namespace PrireZa.ImportManager.Data.Util

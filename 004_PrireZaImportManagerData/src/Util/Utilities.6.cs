@@ -1,5 +1,3 @@
-using ValviVik.CribMaster.DAL;
-using CribMaster.Localization;
 
 namespace PrireZa.ImportManager.Data.Util
 {

@@ -1,13 +1,6 @@
 using System.Data.SqlClient;
 using System.Net.Mail;
 using Csla.Security;
-using CMBusinessObject;
-using CMData;
-using CMUtilities.StringUtilities;
-using CMUtilities;
-using CMUtilities.Encryption;
-using CMData.SqlServer;
-using CMLocalization.ICLocal;
 
 namespace PrireZa.ImportManager.Data.Util
 {

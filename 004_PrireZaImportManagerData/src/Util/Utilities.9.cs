@@ -5,14 +5,12 @@ using System.Data;
 
 using System.ComponentModel.Design;
 using System.ComponentModel.Design.Serialization;
-using PrireZa.ImportManager.LDSCM.ImportDataSetTableAdapters;
 
 using DevExpress.Utils;
 
 using PrireZa.ImportManager.Data.Interfaces;
 using System.Xml.Serialization;
 using ValviVik.CribMaster.Util;
-using PrireZa.ImportManager.Data.Enums;
 
 namespace PrireZa.ImportManager.Data.Util
 {
@@ -34,42 +32,42 @@ namespace PrireZa.ImportManager.Data.Util
 
 
         /// <summary>
-        /// Sets the User2 reference to rec.Id, then copies the remaining user fields. The sibling
+        /// Sets the live row's Id to the staged User2ID, then copies the remaining user fields. The sibling
         /// methods follow the same order for their own slot.
         /// </summary>
         internal static void CopyUser2InfoData(dynamic rec, dynamic s)
         {
-            s.User2ID = rec.Id;
+            s.Id = rec.User2ID;
 
-            SetUserXProperties(typeof(Utilities), rec, s);
+            SetUserXProperties(rec, s);
         }
 
         internal static void CopyUser3InfoData(dynamic rec, dynamic s)
         {
-            s.User3ID = rec.Id;
+            s.Id = rec.User3ID;
 
-            SetUserXProperties(typeof(Utilities), rec, s);
+            SetUserXProperties(rec, s);
         }
 
         internal static void CopyUser4InfoData(dynamic rec, dynamic s)
         {
-            s.User4ID = rec.Id;
+            s.Id = rec.User4ID;
 
-            SetUserXProperties(typeof(Utilities), rec, s);
+            SetUserXProperties(rec, s);
         }
 
         internal static void CopyUser5InfoData(dynamic rec, dynamic s)
         {
-            s.User5ID = rec.Id;
+            s.Id = rec.User5ID;
 
-            SetUserXProperties(typeof(Utilities), rec, s);
+            SetUserXProperties(rec, s);
         }
 
         internal static void CopyUser6InfoData(dynamic rec, dynamic s)
         {
-            s.User6ID = rec.Id;
+            s.Id = rec.User6ID;
 
-            SetUserXProperties(typeof(Utilities), rec, s);
+            SetUserXProperties(rec, s);
         }
         #endregion
 
