@@ -669,6 +669,8 @@ namespace PrireZa.ImportManager.Data.Manager
 				// from running on it.
 				return;
 			}
+			UpdateSalesItem( context );
+			UpdateOpportunityItem( context );
         }
 
 		/// <summary>
