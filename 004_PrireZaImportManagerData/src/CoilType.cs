@@ -60,13 +60,14 @@ namespace PrireZa.ImportManager.Data
 		}
 
 		/// <summary>
-		/// The coil types by their stored number (0=Small, 1=Large, 2=Dual, as pItem.CoilType notes).
+		/// The coil types by their stored number (0=Small, 1=Large, 2=Dual, as pItem.CoilType notes),
+		/// named as the item's ToolboxCoilType custom field holds them (SMALL, LARGE, DUAL).
 		/// </summary>
 		public enum Types : byte
 		{
-			Small = 0,
-			Large = 1,
-			Dual = 2
+			SMALL = 0,
+			LARGE = 1,
+			DUAL = 2
 		}
 
 		public Csla.NameValueListBase<byte, string>.NameValuePair ToNameValuePair()
