@@ -223,7 +223,7 @@ namespace PrireZa.ImportManager.Data
 
             base.AddBusinessRules();
 
-            ValidationRules.AddRule<OpportunityItem>(MustHaveValue, new RuleArgs("PSBinSize"));
+            ValidationRules.AddRule<OpportunityItem, RuleArgs>(MustHaveValue, new RuleArgs("PSBinSize"));
             ValidationRules.AddRule<OpportunityItem>(MustHaveValue, "TBCoilSize");
             ValidationRules.AddRule<OpportunityItem>(MustHaveValue, "PLLockerSize");
             ValidationRules.AddRule<OpportunityItem>(NonZeroValue, "PLMaxLockerCapacity");
