@@ -1,7 +1,7 @@
 -- Schema of the "Pending" database (the tables mapping.config names), in MariaDB's dialect.
 CREATE TABLE Job (
   `JobID` INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
-  `JobDate` DATETIME NULL,
+  `JobDate` DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
   `SiteID` VARCHAR(255) NULL,
   `EmployeeID` VARCHAR(255) NULL,
   `JobStatusNo` TINYINT UNSIGNED NULL
@@ -203,7 +203,7 @@ CREATE TABLE pSiteProfile (
   `SiteID` VARCHAR(255) NULL
 );
 CREATE TABLE Opportunity (
-  `OpportunityDate` DATETIME NULL,
+  `OpportunityDate` DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
   `Name` VARCHAR(255) NULL,
   `SiteID` VARCHAR(255) NULL,
   `EmployeeID` VARCHAR(255) NULL,

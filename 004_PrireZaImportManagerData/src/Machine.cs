@@ -323,19 +323,26 @@ namespace PrireZa.ImportManager.Data
 		/// </summary>
 		public void WritePendingRecords()
 		{
-			TransactionContext.ExecuteInTransaction(DatabaseKey, delegate(TransactionContext context)
+			WritePendingRecordsCommand.Execute(this, DatabaseKey);
+			ProcessingStatus = 1;
+		}
+
+		[Serializable]
+		private class WritePendingRecordsCommand : TransactionalCommand<WritePendingRecordsCommand, Machine>
+		{
+			protected override void Execute(TransactionContext context)
 			{
-				foreach (pStation old in pStation.GetList("MachineID = {0}", string.Empty, MachineID))
+				foreach (pStation old in pStation.GetList("MachineID = {0}", string.Empty, _arg.MachineID))
 					old.Delete(context);
 
-				foreach (Placement p in Placements)
+				foreach (Placement p in _arg.Placements)
 				{
 					pStation s = pStation.Create();
-					s.JobID = JobID;
-					s.MachineID = MachineID;
-					s.Crib = Convert.ToString(CribNumber);
+					s.JobID = _arg.JobID;
+					s.MachineID = _arg.MachineID;
+					s.Crib = Convert.ToString(_arg.CribNumber);
 					s.Bin = string.Format("{0}-{1}", p.DrawerNo, p.Slot);
-					s.CribBin = string.Format("{0:00}-{1}", CribNumber, s.Bin);
+					s.CribBin = string.Format("{0:00}-{1}", _arg.CribNumber, s.Bin);
 					s.Item = p.Item.ItemNumber;
 					s.BinCapacity = p.Item.QtyPerBin.ToString();
 					s.MinOrder = p.Item.MIN.ToString();
@@ -343,8 +350,7 @@ namespace PrireZa.ImportManager.Data
 					s.OverrideIssuePrice = p.Item.IssuePrice.ToString(System.Globalization.CultureInfo.InvariantCulture);
 					s.Update(context);
 				}
-			});
-			ProcessingStatus = 1;
+			}
 		}
 
 		#endregion
