@@ -6,14 +6,14 @@ using Xunit;
 namespace ValviVik.Tests.ImportManagerData
 {
     /// <summary>Locker sizing of an opportunity and the drawer layout of a ProStock machine.</summary>
-    [Collection("Pending database")]
+    [Collection("Import databases")]
     public class SizingTests
     {
-        readonly PendingDatabase db;
+        readonly TestDatabase db;
 
-        public SizingTests(PendingDatabase db)
+        public SizingTests(ImportDatabases dbs)
         {
-            this.db = db;
+            this.db = dbs.Pending;
         }
 
         int NewItem(int opportunityID, int weeklyReplen, bool usePSLocker, params string[] sizes)

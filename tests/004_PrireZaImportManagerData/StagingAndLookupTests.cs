@@ -6,14 +6,14 @@ using ImportUtilities = PrireZa.ImportManager.Data.Util.Utilities;
 namespace ValviVik.Tests.ImportManagerData
 {
     /// <summary>Staging imported rows in the Pending database, matching them to the sales item catalogue, and the lookup lists.</summary>
-    [Collection("Pending database")]
+    [Collection("Import databases")]
     public class StagingAndLookupTests
     {
-        readonly PendingDatabase db;
+        readonly TestDatabase db;
 
-        public StagingAndLookupTests(PendingDatabase db)
+        public StagingAndLookupTests(ImportDatabases dbs)
         {
-            this.db = db;
+            this.db = dbs.Pending;
         }
 
         [Fact]
