@@ -1,4 +1,5 @@
--- Schema of the "Pending" database (the tables mapping.config names), in MariaDB's dialect.
+-- Schema of the "Pending" database (the tables mapping.config names), in MariaDB's dialect; the
+-- settings and audit tables every database has are as 003's Base.sql makes them.
 CREATE TABLE Job (
   `JobID` INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
   `JobDate` DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
@@ -375,14 +376,40 @@ CREATE TABLE SalesItemStatus (
   `SalesItemStatusNo` TINYINT UNSIGNED NOT NULL PRIMARY KEY,
   `SalesItemStatusDescription` VARCHAR(255) NULL
 );
-CREATE TABLE GlobalSettings (
-  `KeyName` VARCHAR(50) NOT NULL PRIMARY KEY,
+CREATE TABLE `GLOBALSETTINGS` (
+  `GLOBALSETTINGS_AddDate` DATETIME NULL,
+  `GLOBALSETTINGS_AddUID` VARCHAR(12) NULL,
+  `GLOBALSETTINGS_UpdateDate` DATETIME NULL,
+  `GLOBALSETTINGS_UpdateUID` VARCHAR(12) NULL,
   `Int` INT NULL,
-  `String` VARCHAR(255) NULL,
-  `GlobalsettingsAdddate` DATETIME NULL,
-  `GlobalsettingsAdduid` VARCHAR(255) NULL,
-  `GlobalsettingsUpdatedate` DATETIME NULL,
-  `GlobalsettingsUpdateuid` VARCHAR(255) NULL
+  `KeyName` VARCHAR(50) NOT NULL,
+  `String` TEXT NULL,
+  PRIMARY KEY (`KeyName`)
+);
+CREATE TABLE `TABLEAUDIT` (
+  `TableAuditSchemaID` INT NULL,
+  `TableAuditType` TINYINT UNSIGNED NULL,
+  `TableName` VARCHAR(50) NOT NULL,
+  PRIMARY KEY (`TableName`)
+);
+CREATE TABLE `TABLEAUDITFIELD` (
+  `FieldAuditType` TINYINT UNSIGNED NULL,
+  `FieldName` VARCHAR(50) NULL,
+  `TableAuditFieldNo` INT NOT NULL AUTO_INCREMENT,
+  `TableName` VARCHAR(50) NULL,
+  PRIMARY KEY (`TableAuditFieldNo`)
+);
+CREATE TABLE `TABLEAUDITHISTORY` (
+  `AuditDate` DATETIME NULL,
+  `AuditType` TINYINT UNSIGNED NULL,
+  `AuditUID` VARCHAR(12) NULL,
+  `CurrentValue` VARCHAR(50) NULL,
+  `FieldName` VARCHAR(50) NULL,
+  `KeyValue` VARCHAR(50) NULL,
+  `PreviousValue` VARCHAR(50) NULL,
+  `TableAuditHistoryNo` INT NOT NULL AUTO_INCREMENT,
+  `TableName` VARCHAR(50) NULL,
+  PRIMARY KEY (`TableAuditHistoryNo`)
 );
 CREATE TABLE SYSTEMVALUE (
   `SVNumber` INT NOT NULL,
@@ -400,6 +427,10 @@ INSERT INTO CoilType (CoilTypeNo, CoilTypeDescription) VALUES (0, 'Small'), (1, 
 INSERT INTO MachineType (MachineNo, MachineDescription) VALUES (1, 'ProStock'), (2, 'Toolbox');
 INSERT INTO SYSTEMVALUE VALUES (1, 0, 'UsageType', 'Usage Type'), (0, 1, 'Weekly', 'Weekly Usage'), (1, 1, 'Monthly', 'Monthly Usage'), (2, 1, 'Annual', 'Annual Usage');
 INSERT INTO SYSTEMVALUE VALUES (2, 0, 'Safety Stock', NULL), (0, 2, 'Two Weeks', NULL), (1, 2, 'Three Weeks', NULL), (2, 2, 'One Month', NULL);
+-- Schema revision (SchemaChangeMgr): the Pending list stays below the second-generation numbers, so
+-- its revision is kept in the legacy key, at the list's last change; the settings table is audited.
+INSERT INTO GLOBALSETTINGS (KeyName, `Int`) VALUES ('PendingDatabase_UpdateRevision2', 0), ('PendingDatabase_UpdateRevision', 12);
+INSERT INTO TABLEAUDIT (TableName, TableAuditType) VALUES ('GLOBALSETTINGS', 1);
 -- SQL Server functions that the framework's own SQL calls.
 CREATE FUNCTION DB_NAME() RETURNS VARCHAR(64) DETERMINISTIC RETURN DATABASE();
 CREATE FUNCTION GETDATE() RETURNS DATETIME NOT DETERMINISTIC RETURN NOW();

@@ -12,9 +12,14 @@ namespace ValviVik.Tests.ImportManagerData
     /// <summary>One database of the 004 tests on the MariaDB that stands in for the database server.</summary>
     public class TestDatabase
     {
-        public TestDatabase(string name, string key, Assembly schemaAssembly, string schemaSuffix)
+        public TestDatabase(string name)
         {
             Name = name;
+        }
+
+        /// <summary>Creates the database from the schema script and points the database key at it.</summary>
+        public TestDatabase(string name, string key, Assembly schemaAssembly, string schemaSuffix) : this(name)
+        {
             string schema = schemaAssembly.GetManifestResourceNames().First(r => r.EndsWith(schemaSuffix));
             using (var connection = new MySqlConnection("Server=127.0.0.1;Port=" + Port + ";User ID=cribmaster;Password=cribmaster"))
             {
@@ -66,9 +71,10 @@ namespace ValviVik.Tests.ImportManagerData
     }
 
     /// <summary>
-    /// Fresh "Pending" and "Base" databases for the 004 tests (127.0.0.1, port from CM_DB_PORT,
-    /// default 3306): Pending from the Pending.sql that 004 ships, with the "Pending" key pointed at
-    /// 004's embedded mapping; Base (the live tables an import fills) from the schema script 003 ships.
+    /// The databases of the 004 tests (127.0.0.1, port from CM_DB_PORT, default 3306): a fresh
+    /// "Pending" one from the Pending.sql that 004 ships, with the "Pending" key pointed at 004's
+    /// embedded mapping, and the product's "Base" one (the live tables an import fills) that the 003
+    /// tests mount for the whole test process.
     /// </summary>
     public class ImportDatabases
     {
@@ -76,7 +82,8 @@ namespace ValviVik.Tests.ImportManagerData
         {
             Cfg.RegisterMappingAssembly("Pending", typeof(DataManager).Assembly);
             Pending = new TestDatabase("cm_pending_tests", "Pending", typeof(DataManager).Assembly, ".Pending.sql");
-            Base = new TestDatabase("cm_base_tests", "Base", typeof(ValviVik.CribMaster.Data.EMPLOYEE).Assembly, ".Base.sql");
+            CribMasterData.CribMasterDatabase.EnsureBase();
+            Base = new TestDatabase(CribMasterData.CribMasterDatabase.Name);
         }
 
         public TestDatabase Pending { get; private set; }

@@ -35,7 +35,7 @@ namespace ValviVik.Tests.ImportManagerData
         [Fact]
         public void ImportMovesTheJobsPendingRowsIntoTheLiveTables()
         {
-            StageUser(2, 11, "U2A", "Dept A");
+            StageUser(2, 11, "U2A", "Dept A", 0);
             StageUser(2, 11, "U2DONE", "Imported before", 3);
             StageUser(2, 12, "U2OTHER", "Other job");
             pending.Insert("INSERT INTO pEmployee (JobID, EmpId, LastName, FirstName, Name, EmployeePassword, EmployeeAccessLevel) VALUES (11, 'E11', 'Lane', 'Lee', 'Lee Lane', 'pw', 'admin')");
@@ -56,7 +56,7 @@ namespace ValviVik.Tests.ImportManagerData
             Assert.Equal(4, Convert.ToInt32(live.Scalar("SELECT EmployeeAccessLevel FROM EMPLOYEE WHERE Id = 'E11'")));
             Assert.Equal(0L, pending.Scalar("SELECT COUNT(*) FROM pUser2 WHERE JobID = 11 AND PendingRecStatusNo <> 3"));
             Assert.Equal(3, Convert.ToInt32(pending.Scalar("SELECT PendingRecStatusNo FROM pEmployee WHERE EmpId = 'E11'")));
-            Assert.Equal(1L, live.Scalar("SELECT COUNT(*) FROM EVENTLOG WHERE EventLogMessage = 'Import all records for Import Validator Job #11 completed'"));
+            Assert.Equal(1L, live.Scalar("SELECT COUNT(*) FROM EVENTS WHERE EventLogMessage = 'Import all records for Import Validator Job #11 completed'"));
         }
 
         [Fact]
@@ -68,7 +68,7 @@ namespace ValviVik.Tests.ImportManagerData
             Import(21, "User3");
             Assert.Equal("Bay 3", live.Scalar("SELECT Name FROM USER3 WHERE Id = 'U3A'"));
             Assert.Equal(0L, live.Scalar("SELECT COUNT(*) FROM USER4 WHERE Id = 'U4A'"));
-            Assert.Equal(1L, live.Scalar("SELECT COUNT(*) FROM EVENTLOG WHERE EventLogMessage = 'Import User3 records for Import Validator Job #21 completed'"));
+            Assert.Equal(1L, live.Scalar("SELECT COUNT(*) FROM EVENTS WHERE EventLogMessage = 'Import User3 records for Import Validator Job #21 completed'"));
 
             Assert.ThrowsAny<Exception>(() => Import(21, "user4"));
             Assert.Equal(0L, live.Scalar("SELECT COUNT(*) FROM USER4 WHERE Id = 'U4A'"));

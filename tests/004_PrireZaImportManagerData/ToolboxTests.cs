@@ -18,14 +18,14 @@ namespace ValviVik.Tests.ImportManagerData
 
         void Bin(int crib, string bin, string item, int? maximum, int? defaultQty = null)
         {
-            live.Scalar(string.Format("INSERT INTO STATION (CribBin, Crib, Bin, Item, Maximum, OverrideDefaultQty) VALUES ('{0:00}-{1}', {0}, '{1}', {2}, {3}, {4})",
+            live.Scalar(string.Format("INSERT INTO STATION (CribBin, Crib, Bin, Item, Maximum, OverrideDefaultQty, StopOrdering) VALUES ('{0:00}-{1}', {0}, '{1}', {2}, {3}, {4}, 0)",
                 crib, bin, item == null ? "NULL" : "'" + item + "'", maximum?.ToString() ?? "NULL", defaultQty?.ToString() ?? "NULL"));
         }
 
         [Fact]
         public void CoilSizeAndPitchComeFromTheBinPositions()
         {
-            live.Scalar("INSERT INTO CRIB (CribMember, Name) VALUES (61, 'Toolbox')");
+            live.Scalar("INSERT INTO CRIB (Crib, Name) VALUES (61, 'Toolbox')");
             Bin(61, "1-01", "T1", 24, 3);   // next position empty: Large; 24 / 3 = pitch 8, approved as 9
             Bin(61, "1-02", null, null);
             Bin(61, "1-03", "T2", 10);      // a gap to the next item: Dual 10

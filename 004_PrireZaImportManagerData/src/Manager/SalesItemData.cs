@@ -655,6 +655,15 @@ namespace PrireZa.ImportManager.Data.Manager
 		#region WORMapper DAO Opterations
 
 		/// <summary>
+		/// The sales item and opportunity rows live in the Pending database, so the transaction
+		/// opened on Save is opened there (as ImportingObject does).
+		/// </summary>
+		protected override string DatabaseKey
+		{
+			get { return "Pending"; }
+		}
+
+		/// <summary>
 		/// Update core method within the transaction
 		/// </summary>
 		/// <param name="context"></param>
