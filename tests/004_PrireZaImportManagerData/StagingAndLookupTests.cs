@@ -1,3 +1,4 @@
+using System;
 using PrireZa.ImportManager.Data;
 using PrireZa.ImportManager.Data.NameValueLists;
 using Xunit;
@@ -72,6 +73,15 @@ namespace ValviVik.Tests.ImportManagerData
             unnamed.MfrPartNumber = "X";
             Assert.Null(ImportUtilities.GetSalesItemMatch(null, out status, out sizeStatus, unnamed));
             Assert.Equal(SalesItemStatuses.NotFound, status);
+        }
+
+        [Fact]
+        public void DataManagerFindsItsMappingThenAsksForItsConnectionString()
+        {
+            // The embedded mapping is found (else the message names mapping.config); the tests
+            // configure no connection string of that name.
+            Exception e = Assert.ThrowsAny<Exception>(() => DataManager.ObjectSpace);
+            Assert.Contains("'CribMaster.ImportManager.Data.DataManager'", e.Message);
         }
 
         [Fact]
