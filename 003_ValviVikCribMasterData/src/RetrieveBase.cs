@@ -64,12 +64,14 @@ namespace ValviVik.CribMaster.Data
         }
 
         /// <summary>
-        /// _databaseKey is derived from _SchemaCategory only here, so call this again after
-        /// changing the category or the key keeps its earlier value.
+        /// _databaseKey is derived from _SchemaCategory only here (unless T carries a DatabaseKey
+        /// attribute, whose key it keeps), so call this again after changing the category or the
+        /// key keeps its earlier value.
         /// </summary>
         protected static void SetDatabaseKey()
         {
-            _databaseKey = _SchemaCategory.ToString (); 
+            object[] keys = typeof(T).GetCustomAttributes(typeof(DatabaseKeyAttribute), false);
+            _databaseKey = keys.Length > 0 ? ((DatabaseKeyAttribute)keys[0]).DatabaseKey : _SchemaCategory.ToString (); 
         }
 
         protected override void AddBusinessRules()
