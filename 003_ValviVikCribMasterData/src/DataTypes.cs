@@ -220,7 +220,12 @@ namespace ValviVik.CribMaster.Data
 		Reworkable = 1,
 		Durable = 2,
 		Gauge = 3,
-		Kit = 4
+		Kit = 4,
+		/// <summary>
+		/// Serialized item types the web site's serial ID list filters on besides gauges.
+		/// </summary>
+		WeldTorch = 5,
+		InspectionTool = 6
 	}
 	#endregion
 
@@ -251,7 +256,12 @@ namespace ValviVik.CribMaster.Data
 		/// Max shares the value 7 with Error, the highest status, so ToString on 7 may give either
 		/// name.
 		/// </summary>
-		Max = 7
+		Max = 7,
+		/// <summary>
+		/// Statuses the web site's PO filter offers (replenished and kitted orders), past Max.
+		/// </summary>
+		Replenished = 8,
+		Kitted = 9
 	}
 	#endregion
 		

@@ -630,6 +630,7 @@ namespace ValviVik.CribMaster.Data
 			All					= 0x01,
 			ThisArea			= 0x02,
 			ReviewedOnly		= 0x04,
+			IncludePurchase		= 0x08,
 		}
 
 		/// <summary>

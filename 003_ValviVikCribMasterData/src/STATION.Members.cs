@@ -110,6 +110,15 @@ namespace ValviVik.CribMaster.Data
         }
 
         /// <summary>
+        /// The bins that may be this bin's primary bin: the other bins of its item that are not
+        /// secondary bins themselves.
+        /// </summary>
+        public SQLFilterBuilder GetPrimaryCribBinFilter()
+        {
+            return new SQLFilterBuilder("ITEM={0} AND CRIBBIN<>{1} AND (BINTYPE IS NULL OR BINTYPE<>{2})", Item ?? string.Empty, CribBin ?? string.Empty, (int)BinTypes.Secondary);
+        }
+
+        /// <summary>
         /// The supplier item row the bin overrides its item's supplier with (OvrAltVendorNo).
         /// </summary>
         public AltVendor PrimaryVendorOverride

@@ -15,6 +15,15 @@ namespace ValviVik.CribMaster.Data.Util
         public const int MAX_USER_TABLE = 6;
         public const int DEPENDENT_TABLE_EMPLOYEE = 7;
 
+        /// <summary>
+        /// The values of GetFromIDType: the user table (index + 1) or the employees a table depends on.
+        /// </summary>
+        public static class XREF_FromIDTYPE
+        {
+            public const int User1s = 1, User2s = 2, User3s = 3, User4s = 4, User5s = 5, User6s = 6;
+            public const int Employees = DEPENDENT_TABLE_EMPLOYEE;
+        }
+
         private struct UserReferenceTable
         {
             /// <summary>

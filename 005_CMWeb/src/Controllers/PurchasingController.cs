@@ -473,7 +473,7 @@ namespace CMWeb.Controllers
                     ViewData["IsClearFilter"] = true;
 
                 fixedCriteria = string.Empty;
-                if (inClause != null)
+                if (!ReferenceEquals(inClause, null))
                     SQLHelper.AppendWhereSQL(ref fixedCriteria, "AND", SQLHelper.GetWhereClause(inClause));
 
                 LocalSettingsCache.Write(ObjectType.Name, "ViewFlags", selFilter);

@@ -214,12 +214,12 @@ namespace CMWeb.Controllers
                 else if (Request.Params["isClearFilter"] != null)
                     ViewData["IsClearFilter"] = true;
 
-                if (!string.IsNullOrEmpty(filterString) || op != null)
+                if (!string.IsNullOrEmpty(filterString) || !ReferenceEquals(op, null))
                 {
                     string sqlWhere = "PODetail.PONumber = PO.PONumber";
                     if (!string.IsNullOrEmpty(filterString))
                         Csla.WORMapper.SQLHelper.AppendWhereSQL(ref sqlWhere, "AND", filterString);
-                    if (op != null)
+                    if (!ReferenceEquals(op, null))
                         Csla.WORMapper.SQLHelper.AppendWhereSQL(ref sqlWhere, "AND", Csla.WORMapper.SQLHelper.GetWhereClause(op));
                     // The status filter is turned into an EXISTS subquery on PO joined by
                     // PONumber, because POStatusNo is matched on the parent order rather than on

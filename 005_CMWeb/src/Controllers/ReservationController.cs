@@ -158,9 +158,9 @@ namespace CMWeb.Controllers
 
                 // fixedCrit is always empty here, so only the first branch runs and fixedCriteria
                 // is either the status IN clause or empty.
-                if (string.IsNullOrEmpty(fixedCrit) || fixedCrit.StartsWith("NOT") || statusCriteria == null)
+                if (string.IsNullOrEmpty(fixedCrit) || fixedCrit.StartsWith("NOT") || ReferenceEquals(statusCriteria, null))
                 {
-                    if (statusCriteria != null)
+                    if (!ReferenceEquals(statusCriteria, null))
                         SQLHelper.AppendWhereSQL(ref fixedCriteria, "AND", SQLHelper.GetWhereClause(statusCriteria));
 
                     if (!string.IsNullOrEmpty(fixedCrit))

@@ -267,7 +267,7 @@ namespace CMWeb.Controllers
                 // This reset is needed because the status exclusion, the type list and the
                 // inspected-tool clause are all appended onto this same string.
                 fixedCriteria = string.Empty; 
-                if (criteria1 != null)
+                if (!ReferenceEquals(criteria1, null))
                 {
                     fixedCriteria = SQLHelper.GetWhereClause(criteria1);
                 }
@@ -276,9 +276,9 @@ namespace CMWeb.Controllers
                 // them is empty or the clause is the negated form. They are joined with OR only
                 // when both are present and the clause is the positive EXISTS. An OR lets
                 // inspected tools through even when their type is not in the selected list.
-                if (string.IsNullOrEmpty(tempCriteria) || tempCriteria.StartsWith("NOT") || tempCriteria1 == null)
+                if (string.IsNullOrEmpty(tempCriteria) || tempCriteria.StartsWith("NOT") || ReferenceEquals(tempCriteria1, null))
                 {
-                    if (tempCriteria1 != null)
+                    if (!ReferenceEquals(tempCriteria1, null))
                         SQLHelper.AppendWhereSQL(ref fixedCriteria, "AND", SQLHelper.GetWhereClause(tempCriteria1));
                     if (!string.IsNullOrEmpty(tempCriteria))
                         SQLHelper.AppendWhereSQL(ref fixedCriteria, "AND", tempCriteria, new object[] { });

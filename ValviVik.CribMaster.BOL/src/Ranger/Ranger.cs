@@ -114,6 +114,14 @@ namespace ValviVik.CribMaster.BOL.Ranger
         public bool RFIDLabel { get; set; }
 
         /// <summary>
+        /// Criteria the report pages give: the start of the range (From), the first sort field
+        /// (Sequence1) and, for a user table report, the table's number (UserReportNo).
+        /// </summary>
+        public string From { get; set; }
+        public string Sequence1 { get; set; }
+        public int UserReportNo { get; set; }
+
+        /// <summary>
         /// Gives the report the logon of the main database.
         /// </summary>
         public void CrystalLogon(ICmCrystal report)

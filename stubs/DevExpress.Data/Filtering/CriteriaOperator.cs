@@ -124,6 +124,7 @@ namespace DevExpress.Data.Filtering
         public static CriteriaOperator operator &(CriteriaOperator left, CriteriaOperator right) { return GroupOperator.Combine(GroupOperatorType.And, left, right); }
         public static CriteriaOperator operator |(CriteriaOperator left, CriteriaOperator right) { return GroupOperator.Combine(GroupOperatorType.Or, left, right); }
         public static UnaryOperator operator !(CriteriaOperator operand) { return new UnaryOperator(UnaryOperatorType.Not, operand); }
+        public UnaryOperator Not() { return new UnaryOperator(UnaryOperatorType.Not, this); }
         public static bool operator true(CriteriaOperator operand) { return false; }
         public static bool operator false(CriteriaOperator operand) { return false; }
     }

@@ -637,17 +637,17 @@ namespace ValviVik.CribMaster.BOL.Managers
         public bool PrintTransactionReport { get; set; }
         public int TransferOption { get; set; }
 
-        public static object Create(KitAssembler assembler)
+        public static AutoAssembler Create(KitAssembler assembler)
         {
             return new AutoAssembler { TransferBatchId = assembler.TransferBatchId, KitItemNumber = assembler.ItemNumber, KitSerialId = assembler.SerialID, AutoSelectSerialId = true };
         }
 
-        public static object Create(KitDisassembler disassembler)
+        public static AutoAssembler Create(KitDisassembler disassembler)
         {
             return new AutoAssembler { TransferBatchId = disassembler.TransferBatchId, KitItemNumber = disassembler.ItemNumber, KitSerialId = disassembler.SerialID, AutoSelectSerialId = true };
         }
 
-        public static object Create(KitBOM bom)
+        public static AutoAssembler Create(KitBOM bom)
         {
             return new AutoAssembler { TransferBatchId = bom.TransferBatchId, KitItemNumber = bom.KitItemNumber, KitSerialId = bom.KitSerialId, AutoSelectSerialId = true };
         }

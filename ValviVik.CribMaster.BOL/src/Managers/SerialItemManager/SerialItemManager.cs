@@ -540,3 +540,38 @@ namespace ValviVik.CribMaster.BOL.Managers.SerialItemManager
         }
     }
 }
+
+namespace ValviVik.CribMaster.BOL.Managers.SerialItemManager
+{
+    /// <summary>
+    /// Checks and date keeping of serialized gauges that the issue and serial ID pages call.
+    /// </summary>
+    public static class SerialItemManager
+    {
+        /// <summary>
+        /// A gauge may go out when its status may change to checked out; a change that asks for
+        /// the calibration to be checked also needs the gauge not past its next certify date.
+        /// </summary>
+        public static bool CanIssueGauge(ItemSerial serial)
+        {
+            SerialStatusTransition transition = SerialStatusTransition.GetStatusTransition(serial.Status.GetValueOrDefault(), (int)GaugeStatuses.CheckedOut, 0);
+            if (transition == null)
+                return false;
+            return !transition.IsFlagSet(SerialStatusTransitionFlags.CheckCalibration)
+                || !(serial.NextCertifyDate.HasValue && serial.NextCertifyDate.Value <= StockHelper.Now);
+        }
+
+        /// <summary>
+        /// The days the gauge has stood unused: from the stop of its clock (the last check-in)
+        /// to today; none while the clock runs (the gauge is out).
+        /// </summary>
+        public static void RecalcInactiveDays(ItemSerial serial)
+        {
+            Gauge gauge = serial.Gauge;
+            if (gauge == null)
+                return;
+            bool stopped = gauge.DateClockStop.HasValue && (!gauge.DateClockStart.HasValue || gauge.DateClockStop.Value >= gauge.DateClockStart.Value);
+            gauge.InactiveDays = stopped ? Math.Max(0, (StockHelper.Now.Date - gauge.DateClockStop.Value.Date).Days) : 0;
+        }
+    }
+}
