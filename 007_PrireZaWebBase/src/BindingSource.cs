@@ -62,6 +62,7 @@ namespace PrireZa.Web.Base
 		}
 		public T Current
 		{
+			get { return CMSession.Page[OBJECT_SESSION_KEY_CURRENT] as T; }
 			set { CMSession.Page[OBJECT_SESSION_KEY_CURRENT] = value; }
 		}
 		/// <summary>

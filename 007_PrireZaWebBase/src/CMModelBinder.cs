@@ -15,11 +15,9 @@ using DevExpress.Web.Mvc;
 using DevExpress.Web.Internal;
 using DevExpress.Web;
 using DevExpress.Data;
-using CMBOL;
 using PrireZa.Web.Base.Session;
 
 using PermissionException = PrireZa.Web.Base.PermissionException;
-using DevExpress.Web.Mvc.UI;
 
 namespace PrireZa.Web.Base
 {

@@ -2,7 +2,7 @@ using PrireZa.Web.Base.Session;
 using System.Collections.Generic;
 using System.Linq;
 using System.Web;
-using ValviVik.PrireZa.Data;
+using ValviVik.CribMaster.Data;
 
 namespace PrireZa.Web.Base
 {
@@ -49,7 +49,7 @@ namespace PrireZa.Web.Base
                 // set lasts only until the next read.
                 if (string.IsNullOrEmpty(userId))
                 {
-                    userId = ValviVik.PrireZa.BOL.ContextHelper.UserID;
+                    userId = ValviVik.CribMaster.BOL.ContextHelper.UserID;
                     HttpContext.Current.Session[Session_UserId] = userId;
                 }
 
@@ -65,7 +65,7 @@ namespace PrireZa.Web.Base
                 // If the session no longer holds the Site Id (e.g. it expired),
                 // obtain it again and store it in the session.
                 if(string.IsNullOrEmpty(siteId)){
-                    siteId = ValviVik.PrireZa.BOL.ContextHelper.SiteID;
+                    siteId = ValviVik.CribMaster.BOL.ContextHelper.SiteID;
                     // Once site Id is obtained then reset the Session to avoid this intervention
                     HttpContext.Current.Session[Session_SiteId] = siteId;
                 }
@@ -84,7 +84,7 @@ namespace PrireZa.Web.Base
                 // Only null triggers a load; a stored empty list is returned as is.
                 if (siteProfileList == null) //first time it is called
                 {
-                    siteProfileList = ValviVik.PrireZa.BOL.WxUser.SecurityManager.Global.CurrentEmployee.GetSiteProfileList();
+                    siteProfileList = ValviVik.CribMaster.BOL.WxUser.SecurityManager.Global.CurrentEmployee.GetSiteProfileList();
                     HttpContext.Current.Session[Session_SiteProfileList] = siteProfileList;
                 }
                 return siteProfileList;
@@ -103,21 +103,21 @@ namespace PrireZa.Web.Base
 
                     // The source depends first on access level, then on the crib security setting,
                     // and otherwise on the current employee's site filter.
-                    var securityManger = ValviVik.PrireZa.BOL.WxUser.SecurityManager.Global.CurrentEmployee.EmployeeAccessLevel;
+                    var securityManger = ValviVik.CribMaster.BOL.WxUser.SecurityManager.Global.CurrentEmployee.EmployeeAccessLevel;
                     if (securityManger >= 3 && securityManger != null)
                     {
                         allowedSiteProfileList = Csla.WORMapper.WORMapperBusinessBase<SiteProfile>.GetAll();
                     }
-                    else if(ValviVik.PrireZa.Data.Util.GlobalSettingsCache.CribSecurity)
+                    else if(ValviVik.CribMaster.Data.Util.GlobalSettingsCache.CribSecurity)
                     {
-                        allowedSiteProfileList = ValviVik.PrireZa.BOL.Managers.SiteFilterManager.GetList(typeof(SiteProfile),null, null, null) as IList<SiteProfile>;
+                        allowedSiteProfileList = ValviVik.CribMaster.BOL.Managers.SiteFilterManager.GetList(typeof(SiteProfile),null, null, null) as IList<SiteProfile>;
 
                     }
                     else
                     {
                         allowedSiteProfileList = Csla.WORMapper.WORMapperBusinessBase<SiteProfile>.GetReadOnlyList(
-                            ValviVik.PrireZa.BOL.Managers.SiteFilterManager.Global.GetSiteFilter(typeof(SiteProfile)).InFilterString, string.Empty,
-                            ValviVik.PrireZa.BOL.WxUser.SecurityManager.Global.CurrentEmployee.EmployeeSiteID
+                            ValviVik.CribMaster.BOL.Managers.SiteFilterManager.Global.GetSiteFilter(typeof(SiteProfile)).InFilterString, string.Empty,
+                            ValviVik.CribMaster.BOL.WxUser.SecurityManager.Global.CurrentEmployee.EmployeeSiteID
                             );
                     }
 

@@ -137,11 +137,11 @@ namespace PrireZa.Web.Base
 
             #region Properties Pages Commands
 
-            // Generic property-page entry, gated on the target type's Get permission.
+            // Generic property-page entry, gated on the target type's View permission.
             AddCommand(new UICommand("PropertyPageByKey")
             {
                 Description = "Properties",
-                ObjectPermission = PermissionType.Get
+                ObjectPermission = PermissionType.View
             });
 
             // Args holds "<key property>,<url format>". The key property's value is substituted

@@ -18,7 +18,7 @@ namespace DevExpress.Web.Mvc {
         public bool EncodeHtml { get; set; } = true;
         public bool Enabled { get; set; } = true;
         public AppearanceStyle ControlStyle { get; } = new AppearanceStyle();
-        public Dictionary<string, object> Attributes { get; } = new Dictionary<string, object>();
+        public System.Web.UI.AttributeCollection Attributes { get; } = new System.Web.UI.AttributeCollection(new System.Web.UI.StateBag());
         public EventHandler PreRender { get; set; }
         public EventHandler Init { get; set; }
     }
@@ -75,7 +75,7 @@ namespace DevExpress.Web.Mvc {
         public GridViewClientSideEvents ClientSideEvents { get; } = new GridViewClientSideEvents();
     }
     public class SplitterSettings : SettingsBase {
-        public int SeparatorSize { get; set; }
+        public System.Web.UI.WebControls.Unit SeparatorSize { get; set; }
         public GridViewClientSideEvents ClientSideEvents { get; } = new GridViewClientSideEvents();
     }
     public class MVCxTabPage : CollectionItem {
@@ -200,7 +200,7 @@ namespace DevExpress.Web.Mvc {
         public GridViewCommandColumn CommandColumn { get; } = new GridViewCommandColumn();
         public MVCxGridViewColumnCollection Columns { get; } = new MVCxGridViewColumnCollection();
         public string KeyFieldName { get; set; }
-        public string ClientLayout { get; set; }
+        public ASPxClientLayoutHandler ClientLayout { get; set; }
         public ASPxGridViewTableDataCellEventHandler HtmlDataCellPrepared { get; set; }
         public ASPxGridViewTableRowEventHandler HtmlRowPrepared { get; set; }
         public ASPxGridViewEditorCreateEventHandler AutoFilterCellEditorCreate { get; set; }
@@ -218,11 +218,16 @@ namespace DevExpress.Web.Mvc {
 
     /// <summary>Rows the batch editor sends back: inserted and updated items, deleted keys.</summary>
     public class MVCxGridViewBatchUpdateValues<T, S> {
+        /// <summary>The model state of the action, set by the binder; item errors are added to it too.</summary>
+        System.Web.Mvc.ModelStateDictionary modelState;
         public List<T> Insert { get; } = new List<T>();
         public List<T> Update { get; } = new List<T>();
         public List<S> DeleteKeys { get; } = new List<S>();
         public Dictionary<T, string> ErrorMessages { get; } = new Dictionary<T, string>();
-        public void SetErrorText(T item, string message) { ErrorMessages[item] = message; }
+        public void SetErrorText(T item, string message) {
+            ErrorMessages[item] = message;
+            if(modelState != null) modelState.AddModelError(string.Empty, message);
+        }
     }
 
     public class PivotGridOptionsView {

@@ -1,5 +1,5 @@
 // Stand-in for DevExpress.Web.Mvc's vertical grid (the rest of the assembly that 010 holds three
-// classes of): the MVC grid, its row collection, row types and the MVC column adapter.
+// classes of): the MVC grid, its row collection, row types, the MVC column adapter and the batch-edit value provider.
 using System;
 using System.Collections.Generic;
 using System.Web.Mvc;
@@ -44,6 +44,10 @@ namespace DevExpress.Web.Mvc {
 }
 
 namespace DevExpress.Web.Mvc.Internal {
+    /// <summary>Values of a grid's batch edit. The stand-in grid posts them as plain form fields, so the request's own values are used.</summary>
+    public static class MVCxGridBatchEditHelperAdapter {
+        public static IValueProvider CreateValueProvider(ModelBindingContext bindingContext) { return bindingContext.ValueProvider; }
+    }
     /// <summary>The column adapter of MVC rows and columns: also keeps the model metadata of the bound field.</summary>
     public class MVCxGridDataColumnAdapter : DevExpress.Web.Internal.GridDataColumnAdapter {
         public MVCxGridDataColumnAdapter(IWebGridDataColumn column) : base(column) { }

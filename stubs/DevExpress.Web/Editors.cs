@@ -23,6 +23,8 @@ namespace DevExpress.Web {
         public EditClientSideEvents ClientSideEvents { get; } = new EditClientSideEvents();
         public System.Web.UI.WebControls.Unit Width { get; set; }
     }
+    /// <summary>Base of the properties of the value editors.</summary>
+    public abstract class EditProperties : EditPropertiesBase { }
     public class ButtonEditProperties : TextBoxProperties { }
     public class DropDownEditProperties : TextBoxProperties { }
     public class TimeEditProperties : DateEditProperties { }
@@ -45,31 +47,32 @@ namespace DevExpress.Web {
     public class ListBoxColumnCollection : Collection<ListBoxColumn> {
         public ListBoxColumn Add(string fieldName) { var c = new ListBoxColumn(fieldName); Add(c); return c; }
         public ListBoxColumn Add(string fieldName, string caption) { var c = new ListBoxColumn(fieldName, caption); Add(c); return c; }
+        public ListBoxColumn Add(string fieldName, string caption, System.Web.UI.WebControls.Unit width) { var c = Add(fieldName, caption); c.Width = width; return c; }
     }
-    public class TextBoxProperties : EditPropertiesBase {
+    public class TextBoxProperties : EditProperties {
         public bool Password { get; set; }
         public int MaxLength { get; set; }
     }
-    public class MemoProperties : EditPropertiesBase {
+    public class MemoProperties : EditProperties {
         public int Rows { get; set; }
         public int MaxLength { get; set; }
     }
-    public class CheckBoxProperties : EditPropertiesBase {
+    public class CheckBoxProperties : EditProperties {
         public object ValueChecked { get; set; } = true;
         public object ValueUnchecked { get; set; } = false;
         public Type ValueType { get; set; }
     }
-    public class HyperLinkProperties : EditPropertiesBase {
+    public class HyperLinkProperties : EditProperties {
         public string NavigateUrlFormatString { get; set; }
         public string TextField { get; set; }
         public string Target { get; set; }
     }
-    public class DateEditProperties : EditPropertiesBase {
+    public class DateEditProperties : EditProperties {
         public string EditFormatString { get; set; }
         public CalendarProperties CalendarProperties { get; } = new CalendarProperties();
         public EditButton DropDownButton { get; } = new EditButton();
     }
-    public class SpinEditProperties : EditPropertiesBase {
+    public class SpinEditProperties : EditProperties {
         public decimal MinValue { get; set; }
         public decimal MaxValue { get; set; }
         public SpinEditNumberType NumberType { get; set; }
@@ -85,10 +88,11 @@ namespace DevExpress.Web {
         public object Value { get; set; }
     }
     public class ListEditItemCollection : Collection<ListEditItem> {
-        public void AddRange(IEnumerable<ListEditItem> items) { foreach(ListEditItem item in items) Add(item); }
+        /// <summary>Items are added as they are; any other value becomes an item shown as its own text.</summary>
+        public void AddRange(ICollection values) { foreach(object value in values) Add(value as ListEditItem ?? new ListEditItem(Convert.ToString(value), value)); }
         public ListEditItem Add(string text, object value) { var item = new ListEditItem(text, value); Add(item); return item; }
     }
-    public class ComboBoxProperties : EditPropertiesBase {
+    public class ComboBoxProperties : EditProperties {
         public ComboBoxProperties() { Items = new ListEditItemCollection(); }
         public ListEditItemCollection Items { get; private set; }
         public object DataSource { get; set; }

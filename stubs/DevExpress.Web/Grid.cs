@@ -33,6 +33,8 @@ namespace DevExpress.Web {
         public string UrlDisabled { get; set; }
     }
     public class AppearanceStyle : Style {
+        public HorizontalAlign HorizontalAlign { get; set; }
+        public VerticalAlign VerticalAlign { get; set; }
         public DefaultBoolean Wrap { get; set; }
         public string Cursor { get; set; }
     }
@@ -58,7 +60,7 @@ namespace DevExpress.Web {
         public ErrorDisplayMode ErrorDisplayMode { get; set; }
         public ErrorTextPosition ErrorTextPosition { get; set; }
         public bool EnableCustomValidation { get; set; }
-        public bool Display { get; set; } = true;
+        public Display Display { get; set; } = Display.Static;
         public string ErrorText { get; set; }
         public string ValidationGroup { get; set; }
         public RegularExpressionValidationPattern RegularExpression { get; } = new RegularExpressionValidationPattern();
@@ -79,6 +81,7 @@ namespace DevExpress.Web {
         public string ErrorText { get; set; }
     }
     public enum ErrorDisplayMode { ImageWithText, ImageWithTooltip, Text, None }
+    public enum Display { None, Static, Dynamic }
     public enum ErrorTextPosition { Right, Left, Top, Bottom }
 
     public class EditClientSideEvents : ClientSideEvents {
@@ -359,6 +362,18 @@ namespace DevExpress.Web {
         public bool IsValid { get; set; } = true;
         public string ErrorText { get; set; }
     }
+    public class ASPxTextBox : ASPxEdit {
+        public string Text { get { return Value == null ? null : Value.ToString(); } set { Value = value; } }
+    }
+
+    public enum ClientLayoutMode { Loading, Saving }
+    /// <summary>A grid's client layout (column order, widths, sorting, filter) being saved or restored.</summary>
+    public class ASPxClientLayoutArgs : EventArgs {
+        public ASPxClientLayoutArgs(ClientLayoutMode layoutMode, string layoutData) { LayoutMode = layoutMode; LayoutData = layoutData; }
+        public ClientLayoutMode LayoutMode { get; private set; }
+        public string LayoutData { get; set; }
+    }
+    public delegate void ASPxClientLayoutHandler(object sender, ASPxClientLayoutArgs e);
 
     public class RibbonTab : CollectionItem {
         public string Name { get; set; }

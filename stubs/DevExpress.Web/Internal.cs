@@ -1,5 +1,6 @@
 // Stand-in for DevExpress.Web.Internal and DevExpress.Web.Resources: JSON conversion for client
-// objects, the client-UI control base and its (empty) resource registration.
+// objects, the client-UI control base and its (empty) resource registration, the MVC binder flag
+// and setting a non-public field.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -11,6 +12,21 @@ using System.Web.Script.Serialization;
 using System.Web.UI;
 
 namespace DevExpress.Web.Internal {
+    /// <summary>State of the MVC extensions: set while a model binder runs.</summary>
+    public static class MvcUtils {
+        [ThreadStatic] static bool modelBinderProcessing;
+        public static bool ModelBinderProcessing { get { return modelBinderProcessing; } set { modelBinderProcessing = value; } }
+    }
+    public static class ReflectionUtils {
+        /// <summary>Sets a non-public instance field, declared on the object's type or a base type.</summary>
+        public static void SetNonPublicInstanceFieldValue(object obj, string fieldName, object value) {
+            for(Type t = obj.GetType(); t != null; t = t.BaseType) {
+                FieldInfo field = t.GetField(fieldName, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+                if(field != null) { field.SetValue(obj, value); return; }
+            }
+            throw new MissingFieldException(obj.GetType().FullName, fieldName);
+        }
+    }
     /// <summary>An object that lists its own JSON properties for the client.</summary>
     public interface IJSONCustomObject {
         int PropertiesCount { get; }

@@ -9,21 +9,16 @@ using ValviVik.CribMaster.BOL;
 using ValviVik.CribMaster.BOL.Util;
 using ValviVik.CribMaster.BOL.WxUser;
 using ValviVik.CribMaster.Data;
-using ValviVik.CribMaster.Data.Reports;
-using ValviVik.CribMaster.Data.WxUser;
 using ValviVik.CribMaster.Util;
 using System.Web.Mvc;
 using System.Web;
 using ValviVik.CribMaster.Data.Util;
-using PrireZa.Web.Base.Reports;
 using Csla.Core;
 using ValviVik.CribMaster.Localization;
 using Csla.WORMapper.Util;
 using ValviVik.CribMaster.BOL.Managers;
 using ValviVik.CribMaster.Data.Security;
 using PrireZa.Web.Base.Security;
-using ValviVik.CribMaster.BOL.Data;
-using ValviVik.CribMaster.BOL.DataAccess;
 
 namespace PrireZa.Web.Base.Managers
 {
@@ -112,7 +107,7 @@ namespace PrireZa.Web.Base.Managers
                         // Okay stays disabled while any required foreign-key reference points at
                         // the target. A record that other records depend on cannot be removed from
                         // here.
-                        ObjectPermission = PermissionType.Remove,
+                        ObjectPermission = PermissionType.Delete,
                         EnabledHandler = (s, e) => 
                         {
                             // Wraps targets that are not already reference objects, so
@@ -147,7 +142,7 @@ namespace PrireZa.Web.Base.Managers
                     },
                     new UICommand("Cancel")
                     {
-                        ObjectPermission = PermissionType.Remove,
+                        ObjectPermission = PermissionType.Delete,
                         Click = "function (s, e) { CloseTab(); }"
                     }
                 };
@@ -376,8 +371,8 @@ namespace PrireZa.Web.Base.Managers
             view = new GridPropertiesView<STATION>("/CRIBBIN/CRIBBINGRIDPROPERTIES", "crib-bin");
             view.EnabledHandler = (s, e) =>
             {
-                e.Enabled = SecurityMgrProxy.HasObjectPermission(typeof(STATION), PermissionType.Get)
-                                || SecurityMgrProxy.HasObjectPermission(typeof(Crib), PermissionType.Get);
+                e.Enabled = SecurityMgrProxy.HasObjectPermission(typeof(STATION), PermissionType.View)
+                                || SecurityMgrProxy.HasObjectPermission(typeof(Crib), PermissionType.View);
             };
             view.Commands = () =>
             {
@@ -426,9 +421,9 @@ namespace PrireZa.Web.Base.Managers
 
                         EnabledHandler = (s, e) =>
                         {
-                            // Crib deletion depends on its own Remove permission on Crib,
+                            // Crib deletion depends on its own Delete permission on Crib,
                             // independent of the bin delete.
-                            e.Enabled = SecurityMgrProxy.HasObjectPermission(typeof(Crib), PermissionType.Remove);
+                            e.Enabled = SecurityMgrProxy.HasObjectPermission(typeof(Crib), PermissionType.Delete);
                         },
                         ToolTip = "DeleteCrib"
                     });

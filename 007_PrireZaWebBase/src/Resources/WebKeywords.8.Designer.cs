@@ -12,6 +12,15 @@ namespace PrireZa.Web.Base.Resources {
     public partial class WebKeywords {
 
         /// <summary>
+        ///   Looks up a localized string similar to This record was changed by another user after you opened it. Open it again and repeat your changes..
+        /// </summary>
+        public static string UpdateConflictMessage {
+            get {
+                return ResourceManager.GetString("UpdateConflictMessage", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Employee.
         /// </summary>
         public static string warningEmployee {

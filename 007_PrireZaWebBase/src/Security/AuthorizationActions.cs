@@ -4,11 +4,7 @@ namespace PrireZa.Web.Base.Security
     using System.Web;
     using System.Xml.XPath;
 
-    using Csla.Properties;
-    using Csla.Reflection;
-    using Csla.Rules;
     using ValviVik.CribMaster.BOL;
-    using GlobalAuthorizationRules = Csla.Security.GlobalAuthorizationRules;
 
     /// <summary>
     /// Actions a permission check can be asked about: property writes and reads, method calls, and

@@ -89,7 +89,7 @@ namespace PrireZa.Web.Base.Security
             }
         }
 
-        public static Boolean CheckSiteCount(Boolean bDisplayMessage)
+        public static Boolean CheckSiteCount(Boolean bDisplayMessage = false)
         {
             bool bResult = false;
             try
@@ -105,7 +105,7 @@ namespace PrireZa.Web.Base.Security
 
         
 
-        public static bool CheckBinLimit(bool bDisplayMessage)
+        public static bool CheckBinLimit(bool bDisplayMessage = false)
         {
             #if !DEBUG
             if (!LicenseManager.UseBinLimit)

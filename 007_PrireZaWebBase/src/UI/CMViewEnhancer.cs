@@ -2,12 +2,9 @@ namespace PrireZa.Web.Base.UI
 {
     using Csla;
     using Csla.Core;
-    using CribMaster.Util;
-    using ValviVik.ImportManager.Localization;
     using ValviVik.CribMaster.BOL;
     using ValviVik.CribMaster.Data.Util;
     using DevExpress.XtraCharts;
-    using DevExpress.XtraCharts.Native;
 
     #region ChartDemoHelper
     public static class ChartDemoHelper {

@@ -29,7 +29,6 @@ using ValviVik.CribMaster.BOL.WxUser;
 using CommonResources;
 using System.Web;
 using PrireZa.Web.Base.Util.Helper;
-using ValviVik.CribMaster.BOL.ATR;
 using ValviVik.CribMaster.BOL.Managers.Receiving;
 
 namespace PrireZa.Web.Base.UI
@@ -206,7 +205,7 @@ namespace PrireZa.Web.Base.UI
             Add(typeof(EachOrderData), "Cost", (x) => GetProtectedCostEditor(x, "Inventory:Cost Information", "c2"));
             // Returning null means no custom editor, so GetColumn falls back to its default rules
             // when badge numbers are not hidden.
-            Add(typeof(EMPLOYEE), "BadgeNumber", (x) => { return GlobalSettingsCache.Get<bool>("Options", "HideBadgeNumber", false) ? GetPermissionProtectedEditor(x, "Misc:Security") : null; });
+            Add(typeof(EMPLOYEE), "BadgeNumber", (x) => { return GlobalSettingsCache.Get("Options", "HideBadgeNumber", false) ? GetPermissionProtectedEditor(x, "Misc:Security") : null; });
             Add(typeof(EMPLOYEE), "EmployeeAccessLevel", typeof(EmployeeAccessLevelList));
             Add(typeof(EMPLOYEE), "EmployeeFODControl", typeof(EmployeeFODControlList));
             Add(typeof(EMPLOYEE), "EmployeeInactive", this.GetNullableCheckEdit<byte>);
@@ -557,7 +556,7 @@ namespace PrireZa.Web.Base.UI
                     if (sortAttribute != null && c.FieldName.Equals(sortAttribute.ColumnName, StringComparison.CurrentCultureIgnoreCase))
                     {
                         newcol.SortIndex = 0;
-                        newcol.SortOrder = (sortAttribute.SortType == DefaultSortType.ASC) ? DevExpress.Data.ColumnSortOrder.Ascending : DevExpress.Data.ColumnSortOrder.Descending;
+                        newcol.SortOrder = (sortAttribute.SortType == DefaultSortType.Ascending) ? DevExpress.Data.ColumnSortOrder.Ascending : DevExpress.Data.ColumnSortOrder.Descending;
                     }
 
                     // visCol is counted after the ShowColumns filter, so the limit applies to

@@ -223,7 +223,7 @@ namespace PrireZa.Web.Base.UI
                 if (bSaveProfile && !u.Identity.IsSuperUser && u.Identity.IsAuthenticated)
                 {
                     UserProfile.SaveUserProfile(u.ID, u.Profile);
-                    Helper.GridViewManager.SaveLayout(u.ID); // session lost at next Login()
+                    Util.Helper.GridViewManager.SaveLayout(u.ID); // session lost at next Login()
                 }
                 ActiveUserList.Remove(u);
                 if (b)

@@ -10,7 +10,7 @@ namespace PrireZa.Web.Base.Util
     using System.Collections.Generic;
     using System.Linq;
     using System.Xml.Linq;
-    using ValviVik.PrireZa.Data;
+    using ValviVik.CribMaster.Data;
 
     /// <summary>
     /// The utilities.

@@ -9,7 +9,6 @@ using Csla.Core;
 using Csla.Validation;
 using ValviVik.CribMaster.Data;
 using PrireZa.ImportManager.Data;
-using WWWorkflow4Proxy;
 using System.Collections;
 
 namespace PrireZa.Web.Base.Util
@@ -124,7 +123,7 @@ namespace PrireZa.Web.Base.Util
         {
             s = s.Save();
             pStation ps = pStation.GetFirst("CribBin= {0} and JOBID = {1}", string.Empty, s.CribBin, JobId);
-            ps.PendingRecStatusNo = (Byte)PendingState.Complete;
+            ps.PendingRecStatusNo = (Byte)PendingRecStatuses.Imported;
             ps = ps.Save();
         }
 

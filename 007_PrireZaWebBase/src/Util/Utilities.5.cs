@@ -6,7 +6,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Web.Configuration;
 
-using DevExpress.Printing;
 using ValviVik.CribMaster.Util;
 
 using PrireZa.ImportManager.Data;
@@ -17,12 +16,10 @@ using WW = PrireZa.Web.Base.Util;
 
 namespace PrireZa.Web.Base.Util
 {
-    using PrireZa.ImportManager.Data.Excel;
 
     using Csla.WORMapper;
     using Csla.WORMapper.Util;
 
-    using DevExpress.XtraPrinting;
     using DevExpress.XtraCharts;
 
     using ImportManager.Data;

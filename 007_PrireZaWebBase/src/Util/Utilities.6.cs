@@ -9,9 +9,6 @@ using System.Web.Configuration;
 using System.Web.Mvc;
 using PrireZa.ImportManager.Data;
 using PrireZa.ImportManager.Data.Manager;
-using PrireZa.Localization;
-using DevExpress.Printing;
-using DevExpress.Web.ASPxSpreadsheet;
 using DevExpress.Web.Mvc;
 
 namespace PrireZa.Web.Base.Util

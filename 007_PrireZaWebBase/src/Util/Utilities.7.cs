@@ -20,7 +20,6 @@ namespace PrireZa.Web.Base.Util
   {
     #region Constants
 
-    private const string NA = "N/A";
 
     #endregion
 

@@ -9,22 +9,18 @@ using System.Collections.Generic;
 using system = System.Data.SqlClient;
 
 using ValviVik.CribMaster.Localization;
-using ValviVik.CribMaster.BOL.Employee;
 using ValviVik.CribMaster.Data;
 using ValviVik.CribMaster.Data.NameValueLists;
 using Microsoft.Win32;
 using Csla;
 using Csla.WORMapper;
 
-using CribMaster.PlugIns.Interface;
 using PrireZa.ImportManager.Data.Util;
 using PrireZa.ImportManager.Data;
 
-using CribMaster.Data.Samm;
 using PrireZa.ImportManager.Data.Manager;
 
 using Csla.Core;
-using Csla.Rules;
 using System.Web.Mvc;
 using System.Xml.Serialization;
 

@@ -14,7 +14,7 @@ namespace PrireZa.Web.Base.UI.Attributes
         /// <summary>
         /// Localized once, when the attribute is created, in the culture current at that moment.
         /// </summary>
-        private string _errorMsg = ValviVik.PrireZa.Localization.MultiLanguageHelper.Localize("AuthorizationDenied");
+        private string _errorMsg = ValviVik.CribMaster.Localization.MultiLanguageHelper.Localize("AuthorizationDenied");
 
         public CheckPermissionAttribute()
         {

@@ -4,7 +4,7 @@ using System.Reflection;
 using System.Web.Mvc;
 using System.Web.Routing;
 using Csla.Core;
-using ValviVik.PrireZa.Data;
+using ValviVik.CribMaster.Data;
 
 namespace PrireZa.Web.Base.UI.Controllers
 {

@@ -1,8 +1,6 @@
 using DevExpress.Web.Mvc;
 using DevExpress.XtraCharts;
-using DevExpress.XtraCharts.Native;
 using System.Web;
-using ValviVik.CribMaster.Data.WebUI;
 
 namespace PrireZa.Web.Base.UI.Controllers
 {

@@ -24,7 +24,6 @@ namespace PrireZa.Web.Base.Util.Helper
 	using ValviVik.CribMaster.Localization;
 	using ValviVik.CribMaster.BOL;
 	using ValviVik.CribMaster.Data;
-	using ValviVik.CribMaster.Reference;
 	using ValviVik.CribMaster.Data.Util;
 
 	#endregion

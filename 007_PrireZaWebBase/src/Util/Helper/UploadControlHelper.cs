@@ -6,7 +6,6 @@ using System.IO;
 using System.Web;
 using System.Web.UI;
 using DevExpress.Web;
-using DevExpress.Web.ASPxSpreadsheet;
 using DevExpress.Web.Mvc;
 using ValviVik.CribMaster.Localization;
 
