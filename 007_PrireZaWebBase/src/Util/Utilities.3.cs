@@ -98,7 +98,7 @@ namespace PrireZa.Web.Base.Util
                         var pUser4 = PrireZa.ImportManager.Data.pUser4.GetFirst("Id= {0} and JOBID = {1}", string.Empty, row4.Id, JobId);
                         // Complete is set only after the row itself has been saved, so a staged
                         // row never shows Complete for a row that failed to save.
-                        pUser4.PendingRecStatusNo = (byte)ImportManager.Data.Const.Status.Complete;
+                        pUser4.PendingRecStatusNo = (byte)PendingRecStatuses.Imported;
                         pUser4 = pUser4.Save();
                     }
                     else
@@ -134,11 +134,11 @@ namespace PrireZa.Web.Base.Util
                         // with broken rules can be counted good and still be marked Error.
                         if (row4.IsValid)
                         {
-                            pUser4p.PendingRecStatusNo = (byte)ImportManager.Data.Const.Status.Ready;
+                            pUser4p.PendingRecStatusNo = (byte)PendingRecStatuses.Valid;
                         }
                         else
                         {
-                            pUser4p.PendingRecStatusNo = (byte)ImportManager.Data.Const.Status.Error;
+                            pUser4p.PendingRecStatusNo = (byte)PendingRecStatuses.Broken;
                         }
 
                         pUser4p.Save();
@@ -209,7 +209,7 @@ namespace PrireZa.Web.Base.Util
                     {
                         row5 = row5.Save();
                         var pUser5 = PrireZa.ImportManager.Data.pUser5.GetFirst("Id= {0} and JOBID = {1}", string.Empty, row5.Id, JobId);
-                        pUser5.PendingRecStatusNo = (byte)ImportManager.Data.Const.Status.Complete;
+                        pUser5.PendingRecStatusNo = (byte)PendingRecStatuses.Imported;
                         pUser5 = pUser5.Save();
                     }
                     else
@@ -236,11 +236,11 @@ namespace PrireZa.Web.Base.Util
                         var pUser5p = ImportManager.Data.pUser5.Get(item.PendingRecNo);
                         if (row5.IsValid)
                         {
-                            pUser5p.PendingRecStatusNo = (byte)ImportManager.Data.Const.Status.Ready;
+                            pUser5p.PendingRecStatusNo = (byte)PendingRecStatuses.Valid;
                         }
                         else
                         {
-                            pUser5p.PendingRecStatusNo = (byte)ImportManager.Data.Const.Status.Error;
+                            pUser5p.PendingRecStatusNo = (byte)PendingRecStatuses.Broken;
                         }
 
                         pUser5p.Save();
@@ -311,7 +311,7 @@ namespace PrireZa.Web.Base.Util
                     {
                         row6 = row6.Save();
                         var pUser6 = PrireZa.ImportManager.Data.pUser6.GetFirst("Id= {0} and JOBID = {1}", string.Empty, row6.Id, JobId);
-                        pUser6.PendingRecStatusNo = (byte)ImportManager.Data.Const.Status.Complete;
+                        pUser6.PendingRecStatusNo = (byte)PendingRecStatuses.Imported;
                         pUser6 = pUser6.Save();
                     }
                     else
@@ -338,11 +338,11 @@ namespace PrireZa.Web.Base.Util
                         var pUser6p = ImportManager.Data.pUser6.Get(item.PendingRecNo);
                         if (row6.IsValid)
                         {
-                            pUser6p.PendingRecStatusNo = (byte)ImportManager.Data.Const.Status.Ready;
+                            pUser6p.PendingRecStatusNo = (byte)PendingRecStatuses.Valid;
                         }
                         else
                         {
-                            pUser6p.PendingRecStatusNo = (byte)ImportManager.Data.Const.Status.Error;
+                            pUser6p.PendingRecStatusNo = (byte)PendingRecStatuses.Broken;
                         }
 
                         pUser6p.Save();

@@ -454,7 +454,7 @@ namespace PrireZa.Web.Base.Util
                             PLLockerSize = row.Field<string>("PL Locker Size  (S, M, L)"),
                             PLMaxLockerCapacity = row.Field<string>("PL Max Locker Capacity"),
                             DefaultIssueType = row.Field<string>("Default Issue Type  (T, P, L)"),
-                            DefaultIssueQty = string.IsNullOrEmpty(row.Field<string>("Default Issue Quantity")) ? 0 : Convert.ToInt32(row.Field<string>("Default Issue Quantity")),
+                            DefaultIssueQty = (string.IsNullOrEmpty(row.Field<string>("Default Issue Quantity")) ? 0 : Convert.ToInt32(row.Field<string>("Default Issue Quantity"))).ToString(),
                             CurrentUsage = usgtypecolname
                         }).ToList();
             }
@@ -532,7 +532,7 @@ namespace PrireZa.Web.Base.Util
                 if (!OpportunityItem.OpportunityItemExists(oi, OpportunityId))
                 {
                     pSalesItem psi = ImportUtilities.GetSalesItemMatch(oi, out salesitemstatus, out salesitemsizestatus, null);
-                    if (salesitemsizestatus == (byte)WWSalesItemSizeStatus.Exact)
+                    if (salesitemsizestatus == 1) // 1: the sizes matched exactly as well (GetSalesItemMatch)
                     {
                         matchingFlag = 1;
                         return true;

@@ -153,7 +153,7 @@ namespace PrireZa.Web.Base.Util
                     var newopp = OpportunityItem.Create();
                     CopyFields(s, newopp);
 
-                    if (salesitemstatus == SalesItemStatuses.ExistingMatch && status == "1")
+                    if (salesitemstatus == SalesItemStatuses.Match && status == "1")
                     {
                         //If match then use all of the matches fields over those of the excel import
                         newopp.PLLockerSize = objsalesmatch.PLLockerSize;
@@ -187,7 +187,7 @@ namespace PrireZa.Web.Base.Util
                         bool saveoppitemdetail = true;
 
                         //If match then create detail lines for all of the matches rules.
-                        if (salesitemstatus == SalesItemStatuses.ExistingMatch && objsalesmatch != null)
+                        if (salesitemstatus == SalesItemStatuses.Match && objsalesmatch != null)
                         {
                             var salesitemdetaillist = SalesItemDetail.GetReadOnlyList("SalesItemID = {0}", string.Empty, objsalesmatch.SalesItemID);
                             foreach (SalesItemDetail salesitemdetail in salesitemdetaillist)
@@ -252,7 +252,7 @@ namespace PrireZa.Web.Base.Util
 
             // With no existing match and no overwrite, a new repository record is created instead
             // of reusing whatever the lookup returned.
-            if (salesitemstatus != SalesItemStatuses.ExistingMatch
+            if (salesitemstatus != SalesItemStatuses.Match
                 && !overwriterepository)
             {
                 objsalesmatch = pSalesItem.Create();
@@ -329,9 +329,9 @@ namespace PrireZa.Web.Base.Util
                                 EndUserNumber = !string.IsNullOrEmpty(p.Field<string>("End User No.")) ? p.Field<string>("End User No.") : null,
                                 PSBinSize = item.PSBinSize != NA ? item.PSBinSize : !string.IsNullOrEmpty(p.Field<string>("Bin Size")) ? p.Field<string>("Bin Size") : null,
                                 TBCoilSize = item.TBCoilSize != NA ? item.TBCoilSize : !string.IsNullOrEmpty(p.Field<string>("Coil Size")) ? p.Field<string>("Coil Size") : null,
-                                TBCoilSlot = item.TBCoilSlot.HasValue ? item.TBCoilSlot : p.Field<int?>("Coil Qty"),
+                                TBCoilSlot = !string.IsNullOrEmpty(item.TBCoilSlot) ? item.TBCoilSlot : Convert.ToString(p.Field<int?>("Coil Qty")),
                                 PLLockerSize = item.PLLockerSize != NA ? item.PLLockerSize : !string.IsNullOrEmpty(p.Field<string>("Locker Size")) ? p.Field<string>("Locker Size") : null,
-                                PLMaxLockerCapacity = item.PLMaxLockerCapacity.HasValue ? item.PLMaxLockerCapacity : p.Field<int?>("Locker Qty"),
+                                PLMaxLockerCapacity = item.PLMaxLockerCapacity != 0 ? item.PLMaxLockerCapacity : p.Field<int?>("Locker Qty").GetValueOrDefault(),
                                 DefaultIssueType = item.DefaultIssueType,
                                 ItemHeight = item.ItemHeight.HasValue ? item.ItemHeight : p.Field<decimal?>("Height"),
                                 ItemWeight = item.ItemWeight.HasValue ? item.ItemWeight : p.Field<decimal?>("Weight"),

@@ -286,9 +286,9 @@ namespace PrireZa.Web.Base.Util
                 recs = dt.AsEnumerable()
                     .Select((DataRow r) => new pUser1
                     {
-                        JobId = JobId,
-                        User1Value = r.Field<string>("USER1VALUE"),
-                        Description = r.Field<string>("DESCRIPTION"),
+                        JobID = JobId,
+                        User1ID = r.Field<string>("USER1VALUE"),
+                        Name = r.Field<string>("DESCRIPTION"),
                     })
                     .ToList();
             }
@@ -298,9 +298,9 @@ namespace PrireZa.Web.Base.Util
                      .Descendants("Item")
                      .Select((XElement x) => new pUser1
                      {
-                         JobId = JobId,
-                         User1Value = x.Element("USER1VALUE").Value,
-                         Description = x.Element("DESCRIPTION").Value ?? string.Empty,
+                         JobID = JobId,
+                         User1ID = x.Element("USER1VALUE").Value,
+                         Name = x.Element("DESCRIPTION").Value ?? string.Empty,
                      })
                     .ToList();
             }
@@ -322,9 +322,9 @@ namespace PrireZa.Web.Base.Util
                 recs = dt.AsEnumerable()
                     .Select((DataRow r) => new pUser2
                     {
-                        JobId = JobId,
-                        User2Value = r.Field<string>("USER2VALUE"),
-                        Description = r.Field<string>("DESCRIPTION"),
+                        JobID = JobId,
+                        User2ID = r.Field<string>("USER2VALUE"),
+                        Name = r.Field<string>("DESCRIPTION"),
                     })
                     .ToList();
             }
@@ -334,9 +334,9 @@ namespace PrireZa.Web.Base.Util
                      .Descendants("Item")
                      .Select((XElement x) => new pUser2
                      {
-                         JobId = JobId,
-                         User2Value = x.Element("USER2VALUE").Value,
-                         Description = x.Element("DESCRIPTION").Value ?? string.Empty,
+                         JobID = JobId,
+                         User2ID = x.Element("USER2VALUE").Value,
+                         Name = x.Element("DESCRIPTION").Value ?? string.Empty,
                      })
                     .ToList();
             }
@@ -358,9 +358,9 @@ namespace PrireZa.Web.Base.Util
                 recs = dt.AsEnumerable()
                     .Select((DataRow r) => new pUser3
                     {
-                        JobId = JobId,
-                        User3Value = r.Field<string>("USER3VALUE"),
-                        Description = r.Field<string>("DESCRIPTION"),
+                        JobID = JobId,
+                        User3ID = r.Field<string>("USER3VALUE"),
+                        Name = r.Field<string>("DESCRIPTION"),
                     })
                     .ToList();
             }
@@ -370,9 +370,9 @@ namespace PrireZa.Web.Base.Util
                      .Descendants("Item")
                      .Select((XElement x) => new pUser3
                      {
-                         JobId = JobId,
-                         User3Value = x.Element("USER3VALUE").Value,
-                         Description = x.Element("DESCRIPTION").Value ?? string.Empty,
+                         JobID = JobId,
+                         User3ID = x.Element("USER3VALUE").Value,
+                         Name = x.Element("DESCRIPTION").Value ?? string.Empty,
                      })
                     .ToList();
             }
@@ -394,9 +394,9 @@ namespace PrireZa.Web.Base.Util
                 recs = dt.AsEnumerable()
                     .Select((DataRow r) => new pUser4
                     {
-                        JobId = JobId,
-                        User4Value = r.Field<string>("USER4VALUE"),
-                        Description = r.Field<string>("DESCRIPTION"),
+                        JobID = JobId,
+                        User4ID = r.Field<string>("USER4VALUE"),
+                        Name = r.Field<string>("DESCRIPTION"),
                     })
                     .ToList();
             }
@@ -406,9 +406,9 @@ namespace PrireZa.Web.Base.Util
                      .Descendants("Item")
                      .Select((XElement x) => new pUser4
                      {
-                         JobId = JobId,
-                         User4Value = x.Element("USER4VALUE").Value,
-                         Description = x.Element("DESCRIPTION").Value ?? string.Empty,
+                         JobID = JobId,
+                         User4ID = x.Element("USER4VALUE").Value,
+                         Name = x.Element("DESCRIPTION").Value ?? string.Empty,
                      })
                     .ToList();
             }
@@ -430,9 +430,9 @@ namespace PrireZa.Web.Base.Util
                 recs = dt.AsEnumerable()
                     .Select((DataRow r) => new pUser5
                     {
-                        JobId = JobId,
-                        User5Value = r.Field<string>("USER5VALUE"),
-                        Description = r.Field<string>("DESCRIPTION"),
+                        JobID = JobId,
+                        User5ID = r.Field<string>("USER5VALUE"),
+                        Name = r.Field<string>("DESCRIPTION"),
                     })
                     .ToList();
             }
@@ -442,9 +442,9 @@ namespace PrireZa.Web.Base.Util
                      .Descendants("Item")
                      .Select((XElement x) => new pUser5
                      {
-                         JobId = JobId,
-                         User5Value = x.Element("USER5VALUE").Value,
-                         Description = x.Element("DESCRIPTION").Value ?? string.Empty,
+                         JobID = JobId,
+                         User5ID = x.Element("USER5VALUE").Value,
+                         Name = x.Element("DESCRIPTION").Value ?? string.Empty,
                      })
                     .ToList();
             }
@@ -466,9 +466,9 @@ namespace PrireZa.Web.Base.Util
                 recs = dt.AsEnumerable()
                     .Select((DataRow r) => new pUser6
                     {
-                        JobId = JobId,
-                        User6Value = r.Field<string>("USER6VALUE"),
-                        Description = r.Field<string>("DESCRIPTION"),
+                        JobID = JobId,
+                        User6ID = r.Field<string>("USER6VALUE"),
+                        Name = r.Field<string>("DESCRIPTION"),
                     })
                     .ToList();
             }
@@ -478,9 +478,9 @@ namespace PrireZa.Web.Base.Util
                      .Descendants("Item")
                      .Select((XElement x) => new pUser6
                      {
-                         JobId = JobId,
-                         User6Value = x.Element("USER6VALUE").Value,
-                         Description = x.Element("DESCRIPTION").Value ?? string.Empty,
+                         JobID = JobId,
+                         User6ID = x.Element("USER6VALUE").Value,
+                         Name = x.Element("DESCRIPTION").Value ?? string.Empty,
                      })
                     .ToList();
             }
@@ -655,7 +655,7 @@ namespace PrireZa.Web.Base.Util
                         //UPDATE THE STATUS FIELD OF PENDING EMP TABLE to 3
                         pEmployee pendingRec = WORMapperBusinessBase<pEmployee>.GetFirst("EmpId= {0} and JOBID = {1}", string.Empty, newRecord.Id, JobId);
                         // 3 is written as a literal here, while the validation path uses
-                        // PendingRecordStatus values. A change to that enum does not reach this
+                        // PendingRecStatuses values. A change to that enum does not reach this
                         // line.
                         pendingRec.PendingRecStatusNo = 3;
                         pendingRec = pendingRec.Save();
@@ -694,9 +694,9 @@ namespace PrireZa.Web.Base.Util
                         // isOk carries that resolved case, so the pending row is marked GoodRec
                         // even when the business object itself reports invalid.
                         if (newRecord.IsValid || isOk)
-                            pending.PendingRecStatusNo = (byte)ValviVik.CribMaster.Data.PendingRecordStatus.GoodRec;
+                            pending.PendingRecStatusNo = (byte)PendingRecStatuses.Valid;
                         else
-                            pending.PendingRecStatusNo = (byte)ValviVik.CribMaster.Data.PendingRecordStatus.InvalidRec;
+                            pending.PendingRecStatusNo = (byte)PendingRecStatuses.Broken;
 
                         pending.Save();
                     }
