@@ -26,6 +26,7 @@ using ValviVik.CribMaster.BOL.Util;
 using ValviVik.CribMaster.BOL.Managers;
 using ValviVik.CribMaster.Data.Query;
 using ValviVik.CribMaster.BOL.WxUser;
+using SecurityManager = ValviVik.CribMaster.BOL.WxUser.SecurityManager;
 using CommonResources;
 using System.Web;
 using PrireZa.Web.Base.Util.Helper;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Web;
 using ValviVik.CribMaster.BOL;
 using ValviVik.CribMaster.BOL.WxUser;
+using SecurityManager = ValviVik.CribMaster.BOL.WxUser.SecurityManager;
 using ValviVik.CribMaster.Data;
 using PrireZa.Web.Base.Util;
 

@@ -110,11 +110,11 @@ namespace PrireZa.Web.Base.Util
                 recs = dt.AsEnumerable()
                     .Select((DataRow r) => new pEmployee
                     {
-                        JobId = JobId,
+                        JobID = JobId,
                         EmpId = r.Field<string>("EMPID"),
                         LastName = r.Field<string>("LASTNAME"),
                         FirstName = r.Field<string>("FIRSTNAME"),
-                        Password = r.Field<string>("EMPLOYEEPASSWORD"),
+                        EmployeePassword = r.Field<string>("EMPLOYEEPASSWORD"),
                         Name = r.Field<string>("NAME"),
                         User1 = r.Field<string>("USER1"),
                         User2 = r.Field<string>("USER2"),
@@ -137,11 +137,11 @@ namespace PrireZa.Web.Base.Util
                      .Descendants("Item")
                      .Select((XElement x) => new pEmployee
                      {
-                         JobId = JobId,
+                         JobID = JobId,
                          EmpId = x.Element("EMPID").Value,
                          LastName = x.Element("LASTNAME").Value ?? string.Empty,
                          FirstName = x.Element("FIRSTNAME").Value ?? string.Empty,
-                         Password = x.Element("EMPLOYEEPASSWORD").Value ?? string.Empty,
+                         EmployeePassword = x.Element("EMPLOYEEPASSWORD").Value ?? string.Empty,
                          Name = x.Element("NAME").Value ?? string.Empty,
                          User1 = x.Element("USER1").Value ?? string.Empty,
                          User2 = x.Element("USER2").Value ?? string.Empty,
