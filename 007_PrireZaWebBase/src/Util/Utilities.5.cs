@@ -301,15 +301,15 @@ namespace PrireZa.Web.Base.Util
 
             // The opportunity's usage type picks which usage column to read. Any other type leaves
             // the name empty, and usage is then taken only from item.ActiveUsageCol.
-            switch ((UsageTypes?)opp.UsageType)
+            switch (opp.UsageType)
             {
-                case UsageTypes.Weekly:
+                case 0:
                     usgtypecolname = "Current Weekly Usage";
                     break;
-                case UsageTypes.Monthly:
+                case 1:
                     usgtypecolname = "Current 1 Month Usage";
                     break;
-                case UsageTypes.Annually:
+                case 2:
                     usgtypecolname = "Current 12 Month Usage";
                     break;
             }

@@ -174,7 +174,7 @@ namespace PrireZa.Web.Base.Util.Helper
             {
                 foreach (DataDictionary udf in udfList)
                 {
-                    if (udf.SchemaStatus == DataDictionary.SchemaStatusType.CurrentVersion)
+                    if (udf.SchemaStatus == DataDictionary.SchemaStatusType.Valid)
                     {
                         list.Add(new CachedColumn(udf.ColumnName, udf.ColumnLabel, udf.DisplayOption.GetValueOrDefault() != (byte)1 || !udf.DisplayOption.HasValue ? -1 : defaultVisibleIndex++));
                     }
