@@ -46,14 +46,20 @@ namespace ValviVik.Tests.WebBase
     /// session data, object rights, the licence filter and the formatting of names.
     /// </summary>
     [Collection("Pending database")]
-    public class PageControllerTests
+    public class PageControllerTests : IDisposable
     {
-        readonly PendingDatabase db;
+        readonly ICurrentUserPermissions rights = SecurityMgrProxy.SecurityMgr;
 
+        /// <summary>The Pending database holds the pending rows the pages work on.</summary>
         public PageControllerTests(PendingDatabase db)
         {
-            this.db = db;
             SecurityMgrProxy.SecurityMgr = new UserRights("User1:Add", "User1:Edit", "User1:View", "User1:Delete");
+        }
+
+        public void Dispose()
+        {
+            SecurityMgrProxy.SecurityMgr = rights;
+            System.Web.HttpContext.Current = null;
         }
 
         static pUser1 Bind(WebRequest web, ControllerBase controller)
@@ -169,8 +175,15 @@ namespace ValviVik.Tests.WebBase
     }
 
     /// <summary>Commands dispatched by name through the command registry.</summary>
-    public class UICommandTests
+    public class UICommandTests : IDisposable
     {
+        readonly ICurrentUserPermissions rights = SecurityMgrProxy.SecurityMgr;
+
+        public void Dispose()
+        {
+            SecurityMgrProxy.SecurityMgr = rights;
+        }
+
         [Fact]
         public void CommandIsDispatchedByNameToItsServerAction()
         {

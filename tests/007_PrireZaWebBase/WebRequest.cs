@@ -16,6 +16,24 @@ namespace ValviVik.Tests.WebBase
     /// </summary>
     public class WebRequest
     {
+        /// <summary>
+        /// Once HttpContext.Current is set, Mono reads configuration (and forms authentication
+        /// its paths) through the web application of the domain: the test domain is given the
+        /// application's paths that a web host gives it, the site's root at the test's folder.
+        /// </summary>
+        static WebRequest()
+        {
+            AppDomain domain = AppDomain.CurrentDomain;
+            if (domain.GetData(".appVPath") == null)
+            {
+                domain.SetData(".appVPath", "/");
+                domain.SetData(".appPath", AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/') + "/");
+                domain.SetData(".appId", "ValviVik.Tests");
+                domain.SetData(".hostingVirtualPath", "/");
+                domain.SetData(".hostingInstallDir", Path.GetDirectoryName(typeof(object).Assembly.Location));
+            }
+        }
+
         public WebRequest(string controller, string action, string httpMethod, NameValueCollection values, HttpSessionStateContainer session = null)
         {
             Values = values ?? new NameValueCollection();
