@@ -45,13 +45,13 @@ namespace ValviVik.Tests.WebBase
     /// The web base on MVC's test seams: model binding through the page controller, the page's
     /// session data, object rights, the licence filter and the formatting of names.
     /// </summary>
-    [Collection("Pending database")]
+    [Collection("Import databases")]
     public class PageControllerTests : IDisposable
     {
         readonly ICurrentUserPermissions rights = SecurityMgrProxy.SecurityMgr;
 
-        /// <summary>The Pending database holds the pending rows the pages work on.</summary>
-        public PageControllerTests(PendingDatabase db)
+        /// <summary>The Pending database holds the pending rows the pages work on, Base the rest.</summary>
+        public PageControllerTests(ImportDatabases db)
         {
             SecurityMgrProxy.SecurityMgr = new UserRights("User1:Add", "User1:Edit", "User1:View", "User1:Delete");
         }
