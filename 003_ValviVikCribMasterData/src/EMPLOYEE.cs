@@ -234,6 +234,20 @@ namespace ValviVik.CribMaster.Data
 			return true;
 		}
 
+		/// <summary>
+		/// True when the employee holds some right in the crib; with site security on, none where the
+		/// crib's access is denied.
+		/// </summary>
+		public bool HasAnyPermission(int crib)
+		{
+			if (GlobalSettingsCache.CribSecurity && GetSiteCribAccessType(crib) == EmployeeSite.ACCESS_DENY)
+				return false;
+			foreach (bool granted in GetPermissions(crib))
+				if (granted)
+					return true;
+			return false;
+		}
+
 		#endregion
 
 		#region Site and crib access

@@ -15,7 +15,7 @@ namespace PrireZa.ImportManager.Data
     [Serializable()]
     [DataObject(true)]
     [Csla.WORMapper.Util.DatabaseKey("Pending")]
-    public class pItem : PersistBase<pItem>, Wilson.ORMapper.IObjectHelper
+    public partial class pItem : PersistBase<pItem>, Wilson.ORMapper.IObjectHelper
     {
 		#region Persistent Properties
 
@@ -469,7 +469,7 @@ namespace PrireZa.ImportManager.Data
 					}
 
 					default:
-						throw new Exception(string.Format("Mapping: IObjectHelper Get is missing member case {0}", memberName));
+						return GetSheetMember(memberName);
 				}
 			}
 			set
@@ -570,7 +570,8 @@ namespace PrireZa.ImportManager.Data
 					}
 				
 					default:
-						throw new Exception(string.Format("Mapping: IObjectHelper Set is missing member case {0}", memberName));
+						SetSheetMember(memberName, value);
+						break;
 				}
 			}
 		}

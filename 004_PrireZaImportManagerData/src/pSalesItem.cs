@@ -370,6 +370,13 @@ namespace PrireZa.ImportManager.Data
 		}
 
         /// <summary>
+        /// Not stored: what an opportunity's sheet import takes for every row instead of the sheet's
+        /// usage column, and the default issue quantity it gives every row.
+        /// </summary>
+        public int? ActiveUsageCol { get; set; }
+        public string DefaultIssueQty { get; set; }
+
+        /// <summary>
         /// Customer perferred primary item id
         /// </summary>
         /// <value>The CustomerItemNumber.</value>

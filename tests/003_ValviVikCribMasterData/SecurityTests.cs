@@ -36,6 +36,8 @@ namespace ValviVik.Tests.CribMasterData
             Assert.False(clerk.HasAllPermissions("Misc:Reports", 10));
             Assert.False(clerk.HasAllPermissions("Misc", 10));
             Assert.False(other.HasAllPermissions("Misc:Item Access", 10));
+            Assert.True(clerk.HasAnyPermission(10));
+            Assert.False(other.HasAnyPermission(10));
 
             try
             {

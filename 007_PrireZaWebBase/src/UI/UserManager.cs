@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Web;
 using ValviVik.CribMaster.BOL;
 using ValviVik.CribMaster.BOL.WxUser;
+using SecurityManager = ValviVik.CribMaster.BOL.WxUser.SecurityManager;
 using ValviVik.CribMaster.Data;
 using PrireZa.Web.Base.Util;
 
@@ -223,7 +224,7 @@ namespace PrireZa.Web.Base.UI
                 if (bSaveProfile && !u.Identity.IsSuperUser && u.Identity.IsAuthenticated)
                 {
                     UserProfile.SaveUserProfile(u.ID, u.Profile);
-                    Helper.GridViewManager.SaveLayout(u.ID); // session lost at next Login()
+                    Util.Helper.GridViewManager.SaveLayout(u.ID); // session lost at next Login()
                 }
                 ActiveUserList.Remove(u);
                 if (b)

@@ -9,22 +9,18 @@ using System.Collections.Generic;
 using system = System.Data.SqlClient;
 
 using ValviVik.CribMaster.Localization;
-using ValviVik.CribMaster.BOL.Employee;
 using ValviVik.CribMaster.Data;
 using ValviVik.CribMaster.Data.NameValueLists;
 using Microsoft.Win32;
 using Csla;
 using Csla.WORMapper;
 
-using CribMaster.PlugIns.Interface;
 using PrireZa.ImportManager.Data.Util;
 using PrireZa.ImportManager.Data;
 
-using CribMaster.Data.Samm;
 using PrireZa.ImportManager.Data.Manager;
 
 using Csla.Core;
-using Csla.Rules;
 using System.Web.Mvc;
 using System.Xml.Serialization;
 
@@ -114,11 +110,11 @@ namespace PrireZa.Web.Base.Util
                 recs = dt.AsEnumerable()
                     .Select((DataRow r) => new pEmployee
                     {
-                        JobId = JobId,
+                        JobID = JobId,
                         EmpId = r.Field<string>("EMPID"),
                         LastName = r.Field<string>("LASTNAME"),
                         FirstName = r.Field<string>("FIRSTNAME"),
-                        Password = r.Field<string>("EMPLOYEEPASSWORD"),
+                        EmployeePassword = r.Field<string>("EMPLOYEEPASSWORD"),
                         Name = r.Field<string>("NAME"),
                         User1 = r.Field<string>("USER1"),
                         User2 = r.Field<string>("USER2"),
@@ -141,11 +137,11 @@ namespace PrireZa.Web.Base.Util
                      .Descendants("Item")
                      .Select((XElement x) => new pEmployee
                      {
-                         JobId = JobId,
+                         JobID = JobId,
                          EmpId = x.Element("EMPID").Value,
                          LastName = x.Element("LASTNAME").Value ?? string.Empty,
                          FirstName = x.Element("FIRSTNAME").Value ?? string.Empty,
-                         Password = x.Element("EMPLOYEEPASSWORD").Value ?? string.Empty,
+                         EmployeePassword = x.Element("EMPLOYEEPASSWORD").Value ?? string.Empty,
                          Name = x.Element("NAME").Value ?? string.Empty,
                          User1 = x.Element("USER1").Value ?? string.Empty,
                          User2 = x.Element("USER2").Value ?? string.Empty,
@@ -169,7 +165,9 @@ namespace PrireZa.Web.Base.Util
         }
 
         /// <summary>
-        /// Same pattern as ImportEmployeeData for station rows. The return value is the rows read,
+        /// Same pattern as ImportEmployeeData for the staged crib-bin rows (pStation, which the job
+        /// import writes to STATION; the elements are its columns). CribBin is set after Crib and Bin,
+        /// so pStation's rule puts them in step with it. The return value is the rows read,
         /// and failed holds those CreatePendingRecord rejected.
         /// </summary>
         public static int ImportStationData(string SiteID, int JobId, DataTable dt, out int failed)
@@ -183,88 +181,96 @@ namespace PrireZa.Web.Base.Util
                 recs = dt.AsEnumerable()
                     .Select((DataRow r) => new pStation
                     {
-                        JobId = JobId,
-                        StaId = r.Field<string>("STATIONID"),
-                        StationAccessCode = r.Field<string>("STATIONACCESSCODE"),
-                        DefaultBin = r.Field<string>("DEFAULTBIN"),
-                        BillToAddress1 = r.Field<string>("BILLTOADDRESS1"),
-                        BillToAddress2 = r.Field<string>("BILLTOADDRESS2"),
-                        BillToAddress3 = r.Field<string>("BILLTOADDRESS3"),
-                        BillToAddress4 = r.Field<string>("BILLTOADDRESS4"),
-                        BillToAddress5 = r.Field<string>("BILLTOADDRESS5"),
-                        BillToAddress6 = r.Field<string>("BILLTOADDRESS6"),
-                        ShipFromAddress1 = r.Field<string>("SHIPFROMADDRESS1"),
-                        ShipFromAddress2 = r.Field<string>("SHIPFROMADDRESS2"),
-                        ShipFromAddress3 = r.Field<string>("SHIPFROMADDRESS3"),
-                        ShipFromAddress4 = r.Field<string>("SHIPFROMADDRESS4"),
-                        ShipFromAddress5 = r.Field<string>("SHIPFROMADDRESS5"),
-                        ShipFromAddress6 = r.Field<string>("SHIPFROMADDRESS6"),
-                        ShelfLife = r.Field<string>("SHELFLIFE"),
-                        DormantDate = r.Field<string>("DORMANTDATE"),
-                        StationHandtermSts = r.Field<string>("STATIONHANDTERMSTS"),
-                        EstimatedLife = r.Field<string>("ESTIMATEDLIFE"),
-                        EstimatedLifeUnit = r.Field<string>("ESTIMATEDLIFEUNIT"),
-                        ReportToStationID = r.Field<string>("REPORTTOSTATIONID"),
-                        StationSypervisorID = r.Field<string>("STATIONSYPERVISORID"),
-                        StationSitekID = r.Field<string>("STATIONSITEKID"),
-                        StationControllerID = r.Field<string>("STATIONCONTROLLERID"),
-                        LPDirectDeliver = r.Field<string>("LPDIRECTDELIVER"),
-                        LPLocationID = r.Field<string>("LPLOCATIONID"),
-                        LPCalType = r.Field<string>("LPCALTYPE"),
-                        User1 = r.Field<string>("USER1"),
-                        User2 = r.Field<string>("USER2"),
-                        User3 = r.Field<string>("USER3"),
-                        User4 = r.Field<string>("USER4"),
-                        User5 = r.Field<string>("USER5"),
-                        User6 = r.Field<string>("USER6"),
-                        LocalID = r.Field<string>("LOCALID"),
-                        SiteID = r.Field<string>("SITEID")
+                        JobID = JobId,
+                        Comments = r.Field<string>("COMMENTS"),
+                        Crib = r.Field<string>("CRIB"),
+                        Bin = r.Field<string>("BIN"),
+                        CribBin = r.Field<string>("CRIBBIN"),
+                        Item = r.Field<string>("ITEM"),
+                        BinQuantity = r.Field<string>("BINQUANTITY"),
+                        Quantity = r.Field<string>("QUANTITY"),
+                        StopOrdering = GetBooleanValueFromString(r.Field<string>("STOPORDERING")) ?? false,
+                        OverrideOrderPoint = r.Field<string>("OVERRIDEORDERPOINT"),
+                        Maximum = r.Field<string>("MAXIMUM"),
+                        OverrideOrderQuantity = r.Field<string>("OVERRIDEORDERQUANTITY"),
+                        OverrideAvgLeadTime = r.Field<string>("OVERRIDEAVGLEADTIME"),
+                        OverrideMaxLeadTime = r.Field<string>("OVERRIDEMAXLEADTIME"),
+                        OverrideMonthlyUsage = r.Field<string>("OVERRIDEMONTHLYUSAGE"),
+                        OverrideSafetyStock = r.Field<string>("OVERRIDESAFETYSTOCK"),
+                        BinCapacity = r.Field<string>("BINCAPACITY"),
+                        MinOrder = r.Field<string>("MINORDER"),
+                        StockFromCribBin = r.Field<string>("STOCKFROMCRIBBIN"),
+                        CountType = r.Field<string>("COUNTTYPE"),
+                        OverrideDefaultQty = r.Field<string>("OVERRIDEDEFAULTQTY"),
+                        Consignment = r.Field<string>("CONSIGNMENT"),
+                        OverrideIssuePrice = r.Field<string>("OVERRIDEISSUEPRICE"),
+                        PriceType = r.Field<string>("PRICETYPE"),
+                        StationAutoPurchase = r.Field<string>("STATIONAUTOPURCHASE"),
+                        CriticalPoint = r.Field<string>("CRITICALPOINT"),
+                        IsSurplus = r.Field<string>("ISSURPLUS"),
+                        OverrideExcessFloor = r.Field<string>("OVERRIDEEXCESSFLOOR"),
+                        BinType = r.Field<string>("BINTYPE"),
+                        StationCheckOutTimeLimit = r.Field<string>("STATIONCHECKOUTTIMELIMIT"),
+                        StorageSpace = r.Field<string>("STORAGESPACE"),
+                        CribSpaceId = r.Field<string>("CRIBSPACEID"),
+                        PrimaryCribBin = r.Field<string>("PRIMARYCRIBBIN"),
+                        AutoDelete = r.Field<string>("AUTODELETE"),
+                        FIFOTrackingOption = r.Field<string>("FIFOTRACKINGOPTION"),
+                        OvrAltVendorNo = r.Field<string>("OVRALTVENDORNO"),
+                        StopIssue = r.Field<string>("STOPISSUE"),
+                        OvrCycleCountClassNo = r.Field<string>("OVRCYCLECOUNTCLASSNO"),
+                        StationLotNo = r.Field<string>("STATIONLOTNO"),
+                        ConsignmentOption = r.Field<string>("CONSIGNMENTOPTION")
                     })
                     .ToList();
             }
             else
             {
-                // All station child tags must be present in each Item, as in the employee path.
+                // All crib-bin child tags must be present in each Item, as in the employee path.
                 recs = XmlHelper.xmlfile
                      .Descendants("Item")
                      .Select((XElement x) => new pStation
                      {
-                         JobId = JobId,
-                         StaId = x.Element("STATIONID").Value,
-                         StationAccessCode = x.Element("STATIONACCESSCODE").Value ?? string.Empty,
-                         DefaultBin = x.Element("DEFAULTBIN").Value ?? string.Empty,
-                         BillToAddress1 = x.Element("BILLTOADDRESS1").Value ?? string.Empty,
-                         BillToAddress2 = x.Element("BILLTOADDRESS2").Value ?? string.Empty,
-                         BillToAddress3 = x.Element("BILLTOADDRESS3").Value ?? string.Empty,
-                         BillToAddress4 = x.Element("BILLTOADDRESS4").Value ?? string.Empty,
-                         BillToAddress5 = x.Element("BILLTOADDRESS5").Value ?? string.Empty,
-                         BillToAddress6 = x.Element("BILLTOADDRESS6").Value ?? string.Empty,
-                         ShipFromAddress1 = x.Element("SHIPFROMADDRESS1").Value ?? string.Empty,
-                         ShipFromAddress2 = x.Element("SHIPFROMADDRESS2").Value ?? string.Empty,
-                         ShipFromAddress3 = x.Element("SHIPFROMADDRESS3").Value ?? string.Empty,
-                         ShipFromAddress4 = x.Element("SHIPFROMADDRESS4").Value ?? string.Empty,
-                         ShipFromAddress5 = x.Element("SHIPFROMADDRESS5").Value ?? string.Empty,
-                         ShipFromAddress6 = x.Element("SHIPFROMADDRESS6").Value ?? string.Empty,
-                         ShelfLife = x.Element("SHELFLIFE").Value ?? string.Empty,
-                         DormantDate = x.Element("DORMANTDATE").Value ?? string.Empty,
-                         StationHandtermSts = x.Element("STATIONHANDTERMSTS").Value ?? string.Empty,
-                         EstimatedLife = x.Element("ESTIMATEDLIFE").Value ?? string.Empty,
-                         EstimatedLifeUnit = x.Element("ESTIMATEDLIFEUNIT").Value ?? string.Empty,
-                         ReportToStationID = x.Element("REPORTTOSTATIONID").Value ?? string.Empty,
-                         StationSypervisorID = x.Element("STATIONSYPERVISORID").Value ?? string.Empty,
-                         StationSitekID = x.Element("STATIONSITEKID").Value ?? string.Empty,
-                         StationControllerID = x.Element("STATIONCONTROLLERID").Value ?? string.Empty,
-                         LPDirectDeliver = x.Element("LPDIRECTDELIVER").Value ?? string.Empty,
-                         LPLocationID = x.Element("LPLOCATIONID").Value ?? string.Empty,
-                         LPCalType = x.Element("LPCALTYPE").Value ?? string.Empty,
-                         User1 = x.Element("USER1").Value ?? string.Empty,
-                         User2 = x.Element("USER2").Value ?? string.Empty,
-                         User3 = x.Element("USER3").Value ?? string.Empty,
-                         User4 = x.Element("USER4").Value ?? string.Empty,
-                         User5 = x.Element("USER5").Value ?? string.Empty,
-                         User6 = x.Element("USER6").Value ?? string.Empty,
-                         LocalID = x.Element("LOCALID").Value ?? string.Empty,
-                         SiteID = x.Element("SITEID").Value ?? string.Empty
+                         JobID = JobId,
+                         Comments = x.Element("COMMENTS").Value ?? string.Empty,
+                         Crib = x.Element("CRIB").Value ?? string.Empty,
+                         Bin = x.Element("BIN").Value ?? string.Empty,
+                         CribBin = x.Element("CRIBBIN").Value ?? string.Empty,
+                         Item = x.Element("ITEM").Value ?? string.Empty,
+                         BinQuantity = x.Element("BINQUANTITY").Value ?? string.Empty,
+                         Quantity = x.Element("QUANTITY").Value ?? string.Empty,
+                         StopOrdering = GetBooleanValueFromString(x.Element("STOPORDERING").Value) ?? false,
+                         OverrideOrderPoint = x.Element("OVERRIDEORDERPOINT").Value ?? string.Empty,
+                         Maximum = x.Element("MAXIMUM").Value ?? string.Empty,
+                         OverrideOrderQuantity = x.Element("OVERRIDEORDERQUANTITY").Value ?? string.Empty,
+                         OverrideAvgLeadTime = x.Element("OVERRIDEAVGLEADTIME").Value ?? string.Empty,
+                         OverrideMaxLeadTime = x.Element("OVERRIDEMAXLEADTIME").Value ?? string.Empty,
+                         OverrideMonthlyUsage = x.Element("OVERRIDEMONTHLYUSAGE").Value ?? string.Empty,
+                         OverrideSafetyStock = x.Element("OVERRIDESAFETYSTOCK").Value ?? string.Empty,
+                         BinCapacity = x.Element("BINCAPACITY").Value ?? string.Empty,
+                         MinOrder = x.Element("MINORDER").Value ?? string.Empty,
+                         StockFromCribBin = x.Element("STOCKFROMCRIBBIN").Value ?? string.Empty,
+                         CountType = x.Element("COUNTTYPE").Value ?? string.Empty,
+                         OverrideDefaultQty = x.Element("OVERRIDEDEFAULTQTY").Value ?? string.Empty,
+                         Consignment = x.Element("CONSIGNMENT").Value ?? string.Empty,
+                         OverrideIssuePrice = x.Element("OVERRIDEISSUEPRICE").Value ?? string.Empty,
+                         PriceType = x.Element("PRICETYPE").Value ?? string.Empty,
+                         StationAutoPurchase = x.Element("STATIONAUTOPURCHASE").Value ?? string.Empty,
+                         CriticalPoint = x.Element("CRITICALPOINT").Value ?? string.Empty,
+                         IsSurplus = x.Element("ISSURPLUS").Value ?? string.Empty,
+                         OverrideExcessFloor = x.Element("OVERRIDEEXCESSFLOOR").Value ?? string.Empty,
+                         BinType = x.Element("BINTYPE").Value ?? string.Empty,
+                         StationCheckOutTimeLimit = x.Element("STATIONCHECKOUTTIMELIMIT").Value ?? string.Empty,
+                         StorageSpace = x.Element("STORAGESPACE").Value ?? string.Empty,
+                         CribSpaceId = x.Element("CRIBSPACEID").Value ?? string.Empty,
+                         PrimaryCribBin = x.Element("PRIMARYCRIBBIN").Value ?? string.Empty,
+                         AutoDelete = x.Element("AUTODELETE").Value ?? string.Empty,
+                         FIFOTrackingOption = x.Element("FIFOTRACKINGOPTION").Value ?? string.Empty,
+                         OvrAltVendorNo = x.Element("OVRALTVENDORNO").Value ?? string.Empty,
+                         StopIssue = x.Element("STOPISSUE").Value ?? string.Empty,
+                         OvrCycleCountClassNo = x.Element("OVRCYCLECOUNTCLASSNO").Value ?? string.Empty,
+                         StationLotNo = x.Element("STATIONLOTNO").Value ?? string.Empty,
+                         ConsignmentOption = x.Element("CONSIGNMENTOPTION").Value ?? string.Empty
                      })
                     .ToList();
             }
@@ -290,9 +296,9 @@ namespace PrireZa.Web.Base.Util
                 recs = dt.AsEnumerable()
                     .Select((DataRow r) => new pUser1
                     {
-                        JobId = JobId,
-                        User1Value = r.Field<string>("USER1VALUE"),
-                        Description = r.Field<string>("DESCRIPTION"),
+                        JobID = JobId,
+                        User1ID = r.Field<string>("USER1VALUE"),
+                        Name = r.Field<string>("DESCRIPTION"),
                     })
                     .ToList();
             }
@@ -302,9 +308,9 @@ namespace PrireZa.Web.Base.Util
                      .Descendants("Item")
                      .Select((XElement x) => new pUser1
                      {
-                         JobId = JobId,
-                         User1Value = x.Element("USER1VALUE").Value,
-                         Description = x.Element("DESCRIPTION").Value ?? string.Empty,
+                         JobID = JobId,
+                         User1ID = x.Element("USER1VALUE").Value,
+                         Name = x.Element("DESCRIPTION").Value ?? string.Empty,
                      })
                     .ToList();
             }
@@ -326,9 +332,9 @@ namespace PrireZa.Web.Base.Util
                 recs = dt.AsEnumerable()
                     .Select((DataRow r) => new pUser2
                     {
-                        JobId = JobId,
-                        User2Value = r.Field<string>("USER2VALUE"),
-                        Description = r.Field<string>("DESCRIPTION"),
+                        JobID = JobId,
+                        User2ID = r.Field<string>("USER2VALUE"),
+                        Name = r.Field<string>("DESCRIPTION"),
                     })
                     .ToList();
             }
@@ -338,9 +344,9 @@ namespace PrireZa.Web.Base.Util
                      .Descendants("Item")
                      .Select((XElement x) => new pUser2
                      {
-                         JobId = JobId,
-                         User2Value = x.Element("USER2VALUE").Value,
-                         Description = x.Element("DESCRIPTION").Value ?? string.Empty,
+                         JobID = JobId,
+                         User2ID = x.Element("USER2VALUE").Value,
+                         Name = x.Element("DESCRIPTION").Value ?? string.Empty,
                      })
                     .ToList();
             }
@@ -362,9 +368,9 @@ namespace PrireZa.Web.Base.Util
                 recs = dt.AsEnumerable()
                     .Select((DataRow r) => new pUser3
                     {
-                        JobId = JobId,
-                        User3Value = r.Field<string>("USER3VALUE"),
-                        Description = r.Field<string>("DESCRIPTION"),
+                        JobID = JobId,
+                        User3ID = r.Field<string>("USER3VALUE"),
+                        Name = r.Field<string>("DESCRIPTION"),
                     })
                     .ToList();
             }
@@ -374,9 +380,9 @@ namespace PrireZa.Web.Base.Util
                      .Descendants("Item")
                      .Select((XElement x) => new pUser3
                      {
-                         JobId = JobId,
-                         User3Value = x.Element("USER3VALUE").Value,
-                         Description = x.Element("DESCRIPTION").Value ?? string.Empty,
+                         JobID = JobId,
+                         User3ID = x.Element("USER3VALUE").Value,
+                         Name = x.Element("DESCRIPTION").Value ?? string.Empty,
                      })
                     .ToList();
             }
@@ -398,9 +404,9 @@ namespace PrireZa.Web.Base.Util
                 recs = dt.AsEnumerable()
                     .Select((DataRow r) => new pUser4
                     {
-                        JobId = JobId,
-                        User4Value = r.Field<string>("USER4VALUE"),
-                        Description = r.Field<string>("DESCRIPTION"),
+                        JobID = JobId,
+                        User4ID = r.Field<string>("USER4VALUE"),
+                        Name = r.Field<string>("DESCRIPTION"),
                     })
                     .ToList();
             }
@@ -410,9 +416,9 @@ namespace PrireZa.Web.Base.Util
                      .Descendants("Item")
                      .Select((XElement x) => new pUser4
                      {
-                         JobId = JobId,
-                         User4Value = x.Element("USER4VALUE").Value,
-                         Description = x.Element("DESCRIPTION").Value ?? string.Empty,
+                         JobID = JobId,
+                         User4ID = x.Element("USER4VALUE").Value,
+                         Name = x.Element("DESCRIPTION").Value ?? string.Empty,
                      })
                     .ToList();
             }
@@ -434,9 +440,9 @@ namespace PrireZa.Web.Base.Util
                 recs = dt.AsEnumerable()
                     .Select((DataRow r) => new pUser5
                     {
-                        JobId = JobId,
-                        User5Value = r.Field<string>("USER5VALUE"),
-                        Description = r.Field<string>("DESCRIPTION"),
+                        JobID = JobId,
+                        User5ID = r.Field<string>("USER5VALUE"),
+                        Name = r.Field<string>("DESCRIPTION"),
                     })
                     .ToList();
             }
@@ -446,9 +452,9 @@ namespace PrireZa.Web.Base.Util
                      .Descendants("Item")
                      .Select((XElement x) => new pUser5
                      {
-                         JobId = JobId,
-                         User5Value = x.Element("USER5VALUE").Value,
-                         Description = x.Element("DESCRIPTION").Value ?? string.Empty,
+                         JobID = JobId,
+                         User5ID = x.Element("USER5VALUE").Value,
+                         Name = x.Element("DESCRIPTION").Value ?? string.Empty,
                      })
                     .ToList();
             }
@@ -470,9 +476,9 @@ namespace PrireZa.Web.Base.Util
                 recs = dt.AsEnumerable()
                     .Select((DataRow r) => new pUser6
                     {
-                        JobId = JobId,
-                        User6Value = r.Field<string>("USER6VALUE"),
-                        Description = r.Field<string>("DESCRIPTION"),
+                        JobID = JobId,
+                        User6ID = r.Field<string>("USER6VALUE"),
+                        Name = r.Field<string>("DESCRIPTION"),
                     })
                     .ToList();
             }
@@ -482,9 +488,9 @@ namespace PrireZa.Web.Base.Util
                      .Descendants("Item")
                      .Select((XElement x) => new pUser6
                      {
-                         JobId = JobId,
-                         User6Value = x.Element("USER6VALUE").Value,
-                         Description = x.Element("DESCRIPTION").Value ?? string.Empty,
+                         JobID = JobId,
+                         User6ID = x.Element("USER6VALUE").Value,
+                         Name = x.Element("DESCRIPTION").Value ?? string.Empty,
                      })
                     .ToList();
             }
@@ -659,7 +665,7 @@ namespace PrireZa.Web.Base.Util
                         //UPDATE THE STATUS FIELD OF PENDING EMP TABLE to 3
                         pEmployee pendingRec = WORMapperBusinessBase<pEmployee>.GetFirst("EmpId= {0} and JOBID = {1}", string.Empty, newRecord.Id, JobId);
                         // 3 is written as a literal here, while the validation path uses
-                        // PendingRecordStatus values. A change to that enum does not reach this
+                        // PendingRecStatuses values. A change to that enum does not reach this
                         // line.
                         pendingRec.PendingRecStatusNo = 3;
                         pendingRec = pendingRec.Save();
@@ -698,9 +704,9 @@ namespace PrireZa.Web.Base.Util
                         // isOk carries that resolved case, so the pending row is marked GoodRec
                         // even when the business object itself reports invalid.
                         if (newRecord.IsValid || isOk)
-                            pending.PendingRecStatusNo = (byte)ValviVik.CribMaster.Data.PendingRecordStatus.GoodRec;
+                            pending.PendingRecStatusNo = (byte)PendingRecStatuses.Valid;
                         else
-                            pending.PendingRecStatusNo = (byte)ValviVik.CribMaster.Data.PendingRecordStatus.InvalidRec;
+                            pending.PendingRecStatusNo = (byte)PendingRecStatuses.Broken;
 
                         pending.Save();
                     }
