@@ -1081,6 +1081,16 @@ CREATE TABLE `LINKEDKEYWORD` (
   PRIMARY KEY (`LinkedKeywordNo`)
 );
 
+CREATE TABLE `LOGINHISTORY` (
+  `Application` VARCHAR(20) NULL,
+  `EmployeeID` VARCHAR(12) NULL,
+  `LoginEventType` INT NULL,
+  `LoginHistoryDate` DATETIME NULL,
+  `LoginHistoryNo` INT NOT NULL AUTO_INCREMENT,
+  `TerminalID` VARCHAR(50) NULL,
+  PRIMARY KEY (`LoginHistoryNo`)
+);
+
 CREATE TABLE `LOTNUMBER` (
   `Description1` VARCHAR(255) NULL,
   `ItemType` SMALLINT NULL,
@@ -1308,6 +1318,13 @@ CREATE TABLE `PRICETYPE` (
   `PriceTypeDesc` VARCHAR(50) NULL,
   `PriceType` SMALLINT NOT NULL,
   PRIMARY KEY (`PriceType`)
+);
+
+CREATE TABLE `REASONCODE` (
+  `MachineStatus` INT NULL,
+  `ReasonCode` VARCHAR(255) NOT NULL,
+  `ReasonDescription` VARCHAR(255) NULL,
+  PRIMARY KEY (`ReasonCode`)
 );
 
 CREATE TABLE `RECOVERYBILL` (

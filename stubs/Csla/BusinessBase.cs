@@ -13,7 +13,7 @@ namespace Csla.Core
 {
     [Serializable]
     public abstract class BusinessBase : UndoableBase, IEditableBusinessObject, IEditableObject, ICloneable,
-        IDataErrorInfo, IParent, IDataPortalTarget, IManageProperties
+        IDataErrorInfo, IParent, IDataPortalTarget, IManageProperties, Csla.Security.IAuthorizeReadWrite
     {
         private bool _isNew = true;
         private bool _isDeleted;
@@ -339,6 +339,8 @@ namespace Csla.Core
                 throw new System.Security.SecurityException(string.Format("Property set not allowed: {0}", propertyName));
             return result;
         }
+
+        public virtual bool CanExecuteMethod(string methodName) { return true; }
 
         string IDataErrorInfo.Error
         {

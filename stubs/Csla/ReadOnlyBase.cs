@@ -168,6 +168,14 @@ namespace Csla.Security
 
         public virtual bool IsInRole(string role) { return false; }
     }
+
+    /// <summary>Per-property and per-method authorization of a business object.</summary>
+    public interface IAuthorizeReadWrite
+    {
+        bool CanReadProperty(string propertyName);
+        bool CanWriteProperty(string propertyName);
+        bool CanExecuteMethod(string methodName);
+    }
 }
 
 namespace Csla.WebServiceHost

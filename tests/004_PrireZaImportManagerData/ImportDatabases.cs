@@ -17,9 +17,13 @@ namespace ValviVik.Tests.ImportManagerData
             Name = name;
         }
 
-        /// <summary>Creates the database from the schema script and points the database key at it.</summary>
-        public TestDatabase(string name, string key, Assembly schemaAssembly, string schemaSuffix) : this(name)
+        /// <summary>
+        /// Creates the database from the schema script (embedded in the test assembly, as Base.sql is)
+        /// and points the database key at it.
+        /// </summary>
+        public TestDatabase(string name, string key, string schemaSuffix) : this(name)
         {
+            Assembly schemaAssembly = typeof(TestDatabase).Assembly;
             string schema = schemaAssembly.GetManifestResourceNames().First(r => r.EndsWith(schemaSuffix));
             using (var connection = new MySqlConnection("Server=127.0.0.1;Port=" + Port + ";User ID=cribmaster;Password=cribmaster"))
             {
@@ -81,7 +85,7 @@ namespace ValviVik.Tests.ImportManagerData
         public ImportDatabases()
         {
             Cfg.RegisterMappingAssembly("Pending", typeof(DataManager).Assembly);
-            Pending = new TestDatabase("cm_pending_tests", "Pending", typeof(DataManager).Assembly, ".Pending.sql");
+            Pending = new TestDatabase("cm_pending_tests", "Pending", ".Pending.sql");
             CribMasterData.CribMasterDatabase.EnsureBase();
             Base = new TestDatabase(CribMasterData.CribMasterDatabase.Name);
         }

@@ -6,7 +6,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Web.Configuration;
 
-using DevExpress.Printing;
 using ValviVik.CribMaster.Util;
 
 using PrireZa.ImportManager.Data;
@@ -17,12 +16,10 @@ using WW = PrireZa.Web.Base.Util;
 
 namespace PrireZa.Web.Base.Util
 {
-    using PrireZa.ImportManager.Data.Excel;
 
     using Csla.WORMapper;
     using Csla.WORMapper.Util;
 
-    using DevExpress.XtraPrinting;
     using DevExpress.XtraCharts;
 
     using ImportManager.Data;
@@ -156,7 +153,7 @@ namespace PrireZa.Web.Base.Util
                     var newopp = OpportunityItem.Create();
                     CopyFields(s, newopp);
 
-                    if (salesitemstatus == SalesItemStatuses.ExistingMatch && status == "1")
+                    if (salesitemstatus == SalesItemStatuses.Match && status == "1")
                     {
                         //If match then use all of the matches fields over those of the excel import
                         newopp.PLLockerSize = objsalesmatch.PLLockerSize;
@@ -190,7 +187,7 @@ namespace PrireZa.Web.Base.Util
                         bool saveoppitemdetail = true;
 
                         //If match then create detail lines for all of the matches rules.
-                        if (salesitemstatus == SalesItemStatuses.ExistingMatch && objsalesmatch != null)
+                        if (salesitemstatus == SalesItemStatuses.Match && objsalesmatch != null)
                         {
                             var salesitemdetaillist = SalesItemDetail.GetReadOnlyList("SalesItemID = {0}", string.Empty, objsalesmatch.SalesItemID);
                             foreach (SalesItemDetail salesitemdetail in salesitemdetaillist)
@@ -255,7 +252,7 @@ namespace PrireZa.Web.Base.Util
 
             // With no existing match and no overwrite, a new repository record is created instead
             // of reusing whatever the lookup returned.
-            if (salesitemstatus != SalesItemStatuses.ExistingMatch
+            if (salesitemstatus != SalesItemStatuses.Match
                 && !overwriterepository)
             {
                 objsalesmatch = pSalesItem.Create();
@@ -304,15 +301,15 @@ namespace PrireZa.Web.Base.Util
 
             // The opportunity's usage type picks which usage column to read. Any other type leaves
             // the name empty, and usage is then taken only from item.ActiveUsageCol.
-            switch ((UsageTypes?)opp.UsageType)
+            switch (opp.UsageType)
             {
-                case UsageTypes.Weekly:
+                case 0:
                     usgtypecolname = "Current Weekly Usage";
                     break;
-                case UsageTypes.Monthly:
+                case 1:
                     usgtypecolname = "Current 1 Month Usage";
                     break;
-                case UsageTypes.Annually:
+                case 2:
                     usgtypecolname = "Current 12 Month Usage";
                     break;
             }
@@ -332,9 +329,9 @@ namespace PrireZa.Web.Base.Util
                                 EndUserNumber = !string.IsNullOrEmpty(p.Field<string>("End User No.")) ? p.Field<string>("End User No.") : null,
                                 PSBinSize = item.PSBinSize != NA ? item.PSBinSize : !string.IsNullOrEmpty(p.Field<string>("Bin Size")) ? p.Field<string>("Bin Size") : null,
                                 TBCoilSize = item.TBCoilSize != NA ? item.TBCoilSize : !string.IsNullOrEmpty(p.Field<string>("Coil Size")) ? p.Field<string>("Coil Size") : null,
-                                TBCoilSlot = item.TBCoilSlot.HasValue ? item.TBCoilSlot : p.Field<int?>("Coil Qty"),
+                                TBCoilSlot = !string.IsNullOrEmpty(item.TBCoilSlot) ? item.TBCoilSlot : Convert.ToString(p.Field<int?>("Coil Qty")),
                                 PLLockerSize = item.PLLockerSize != NA ? item.PLLockerSize : !string.IsNullOrEmpty(p.Field<string>("Locker Size")) ? p.Field<string>("Locker Size") : null,
-                                PLMaxLockerCapacity = item.PLMaxLockerCapacity.HasValue ? item.PLMaxLockerCapacity : p.Field<int?>("Locker Qty"),
+                                PLMaxLockerCapacity = item.PLMaxLockerCapacity != 0 ? item.PLMaxLockerCapacity : p.Field<int?>("Locker Qty").GetValueOrDefault(),
                                 DefaultIssueType = item.DefaultIssueType,
                                 ItemHeight = item.ItemHeight.HasValue ? item.ItemHeight : p.Field<decimal?>("Height"),
                                 ItemWeight = item.ItemWeight.HasValue ? item.ItemWeight : p.Field<decimal?>("Weight"),

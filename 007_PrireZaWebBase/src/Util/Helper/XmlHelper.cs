@@ -49,7 +49,7 @@ namespace PrireZa.Web.Base.Util.Helper
             for (int i = 0; i < firstRowValues.Length; i++)
             {
                 string TrimHeader = firstRowValues[i].Replace(" ", string.Empty);
-                XAttribute Elements = new XAttribute(TrimHeader, rowValues[i]);
+                XElement Elements = new XElement(TrimHeader, rowValues[i]);
                 Item.Add(Elements);
             }
             return Item;
