@@ -248,6 +248,17 @@ namespace ValviVik.CribMaster.Data
 			return false;
 		}
 
+		/// <summary>
+		/// True when the employee may take items of the access code: an item without one is open to
+		/// all; otherwise the employee's access codes (AccessCode, one text holding them, read as the
+		/// access codes' referential rule reads it) must hold the code.
+		/// </summary>
+		public bool CanAccessItem(string itemAccessCode)
+		{
+			return string.IsNullOrEmpty(itemAccessCode)
+				|| (AccessCode ?? string.Empty).IndexOf(itemAccessCode, StringComparison.OrdinalIgnoreCase) >= 0;
+		}
+
 		#endregion
 
 		#region Site and crib access

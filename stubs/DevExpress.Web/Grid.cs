@@ -175,6 +175,8 @@ namespace DevExpress.Web {
         public bool ShowClearFilterButton { get; set; }
         public string HeaderTemplateContent { get; private set; }
         public void SetHeaderTemplateContent(string content) { HeaderTemplateContent = content; }
+        /// <summary>A header written by the page's method (an empty method: a blank header).</summary>
+        public void SetHeaderTemplateContent(Action<GridViewHeaderTemplateContainer> contentMethod) { HeaderTemplateContent = string.Empty; }
         public GridViewSelectAllCheckBoxMode SelectAllCheckboxMode { get; set; }
         public Collection<GridViewCommandColumnCustomButton> CustomButtons { get; } = new Collection<GridViewCommandColumnCustomButton>();
     }
@@ -311,7 +313,9 @@ namespace DevExpress.Web {
         public MenuItem Add(string text, string name) { var item = new MenuItem(text, name); Add(item); return item; }
         public MenuItem FindByName(string name) { return this.FirstOrDefault(i => i.Name == name); }
     }
-    public class ASPxMenu : ASPxWebControl {
+    public class GridViewHeaderTemplateContainer {
+    }
+    public class ASPxMenu : ASPxDataWebControlBase {
         readonly MenuItemCollection items;
         public ASPxMenu() : this(new MenuItemCollection()) { }
         public ASPxMenu(MenuItemCollection items) { this.items = items; }
