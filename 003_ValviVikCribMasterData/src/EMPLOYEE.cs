@@ -309,10 +309,15 @@ namespace ValviVik.CribMaster.Data
 
 		/// <summary>
 		/// A password change to apply with this employee (for example from an import): it is written
-		/// in the same transaction, after the employee row.
+		/// in the same transaction, after the employee row. Giving one makes the employee one to save.
 		/// </summary>
 		[Browsable(false)]
-		public ISimpleTransaction PasswordChanger { get; set; }
+		public ISimpleTransaction PasswordChanger
+		{
+			get { return _passwordChanger; }
+			set { _passwordChanger = value; if (value != null) MarkDirty(); }
+		}
+		private ISimpleTransaction _passwordChanger;
 
 		protected override void OnSelfSaved(TransactionContext transaction)
 		{
