@@ -64,15 +64,19 @@ namespace CMWeb
             return subMenu;
         }
 
+        /// <summary>
+        /// The menus are kept only once built whole: a failure (the screens could not be read) is
+        /// tried again on the next request.
+        /// </summary>
         private void InitMenu()
         {
-            mainMenu = new MenuCollection();
-            subMenuGroup = new MenuCollection();
-            subMenu = new MenuCollection();
+            var main = new MenuCollection();
+            var groups = new MenuCollection();
+            var screens = new MenuCollection();
 
             IEnumerable<CMView> views = ViewManager.Global.Views.Values;
 
-            AddMain("Cribs", "issue", new Dictionary<string, IEnumerable<string>>
+            AddMain(main, groups, screens, "Cribs", "issue", new Dictionary<string, IEnumerable<string>>
             {
                 { "Cribs", new[] { "/IssueItems/IssueItems", "/RETURNITEMS/RETURNITEMS", "/FindItem/FindItem", "/TransferItems/TransferItems",
                     "/CompleteTransfers/CompleteTransfers", "/StockSatelliteBins/StockSatelliteBins", "/BinRework/BinToPendingRework", "/BinRework/PendingReworkBackToBin" } },
@@ -81,19 +85,19 @@ namespace CMWeb
                 { "CycleCounting", new[] { "/CycleCounting/CycleCounting", "/CycleCounting/CycleCountingConfig" } },
                 { "Kit", new[] { "/Kit/AssembleKit", "/Kit/DisassembleKit", "/Kit/InspectKit" } }
             });
-            AddMain("Purchasing", "authorize-purchase", new Dictionary<string, IEnumerable<string>>
+            AddMain(main, groups, screens, "Purchasing", "authorize-purchase", new Dictionary<string, IEnumerable<string>>
             {
                 { "Purchasing", new[] { "/AUTHORIZEPURCHASE/AUTHORIZEPURCHASE", "/REVIEW/REVIEW", "/AUTHORIZEPURCHASE/RETURNPURCHASE", "/AUTHORIZEPURCHASE/PendingReworkToSupplier",
                     "/RECEIVEITEMS/RECEIVEITEMS", "/RECEIVEITEMS/INSPECTRECEIPTS", "/PURCHASING/GRIDPROPERTIES", "/PURCHASINGORDERDETAIL/GRIDPROPERTIES" } }
             });
-            AddMain("Reports", "report", new Dictionary<string, IEnumerable<string>>
+            AddMain(main, groups, screens, "Reports", "report", new Dictionary<string, IEnumerable<string>>
             {
                 { "Reports", views.OfType<ReportView>().Select(v => v.Url).Concat(new[] { "/Reports/ReportSchedule/ReportScheduleGridProperties",
                     "/Reports/ReportDesigner/NewReport", "/Reports/ReportDesigner/EditReportGrid" }) },
                 { "Dashboards", views.OfType<DashboardView>().Select(v => v.Url).Concat(new[] { "/Reports/SystemHealth/SystemHealth", "/Reports/XDashboard/XDashboard",
                     "/XYDashboardDesigner/XYDashboardDesigner", "/XYDashboardViewer/XYDashboardViewer", "/CribAnalysis/Analysis" }) }
             });
-            AddMain("Admin", "configuration", new Dictionary<string, IEnumerable<string>>
+            AddMain(main, groups, screens, "Admin", "configuration", new Dictionary<string, IEnumerable<string>>
             {
                 { "Admin", new[] { "/EMPLOYEE/GridProperties", "/SiteProfile/GridProperties", "/SUPPLIER/GRIDPROPERTIES", "/CraftCode/GRIDPROPERTIES",
                     "/LotNumber/GRIDPROPERTIES", "/RFID/GRIDPROPERTIES", "/StatusReasonCode/GridProperties", "/EventLog/GridProperties" }
@@ -101,6 +105,10 @@ namespace CMWeb
                 { "DataManager", new[] { "/DataManager/Job/Jobs", "/Import/Imports", "/ItemAnalyzer/Item/GridProperties", "/ItemAnalyzer/Opportunity/Opportunities" } },
                 { "Configuration", new[] { "/Config/Properties", "/Preferences/Preferences" } }
             });
+
+            mainMenu = main;
+            subMenuGroup = groups;
+            subMenu = screens;
         }
 
         /// <summary>
@@ -108,7 +116,7 @@ namespace CMWeb
         /// open to the user is left out, and so are a group without screens and a main entry
         /// without groups.
         /// </summary>
-        private void AddMain(string text, string icon, Dictionary<string, IEnumerable<string>> groups)
+        private void AddMain(MenuCollection mainMenu, MenuCollection subMenuGroup, MenuCollection subMenu, string text, string icon, Dictionary<string, IEnumerable<string>> groups)
         {
             int mainId = (mainMenu.Count + 1) * 100;
             int groupId = mainId * 1000;
