@@ -18,7 +18,6 @@ namespace ValviVik.CribMaster.BOL.WxUser
         public const string SuperUserId = "*";
 
         string _employeeId;
-        string _employeeName;
         bool _isAuthenticated;
         bool _isSuperUser;
 
@@ -29,9 +28,9 @@ namespace ValviVik.CribMaster.BOL.WxUser
         public string EmployeeId { get { return _employeeId; } }
 
         /// <summary>
-        /// The employee's name (the id when the employee has none).
+        /// The employee id: what 003 stamps as the user of a record (audit columns of 12).
         /// </summary>
-        public string Name { get { return string.IsNullOrEmpty(_employeeName) ? _employeeId : _employeeName; } }
+        public string Name { get { return _employeeId; } }
 
         public string AuthenticationType { get { return "Csla"; } }
 
@@ -61,7 +60,6 @@ namespace ValviVik.CribMaster.BOL.WxUser
             if (emp != null && PasswordMatches(emp, password))
             {
                 identity._employeeId = emp.Id;
-                identity._employeeName = emp.Name;
                 identity._isAuthenticated = true;
             }
             return identity;
@@ -74,7 +72,7 @@ namespace ValviVik.CribMaster.BOL.WxUser
         {
             if (emp == null)
                 throw new ArgumentNullException("emp");
-            return new WxIdentity { _employeeId = emp.Id, _employeeName = emp.Name, _isAuthenticated = true };
+            return new WxIdentity { _employeeId = emp.Id, _isAuthenticated = true };
         }
 
         internal static bool PasswordMatches(EMPLOYEE emp, string password)

@@ -588,7 +588,7 @@ namespace ValviVik.CribMaster.BOL.Managers.IssueManager
                 filter.AppendFormat(",{0}", (byte)ReservationStatus.Statuses.Partial);
             filter.Append(")");
             if (!AllCribs)
-                filter.AppendWhereSQL("AND", "RESERVATIONCRIB={0}", ContextHelper.CurrentCrib);
+                filter.AppendWhereSQL("AND", "RESERVATIONNO IN (SELECT RESERVATIONNO FROM RESERVATIONDETAIL WHERE RESERVATIONCRIB={0})", ContextHelper.CurrentCrib);
             if (!string.IsNullOrEmpty(ItemNumber))
                 filter.AppendWhereSQL("AND", "RESERVATIONNO IN (SELECT RESERVATIONNO FROM RESERVATIONDETAIL WHERE RESERVATIONITEMNUMBER={0})", ItemNumber);
             if (!string.IsNullOrEmpty(ReservationTypeFilterList))

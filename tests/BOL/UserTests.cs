@@ -1,0 +1,79 @@
+using ValviVik.CribMaster.BOL;
+using ValviVik.CribMaster.BOL.WxUser;
+using ValviVik.CribMaster.Data;
+using ValviVik.CribMaster.Data.Security;
+using ValviVik.Tests.CribMasterData;
+using Xunit;
+using Global = ValviVik.CribMaster.BOL.WxUser.SecurityManager.Global;
+
+namespace ValviVik.Tests.BOL
+{
+    /// <summary>Logging on and off as the web's user manager does, and what the logged-on user may do.</summary>
+    [Collection("CribMaster database")]
+    public class UserTests : System.IDisposable
+    {
+        readonly BolSession _session = new BolSession();
+
+        public void Dispose()
+        {
+            _session.Dispose();
+        }
+
+        [Fact]
+        public void EmployeeLogsOnWithItsPasswordAndOff()
+        {
+            WxPrincipal.Logout();
+            Assert.False(Global.CurrentlyLoggedIn);
+
+            WxIdentity identity = BolSession.Login(BolSession.ClerkId, BolSession.ClerkPassword);
+
+            Assert.True(identity.IsAuthenticated);
+            Assert.Equal(BolSession.ClerkId, ContextHelper.UserID);
+            Assert.Equal(BolSession.ClerkId, Global.CurrentEmployee.Id);
+            Assert.Equal(BolSession.ClerkId, SecurityMgrProxy.SecurityMgr.CurrentEmployee.Id);
+            Assert.True(Csla.ApplicationContext.User.IsInRole("Transaction:Issue Items"));
+
+            WxPrincipal.Logout();
+            Assert.Equal(string.Empty, ContextHelper.UserID);
+            Assert.False(Global.CurrentlyLoggedIn);
+            Assert.Null(Global.CurrentEmployee);
+        }
+
+        [Fact]
+        public void CredentialOfAnEmployeeLogsItOn()
+        {
+            EMPLOYEE employee = BolSession.Employee("BOLUSR1", "pw1", true);
+            WxCredential checkedCredential = WxCredential.Create(employee, true);
+            WxCredential idOnly = WxCredential.Create(employee, false);
+
+            Assert.True(checkedCredential.IsValid);
+            Assert.Null(idOnly.Employee);
+            WxPrincipal.Login(WxIdentity.GetUserIdentity(checkedCredential.Employee));
+            Assert.Equal("BOLUSR1", ContextHelper.UserID);
+            WxPrincipal.Login(WxIdentity.GetUserIdentity(idOnly.UserID, idOnly.Passwd));
+            Assert.Equal("BOLUSR1", ContextHelper.UserID);
+        }
+
+        [Fact]
+        public void WrongPasswordOrUnknownEmployeeIsNotLoggedOn()
+        {
+            BolSession.Employee("BOLUSR2", "right", true);
+
+            Assert.False(BolSession.Login("BOLUSR2", "wrong").IsAuthenticated);
+            Assert.Equal(string.Empty, ContextHelper.UserID);
+            Assert.False(BolSession.Login("NOBODY", "right").IsAuthenticated);
+            Assert.False(Global.CurrentlyLoggedIn);
+        }
+
+        [Fact]
+        public void EmployeeWithoutAccessToACribHasNoRightsThere()
+        {
+            BolSession.Employee("BOLUSR3", "pw3", false);
+            BolSession.Login("BOLUSR3", "pw3");
+
+            Assert.True(Global.CurrentlyLoggedIn);
+            Assert.False(Global.CurrentUserHasAccessToCrib(BolSession.CribNo));
+            Assert.False(SecurityMgrProxy.SecurityMgr.CurrentUserHasAccessTo("Transaction:Issue Items", BolSession.CribNo));
+        }
+    }
+}
