@@ -13,7 +13,8 @@ namespace ValviVik.Tests.BOL
     /// The program's context for a business layer job, on 003's test database: the application
     /// starts as Global.asax does (the context helper first, which installs the layer's hooks, then
     /// the custom fields), the layer's security manager answers 003's permission checks, and a clerk
-    /// of crib 30 is logged on as the web's user manager does it. Disposing logs off and gives 003's
+    /// (global access level, primary access to site S1 of cribs 30-32) is logged on as the web's
+    /// user manager does it. Disposing logs off and gives 003's
     /// tests their own security back.
     /// </summary>
     internal sealed class BolSession : IDisposable
@@ -48,10 +49,13 @@ namespace ValviVik.Tests.BOL
                 return;
             Stock.Crib(CribNo);
             Stock.Crib(OtherCribNo);
+            Stock.Crib(32);
             foreach (string type in new[] { "ISSUE", "RETN", "RETNW", "ADJUS", "COUNT", "TROUT", "TRIN", "RECVE", "REWRK", "SCRAP", "CANCL", "XTRAN" })
                 Stock.TransType(type);
-            CribMasterDatabase.Scalar("INSERT IGNORE INTO ITEMTYPE (ItemType) VALUES (0), (1), (2), (3), (4)");
+            CribMasterDatabase.Scalar("INSERT IGNORE INTO ITEMTYPE (ItemType) VALUES (0), (1), (2), (3), (4);" +
+                "INSERT IGNORE INTO TRANSREASON (TransReasonCode) VALUES ('FOUND'), ('DAMAGED')");
             Employee(ClerkId, ClerkPassword, true);
+            CribMasterDatabase.Scalar("INSERT INTO EMPLOYEESITE (EmployeeID, SiteID, SiteAccessOption) VALUES ('" + ClerkId + "', 'S1', " + EmployeeSite.ACCESS_PRIMARY + ")");
             _seeded = true;
         }
 

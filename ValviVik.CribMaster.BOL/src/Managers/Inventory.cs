@@ -222,10 +222,6 @@ namespace ValviVik.CribMaster.BOL.Managers
                     sheet.DateReconciled = now;
                     sheet.Update(transaction);
                 }
-                CycleCountDetail detail = CycleCountDetail.Create();
-                detail.CribBin = station.CribBin;
-                detail.DateCounted = now;
-                detail.Update(transaction);
             }
             _oldBinQuantity = _newBinQuantity;
         }

@@ -1,0 +1,124 @@
+using System;
+using System.Linq;
+using ValviVik.CribMaster.BOL.Managers;
+using ValviVik.CribMaster.Data;
+using Xunit;
+
+namespace ValviVik.Tests.BOL
+{
+    /// <summary>
+    /// Transfers as the transfer screens do them: a transfer built and done at once or scheduled
+    /// (transfer items), the pending transfers completed, initiated, reset or deleted (complete transfers).
+    /// </summary>
+    [Collection("CribMaster database")]
+    public class TransferTests : IDisposable
+    {
+        readonly BolSession _session = new BolSession();
+
+        public void Dispose()
+        {
+            _session.Dispose();
+        }
+
+        static TransferBuilder Builder(string item, int fromQty, int toQty, int quantity)
+        {
+            BolStock.Item(item);
+            BolStock.Bin("31-" + item, item, fromQty);
+            BolStock.Bin("30-" + item, item, toQty);
+            TransferBuilder builder = TransferBuilder.Create();
+            builder.ItemNumber = item;
+            builder.CribBinFrom = "31-" + item;
+            builder.CribBinTo = "30-" + item;
+            builder.Quantity = quantity;
+            return builder;
+        }
+
+        static TransferRequest Pending(string item)
+        {
+            return new Assistant().GetTransferList().Single(t => t.ItemNumber == item);
+        }
+
+        [Fact]
+        public void TransferNowMovesTheQuantityBetweenTheBins()
+        {
+            TransferBuilder builder = Builder("BT1", 10, 1, 4);
+            Assert.True(builder.IsValid, builder.BrokenRulesCollection.ToString());
+            Assert.True(builder.CanTransferNow);
+
+            TransferManager manager = TransferManager.CompleteOneTransfer(builder.CreateTransferRequest());
+
+            TransferRequest done = manager.TransferList[0];
+            Assert.True(done.IsFlagSet(TransferFlags.Completed), done.ErrorMessage + done.BrokenRulesCollection);
+            Assert.Equal(6, BolStock.Quantity("31-BT1"));
+            Assert.Equal(5, BolStock.Quantity("30-BT1"));
+            Assert.Equal("30-BT1", BolStock.Value("SELECT OtherCribBin FROM TRANS WHERE TypeDescription = 'TROUT' AND CribBin = '31-BT1'"));
+            Assert.Equal(0L, BolStock.Value("SELECT COUNT(*) FROM TRANSFERS WHERE ItemNumber = 'BT1'"));
+        }
+
+        [Fact]
+        public void ScheduledTransferIsCompletedInParts()
+        {
+            TransferBuilder builder = Builder("BT2", 10, 0, 5).Save();
+            Assert.Equal(5, builder.LastCreatedTransfer.Quantity);
+
+            TransferRequest request = Pending("BT2");
+            request.Flags = TransferFlags.Complete;
+            request.TsfQuantity = 2;
+            TransferManager manager = TransferManager.Create();
+            Assert.True(manager.AddTransfer(request, true), request.ErrorMessage);
+            manager = manager.Save();
+
+            Assert.Equal(1, manager.CompletedTransferCount);
+            Assert.Equal(8, BolStock.Quantity("31-BT2"));
+            Assert.Equal(2, BolStock.Quantity("30-BT2"));
+            Assert.Equal(3, Pending("BT2").Quantity);
+        }
+
+        [Fact]
+        public void InitiatedTransferIsInTransitUntilResetOrDeleted()
+        {
+            Builder("BT3", 10, 0, 4).Save();
+            TransferRequest request = Pending("BT3");
+            request.Flags = TransferFlags.Initiate;
+            TransferManager manager = TransferManager.Create();
+            manager.AddTransfer(request, true);
+            manager.Save();
+            Assert.Equal(6, BolStock.Quantity("31-BT3"));
+            request = Pending("BT3");
+            Assert.Equal(TransferRequest.TransferStatuses.Initiated, request.TransferStatus);
+            Assert.False(request.CanDelete());
+
+            request.Flags = TransferFlags.Reset;
+            manager = TransferManager.Create();
+            manager.AddTransfer(request);
+            manager.Save(true);
+            Assert.Equal(10, BolStock.Quantity("31-BT3"));
+            request = Pending("BT3");
+            Assert.True(request.CanDelete());
+
+            TransferDeleter.Create(request, false, null).Save();
+            Assert.DoesNotContain(new Assistant().GetTransferList(), t => t.ItemNumber == "BT3");
+        }
+
+        [Fact]
+        public void TransferWithoutStockItemOrDestinationIsRefused()
+        {
+            Builder("BT4", 10, 0, 4).Save();
+            BolStock.Value("UPDATE STATION SET BinQuantity = 1 WHERE CribBin = '31-BT4'");
+            TransferRequest request = Pending("BT4");
+            request.Flags = TransferFlags.Complete;
+            TransferManager manager = TransferManager.Create();
+            Assert.False(manager.AddTransfer(request, true));
+            Assert.Contains("Insufficient stock", request.ErrorMessage);
+
+            TransferBuilder builder = TransferBuilder.Create();
+            builder.ItemNumber = "NOSUCHITEM";
+            Assert.Contains("An existing item number is required", builder.BrokenRulesCollection.ToString());
+            builder.ItemNumber = "BT4";
+            builder.CribBinFrom = "31-BT4";
+            builder.CribBinTo = "31-BT4";
+            Assert.Contains("source and destination bins are the same", builder.BrokenRulesCollection.ToString());
+            Assert.ThrowsAny<Exception>(() => builder.Save());
+        }
+    }
+}
