@@ -491,6 +491,7 @@ namespace ValviVik.CribMaster.Data
                 _description1 = inventoryItem.Description1;
                 _description2 = inventoryItem.Description2;
                 _mfrNumber = inventoryItem.MfrNumber;
+                _serialized = inventoryItem.Serialized;
                 _defaultQty = inventoryItem.DefaultQty;
                 _reworkedItemNumber = inventoryItem.ReworkedItemNumber;
                 _itemType = inventoryItem.ItemType;

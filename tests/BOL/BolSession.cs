@@ -54,6 +54,10 @@ namespace ValviVik.Tests.BOL
                 Stock.TransType(type);
             CribMasterDatabase.Scalar("INSERT IGNORE INTO ITEMTYPE (ItemType) VALUES (0), (1), (2), (3), (4);" +
                 "INSERT IGNORE INTO TRANSREASON (TransReasonCode) VALUES ('FOUND'), ('DAMAGED')");
+            foreach (GaugeStatuses status in Enum.GetValues(typeof(GaugeStatuses)))
+                if (status != GaugeStatuses.NULL)
+                    CribMasterDatabase.Scalar(string.Format("INSERT IGNORE INTO SERIALSTATUS (SerialStatusNo, SerialStatusDescription) VALUES ({0}, '{1}')", (int)status, status));
+            ValviVik.CribMaster.Data.NameValueLists.SerialStatusList.ResetList();
             Employee(ClerkId, ClerkPassword, true);
             CribMasterDatabase.Scalar("INSERT INTO EMPLOYEESITE (EmployeeID, SiteID, SiteAccessOption) VALUES ('" + ClerkId + "', 'S1', " + EmployeeSite.ACCESS_PRIMARY + ")");
             _seeded = true;

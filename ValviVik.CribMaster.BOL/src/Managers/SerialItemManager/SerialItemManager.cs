@@ -106,9 +106,7 @@ namespace ValviVik.CribMaster.BOL.Managers.SerialItemManager
             SerialStatusTransition transition = SerialStatusTransition.GetStatusTransition((int)s.PreviousStatus, (int)s.Status, (int)s._flags);
             if (transition == null)
                 return StockHelper.RuleFails(e, string.Format("Serial ID '{0}' cannot change from {1} to {2}.", s.SerialId, s.PreviousStatus, s.Status));
-            int crib = string.IsNullOrEmpty(s.CribBin) ? ContextHelper.CurrentCrib : STATION.CribOf(s.CribBin);
-            string gaugeType = s._serial == null ? null : s._serial.ItemClass;
-            if (!transition.HasAccess(crib, gaugeType))
+            if (s._serial != null && !s._serial.HasStatusPermission(transition))
                 return StockHelper.RuleFails(e, string.Format("You may not change serial ID '{0}' to {1}.", s.SerialId, s.Status));
             return true;
         }

@@ -1,0 +1,111 @@
+using System;
+using ValviVik.CribMaster.BOL.Managers.IssueManager;
+using ValviVik.CribMaster.BOL.Managers.SerialItemManager;
+using ValviVik.CribMaster.Data;
+using Xunit;
+
+namespace ValviVik.Tests.BOL
+{
+    /// <summary>
+    /// Serial statuses as the serial information screen changes them (a status setter saved with its
+    /// serial), and a serial issued and returned.
+    /// </summary>
+    [Collection("CribMaster database")]
+    public class SerialTests : IDisposable
+    {
+        readonly BolSession _session = new BolSession();
+
+        public void Dispose()
+        {
+            _session.Dispose();
+        }
+
+        /// <summary>A serialized durable item, its bin in crib 30 and a new serial checked in there.</summary>
+        static ItemSerial Serial(string item, string serialId)
+        {
+            INVENTRY inventory = BolStock.Item(item, ItemTypes.Durable);
+            inventory.Serialized = 1;
+            inventory.Save();
+            BolStock.Bin("30-" + item, item, 1);
+            ItemSerial serial = ItemSerial.Create();
+            serial.SerialID = serialId;
+            serial.ItemNumber = item;
+            StatusSetter setter = StatusSetter.Create(serial);
+            serial.StatusSetter = setter;
+            setter.Status = GaugeStatuses.CheckedIn;
+            setter.CribBin = "30-" + item;
+            return serial.Save();
+        }
+
+        static object Status(string serialId)
+        {
+            return BolStock.Value("SELECT Status FROM ITEMSERIAL WHERE SerialID = '" + serialId + "'");
+        }
+
+        [Fact]
+        public void StatusChangeIsSavedWithItsSerialAndKeptInHistory()
+        {
+            ItemSerial serial = Serial("BS1", "BOLSN1");
+            Assert.Equal((int)GaugeStatuses.CheckedIn, Status("BOLSN1"));
+            Assert.Equal("30-BS1", BolStock.Value("SELECT CribBin FROM ITEMSERIAL WHERE SerialID = 'BOLSN1'"));
+
+            StatusSetter setter = StatusSetter.Create(serial);
+            serial.StatusSetter = setter;
+            setter.Status = GaugeStatuses.Scrapped;
+            Assert.True(setter.IsValid, setter.BrokenRulesCollection.ToString());
+            serial.Save();
+
+            Assert.Equal((int)GaugeStatuses.Scrapped, Status("BOLSN1"));
+            Assert.Equal(DBNull.Value, BolStock.Value("SELECT CribBin FROM ITEMSERIAL WHERE SerialID = 'BOLSN1'"));
+            Assert.Equal("1,5", BolStock.Value("SELECT GROUP_CONCAT(Status ORDER BY SerialStatusHistoryNo) FROM SERIALSTATUSHISTORY WHERE SerialId = 'BOLSN1'"));
+            Assert.Equal(BolSession.ClerkId, BolStock.Value("SELECT EmployeeId FROM SERIALSTATUSHISTORY WHERE SerialId = 'BOLSN1' AND Status = 5"));
+        }
+
+        [Fact]
+        public void StatusOffItsTransitionsOrIntoAnotherItemsBinIsRefused()
+        {
+            ItemSerial serial = Serial("BS2", "BOLSN2");
+            BolStock.Item("BS3");
+            BolStock.Bin("30-BS3", "BS3", 0);
+            StatusSetter setter = StatusSetter.Create(serial);
+
+            setter.CribBin = "30-BS3";
+            Assert.Contains("does not hold item", setter.BrokenRulesCollection.ToString());
+            setter.CribBin = "30-BS2";
+            setter.Status = GaugeStatuses.Scrapped;
+            setter.Save(true);
+            Assert.Equal((int)GaugeStatuses.Scrapped, Status("BOLSN2"));
+
+            setter = StatusSetter.Create(ItemSerial.Get("BOLSN2"));
+            setter.Status = GaugeStatuses.CheckedOut;
+            Assert.False(setter.IsValid);
+            Assert.Contains("cannot change from Scrapped to CheckedOut", setter.BrokenRulesCollection.ToString());
+        }
+
+        [Fact]
+        public void SerialIsIssuedCheckedOutAndReturnedCheckedIn()
+        {
+            ItemSerial serial = Serial("BS4", "BOLSN4");
+            BolSession.Employee("BOLEMP6", "pw", false);
+            IssueManager issue = IssueManager.Create();
+            issue.EmployeeID = "BOLEMP6";
+            IssuePickList list = new IssuePickList();
+            list.Manager = issue;
+            IssueBin line = list.AddBin(STATION.Get("30-BS4"));
+            Assert.Contains("serial ID is required", line.BrokenRulesCollection.ToString());
+            line = list.AddSerialId(serial, true);
+
+            issue = issue.IssueSingleBin(line);
+
+            Assert.True(issue.SingleBin.IsCommitted, issue.SingleBin.ErrorMessage);
+            Assert.Equal((int)GaugeStatuses.CheckedOut, Status("BOLSN4"));
+            Assert.Equal("BOLEMP6", BolStock.Value("SELECT SerialIDEmployee FROM ITEMSERIAL WHERE SerialID = 'BOLSN4'"));
+            ReturnManager back = ReturnManager.Create();
+            back.SerialID = "BOLSN4";
+            back.ReturnList.Add(Assert.Single(back.GetFilteredCheckoutList()), ReturnCodes.Issued);
+            back.Save(true);
+            Assert.Equal((int)GaugeStatuses.CheckedIn, Status("BOLSN4"));
+            Assert.Equal(1, BolStock.Quantity("30-BS4"));
+        }
+    }
+}
