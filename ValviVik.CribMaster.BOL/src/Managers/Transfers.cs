@@ -204,7 +204,8 @@ namespace ValviVik.CribMaster.BOL.Managers
             STATION from = string.IsNullOrEmpty(tr.CribBinFrom) ? null : WORMapperBusinessBase<STATION>.Get(tr.CribBinFrom);
             if (from == null)
                 return StockHelper.RuleFails(e, string.Format("Source bin '{0}' does not exist.", tr.CribBinFrom));
-            if (from.BinQuantity.GetValueOrDefault() < tr.TsfQuantity)
+            // A component taken out of a kit bin comes out of the kit, not out of the bin's stock.
+            if (from.BinQuantity.GetValueOrDefault() < tr.TsfQuantity && string.Equals(from.Item, tr.ItemNumber, StringComparison.OrdinalIgnoreCase))
                 return StockHelper.RuleFails(e, string.Format("Insufficient stock in bin '{0}': {1} on hand, {2} to transfer.",
                     from.CribBin, from.BinQuantity.GetValueOrDefault(), tr.TsfQuantity));
             return true;
