@@ -53,7 +53,8 @@ namespace ValviVik.Tests.BOL
             foreach (string type in new[] { "ISSUE", "RETN", "RETNW", "ADJUS", "COUNT", "TROUT", "TRIN", "RECVE", "REWRK", "SCRAP", "CANCL", "XTRAN" })
                 Stock.TransType(type);
             CribMasterDatabase.Scalar("INSERT IGNORE INTO ITEMTYPE (ItemType) VALUES (0), (1), (2), (3), (4);" +
-                "INSERT IGNORE INTO TRANSREASON (TransReasonCode) VALUES ('FOUND'), ('DAMAGED')");
+                "INSERT IGNORE INTO TRANSREASON (TransReasonCode) VALUES ('FOUND'), ('DAMAGED');" +
+                "INSERT IGNORE INTO PENDINGORDERTYPE (PendingOrderTypeNo) VALUES (0), (1), (2), (3), (4), (5), (6)");
             foreach (GaugeStatuses status in Enum.GetValues(typeof(GaugeStatuses)))
                 if (status != GaugeStatuses.NULL)
                     CribMasterDatabase.Scalar(string.Format("INSERT IGNORE INTO SERIALSTATUS (SerialStatusNo, SerialStatusDescription) VALUES ({0}, '{1}')", (int)status, status));

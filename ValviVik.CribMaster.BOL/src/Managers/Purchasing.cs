@@ -462,7 +462,7 @@ namespace ValviVik.CribMaster.BOL.Managers
             if ((SelectionFlags & PendingOrder.SelectionFlags.All) == 0)
                 filter.AppendFormat(" AND CRIB IN (SELECT CRIB FROM CRIB WHERE SITEID={0})", ContextHelper.SiteID);
             if (!IncludeAutoPurchase)
-                filter.Append(" AND (AUTOPURCHASE IS NULL OR AUTOPURCHASE=0)");
+                filter.Append(" AND (ALTVENDORNO IS NULL OR ALTVENDORNO NOT IN (SELECT RECNUMBER FROM ALTVENDOR WHERE AUTOPURCHASE <> 0))");
             return filter;
         }
 
