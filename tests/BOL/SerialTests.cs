@@ -1,4 +1,5 @@
 using System;
+using ValviVik.CribMaster.BOL;
 using ValviVik.CribMaster.BOL.Managers.IssueManager;
 using ValviVik.CribMaster.BOL.Managers.SerialItemManager;
 using ValviVik.CribMaster.Data;
@@ -20,20 +21,24 @@ namespace ValviVik.Tests.BOL
             _session.Dispose();
         }
 
-        /// <summary>A serialized durable item, its bin in crib 30 and a new serial checked in there.</summary>
-        static ItemSerial Serial(string item, string serialId)
+        /// <summary>A serialized durable item, its bin (in crib 30 unless given) and a new serial checked in there.</summary>
+        static ItemSerial Serial(string item, string serialId, string cribBin = null)
         {
-            INVENTRY inventory = BolStock.Item(item, ItemTypes.Durable);
-            inventory.Serialized = 1;
-            inventory.Save();
-            BolStock.Bin("30-" + item, item, 1);
+            cribBin = cribBin ?? "30-" + item;
+            if (INVENTRY.Get(item) == null)
+            {
+                INVENTRY inventory = BolStock.Item(item, ItemTypes.Durable);
+                inventory.Serialized = 1;
+                inventory.Save();
+                BolStock.Bin(cribBin, item, 1);
+            }
             ItemSerial serial = ItemSerial.Create();
             serial.SerialID = serialId;
             serial.ItemNumber = item;
             StatusSetter setter = StatusSetter.Create(serial);
             serial.StatusSetter = setter;
             setter.Status = GaugeStatuses.CheckedIn;
-            setter.CribBin = "30-" + item;
+            setter.CribBin = cribBin;
             return serial.Save();
         }
 
@@ -106,6 +111,38 @@ namespace ValviVik.Tests.BOL
             back.Save(true);
             Assert.Equal((int)GaugeStatuses.CheckedIn, Status("BOLSN4"));
             Assert.Equal(1, BolStock.Quantity("30-BS4"));
+        }
+
+        [Fact]
+        public void SerialCountStampsTheSerialsFoundAndSkipsUnknownOnes()
+        {
+            BolStock.Value("INSERT IGNORE INTO CYCLECOUNTCLASS (CycleCountClassNo, CycleCountClassID) VALUES (8, 'S')");
+            CycleCountSettings settings = CycleCountSettings.Create();
+            settings.Crib = BolSession.OtherCribNo;
+            settings.CycleCountClassNo = 8;
+            settings.CycleDuration = 3;
+            settings.Save();
+            Serial("BS5", "BOLCNT1", "31-BS5");
+            INVENTRY item = INVENTRY.Get("BS5");
+            item.CycleCountClassNo = 8;
+            item.Save();
+            ItemSerial other = Serial("BS5", "BOLCNT2", "31-BS5");
+            BolStock.Value("UPDATE ITEMSERIAL SET AltScanCode = 'ALT-CNT2' WHERE SerialID = 'BOLCNT2'");
+            SerialItemCountObject count = SerialItemCountObject.Create(BolSession.OtherCribNo.ToString());
+            Assert.Equal(2, count.UncountedItems.Count);
+
+            Assert.NotNull(count.AddSerialId("BOLCNT1"));
+            Assert.Null(count.AddSerialId("NOSUCHSERIAL"));
+            Assert.Null(count.AddSerialId("BOLCNT1"));
+            Assert.Equal(1, count.TotalCounted);
+            count.PersistSerialIDList();
+            count = SerialItemCountObject.Create(BolSession.OtherCribNo.ToString());
+            Assert.True(count.InCountedList("BOLCNT1"));
+            Assert.Equal(other.SerialID, count.AddByAltScanCode("ALT-CNT2").SerialID);
+            count.Save();
+
+            Assert.Equal(0L, BolStock.Value("SELECT COUNT(*) FROM ITEMSERIAL WHERE SerialID LIKE 'BOLCNT%' AND DateLastCount IS NULL"));
+            Assert.Equal(0L, BolStock.Value("SELECT COUNT(*) FROM CYCLECOUNTDETAIL WHERE SerialID LIKE 'BOLCNT%'"));
         }
     }
 }

@@ -82,11 +82,7 @@ namespace ValviVik.CribMaster.BOL.Managers.BinManager
             foreach (ItemSerial serial in WORMapperBusinessBase<ItemSerial>.GetList("CRIBBIN={0}", "SERIALID", _cribBin))
                 StockHelper.SetSerialStatus(transaction, serial.SerialID, SerialOption == 1 ? GaugeStatuses.Scrapped : GaugeStatuses.Unassigned, null, null);
             if (BinOption == 1)
-            {
-                STATION row = StockHelper.GetStation(_cribBin);
-                row.Delete();
-                row.Update(transaction);
-            }
+                WORMapperBusinessBase<STATION>.Delete(transaction, (object)_cribBin);
         }
     }
 }
@@ -427,6 +423,9 @@ namespace ValviVik.CribMaster.BOL
                 return;
             if (!_itemSerialList.Any(s => string.Equals(s.SerialID, serial.SerialID, StringComparison.OrdinalIgnoreCase)))
                 _itemSerialList.Add(serial);
+            // The first serial counted in a bin starts the bin's count (its count sheet line).
+            if (serial.Station != null && !_cycleCountDetailList.Any(d => string.Equals(d.CribBin, serial.CribBin, StringComparison.OrdinalIgnoreCase)))
+                CycleCountDetail.InitForSerialItemCount(serial.Station);
             CycleCountDetail detail = _cycleCountDetailList.AddNew();
             detail.SerialID = serial.SerialID;
             detail.CribBin = serial.CribBin;
@@ -482,7 +481,7 @@ namespace ValviVik.CribMaster.BOL
 
         public void PersistCycleCountDetailList()
         {
-            TransactionContext.ExecuteInTransaction("Base", new TransactionContext.Action(_cycleCountDetailList.Update));
+            _cycleCountDetailList.Save();
             Load();
         }
 
