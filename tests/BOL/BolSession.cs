@@ -50,7 +50,7 @@ namespace ValviVik.Tests.BOL
             Stock.Crib(CribNo);
             Stock.Crib(OtherCribNo);
             Stock.Crib(32);
-            foreach (string type in new[] { "ISSUE", "RETN", "RETNW", "ADJUS", "COUNT", "TROUT", "TRIN", "RECVE", "REWRK", "SCRAP", "CANCL", "XTRAN" })
+            foreach (string type in new[] { "ISSUE", "RETN", "RETNW", "ADJUS", "COUNT", "TROUT", "TRIN", "RECVE", "REWRK", "SCRAP", "SCRPR", "CANCL", "XTRAN" })
                 Stock.TransType(type);
             CribMasterDatabase.Scalar("INSERT IGNORE INTO ITEMTYPE (ItemType) VALUES (0), (1), (2), (3), (4);" +
                 "INSERT IGNORE INTO TRANSREASON (TransReasonCode) VALUES ('FOUND'), ('DAMAGED');" +

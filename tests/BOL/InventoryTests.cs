@@ -111,11 +111,11 @@ namespace ValviVik.Tests.BOL
             scheduler.BinsToSched = 2;
             scheduler.Save();
 
-            Assert.Equal(2L, BolStock.Value("SELECT COUNT(*) FROM ITEMINVENTORY WHERE Crib = 32 AND DateReconciled IS NULL"));
+            Assert.Equal(2L, BolStock.Value("SELECT COUNT(*) FROM ITEMINVENTORY WHERE Crib = 32 AND ItemNumber LIKE 'BQ%' AND DateReconciled IS NULL"));
             scheduler = BinScheduler.Create(crib, true);
             Assert.Equal(2, scheduler.SchedBins);
             scheduler.Save(BinScheduler.CountBins.All);
-            Assert.Equal(3L, BolStock.Value("SELECT COUNT(*) FROM ITEMINVENTORY WHERE Crib = 32 AND DateReconciled IS NULL"));
+            Assert.Equal(3L, BolStock.Value("SELECT COUNT(*) FROM ITEMINVENTORY WHERE Crib = 32 AND ItemNumber LIKE 'BQ%' AND DateReconciled IS NULL"));
         }
     }
 }

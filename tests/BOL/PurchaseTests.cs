@@ -24,7 +24,7 @@ namespace ValviVik.Tests.BOL
         }
 
         /// <summary>An order line of the item for its bin in crib 30, as the screen saves a new one.</summary>
-        static EachOrderData OrderLine(string item, string vendor, int quantity)
+        internal static EachOrderData OrderLine(string item, string vendor, int quantity)
         {
             if (VENDOR.Get(vendor) == null)
                 EntityTests.NewVendor(vendor, "Supplier " + vendor);
@@ -40,7 +40,7 @@ namespace ValviVik.Tests.BOL
         }
 
         /// <summary>Purchases the order lines of the item as the screen does; the new order's number.</summary>
-        static int Purchase(string item)
+        internal static int Purchase(string item)
         {
             Purchaser all = Purchaser.Create(PurchaseActionType.Purchase);
             Purchaser purchaser = all.ExtractSpecificList(all.EachOrderList.ToList(), x => x.OrderQuantity > 0 && x.ItemNumber == item, null);
@@ -51,10 +51,10 @@ namespace ValviVik.Tests.BOL
             return Assert.Single(purchaser.NewPONumberList);
         }
 
-        static ReceiveOneItem Line(string item)
+        internal static ReceiveOneItem Line(string item, bool atInspection = false)
         {
             ReceiveSelector selector = ReceiveSelector.Create();
-            return ReceiveOneItemList.GetList(selector.GetReceiveFilter() + " AND ITEM='" + item + "'").Single();
+            return ReceiveOneItemList.GetList((atInspection ? selector.GetInspectFilter() : selector.GetReceiveFilter()) + " AND ITEM='" + item + "'").Single();
         }
 
         [Fact]
@@ -161,6 +161,32 @@ namespace ValviVik.Tests.BOL
             back.Save();
             Assert.Equal(0, BolStock.Quantity("30-BP5"));
             Assert.Equal(DBNull.Value, BolStock.Value("SELECT Received FROM PODETAIL WHERE Id = " + lineId));
+        }
+
+        [Fact]
+        public void BinsBelowTheirMaximumAreFilledByOrderLinesOfTheirSupplier()
+        {
+            if (VENDOR.Get("BPV1") == null)
+                EntityTests.NewVendor("BPV1", "Supplier BPV1");
+            foreach (string item in new[] { "BP6", "BP7", "BP8" })
+            {
+                BolStock.Item(item);
+                BolStock.Bin("32-" + item, item, item == "BP7" ? 10 : 3);
+            }
+            BolStock.Value("UPDATE STATION SET Maximum = 10 WHERE CribBin IN ('32-BP6', '32-BP7', '32-BP8');" +
+                "INSERT INTO ALTVENDOR (ItemNumber, VendorNumber) VALUES ('BP6', 'BPV1');" +
+                "UPDATE INVENTRY SET AltVendorNo = LAST_INSERT_ID(), VendorNumber = 'BPV1' WHERE ItemNumber = 'BP6'");
+            FillCribToMax fill = (FillCribToMax)FillCribToMax.Create("S1", 32);
+
+            Assert.DoesNotContain(fill.BinList, b => b.CribBin == "32-BP7");
+            FillBin bin = fill.BinList.Single(b => b.CribBin == "32-BP6");
+            Assert.Equal(7, bin.SuggestedQuantity);
+            bin.DoFill();
+
+            Assert.Equal(7, BolStock.Value("SELECT Quantity FROM PENDINGORDER WHERE CribBin = '32-BP6'"));
+            Assert.Equal("BPV1", BolStock.Value("SELECT VendorNumber FROM PENDINGORDER WHERE CribBin = '32-BP6'"));
+            Assert.Equal((byte)PendingOrderType.Types.Manual, BolStock.Value("SELECT PendingOrderType FROM PENDINGORDER WHERE CribBin = '32-BP6'"));
+            Assert.ThrowsAny<Exception>(() => fill.BinList.Single(b => b.CribBin == "32-BP8").DoFill());
         }
     }
 }

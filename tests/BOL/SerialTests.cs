@@ -144,5 +144,28 @@ namespace ValviVik.Tests.BOL
             Assert.Equal(0L, BolStock.Value("SELECT COUNT(*) FROM ITEMSERIAL WHERE SerialID LIKE 'BOLCNT%' AND DateLastCount IS NULL"));
             Assert.Equal(0L, BolStock.Value("SELECT COUNT(*) FROM CYCLECOUNTDETAIL WHERE SerialID LIKE 'BOLCNT%'"));
         }
+
+        [Fact]
+        public void SerialIdsAreCreatedInTheBinsOfTheItem()
+        {
+            Serial("BS6", "BS6-0001");
+            MultipleSerialRecordCreator creator = MultipleSerialRecordCreator.Create("BS6");
+            creator.IsItemNumberUsedForSerialIdPrefix = true;
+            creator.Quantity = 2;
+            creator.AddToSerialIdList(Assert.Single(creator.StationList), creator.Quantity);
+            Assert.Equal(new[] { "BS6-0002", "BS6-0003" }, System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(creator.SerialIdsToCreate, n => n.SerialId)));
+            creator.SerialIdsToCreate[1].SerialId = "BS6-0001";
+            Assert.False(creator.IsValid);
+            Assert.Contains("already exists", creator.SerialIdsToCreate[1].BrokenRulesCollection.ToString());
+            creator.SerialIdsToCreate[1].SerialId = "BS6-0009";
+            Assert.True(creator.IsValid);
+
+            creator.Save();
+
+            Assert.Equal("1,1", BolStock.Value("SELECT GROUP_CONCAT(Status ORDER BY SerialID) FROM ITEMSERIAL WHERE SerialID IN ('BS6-0002', 'BS6-0009')"));
+            Assert.Equal(2L, BolStock.Value("SELECT COUNT(*) FROM ITEMSERIAL WHERE CribBin = '30-BS6' AND SerialID IN ('BS6-0002', 'BS6-0009')"));
+            BolStock.Item("BS7");
+            Assert.Contains("Item 'BS7' is not serialized", MultipleSerialRecordCreator.Create("BS7").BrokenRulesCollection.ToString());
+        }
     }
 }

@@ -120,5 +120,30 @@ namespace ValviVik.Tests.BOL
             Assert.Contains("source and destination bins are the same", builder.BrokenRulesCollection.ToString());
             Assert.ThrowsAny<Exception>(() => builder.Save());
         }
+
+        [Fact]
+        public void TrackedTransferGoesInTransitThroughItsTrackingCrib()
+        {
+            Builder("BT5", 10, 0, 3).Save();
+            TransferRequest request = Pending("BT5");
+            request.Flags = TransferFlags.None;
+            TransferManager manager = TransferManager.Create();
+            Assert.True(manager.AddTransfer(request, true));
+            TransferTracker tracker = TransferTracker.Create(manager.TransferList[0]);
+            Assert.Contains("A tracking crib is required", tracker.BrokenRulesCollection.ToString());
+            tracker.NewTrackingCrib = 99;
+            Assert.Contains("Crib 99 does not exist", tracker.BrokenRulesCollection.ToString());
+            tracker.NewTrackingCrib = 32;
+            Assert.True(tracker.IsValid);
+
+            tracker.TransferRequest.Flags |= TransferFlags.TrackingOverride;
+            tracker.TransferRequest.TrackingCrib = tracker.NewTrackingCrib ?? 0;
+            manager.Save();
+
+            Assert.Equal(7, BolStock.Quantity("31-BT5"));
+            request = Pending("BT5");
+            Assert.Equal(TransferRequest.TransferStatuses.Initiated, request.TransferStatus);
+            Assert.Equal(32, request.TrackingCrib);
+        }
     }
 }

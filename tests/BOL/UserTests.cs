@@ -8,7 +8,10 @@ using Global = ValviVik.CribMaster.BOL.WxUser.SecurityManager.Global;
 
 namespace ValviVik.Tests.BOL
 {
-    /// <summary>Logging on and off as the web's user manager does, and what the logged-on user may do.</summary>
+    /// <summary>
+    /// Logging on and off as the web's user manager does, what the logged-on user may do and keeps, and
+    /// the custom fields read at application start.
+    /// </summary>
     [Collection("CribMaster database")]
     public class UserTests : System.IDisposable
     {
@@ -74,6 +77,37 @@ namespace ValviVik.Tests.BOL
             Assert.True(Global.CurrentlyLoggedIn);
             Assert.False(Global.CurrentUserHasAccessToCrib(BolSession.CribNo));
             Assert.False(SecurityMgrProxy.SecurityMgr.CurrentUserHasAccessTo("Transaction:Issue Items", BolSession.CribNo));
+        }
+
+        [Fact]
+        public void LoggedOnEmployeeKeepsItsDefaultDashboard()
+        {
+            ValviVik.CribMaster.BOL.Managers.DashboardManager.DashboardManager.SetDefaultDashboard(EMPLOYEE.GetCurrentUserId(), "Stock levels", true);
+
+            bool startPage;
+            Assert.Equal("Stock levels", ValviVik.CribMaster.BOL.Managers.DashboardManager.DashboardManager.GetDefaultDashboard(BolSession.ClerkId, out startPage));
+            Assert.True(startPage);
+            Assert.Null(ValviVik.CribMaster.BOL.Managers.DashboardManager.DashboardManager.GetDefaultDashboard("BOLUSR1", out startPage));
+            WxPrincipal.Logout();
+            Assert.Throws<System.ArgumentException>(() => ValviVik.CribMaster.BOL.Managers.DashboardManager.DashboardManager.SetDefaultDashboard(EMPLOYEE.GetCurrentUserId(), "Stock levels", true));
+        }
+
+        [Fact]
+        public void CustomFieldsOfATableAreReadAtStart()
+        {
+            DataDictionary field = DataDictionary.CreateCustomField("CRAFTCODE", "BADGE", "Badge", 20, false, true, DataDictionary.DEFAULT_CATEGORY);
+            try
+            {
+                ContextHelper.CustomFieldManager.ReloadCustomFields("Base");
+                Assert.Contains(ContextHelper.CustomFieldManager.GetFieldList("CRAFTCODE"), f => f.ColumnName == "UDFBADGE");
+                Assert.Empty(ContextHelper.CustomFieldManager.GetFieldList("NOSUCHTABLE"));
+            }
+            finally
+            {
+                field.Delete();
+                field.Save();
+                ContextHelper.CustomFieldManager.ReloadCustomFields("Base");
+            }
         }
     }
 }
