@@ -2799,6 +2799,14 @@ FROM SECAUDITHISTORY h LEFT JOIN EMPLOYEE e ON e.ID = h.EmployeeId
   LEFT JOIN SECURITYGRP g ON g.SecurityGrpId = h.SecurityGrpId
   LEFT JOIN SYSTEMVALUE sv ON sv.SVType = 30 AND sv.SVNumber = h.SecAuditType;
 
+-- The cribs of each employee's sites (the view the site filters of the given SQL read): the
+-- employee's access to the site, and to the crib (its crib row, else the site's access).
+CREATE VIEW VEMPLOYEESITECRIB AS
+SELECT es.EmployeeID, c.SiteID, c.Crib, es.SiteAccessOption,
+  COALESCE(ec.CribAccessOption, es.SiteAccessOption) AS CribAccessOption
+FROM EMPLOYEESITE es JOIN CRIB c ON c.SiteID = es.SiteID
+  LEFT JOIN EMPLOYEECRIB ec ON ec.EmployeeID = es.EmployeeID AND ec.Crib = c.Crib;
+
 -- SQL Server functions that the given SQL calls.
 CREATE FUNCTION DB_NAME() RETURNS VARCHAR(64) DETERMINISTIC RETURN DATABASE();
 CREATE FUNCTION GETDATE() RETURNS DATETIME NOT DETERMINISTIC RETURN NOW();

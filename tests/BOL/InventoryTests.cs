@@ -116,6 +116,22 @@ namespace ValviVik.Tests.BOL
             Assert.Equal(2, scheduler.SchedBins);
             scheduler.Save(BinScheduler.CountBins.All);
             Assert.Equal(3L, BolStock.Value("SELECT COUNT(*) FROM ITEMINVENTORY WHERE Crib = 32 AND ItemNumber LIKE 'BQ%' AND DateReconciled IS NULL"));
+
+            InventoryManager.ResetDate(crib);
+            Assert.Equal(DateTime.Today, BolStock.Value("SELECT OvrCycleStartDate FROM CYCLECOUNTSETTINGS WHERE Crib = 32"));
+        }
+
+        [Fact]
+        public void BinFoundEmptyIsCountedAtWhatWasVerified()
+        {
+            BolStock.Item("BQ7");
+            BolStock.Bin("30-BQ7", "BQ7", 2);
+
+            BinCountValidator.Create("30-BQ7", 0).Save();
+
+            Assert.Equal(0, BolStock.Quantity("30-BQ7"));
+            Assert.Equal(2, BolStock.Value("SELECT Quantity FROM TRANS WHERE TypeDescription = 'COUNT' AND CribBin = '30-BQ7'"));
+            Assert.Throws<ArgumentException>(() => BinCountValidator.Create("30-NOBIN", 0));
         }
     }
 }

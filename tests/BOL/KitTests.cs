@@ -98,5 +98,27 @@ namespace ValviVik.Tests.BOL
             disassembler.CribBin = "30-BKC2";
             Assert.Contains("A bin of a kit item is required", disassembler.BrokenRulesCollection.ToString());
         }
+
+        [Fact]
+        public void InspectedKitGetsTheComponentsItLacksAndGivesBackTheRest()
+        {
+            Kit();
+            BolStock.Value("UPDATE STATION SET BinQuantity = 1 WHERE CribBin = '30-BK'");
+            KitBOM bom = KitBOM.Get(new KitBOM.Criteria("BK", "30-BK", 1));
+            KitEssence c1 = bom.Components.Single(c => c.ItemNumber == "BKC1");
+            KitEssence c2 = bom.Components.Single(c => c.ItemNumber == "BKC2");
+            c1.QtyIn = 50;
+            Assert.Throws<InvalidOperationException>(() => bom.GenerateTransfers(false));
+            c1.QtyIn = 1;
+            c2.QtyOut = 1;
+
+            bom = bom.GenerateTransfers(false);
+
+            Assert.Equal(2, bom.TransferList.Count);
+            Assert.NotEqual(0, bom.TransferBatchId);
+            Assert.Equal("30-BK", BolStock.Value("SELECT CribBinTo FROM TRANSFERS WHERE TransferBatchId = " + bom.TransferBatchId + " AND ItemNumber = 'BKC1'"));
+            Assert.Equal("30-BKC2", BolStock.Value("SELECT CribBinTo FROM TRANSFERS WHERE TransferBatchId = " + bom.TransferBatchId + " AND ItemNumber = 'BKC2'"));
+            bom.DeleteTransfers();
+        }
     }
 }

@@ -94,5 +94,24 @@ namespace ValviVik.Tests.BOL
             Assert.Equal(4, BolStock.Quantity("30-BR3"));
             Assert.Equal(3, BolStock.Value("SELECT Quantity FROM TRANS WHERE TypeDescription = 'RETNW' AND CribBin = '30-BR3'"));
         }
+
+        [Fact]
+        public void ReturnListIsHeldToTheTransactionLineLimit()
+        {
+            string message, warnings;
+            Assert.True(TransLimitHelper.ApplyTransactionLimits(50, out message, out warnings));
+            ValviVik.CribMaster.Data.Util.GlobalSettingsCache.Write("Options", "MaxTransactionLines", 3);
+            try
+            {
+                Assert.True(TransLimitHelper.ApplyTransactionLimits(3, out message, out warnings));
+                Assert.Contains("maximum of 3", warnings);
+                Assert.False(TransLimitHelper.ApplyTransactionLimits(4, out message, out warnings));
+                Assert.Contains("at most 3 lines", message);
+            }
+            finally
+            {
+                ValviVik.CribMaster.Data.Util.GlobalSettingsCache.Write("Options", "MaxTransactionLines", 0);
+            }
+        }
     }
 }

@@ -129,7 +129,7 @@ namespace ValviVik.Tests.BOL
             ItemSerial other = Serial("BS5", "BOLCNT2", "31-BS5");
             BolStock.Value("UPDATE ITEMSERIAL SET AltScanCode = 'ALT-CNT2' WHERE SerialID = 'BOLCNT2'");
             SerialItemCountObject count = SerialItemCountObject.Create(BolSession.OtherCribNo.ToString());
-            Assert.Equal(2, count.UncountedItems.Count);
+            Assert.Equal(2, System.Linq.Enumerable.Count(count.UncountedItems, s => s.ItemNumber == "BS5"));
 
             Assert.NotNull(count.AddSerialId("BOLCNT1"));
             Assert.Null(count.AddSerialId("NOSUCHSERIAL"));

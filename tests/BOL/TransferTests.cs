@@ -1,3 +1,4 @@
+using ValviVik.CribMaster.BOL.Managers.SerialItemManager;
 using System;
 using System.Linq;
 using ValviVik.CribMaster.BOL.Managers;
@@ -144,6 +145,73 @@ namespace ValviVik.Tests.BOL
             request = Pending("BT5");
             Assert.Equal(TransferRequest.TransferStatuses.Initiated, request.TransferStatus);
             Assert.Equal(32, request.TrackingCrib);
+        }
+
+        [Fact]
+        public void SerializedTransferMovesTheSerialsChosenForIt()
+        {
+            TransferBuilder builder = Builder("BT6", 2, 0, 2);
+            INVENTRY item = INVENTRY.Get("BT6");
+            item.ItemType = (short)ItemTypes.Durable;
+            item.Serialized = 1;
+            item.Save();
+            MultipleSerialRecordCreator creator = MultipleSerialRecordCreator.Create("BT6");
+            creator.TargetCrib = Crib.Get(BolSession.OtherCribNo);
+            creator.IsItemNumberUsedForSerialIdPrefix = true;
+            creator.AddToSerialIdList(Assert.Single(creator.StationList), 2);
+            creator.Save();
+            builder.Save();
+
+            TransferRequest request = Pending("BT6");
+            SerialIDSelector selector = new SerialIDSelector();
+            selector.TargetQuantity = request.Quantity;
+            selector.ItemNumber = request.ItemNumber;
+            selector.CribBin = request.CribBinFrom;
+            selector.Add(selector.SourceItemSerialList[0]);
+            Assert.Contains("Select 2 serial ID(s); 1 selected", selector.BrokenRulesCollection.ToString());
+            selector.Add(selector.SourceItemSerialList[0]);
+            Assert.True(selector.IsValid);
+
+            TransferManager manager = TransferManager.Create();
+            Transfers source = request.GetTransfer();
+            foreach (ItemSerial serial in selector.SelectedSerialIDList)
+            {
+                TransferRequest single;
+                if (source.Quantity > 1)
+                {
+                    TransferSplitter splitter = TransferSplitter.AssignSerialID(source, request, serial.SerialID);
+                    single = TransferRequest.Create(splitter.NewTransfer, TransferFlags.Complete);
+                    source = splitter.SourceTransfer;
+                }
+                else
+                {
+                    single = TransferRequest.Create(source, TransferFlags.Complete);
+                    single.SerialId = serial.SerialID;
+                }
+                single.TsfQuantity = 1;
+                Assert.True(manager.AddTransfer(single, true), single.ErrorMessage);
+            }
+            manager.Save();
+
+            Assert.Equal(0, BolStock.Quantity("31-BT6"));
+            Assert.Equal(2, BolStock.Quantity("30-BT6"));
+            Assert.Equal(2L, BolStock.Value("SELECT COUNT(*) FROM ITEMSERIAL WHERE ItemNumber = 'BT6' AND CribBin = '30-BT6' AND Status = 1"));
+        }
+
+        [Fact]
+        public void SurplusOfAnotherCribCoversAnOrderLineByATransfer()
+        {
+            PurchaseTests.OrderLine("BT7", "BPV1", 9).Save();
+            BolStock.Bin("31-BT7", "BT7", 10);
+            BolStock.Value("UPDATE STATION SET OrderPoint = 4 WHERE CribBin = '31-BT7'");
+            Purchaser all = Purchaser.Create(PurchaseActionType.Purchase);
+            Purchaser purchaser = all.ExtractSpecificList(all.EachOrderList.ToList(), x => x.ItemNumber == "BT7", null);
+
+            PurchaseTransferGenerator generator = PurchaseTransferGenerator.AutoTransfers(purchaser, true);
+
+            Assert.Equal(1, generator.TransferCount);
+            Assert.Equal(3, Assert.Single(generator.Purchaser.EachOrderList).OrderQuantity);
+            Assert.Equal(6, BolStock.Value("SELECT Quantity FROM TRANSFERS WHERE CribBinFrom = '31-BT7' AND CribBinTo = '30-BT7'"));
         }
     }
 }

@@ -2,6 +2,7 @@ using ValviVik.CribMaster.BOL;
 using ValviVik.CribMaster.BOL.WxUser;
 using ValviVik.CribMaster.Data;
 using ValviVik.CribMaster.Data.Security;
+using ValviVik.CribMaster.Data.Util;
 using ValviVik.Tests.CribMasterData;
 using Xunit;
 using Global = ValviVik.CribMaster.BOL.WxUser.SecurityManager.Global;
@@ -107,6 +108,46 @@ namespace ValviVik.Tests.BOL
                 field.Delete();
                 field.Save();
                 ContextHelper.CustomFieldManager.ReloadCustomFields("Base");
+            }
+        }
+
+        [Fact]
+        public void ListsAreLimitedToASiteOrToTheUsersCribs()
+        {
+            BolStock.Item("BU1");
+            BolStock.Bin("30-BU1", "BU1", 1);
+            WxPrincipal.Logout();
+            if (SiteProfile.Get("S2") == null)
+            {
+                SiteProfile site = SiteProfile.Create();
+                site.SiteID = "S2";
+                site.SiteName = "Second site";
+                site.Save();
+            }
+            ValviVik.Tests.CribMasterData.Stock.Crib(33);
+            Crib crib = Crib.Get(33);
+            crib.SiteID = "S2";
+            crib.Save();
+            BolStock.Bin("33-BU1", "BU1", 1);
+            BolSession.Login(BolSession.ClerkId, BolSession.ClerkPassword);
+            Crib refused = Crib.Create();
+            refused.CribMember = 34;
+            refused.SiteID = "S2";
+            Assert.Contains("Access to site S2 is required", refused.BrokenRulesCollection.ToString());
+
+            var inSite = ValviVik.CribMaster.BOL.Managers.SiteFilterManager.GetList(typeof(STATION), "S2", "ITEM='BU1'");
+            Assert.Equal("33-BU1", Assert.Single(System.Linq.Enumerable.Cast<STATION>(inSite)).CribBin);
+            GlobalSettingsCache.Write("Options", "SiteFiltering", true);
+            GlobalSettingsCache.CribSecurity = true;
+            try
+            {
+                var mine = ValviVik.CribMaster.BOL.Managers.SiteFilterManager.GetList(typeof(STATION), new Csla.WORMapper.SQLFilterBuilder("ITEM='BU1'"));
+                Assert.Equal("30-BU1", Assert.Single(System.Linq.Enumerable.Cast<STATION>(mine)).CribBin);
+            }
+            finally
+            {
+                GlobalSettingsCache.Write("Options", "SiteFiltering", false);
+                GlobalSettingsCache.CribSecurity = false;
             }
         }
     }

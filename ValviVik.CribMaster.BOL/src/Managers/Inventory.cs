@@ -29,22 +29,21 @@ namespace ValviVik.CribMaster.BOL.Managers
         /// </summary>
         public static void ResetDate(int crib)
         {
-            using (TransactionContext context = new TransactionContext("Base"))
+            ResetDateCommand.Execute(crib);
+        }
+
+        /// <summary>
+        /// Runs on the server of the data portal, in one transaction.
+        /// </summary>
+        [Serializable]
+        class ResetDateCommand : TransactionalCommand<ResetDateCommand, int>
+        {
+            protected override void Execute(TransactionContext context)
             {
-                context.BeginTrans();
-                try
+                foreach (CycleCountSettings settings in WORMapperBusinessBase<CycleCountSettings>.GetList("CRIB={0}", string.Empty, _arg))
                 {
-                    foreach (CycleCountSettings settings in WORMapperBusinessBase<CycleCountSettings>.GetList("CRIB={0}", string.Empty, crib))
-                    {
-                        settings.OvrCycleStartDate = DateTimeHelper.CurrentDate;
-                        settings.Update(context);
-                    }
-                    context.Commit();
-                }
-                catch (Exception ex)
-                {
-                    context.Rollback(ex);
-                    throw;
+                    settings.OvrCycleStartDate = DateTimeHelper.CurrentDate;
+                    settings.Update(context);
                 }
             }
         }

@@ -888,6 +888,25 @@ namespace ValviVik.CribMaster.BOL.Managers
     [Serializable]
     public class TransferSplitter
     {
+        /// <summary>
+        /// Splits on the server of the data portal, in one transaction; Argument3 is the new
+        /// single-unit transfer.
+        /// </summary>
+        [Serializable]
+        class SplitCommand : TransactionalCommand<SplitCommand, Transfers, string, Transfers>
+        {
+            protected override void Execute(TransactionContext context)
+            {
+                Transfers single = _arg.CloneForCreate();
+                single.Quantity = 1;
+                single.SerialId = _arg2;
+                single.Update(context);
+                _arg.Quantity = _arg.Quantity - 1;
+                _arg.Update(context);
+                _arg3 = single;
+            }
+        }
+
         public Transfers NewTransfer { get; private set; }
         public Transfers SourceTransfer { get; private set; }
 
@@ -896,26 +915,7 @@ namespace ValviVik.CribMaster.BOL.Managers
             if (request.Quantity.GetValueOrDefault() < 2)
                 throw new InvalidOperationException(string.Format("Transfer {0} has a single unit; it is not split.", request.Counter));
             TransferSplitter splitter = new TransferSplitter();
-            using (TransactionContext context = new TransactionContext("Base"))
-            {
-                context.BeginTrans();
-                try
-                {
-                    Transfers single = request.CloneForCreate();
-                    single.Quantity = 1;
-                    single.SerialId = serialId;
-                    single.Update(context);
-                    request.Quantity = request.Quantity - 1;
-                    request.Update(context);
-                    context.Commit();
-                    splitter.NewTransfer = single;
-                }
-                catch (Exception ex)
-                {
-                    context.Rollback(ex);
-                    throw;
-                }
-            }
+            splitter.NewTransfer = SplitCommand.Execute(request, serialId, null).Argument3;
             splitter.SourceTransfer = WORMapperBusinessBase<Transfers>.Get(request.Counter);
             return splitter;
         }

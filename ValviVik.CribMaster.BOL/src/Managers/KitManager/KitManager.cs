@@ -308,21 +308,9 @@ namespace ValviVik.CribMaster.BOL.Managers.KitManager
             _transferList.Clear();
             if (created.Count == 0)
                 return;
-            using (TransactionContext context = new TransactionContext("Base"))
-            {
-                context.BeginTrans();
-                try
-                {
-                    TransferBatchId = KitTransfers.Save(context, created);
-                    context.Commit();
-                }
-                catch (Exception ex)
-                {
-                    context.Rollback(ex);
-                    throw;
-                }
-            }
-            _transferList.AddRange(created);
+            KitTransfers.SaveCommand saved = KitTransfers.SaveCommand.Execute(created, 0);
+            TransferBatchId = saved.Argument2;
+            _transferList.AddRange(saved.Argument);
         }
 
         /// <summary>
@@ -351,6 +339,19 @@ namespace ValviVik.CribMaster.BOL.Managers.KitManager
 
     internal static class KitTransfers
     {
+        /// <summary>
+        /// Saves transfers on the server of the data portal, in one transaction; Argument2 is the
+        /// batch id.
+        /// </summary>
+        [Serializable]
+        internal class SaveCommand : TransactionalCommand<SaveCommand, List<Transfers>, int>
+        {
+            protected override void Execute(TransactionContext context)
+            {
+                _arg2 = Save(context, _arg);
+            }
+        }
+
         /// <summary>
         /// Writes the transfers with a common batch id; returns the batch id.
         /// </summary>
