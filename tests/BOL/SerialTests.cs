@@ -167,5 +167,40 @@ namespace ValviVik.Tests.BOL
             BolStock.Item("BS7");
             Assert.Contains("Item 'BS7' is not serialized", MultipleSerialRecordCreator.Create("BS7").BrokenRulesCollection.ToString());
         }
+
+        [Fact]
+        public void GaugeGetsASeriesOfMeasurementsFromItsFirstStandard()
+        {
+            BolStock.Value("INSERT INTO CALIBRATIONREFERENCE (Description) VALUES ('BOL caliper')");
+            CalibrationReference reference = CalibrationReference.GetFirst("DESCRIPTION={0}", string.Empty, "BOL caliper");
+            GaugeMeasurementAdder adder = GaugeMeasurementAdder.Create(reference);
+            Assert.Contains("The first standard value is required", adder.BrokenRulesCollection.ToString());
+            adder.Standard = 10m;
+            adder.NumberOfMeasurementsToCreate = 3;
+            Assert.Contains("An increment is required", adder.BrokenRulesCollection.ToString());
+            Assert.ThrowsAny<Exception>(() => adder.AppendNewMeasurements());
+            adder.Increment = 5m;
+            adder.Description = "Jaw";
+            adder.AppendSetPoint = true;
+            adder.ToleranceOverride = 0.5m;
+
+            adder.AppendNewMeasurements();
+
+            Assert.Equal("Jaw 10:9.5000,Jaw 15:14.5000,Jaw 20:19.5000", BolStock.Value(
+                "SELECT GROUP_CONCAT(CONCAT(Description, ':', MinValue) ORDER BY Standard) FROM GAUGEMEASUREMENT WHERE CalibrationReferenceID = " + reference.CalibrationReferenceID));
+        }
+
+        [Fact]
+        public void SerialsOfABinArePickedOldestIssueFirst()
+        {
+            Serial("BS8", "BOLAUTO1");
+            Serial("BS8", "BOLAUTO2", "30-BS8");
+            BolStock.Value("UPDATE ITEMSERIAL SET DateLastIssue = '2020-01-01' WHERE SerialID = 'BOLAUTO2'; UPDATE ITEMSERIAL SET DateLastIssue = '2021-01-01' WHERE SerialID = 'BOLAUTO1'");
+
+            AutoSerialIDSelector serials = AutoSerialIDSelector.GetList("30-BS8");
+
+            Assert.Equal(SelectionType.OldestFirst, AutoSerialIDSelector.GetSelectionType());
+            Assert.Equal(new[] { "BOLAUTO2", "BOLAUTO1" }, System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(serials, s => s.SerialId)));
+        }
     }
 }

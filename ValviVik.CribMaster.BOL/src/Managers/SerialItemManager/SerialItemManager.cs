@@ -301,6 +301,7 @@ namespace ValviVik.CribMaster.BOL.Managers.SerialItemManager
         protected override void AddBusinessRules()
         {
             ValidationRules.AddRule(CountValid, "NumberOfMeasurementsToCreate");
+            ValidationRules.AddDependentProperty("Increment", "NumberOfMeasurementsToCreate");
             ValidationRules.AddRule(StandardRequired, "Standard");
         }
 
