@@ -14,8 +14,8 @@ namespace ValviVik.Tests.BOL
     /// starts as Global.asax does (the context helper first, which installs the layer's hooks, then
     /// the custom fields), the layer's security manager answers 003's permission checks, and a clerk
     /// (global access level, primary access to site S1 of cribs 30-32) is logged on as the web's
-    /// user manager does it. Disposing logs off and gives 003's
-    /// tests their own security back.
+    /// user manager does it. Disposing logs off and gives 003's tests their own security and
+    /// current crib back.
     /// </summary>
     internal sealed class BolSession : IDisposable
     {
@@ -27,6 +27,7 @@ namespace ValviVik.Tests.BOL
         static bool _seeded;
         readonly ICurrentUserPermissions _testSecurity;
         readonly IPrincipal _user;
+        readonly int _crib;
 
         public BolSession()
         {
@@ -36,6 +37,7 @@ namespace ValviVik.Tests.BOL
             // only where none is (as at Application_Start), so it is asked to install it again.
             _testSecurity = SecurityMgrProxy.SecurityMgr;
             _user = Csla.ApplicationContext.User;
+            _crib = Crib.Provider.CurrentCrib;
             SecurityMgrProxy.SecurityMgr = null;
             typeof(ContextHelper).GetMethod("InstallHooks", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
             Seed();
@@ -91,6 +93,7 @@ namespace ValviVik.Tests.BOL
         {
             WxPrincipal.Logout();
             Csla.ApplicationContext.User = _user;
+            ContextHelper.CurrentCrib = _crib;
             SecurityMgrProxy.SecurityMgr = _testSecurity;
         }
     }
