@@ -2837,3 +2837,9 @@ INSERT INTO GLOBALSETTINGS (KeyName, `Int`) VALUES
   ('CNSDatabase_UpdateRevision', 8);
 -- The settings table is audited (the CNS revision check enables it on every start).
 INSERT INTO TABLEAUDIT (TableName, TableAuditType) VALUES ('GLOBALSETTINGS', 1);
+-- The default site (SiteProfile.DEFAULTID, a system record new cribs take) and crib 1, the crib
+-- the data layer reports as current until one is chosen: the site's pages run in the current crib,
+-- which without a choice is the first crib there is (WebCurrentCribProvider), so the home page
+-- needs one.
+INSERT INTO SITEPROFILE (SiteID, SiteName) VALUES ('DEFAULT', 'Default site');
+INSERT INTO CRIB (Crib, Name, SiteID) VALUES (1, 'Crib 1', 'DEFAULT');

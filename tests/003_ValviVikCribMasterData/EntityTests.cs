@@ -39,6 +39,8 @@ namespace ValviVik.Tests.CribMasterData
             Crib crib = Crib.Create();
             crib.CribMember = 11;
             crib.Name = "No site";
+            // A new crib takes the default site; the site is cleared here.
+            crib.SiteID = null;
             Assert.False(crib.IsValid);
             Assert.Contains("SiteID", crib.BrokenRulesCollection[0].Property);
             Assert.ThrowsAny<ValidationException>(() => crib.Save());
