@@ -20,7 +20,7 @@ namespace ValviVik.Tests.Site
         }
 
         [Fact]
-        public void EmployeeLogsOnToTheMenuOfItsRightsAfterWrongLogonsAreRefusedAndLogsOff()
+        public void EmployeeLogsOnToTheMenuOfItsRightsAfterWrongLogonsAreRefusedMeetsTheErrorPagesAndLogsOff()
         {
             site.AddEmployee("START1", "Start123", "Reports:Kits");
             SiteClient browser = site.Client();
@@ -48,6 +48,11 @@ namespace ValviVik.Tests.Site
             SitePage missing = browser.Get("Go/NoSuchScreen/Index/");
             Assert.Equal(404, missing.Status);
             Assert.Equal("/Home/PageNotFound", missing.Address.AbsolutePath);
+            // A form posted without its anti-forgery token is refused on the error page, with the reason.
+            SitePage error = browser.Post("Go/Account/ChangePassword/", new Dictionary<string, string> { { "OldPassword", "Start123" } });
+            Assert.Equal(500, error.Status);
+            Assert.Equal("Error", error.Title);
+            Assert.Contains("anti-forgery form field", error.Html);
 
             Assert.Equal("/Go/Account/Login/", browser.Get("Go/Account/LogOff/").Address.AbsolutePath);
             Assert.Equal("/Account/Login", browser.Get("Go/Home/Index/").Address.AbsolutePath);
