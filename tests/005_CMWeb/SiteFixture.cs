@@ -30,7 +30,10 @@ namespace ValviVik.Tests.Site
         /// first log-on (the site reads the list once). Only these are checked against the
         /// employee's rights; the product grants every function its table does not list.
         /// </summary>
-        public static readonly string[] Functions = { "Reports:Kits", "Reports:Red Flag" };
+        public static readonly string[] Functions = { "Reports:Kits", "Reports:Red Flag",
+            "Supplier:View Supplier",
+            "Supplier:Add Supplier",
+            "Supplier:Edit Supplier" };
 
         readonly string root, run, port, dbPort;
         bool stopped;
