@@ -182,13 +182,8 @@ namespace Csla.WORMapper
         /// <param name="criteria"></param>
         protected virtual void DataPortal_Create(CreateCriteria criteria)
         {
-            // Provided keys are rejected here, so only the generated modes reach the default
-            // create path.
-            if (criteria.GenerateType == KeyGenerateType.provided)
-            {
-                throw new NotImplementedException();
-            }
-
+            // A provided key is set by the caller after the create (STATION.Create(crib),
+            // INVENTRY.CreateReworkedItem); only the generate mode makes one here.
             _keyGenerateType = criteria.GenerateType;
 
             DataPortal_Create();

@@ -113,5 +113,204 @@ namespace ValviVik.Tests.Site
             Assert.Contains("\"Success\":true", browser.Submit(page, Fields()).Html);
             Assert.Equal(1L, site.Sql("SELECT COUNT(*) FROM EmployeeCrib WHERE EmployeeID = 'PPCRIBW' AND Crib = 71 AND CribAccessOption = 1"));
         }
+
+        [Fact]
+        public void ItemIsSavedWithItsBinSupplierKitComponentAndCrossReferenceAndItsReworkedItemMade()
+        {
+            site.AddEmployee("PPITEM", "Item123");
+            site.Sql("INSERT INTO EmployeeSite (EmployeeID, SiteID, SiteAccessOption, CribAccessOption) VALUES ('PPITEM', 'DEFAULT', 1, 1)");
+            site.Sql("INSERT INTO Crib (Crib, Name, SiteID) VALUES (42, 'Crib 42', 'DEFAULT')");
+            site.Sql("INSERT INTO VENDOR (VendorNumber, VendorName) VALUES ('PPVEND', 'Nail supplier')");
+            site.Sql("INSERT INTO RelationshipType (RelationshipTypeId, RelationshipTypeDescription, UsageType, Predefined) SELECT 42, 'Also', 1, 0 FROM DUAL WHERE NOT EXISTS (SELECT * FROM RelationshipType WHERE RelationshipTypeId = 42)");
+            site.Sql("INSERT IGNORE INTO ItemType (ItemType, ItemTypeDesc) VALUES (1, 'Reworkable')");
+            SiteClient browser = site.LogIn("PPITEM", "Item123");
+            Assert.Contains("href=\"/INVENTORY/GRIDPROPERTIES\"", browser.Get("Go/Home/Index/").Html);
+            Assert.Equal(200, browser.Get("INVENTORY/GRIDPROPERTIES").Status);
+            Assert.Contains("\"Success\":true", browser.Submit(browser.Get("Go/INVENTORY/Properties/-1"), Fields("ItemNumber", "PPNAIL", "Description1", "Nail")).Html);
+
+            SitePage page = browser.Get("Go/INVENTORY/Properties/-1");
+            Assert.Contains("\"Success\":true", browser.Submit(page, Fields("ItemNumber", "PPHAMMER", "Description1", "Hammer", "ItemType", "1")).Html);
+            page = browser.Get("Go/INVENTORY/Properties/PPHAMMER");
+            var tab = Fields("pageId", "INVENTORY_Properties_PPHAMMER", "CMModelUpdate", "true");
+            Assert.Contains("_PropertiesCribBin/?pageId=INVENTORY_Properties_PPHAMMER", page.Html);
+
+            // A bin of a one-digit crib does not match the crib-bin pattern; crib 42's is added.
+            Assert.Contains("Crib-Bin does not match regular expression", browser.Post("Go/INVENTORY/_AddNewPropertiesCribBin/", Add(tab, "CribBin", "4-A01", "Item", "PPHAMMER")).Html);
+            Assert.Contains("42-A01", browser.Post("Go/INVENTORY/_AddNewPropertiesCribBin/", Add(tab, "CribBin", "42-A01", "Item", "PPHAMMER")).Html);
+            Assert.Contains("Nail supplier", browser.Post("Go/INVENTORY/_AddNewPropertiesSuppliersGrid/", Add(tab, "VendorNumber", "PPVEND", "VendorItemNumber", "N-1", "Cost0", "3.5")).Html);
+            Assert.Contains("PPNAIL", browser.Post("Go/INVENTORY/_AddNewPropertiesKit/", Add(tab, "kitItemNumber", "PPNAIL", "kitQuantity", "2", "kitKitDescription", "nails", "KitSequence", "1")).Html);
+            Assert.Contains("Record of type RelationshipType does not exist", browser.Post("Go/INVENTORY/_AddNewPropertiesXREFItemsGrid/", Add(tab, "RelatedItemNumber", "PPNAIL", "RelatedQuantity", "1", "RelationshipTypeId", "4242")).Html);
+            Assert.Contains("PPNAIL", browser.Post("Go/INVENTORY/_AddNewPropertiesXREFItemsGrid/", Add(tab, "RelatedItemNumber", "PPNAIL", "RelatedQuantity", "1", "RelationshipTypeId", "42")).Html);
+            Assert.Contains("\"Success\":true", browser.Submit(page, Fields()).Html);
+
+            Assert.Equal("PPHAMMER", site.Sql("SELECT Item FROM STATION WHERE CribBin = '42-A01'"));
+            Assert.Equal("N-1", site.Sql("SELECT VendorItemNumber FROM AltVendor WHERE ItemNumber = 'PPHAMMER' AND VendorNumber = 'PPVEND'"));
+            Assert.Equal(2, System.Convert.ToInt32(site.Sql("SELECT Quantity FROM KIT WHERE KitNumber = 'PPHAMMER' AND ItemNumber = 'PPNAIL'")));
+            Assert.Equal(1L, site.Sql("SELECT COUNT(*) FROM ItemRelationship WHERE ItemNumber = 'PPHAMMER' AND RelatedItemNumber = 'PPNAIL'"));
+
+            // The reworked item of a reworkable item; the plain nail is refused.
+            SitePage reworked = browser.Post("Go/INVENTORY/CreateReworkedItem/", Fields("pageId", "INVENTORY_Properties_PPHAMMER"));
+            Assert.Contains("\"itemnumber\":\"PPHAMMERR\"", reworked.Html);
+            Assert.Contains("\"Success\":true", browser.Submit(page, Fields()).Html);
+            Assert.Equal("PPHAMMERR", site.Sql("SELECT ReworkedItemNumber FROM INVENTRY WHERE ItemNumber = 'PPHAMMER'"));
+            Assert.Equal("Hammer Reworked", site.Sql("SELECT Description1 FROM INVENTRY WHERE ItemNumber = 'PPHAMMERR'"));
+            browser.Get("Go/INVENTORY/Properties/PPNAIL");
+            Assert.Contains("The item is not of a reworkable type.", browser.Post("Go/INVENTORY/CreateReworkedItem/", Fields("pageId", "INVENTORY_Properties_PPNAIL")).Html);
+        }
+
+        static Dictionary<string, string> Add(Dictionary<string, string> fields, params string[] nameValues)
+        {
+            var all = new Dictionary<string, string>(fields);
+            foreach (var field in Fields(nameValues))
+                all[field.Key] = field.Value;
+            return all;
+        }
+    
+        [Fact]
+        public void CribBinIsOpenedFromItsCribsGridAndSavedAndAnUnknownBinIsNotFound()
+        {
+            site.AddEmployee("PPBIN", "Bin123");
+            site.Sql("INSERT INTO EmployeeSite (EmployeeID, SiteID, SiteAccessOption, CribAccessOption) VALUES ('PPBIN', 'DEFAULT', 1, 1)");
+            site.Sql("INSERT INTO Crib (Crib, Name, SiteID) VALUES (43, 'Crib 43', 'DEFAULT')");
+            SiteClient browser = site.LogIn("PPBIN", "Bin123");
+            browser.Submit(browser.Get("Go/INVENTORY/Properties/-1"), Fields("ItemNumber", "PPWRENCH", "Description1", "Wrench"));
+            SitePage item = browser.Get("Go/INVENTORY/Properties/PPWRENCH");
+            browser.Post("Go/INVENTORY/_AddNewPropertiesCribBin/", Fields("pageId", "INVENTORY_Properties_PPWRENCH", "CMModelUpdate", "true", "CribBin", "43-B7", "Item", "PPWRENCH"));
+            browser.Submit(item, Fields());
+
+            Assert.Contains("href=\"/CRIBBIN/CRIBBINGRIDPROPERTIES\"", browser.Get("Go/Home/Index/").Html);
+            Assert.Equal(200, browser.Get("CRIBBIN/CRIBBINGRIDPROPERTIES").Status);
+            Assert.Contains("href=\"/Go/CRIBBIN/Properties/43-B7\"", browser.Get("Go/CRIBBIN/_CribBinGrid/?crib=43").Html);
+            SitePage page = browser.Get("Go/CRIBBIN/Properties/43-B7");
+            // A price change scheduled for the bin is saved with it.
+            Assert.Contains("SchedulePrice_IssuePrice", browser.Get("Go/CRIBBIN/_ScheduledPriceChange/?pageId=CRIBBIN_Properties_43_B7&flagEnablePriceChange=true").Html);
+            Assert.Contains("\"Success\":true", browser.Post("Go/CRIBBIN/PendingPriceOkay/", Fields("pageId", "CRIBBIN_Properties_43_B7", "SchedulePrice_Quantity", "5", "SchedulePrice_IssuePrice", "2.5")).Html);
+            Assert.Contains("\"Success\":true", browser.Submit(page, Fields("Maximum", "20", "OverrideOrderPoint", "5")).Html);
+            Assert.Equal(20, System.Convert.ToInt32(site.Sql("SELECT Maximum FROM STATION WHERE CribBin = '43-B7'")));
+            Assert.Equal(2.5m, site.Sql("SELECT IssuePrice FROM PendingPrice WHERE CribBin = '43-B7' AND Quantity = 5"));
+
+            Assert.Equal("Record Not Found", browser.Get("Go/CRIBBIN/Properties/43-NONE").Title);
+        }
+    
+        [Fact]
+        public void ItemLimitsScreenIsRefusedWhileItemLimitsAreOffAndItsPopupsAddAGroupAndACraftCode()
+        {
+            // The option (Options/EnableItemLimits) is read once per site start; the test
+            // databases start without it.
+            site.AddEmployee("PPLIMIT", "Limit123");
+            SiteClient browser = site.LogIn("PPLIMIT", "Limit123");
+            Assert.DoesNotContain("/ITEMLIMIT/ItemLimits", browser.Get("Go/Home/Index/").Html);
+            SitePage refused = browser.Get("ITEMLIMIT/ItemLimits");
+            Assert.Equal("Error", refused.Title);
+            Assert.Contains("Authorization Denied", refused.Html);
+
+            Assert.Contains("\"success\":true", browser.Post("Go/ITEMLIMIT/AddNewItemLimitGroup/", Fields("GrpName", "PPGLOVES", "NewSiteID", "DEFAULT", "GrpDescription", "Gloves")).Html);
+            Assert.Equal("Gloves", site.Sql("SELECT GrpDescription FROM ItemLimitGrp WHERE GrpName = 'PPGLOVES'"));
+            Assert.Contains("Code required", browser.Post("Go/ITEMLIMIT/AddNewCraftCode/", Fields("CraftCodeMember", "", "CraftDescription", "Painter")).Html);
+            Assert.Contains("\"success\":true", browser.Post("Go/ITEMLIMIT/AddNewCraftCode/", Fields("CraftCodeMember", "PPPAINT", "CraftDescription", "Painter", "CraftHourlyRate", "9")).Html);
+            Assert.Equal("Painter", site.Sql("SELECT CraftDescription FROM CraftCode WHERE CraftCode = 'PPPAINT'"));
+        }
+    
+        [Fact]
+        public void GaugeGetsItsCalibrationReferenceAndMeasurementsAfterSeveralWithoutIncrementAreRefused()
+        {
+            site.AddEmployee("PPGAUGE", "Gauge123");
+            site.Sql("INSERT IGNORE INTO ItemType (ItemType, ItemTypeDesc) VALUES (3, 'Gauge')");
+            SiteClient browser = site.LogIn("PPGAUGE", "Gauge123");
+            browser.Submit(browser.Get("Go/INVENTORY/Properties/-1"), Fields("ItemNumber", "PPCALIPER", "Description1", "Caliper", "ItemType", "3"));
+            SitePage page = browser.Get("Go/INVENTORY/Properties/PPCALIPER");
+            var tab = Fields("pageId", "INVENTORY_Properties_PPCALIPER");
+            Assert.Contains("AddNewReference", browser.Get("Go/INVENTORY/_PropertiesGauge/?pageId=INVENTORY_Properties_PPCALIPER").Html);
+            Assert.Contains("\"success\":true", browser.Post("Go/INVENTORY/AddNewReference/", tab).Html);
+            // The measurements are written with the reference's key: it is saved first.
+            Assert.Contains("\"Success\":true", browser.Submit(page, Fields()).Html);
+            Assert.Contains("The first standard value is required.", browser.Get("Go/INVENTORY/_DefineMultipleMeasurementsPopup/?pageId=INVENTORY_Properties_PPCALIPER").Html);
+
+            var measurements = Add(tab, "CMModelUpdate", "true", "NumberOfMeasurementsToCreate", "3", "Standard", "1", "Description", "Bore", "ToleranceOverride", "0.01");
+            Assert.Contains("An increment is required to create several measurements.", browser.Post("Go/INVENTORY/DefineMultipleMeasurements/", measurements).Html);
+            measurements["Increment"] = "0.5";
+            Assert.Contains("\"success\":true", browser.Post("Go/INVENTORY/DefineMultipleMeasurements/", measurements).Html);
+            Assert.Equal(3L, site.Sql("SELECT COUNT(*) FROM GaugeMeasurement m JOIN InventryGauge g ON g.CalibrationReferenceID = m.CalibrationReferenceID WHERE g.ItemNumber = 'PPCALIPER'"));
+            Assert.Equal(2.01m, site.Sql("SELECT MAX(m.MaxValue) FROM GaugeMeasurement m JOIN InventryGauge g ON g.CalibrationReferenceID = m.CalibrationReferenceID WHERE g.ItemNumber = 'PPCALIPER'"));
+        }
+    
+        /// <summary>A bin of an item through the item's page (crib of two digits at least).</summary>
+        void AddBin(SiteClient browser, string item, string cribBin)
+        {
+            SitePage page = browser.Get("Go/INVENTORY/Properties/" + item);
+            browser.Post("Go/INVENTORY/_AddNewPropertiesCribBin/", Fields("pageId", "INVENTORY_Properties_" + item, "CMModelUpdate", "true", "CribBin", cribBin, "Item", item));
+            Assert.Contains("\"Success\":true", browser.Submit(page, Fields()).Html);
+        }
+
+        [Fact]
+        public void BinIsPurgedAndAnUnknownBinIsRefused()
+        {
+            site.AddEmployee("PPPURGE", "Purge123");
+            site.Sql("INSERT INTO EmployeeSite (EmployeeID, SiteID, SiteAccessOption, CribAccessOption) VALUES ('PPPURGE', 'DEFAULT', 1, 1)");
+            site.Sql("INSERT INTO Crib (Crib, Name, SiteID) VALUES (44, 'Crib 44', 'DEFAULT')");
+            SiteClient browser = site.LogIn("PPPURGE", "Purge123");
+            browser.Submit(browser.Get("Go/INVENTORY/Properties/-1"), Fields("ItemNumber", "PPFILE", "Description1", "File"));
+            AddBin(browser, "PPFILE", "44-C1");
+
+            Assert.Contains("href=\"/Go/CRIBBIN/_PurgeBinPopup/44-C1\"", browser.Get("Go/CRIBBIN/Properties/44-C1").Html);
+            Assert.Contains("PurgeBinOk", browser.Get("Go/CRIBBIN/_PurgeBinPopup/44-NONE").Html);
+            Assert.Contains("44-NONE\\u0027 does not exist.", browser.Post("Go/CRIBBIN/PurgeBinOk/", Fields("binOption", "1", "InvOption", "0", "status", "1")).Html);
+            browser.Get("Go/CRIBBIN/_PurgeBinPopup/44-C1");
+            Assert.Contains("\"Success\":true", browser.Post("Go/CRIBBIN/PurgeBinOk/", Fields("reasonCode", "", "binOption", "1", "InvOption", "0", "status", "1")).Html);
+            Assert.Equal(0L, site.Sql("SELECT COUNT(*) FROM STATION WHERE CribBin = '44-C1'"));
+        }
+
+        [Fact]
+        public void ReworkBinIsMadeForTheReworkedItemOfAReworkableBinsItem()
+        {
+            site.AddEmployee("PPRWBIN", "Rework123");
+            site.Sql("INSERT INTO EmployeeSite (EmployeeID, SiteID, SiteAccessOption, CribAccessOption) VALUES ('PPRWBIN', 'DEFAULT', 1, 1)");
+            site.Sql("INSERT INTO Crib (Crib, Name, SiteID) VALUES (45, 'Crib 45', 'DEFAULT')");
+            site.Sql("INSERT IGNORE INTO ItemType (ItemType, ItemTypeDesc) VALUES (1, 'Reworkable')");
+            SiteClient browser = site.LogIn("PPRWBIN", "Rework123");
+            browser.Submit(browser.Get("Go/INVENTORY/Properties/-1"), Fields("ItemNumber", "PPDRILL", "Description1", "Drill", "ItemType", "1"));
+            AddBin(browser, "PPDRILL", "45-D1");
+            SitePage item = browser.Get("Go/INVENTORY/Properties/PPDRILL");
+            browser.Post("Go/INVENTORY/CreateReworkedItem/", Fields("pageId", "INVENTORY_Properties_PPDRILL"));
+            browser.Submit(item, Fields());
+
+            SitePage bin = browser.Get("Go/CRIBBIN/Properties/45-D1");
+            var rework = Fields("pageId", "CRIBBIN_Properties_45_D1", "Step", "1");
+            Assert.Contains("_CreateReworkBin", bin.Html);
+            Assert.Contains("\"Step\":3", browser.Post("Go/CRIBBIN/_CreateReworkBin/", rework).Html);
+            rework["Step"] = "4";
+            SitePage made = browser.Post("Go/CRIBBIN/_CreateReworkBin/", rework);
+            Assert.Contains("\"Success\":true", made.Html);
+            Assert.Contains("\"var_cribBin\":\"45-D1R\"", made.Html);
+
+            // The page then opens the new bin of the reworked item.
+            SitePage newBin = browser.Get("Go/CRIBBIN/Properties/-1?crib=45&NewCribBin=45-D1R&NewItem=PPDRILLR");
+            Assert.Contains("\"Success\":true", browser.Submit(newBin, Fields()).Html);
+            Assert.Equal("PPDRILLR", site.Sql("SELECT Item FROM STATION WHERE CribBin = '45-D1R'"));
+        }
+    
+        [Fact]
+        public void CribGetsItsOwnCycleCountSettingsAfterADurationBeyondTwoYearsIsRefused()
+        {
+            site.AddEmployee("PPCOUNT", "Count123");
+            site.Sql("INSERT INTO EmployeeSite (EmployeeID, SiteID, SiteAccessOption, CribAccessOption) VALUES ('PPCOUNT', 'DEFAULT', 1, 1)");
+            site.Sql("INSERT INTO Crib (Crib, Name, SiteID) VALUES (46, 'Crib 46', 'DEFAULT')");
+            site.Sql("INSERT INTO CycleCountClass (CycleCountClassNo, CycleCountClassID, Description) SELECT 46, 'PPA', 'Class PPA' FROM DUAL WHERE NOT EXISTS (SELECT * FROM CycleCountClass)");
+            object classNo = site.Sql("SELECT MIN(CycleCountClassNo) FROM CycleCountClass");
+            site.Sql("INSERT INTO CycleCountSettings (Crib, CycleCountClassNo, CycleDuration, ExpectedAccuracy, CycleEndDay, CycleEndDate) SELECT 0, @0, 12, 95, 1, '2027-01-01' FROM DUAL WHERE NOT EXISTS (SELECT * FROM CycleCountSettings WHERE Crib = 0 AND CycleCountClassNo = @0)", classNo);
+            SiteClient browser = site.LogIn("PPCOUNT", "Count123");
+            SitePage page = browser.Get("Go/Crib/Properties/46");
+            Assert.Contains("_CBCycleCountClassNoCallback/?pageId=Crib_Properties_46", page.Html);
+            Assert.Contains("value=\"" + classNo + "\" selected", browser.Get("Go/Crib/_CBCycleCountClassNoCallback/?pageId=Crib_Properties_46").Html);
+            Assert.Contains("Crib: 46", browser.Get("Go/Crib/_ScheduleCriteria/?pageId=Crib_Properties_46&CycleCountClassNo=" + classNo + "&flagOverrideClass=true").Html);
+
+            var duration = Fields("pageId", "Crib_Properties_46", "propertyname", "CycleDuration", "value", "60");
+            browser.Post("Go/Crib/UpdateField/", duration);
+            Assert.Contains("\"Success\":false", browser.Submit(page, Fields()).Html);
+            duration["value"] = "6";
+            browser.Post("Go/Crib/UpdateField/", duration);
+            Assert.Contains("\"Success\":true", browser.Submit(page, Fields()).Html);
+            Assert.Equal(6, System.Convert.ToInt32(site.Sql("SELECT CycleDuration FROM CycleCountSettings WHERE Crib = 46")));
+        }
     }
 }

@@ -208,7 +208,8 @@ namespace PrireZa.Web.Base.UI.Controllers
 
         /// <summary>
         /// A post of an unsaved record (negative key) goes on with the current record. Other
-        /// types are loaded by the request value of their primary key; null when that fails.
+        /// types are loaded by the request value of their primary key; null when that fails or
+        /// the type is no WORMapper business object (the binder then creates it).
         /// </summary>
         protected virtual object ICMModelGet(object key, Type modelType)
         {
@@ -229,9 +230,9 @@ namespace PrireZa.Web.Base.UI.Controllers
             {
             }
 
-            Type bizType = typeof(WORMapperBusinessBase<>).MakeGenericType(modelType);
             try
             {
+                Type bizType = typeof(WORMapperBusinessBase<>).MakeGenericType(modelType);
                 obj = MethodCaller.CallMethod(bizType, "Get", BindingFlags.Static | BindingFlags.Public | BindingFlags.InvokeMethod | BindingFlags.FlattenHierarchy, key);
             }
             catch
