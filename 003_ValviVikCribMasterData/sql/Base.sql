@@ -1889,6 +1889,8 @@ CREATE TABLE `STATION` (
   `UNITWEIGHTQUANTITY` SMALLINT NULL,
   `SCALECAPACITY` SMALLINT NULL,
   `STATIONBILLINGOPTION` TINYINT UNSIGNED NULL,
+  -- The bin's item under the name the return screen's bin filter uses (ReturnItemsController).
+  `ItemNumber` VARCHAR(12) AS (`Item`) VIRTUAL,
   PRIMARY KEY (`CribBin`)
 );
 
@@ -2843,3 +2845,18 @@ INSERT INTO TABLEAUDIT (TableName, TableAuditType) VALUES ('GLOBALSETTINGS', 1);
 -- needs one.
 INSERT INTO SITEPROFILE (SiteID, SiteName) VALUES ('DEFAULT', 'Default site');
 INSERT INTO CRIB (Crib, Name, SiteID) VALUES (1, 'Crib 1', 'DEFAULT');
+-- The transaction types the stock jobs write (TRANS.TypeDescription must name one): issue,
+-- returns, receipts, scrap, adjustments and counts, cancels, transfers and rework.
+INSERT INTO TRANSTYPE (TransType, TypeDescription) VALUES
+  ('ISSUE', 'Issue'), ('ISSRT', 'Issue Return'), ('RETN', 'Return'), ('RETNW', 'Return New'),
+  ('SCRAP', 'Scrap'), ('SCRPR', 'Scrap Receipt'), ('RECVE', 'Receive'), ('ADJUS', 'Adjustment'),
+  ('COUNT', 'Count'), ('CANCL', 'Cancel'), ('TRIN', 'Transfer In'), ('TROUT', 'Transfer Out'),
+  ('TRIX', 'Transfer In Cancel'), ('TROX', 'Transfer Out Cancel'), ('REWRK', 'Rework'), ('XTRAN', 'Changed');
+-- The kinds of purchase order lines and of pending orders (PoType.Types, PendingOrderType.Types):
+-- the lines name one (a failed inspection's return request is a manual pending order of a return).
+INSERT INTO POTYPE (PoType, PoTypeDescription) VALUES (0, 'PO'), (1, 'RQ'), (2, 'Return');
+INSERT INTO PENDINGORDERTYPE (PendingOrderTypeNo, PendingOrderTypeDescription) VALUES
+  (0, 'Auto'), (1, 'Manual'), (2, 'Temp'), (3, 'Off Site Available'), (4, 'No More Transfers'), (5, 'Open Transfer'), (6, 'Rework');
+-- The reservation statuses (ReservationStatus.Statuses): a reservation names one.
+INSERT INTO RESERVATIONSTATUS (ReservationStatus, ReservationStatusDesc) VALUES
+  (0, 'Open'), (1, 'Approved'), (2, 'Partial'), (3, 'Closed'), (4, 'Rejected'), (5, 'Deferred');

@@ -56,7 +56,8 @@ namespace CMWeb.Controllers
 
         public ActionResult _POInspectReceiptsList()
         {
-            int pOHistoryId = 419;
+            // The lines of the order the page shows.
+            int pOHistoryId = ActiveObject.PONumber;
             if (!string.IsNullOrEmpty(pOHistoryId.ToString()))
             {
                 ViewBag.ParentModel = GetObject(pOHistoryId, false);
