@@ -1,0 +1,372 @@
+using System;
+using System.Collections.Generic;
+using System.Text.RegularExpressions;
+using Xunit;
+
+namespace ValviVik.Tests.Site
+{
+    /// <summary>
+    /// The crib's stock jobs as a user runs them on the site: issue (pick list, item limits, work
+    /// orders, kits, reservations), bin quantity changes, returns, receiving, scrap and inspection.
+    /// Each test has items and bins of its own (named after the test's prefix) in crib 1.
+    /// </summary>
+    [Collection("Site")]
+    public class StockJobsSiteTests
+    {
+        readonly SiteFixture site;
+
+        public StockJobsSiteTests(SiteFixture site)
+        {
+            this.site = site;
+        }
+
+        static Dictionary<string, string> Form(params string[] fields)
+        {
+            var form = new Dictionary<string, string>();
+            for (int i = 0; i < fields.Length; i += 2)
+                form[fields[i]] = fields[i + 1];
+            return form;
+        }
+
+        /// <summary>The page id the screen keeps its session objects under (its forms post it).</summary>
+        static string PageId(SitePage page)
+        {
+            Match id = Regex.Match(page.Html, "name=\"pageId\" type=\"hidden\" value=\"([^\"]*)\"");
+            Assert.True(id.Success, "no page id on " + page.Address);
+            return id.Groups[1].Value;
+        }
+
+        /// <summary>An item (type: 0 expendable, 2 durable, 4 kit) with a bin of it in crib 1.</summary>
+        void Stock(string item, int type, string cribBin, int quantity)
+        {
+            site.Sql("INSERT INTO INVENTRY (ItemNumber, Description1, ItemType, TrackLotNumber) VALUES (@0, @0, @1, 0)", item, type);
+            if (cribBin != null)
+                site.Sql("INSERT INTO STATION (CribBin, Crib, Bin, Item, BinQuantity, Quantity, DefaultQty, ItemType, Serialized) VALUES (@0, 1, @0, @1, @2, @2, 1, @3, 0)",
+                    cribBin, item, quantity, type);
+        }
+
+        int BinQuantity(string cribBin)
+        {
+            return Convert.ToInt32(site.Sql("SELECT BinQuantity FROM STATION WHERE CribBin = @0", cribBin));
+        }
+
+        /// <summary>A browser logged on as a new employee, on the screen the main menu links to.</summary>
+        SitePage OpenFromMenu(string employee, string link, out SiteClient browser)
+        {
+            site.AddEmployee(employee, "Pw" + employee);
+            browser = site.LogIn(employee, "Pw" + employee);
+            SitePage home = browser.Get("Go/Home/Index/");
+            Assert.Contains("href=\"" + link + "\"", home.Html);
+            SitePage screen = browser.Get(link.TrimStart('/'));
+            Assert.Equal(200, screen.Status);
+            return screen;
+        }
+
+        /// <summary>The issue screen with the employee chosen to issue to.</summary>
+        SitePage OpenIssue(string user, string issueTo, out SiteClient browser, out string pageId)
+        {
+            SitePage screen = OpenFromMenu(user, "/IssueItems/IssueItems", out browser);
+            pageId = PageId(screen);
+            site.AddEmployee(issueTo, "x");
+            SitePage panel = browser.Post("Go/IssueItems/_IssueEmployeeCallback/", Form("pageId", pageId, "refreshPanel", "false", "EmployeeID", issueTo, "WOID", ""));
+            Assert.Contains("value=\"" + issueTo + "\"", panel.Html);
+            return screen;
+        }
+
+        [Fact]
+        public void IssueItemsFromThePickListToAnEmployee()
+        {
+            Stock("ISS1-IT", 0, "1-ISS1", 5);
+            SiteClient browser;
+            SitePage screen = OpenFromMenu("ISS1", "/IssueItems/IssueItems", out browser);
+            Assert.Contains("<td>1-ISS1</td>", screen.Html);
+            string pageId = PageId(screen);
+
+            // No line is taken before the employee to issue to is named; nothing is issued then.
+            SitePage list = browser.Post("Go/IssueItems/_IssuePickList/", Form("pageId", pageId, "cmd", "add", "key", "1-ISS1", "issueRemaining", "false"));
+            Assert.Contains("An employee ID is required.", list.Html);
+            Assert.Contains("Please select an item to issue", browser.Post("Go/IssueItems/ItemIssueClick/", Form("pageId", pageId, "cmd", "issue", "status", "0")).Html);
+
+            site.AddEmployee("ISS1-TO", "x");
+            Assert.Contains("Employee &#39;NOBODY1&#39; does not exist.",
+                browser.Post("Go/IssueItems/_IssueEmployeeCallback/", Form("pageId", pageId, "refreshPanel", "false", "EmployeeID", "NOBODY1")).Html);
+            browser.Post("Go/IssueItems/_IssueEmployeeCallback/", Form("pageId", pageId, "refreshPanel", "false", "EmployeeID", "ISS1-TO"));
+            list = browser.Post("Go/IssueItems/_IssuePickList/", Form("pageId", pageId, "cmd", "add", "key", "1-ISS1", "issueRemaining", "false"));
+            Assert.Contains("<td>1-ISS1</td>", list.Html);
+
+            // More than the bin holds is refused on the line.
+            SitePage qty = browser.Post("Go/IssueItems/UpdateQty/", Form("pageId", pageId, "field", "Quantity_1-ISS1__", "value", "6"));
+            Assert.Contains("\"isvalid\":false", qty.Html);
+            Assert.Contains("Insufficient stock in bin", qty.Html);
+            Assert.Contains("\"isvalid\":true", browser.Post("Go/IssueItems/UpdateQty/", Form("pageId", pageId, "field", "Quantity_1-ISS1__", "value", "2")).Html);
+
+            Assert.Contains("\"status\":true", browser.Post("Go/IssueItems/ItemIssueClick/", Form("pageId", pageId, "cmd", "issue", "status", "0")).Html);
+            Assert.Equal(3, BinQuantity("1-ISS1"));
+            Assert.Equal(2, Convert.ToInt32(site.Sql("SELECT Quantity FROM TRANS WHERE TypeDescription = 'ISSUE' AND CribBin = '1-ISS1' AND IssuedTo = 'ISS1-TO'")));
+            // The screen starts afresh: the pick list is empty again.
+            Assert.DoesNotContain("<td>1-ISS1</td>", browser.Post("Go/IssueItems/_IssuePickList/", Form("pageId", pageId)).Html);
+        }
+
+        [Fact]
+        public void AnItemLimitStopsTheIssueUntilAnEmployeeWithThePasswordOverridesIt()
+        {
+            Stock("LIM1-IT", 2, "1-LIM1", 5);
+            site.Sql("INSERT INTO CRAFTCODE (CraftCode) VALUES ('LIM1-C'); INSERT INTO EMPLOYEECRAFT (CraftCode, EmployeeID) VALUES ('LIM1-C', 'LIM1-TO');" +
+                "INSERT INTO ITEMLIMIT (CraftCode, ItemNumber, ItemLimit, ItemLimitInterval) VALUES ('LIM1-C', 'LIM1-IT', 1, 30)");
+            SiteClient browser;
+            string pageId;
+            OpenIssue("LIM1", "LIM1-TO", out browser, out pageId);
+            browser.Post("Go/IssueItems/_IssuePickList/", Form("pageId", pageId, "cmd", "add", "key", "1-LIM1", "issueRemaining", "false"));
+            browser.Post("Go/IssueItems/UpdateQty/", Form("pageId", pageId, "field", "Quantity_1-LIM1__", "value", "2"));
+
+            SitePage refused = browser.Post("Go/IssueItems/ItemIssueClick/", Form("pageId", pageId, "cmd", "issue", "status", "0"));
+            Assert.Contains("\"ItemLimit\":\"true\",\"CribBin\":\"1-LIM1\"", refused.Html);
+            Assert.Contains("Item limit exceeded for item LIM1-IT: 1 allowed", refused.Html);
+
+            Assert.Contains("action=\"/Go/IssueItems/OverrideItemLimit/\"", browser.Get("Go/IssueItems/_OverrideItemLimitPopup/?key=1-LIM1&pageId=" + pageId).Html);
+            Assert.Contains("The password is not correct.", browser.Post("Go/IssueItems/OverrideItemLimit/", Form("pageId", pageId, "Id", "LIM1", "Pwd", "wrong")).Html);
+            Assert.Contains("\"isvalid\":true", browser.Post("Go/IssueItems/OverrideItemLimit/", Form("pageId", pageId, "Id", "LIM1", "Pwd", "PwLIM1")).Html);
+
+            Assert.Contains("\"status\":true", browser.Post("Go/IssueItems/ItemIssueClick/", Form("pageId", pageId, "cmd", "issue", "status", "1")).Html);
+            Assert.Equal(3, BinQuantity("1-LIM1"));
+            // A durable item stays checked out to the employee.
+            Assert.Equal(2, Convert.ToInt32(site.Sql("SELECT Quantity FROM CHECKOUT WHERE Employee = 'LIM1-TO' AND CribBin = '1-LIM1'")));
+        }
+
+        [Fact]
+        public void IssueTheItemsOfAWorkOrder()
+        {
+            Stock("WO1-IT", 0, "1-WO1", 5);
+            site.Sql("INSERT INTO WO (WOID, WODescription) VALUES ('WO1-ID', 'Fix the press'); SET @wo = LAST_INSERT_ID();" +
+                "INSERT INTO WOTASKITEM (WONo, ItemNumber, TaskQuantity, WOTIComplete) VALUES (@wo, 'WO1-IT', 3, 0)");
+            int woNo = Convert.ToInt32(site.Sql("SELECT WONo FROM WO WHERE WOID = 'WO1-ID'"));
+            SiteClient browser;
+            string pageId;
+            OpenIssue("WO1", "WO1-TO", out browser, out pageId);
+
+            // An unknown work order is not taken.
+            Assert.Contains("\"id\":\"\"", browser.Post("Go/IssueItems/ProcessWOEntry/", Form("pageId", pageId, "WOId", "NO-SUCH-WO")).Html);
+            Assert.Contains("\"id\":\"WO1-ID\",\"Number\":" + woNo, browser.Post("Go/IssueItems/ProcessWOEntry/", Form("pageId", pageId, "WOId", "WO1-ID")).Html);
+
+            SitePage items = browser.Get("Go/IssueItems/WOItemSelection/?WoNo=" + woNo + "&pageId=" + pageId);
+            string taskItem = Regex.Match(items.Html, "name=\"WOTaskIDs\" value=\"(\\d+)\"").Groups[1].Value;
+            Assert.Contains("<td>WO1-IT</td><td>3</td>", items.Html);
+            browser.Post("Go/IssueItems/AddWOItems/", Form("pageId", pageId, "WOTaskIDs", taskItem));
+            Assert.Contains("value=\"3\"", browser.Post("Go/IssueItems/_IssuePickList/", Form("pageId", pageId)).Html);
+
+            Assert.Contains("\"status\":true", browser.Post("Go/IssueItems/ItemIssueClick/", Form("pageId", pageId, "cmd", "issue", "status", "0")).Html);
+            Assert.Equal(woNo, Convert.ToInt32(site.Sql("SELECT WONo FROM TRANS WHERE CribBin = '1-WO1' AND TypeDescription = 'ISSUE' AND Quantity = 3")));
+            Assert.Equal(2, BinQuantity("1-WO1"));
+        }
+
+        [Fact]
+        public void PickAKitToIssueItsComponents()
+        {
+            Stock("KITS1-C", 0, "1-KITS1", 3);
+            Stock("KITS1-KIT", 4, null, 0);
+            site.Sql("INSERT INTO KIT (KitNumber, ItemNumber, Quantity, KitSequence) VALUES ('KITS1-KIT', 'KITS1-C', 2, 1)");
+            SiteClient browser;
+            string pageId;
+            SitePage screen = OpenIssue("KITS1", "KITS1-TO", out browser, out pageId);
+
+            SitePage lookup = browser.Get(Regex.Match(screen.Html, "href=\"/(Go/Kit/_KitSelectionPopup/[^\"]*)\"").Groups[1].Value.Replace("&amp;", "&"));
+            Assert.Contains("<td>KITS1-KIT</td>", lookup.Html);
+
+            // Two kits need 4 of the component, the bin holds 3: the shortages are shown instead.
+            browser.Post("Go/Kit/KitQtyUpdate/", Form("pageId", pageId, "propertyname", "txtqty_KITS1-KIT", "value", "2"));
+            Assert.Contains("\"ShowShortagesPopup\":true", browser.Post("Go/IssueItems/KitSelectionOkay/", Form("pageId", pageId, "index", "0", "issueIncomplete", "False")).Html);
+            Assert.Contains("<td>KITS1-C</td><td>4</td><td>1</td>", browser.Get("Go/Kit/_KitInsufficientQtyPopUp/?pageId=" + pageId).Html);
+
+            browser.Get("Go/Kit/_KitSelectionPopup/?pageId=" + pageId);
+            browser.Post("Go/Kit/KitQtyUpdate/", Form("pageId", pageId, "propertyname", "txtqty_KITS1-KIT", "value", "1"));
+            Assert.Contains("\"status\":true", browser.Post("Go/IssueItems/KitSelectionOkay/", Form("pageId", pageId, "index", "0", "issueIncomplete", "False")).Html);
+            SitePage list = browser.Post("Go/IssueItems/_IssuePickList/", Form("pageId", pageId));
+            Assert.Contains("<td>1-KITS1</td><td>KITS1-C</td>", list.Html);
+            Assert.Contains("value=\"2\"", list.Html);
+        }
+
+        [Fact]
+        public void ReserveItemsThenIssueTheReservation()
+        {
+            Stock("RSV1-IT", 0, "1-RSV1", 6);
+            SiteClient browser;
+            string pageId;
+            OpenIssue("RSV1", "RSV1-TO", out browser, out pageId);
+            browser.Post("Go/IssueItems/_IssuePickList/", Form("pageId", pageId, "cmd", "add", "key", "1-RSV1", "issueRemaining", "false"));
+            browser.Post("Go/IssueItems/UpdateQty/", Form("pageId", pageId, "field", "Quantity_1-RSV1__", "value", "4"));
+
+            SitePage reserved = browser.Post("Go/IssueItems/ReserveItems/", Form("pageId", pageId));
+            string reservation = Regex.Match(reserved.Html, "\"ReservationNo\":(\\d+)").Groups[1].Value;
+            Assert.NotEqual("", reservation);
+            Assert.Equal(4, Convert.ToInt32(site.Sql("SELECT ReservationQuantity FROM RESERVATIONDETAIL WHERE ReservationNo = @0 AND ReservationCribBin = '1-RSV1'", reservation)));
+            Assert.Equal(6, BinQuantity("1-RSV1"));
+
+            // Later: the reservation is picked from the list, printed, and issued.
+            SitePage screen = browser.Get("IssueItems/IssueItems");
+            pageId = PageId(screen);
+            Assert.Contains("<td>" + reservation + "</td><td>RSV1-TO</td>", browser.Get("Go/IssueItems/_ReservationPopup/?pageId=" + pageId).Html);
+            Assert.Contains("\"status\":" + reservation, browser.Post("Go/IssueItems/PrintReservationReport/", Form("pageId", pageId, "key", reservation)).Html);
+            Assert.Contains("\"error\":", browser.Post("Go/IssueItems/PrintReservationReport/", Form("pageId", pageId, "key", "999999")).Html);
+            Assert.Contains("\"status\":true,\"error\":\"\"", browser.Post("Go/IssueItems/ReservationSelectOkay/", Form("pageId", pageId, "key", reservation)).Html);
+            Assert.Contains("<td>1-RSV1</td>", browser.Post("Go/IssueItems/_IssuePickList/", Form("pageId", pageId)).Html);
+
+            Assert.Contains("\"status\":true", browser.Post("Go/IssueItems/ItemIssueClick/", Form("pageId", pageId, "cmd", "issue", "status", "0")).Html);
+            Assert.Equal(2, BinQuantity("1-RSV1"));
+            Assert.Equal(4, Convert.ToInt32(site.Sql("SELECT ReservationActualQuantity FROM RESERVATIONDETAIL WHERE ReservationNo = @0", reservation)));
+            // Filled: the reservation is closed.
+            Assert.Equal(3, Convert.ToInt32(site.Sql("SELECT ReservationStatus FROM RESERVATION WHERE ReservationNo = @0", reservation)));
+        }
+
+        [Fact]
+        public void ChangeABinQuantityFromTheIssueScreen()
+        {
+            Stock("ADJ1-IT", 0, "1-ADJ1", 5);
+            SiteClient browser;
+            SitePage screen = OpenFromMenu("ADJ1", "/IssueItems/IssueItems", out browser);
+            string pageId = PageId(screen);
+            SitePage popup = browser.Get(Regex.Match(screen.Html, "href=\"/(Go/IssueItems/BinQtyChanger/1-ADJ1[^\"]*)\"").Groups[1].Value.Replace("&amp;", "&"));
+            Assert.Contains("action=\"/Go/IssueItems/YesBinQtyChngr/\"", popup.Html);
+
+            var change = Form("pageId", pageId, "NewBinQuantity", "-1", "AdjustmentAmount", "0", "ReasonCode", "", "Comment", "recount", "LotNumber", "",
+                "UnitCost", "1", "BinQtyConsignmentOption", "0", "IncludeAdjustment", "false", "UpdateLastCount", "false");
+            SitePage refused = browser.Post("Go/IssueItems/YesBinQtyChngr/", change);
+            Assert.Contains("\"status\":false", refused.Html);
+            Assert.Contains("The bin quantity cannot be negative.", refused.Html);
+            Assert.Equal(5, BinQuantity("1-ADJ1"));
+
+            change["NewBinQuantity"] = "8";
+            Assert.Contains("\"status\":true", browser.Post("Go/IssueItems/YesBinQtyChngr/", change).Html);
+            Assert.Equal(8, BinQuantity("1-ADJ1"));
+            Assert.Equal("recount", site.Sql("SELECT d.TransComment FROM TRANS t JOIN TRANSDETAIL d ON d.TransNo = t.TransNumber WHERE t.CribBin = '1-ADJ1' AND t.TypeDescription = 'ADJUS'"));
+        }
+
+        [Fact]
+        public void ReturnCheckedOutItemsAndNewStock()
+        {
+            Stock("RET1-IT", 2, "1-RET1", 2);
+            site.AddEmployee("RET1-BY", "x");
+            site.Sql("INSERT INTO CHECKOUT (Employee, Item, CribBin, Quantity, DateIssued) VALUES ('RET1-BY', 'RET1-IT', '1-RET1', 3, NOW())");
+            string checkout = site.Sql("SELECT Id FROM CHECKOUT WHERE Employee = 'RET1-BY'").ToString();
+            SiteClient browser;
+            // The menu links the screen in capitals.
+            SitePage screen = OpenFromMenu("RET1", "/RETURNITEMS/RETURNITEMS", out browser);
+            string pageId = PageId(screen);
+            Assert.Contains("<td>1-RET1</td><td>RET1-IT</td>", screen.Html);
+
+            Assert.Contains("Employee &#39;NOBODY2&#39; does not exist.",
+                browser.Post("Go/ReturnItems/_ReturnEmployeeCallback/", Form("pageId", pageId, "EmployeeID", "NOBODY2", "AllCribs", "false")).Html);
+            SitePage checkouts = browser.Post("Go/ReturnItems/_ReturnEmployeeCallback/", Form("pageId", pageId, "EmployeeID", "RET1-BY", "AllCribs", "false"));
+            Assert.Contains("<td>RET1-BY</td><td>RET1-IT</td><td>1-RET1</td>", checkouts.Html);
+
+            Assert.Contains("\"success\":true", browser.Post("Go/ReturnItems/AddItem/", Form("pageId", pageId, "cmd", "add", "gridkey", checkout, "returncode", "0")).Html);
+            Assert.Contains("\"success\":false", browser.Post("Go/ReturnItems/ReturnUpdateValue/", Form("pageId", pageId, "key", checkout, "field", "Quantity", "value", "4")).Html);
+            browser.Post("Go/ReturnItems/ReturnUpdateValue/", Form("pageId", pageId, "key", checkout, "field", "Quantity", "value", "2"));
+            // New stock back into the bin (return code New) goes with it.
+            browser.Post("Go/ReturnItems/AddItem/", Form("pageId", pageId, "cmd", "add", "gridkey", "1-RET1", "returncode", "1"));
+            Assert.Contains("<td>RET1-IT</td><td></td><td>New</td>", browser.Get("Go/ReturnItems/_ReturnBinGrid/?pageId=" + pageId).Html);
+
+            SitePage done = browser.Post("Go/ReturnItems/ReturnItemsClick/", Form("pageId", pageId, "cmd", "return", "status", "1"));
+            Assert.Contains("Returned 2 of 2 items successfully", done.Html);
+            Assert.Equal(5, BinQuantity("1-RET1"));
+            Assert.Equal(1, Convert.ToInt32(site.Sql("SELECT Quantity FROM CHECKOUT WHERE Id = @0", checkout)));
+            Assert.Equal(2L, Convert.ToInt64(site.Sql("SELECT COUNT(*) FROM TRANS WHERE CribBin = '1-RET1' AND TypeDescription IN ('RETN', 'RETNW')")));
+        }
+
+        /// <summary>A purchase order of a supplier with one line into the bin; the line's id.</summary>
+        int Order(int po, string item, string cribBin, int quantity, bool atInspection = false)
+        {
+            site.Sql("INSERT INTO VENDOR (VendorNumber, VendorName) SELECT 'RCV-V', 'Supplier' FROM DUAL WHERE NOT EXISTS (SELECT * FROM VENDOR WHERE VendorNumber = 'RCV-V');" +
+                "INSERT INTO PO (PONumber, POStatusNo, PODate, Vendor) VALUES (@0, 1, NOW(), 'RCV-V');" +
+                "INSERT INTO PODETAIL (PONumber, Item, CribBin, Crib, Quantity, Cost, DateOrdered, VendorNumber, RequiresInspection, ToInspectionDate) VALUES (@0, @1, @2, 1, @3, 2.5, NOW(), 'RCV-V', @4, @5)",
+                po, item, cribBin, quantity, atInspection ? 1 : 0, atInspection ? (object)DateTime.Now : null);
+            return Convert.ToInt32(site.Sql("SELECT Id FROM PODETAIL WHERE PONumber = @0", po));
+        }
+
+        [Fact]
+        public void ReceiveAPurchaseOrderLineIntoItsBin()
+        {
+            Stock("RCV1-IT", 0, "1-RCV1", 1);
+            string line = Order(91001, "RCV1-IT", "1-RCV1", 4).ToString();
+            SiteClient browser;
+            SitePage screen = OpenFromMenu("RCV1", "/RECEIVEITEMS/RECEIVEITEMS", out browser);
+            string pageId = PageId(screen);
+            Assert.Contains("<td>91001</td><td>" + line + "</td><td>RCV1-IT</td>", screen.Html);
+
+            Assert.Contains("Crib bin \\u0027NO-BIN\\u0027 does not exist.",
+                browser.Post("Go/ReceiveItems/ReceiveUpdateValue/", Form("pageId", pageId, "key", line, "field", "CribBin", "value", "NO-BIN")).Html);
+            browser.Post("Go/ReceiveItems/ReceiveUpdateValue/", Form("pageId", pageId, "key", line, "field", "CribBin", "value", "1-RCV1"));
+            browser.Post("Go/ReceiveItems/ReceiveUpdateValue/", Form("pageId", pageId, "key", line, "field", "RecdQuantity", "value", "4"));
+            Assert.Contains("1 items received successfully", browser.Post("Go/ReceiveItems/ReceiveItemsClick/", Form("pageId", pageId, "cmd", "RECEIVE")).Html);
+
+            Assert.Equal(5, BinQuantity("1-RCV1"));
+            Assert.NotNull(site.Sql("SELECT Received FROM PODETAIL WHERE Id = @0", line) as DateTime?);
+            Assert.Equal("91001", site.Sql("SELECT RelatedKey FROM TRANS WHERE CribBin = '1-RCV1' AND TypeDescription = 'RECVE'"));
+            Assert.DoesNotContain("<td>91001</td>", browser.Get("RECEIVEITEMS/RECEIVEITEMS").Html);
+        }
+
+        [Fact]
+        public void ScrapPartOfAReceivedLine()
+        {
+            Stock("SCR1-IT", 0, "1-SCR1", 1);
+            string line = Order(91002, "SCR1-IT", "1-SCR1", 6).ToString();
+            SiteClient browser;
+            SitePage screen = OpenFromMenu("SCR1", "/RECEIVEITEMS/RECEIVEITEMS", out browser);
+            string pageId = PageId(screen);
+            Assert.Contains("name=\"ScrapQuantity\" type=\"text\" value=\"6\"", browser.Get("Go/ReceiveItems/_ConfirmScrapPopUp/?key=" + line + "&pageId=" + pageId).Html);
+
+            SitePage refused = browser.Post("Go/ReceiveItems/UpdateConfirmScrapPopUp/", Form("pageId", pageId, "key", line, "ScrapQuantity", "7", "TransReasonCode", "null", "Comment", "x"));
+            Assert.Contains("The scrap quantity must be between 1 and 6.", refused.Html);
+            Assert.Contains("\"success\":true", browser.Post("Go/ReceiveItems/UpdateConfirmScrapPopUp/", Form("pageId", pageId, "key", line, "ScrapQuantity", "2", "TransReasonCode", "null", "Comment", "dented")).Html);
+
+            Assert.Equal(4, Convert.ToInt32(site.Sql("SELECT Quantity FROM PODETAIL WHERE Id = @0", line)));
+            Assert.Equal("dented", site.Sql("SELECT d.TransComment FROM TRANS t JOIN TRANSDETAIL d ON d.TransNo = t.TransNumber WHERE t.CribBin = '1-SCR1' AND t.TypeDescription = 'SCRPR'"));
+            Assert.Equal(1, BinQuantity("1-SCR1"));
+        }
+
+        [Fact]
+        public void FailTheInspectionOfAReceiptIntoAReturnOrder()
+        {
+            Stock("INS1-IT", 2, "1-INS1", 0);
+            string line = Order(91003, "INS1-IT", "1-INS1", 3, true).ToString();
+            site.AddEmployee("INS1", "PwINS1");
+            SiteClient browser = site.LogIn("INS1", "PwINS1");
+            Assert.Contains("href=\"/RECEIVEITEMS/INSPECTRECEIPTS\"", browser.Get("Go/Home/Index/").Html);
+            SitePage screen = browser.Get("RECEIVEITEMS/INSPECTRECEIPTS");
+            string pageId = PageId(screen);
+            Assert.Contains("<td>91003</td><td>" + line + "</td>", screen.Html);
+
+            browser.Post("Go/ReceiveItems/ReceiveUpdateValue/", Form("pageId", pageId, "key", line, "field", "RecdQuantity", "value", "3"));
+            Assert.Contains("\"success\":true", browser.Post("Go/ReceiveItems/_JsonFailInspection/", Form("pageId", pageId)).Html);
+            Assert.Contains("1 / 1", browser.Get("Go/ReceiveItems/_FailInspection/?pageId=" + pageId).Html);
+            var fail = Form("pageId", pageId, "FailQuantity", "3", "TransReasonCode", "BAD", "AutoGenerateReturnPO", "true", "AddToOriginalPOforReturns", "false",
+                "ReturnPODetailComment", "cracked", "command", "Yes");
+            SitePage failed = browser.Post("Go/ReceiveItems/UpdateFailReceiptsPopUp/", fail);
+            string returnPO = Regex.Match(failed.Html, "\"startponumber\":(\\d+)").Groups[1].Value;
+            Assert.NotEqual("", returnPO);
+
+            Assert.NotNull(site.Sql("SELECT ReturnedDate FROM PODETAIL WHERE Id = @0", line) as DateTime?);
+            Assert.Equal(2, Convert.ToInt32(site.Sql("SELECT Type FROM PO WHERE PONumber = @0", returnPO)));
+            Assert.Equal(-3, Convert.ToInt32(site.Sql("SELECT Quantity FROM PODETAIL WHERE PONumber = @0 AND Item = 'INS1-IT'", returnPO)));
+            Assert.Equal(0, BinQuantity("1-INS1"));
+            // The queue is done: another fail finds nothing to fail.
+            Assert.Contains("\"success\":false", browser.Post("Go/ReceiveItems/UpdateFailReceiptsPopUp/", fail).Html);
+        }
+
+        [Fact]
+        public void TheInspectionPageOfOnePurchaseOrderListsItsLines()
+        {
+            Stock("POI1-IT", 0, "1-POI1", 0);
+            string line = Order(91004, "POI1-IT", "1-POI1", 2, true).ToString();
+            site.Sql("INSERT INTO PO (PONumber, POStatusNo, PODate, Vendor) VALUES (91005, 1, NOW(), 'RCV-V')");
+            site.AddEmployee("POI1", "PwPOI1");
+            SiteClient browser = site.LogIn("POI1", "PwPOI1");
+
+            SitePage page = browser.Get("Go/InspectReceipts/Properties/91004");
+            Assert.Equal(200, page.Status);
+            Assert.Contains("91004", page.Html);
+            Assert.Contains("<td>" + line + "</td><td>POI1-IT</td><td>1-POI1</td><td>2</td>", page.Html);
+            // Another order's page lists its own lines (none here), not the first one's.
+            Assert.DoesNotContain("POI1-IT", browser.Get("Go/InspectReceipts/Properties/91005").Html);
+        }
+    }
+}
