@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace ValviVik.Tests.Site
@@ -63,6 +64,79 @@ namespace ValviVik.Tests.Site
             Assert.Contains("Bin \\u00271-RWKR\\u0027 has 5 pending rework.", browser.Post("Go/BinRework/SavePendingReworkBackToBin/", Form("CribBin", "1-RWKR", "Quantity", "9")).Html);
             Assert.Contains("\"IsValid\":true", browser.Post("Go/BinRework/SavePendingReworkBackToBin/", Form("CribBin", "1-RWKR", "Quantity", "3")).Html);
             Assert.Equal("3 2", site.Sql("SELECT CONCAT(BinQuantity, ' ', PendingRework) FROM STATION WHERE CribBin = '1-RWKR'"));
+        }
+
+        /// <summary>A cycle count class counted in crib 1 (30 days a cycle); its number.</summary>
+        object AddCycleCountClass(string id)
+        {
+            site.Sql("INSERT INTO CYCLECOUNTCLASS (CycleCountClassID, Description) VALUES (@0, @0)", id);
+            object classNo = site.Sql("SELECT CycleCountClassNo FROM CYCLECOUNTCLASS WHERE CycleCountClassID = @0", id);
+            site.Sql("INSERT INTO CYCLECOUNTSETTINGS (Crib, CycleCountClassNo, CycleDuration, SubCycleType, ExpectedAccuracy) VALUES (1, @0, 30, 0, 95)", classNo);
+            return classNo;
+        }
+
+        [Fact]
+        public void BinsOfAClassAreScheduledCountedAndVerifiedAndTheCountsAdjustTheBins()
+        {
+            site.AddEmployee("CCT1", "Cct123");
+            AddTransTypes("COUNT");
+            object classNo = AddCycleCountClass("CCT-A");
+            AddItem("CCT-I1", "1-CCT1", 20, 50, "1-CCT2", 7, 50);
+            site.Sql("UPDATE INVENTRY SET CycleCountClassNo = @0 WHERE ItemNumber = 'CCT-I1'", classNo);
+            SiteClient browser = site.LogIn("CCT1", "Cct123");
+            Assert.Contains("href=\"/CycleCounting/CycleCounting\"", browser.Get("Go/Home/Index/").Html);
+            Assert.Equal("Cycle Counting", browser.Get("CycleCounting/CycleCounting").Title);
+
+            // The scheduler of crib 1, on the class: more bins than it has are refused, its two bins are scheduled.
+            SitePage scheduler = browser.Get("Go/CycleCounting/BinScheduler/1");
+            string index = Regex.Match(scheduler.Html, "<option value=\"(\\d+)\"[^>]*>CCT-A ").Groups[1].Value;
+            Assert.Contains("\"totalbins\":2,", browser.Post("Go/CycleCounting/ClassificationChanged/1", Form("Class", index)).Html);
+            var schedule = Form("cmd", "Ok", "CribNumber", "1", "TotalBins", "2", "CountedBins", "0", "SchedBins", "0", "RemainBins", "2", "RemainCycles", "1", "BinsToSched", "9");
+            Assert.Contains("Only 2 bin(s) can still be scheduled.", browser.Post("Go/CycleCounting/BinSchedulerClick/", schedule).Html);
+            schedule["BinsToSched"] = "2";
+            Assert.Contains("\"success\":true", browser.Post("Go/CycleCounting/BinSchedulerClick/", schedule).Html);
+
+            // The count sheet of the page holds both bins; one count differs, it is verified by changing the bin.
+            const string page = "CycleCounting_CycleCounting_";
+            SitePage sheet = browser.Get("Go/CycleCounting/CycleCounting/?crib=1");
+            Assert.Contains("<td>1-CCT1</td><td>CCT-I1</td>", sheet.Html);
+            Assert.Contains("<td>1-CCT2</td><td>CCT-I1</td>", sheet.Html);
+            Assert.Contains("\"empnumber\":\"CCT1\"", browser.Post("Go/CycleCounting/UpdateBinCount/", Form("pageId", page, "key", "1-CCT1", "field", "BinCount", "value", "18")).Html);
+            browser.Post("Go/CycleCounting/UpdateBinCount/", Form("pageId", page, "key", "1-CCT2", "field", "BinCount", "value", "7"));
+            string verify = browser.Post("Go/CycleCounting/InventoryItemClick/", Form("pageId", page, "cmd", "markverified")).Html;
+            Assert.Contains("\"1-CCT1\"", verify);
+            Assert.DoesNotContain("\"1-CCT2\"", verify);
+            Assert.Contains("value=\"18\"", browser.Get("Go/CycleCounting/BinQtyChanger/1-CCT1?pageId=" + page).Html);
+            Assert.Contains("1-CCT1: The bin quantity cannot be negative.", browser.Post("Go/CycleCounting/YesBinQtyChngr/", Form("pageId", page, "SelectedKeys", "1-CCT1", "NewBinQuantity", "-1")).Html);
+            Assert.Contains("\"success\":true,\"result\":2", browser.Post("Go/CycleCounting/YesBinQtyChngr/", Form("pageId", page, "SelectedKeys", "1-CCT1,1-CCT2")).Html);
+            Assert.Equal("18 7", site.Sql("SELECT GROUP_CONCAT(BinQuantity ORDER BY CribBin SEPARATOR ' ') FROM STATION WHERE Item = 'CCT-I1' AND DateLastCount IS NOT NULL"));
+            Assert.Equal(0L, site.Sql("SELECT COUNT(*) FROM ITEMINVENTORY WHERE ItemNumber = 'CCT-I1' AND DateReconciled IS NULL"));
+        }
+
+        [Fact]
+        public void SerialsOfTheCribAreCountedByScanAndTheCountStampsThemButAnUnknownSerialIsNotCounted()
+        {
+            site.AddEmployee("SIC1", "Sic123");
+            object classNo = AddCycleCountClass("SIC-A");
+            AddItem("SIC-I1", "1-SIC1", 2, 5);
+            site.Sql("UPDATE INVENTRY SET CycleCountClassNo = @0 WHERE ItemNumber = 'SIC-I1'", classNo);
+            site.Sql("INSERT INTO ITEMSERIAL (SerialID, ItemNumber, CribBin) VALUES ('SIC-S1', 'SIC-I1', '1-SIC1'), ('SIC-S2', 'SIC-I1', '1-SIC1')");
+            SiteClient browser = site.LogIn("SIC1", "Sic123");
+            Assert.Contains("href=\"/SerialItemCount/SerialItemCount\"", browser.Get("Go/Home/Index/").Html);
+
+            SitePage screen = browser.Get("SerialItemCount/SerialItemCount");
+            Assert.Equal("Serial Item Count", screen.Title);
+            Assert.Contains("<td>SIC-S1</td><td>SIC-I1</td><td>1-SIC1</td>", screen.Html);
+            const string page = "SerialItemCount_SerialItemCount_";
+            Assert.Contains("\"success\":true", browser.Post("Go/SerialItemCount/ScanEnter/", Form("pageId", page, "barcode", "SIC-S1")).Html);
+            Assert.Contains("\"success\":false", browser.Post("Go/SerialItemCount/ScanEnter/", Form("pageId", page, "barcode", "SIC-NONE")).Html);
+            SitePage counted = browser.Get("Go/SerialItemCount/_CountedItemsGrid/?pageId=" + page);
+            Assert.Contains("<td>SIC-S1</td>", counted.Html);
+            Assert.DoesNotContain("<td>SIC-S2</td>", counted.Html);
+
+            Assert.Contains("\"success\":true", browser.Post("Go/SerialItemCount/Okay/", Form("pageId", page)).Html);
+            Assert.Equal(1L, site.Sql("SELECT COUNT(*) FROM ITEMSERIAL WHERE ItemNumber = 'SIC-I1' AND DateLastCount IS NOT NULL AND SerialID = 'SIC-S1'"));
+            Assert.Equal(0L, site.Sql("SELECT COUNT(*) FROM ITEMSERIAL WHERE SerialID = 'SIC-S2' AND DateLastCount IS NOT NULL"));
         }
 
         [Fact]
