@@ -69,8 +69,10 @@ namespace Csla.WORMapper
         {
             DependencyPropertyData<P, K> data = FieldManager.GetFieldData(propertyInfo) as DependencyPropertyData<P, K>;
 
-            // A null or default key (0 for an int) means no referenced record.
-            if (keyValue == null || object.Equals(keyValue, default(K)))
+            // A null or default key (0 for an int) means no referenced record, but for a new
+            // object set under that key (its key comes with its first save).
+            bool newHeld = data != null && data.Value != null && data.Value.IsNew && object.Equals(data.KeyValue, keyValue);
+            if ((keyValue == null || object.Equals(keyValue, default(K))) && !newHeld)
             {
                 if (data != null && data.Value != null)
                 {

@@ -66,12 +66,12 @@ namespace ValviVik.Tests.Site
             Assert.Equal("3 2", site.Sql("SELECT CONCAT(BinQuantity, ' ', PendingRework) FROM STATION WHERE CribBin = '1-RWKR'"));
         }
 
-        /// <summary>A cycle count class counted in crib 1 (30 days a cycle); its number.</summary>
-        object AddCycleCountClass(string id)
+        /// <summary>A cycle count class counted in the crib (12 months a cycle); its number.</summary>
+        object AddCycleCountClass(string id, int crib = 1)
         {
             site.Sql("INSERT INTO CYCLECOUNTCLASS (CycleCountClassID, Description) VALUES (@0, @0)", id);
             object classNo = site.Sql("SELECT CycleCountClassNo FROM CYCLECOUNTCLASS WHERE CycleCountClassID = @0", id);
-            site.Sql("INSERT INTO CYCLECOUNTSETTINGS (Crib, CycleCountClassNo, CycleDuration, SubCycleType, ExpectedAccuracy) VALUES (1, @0, 30, 0, 95)", classNo);
+            site.Sql("INSERT INTO CYCLECOUNTSETTINGS (Crib, CycleCountClassNo, CycleDuration, SubCycleType, ExpectedAccuracy) VALUES (@1, @0, 12, 0, 95)", classNo, crib);
             return classNo;
         }
 
@@ -137,6 +137,29 @@ namespace ValviVik.Tests.Site
             Assert.Contains("\"success\":true", browser.Post("Go/SerialItemCount/Okay/", Form("pageId", page)).Html);
             Assert.Equal(1L, site.Sql("SELECT COUNT(*) FROM ITEMSERIAL WHERE ItemNumber = 'SIC-I1' AND DateLastCount IS NOT NULL AND SerialID = 'SIC-S1'"));
             Assert.Equal(0L, site.Sql("SELECT COUNT(*) FROM ITEMSERIAL WHERE SerialID = 'SIC-S2' AND DateLastCount IS NOT NULL"));
+        }
+
+        [Fact]
+        public void ClassSettingsAreChangedAndANewClassAddedButACycleOverTwoYearsIsRefused()
+        {
+            site.AddEmployee("CCF1", "Ccf123");
+            object classNo = AddCycleCountClass("CCF-A", 0);
+            SiteClient browser = site.LogIn("CCF1", "Ccf123");
+            Assert.Contains("href=\"/CycleCounting/CycleCountingConfig\"", browser.Get("Go/Home/Index/").Html);
+            Assert.Equal("Cycle Counting Configuration", browser.Get("CycleCounting/CycleCountingConfig").Title);
+
+            const string page = "CycleCounting_CycleCountingConfig_";
+            Assert.Contains("<p>CCF-A CCF-A</p>", browser.Get("Go/CycleCounting/_ScheduleCriteria/?pageId=" + page + "&CycleCountClassNo=" + classNo).Html);
+            Assert.Contains("CycleDuration must be less than or equal to 24.", browser.Post("Go/CycleCounting/UpdateField/", Form("pageId", page, "propertyname", "CycleDuration", "value", "60")).Html);
+            Assert.Contains("CycleDuration must be less than or equal to 24.", browser.Post("Go/CycleCounting/Save/", Form("pageId", page)).Html);
+            browser.Post("Go/CycleCounting/UpdateField/", Form("pageId", page, "propertyname", "CycleDuration", "value", "6"));
+
+            // A new class takes the settings of the class chosen.
+            Assert.Contains("name=\"CycleCountClassID\"", browser.Get("Go/CycleCounting/_CycleClassEditor/?cmd=add&pageId=" + page).Html);
+            Assert.Contains("\"success\":true", browser.Post("Go/CycleCounting/AddCycleCountSetting/", Form("pageId", page, "CycleCountClassID", "CCF-B", "Desc", "Class B", "Cmd", "ok")).Html);
+            Assert.Contains("\"success\":true", browser.Post("Go/CycleCounting/Save/", Form("pageId", page)).Html);
+            Assert.Equal(6, site.Sql("SELECT CycleDuration FROM CYCLECOUNTSETTINGS WHERE CycleCountClassNo = @0", classNo));
+            Assert.Equal("Class B 0 6", site.Sql("SELECT CONCAT(c.Description, ' ', s.Crib, ' ', s.CycleDuration) FROM CYCLECOUNTCLASS c JOIN CYCLECOUNTSETTINGS s ON s.CycleCountClassNo = c.CycleCountClassNo WHERE c.CycleCountClassID = 'CCF-B'"));
         }
 
         [Fact]
