@@ -162,6 +162,38 @@ namespace ValviVik.Tests.Site
             Assert.Equal("Class B 0 6", site.Sql("SELECT CONCAT(c.Description, ' ', s.Crib, ' ', s.CycleDuration) FROM CYCLECOUNTCLASS c JOIN CYCLECOUNTSETTINGS s ON s.CycleCountClassNo = c.CycleCountClassNo WHERE c.CycleCountClassID = 'CCF-B'"));
         }
 
+        /// <summary>The transfer screen's builder filled in, field by field, as the user enters them.</summary>
+        static void EnterTransfer(SiteClient browser, string item, string from, string to, string quantity)
+        {
+            browser.Get("TransferItems/TransferItems");
+            foreach (var field in Form("ItemNumber", item, "CribBinFrom", from, "CribBinTo", to, "Quantity", quantity))
+                Assert.Contains("\"Success\":true", browser.Post("Go/TransferItems/UpdateField/", Form("propertyname", field.Key, "value", field.Value)).Html);
+        }
+
+        [Fact]
+        public void ItemsAreTransferredNowOrScheduledButNotMoreThanTheBinHolds()
+        {
+            site.AddEmployee("TRF1", "Trf123");
+            AddTransTypes("TROUT", "TRIN");
+            AddItem("TRF-I1", "1-TRF1", 10, 50, "1-TRF2", 0, 50);
+            SiteClient browser = site.LogIn("TRF1", "Trf123");
+            Assert.Contains("href=\"/TransferItems/TransferItems\"", browser.Get("Go/Home/Index/").Html);
+            Assert.Equal("TransferItems", browser.Get("TransferItems/TransferItems").Title);
+
+            EnterTransfer(browser, "TRF-I1", "1-TRF1", "1-TRF2", "3");
+            Assert.Contains("<td>1-TRF1</td><td>TRF-I1</td><td>10</td>", browser.Get("Go/TransferItems/_FromLocationGrid/").Html);
+            Assert.Contains("Complete the one-step transfer of 3 TRF-I1 from 1-TRF1 to 1-TRF2?", browser.Post("Go/TransferItems/OnTransferNow/", Form()).Html);
+            Assert.Contains("Transfer of 3 TRF-I1 from 1-TRF1 to 1-TRF2 completed.", browser.Post("Go/TransferItems/OnTransferNow/", Form("status", "1")).Html);
+            Assert.Equal("7 3", site.Sql("SELECT GROUP_CONCAT(BinQuantity ORDER BY CribBin SEPARATOR ' ') FROM STATION WHERE Item = 'TRF-I1'"));
+
+            EnterTransfer(browser, "TRF-I1", "1-TRF1", "1-TRF2", "8");
+            Assert.Contains("Bin \\u00271-TRF1\\u0027 holds only 7.", browser.Post("Go/TransferItems/OnScheduleTransfer/", Form()).Html);
+            browser.Post("Go/TransferItems/UpdateField/", Form("propertyname", "Quantity", "value", "2"));
+            Assert.Contains("of 2 TRF-I1 from 1-TRF1 to 1-TRF2 scheduled.", browser.Post("Go/TransferItems/OnScheduleTransfer/", Form()).Html);
+            Assert.Contains("<td>TRF-I1</td><td>2</td><td>1-TRF1</td><td>1-TRF2</td>", browser.Get("Go/TransferItems/_TransfersGrid/").Html);
+            Assert.Equal(1L, site.Sql("SELECT COUNT(*) FROM TRANSFERS WHERE ItemNumber = 'TRF-I1' AND Quantity = 2 AND TransferStatus = 0 AND TransferType = 1"));
+        }
+
         [Fact]
         public void SatelliteBinIsStockedFromItsMainBinAndABinWithoutOneIsRefused()
         {
