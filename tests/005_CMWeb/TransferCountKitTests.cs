@@ -1,0 +1,222 @@
+using System.Collections.Generic;
+using System.Text.RegularExpressions;
+using Xunit;
+
+namespace ValviVik.Tests.Site
+{
+    /// <summary>The transfer, rework, cycle count and kit screens as a user runs them on the site.</summary>
+    [Collection("Site")]
+    public class TransferCountKitTests
+    {
+        readonly SiteFixture site;
+
+        public TransferCountKitTests(SiteFixture site)
+        {
+            this.site = site;
+        }
+
+        static Dictionary<string, string> Form(params string[] fields)
+        {
+            var form = new Dictionary<string, string>();
+            for (int i = 0; i < fields.Length; i += 2)
+                form[fields[i]] = fields[i + 1];
+            return form;
+        }
+
+        /// <summary>An item and its bins in crib 1, "1-BIN" (quantity, maximum) each.</summary>
+        void AddItem(string item, params object[] bins)
+        {
+            // TrackLotNumber as the product writes it (a NULL one fails the item's load).
+            site.Sql("INSERT INTO INVENTRY (ItemNumber, Description1, TrackLotNumber) VALUES (@0, @0, 0)", item);
+            for (int i = 0; i < bins.Length; i += 3)
+                site.Sql("INSERT INTO STATION (CribBin, Crib, Bin, Item, BinQuantity, Maximum) VALUES (@0, 1, SUBSTRING(@0, 3), @1, @2, @3)", bins[i], item, bins[i + 1], bins[i + 2]);
+        }
+
+        /// <summary>The transaction types the jobs write (a new database lists none).</summary>
+        void AddTransTypes(params string[] types)
+        {
+            foreach (string type in types)
+                site.Sql("INSERT IGNORE INTO TRANSTYPE (TransType, TypeDescription) VALUES (@0, @0)", type);
+        }
+
+        [Fact]
+        public void BinStockGoesToPendingReworkOfTheReworkedItemAndBackToItsBinButNoMoreThanThereIs()
+        {
+            site.AddEmployee("RWK1", "Rwk123");
+            AddTransTypes("REWRK");
+            AddItem("RWK-R1", "1-RWKR", 0, 10);
+            AddItem("RWK-I1", "1-RWKI", 50, 100);
+            site.Sql("UPDATE INVENTRY SET ReworkedItemNumber = 'RWK-R1' WHERE ItemNumber = 'RWK-I1'");
+            SiteClient browser = site.LogIn("RWK1", "Rwk123");
+
+            Assert.Contains("href=\"/BinRework/BinToPendingRework\"", browser.Get("Go/Home/Index/").Html);
+            SitePage screen = browser.Get("BinRework/BinToPendingRework/1-RWKI");
+            Assert.Equal("Bin To Pending Rework", screen.Title);
+            Assert.Contains("<option value=\"1-RWKR\">1-RWKR</option>", screen.Html);
+            Assert.Contains("\"Description\":\"The quantity must be between 1 and 50.\"",
+                browser.Post("Go/BinRework/SaveBinToPendingRework/", Form("CribBin", "1-RWKI", "Quantity", "60", "ReworkCribBin", "1-RWKR")).Html);
+            Assert.Contains("\"IsValid\":true", browser.Post("Go/BinRework/SaveBinToPendingRework/", Form("CribBin", "1-RWKI", "Quantity", "5", "ReworkCribBin", "1-RWKR")).Html);
+            Assert.Equal("45 5", site.Sql("SELECT CONCAT(i.BinQuantity, ' ', r.PendingRework) FROM STATION i, STATION r WHERE i.CribBin = '1-RWKI' AND r.CribBin = '1-RWKR'"));
+
+            screen = browser.Get("BinRework/PendingReworkBackToBin?CribBin=1-RWKR");
+            Assert.Equal("Pending to Rework Items BACK To Bin", screen.Title);
+            Assert.Contains("RWK-R1 RWK-R1 5", screen.Html);
+            Assert.Contains("Bin \\u00271-RWKR\\u0027 has 5 pending rework.", browser.Post("Go/BinRework/SavePendingReworkBackToBin/", Form("CribBin", "1-RWKR", "Quantity", "9")).Html);
+            Assert.Contains("\"IsValid\":true", browser.Post("Go/BinRework/SavePendingReworkBackToBin/", Form("CribBin", "1-RWKR", "Quantity", "3")).Html);
+            Assert.Equal("3 2", site.Sql("SELECT CONCAT(BinQuantity, ' ', PendingRework) FROM STATION WHERE CribBin = '1-RWKR'"));
+        }
+
+        /// <summary>A cycle count class counted in the crib (12 months a cycle); its number.</summary>
+        object AddCycleCountClass(string id, int crib = 1)
+        {
+            site.Sql("INSERT INTO CYCLECOUNTCLASS (CycleCountClassID, Description) VALUES (@0, @0)", id);
+            object classNo = site.Sql("SELECT CycleCountClassNo FROM CYCLECOUNTCLASS WHERE CycleCountClassID = @0", id);
+            site.Sql("INSERT INTO CYCLECOUNTSETTINGS (Crib, CycleCountClassNo, CycleDuration, SubCycleType, ExpectedAccuracy) VALUES (@1, @0, 12, 0, 95)", classNo, crib);
+            return classNo;
+        }
+
+        [Fact]
+        public void BinsOfAClassAreScheduledCountedAndVerifiedAndTheCountsAdjustTheBins()
+        {
+            site.AddEmployee("CCT1", "Cct123");
+            AddTransTypes("COUNT");
+            object classNo = AddCycleCountClass("CCT-A");
+            AddItem("CCT-I1", "1-CCT1", 20, 50, "1-CCT2", 7, 50);
+            site.Sql("UPDATE INVENTRY SET CycleCountClassNo = @0 WHERE ItemNumber = 'CCT-I1'", classNo);
+            SiteClient browser = site.LogIn("CCT1", "Cct123");
+            Assert.Contains("href=\"/CycleCounting/CycleCounting\"", browser.Get("Go/Home/Index/").Html);
+            Assert.Equal("Cycle Counting", browser.Get("CycleCounting/CycleCounting").Title);
+
+            // The scheduler of crib 1, on the class: more bins than it has are refused, its two bins are scheduled.
+            SitePage scheduler = browser.Get("Go/CycleCounting/BinScheduler/1");
+            string index = Regex.Match(scheduler.Html, "<option value=\"(\\d+)\"[^>]*>CCT-A ").Groups[1].Value;
+            Assert.Contains("\"totalbins\":2,", browser.Post("Go/CycleCounting/ClassificationChanged/1", Form("Class", index)).Html);
+            var schedule = Form("cmd", "Ok", "CribNumber", "1", "TotalBins", "2", "CountedBins", "0", "SchedBins", "0", "RemainBins", "2", "RemainCycles", "1", "BinsToSched", "9");
+            Assert.Contains("Only 2 bin(s) can still be scheduled.", browser.Post("Go/CycleCounting/BinSchedulerClick/", schedule).Html);
+            schedule["BinsToSched"] = "2";
+            Assert.Contains("\"success\":true", browser.Post("Go/CycleCounting/BinSchedulerClick/", schedule).Html);
+
+            // The count sheet of the page holds both bins; one count differs, it is verified by changing the bin.
+            const string page = "CycleCounting_CycleCounting_";
+            SitePage sheet = browser.Get("Go/CycleCounting/CycleCounting/?crib=1");
+            Assert.Contains("<td>1-CCT1</td><td>CCT-I1</td>", sheet.Html);
+            Assert.Contains("<td>1-CCT2</td><td>CCT-I1</td>", sheet.Html);
+            Assert.Contains("\"empnumber\":\"CCT1\"", browser.Post("Go/CycleCounting/UpdateBinCount/", Form("pageId", page, "key", "1-CCT1", "field", "BinCount", "value", "18")).Html);
+            browser.Post("Go/CycleCounting/UpdateBinCount/", Form("pageId", page, "key", "1-CCT2", "field", "BinCount", "value", "7"));
+            string verify = browser.Post("Go/CycleCounting/InventoryItemClick/", Form("pageId", page, "cmd", "markverified")).Html;
+            Assert.Contains("\"1-CCT1\"", verify);
+            Assert.DoesNotContain("\"1-CCT2\"", verify);
+            Assert.Contains("value=\"18\"", browser.Get("Go/CycleCounting/BinQtyChanger/1-CCT1?pageId=" + page).Html);
+            Assert.Contains("1-CCT1: The bin quantity cannot be negative.", browser.Post("Go/CycleCounting/YesBinQtyChngr/", Form("pageId", page, "SelectedKeys", "1-CCT1", "NewBinQuantity", "-1")).Html);
+            Assert.Contains("\"success\":true,\"result\":2", browser.Post("Go/CycleCounting/YesBinQtyChngr/", Form("pageId", page, "SelectedKeys", "1-CCT1,1-CCT2")).Html);
+            Assert.Equal("18 7", site.Sql("SELECT GROUP_CONCAT(BinQuantity ORDER BY CribBin SEPARATOR ' ') FROM STATION WHERE Item = 'CCT-I1' AND DateLastCount IS NOT NULL"));
+            Assert.Equal(0L, site.Sql("SELECT COUNT(*) FROM ITEMINVENTORY WHERE ItemNumber = 'CCT-I1' AND DateReconciled IS NULL"));
+        }
+
+        [Fact]
+        public void SerialsOfTheCribAreCountedByScanAndTheCountStampsThemButAnUnknownSerialIsNotCounted()
+        {
+            site.AddEmployee("SIC1", "Sic123");
+            object classNo = AddCycleCountClass("SIC-A");
+            AddItem("SIC-I1", "1-SIC1", 2, 5);
+            site.Sql("UPDATE INVENTRY SET CycleCountClassNo = @0 WHERE ItemNumber = 'SIC-I1'", classNo);
+            site.Sql("INSERT INTO ITEMSERIAL (SerialID, ItemNumber, CribBin) VALUES ('SIC-S1', 'SIC-I1', '1-SIC1'), ('SIC-S2', 'SIC-I1', '1-SIC1')");
+            SiteClient browser = site.LogIn("SIC1", "Sic123");
+            Assert.Contains("href=\"/SerialItemCount/SerialItemCount\"", browser.Get("Go/Home/Index/").Html);
+
+            SitePage screen = browser.Get("SerialItemCount/SerialItemCount");
+            Assert.Equal("Serial Item Count", screen.Title);
+            Assert.Contains("<td>SIC-S1</td><td>SIC-I1</td><td>1-SIC1</td>", screen.Html);
+            const string page = "SerialItemCount_SerialItemCount_";
+            Assert.Contains("\"success\":true", browser.Post("Go/SerialItemCount/ScanEnter/", Form("pageId", page, "barcode", "SIC-S1")).Html);
+            Assert.Contains("\"success\":false", browser.Post("Go/SerialItemCount/ScanEnter/", Form("pageId", page, "barcode", "SIC-NONE")).Html);
+            SitePage counted = browser.Get("Go/SerialItemCount/_CountedItemsGrid/?pageId=" + page);
+            Assert.Contains("<td>SIC-S1</td>", counted.Html);
+            Assert.DoesNotContain("<td>SIC-S2</td>", counted.Html);
+
+            Assert.Contains("\"success\":true", browser.Post("Go/SerialItemCount/Okay/", Form("pageId", page)).Html);
+            Assert.Equal(1L, site.Sql("SELECT COUNT(*) FROM ITEMSERIAL WHERE ItemNumber = 'SIC-I1' AND DateLastCount IS NOT NULL AND SerialID = 'SIC-S1'"));
+            Assert.Equal(0L, site.Sql("SELECT COUNT(*) FROM ITEMSERIAL WHERE SerialID = 'SIC-S2' AND DateLastCount IS NOT NULL"));
+        }
+
+        [Fact]
+        public void ClassSettingsAreChangedAndANewClassAddedButACycleOverTwoYearsIsRefused()
+        {
+            site.AddEmployee("CCF1", "Ccf123");
+            object classNo = AddCycleCountClass("CCF-A", 0);
+            SiteClient browser = site.LogIn("CCF1", "Ccf123");
+            Assert.Contains("href=\"/CycleCounting/CycleCountingConfig\"", browser.Get("Go/Home/Index/").Html);
+            Assert.Equal("Cycle Counting Configuration", browser.Get("CycleCounting/CycleCountingConfig").Title);
+
+            const string page = "CycleCounting_CycleCountingConfig_";
+            Assert.Contains("<p>CCF-A CCF-A</p>", browser.Get("Go/CycleCounting/_ScheduleCriteria/?pageId=" + page + "&CycleCountClassNo=" + classNo).Html);
+            Assert.Contains("CycleDuration must be less than or equal to 24.", browser.Post("Go/CycleCounting/UpdateField/", Form("pageId", page, "propertyname", "CycleDuration", "value", "60")).Html);
+            Assert.Contains("CycleDuration must be less than or equal to 24.", browser.Post("Go/CycleCounting/Save/", Form("pageId", page)).Html);
+            browser.Post("Go/CycleCounting/UpdateField/", Form("pageId", page, "propertyname", "CycleDuration", "value", "6"));
+
+            // A new class takes the settings of the class chosen.
+            Assert.Contains("name=\"CycleCountClassID\"", browser.Get("Go/CycleCounting/_CycleClassEditor/?cmd=add&pageId=" + page).Html);
+            Assert.Contains("\"success\":true", browser.Post("Go/CycleCounting/AddCycleCountSetting/", Form("pageId", page, "CycleCountClassID", "CCF-B", "Desc", "Class B", "Cmd", "ok")).Html);
+            Assert.Contains("\"success\":true", browser.Post("Go/CycleCounting/Save/", Form("pageId", page)).Html);
+            Assert.Equal(6, site.Sql("SELECT CycleDuration FROM CYCLECOUNTSETTINGS WHERE CycleCountClassNo = @0", classNo));
+            Assert.Equal("Class B 0 6", site.Sql("SELECT CONCAT(c.Description, ' ', s.Crib, ' ', s.CycleDuration) FROM CYCLECOUNTCLASS c JOIN CYCLECOUNTSETTINGS s ON s.CycleCountClassNo = c.CycleCountClassNo WHERE c.CycleCountClassID = 'CCF-B'"));
+        }
+
+        /// <summary>The transfer screen's builder filled in, field by field, as the user enters them.</summary>
+        static void EnterTransfer(SiteClient browser, string item, string from, string to, string quantity)
+        {
+            browser.Get("TransferItems/TransferItems");
+            foreach (var field in Form("ItemNumber", item, "CribBinFrom", from, "CribBinTo", to, "Quantity", quantity))
+                Assert.Contains("\"Success\":true", browser.Post("Go/TransferItems/UpdateField/", Form("propertyname", field.Key, "value", field.Value)).Html);
+        }
+
+        [Fact]
+        public void ItemsAreTransferredNowOrScheduledButNotMoreThanTheBinHolds()
+        {
+            site.AddEmployee("TRF1", "Trf123");
+            AddTransTypes("TROUT", "TRIN");
+            AddItem("TRF-I1", "1-TRF1", 10, 50, "1-TRF2", 0, 50);
+            SiteClient browser = site.LogIn("TRF1", "Trf123");
+            Assert.Contains("href=\"/TransferItems/TransferItems\"", browser.Get("Go/Home/Index/").Html);
+            Assert.Equal("TransferItems", browser.Get("TransferItems/TransferItems").Title);
+
+            EnterTransfer(browser, "TRF-I1", "1-TRF1", "1-TRF2", "3");
+            Assert.Contains("<td>1-TRF1</td><td>TRF-I1</td><td>10</td>", browser.Get("Go/TransferItems/_FromLocationGrid/").Html);
+            Assert.Contains("Complete the one-step transfer of 3 TRF-I1 from 1-TRF1 to 1-TRF2?", browser.Post("Go/TransferItems/OnTransferNow/", Form()).Html);
+            Assert.Contains("Transfer of 3 TRF-I1 from 1-TRF1 to 1-TRF2 completed.", browser.Post("Go/TransferItems/OnTransferNow/", Form("status", "1")).Html);
+            Assert.Equal("7 3", site.Sql("SELECT GROUP_CONCAT(BinQuantity ORDER BY CribBin SEPARATOR ' ') FROM STATION WHERE Item = 'TRF-I1'"));
+
+            EnterTransfer(browser, "TRF-I1", "1-TRF1", "1-TRF2", "8");
+            Assert.Contains("Bin \\u00271-TRF1\\u0027 holds only 7.", browser.Post("Go/TransferItems/OnScheduleTransfer/", Form()).Html);
+            browser.Post("Go/TransferItems/UpdateField/", Form("propertyname", "Quantity", "value", "2"));
+            Assert.Contains("of 2 TRF-I1 from 1-TRF1 to 1-TRF2 scheduled.", browser.Post("Go/TransferItems/OnScheduleTransfer/", Form()).Html);
+            Assert.Contains("<td>TRF-I1</td><td>2</td><td>1-TRF1</td><td>1-TRF2</td>", browser.Get("Go/TransferItems/_TransfersGrid/").Html);
+            Assert.Equal(1L, site.Sql("SELECT COUNT(*) FROM TRANSFERS WHERE ItemNumber = 'TRF-I1' AND Quantity = 2 AND TransferStatus = 0 AND TransferType = 1"));
+        }
+
+        [Fact]
+        public void SatelliteBinIsStockedFromItsMainBinAndABinWithoutOneIsRefused()
+        {
+            site.AddEmployee("SAT1", "Sat123");
+            AddItem("SAT-I1", "1-SATM", 50, 100, "1-SATS", 2, 10);
+            site.Sql("UPDATE STATION SET StockFromCribBin = '1-SATM' WHERE CribBin = '1-SATS'");
+            SiteClient browser = site.LogIn("SAT1", "Sat123");
+
+            Assert.Contains("href=\"/StockSatelliteBins/StockSatelliteBins\"", browser.Get("Go/Home/Index/").Html);
+            SitePage screen = browser.Get("StockSatelliteBins/StockSatelliteBins");
+            Assert.Equal("Stock Satellite Bins", screen.Title);
+            Assert.Contains("<td>1-SATS</td><td>1-SATM</td><td>SAT-I1</td><td>2</td><td>8</td>", screen.Html);
+
+            // A double-click fills the bin's need; processing writes the transfer from its main bin.
+            Assert.Contains("\"postback\":\"8\"", browser.Post("Go/StockSatelliteBins/UpdateField/", Form("key", "1-SATS", "value", "DBLCLICK")).Html);
+            browser.Post("Go/StockSatelliteBins/_StationForBuddiesGrid/", Form("cmd", "PROCESS"));
+            Assert.Equal("1-SATM 8", site.Sql("SELECT CONCAT(CribBinFrom, ' ', Quantity) FROM TRANSFERS WHERE CribBinTo = '1-SATS' AND TransferType = 2"));
+
+            // A quantity that is no number, and a bin that is stocked from none, are refused.
+            Assert.Contains("\"success\":false", browser.Post("Go/StockSatelliteBins/UpdateField/", Form("key", "1-SATS", "value", "x")).Html);
+            browser.Post("Go/StockSatelliteBins/UpdateField/", Form("key", "1-SATM", "value", "5"));
+            Assert.Contains("Object is not valid and can not be saved", browser.Post("Go/StockSatelliteBins/_StationForBuddiesGrid/", Form("cmd", "PROCESS")).Html);
+            Assert.Equal(0L, site.Sql("SELECT COUNT(*) FROM TRANSFERS WHERE CribBinTo = '1-SATM'"));
+        }
+    }
+}
