@@ -131,7 +131,7 @@ namespace CMWeb.Areas.Reports.Controllers
         {
             if (Session["DeadstockReportModel"] == null)
                 return RedirectToAction("Properties");
-            return View("DrillDown");
+            return View("Drilldown");
         }
 
         public ActionResult PrintingAndExportingPartial()

@@ -108,7 +108,7 @@ namespace CMWeb.Areas.Reports.Controllers
             // Setting this key makes GetReportSnapshot build the single item report.
             Session["SelectedItemNumber_ItemAndClassUsage"] = ItemNumber;
 
-            return View("Drilldown");
+            return View("DrillDown");
         }
         public ActionResult ItemClassDrill(string ItemClass)
         {
@@ -118,7 +118,7 @@ namespace CMWeb.Areas.Reports.Controllers
             // Setting this key makes GetReportSnapshot build the item group report.
             Session["SelectedItemClass_ItemAndClassUsage"] = ItemClass;
 
-            return View("Drilldown");
+            return View("DrillDown");
         }
 
 

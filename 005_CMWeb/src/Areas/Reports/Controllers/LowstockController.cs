@@ -171,7 +171,7 @@ namespace CMWeb.Areas.Reports.Controllers
             if (Session["LowstockReportModel"] == null)
                 return RedirectToAction("Properties");
 
-            return View("DrillDown");
+            return View("Drilldown");
 
         }
 

@@ -165,7 +165,7 @@ namespace CMWeb.Areas.Reports.Controllers {
             {
                 return RedirectToAction("Properties");
             }
-            return View("DrillDown");
+            return View("Drilldown");
 
         }
 

@@ -110,7 +110,7 @@ namespace CMWeb.Areas.Reports.Controllers
 
         public ActionResult DrillDown()
         {
-            return View("DrillDown");
+            return View("Drilldown");
         }
 
         public ActionResult GetReportSnapshot(StockUsageAboveBelowAverageReportModel r)
