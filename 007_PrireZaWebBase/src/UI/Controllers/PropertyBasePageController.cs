@@ -408,7 +408,8 @@ namespace PrireZa.Web.Base.UI.Controllers
             ViewBag.ModelType = typeof(T);
             ClearGridSession();
             ViewData["GridList"] = GetCachedGrid();
-            return View();
+            // Named: the menu's address spells the action in capitals (/RFID/GRIDPROPERTIES).
+            return View("GridProperties");
         }
 
         /// <summary>
@@ -418,7 +419,7 @@ namespace PrireZa.Web.Base.UI.Controllers
         {
             ViewBag.ModelType = typeof(T);
             ViewData["GridList"] = GetCachedGrid();
-            return PartialView();
+            return PartialView("_GridProperties");
         }
 
         public virtual ActionResult _Properties()
