@@ -62,13 +62,13 @@ namespace PrireZa.Web.Base.UI
         public static Type GetDataType(string EntityName)
         {
             string name = EntityName;
-            // Example: "EMPLOYEE" becomes "ValviVik.CribMaster.Data.EMPLOYEE,CMDATA". A dotted
-            // name gets CMBOL if it contains the BOL namespace, and CMDATA otherwise. A name that
-            // already has a comma is used unchanged.
+            // Example: "EMPLOYEE" becomes "ValviVik.CribMaster.Data.EMPLOYEE,ValviVik.CribMaster.Data".
+            // A dotted name gets the BOL assembly if it contains the BOL namespace, and the data
+            // assembly otherwise. A name that already has a comma is used unchanged.
             if (!EntityName.Contains("."))
-                name = "ValviVik.CribMaster.Data." + EntityName + ",CMDATA";
+                name = "ValviVik.CribMaster.Data." + EntityName + ",ValviVik.CribMaster.Data";
             else if (!EntityName.Contains(","))
-                name = string.Format("{0},{1}", EntityName, EntityName.Contains("ValviVik.CribMaster.BOL") ? "CMBOL" : "CMDATA");
+                name = string.Format("{0},{1}", EntityName, EntityName.Contains("ValviVik.CribMaster.BOL") ? "ValviVik.CribMaster.BOL" : "ValviVik.CribMaster.Data");
 
             // This returns null instead of throwing when the type is not found, and it matches
             // names ignoring case.
