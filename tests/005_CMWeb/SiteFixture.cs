@@ -30,7 +30,9 @@ namespace ValviVik.Tests.Site
         /// first log-on (the site reads the list once). Only these are checked against the
         /// employee's rights; the product grants every function its table does not list.
         /// </summary>
-        public static readonly string[] Functions = { "Reports:Kits", "Reports:Red Flag" };
+        public static readonly string[] Functions = { "Reports:Kits", "Reports:Red Flag",
+            "Database Utilities:RFID Definitions",
+        };
 
         readonly string root, run, port, dbPort;
         bool stopped;
@@ -244,6 +246,7 @@ namespace ValviVik.Tests.Site
         {
             var request = (HttpWebRequest)System.Net.WebRequest.Create(new Uri(site, path));
             request.CookieContainer = cookies;
+            request.Accept = "text/html,*/*";
             request.AllowAutoRedirect = true;
             request.Timeout = 120000;
             if (form != null)

@@ -159,9 +159,9 @@ namespace PrireZa.Web.Base.UI
         {
             get
             {
-                // The getter does not read the cookie written by the setter, so it always yields
-                // DefaultTheme.
-                string currentTheme = string.Empty;
+                // The theme the setter wrote in the user's cookie, else DefaultTheme.
+                HttpCookie cookie = Request.Cookies[CurrentThemeCookieKey];
+                string currentTheme = cookie == null ? string.Empty : cookie.Value;
                 return string.IsNullOrEmpty(currentTheme) ? DefaultTheme : currentTheme;
             }
             set

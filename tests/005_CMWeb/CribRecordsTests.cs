@@ -1,0 +1,265 @@
+using System;
+using System.Collections.Generic;
+using System.Text.RegularExpressions;
+using System.Web;
+using Xunit;
+
+namespace ValviVik.Tests.Site
+{
+    /// <summary>
+    /// The record screens of the crib as a user runs them on the site: cost centers, reservations,
+    /// serial IDs, lot numbers, RFID tags, transactions, code tables, options, preferences, crib
+    /// analysis and the grids' row menus and commands.
+    /// </summary>
+    [Collection("Site")]
+    public class CribRecordsTests
+    {
+        readonly SiteFixture site;
+
+        public CribRecordsTests(SiteFixture site)
+        {
+            this.site = site;
+        }
+
+        static Dictionary<string, string> Fields(params string[] pairs)
+        {
+            var fields = new Dictionary<string, string>();
+            for (int i = 0; i < pairs.Length; i += 2)
+                fields[pairs[i]] = pairs[i + 1];
+            return fields;
+        }
+
+        SiteClient LogIn(string id, params string[] rights)
+        {
+            site.AddEmployee(id, "Pass1234", rights);
+            return site.LogIn(id, "Pass1234");
+        }
+
+        void AddItem(string item, int serialized = 0, int trackLots = 0)
+        {
+            site.Sql("INSERT INTO INVENTRY (ItemNumber, Description1, Serialized, TrackLotNumber) VALUES (@0, @0, @1, @2)", item, serialized, trackLots);
+        }
+
+        [Fact]
+        public void CostCenterIsAddedFromItsPageAfterAnEmptyIdIsRefused()
+        {
+            SiteClient browser = LogIn("R14USR");
+            Assert.Equal(200, browser.Get("User1/GridProperties").Status);
+
+            SitePage refused = browser.Submit(browser.Get("User1/Properties/-1"), Fields("Id", "", "Name", "Paint shop"));
+            Assert.Contains("\"Success\":false", refused.Html);
+            Assert.Contains("ID required", refused.Html);
+
+            SitePage saved = browser.Submit(browser.Get("User1/Properties/-1"), Fields("Id", "R14CC", "Name", "Paint shop"));
+            Assert.Contains("\"Success\":true", saved.Html);
+            Assert.Equal("Paint shop", site.Sql("SELECT Name FROM User1 WHERE Id = 'R14CC'"));
+            Assert.Contains("/User1/Properties/R14CC\"", browser.Get("User1/GridProperties").Html);
+        }
+
+        [Fact]
+        public void ReservationIsSavedWithAKnownStatusOnly()
+        {
+            site.Sql("INSERT IGNORE INTO RESERVATIONSTATUS (ReservationStatus, ReservationStatusDesc) VALUES (0, 'Open')");
+            SiteClient browser = LogIn("R14RES");
+            Assert.Equal(200, browser.Get("Reservation/GRIDPROPERTIES").Status);
+
+            SitePage refused = browser.Submit(browser.Get("Reservation/Properties/-1"), Fields("ReservationStatus", "9", "ReservedForEmployee", "R14RES"));
+            Assert.Contains("Record of type ReservationStatus does not exist", refused.Html);
+
+            SitePage saved = browser.Submit(browser.Get("Reservation/Properties/-1"), Fields("ReservationStatus", "0", "ReservedForEmployee", "R14RES"));
+            Assert.Contains("\"Success\":true", saved.Html);
+            object number = site.Sql("SELECT MAX(ReservationNo) FROM RESERVATION WHERE ReservedForEmployee = 'R14RES'");
+            Assert.NotEqual(DBNull.Value, number);
+            Assert.Contains("/Reservation/Properties/" + number + "\"", browser.Get("Reservation/GRIDPROPERTIES").Html);
+        }
+
+        [Fact]
+        public void SerialIdIsSavedForAKnownSerializedItemOnly()
+        {
+            AddItem("R14SERITEM", serialized: 1);
+            AddItem("R14PLAINITEM");
+            SiteClient browser = LogIn("R14SER");
+            Assert.Equal(200, browser.Get("SerialInformation/GRIDPROPERTIES").Status);
+
+            SitePage refused = browser.Submit(browser.Get("SerialInformation/Properties/-1"), Fields("SerialID", "R14S1", "ItemNumber", "R14NOITEM"));
+            Assert.Contains("Record of type INVENTRY does not exist", refused.Html);
+            refused = browser.Submit(browser.Get("SerialInformation/Properties/-1"), Fields("SerialID", "R14S1", "ItemNumber", "R14PLAINITEM"));
+            Assert.Contains("is not a serializable item type", refused.Html);
+
+            SitePage saved = browser.Submit(browser.Get("SerialInformation/Properties/-1"), Fields("SerialID", "R14S2", "ItemNumber", "R14SERITEM", "SerialNumber", "SN-2"));
+            Assert.Contains("\"Success\":true", saved.Html);
+            Assert.Equal("SN-2", site.Sql("SELECT SerialNumber FROM ITEMSERIAL WHERE SerialID = 'R14S2'"));
+        }
+
+        [Fact]
+        public void LotNumberIsSavedForAnItemTrackedByLotOnly()
+        {
+            AddItem("R14LOTITEM", trackLots: 1);
+            AddItem("R14UNLOTITEM");
+            SiteClient browser = LogIn("R14LOT");
+            Assert.Equal(200, browser.Get("LotNumber/GRIDPROPERTIES").Status);
+
+            SitePage refused = browser.Submit(browser.Get("LotNumber/Properties/-1"), Fields("LotNumberMember", "", "LotItemNumber", "R14LOTITEM"));
+            Assert.Contains("Lot Number required", refused.Html);
+            refused = browser.Submit(browser.Get("LotNumber/Properties/-1"), Fields("LotNumberMember", "R14LOT0", "LotItemNumber", "R14UNLOTITEM"));
+            Assert.Contains("is not tracked by lot number", refused.Html);
+
+            SitePage saved = browser.Submit(browser.Get("LotNumber/Properties/-1"), Fields("LotNumberMember", "R14LOT1", "LotItemNumber", "R14LOTITEM", "LotTotalQuantity", "5"));
+            Assert.Contains("\"Success\":true", saved.Html);
+            Assert.Equal("R14LOTITEM", site.Sql("SELECT LotItemNumber FROM LOTNUMBER WHERE LotNumber = 'R14LOT1'"));
+        }
+
+        [Fact]
+        public void RfidTagIsDefinedByAnEmployeeWithTheRightOnly()
+        {
+            AddItem("R14RFIDITEM");
+            SitePage denied = LogIn("R14RFN").Get("RFID/GRIDPROPERTIES");
+            Assert.Equal("Error", denied.Title);
+            Assert.Contains("Authorization Denied", denied.Html);
+
+            SiteClient browser = LogIn("R14RFY", "Database Utilities:RFID Definitions");
+            Assert.Equal(200, browser.Get("RFID/GRIDPROPERTIES").Status);
+            SitePage refused = browser.Submit(browser.Get("RFID/Properties/-1"), Fields("RFIDMember", "", "ItemNumber", "R14RFIDITEM"));
+            Assert.Contains("RF ID required", refused.Html);
+            SitePage saved = browser.Submit(browser.Get("RFID/Properties/-1"), Fields("RFIDMember", "R14TAG1", "ItemNumber", "R14RFIDITEM"));
+            Assert.Contains("\"Success\":true", saved.Html);
+            Assert.Equal("R14RFIDITEM", site.Sql("SELECT ItemNumber FROM RFID WHERE RFID = 'R14TAG1'"));
+        }
+
+        [Fact]
+        public void RfidTagIsAssignedToALotFromItsRowMenuOnceAValidTagIsScanned()
+        {
+            AddItem("R14TAGITEM", trackLots: 1);
+            site.Sql("INSERT INTO LOTNUMBER (LotNumber, LotItemNumber, LotInactive) VALUES ('R14TAGLOT', 'R14TAGITEM', 0)");
+            string lot = site.Sql("SELECT LotNo FROM LOTNUMBER WHERE LotNumber = 'R14TAGLOT'").ToString();
+            SiteClient browser = LogIn("R14TAG");
+            Match link = Regex.Match(browser.Get("LotNumber/GRIDPROPERTIES").Html, "href=\"/([^\"]*_AssignTagsPopup/" + lot + "\\?[^\"]*)\"");
+            SitePage popup = browser.Get(HttpUtility.HtmlDecode(link.Groups[1].Value));
+            Assert.Contains("Only ONE tag is permitted", popup.Html);
+            var assign = Fields("pageId", "RFIDAssign_" + lot, "captureType", "LotNumber", "ID", lot, "status", "1", "tag", "E20000000000000000001414");
+
+            Assert.Contains("\"status\":-1", browser.Post("Go/RFID/btnAssignTagsClick/", assign).Html);
+            Assert.Contains("\"wasAdded\":false", browser.Submit(popup, Fields("tag", "R14-NOT-HEX")).Html);
+            Assert.Contains("\"wasAdded\":true", browser.Submit(popup, Fields("tag", "E20000000000000000001414")).Html);
+            Assert.Contains("\"status\":1", browser.Post("Go/RFID/btnAssignTagsClick/", assign).Html);
+            Assert.Equal("R14TAGITEM", site.Sql("SELECT ItemNumber FROM RFID WHERE RFID = 'E20000000000000000001414' AND LotNo = @0", lot));
+        }
+
+        [Fact]
+        public void TransactionCommentIsSavedWithAKnownReasonAndABinlessOneIsNotCancelled()
+        {
+            site.Sql("INSERT IGNORE INTO TRANSREASON (TransReasonCode, TransReasonDescription) VALUES ('R14ADJ', 'Adjusted')");
+            site.Sql("INSERT INTO TRANS (Crib, Item, Quantity, TypeDescription, Employee, Transdate) VALUES (1, 'R14TRITEM', 2, 'ISSUE', 'R14TRN', NOW())");
+            object number = site.Sql("SELECT MAX(Transnumber) FROM TRANS WHERE Employee = 'R14TRN'");
+            SiteClient browser = LogIn("R14TRN");
+            Assert.Contains("/TRANSACTIONS/Properties/" + number + "\"", browser.Get("TRANSACTIONS/GRIDPROPERTIES").Html);
+
+            SitePage refused = browser.Submit(browser.Get("TRANSACTIONS/Properties/" + number), Fields("TransReasonCode", "R14NONE", "TransComment", "Counted"));
+            Assert.Contains("\"Success\":false", refused.Html);
+            SitePage saved = browser.Submit(browser.Get("TRANSACTIONS/Properties/" + number), Fields("TransReasonCode", "R14ADJ", "TransComment", "Counted"));
+            Assert.Contains("\"Success\":true", saved.Html);
+            Assert.Equal("Counted", site.Sql("SELECT TransComment FROM TRANSDETAIL WHERE TransNo = @0", number));
+
+            SitePage cancel = browser.Post("Go/TRANSACTIONS/CancelTransactionCommand/", Fields("id", number.ToString()));
+            Assert.Contains("Crib bin", cancel.Html);
+            Assert.Contains("\"Success\":false", cancel.Html);
+        }
+
+        [Fact]
+        public void CodeTableRecordIsShownInItsPanelAndDeletedAndAGuardedPanelIsRefused()
+        {
+            site.Sql("INSERT INTO ITEMLIMITGRP (GrpName, GrpDescription, SiteID) VALUES ('R14GRP', 'Gloves', 'DEFAULT')");
+            string key = site.Sql("SELECT ItemLimitGrpNo FROM ITEMLIMITGRP WHERE GrpName = 'R14GRP'").ToString();
+            SiteClient browser = LogIn("R14SRC");
+            Assert.Contains("/ItemLimitGrp/_Properties/" + key + "\">R14GRP</a>", browser.Get("ItemLimitGrp/GridProperties").Html);
+            Assert.Contains("value=\"Gloves\"", browser.Get("ItemLimitGrp/_Properties/" + key).Html);
+
+            SitePage deleted = browser.Post("Go/ItemLimitGrp/_Properties/", Fields("cmd", "delete", "Id", key, "pageId", "ItemLimitGrp_GridProperties_"));
+            Assert.Contains("\"success\":true", deleted.Html);
+            Assert.Equal(0L, site.Sql("SELECT COUNT(*) FROM ITEMLIMITGRP WHERE GrpName = 'R14GRP'"));
+
+            // The status reason codes' screen is guarded as a whole: its grid opens, the panel has no screen of its own.
+            site.Sql("INSERT INTO STATUSREASONCODE (StatusReasonCode, StatusReasonDescription) VALUES ('R14BRK', 'Broken')");
+            Assert.Contains("/StatusReasonCode/_Properties/R14BRK\">R14BRK</a>", browser.Get("StatusReasonCode/GridProperties").Html);
+            SitePage refused = browser.Get("StatusReasonCode/_Properties/R14BRK");
+            Assert.Equal("Error", refused.Title);
+            Assert.Contains("Authorization Denied", refused.Html);
+        }
+
+        /// <summary>The options form as the page fills it, with the crib and the values given.</summary>
+        static Dictionary<string, string> Options(string crib, params string[] pairs)
+        {
+            var fields = Fields("Crib", crib, "LimitSalesLower", "10", "LimitSalesUpper", "500", "LimitUsageLower", "5", "LimitUsageUpper", "100");
+            foreach (var field in Fields(pairs))
+                fields[field.Key] = field.Value;
+            return fields;
+        }
+
+        [Fact]
+        public void OptionsSwitchTheCurrentCribOfAnEmployeeWithAccessToItsSite()
+        {
+            site.Sql("INSERT INTO EMPLOYEE (Id, Name, EmployeePassword, EmployeeAccessLevel) VALUES ('R14CFN', 'R14CFN', 'Pass1234', 3)");
+            SiteClient noSite = site.LogIn("R14CFN", "Pass1234");
+            Assert.Contains("\"errmsg\":\"Access Denied\"", noSite.Submit(noSite.Get("Config/Properties"), Options("1")).Html);
+
+            site.AddEmployee("R14CFG", "Pass1234");
+            site.Sql("INSERT INTO EMPLOYEESITE (EmployeeID, SiteID, SiteAccessOption) VALUES ('R14CFG', 'DEFAULT', 1)");
+            SiteClient browser = site.LogIn("R14CFG", "Pass1234");
+            SitePage options = browser.Get("Config/Properties");
+            Assert.Equal("Configuration", options.Title);
+            Assert.Contains("Invalid_Crib_Number", browser.Submit(options, Options("999")).Html);
+            SitePage saved = browser.Submit(options, Options("1", "DeadStockNotIssuedOffset", "61"));
+            Assert.Contains("\"siteid\":\"DEFAULT\",\"errmsg\":\"\"", saved.Html);
+            Assert.Equal(61, site.Sql("SELECT `Int` FROM GLOBALSETTINGS WHERE KeyName = 'Dashboard_DeadStockNotIssuedOffset'"));
+        }
+
+        [Fact]
+        public void PreferencesKeepTheThemeChosen()
+        {
+            SiteClient browser = LogIn("R14PRF");
+            SitePage saved = browser.Submit(browser.Get("Preferences/Preferences"), Fields("theme", "R14Theme"));
+            Assert.Contains("\"success\":true", saved.Html);
+            Assert.Contains("value=\"R14Theme\"", browser.Get("Preferences/Preferences").Html);
+        }
+
+        [Fact]
+        public void CribAnalysisListsTheBinsOfACribAndNoneOfAnUnknownOne()
+        {
+            site.Sql("INSERT INTO STATION (CribBin, Crib, Bin, Item, BinQuantity) VALUES ('1-R14A', 1, 'R14A', 'R14ANITEM', 4)");
+            SiteClient browser = LogIn("R14ANA");
+            SitePage analysis = browser.Get("CribAnalysis/Analysis");
+            Assert.Equal("Crib Analysis", analysis.Title);
+            Assert.Contains("\"CribBin\":\"1-R14A\"", browser.Submit(analysis, Fields("crib", "1")).Html);
+            Assert.DoesNotContain("\"bins\"", browser.Submit(analysis, Fields("crib", "999")).Html);
+            Assert.Contains("\"DEFAULT\"", browser.Get("Go/CribAnalysis/GetAllowedSites/").Html);
+        }
+
+        [Fact]
+        public void UiReferencePagesOpen()
+        {
+            SiteClient browser = LogIn("R14UIR");
+            foreach (string page in new[] { "Index", "KitchenSink", "CMIcons" })
+                Assert.Equal(page, browser.Get("UIReference/" + page).Title);
+        }
+
+        [Fact]
+        public void GridRowMenuOffersTheCommandsOfTheRowAndRemembersTheFilter()
+        {
+            site.Sql("INSERT INTO LOTNUMBER (LotNumber, LotItemNumber, LotInactive) VALUES ('R14MENU', 'R14MENUITEM', 0)");
+            string key = site.Sql("SELECT LotNo FROM LOTNUMBER WHERE LotNumber = 'R14MENU'").ToString();
+            SiteClient browser = LogIn("R14MNU");
+            SitePage grid = browser.Get("LotNumber/GRIDPROPERTIES");
+            Assert.Contains("/RFID/_AssignTagsPopup/" + key + "?pageId=RFIDAssign_" + key + "&amp;captureType=LotNumber\"", grid.Html);
+            Assert.Contains("/LotNumber/Properties/" + key + "\">R14MENU</a>", grid.Html);
+
+            string type = "ValviVik.CribMaster.Data.LotNumber";
+            string enabled = browser.Post("Go/UICommand/MenuItemEnabled/", Fields("name", "PropertyPageByKey", "key", key, "modelType", type)).Html;
+            Assert.Contains("\"PropertyPageByKey\"", enabled);
+            Assert.Contains("\"DeleteObjectRecord\"", enabled);
+            Assert.Contains("Could not process request!", browser.Post("Go/UICommand/UICommandInvoke/", Fields("name", "R14NoCommand", "key", key, "modelType", type)).Html);
+
+            bool first = browser.Post("Go/UICommand/RememberFilter/", Fields("name", "RememberFilter", "modelType", type)).Html.Contains("true");
+            Assert.Contains(first ? "false" : "true", browser.Post("Go/UICommand/RememberFilter/", Fields("name", "RememberFilter", "modelType", type)).Html);
+        }
+    }
+}
