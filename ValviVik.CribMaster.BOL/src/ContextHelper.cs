@@ -330,6 +330,17 @@ namespace ValviVik.CribMaster.BOL
     }
 
     /// <summary>
+    /// The rules this layer adds to a serial item (ItemSerial throws without them): its status
+    /// change rules stay on the StatusSetter that StatusSetterFactory makes, so none of its own.
+    /// </summary>
+    class ItemSerialRules : IAddBusinessRulesProxy
+    {
+        public void AddBusinessRules(Csla.Validation.ValidationRules rules)
+        {
+        }
+    }
+
+    /// <summary>
     /// Geographic position of an address. Geocoding is an outside web service that this program
     /// does not reach: an address comes back unresolved (no coordinates), formatted as given.
     /// </summary>

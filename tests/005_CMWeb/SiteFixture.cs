@@ -33,7 +33,9 @@ namespace ValviVik.Tests.Site
         public static readonly string[] Functions = { "Reports:Kits", "Reports:Red Flag",
             "Supplier:View Supplier",
             "Supplier:Add Supplier",
-            "Supplier:Edit Supplier" };
+            "Supplier:Edit Supplier",
+            "Database Utilities:RFID Definitions",
+        };
 
         readonly string root, run, port, dbPort;
         bool stopped;

@@ -62,13 +62,13 @@ namespace PrireZa.Web.Base.UI
         public static Type GetDataType(string EntityName)
         {
             string name = EntityName;
-            // Example: "EMPLOYEE" becomes "ValviVik.CribMaster.Data.EMPLOYEE,CMDATA". A dotted
-            // name gets CMBOL if it contains the BOL namespace, and CMDATA otherwise. A name that
-            // already has a comma is used unchanged.
+            // Example: "EMPLOYEE" becomes "ValviVik.CribMaster.Data.EMPLOYEE,ValviVik.CribMaster.Data".
+            // A dotted name gets the BOL assembly if it contains the BOL namespace, and the data
+            // assembly otherwise. A name that already has a comma is used unchanged.
             if (!EntityName.Contains("."))
-                name = "ValviVik.CribMaster.Data." + EntityName + ",CMDATA";
+                name = "ValviVik.CribMaster.Data." + EntityName + ",ValviVik.CribMaster.Data";
             else if (!EntityName.Contains(","))
-                name = string.Format("{0},{1}", EntityName, EntityName.Contains("ValviVik.CribMaster.BOL") ? "CMBOL" : "CMDATA");
+                name = string.Format("{0},{1}", EntityName, EntityName.Contains("ValviVik.CribMaster.BOL") ? "ValviVik.CribMaster.BOL" : "ValviVik.CribMaster.Data");
 
             // This returns null instead of throwing when the type is not found, and it matches
             // names ignoring case.
@@ -159,9 +159,9 @@ namespace PrireZa.Web.Base.UI
         {
             get
             {
-                // The getter does not read the cookie written by the setter, so it always yields
-                // DefaultTheme.
-                string currentTheme = string.Empty;
+                // The theme the setter wrote in the user's cookie, else DefaultTheme.
+                HttpCookie cookie = Request.Cookies[CurrentThemeCookieKey];
+                string currentTheme = cookie == null ? string.Empty : cookie.Value;
                 return string.IsNullOrEmpty(currentTheme) ? DefaultTheme : currentTheme;
             }
             set
