@@ -245,6 +245,8 @@ namespace ValviVik.Tests.Site
             var request = (HttpWebRequest)System.Net.WebRequest.Create(new Uri(site, path));
             request.CookieContainer = cookies;
             request.AllowAutoRedirect = true;
+            // As a browser: CheckPermissionAttribute answers a refusal by the types the request accepts.
+            request.Accept = "text/html, */*";
             request.Timeout = 120000;
             if (form != null)
             {
