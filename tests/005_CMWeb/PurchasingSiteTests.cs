@@ -76,6 +76,11 @@ namespace ValviVik.Tests.Site
 
             SitePage grid = browser.Get(Menu(browser, "/PURCHASING/GRIDPROPERTIES", "Purchasing/GridProperties"));
             Assert.Equal("Edit Purchase Orders", grid.Title);
+            Assert.Contains("/Purchasing/Properties/" + po + "\"", grid.Html);
+            // The status filter buttons: the order is ordered, not partly received.
+            grid = browser.Get(Regex.Match(grid.Html, "href=\"/([^\"]*)\">Partial<").Groups[1].Value.Replace("&amp;", "&"));
+            Assert.DoesNotContain("/Purchasing/Properties/" + po + "\"", grid.Html);
+            grid = browser.Get(Regex.Match(grid.Html, "href=\"/([^\"]*)\">Ordered<").Groups[1].Value.Replace("&amp;", "&"));
             SitePage order = browser.Get(Link(grid, "/Purchasing/Properties/" + po));
             Assert.Contains("I17", order.Html);
 
