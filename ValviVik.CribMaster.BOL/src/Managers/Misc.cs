@@ -132,7 +132,7 @@ namespace ValviVik.CribMaster.BOL.Managers
         [Serializable]
         public class FindReplaceCommand : CommandWithArg<int, FindReplaceCommand, FindAndReplace>
         {
-            protected FindReplaceCommand()
+            public FindReplaceCommand()
             {
             }
 

@@ -471,8 +471,8 @@ namespace CMWeb.Areas.DataManager.Controllers
         {
             try
             {
-                string tableName = "CribMaster.ImportManager.Data.p" + table;
-                string typeWithAssemblyName = Assembly.CreateQualifiedName("CMImportManager", tableName);
+                string tableName = "PrireZa.ImportManager.Data.p" + table;
+                string typeWithAssemblyName = Assembly.CreateQualifiedName("PrireZa.ImportManager.Data", tableName);
                 Type bolType = Type.GetType(typeWithAssemblyName);
 
                 string cmName = "";

@@ -35,7 +35,7 @@ namespace CMWeb.Areas.DataManager.Controllers
                     throw new InvalidOperationException("This user does not belong to ANY Site, contact your administrator and have them assign a valid SiteID");
 
                 Session["SiteId"] = siteList[0].SiteID;
-                return RedirectToAction("Index", "Home", new { SiteID = siteList[0].SiteID });
+                return RedirectToAction("Index", "Home", new { area = "", SiteID = siteList[0].SiteID });
             }
         }
 
