@@ -53,6 +53,10 @@ namespace PrireZa.ImportManager.Data
 
 		protected override void AddBusinessRules()
 		{
+			// The item lines' integrity rule is registered here while none is, as pSalesItem does
+			// (the Pending types are not among those registered at start).
+			if (RefIntRulesManager.RulesList.Count == 0)
+				AddClassReferentialIntegrityRules();
 			base.AddBusinessRules();
 			// Two rules are attached to UsageType: a value must be present, and the value must not
 			// be changed once item lines exist.

@@ -133,11 +133,11 @@ namespace CMWeb.Areas.ItemAnalyzer.Controllers
             if (modelType.Equals(typeof(Opportunity)))
             {
                 // A POST without a cmd value reuses the loaded opportunity, unless an add-new
-                // opportunity is held in the global session, which takes priority.
+                // opportunity is held in the global session, which takes priority; else a new one.
                 if (Request.HttpMethod == "POST" && Request["cmd"] == null && ActiveObject != null && Cm.Session.CMSession.Global["Opp_AddNew"] == null)
                     result = ActiveObject;
                 else
-                    result = Cm.Session.CMSession.Global["Opp_AddNew"] as Opportunity;
+                    result = Cm.Session.CMSession.Global["Opp_AddNew"] as Opportunity ?? Opportunity.Create();
             }
             else if (modelType.Equals(typeof(OpportunityItem)))
             {
