@@ -30,7 +30,8 @@ namespace ValviVik.Tests.Site
         /// first log-on (the site reads the list once). Only these are checked against the
         /// employee's rights; the product grants every function its table does not list.
         /// </summary>
-        public static readonly string[] Functions = { "Reports:Kits", "Reports:Red Flag" };
+        public static readonly string[] Functions = { "Reports:Kits", "Reports:Red Flag",
+            "Misc:Data Manager (CMWeb)" };
 
         readonly string root, run, port, dbPort;
         bool stopped;
@@ -246,6 +247,8 @@ namespace ValviVik.Tests.Site
             request.CookieContainer = cookies;
             request.AllowAutoRedirect = true;
             request.Timeout = 120000;
+            // As a browser does: the site's answers (e.g. a refused screen) depend on it.
+            request.Accept = "text/html, */*";
             if (form != null)
             {
                 byte[] body = Encoding.UTF8.GetBytes(form);

@@ -1,0 +1,241 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Reflection;
+using System.Text;
+using Xunit;
+
+namespace ValviVik.Tests.Site
+{
+    /// <summary>
+    /// The Data Manager (import jobs, machines) and the Item Analyzer (item repository,
+    /// opportunities) as a user works them, through the site started by .ci/site-start.
+    /// </summary>
+    [Collection("Site")]
+    public class DataManagerAndItemAnalyzerTests
+    {
+        readonly SiteFixture site;
+        readonly string pending;
+
+        public DataManagerAndItemAnalyzerTests(SiteFixture site)
+        {
+            this.site = site;
+            pending = site.Database + "_pending";
+        }
+
+        static Dictionary<string, string> Form(params string[] pairs)
+        {
+            var fields = new Dictionary<string, string>();
+            for (int i = 0; i < pairs.Length; i += 2)
+                fields[pairs[i]] = pairs[i + 1];
+            return fields;
+        }
+
+        /// <summary>Posts one file as the form field (multipart, as the upload control does) with the browser's cookies.</summary>
+        SitePage Upload(SiteClient browser, string path, string field, string fileName, string content)
+        {
+            var cookies = (CookieContainer)typeof(SiteClient).GetField("cookies", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(browser);
+            string boundary = "----cm" + Guid.NewGuid().ToString("N");
+            byte[] body = Encoding.UTF8.GetBytes("--" + boundary + "\r\nContent-Disposition: form-data; name=\"" + field + "\"; filename=\"" + fileName +
+                "\"\r\nContent-Type: text/csv\r\n\r\n" + content + "\r\n--" + boundary + "--\r\n");
+            var request = (HttpWebRequest)WebRequest.Create(new Uri(site.Address, path));
+            request.CookieContainer = cookies;
+            request.Method = "POST";
+            request.ContentType = "multipart/form-data; boundary=" + boundary;
+            request.Accept = "text/html, */*";
+            using (Stream stream = request.GetRequestStream())
+                stream.Write(body, 0, body.Length);
+            HttpWebResponse response;
+            try
+            {
+                response = (HttpWebResponse)request.GetResponse();
+            }
+            catch (WebException e) when (e.Response != null)
+            {
+                response = (HttpWebResponse)e.Response;
+            }
+            using (response)
+            using (var reader = new StreamReader(response.GetResponseStream()))
+                return new SitePage((int)response.StatusCode, response.ResponseUri, reader.ReadToEnd());
+        }
+
+        int NewJob(SiteClient browser, string employee)
+        {
+            browser.Post("DataManager/Job/AddNewGridPage?cmd=addnew", Form("CMModelUpdate", "true", "SiteID", "DEFAULT", "EmployeeID", employee, "JobDate", "12/01/2026"));
+            return Convert.ToInt32(site.Sql("SELECT MAX(JobID) FROM " + pending + ".Job WHERE EmployeeID = @0", employee));
+        }
+
+        [Fact]
+        public void ImportJobsAreListedPerSiteAddedAndEditedByTheEmployeeWithTheDataManagerRight()
+        {
+            site.AddEmployee("DM16A", "Dm16pass", "Misc:Data Manager (CMWeb)");
+            site.AddEmployee("DM16B", "Dm16pass");
+            SiteClient browser = site.LogIn("DM16A", "Dm16pass");
+
+            Assert.Contains("href=\"/DataManager/Job/Jobs\"", browser.Get("Go/Home/Index/").Html);
+            SitePage jobs = browser.Get("DataManager/Job/Jobs");
+            Assert.Equal("Data Manager", jobs.Title);
+            Assert.Contains("action=\"/DataManager/Job/AddNewGridPage?cmd=addnew\"", jobs.Html);
+
+            SitePage grid = browser.Post("DataManager/Job/AddNewGridPage?cmd=addnew", Form("CMModelUpdate", "true", "SiteID", "DEFAULT", "EmployeeID", "DM16A", "JobDate", "11/30/2026"));
+            int job = Convert.ToInt32(site.Sql("SELECT JobID FROM " + pending + ".Job WHERE EmployeeID = 'DM16A'"));
+            Assert.Contains("href=\"/DataManager/Job/Properties/" + job + "\"", grid.Html);
+            Assert.Contains("11/30/2026", grid.Html);
+
+            browser.Post("DataManager/Job/UpdateGridPage?gridkey=" + job, Form("CMModelUpdate", "true", "JobDate", "12/02/2026", "JobStatusNo", "1"));
+            Assert.Equal("1", Convert.ToString(site.Sql("SELECT JobStatusNo FROM " + pending + ".Job WHERE JobID = @0", job)));
+
+            // One site: the site choice goes on to the main menu; the sites' grid shows the job under its site.
+            Assert.Equal("/Go/Home/Index/", browser.Get("DataManager/Site/Sites").Address.AbsolutePath);
+            SitePage sites = browser.Get("DataManager/Site/SiteGrid");
+            Assert.Contains("<td>DEFAULT</td>", sites.Html);
+            Assert.Contains("href=\"/DataManager/Job/Properties/" + job + "\"", sites.Html);
+
+            // Without the right the screen is refused.
+            SitePage refused = site.LogIn("DM16B", "Dm16pass").Get("DataManager/Job/Jobs");
+            Assert.Equal("Error", refused.Title);
+            Assert.Contains("Authorization Denied", refused.Html);
+        }
+
+        [Fact]
+        public void AJobTakesCsvFilesIntoPendingRecordsThatAreEditedCheckedFoundAndReplacedAndImported()
+        {
+            site.AddEmployee("DM16C", "Dm16pass", "Misc:Data Manager (CMWeb)");
+            SiteClient browser = site.LogIn("DM16C", "Dm16pass");
+            int job = NewJob(browser, "DM16C");
+
+            SitePage page = browser.Get("DataManager/Job/Properties/" + job);
+            Assert.Equal("Job " + job, page.Title);
+            Assert.Contains("name=\"pUser1ucDataFile\"", page.Html);
+
+            // Cost centers and employees from CSV files; another kind of file is refused.
+            Assert.Equal(200, Upload(browser, "DataManager/Job/DataFileImport/pUser1?JobId=" + job + "&SiteId=DEFAULT", "pUser1ucDataFile", "cc.csv",
+                "USER1VALUE,DESCRIPTION\r\nD16-1,Paint shop\r\nD16-2,Assembly line\r\n").Status);
+            Assert.Equal(200, Upload(browser, "DataManager/Job/DataFileImport/pEmployee?JobId=" + job + "&SiteId=DEFAULT", "pEmployeeucDataFile", "emp.csv",
+                "EMPID,LASTNAME,FIRSTNAME,EMPLOYEEPASSWORD,NAME,USER1,USER2,USER3,USER4,USER5,USER6,EMPLOYEELOCALID,EMPLOYEESITEID,EMPLOYEEACCESSLEVEL\r\n" +
+                "E16NEW,Smith,Ann,pw1,Ann Smith,,,,,,,,DEFAULT,1\r\nDM16C,Old,Al,pw2,Already here,,,,,,,,DEFAULT,1\r\n").Status);
+            SitePage refused = Upload(browser, "DataManager/Job/DataFileImport/pUser1?JobId=" + job + "&SiteId=DEFAULT", "pUser1ucDataFile", "cc.txt", "USER1VALUE,DESCRIPTION\r\nD16-9,X\r\n");
+            Assert.Contains("This feature only supports CSV files", refused.Html);
+
+            SitePage pendingGrid = browser.Get("DataManager/Job/PendingDataTabControl/" + job + "?Tab=User1&pageId=Job_Properties_" + job);
+            Assert.Contains("<td>Paint shop</td>", pendingGrid.Html);
+            Assert.DoesNotContain("D16-9", pendingGrid.Html);
+            object record = site.Sql("SELECT RecordID FROM " + pending + ".pUser1 WHERE User1ID = 'D16-1'");
+            Assert.Contains("<td>Paint shop 2</td>", browser.Post("DataManager/User1/UpdateGridPage?RecordID=" + record, Form("CMModelUpdate", "true", "User1ID", "D16-1", "Name", "Paint shop 2")).Html);
+
+            // Find and replace in the job's pending cost centers.
+            SitePage replaced = browser.Post("DataManager/Job/FindReplaceExecute?pageId=Job_Properties_" + job, Form("table", "User1", "field", "Name", "findText", "line",
+                "replaceText", "hall", "matchField", "false", "firstOccurrence", "false", "matchWord", "false", "caseSensitive", "false"));
+            Assert.Contains("\"ok\":true", replaced.Html);
+            Assert.Equal("Assembly hall", site.Sql("SELECT Name FROM " + pending + ".pUser1 WHERE User1ID = 'D16-2'"));
+            Assert.Contains("\"ok\":false", browser.Post("DataManager/Job/FindReplaceExecute?pageId=Job_Properties_" + job, Form("table", "User1", "field", "NoSuchField",
+                "findText", "a", "replaceText", "b", "matchField", "false", "firstOccurrence", "false", "matchWord", "false", "caseSensitive", "false")).Html);
+
+            // The rule check reviews the new records: an employee that exists already is broken.
+            site.Sql("UPDATE " + pending + ".pEmployee SET PendingRecStatusNo = 0 WHERE JobID = @0", job);
+            string check = browser.Get("DataManager/Job/ValidatePendingRecords/" + job + "?pageId=Job_Properties_" + job).Html;
+            Assert.Contains("<strong>TotalRecordsReviewed:</strong> 2", check);
+            Assert.Contains("<div class='area-4'>Employee</div><div class='area-2 area-offset-4 import-success text-center'><span>1</span></div><div class='area-2 import-error text-center'><span>1</span></div>", check);
+
+            // Importing the employees writes the new one to the product and marks it imported.
+            Assert.Contains("importStarted", browser.Post("DataManager/Job/LoadingPartial/" + job + "?pageId=Job_Properties_" + job, Form("SingleImport", "Employee")).Html);
+            Assert.Equal("Ann Smith", site.Sql("SELECT Name FROM EMPLOYEE WHERE Id = 'E16NEW'"));
+            Assert.Equal("3", Convert.ToString(site.Sql("SELECT PendingRecStatusNo FROM " + pending + ".pEmployee WHERE EmpId = 'E16NEW'")));
+            Assert.Equal("DM16C", site.Sql("SELECT Name FROM EMPLOYEE WHERE Id = 'DM16C'"));
+        }
+
+        [Fact]
+        public void AJobsProStockIsLaidOutWithItsItemsProcessedIntoPendingBinsPrintedAndExported()
+        {
+            site.AddEmployee("DM16D", "Dm16pass", "Misc:Data Manager (CMWeb)");
+            SiteClient browser = site.LogIn("DM16D", "Dm16pass");
+            int job = NewJob(browser, "DM16D");
+            browser.Get("DataManager/Job/Properties/" + job);
+
+            SitePage machines = browser.Post("DataManager/Job/AddNewMachine?pageId=Job_Properties_" + job, Form("CMModelUpdate", "true", "ModelId", job.ToString(), "JobID", job.ToString(),
+                "MachineName", "PS16", "MachineType", "1", "CribNumber", "1"));
+            int machine = Convert.ToInt32(site.Sql("SELECT MachineID FROM " + pending + ".Machine WHERE JobID = @0", job));
+            Assert.Contains("<td>PS16</td>", machines.Html);
+
+            SitePage layout = browser.Get("DataManager/MachineConfig/Properties/" + machine);
+            Assert.Equal("ProStock PS16", layout.Title);
+            Assert.Contains("<td>56</td>", layout.Html);
+
+            // An item without a slot size is not placed, and nothing is written.
+            browser.Post("DataManager/MachineConfig/AddNewItem", Form("CMModelUpdate", "true", "MachineID", machine.ToString(), "ItemNumber", "IT16-0", "QtyPerBin", "5", "TotalBins", "1", "SlotSize", "0"));
+            Assert.Contains("Item IT16-0: no slot size", browser.Get("DataManager/MachineConfig/ProcessConfiguration").Html);
+            Assert.Equal(0L, Convert.ToInt64(site.Sql("SELECT COUNT(*) FROM " + pending + ".pStation WHERE MachineID = @0", machine)));
+
+            object item = site.Sql("SELECT ItemID FROM " + pending + ".pItem WHERE ItemNumber = 'IT16-0'");
+            browser.Post("DataManager/MachineConfig/DeleteItem", Form("ItemID", item.ToString()));
+            SitePage items = browser.Post("DataManager/MachineConfig/AddNewItem", Form("CMModelUpdate", "true", "MachineID", machine.ToString(), "ItemNumber", "IT16-1",
+                "QtyPerBin", "5", "TotalBins", "2", "SlotSize", "4"));
+            Assert.Contains("TotalItems: 1 TotalSlots: 8", items.Html);
+            Assert.DoesNotContain("IT16-0", items.Html);
+
+            Assert.Contains("2 bins assigned to 1 drawers", browser.Get("DataManager/MachineConfig/ProcessConfiguration").Html);
+            Assert.Equal(2L, Convert.ToInt64(site.Sql("SELECT COUNT(*) FROM " + pending + ".pStation WHERE MachineID = @0 AND Item = 'IT16-1'", machine)));
+
+            SitePage report = browser.Get("DataManager/MachineConfig/ReportViewerPartial");
+            Assert.Contains("ProStock drawer layout: PS16 (crib 1)", report.Html);
+            Assert.Contains("Slot 5: IT16-1 (4 slots)", report.Html);
+            Assert.StartsWith("%PDF", browser.Get("DataManager/MachineConfig/ExportProstockReport").Html);
+        }
+
+        [Fact]
+        public void RepositoryItemsAreSavedFromTheItemRepositoryScreenWhenTheyCanBeIdentified()
+        {
+            site.AddEmployee("IA16A", "Ia16pass");
+            SiteClient browser = site.LogIn("IA16A", "Ia16pass");
+            Assert.Contains("href=\"/ItemAnalyzer/Item/GridProperties\"", browser.Get("Go/Home/Index/").Html);
+
+            SitePage screen = browser.Get("ItemAnalyzer/Item/GridProperties");
+            Assert.Equal("ItemRepository", screen.Title);
+            Assert.Contains("action=\"/ItemAnalyzer/Item/SaveOpportunityItem?pageId=Item_GridProperties_\"", screen.Html);
+
+            SitePage saved = browser.Post("ItemAnalyzer/Item/SaveOpportunityItem?pageId=Item_GridProperties_", Form("CMModelUpdate", "true", "CustomerItemNumber", "C16-1",
+                "ItemDescription", "Drill bit 16", "PLMaxLockerCapacity", "1"));
+            Assert.Contains("\"success\":true", saved.Html);
+            Assert.Equal("Drill bit 16", site.Sql("SELECT ItemDescription FROM " + pending + ".pSalesItem WHERE CustomerItemNumber = 'C16-1'"));
+            Assert.Contains("<td>Drill bit 16</td>", browser.Get("ItemAnalyzer/Item/_SalesItemsList").Html);
+
+            // Neither a customer item number nor maker and part number with an issue type: refused.
+            browser.Get("ItemAnalyzer/Item/GridProperties");
+            SitePage refused = browser.Post("ItemAnalyzer/Item/SaveOpportunityItem?pageId=Item_GridProperties_", Form("CMModelUpdate", "true", "CustomerItemNumber", "",
+                "ItemDescription", "Unknown 16", "PLMaxLockerCapacity", "1"));
+            Assert.Contains("\"success\":false", refused.Html);
+            Assert.Contains("ItemCreationError", refused.Html);
+            Assert.Equal(0L, Convert.ToInt64(site.Sql("SELECT COUNT(*) FROM " + pending + ".pSalesItem WHERE ItemDescription = 'Unknown 16'")));
+        }
+
+        [Fact]
+        public void OpportunitiesAreAddedWithADescriptionAndWorkedOnTheirOwnPage()
+        {
+            site.AddEmployee("IA16B", "Ia16pass");
+            SiteClient browser = site.LogIn("IA16B", "Ia16pass");
+            Assert.Contains("href=\"/ItemAnalyzer/Opportunity/Opportunities\"", browser.Get("Go/Home/Index/").Html);
+            Assert.Equal("Solution Generator", browser.Get("ItemAnalyzer/Opportunity/Opportunities").Title);
+
+            SitePage list = browser.Post("ItemAnalyzer/Opportunity/AddNewOpportunity", Form("CMModelUpdate", "true", "Name", "Opp16", "OpportunityDescription", "Crib 16 study", "UsageType", "0"));
+            int id = Convert.ToInt32(site.Sql("SELECT OpportunityID FROM " + pending + ".Opportunity WHERE Name = 'Opp16'"));
+            Assert.Contains("href=\"/ItemAnalyzer/Opportunity/Properties/" + id + "\"", list.Html);
+            Assert.Equal("IA16B", site.Sql("SELECT EmployeeID FROM " + pending + ".Opportunity WHERE OpportunityID = @0", id));
+
+            SitePage refused = browser.Post("ItemAnalyzer/Opportunity/AddNewOpportunity", Form("CMModelUpdate", "true", "Name", "Opp16 none", "OpportunityDescription", "", "UsageType", "0"));
+            Assert.Contains("Please, correct all errors.", refused.Html);
+            Assert.Equal(0L, Convert.ToInt64(site.Sql("SELECT COUNT(*) FROM " + pending + ".Opportunity WHERE Name = 'Opp16 none'")));
+
+            SitePage page = browser.Get("ItemAnalyzer/Opportunity/Properties/" + id);
+            Assert.Equal("Opportunity Opp16", page.Title);
+            Assert.Contains("value=\"Crib 16 study\"", page.Html);
+            SitePage saved = browser.Post("ItemAnalyzer/Opportunity/Save?pageId=Opportunity_Properties_" + id, Form("CMModelUpdate", "true", "Name", "Opp16",
+                "OpportunityDescription", "Crib 16 study, second look", "UsageType", "0", "SafetyStockLevel", "1"));
+            Assert.Contains("\"Success\":true", saved.Html);
+            Assert.Equal("Crib 16 study, second look", site.Sql("SELECT OpportunityDescription FROM " + pending + ".Opportunity WHERE OpportunityID = @0", id));
+
+            browser.Post("ItemAnalyzer/Opportunity/DeleteOpportunity", Form("OpportunityID", id.ToString()));
+            Assert.Equal(0L, Convert.ToInt64(site.Sql("SELECT COUNT(*) FROM " + pending + ".Opportunity WHERE OpportunityID = @0", id)));
+        }
+    }
+}
