@@ -35,6 +35,7 @@ namespace ValviVik.Tests.Site
             "Supplier:Add Supplier",
             "Supplier:Edit Supplier",
             "Database Utilities:RFID Definitions",
+            "Misc:Data Manager (CMWeb)",
         };
 
         readonly string root, run, port, dbPort;
