@@ -251,9 +251,8 @@ namespace ValviVik.Tests.Site
             var request = (HttpWebRequest)System.Net.WebRequest.Create(new Uri(site, path));
             request.CookieContainer = cookies;
             request.AllowAutoRedirect = true;
-            "text/html,application/xhtml+xml,*/*",
-            "text/html, */*",
-        };
+            // What a browser accepts: the permission check answers by it (no list failed there).
+            request.Accept = "text/html,application/xhtml+xml,*/*";
             request.Timeout = 120000;
             if (form != null)
             {
