@@ -190,7 +190,7 @@ namespace CMWeb
             // Clearing first leaves Razor as the only view engine, so no other engine is searched
             // for views.
             ViewEngines.Engines.Clear();
-            ViewEngines.Engines.Add(new RazorViewEngine());
+            ViewEngines.Engines.Add(new CMWeb.Util.CaseInsensitiveViewEngine());
         }
 
         protected void Application_PreRequestHandlerExecute(object sender, EventArgs e)

@@ -56,6 +56,19 @@ namespace ValviVik.CribMaster.BOL
             STATION.SetQuantityChangeFactory(BinQuantityChanger.Create);
             ItemSerial.StatusSetterFactory = s => StatusSetter.Create(s);
             ReportSchedule.RangerBOFactory = id => Ranger.RangerBO.Create(id);
+            if (ItemSerial.AdditionalRulesProxy == null)
+                ItemSerial.AdditionalRulesProxy = new ItemSerialRules();
+        }
+
+        /// <summary>
+        /// The rules this layer adds to a serial item (003 asks for them when it builds a serial
+        /// item's rules): none beyond 003's own.
+        /// </summary>
+        class ItemSerialRules : IAddBusinessRulesProxy
+        {
+            public void AddBusinessRules(Csla.Validation.ValidationRules rules)
+            {
+            }
         }
 
         static object GetValue(string key)

@@ -246,6 +246,8 @@ namespace ValviVik.Tests.Site
             request.CookieContainer = cookies;
             request.AllowAutoRedirect = true;
             request.Timeout = 120000;
+            // As a browser does: the site picks its answer by it (an error page for html).
+            request.Accept = "text/html,application/xhtml+xml,*/*";
             if (form != null)
             {
                 byte[] body = Encoding.UTF8.GetBytes(form);

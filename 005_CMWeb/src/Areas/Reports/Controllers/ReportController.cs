@@ -1,5 +1,9 @@
+using System;
 using System.Collections;
+using System.Web.Mvc;
 using PrireZa.Web.Base.UI.Controllers;
+using ValviVik.Crystal.Interface;
+using ValviVik.CribMaster.Crystal;
 using ValviVik.CribMaster.BOL.Ranger;
 using ValviVik.CribMaster.Data;
 using SecurityManager = ValviVik.CribMaster.BOL.WxUser.SecurityManager;
@@ -83,6 +87,26 @@ namespace CMWeb.Areas.Reports.Controllers
                 _reportname = GetReportName(rangerBO);
 
             return rangerBO;
+        }
+
+        /// <summary>
+        /// The page's Preview command: the report chosen on the page (one of the section of the report
+        /// last shown) runs with the selection given through the report runner, and its PDF is sent.
+        /// </summary>
+        [HttpPost]
+        public ActionResult Preview(int? reportId, string selection)
+        {
+            RangerBO rangerBO = GetSelectedReport();
+            ValviVik.CribMaster.Data.Reports report = reportId.HasValue ? ValviVik.CribMaster.Data.Reports.Get(reportId.Value) : null;
+            if (rangerBO == null || report == null || report.ReportSectionId != rangerBO.SectionId)
+                throw new InvalidOperationException("Choose a report to preview.");
+
+            rangerBO.ReportsChoosen.Clear();
+            rangerBO.AddReport(report);
+            rangerBO.SomeSelectionFormula = selection;
+            CmReportRequest request = new CmReportRequest(report.ReportFilename, PrintCode.CrxPreview, selection) { RangerBO1 = rangerBO, RptFriendlyName = report.ReportName };
+            string file = CmCrystal.ExportReportsChosen(request)[0].FileName;
+            return File(System.IO.File.ReadAllBytes(file), "application/pdf", report.ReportName + ".pdf");
         }
 
         /// <summary>
