@@ -254,6 +254,8 @@ namespace ValviVik.Tests.Site
             // What a browser accepts: the permission check answers by it (no list failed there).
             request.Accept = "text/html,application/xhtml+xml,*/*";
             request.Timeout = 120000;
+            // As a browser does: the site picks its answer by it (an error page for html).
+            request.Accept = "text/html,application/xhtml+xml,*/*";
             if (form != null)
             {
                 byte[] body = Encoding.UTF8.GetBytes(form);
