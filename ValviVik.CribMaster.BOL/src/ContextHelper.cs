@@ -55,7 +55,20 @@ namespace ValviVik.CribMaster.BOL
                 SecurityMgrProxy.SecurityMgr = new WxUser.SecurityManager.CurrentUserPermissions();
             STATION.SetQuantityChangeFactory(BinQuantityChanger.Create);
             ItemSerial.StatusSetterFactory = s => StatusSetter.Create(s);
+            ItemSerial.AdditionalRulesProxy = new SerialRules();
             ReportSchedule.RangerBOFactory = id => Ranger.RangerBO.Create(id);
+        }
+
+        /// <summary>
+        /// This layer's rules for a serial, which ItemSerial asks for (it refuses to be made
+        /// without them): its status changes are checked by the StatusSetter it hands out, so
+        /// none are added to 003's own.
+        /// </summary>
+        sealed class SerialRules : IAddBusinessRulesProxy
+        {
+            public void AddBusinessRules(Csla.Validation.ValidationRules rules)
+            {
+            }
         }
 
         static object GetValue(string key)

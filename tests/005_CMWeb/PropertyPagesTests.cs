@@ -188,6 +188,8 @@ namespace ValviVik.Tests.Site
             Assert.Contains("\"Success\":true", browser.Submit(page, Fields("Maximum", "20", "OverrideOrderPoint", "5")).Html);
             Assert.Equal(20, System.Convert.ToInt32(site.Sql("SELECT Maximum FROM STATION WHERE CribBin = '43-B7'")));
             Assert.Equal(2.5m, site.Sql("SELECT IssuePrice FROM PendingPrice WHERE CribBin = '43-B7' AND Quantity = 5"));
+            // The order need recalculated now: the bin below its order point orders up to its maximum.
+            Assert.Contains("\"orderNowQuantity\":20", browser.Post("Go/CRIBBIN/SubmitCalculateNow/", Fields("pageId", "CRIBBIN_Properties_43_B7")).Html);
 
             Assert.Equal("Record Not Found", browser.Get("Go/CRIBBIN/Properties/43-NONE").Title);
         }
@@ -311,6 +313,34 @@ namespace ValviVik.Tests.Site
             browser.Post("Go/Crib/UpdateField/", duration);
             Assert.Contains("\"Success\":true", browser.Submit(page, Fields()).Html);
             Assert.Equal(6, System.Convert.ToInt32(site.Sql("SELECT CycleDuration FROM CycleCountSettings WHERE Crib = 46")));
+        }
+    
+        [Fact]
+        public void SerialIdsAreCreatedInTheBinsOfASerializedItemAndRefusedForAnotherItem()
+        {
+            site.AddEmployee("PPSERIAL", "Serial123");
+            site.Sql("INSERT INTO EmployeeSite (EmployeeID, SiteID, SiteAccessOption, CribAccessOption) VALUES ('PPSERIAL', 'DEFAULT', 1, 1)");
+            site.Sql("INSERT INTO Crib (Crib, Name, SiteID) VALUES (47, 'Crib 47', 'DEFAULT')");
+            site.Sql("INSERT IGNORE INTO SerialStatus (SerialStatusNo, SerialStatusDescription) VALUES (0, 'Unassigned'), (1, 'Checked In'), (2, 'Checked Out'), (3, 'Inactive'), (4, 'Out of Service'), (5, 'Scrapped'), (6, 'Assembled'), (7, 'In Calibration'), (8, 'Lost'), (9, 'Off Site'), (10, 'In Repair'), (11, 'Unusable'), (12, 'Assembly Checkout')");
+            SiteClient browser = site.LogIn("PPSERIAL", "Serial123");
+            site.Sql("INSERT IGNORE INTO ItemType (ItemType, ItemTypeDesc) VALUES (2, 'Durable')");
+            browser.Submit(browser.Get("Go/INVENTORY/Properties/-1"), Fields("ItemNumber", "PPMETER", "Description1", "Meter", "ItemType", "2", "Serialized", "1"));
+            browser.Submit(browser.Get("Go/INVENTORY/Properties/-1"), Fields("ItemNumber", "PPTAPE", "Description1", "Tape"));
+            AddBin(browser, "PPMETER", "47-E1");
+
+            SitePage plain = browser.Get("Go/Inventory/CreateSerialID/PPTAPE");
+            Assert.Contains("Item &#39;PPTAPE&#39; is not serialized.", plain.Html);
+
+            SitePage page = browser.Get("Go/Inventory/CreateSerialID/PPMETER");
+            Assert.Equal("Create Serial ID", page.Title);
+            var serial = Fields("pageId", "Inventory_CreateSerialID_PPMETER");
+            browser.Post("Go/Inventory/UpdateCreateSerialID/", Add(serial, "propertyname", "TargetCrib", "value", "47"));
+            Assert.Contains("47-E1", browser.Get("Go/Inventory/_AvailableBinLocationsGrid/?pageId=Inventory_CreateSerialID_PPMETER").Html);
+            browser.Post("Go/Inventory/UpdateCreateSerialID/", Add(serial, "propertyname", "IsItemNumberUsedForSerialIdPrefix", "value", "true"));
+            Assert.Contains("\"success\":true", browser.Post("Go/Inventory/AddToSerialIDListClick/", Add(serial, "cribbin", "47-E1", "quantity", "2")).Html);
+            Assert.Contains("PPMETER-0002", browser.Get("Go/Inventory/_SerialIdsToCreateGrid/?pageId=Inventory_CreateSerialID_PPMETER").Html);
+            Assert.Contains("\"success\":true", browser.Post("Go/Inventory/CreateSerialIDClick/", serial).Html);
+            Assert.Equal(2L, site.Sql("SELECT COUNT(*) FROM ItemSerial WHERE ItemNumber = 'PPMETER' AND CribBin = '47-E1'"));
         }
     }
 }
