@@ -115,7 +115,7 @@ namespace ValviVik.Tests.Site
         }
 
         [Fact]
-        public void ItemIsSavedWithItsBinSupplierKitComponentAndCrossReferenceAndItsReworkedItemMade()
+        public void ItemIsSavedWithItsBinSupplierKitComponentCrossReferenceAndCraftLimitAndItsReworkedItemMade()
         {
             site.AddEmployee("PPITEM", "Item123");
             site.Sql("INSERT INTO EmployeeSite (EmployeeID, SiteID, SiteAccessOption, CribAccessOption) VALUES ('PPITEM', 'DEFAULT', 1, 1)");
@@ -123,6 +123,7 @@ namespace ValviVik.Tests.Site
             site.Sql("INSERT INTO VENDOR (VendorNumber, VendorName) VALUES ('PPVEND', 'Nail supplier')");
             site.Sql("INSERT INTO RelationshipType (RelationshipTypeId, RelationshipTypeDescription, UsageType, Predefined) SELECT 42, 'Also', 1, 0 FROM DUAL WHERE NOT EXISTS (SELECT * FROM RelationshipType WHERE RelationshipTypeId = 42)");
             site.Sql("INSERT IGNORE INTO ItemType (ItemType, ItemTypeDesc) VALUES (1, 'Reworkable')");
+            site.Sql("INSERT INTO CraftCode (CraftCode, CraftDescription) VALUES ('PPITEMCC', 'Fitter')");
             SiteClient browser = site.LogIn("PPITEM", "Item123");
             Assert.Contains("href=\"/INVENTORY/GRIDPROPERTIES\"", browser.Get("Go/Home/Index/").Html);
             Assert.Equal(200, browser.Get("INVENTORY/GRIDPROPERTIES").Status);
@@ -141,12 +142,15 @@ namespace ValviVik.Tests.Site
             Assert.Contains("PPNAIL", browser.Post("Go/INVENTORY/_AddNewPropertiesKit/", Add(tab, "kitItemNumber", "PPNAIL", "kitQuantity", "2", "kitKitDescription", "nails", "KitSequence", "1")).Html);
             Assert.Contains("Record of type RelationshipType does not exist", browser.Post("Go/INVENTORY/_AddNewPropertiesXREFItemsGrid/", Add(tab, "RelatedItemNumber", "PPNAIL", "RelatedQuantity", "1", "RelationshipTypeId", "4242")).Html);
             Assert.Contains("PPNAIL", browser.Post("Go/INVENTORY/_AddNewPropertiesXREFItemsGrid/", Add(tab, "RelatedItemNumber", "PPNAIL", "RelatedQuantity", "1", "RelationshipTypeId", "42")).Html);
+            Assert.Contains("PPITEMCC", browser.Get("Go/INVENTORY/_PropertiesLimitsGrid/?pageId=INVENTORY_Properties_PPHAMMER").Html);
+            Assert.Contains("\"success\":true", browser.Post("Go/INVENTORY/UpdateCraftCodeLimit/", Add(tab, "key", "PPITEMCC", "propertyname", "Limit", "value", "3")).Html);
             Assert.Contains("\"Success\":true", browser.Submit(page, Fields()).Html);
 
             Assert.Equal("PPHAMMER", site.Sql("SELECT Item FROM STATION WHERE CribBin = '42-A01'"));
             Assert.Equal("N-1", site.Sql("SELECT VendorItemNumber FROM AltVendor WHERE ItemNumber = 'PPHAMMER' AND VendorNumber = 'PPVEND'"));
             Assert.Equal(2, System.Convert.ToInt32(site.Sql("SELECT Quantity FROM KIT WHERE KitNumber = 'PPHAMMER' AND ItemNumber = 'PPNAIL'")));
             Assert.Equal(1L, site.Sql("SELECT COUNT(*) FROM ItemRelationship WHERE ItemNumber = 'PPHAMMER' AND RelatedItemNumber = 'PPNAIL'"));
+            Assert.Equal(3, System.Convert.ToInt32(site.Sql("SELECT ItemLimit FROM ItemLimit WHERE ItemNumber = 'PPHAMMER' AND CraftCode = 'PPITEMCC'")));
 
             // The reworked item of a reworkable item; the plain nail is refused.
             SitePage reworked = browser.Post("Go/INVENTORY/CreateReworkedItem/", Fields("pageId", "INVENTORY_Properties_PPHAMMER"));

@@ -58,7 +58,7 @@ namespace CMWeb.Controllers
 					CMSession.Controller["TabToSelect"] = null;
 				}
 
-				CMSession.Global["CraftCodeIntermediateList"] = null;
+				CMSession.Page["CraftCodeIntermediateList"] = null;
 
 			}
             else
