@@ -199,7 +199,7 @@ namespace ValviVik.Tests.Site
         }
     
         [Fact]
-        public void ItemLimitsScreenIsRefusedWhileItemLimitsAreOffAndItsPopupsAddAGroupAndACraftCode()
+        public void ItemLimitsScreenIsRefusedWhileItemLimitsAreOffAndItsPopupsAddAGroupAndACraftCodeAndTheGroupGetsALimit()
         {
             // The option (Options/EnableItemLimits) is read once per site start; the test
             // databases start without it.
@@ -215,6 +215,13 @@ namespace ValviVik.Tests.Site
             Assert.Contains("Code required", browser.Post("Go/ITEMLIMIT/AddNewCraftCode/", Fields("CraftCodeMember", "", "CraftDescription", "Painter")).Html);
             Assert.Contains("\"success\":true", browser.Post("Go/ITEMLIMIT/AddNewCraftCode/", Fields("CraftCodeMember", "PPPAINT", "CraftDescription", "Painter", "CraftHourlyRate", "9")).Html);
             Assert.Equal("Painter", site.Sql("SELECT CraftDescription FROM CraftCode WHERE CraftCode = 'PPPAINT'"));
+
+            // The screen's group mode: the group's limit for the craft code, saved at once.
+            object group = site.Sql("SELECT ItemLimitGrpNo FROM ItemLimitGrp WHERE GrpName = 'PPGLOVES'");
+            browser.Get("Go/ITEMLIMIT/_ItemGroupCallback/?filter=1&pageId=ITEMLIMIT_ItemLimits_");
+            Assert.Contains("PPPAINT", browser.Get("Go/ITEMLIMIT/_CraftCodesLimitsGrid/" + group + "?pageId=ITEMLIMIT_ItemLimits_").Html);
+            Assert.Contains("\"success\":true", browser.Post("Go/ITEMLIMIT/UpdateCraftCodeLimit/", Fields("pageId", "ITEMLIMIT_ItemLimits_", "key", "PPPAINT", "propertyname", "Limit", "value", "4")).Html);
+            Assert.Equal(4, System.Convert.ToInt32(site.Sql("SELECT ItemLimit FROM ItemLimitGrpLimit WHERE ItemLimitGrpNo = @0 AND CraftCode = 'PPPAINT'", group)));
         }
     
         [Fact]
