@@ -65,7 +65,7 @@ namespace ValviVik.Tests.Site
         }
 
         [Fact]
-        public void SiteProfileIsAddedWithTheCreatorsAccessAfterABadEmailIsRefused()
+        public void SiteProfileIsAddedWithTheCreatorsAccessAfterABadEmailIsRefusedAndLabelsItsUserTables()
         {
             site.AddEmployee("PPSITE", "Site123");
             SiteClient browser = site.LogIn("PPSITE", "Site123");
@@ -81,6 +81,14 @@ namespace ValviVik.Tests.Site
             Assert.Contains("\"Success\":true", saved.Html);
             Assert.Equal("North plant", site.Sql("SELECT SiteDescription FROM SiteProfile WHERE SiteID = 'PPNORTH'"));
             Assert.Equal(1L, site.Sql("SELECT COUNT(*) FROM EmployeeSite WHERE EmployeeID = 'PPSITE' AND SiteID = 'PPNORTH' AND SiteAccessOption = 1"));
+
+            // The site's own labels of the user tables: overridden, then labelled on the tab.
+            page = browser.Get("Go/SiteProfile/Properties/PPNORTH");
+            Assert.Contains("\"Success\":true", browser.Submit(page, Fields("IsUserOverride", "true")).Html);
+            Assert.Contains("<td>6</td>", browser.Get("Go/SiteProfile/_PropertiesUserOverride/?pageId=SiteProfile_Properties_PPNORTH").Html);
+            Assert.Contains("\"success\":true", browser.Post("Go/SiteProfile/UpdateField/", Fields("pageId", "SiteProfile_Properties_PPNORTH", "propertyname", "UserLabel_1", "value", "Department")).Html);
+            Assert.Contains("\"Success\":true", browser.Submit(page, Fields("IsUserOverride", "true")).Html);
+            Assert.Equal("Department", site.Sql("SELECT o.User1Label FROM UserOverride o JOIN SiteProfile s ON s.SiteUserOverrideNo = o.UserOverrideNo WHERE s.SiteID = 'PPNORTH'"));
         }
 
         [Fact]
