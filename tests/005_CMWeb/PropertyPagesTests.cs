@@ -282,7 +282,7 @@ namespace ValviVik.Tests.Site
         }
 
         [Fact]
-        public void ReworkBinIsMadeForTheReworkedItemOfAReworkableBinsItem()
+        public void ReworkBinIsMadeForTheReworkedItemOfAReworkableBinsItemOnlyOnce()
         {
             site.AddEmployee("PPRWBIN", "Rework123");
             site.Sql("INSERT INTO EmployeeSite (EmployeeID, SiteID, SiteAccessOption, CribAccessOption) VALUES ('PPRWBIN', 'DEFAULT', 1, 1)");
@@ -308,6 +308,13 @@ namespace ValviVik.Tests.Site
             SitePage newBin = browser.Get("Go/CRIBBIN/Properties/-1?crib=45&NewCribBin=45-D1R&NewItem=PPDRILLR");
             Assert.Contains("\"Success\":true", browser.Submit(newBin, Fields()).Html);
             Assert.Equal("PPDRILLR", site.Sql("SELECT Item FROM STATION WHERE CribBin = '45-D1R'"));
+
+            // A second rework bin for the same item and crib is refused.
+            browser.Get("Go/CRIBBIN/Properties/45-D1");
+            rework["Step"] = "1";
+            SitePage again = browser.Post("Go/CRIBBIN/_CreateReworkBin/", rework);
+            Assert.Contains("\"Success\":false", again.Html);
+            Assert.Contains("Rework bin 45-D1R of item PPDRILLR already exists.", again.Html);
         }
     
         [Fact]
