@@ -57,19 +57,6 @@ namespace ValviVik.CribMaster.BOL
             ItemSerial.StatusSetterFactory = s => StatusSetter.Create(s);
             ItemSerial.AdditionalRulesProxy = new ItemSerialRules();
             ReportSchedule.RangerBOFactory = id => Ranger.RangerBO.Create(id);
-            if (ItemSerial.AdditionalRulesProxy == null)
-                ItemSerial.AdditionalRulesProxy = new ItemSerialRules();
-        }
-
-        /// <summary>
-        /// The rules this layer adds to a serial item (003 asks for them when it builds a serial
-        /// item's rules): none beyond 003's own.
-        /// </summary>
-        class ItemSerialRules : IAddBusinessRulesProxy
-        {
-            public void AddBusinessRules(Csla.Validation.ValidationRules rules)
-            {
-            }
         }
 
         static object GetValue(string key)
@@ -340,17 +327,6 @@ namespace ValviVik.CribMaster.BOL
         Primary = 1,
         Secondary = 2,
         Denied = 3
-    }
-
-    /// <summary>
-    /// The rules this layer adds to a serial item (ItemSerial throws without them): its status
-    /// change rules stay on the StatusSetter that StatusSetterFactory makes, so none of its own.
-    /// </summary>
-    class ItemSerialRules : IAddBusinessRulesProxy
-    {
-        public void AddBusinessRules(Csla.Validation.ValidationRules rules)
-        {
-        }
     }
 
     /// <summary>

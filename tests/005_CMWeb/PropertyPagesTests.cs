@@ -65,7 +65,7 @@ namespace ValviVik.Tests.Site
         }
 
         [Fact]
-        public void SiteProfileIsAddedWithTheCreatorsAccessAfterABadEmailIsRefused()
+        public void SiteProfileIsAddedWithTheCreatorsAccessAfterABadEmailIsRefusedAndLabelsItsUserTables()
         {
             site.AddEmployee("PPSITE", "Site123");
             SiteClient browser = site.LogIn("PPSITE", "Site123");
@@ -81,6 +81,14 @@ namespace ValviVik.Tests.Site
             Assert.Contains("\"Success\":true", saved.Html);
             Assert.Equal("North plant", site.Sql("SELECT SiteDescription FROM SiteProfile WHERE SiteID = 'PPNORTH'"));
             Assert.Equal(1L, site.Sql("SELECT COUNT(*) FROM EmployeeSite WHERE EmployeeID = 'PPSITE' AND SiteID = 'PPNORTH' AND SiteAccessOption = 1"));
+
+            // The site's own labels of the user tables: overridden, then labelled on the tab.
+            page = browser.Get("Go/SiteProfile/Properties/PPNORTH");
+            Assert.Contains("\"Success\":true", browser.Submit(page, Fields("IsUserOverride", "true")).Html);
+            Assert.Contains("<td>6</td>", browser.Get("Go/SiteProfile/_PropertiesUserOverride/?pageId=SiteProfile_Properties_PPNORTH").Html);
+            Assert.Contains("\"success\":true", browser.Post("Go/SiteProfile/UpdateField/", Fields("pageId", "SiteProfile_Properties_PPNORTH", "propertyname", "UserLabel_1", "value", "Department")).Html);
+            Assert.Contains("\"Success\":true", browser.Submit(page, Fields("IsUserOverride", "true")).Html);
+            Assert.Equal("Department", site.Sql("SELECT o.User1Label FROM UserOverride o JOIN SiteProfile s ON s.SiteUserOverrideNo = o.UserOverrideNo WHERE s.SiteID = 'PPNORTH'"));
         }
 
         [Fact]
@@ -115,7 +123,7 @@ namespace ValviVik.Tests.Site
         }
 
         [Fact]
-        public void ItemIsSavedWithItsBinSupplierKitComponentAndCrossReferenceAndItsReworkedItemMade()
+        public void ItemIsSavedWithItsBinSupplierKitComponentCrossReferenceAndCraftLimitAndItsReworkedItemMade()
         {
             site.AddEmployee("PPITEM", "Item123");
             site.Sql("INSERT INTO EmployeeSite (EmployeeID, SiteID, SiteAccessOption, CribAccessOption) VALUES ('PPITEM', 'DEFAULT', 1, 1)");
@@ -123,6 +131,7 @@ namespace ValviVik.Tests.Site
             site.Sql("INSERT INTO VENDOR (VendorNumber, VendorName) VALUES ('PPVEND', 'Nail supplier')");
             site.Sql("INSERT INTO RelationshipType (RelationshipTypeId, RelationshipTypeDescription, UsageType, Predefined) SELECT 42, 'Also', 1, 0 FROM DUAL WHERE NOT EXISTS (SELECT * FROM RelationshipType WHERE RelationshipTypeId = 42)");
             site.Sql("INSERT IGNORE INTO ItemType (ItemType, ItemTypeDesc) VALUES (1, 'Reworkable')");
+            site.Sql("INSERT INTO CraftCode (CraftCode, CraftDescription) VALUES ('PPITEMCC', 'Fitter')");
             SiteClient browser = site.LogIn("PPITEM", "Item123");
             Assert.Contains("href=\"/INVENTORY/GRIDPROPERTIES\"", browser.Get("Go/Home/Index/").Html);
             Assert.Equal(200, browser.Get("INVENTORY/GRIDPROPERTIES").Status);
@@ -141,12 +150,15 @@ namespace ValviVik.Tests.Site
             Assert.Contains("PPNAIL", browser.Post("Go/INVENTORY/_AddNewPropertiesKit/", Add(tab, "kitItemNumber", "PPNAIL", "kitQuantity", "2", "kitKitDescription", "nails", "KitSequence", "1")).Html);
             Assert.Contains("Record of type RelationshipType does not exist", browser.Post("Go/INVENTORY/_AddNewPropertiesXREFItemsGrid/", Add(tab, "RelatedItemNumber", "PPNAIL", "RelatedQuantity", "1", "RelationshipTypeId", "4242")).Html);
             Assert.Contains("PPNAIL", browser.Post("Go/INVENTORY/_AddNewPropertiesXREFItemsGrid/", Add(tab, "RelatedItemNumber", "PPNAIL", "RelatedQuantity", "1", "RelationshipTypeId", "42")).Html);
+            Assert.Contains("PPITEMCC", browser.Get("Go/INVENTORY/_PropertiesLimitsGrid/?pageId=INVENTORY_Properties_PPHAMMER").Html);
+            Assert.Contains("\"success\":true", browser.Post("Go/INVENTORY/UpdateCraftCodeLimit/", Add(tab, "key", "PPITEMCC", "propertyname", "Limit", "value", "3")).Html);
             Assert.Contains("\"Success\":true", browser.Submit(page, Fields()).Html);
 
             Assert.Equal("PPHAMMER", site.Sql("SELECT Item FROM STATION WHERE CribBin = '42-A01'"));
             Assert.Equal("N-1", site.Sql("SELECT VendorItemNumber FROM AltVendor WHERE ItemNumber = 'PPHAMMER' AND VendorNumber = 'PPVEND'"));
             Assert.Equal(2, System.Convert.ToInt32(site.Sql("SELECT Quantity FROM KIT WHERE KitNumber = 'PPHAMMER' AND ItemNumber = 'PPNAIL'")));
             Assert.Equal(1L, site.Sql("SELECT COUNT(*) FROM ItemRelationship WHERE ItemNumber = 'PPHAMMER' AND RelatedItemNumber = 'PPNAIL'"));
+            Assert.Equal(3, System.Convert.ToInt32(site.Sql("SELECT ItemLimit FROM ItemLimit WHERE ItemNumber = 'PPHAMMER' AND CraftCode = 'PPITEMCC'")));
 
             // The reworked item of a reworkable item; the plain nail is refused.
             SitePage reworked = browser.Post("Go/INVENTORY/CreateReworkedItem/", Fields("pageId", "INVENTORY_Properties_PPHAMMER"));
@@ -188,12 +200,14 @@ namespace ValviVik.Tests.Site
             Assert.Contains("\"Success\":true", browser.Submit(page, Fields("Maximum", "20", "OverrideOrderPoint", "5")).Html);
             Assert.Equal(20, System.Convert.ToInt32(site.Sql("SELECT Maximum FROM STATION WHERE CribBin = '43-B7'")));
             Assert.Equal(2.5m, site.Sql("SELECT IssuePrice FROM PendingPrice WHERE CribBin = '43-B7' AND Quantity = 5"));
+            // The order need recalculated now: the bin below its order point orders up to its maximum.
+            Assert.Contains("\"orderNowQuantity\":20", browser.Post("Go/CRIBBIN/SubmitCalculateNow/", Fields("pageId", "CRIBBIN_Properties_43_B7")).Html);
 
             Assert.Equal("Record Not Found", browser.Get("Go/CRIBBIN/Properties/43-NONE").Title);
         }
     
         [Fact]
-        public void ItemLimitsScreenIsRefusedWhileItemLimitsAreOffAndItsPopupsAddAGroupAndACraftCode()
+        public void ItemLimitsScreenIsRefusedWhileItemLimitsAreOffAndItsPopupsAddAGroupAndACraftCodeAndTheGroupGetsALimit()
         {
             // The option (Options/EnableItemLimits) is read once per site start; the test
             // databases start without it.
@@ -209,6 +223,13 @@ namespace ValviVik.Tests.Site
             Assert.Contains("Code required", browser.Post("Go/ITEMLIMIT/AddNewCraftCode/", Fields("CraftCodeMember", "", "CraftDescription", "Painter")).Html);
             Assert.Contains("\"success\":true", browser.Post("Go/ITEMLIMIT/AddNewCraftCode/", Fields("CraftCodeMember", "PPPAINT", "CraftDescription", "Painter", "CraftHourlyRate", "9")).Html);
             Assert.Equal("Painter", site.Sql("SELECT CraftDescription FROM CraftCode WHERE CraftCode = 'PPPAINT'"));
+
+            // The screen's group mode: the group's limit for the craft code, saved at once.
+            object group = site.Sql("SELECT ItemLimitGrpNo FROM ItemLimitGrp WHERE GrpName = 'PPGLOVES'");
+            browser.Get("Go/ITEMLIMIT/_ItemGroupCallback/?filter=1&pageId=ITEMLIMIT_ItemLimits_");
+            Assert.Contains("PPPAINT", browser.Get("Go/ITEMLIMIT/_CraftCodesLimitsGrid/" + group + "?pageId=ITEMLIMIT_ItemLimits_").Html);
+            Assert.Contains("\"success\":true", browser.Post("Go/ITEMLIMIT/UpdateCraftCodeLimit/", Fields("pageId", "ITEMLIMIT_ItemLimits_", "key", "PPPAINT", "propertyname", "Limit", "value", "4")).Html);
+            Assert.Equal(4, System.Convert.ToInt32(site.Sql("SELECT ItemLimit FROM ItemLimitGrpLimit WHERE ItemLimitGrpNo = @0 AND CraftCode = 'PPPAINT'", group)));
         }
     
         [Fact]
@@ -261,7 +282,7 @@ namespace ValviVik.Tests.Site
         }
 
         [Fact]
-        public void ReworkBinIsMadeForTheReworkedItemOfAReworkableBinsItem()
+        public void ReworkBinIsMadeForTheReworkedItemOfAReworkableBinsItemOnlyOnce()
         {
             site.AddEmployee("PPRWBIN", "Rework123");
             site.Sql("INSERT INTO EmployeeSite (EmployeeID, SiteID, SiteAccessOption, CribAccessOption) VALUES ('PPRWBIN', 'DEFAULT', 1, 1)");
@@ -287,6 +308,13 @@ namespace ValviVik.Tests.Site
             SitePage newBin = browser.Get("Go/CRIBBIN/Properties/-1?crib=45&NewCribBin=45-D1R&NewItem=PPDRILLR");
             Assert.Contains("\"Success\":true", browser.Submit(newBin, Fields()).Html);
             Assert.Equal("PPDRILLR", site.Sql("SELECT Item FROM STATION WHERE CribBin = '45-D1R'"));
+
+            // A second rework bin for the same item and crib is refused.
+            browser.Get("Go/CRIBBIN/Properties/45-D1");
+            rework["Step"] = "1";
+            SitePage again = browser.Post("Go/CRIBBIN/_CreateReworkBin/", rework);
+            Assert.Contains("\"Success\":false", again.Html);
+            Assert.Contains("Rework bin 45-D1R of item PPDRILLR already exists.", again.Html);
         }
     
         [Fact]
@@ -311,6 +339,34 @@ namespace ValviVik.Tests.Site
             browser.Post("Go/Crib/UpdateField/", duration);
             Assert.Contains("\"Success\":true", browser.Submit(page, Fields()).Html);
             Assert.Equal(6, System.Convert.ToInt32(site.Sql("SELECT CycleDuration FROM CycleCountSettings WHERE Crib = 46")));
+        }
+    
+        [Fact]
+        public void SerialIdsAreCreatedInTheBinsOfASerializedItemAndRefusedForAnotherItem()
+        {
+            site.AddEmployee("PPSERIAL", "Serial123");
+            site.Sql("INSERT INTO EmployeeSite (EmployeeID, SiteID, SiteAccessOption, CribAccessOption) VALUES ('PPSERIAL', 'DEFAULT', 1, 1)");
+            site.Sql("INSERT INTO Crib (Crib, Name, SiteID) VALUES (47, 'Crib 47', 'DEFAULT')");
+            site.Sql("INSERT IGNORE INTO SerialStatus (SerialStatusNo, SerialStatusDescription) VALUES (0, 'Unassigned'), (1, 'Checked In'), (2, 'Checked Out'), (3, 'Inactive'), (4, 'Out of Service'), (5, 'Scrapped'), (6, 'Assembled'), (7, 'In Calibration'), (8, 'Lost'), (9, 'Off Site'), (10, 'In Repair'), (11, 'Unusable'), (12, 'Assembly Checkout')");
+            SiteClient browser = site.LogIn("PPSERIAL", "Serial123");
+            site.Sql("INSERT IGNORE INTO ItemType (ItemType, ItemTypeDesc) VALUES (2, 'Durable')");
+            browser.Submit(browser.Get("Go/INVENTORY/Properties/-1"), Fields("ItemNumber", "PPMETER", "Description1", "Meter", "ItemType", "2", "Serialized", "1"));
+            browser.Submit(browser.Get("Go/INVENTORY/Properties/-1"), Fields("ItemNumber", "PPTAPE", "Description1", "Tape"));
+            AddBin(browser, "PPMETER", "47-E1");
+
+            SitePage plain = browser.Get("Go/Inventory/CreateSerialID/PPTAPE");
+            Assert.Contains("Item &#39;PPTAPE&#39; is not serialized.", plain.Html);
+
+            SitePage page = browser.Get("Go/Inventory/CreateSerialID/PPMETER");
+            Assert.Equal("Create Serial ID", page.Title);
+            var serial = Fields("pageId", "Inventory_CreateSerialID_PPMETER");
+            browser.Post("Go/Inventory/UpdateCreateSerialID/", Add(serial, "propertyname", "TargetCrib", "value", "47"));
+            Assert.Contains("47-E1", browser.Get("Go/Inventory/_AvailableBinLocationsGrid/?pageId=Inventory_CreateSerialID_PPMETER").Html);
+            browser.Post("Go/Inventory/UpdateCreateSerialID/", Add(serial, "propertyname", "IsItemNumberUsedForSerialIdPrefix", "value", "true"));
+            Assert.Contains("\"success\":true", browser.Post("Go/Inventory/AddToSerialIDListClick/", Add(serial, "cribbin", "47-E1", "quantity", "2")).Html);
+            Assert.Contains("PPMETER-0002", browser.Get("Go/Inventory/_SerialIdsToCreateGrid/?pageId=Inventory_CreateSerialID_PPMETER").Html);
+            Assert.Contains("\"success\":true", browser.Post("Go/Inventory/CreateSerialIDClick/", serial).Html);
+            Assert.Equal(2L, site.Sql("SELECT COUNT(*) FROM ItemSerial WHERE ItemNumber = 'PPMETER' AND CribBin = '47-E1'"));
         }
     }
 }
