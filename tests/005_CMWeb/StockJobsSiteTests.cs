@@ -218,6 +218,27 @@ namespace ValviVik.Tests.Site
         }
 
         [Fact]
+        public void TheIssueOfALotTrackedItemWaitsForItsLot()
+        {
+            site.Sql("INSERT INTO INVENTRY (ItemNumber, Description1, ItemType, TrackLotNumber) VALUES ('LOTI1-IT', 'Glue', 0, 1);" +
+                "INSERT INTO STATION (CribBin, Crib, Bin, Item, BinQuantity, Quantity, DefaultQty, ItemType, Serialized) VALUES ('1-LOTI1', 1, 'A', 'LOTI1-IT', 10, 10, 1, 0, 0);" +
+                "INSERT INTO LOTNUMBER (LotItemNumber, LotNumber, LotTotalQuantity, LotInactive) VALUES ('LOTI1-IT', 'LOTI1-A', 10, 0)");
+            string lot = site.Sql("SELECT LotNo FROM LOTNUMBER WHERE LotNumber = 'LOTI1-A'").ToString();
+            SiteClient browser;
+            string pageId;
+            OpenIssue("LOTI1", "LOTI1-TO", out browser, out pageId);
+            browser.Post("Go/IssueItems/_IssuePickList/", Form("pageId", pageId, "cmd", "add", "key", "1-LOTI1", "issueRemaining", "false"));
+
+            Assert.Contains("\"LotNumber\":\"true\",\"ItemNumber\":\"LOTI1-IT\"", browser.Post("Go/IssueItems/ItemIssueClick/", Form("pageId", pageId, "cmd", "issue", "status", "0")).Html);
+            Assert.Equal(10, BinQuantity("1-LOTI1"));
+            Assert.Contains("\"status\":true", browser.Post("Go/IssueItems/LotNumberOkay/", Form("pageId", pageId, "lotNo", lot)).Html);
+            Assert.Contains("\"status\":true", browser.Post("Go/IssueItems/ItemIssueClick/", Form("pageId", pageId, "cmd", "issue", "status", "0")).Html);
+
+            Assert.Equal(lot, site.Sql("SELECT LotNo FROM TRANS WHERE CribBin = '1-LOTI1' AND TypeDescription = 'ISSUE'").ToString());
+            Assert.Equal(9, Convert.ToInt32(site.Sql("SELECT LotTotalQuantity FROM LOTNUMBER WHERE LotNo = @0", lot)));
+        }
+
+        [Fact]
         public void ChangeABinQuantityFromTheIssueScreen()
         {
             Stock("ADJ1-IT", 0, "1-ADJ1", 5);
@@ -272,6 +293,28 @@ namespace ValviVik.Tests.Site
             Assert.Equal(2L, Convert.ToInt64(site.Sql("SELECT COUNT(*) FROM TRANS WHERE CribBin = '1-RET1' AND TypeDescription IN ('RETN', 'RETNW')")));
         }
 
+        [Fact]
+        public void AReturnToScrapNeedsAReasonAndLeavesTheBin()
+        {
+            Stock("RSC1-IT", 2, "1-RSC1", 2);
+            site.AddEmployee("RSC1-BY", "x");
+            site.Sql("INSERT INTO CHECKOUT (Employee, Item, CribBin, Quantity, DateIssued) VALUES ('RSC1-BY', 'RSC1-IT', '1-RSC1', 1, NOW());" +
+                "INSERT INTO TRANSREASON (TransReasonCode) VALUES ('RSC1-BROKEN')");
+            string checkout = site.Sql("SELECT Id FROM CHECKOUT WHERE Employee = 'RSC1-BY'").ToString();
+            SiteClient browser;
+            string pageId = PageId(OpenFromMenu("RSC1", "/RETURNITEMS/RETURNITEMS", out browser));
+            browser.Post("Go/ReturnItems/_ReturnEmployeeCallback/", Form("pageId", pageId, "EmployeeID", "RSC1-BY", "AllCribs", "false"));
+            browser.Post("Go/ReturnItems/AddItem/", Form("pageId", pageId, "cmd", "add", "gridkey", checkout, "returncode", "3"));
+            Assert.Contains("A reason code is required to scrap a returned item.", browser.Post("Go/ReturnItems/_ReturnBinGrid/", Form("pageId", pageId, "returncode", "3")).Html);
+            Assert.DoesNotContain("Returned 1 of 1", browser.Post("Go/ReturnItems/ReturnItemsClick/", Form("pageId", pageId, "cmd", "return", "status", "1")).Html);
+
+            browser.Post("Go/ReturnItems/ReturnUpdateValue/", Form("pageId", pageId, "key", checkout, "field", "TransReasonCode", "value", "RSC1-BROKEN"));
+            Assert.Contains("Returned 1 of 1 items successfully", browser.Post("Go/ReturnItems/ReturnItemsClick/", Form("pageId", pageId, "cmd", "return", "status", "1")).Html);
+            Assert.Equal(2, BinQuantity("1-RSC1"));
+            Assert.Equal(0L, Convert.ToInt64(site.Sql("SELECT COUNT(*) FROM CHECKOUT WHERE Employee = 'RSC1-BY'")));
+            Assert.Equal("RSC1-BROKEN", site.Sql("SELECT d.TransReasonCode FROM TRANS t JOIN TRANSDETAIL d ON d.TransNo = t.TransNumber WHERE t.CribBin = '1-RSC1' AND t.TypeDescription = 'SCRAP'"));
+        }
+
         /// <summary>A purchase order of a supplier with one line into the bin; the line's id.</summary>
         int Order(int po, string item, string cribBin, int quantity, bool atInspection = false)
         {
@@ -302,6 +345,38 @@ namespace ValviVik.Tests.Site
             Assert.NotNull(site.Sql("SELECT Received FROM PODETAIL WHERE Id = @0", line) as DateTime?);
             Assert.Equal("91001", site.Sql("SELECT RelatedKey FROM TRANS WHERE CribBin = '1-RCV1' AND TypeDescription = 'RECVE'"));
             Assert.DoesNotContain("<td>91001</td>", browser.Get("RECEIVEITEMS/RECEIVEITEMS").Html);
+        }
+
+        [Fact]
+        public void LinesSentToInspectionStayOutOfTheBinUntilTheyPass()
+        {
+            Stock("RIN1-IT", 0, "1-RIN1", 1);
+            int required = Order(91006, "RIN1-IT", "1-RIN1", 2);
+            site.Sql("UPDATE PODETAIL SET RequiresInspection = 1 WHERE Id = @0", required);
+            int asked = Order(91007, "RIN1-IT", "1-RIN1", 3);
+            SiteClient browser;
+            SitePage screen = OpenFromMenu("RIN1", "/RECEIVEITEMS/RECEIVEITEMS", out browser);
+            string pageId = PageId(screen);
+
+            // A line that requires inspection goes there when received; another when sent there.
+            browser.Post("Go/ReceiveItems/ReceiveUpdateValue/", Form("pageId", pageId, "key", required.ToString(), "field", "RecdQuantity", "value", "2"));
+            Assert.Contains("1 items received successfully", browser.Post("Go/ReceiveItems/ReceiveItemsClick/", Form("pageId", pageId, "cmd", "RECEIVE")).Html);
+            browser.Post("Go/ReceiveItems/ReceiveUpdateValue/", Form("pageId", pageId, "key", asked.ToString(), "field", "RecdQuantity", "value", "3"));
+            Assert.Contains("1 items successfully sent to inspection", browser.Post("Go/ReceiveItems/ReceiveItemsClick/", Form("pageId", pageId, "cmd", "TOINSPECTION")).Html);
+            Assert.Equal(1, BinQuantity("1-RIN1"));
+            Assert.Equal(0L, Convert.ToInt64(site.Sql("SELECT COUNT(*) FROM PODETAIL WHERE PONumber IN (91006, 91007) AND (ToInspectionDate IS NULL OR Received IS NOT NULL)")));
+
+            // At inspection: one line is taken back to be received again, the other passes into the bin.
+            SitePage inspect = browser.Get("RECEIVEITEMS/INSPECTRECEIPTS");
+            pageId = PageId(inspect);
+            Assert.Contains("<td>91006</td>", inspect.Html);
+            browser.Post("Go/ReceiveItems/ReceiveUpdateValue/", Form("pageId", pageId, "key", asked.ToString(), "field", "RecdQuantity", "value", "3"));
+            Assert.Contains("1 items successfully cancelled from inspection", browser.Post("Go/ReceiveItems/ReceiveItemsClick/", Form("pageId", pageId, "cmd", "CANCELINSPECTION")).Html);
+            Assert.Null(site.Sql("SELECT ToInspectionDate FROM PODETAIL WHERE Id = @0", asked) as DateTime?);
+            browser.Post("Go/ReceiveItems/ReceiveUpdateValue/", Form("pageId", pageId, "key", required.ToString(), "field", "RecdQuantity", "value", "2"));
+            Assert.Contains("1 items received successfully", browser.Post("Go/ReceiveItems/ReceiveItemsClick/", Form("pageId", pageId, "cmd", "RECEIVE")).Html);
+            Assert.Equal(3, BinQuantity("1-RIN1"));
+            Assert.Contains("<td>91007</td>", browser.Get("RECEIVEITEMS/RECEIVEITEMS").Html);
         }
 
         [Fact]

@@ -213,12 +213,16 @@ namespace ValviVik.CribMaster.BOL.Managers.Receiving
             return true;
         }
 
-        internal void Receive(TransactionContext transaction, bool inspectionDone, ref string nextSerial)
+        /// <summary>
+        /// The quantity goes into the bin, or to inspection when asked (the selector's Inspection
+        /// mode) or when the line requires inspection; a line already at inspection passes it.
+        /// </summary>
+        internal void Receive(TransactionContext transaction, bool sendToInspection, ref string nextSerial)
         {
             int qty = _recdQuantity;
             DateTime now = StockHelper.Now;
             PODETAIL detail = _detail;
-            bool toInspection = !inspectionDone && detail.RequiresInspection.GetValueOrDefault() != 0 && !detail.ToInspectionDate.HasValue;
+            bool toInspection = (sendToInspection || detail.RequiresInspection.GetValueOrDefault() != 0) && !detail.ToInspectionDate.HasValue;
 
             if (qty > 0 && qty < detail.Quantity.GetValueOrDefault() && !_markedComplete)
             {
@@ -265,6 +269,9 @@ namespace ValviVik.CribMaster.BOL.Managers.Receiving
             }
             detail.Update(transaction);
             CloseOrder(transaction, detail.PONumber);
+            // What is received now is done with: a line left on the list (at inspection, or the
+            // rest of a partial receipt) is not received twice.
+            _recdQuantity = 0;
             MarkOld();
         }
 
