@@ -2860,3 +2860,7 @@ INSERT INTO PENDINGORDERTYPE (PendingOrderTypeNo, PendingOrderTypeDescription) V
 -- The reservation statuses (ReservationStatus.Statuses): a reservation names one.
 INSERT INTO RESERVATIONSTATUS (ReservationStatus, ReservationStatusDesc) VALUES
   (0, 'Open'), (1, 'Approved'), (2, 'Partial'), (3, 'Closed'), (4, 'Rejected'), (5, 'Deferred');
+-- The statuses of a serial ID (GaugeStatuses): a serial record names one.
+INSERT INTO SERIALSTATUS (SerialStatusNo, SerialStatusDescription) VALUES
+  (0, 'Unassigned'), (1, 'Checked In'), (2, 'Checked Out'), (3, 'Inactive'), (4, 'Out Of Service'), (5, 'Scrapped'), (6, 'Assembled'),
+  (7, 'In Calibration'), (8, 'Lost'), (9, 'Off Site'), (10, 'In Repair'), (11, 'Unusable'), (12, 'Assembly Checkout');

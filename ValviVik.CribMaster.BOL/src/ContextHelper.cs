@@ -55,6 +55,7 @@ namespace ValviVik.CribMaster.BOL
                 SecurityMgrProxy.SecurityMgr = new WxUser.SecurityManager.CurrentUserPermissions();
             STATION.SetQuantityChangeFactory(BinQuantityChanger.Create);
             ItemSerial.StatusSetterFactory = s => StatusSetter.Create(s);
+            ItemSerial.AdditionalRulesProxy = new ItemSerialRules();
             ReportSchedule.RangerBOFactory = id => Ranger.RangerBO.Create(id);
         }
 

@@ -108,6 +108,36 @@ namespace ValviVik.Tests.Site
         }
 
         [Fact]
+        public void IssueASerialIdAndReturnIt()
+        {
+            site.Sql("INSERT INTO INVENTRY (ItemNumber, Description1, ItemType, TrackLotNumber, Serialized) VALUES ('SER1-IT', 'Caliper', 3, 0, 1);" +
+                "INSERT INTO STATION (CribBin, Crib, Bin, Item, BinQuantity, Quantity, DefaultQty, ItemType, Serialized) VALUES ('1-SER1', 1, 'A', 'SER1-IT', 2, 2, 1, 3, 1);" +
+                "INSERT INTO ITEMSERIAL (SerialID, ItemNumber, CribBin, Status) VALUES ('SER1-A', 'SER1-IT', '1-SER1', 1), ('SER1-B', 'SER1-IT', '1-SER1', 1)");
+            SiteClient browser;
+            string pageId;
+            OpenIssue("SER1", "SER1-TO", out browser, out pageId);
+            // The line takes a serial ID of the bin by itself; a serial ID goes out one at a time.
+            SitePage list = browser.Post("Go/IssueItems/_IssuePickList/", Form("pageId", pageId, "cmd", "add", "key", "1-SER1", "issueRemaining", "false"));
+            string serial = Regex.Match(list.Html, "<td>(SER1-[AB])</td>").Groups[1].Value;
+            Assert.NotEqual("", serial);
+            Assert.Contains("A serialized item is issued one at a time.",
+                browser.Post("Go/IssueItems/UpdateQty/", Form("pageId", pageId, "field", "Quantity_1-SER1_" + serial + "_", "value", "2")).Html);
+            browser.Post("Go/IssueItems/UpdateQty/", Form("pageId", pageId, "field", "Quantity_1-SER1_" + serial + "_", "value", "1"));
+            Assert.Contains("\"status\":true", browser.Post("Go/IssueItems/ItemIssueClick/", Form("pageId", pageId, "cmd", "issue", "status", "0")).Html);
+            Assert.Equal(2, Convert.ToInt32(site.Sql("SELECT Status FROM ITEMSERIAL WHERE SerialID = @0", serial)));
+            Assert.Equal("SER1-TO", site.Sql("SELECT Employee FROM CHECKOUT WHERE SerialID = @0", serial));
+
+            // Returned by its serial ID: checked in to the bin again.
+            pageId = PageId(browser.Get("RETURNITEMS/RETURNITEMS"));
+            SitePage checkouts = browser.Post("Go/ReturnItems/_ReturnEmployeeCallback/", Form("pageId", pageId, "SerialID", serial, "AllCribs", "false"));
+            string checkout = Regex.Match(checkouts.Html, "name=\"gridkey\" type=\"hidden\" value=\"(\\d+)\"").Groups[1].Value;
+            browser.Post("Go/ReturnItems/AddItem/", Form("pageId", pageId, "cmd", "add", "gridkey", checkout, "returncode", "0"));
+            Assert.Contains("Returned 1 of 1 items successfully", browser.Post("Go/ReturnItems/ReturnItemsClick/", Form("pageId", pageId, "cmd", "return", "status", "1")).Html);
+            Assert.Equal(1, Convert.ToInt32(site.Sql("SELECT Status FROM ITEMSERIAL WHERE SerialID = @0", serial)));
+            Assert.Equal(2, BinQuantity("1-SER1"));
+        }
+
+        [Fact]
         public void AnItemLimitStopsTheIssueUntilAnEmployeeWithThePasswordOverridesIt()
         {
             Stock("LIM1-IT", 2, "1-LIM1", 5);
