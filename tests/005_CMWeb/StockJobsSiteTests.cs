@@ -368,13 +368,15 @@ namespace ValviVik.Tests.Site
             Assert.Contains("Crib bin \\u0027NO-BIN\\u0027 does not exist.",
                 browser.Post("Go/ReceiveItems/ReceiveUpdateValue/", Form("pageId", pageId, "key", line, "field", "CribBin", "value", "NO-BIN")).Html);
             browser.Post("Go/ReceiveItems/ReceiveUpdateValue/", Form("pageId", pageId, "key", line, "field", "CribBin", "value", "1-RCV1"));
-            browser.Post("Go/ReceiveItems/ReceiveUpdateValue/", Form("pageId", pageId, "key", line, "field", "RecdQuantity", "value", "4"));
+            // 3 of the 4 ordered come: the line is received with 3, the 1 left stays open on a line of its own.
+            browser.Post("Go/ReceiveItems/ReceiveUpdateValue/", Form("pageId", pageId, "key", line, "field", "RecdQuantity", "value", "3"));
             Assert.Contains("1 items received successfully", browser.Post("Go/ReceiveItems/ReceiveItemsClick/", Form("pageId", pageId, "cmd", "RECEIVE")).Html);
 
-            Assert.Equal(5, BinQuantity("1-RCV1"));
-            Assert.NotNull(site.Sql("SELECT Received FROM PODETAIL WHERE Id = @0", line) as DateTime?);
+            Assert.Equal(4, BinQuantity("1-RCV1"));
+            Assert.Equal(3, Convert.ToInt32(site.Sql("SELECT Quantity FROM PODETAIL WHERE Id = @0 AND Received IS NOT NULL", line)));
             Assert.Equal("91001", site.Sql("SELECT RelatedKey FROM TRANS WHERE CribBin = '1-RCV1' AND TypeDescription = 'RECVE'"));
-            Assert.DoesNotContain("<td>91001</td>", browser.Get("RECEIVEITEMS/RECEIVEITEMS").Html);
+            string rest = site.Sql("SELECT Id FROM PODETAIL WHERE PONumber = 91001 AND Received IS NULL AND Quantity = 1").ToString();
+            Assert.Contains("<td>91001</td><td>" + rest + "</td>", browser.Get("RECEIVEITEMS/RECEIVEITEMS").Html);
         }
 
         [Fact]
