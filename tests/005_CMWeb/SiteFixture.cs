@@ -30,7 +30,8 @@ namespace ValviVik.Tests.Site
         /// first log-on (the site reads the list once). Only these are checked against the
         /// employee's rights; the product grants every function its table does not list.
         /// </summary>
-        public static readonly string[] Functions = { "Reports:Kits", "Reports:Red Flag" };
+        public static readonly string[] Functions = { "Reports:Kits", "Reports:Red Flag",
+            "Purchasing:Inspect Purchased Items" };
 
         readonly string root, run, port, dbPort;
         bool stopped;

@@ -50,10 +50,10 @@ namespace ValviVik.Tests.Site
             return Convert.ToInt32(site.Sql("SELECT BinQuantity FROM STATION WHERE CribBin = @0", cribBin));
         }
 
-        /// <summary>A browser logged on as a new employee, on the screen the main menu links to.</summary>
-        SitePage OpenFromMenu(string employee, string link, out SiteClient browser)
+        /// <summary>A browser logged on as a new employee (with the rights), on the screen the main menu links to.</summary>
+        SitePage OpenFromMenu(string employee, string link, out SiteClient browser, params string[] rights)
         {
-            site.AddEmployee(employee, "Pw" + employee);
+            site.AddEmployee(employee, "Pw" + employee, rights);
             browser = site.LogIn(employee, "Pw" + employee);
             SitePage home = browser.Get("Go/Home/Index/");
             Assert.Contains("href=\"" + link + "\"", home.Html);
@@ -387,7 +387,7 @@ namespace ValviVik.Tests.Site
             site.Sql("UPDATE PODETAIL SET RequiresInspection = 1 WHERE Id = @0", required);
             int asked = Order(91007, "RIN1-IT", "1-RIN1", 3);
             SiteClient browser;
-            SitePage screen = OpenFromMenu("RIN1", "/RECEIVEITEMS/RECEIVEITEMS", out browser);
+            SitePage screen = OpenFromMenu("RIN1", "/RECEIVEITEMS/RECEIVEITEMS", out browser, "Purchasing:Inspect Purchased Items");
             string pageId = PageId(screen);
 
             // A line that requires inspection goes there when received; another when sent there.
@@ -435,7 +435,14 @@ namespace ValviVik.Tests.Site
         {
             Stock("INS1-IT", 2, "1-INS1", 0);
             string line = Order(91003, "INS1-IT", "1-INS1", 3, true).ToString();
-            site.AddEmployee("INS1", "PwINS1");
+            // Without the right to inspect, the screen is refused.
+            site.AddEmployee("INS1-NO", "PwINS1-NO");
+            SitePage denied = site.LogIn("INS1-NO", "PwINS1-NO").Get("RECEIVEITEMS/INSPECTRECEIPTS");
+            Assert.Equal("Error", denied.Title);
+            Assert.Contains("Authorization Denied", denied.Html);
+            Assert.DoesNotContain("91003", denied.Html);
+
+            site.AddEmployee("INS1", "PwINS1", "Purchasing:Inspect Purchased Items");
             SiteClient browser = site.LogIn("INS1", "PwINS1");
             Assert.Contains("href=\"/RECEIVEITEMS/INSPECTRECEIPTS\"", browser.Get("Go/Home/Index/").Html);
             SitePage screen = browser.Get("RECEIVEITEMS/INSPECTRECEIPTS");

@@ -58,7 +58,8 @@ namespace PrireZa.Web.Base.UI.Attributes
                 
                 // The first html or javascript type ends the loop. An xml type sets a 401 but the
                 // loop goes on, so a later html or javascript type replaces it.
-                foreach (string type in filterContext.HttpContext.Request.AcceptTypes)
+                // A request without an Accept header accepts any type (HTTP), so it gets the page.
+                foreach (string type in filterContext.HttpContext.Request.AcceptTypes ?? new[] { "*/*" })
                 {
                     if (type.Contains("html") || type.Contains("*/*"))
                     {
