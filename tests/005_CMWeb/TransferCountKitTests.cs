@@ -194,6 +194,145 @@ namespace ValviVik.Tests.Site
             Assert.Equal(1L, site.Sql("SELECT COUNT(*) FROM TRANSFERS WHERE ItemNumber = 'TRF-I1' AND Quantity = 2 AND TransferStatus = 0 AND TransferType = 1"));
         }
 
+        /// <summary>A transfer scheduled on the transfer screen; its counter.</summary>
+        object ScheduleTransfer(SiteClient browser, string item, string from, string to, string quantity)
+        {
+            EnterTransfer(browser, item, from, to, quantity);
+            Assert.Contains(" scheduled.", browser.Post("Go/TransferItems/OnScheduleTransfer/", Form()).Html);
+            return site.Sql("SELECT MAX(Counter) FROM TRANSFERS WHERE ItemNumber = @0", item);
+        }
+
+        const string Transfers = "CompleteTransfers_CompleteTransfers_";
+
+        /// <summary>The complete transfers screen opened (on all cribs when asked) and the transfer chosen in its list.</summary>
+        static void ChooseTransfer(SiteClient browser, object counter, bool allCribs = false)
+        {
+            SitePage screen = browser.Get("CompleteTransfers/CompleteTransfers");
+            if (allCribs)
+                screen = browser.Post("Go/CompleteTransfers/_TransferListGrid/", Form("pageId", Transfers, "cmd", "ALLCRIBS"));
+            Assert.Contains("<td>" + counter + "</td>", screen.Html);
+            browser.Post("Go/CompleteTransfers/_TransferListGrid/", Form("pageId", Transfers, "Id", counter.ToString()));
+            // The list's other transfers (of other tests) are cleared: only this one is acted on.
+            string all = Regex.Match(screen.Html, "name=\"key\" type=\"hidden\" value=\"([^\"]*)\"").Groups[1].Value;
+            browser.Post("Go/CompleteTransfers/_TransferListGrid/", Form("pageId", Transfers, "cmd", "CLEARALL", "key", all));
+            Assert.Contains("\"quantity\":", browser.Post("Go/CompleteTransfers/ToggleTransfer/", Form("pageId", Transfers, "Id", counter.ToString())).Html);
+        }
+
+        [Fact]
+        public void ScheduledTransferIsCompletedButNotWithMoreThanItWasScheduledFor()
+        {
+            site.AddEmployee("CTR1", "Ctr123");
+            AddTransTypes("TROUT", "TRIN");
+            AddItem("CTR-I1", "1-CTR1", 10, 50, "1-CTR2", 0, 50);
+            SiteClient browser = site.LogIn("CTR1", "Ctr123");
+            Assert.Contains("href=\"/CompleteTransfers/CompleteTransfers\"", browser.Get("Go/Home/Index/").Html);
+            object counter = ScheduleTransfer(browser, "CTR-I1", "1-CTR1", "1-CTR2", "4");
+
+            ChooseTransfer(browser, counter);
+            Assert.Contains("The quantity to transfer must be between 0 and 4.", browser.Post("Go/CompleteTransfers/UpdateField/", Form("pageId", Transfers, "key", counter.ToString(), "propertyname", "TsfQuantity", "value", "9")).Html);
+            Assert.Contains("\"Status\":\"CancelTransfer\"", browser.Post("Go/CompleteTransfers/CompleteOrInitiateTransfersClick/", Form("pageId", Transfers, "cmd", "COMPLETE")).Html);
+            Assert.Equal("10 0", site.Sql("SELECT GROUP_CONCAT(BinQuantity ORDER BY CribBin SEPARATOR ' ') FROM STATION WHERE Item = 'CTR-I1'"));
+
+            browser.Post("Go/CompleteTransfers/UpdateField/", Form("pageId", Transfers, "key", counter.ToString(), "propertyname", "TsfQuantity", "value", "4"));
+            Assert.Contains("1 of 1 transfers processed successfully", browser.Post("Go/CompleteTransfers/CompleteOrInitiateTransfersClick/", Form("pageId", Transfers, "cmd", "COMPLETE")).Html);
+            Assert.Equal("6 4", site.Sql("SELECT GROUP_CONCAT(BinQuantity ORDER BY CribBin SEPARATOR ' ') FROM STATION WHERE Item = 'CTR-I1'"));
+            Assert.DoesNotContain("<td>" + counter + "</td>", browser.Get("CompleteTransfers/CompleteTransfers").Html);
+        }
+
+        [Fact]
+        public void TransferInTransitIsNotDeletedUntilItIsResetThenItIsDeletedWithItsReason()
+        {
+            site.AddEmployee("CTD1", "Ctd123");
+            AddTransTypes("TROUT", "TRIN");
+            AddItem("CTD-I1", "1-CTD1", 10, 50, "1-CTD2", 0, 50);
+            SiteClient browser = site.LogIn("CTD1", "Ctd123");
+            object counter = ScheduleTransfer(browser, "CTD-I1", "1-CTD1", "1-CTD2", "3");
+
+            ChooseTransfer(browser, counter);
+            Assert.Contains("1 of 1 transfers processed successfully", browser.Post("Go/CompleteTransfers/CompleteOrInitiateTransfersClick/", Form("pageId", Transfers, "cmd", "INITIATE")).Html);
+            Assert.Equal("7 1", site.Sql("SELECT CONCAT(s.BinQuantity, ' ', t.TransferStatus) FROM STATION s, TRANSFERS t WHERE s.CribBin = '1-CTD1' AND t.Counter = @0", counter));
+            Assert.Contains("<p>" + counter + " CTD-I1 3 1-CTD1 1-CTD2</p>", browser.Get("Go/CompleteTransfers/_ConfirmTransferDeletion/" + counter + "?pageId=" + Transfers).Html);
+            Assert.Contains("Transfer " + counter + " is in transit and cannot be deleted.", browser.Post("Go/CompleteTransfers/ConfirmTransferDeletionOk/", Form("pageId", Transfers, "Id", counter.ToString(), "ReasonCode", "")).Html);
+
+            Assert.Contains("\"Success\":true", browser.Post("Go/CompleteTransfers/ResetTransfersClick/", Form("pageId", Transfers, "key", counter.ToString())).Html);
+            Assert.Equal("10 0", site.Sql("SELECT CONCAT(s.BinQuantity, ' ', t.TransferStatus) FROM STATION s, TRANSFERS t WHERE s.CribBin = '1-CTD1' AND t.Counter = @0", counter));
+            Assert.Contains("\"Success\":true", browser.Post("Go/CompleteTransfers/ConfirmTransferDeletionOk/", Form("pageId", Transfers, "Id", counter.ToString(), "ReasonCode", "DAMAGED")).Html);
+            Assert.Equal(0L, site.Sql("SELECT COUNT(*) FROM TRANSFERS WHERE Counter = @0", counter));
+        }
+
+        [Fact]
+        public void TransferIsTrackedInTheCribOfTheUserButNotInItsOwnSourceCrib()
+        {
+            site.AddEmployee("CTT1", "Ctt123");
+            AddTransTypes("TROUT", "TRIN");
+            site.Sql("INSERT IGNORE INTO CRIB (Crib, Name, SiteID) VALUES (2, 'Crib 2', 'DEFAULT'), (3, 'Crib 3', 'DEFAULT')");
+            AddItem("CTT-I1", "1-CTT1", 10, 50);
+            site.Sql("INSERT INTO STATION (CribBin, Crib, Bin, Item, BinQuantity) VALUES ('2-CTT1', 2, 'CTT1', 'CTT-I1', 10), ('3-CTT1', 3, 'CTT1', 'CTT-I1', 0)");
+            SiteClient browser = site.LogIn("CTT1", "Ctt123");
+
+            // The tracking crib is the user's crib (1): a transfer from it is not tracked there.
+            object fromHere = ScheduleTransfer(browser, "CTT-I1", "1-CTT1", "2-CTT1", "2");
+            ChooseTransfer(browser, fromHere);
+            Assert.Contains("\"Status\":\"TrackPopupRequired\"", browser.Post("Go/CompleteTransfers/CompleteOrInitiateTransfersClick/", Form("pageId", Transfers, "cmd", "TRACK")).Html);
+            Assert.Contains("<p>TrackingCrib 1</p>", browser.Post("Go/CompleteTransfers/_TrackTransferPopup/", Form("pageId", Transfers)).Html);
+            Assert.Contains("The tracking crib is the source or destination crib.", browser.Post("Go/CompleteTransfers/TrackTransferYes/", Form("pageId", Transfers, "key", fromHere.ToString())).Html);
+
+            object between = ScheduleTransfer(browser, "CTT-I1", "2-CTT1", "3-CTT1", "2");
+            ChooseTransfer(browser, between, true);
+            browser.Post("Go/CompleteTransfers/CompleteOrInitiateTransfersClick/", Form("pageId", Transfers, "cmd", "TRACK"));
+            Assert.Contains("<p>" + between + " CTT-I1 2-CTT1 3-CTT1</p>", browser.Post("Go/CompleteTransfers/_TrackTransferPopup/", Form("pageId", Transfers)).Html);
+            Assert.Contains("\"Success\":\"true\"", browser.Post("Go/CompleteTransfers/TrackTransferYes/", Form("pageId", Transfers, "key", between.ToString())).Html);
+            Assert.Contains("1 of 1 transfers processed successfully", browser.Post("Go/CompleteTransfers/SaveTransferManager/", Form("pageId", Transfers)).Html);
+            Assert.Equal("1 1 8", site.Sql("SELECT CONCAT(t.TrackingCrib, ' ', t.TransferStatus, ' ', s.BinQuantity) FROM TRANSFERS t, STATION s WHERE t.Counter = @0 AND s.CribBin = '2-CTT1'", between));
+        }
+
+        /// <summary>A kit item with its bin in crib 1 and a bill of materials of one component, QTY a kit.</summary>
+        void AddKit(string kit, string component, int componentStock, int perKit)
+        {
+            AddItem(component, "1-" + component, componentStock, 50);
+            AddItem(kit, "1-" + kit, 0, 10);
+            site.Sql("UPDATE INVENTRY SET ItemType = 4 WHERE ItemNumber = @0", kit);
+            site.Sql("INSERT INTO KIT (KitNumber, ItemNumber, Quantity, KitSequence) VALUES (@0, @1, @2, 1)", kit, component, perKit);
+        }
+
+        [Fact]
+        public void KitLineIsChangedButNotToAnItemThatDoesNotExist()
+        {
+            site.AddEmployee("KDF1", "Kdf123");
+            AddKit("KDF-K1", "KDF-C1", 10, 1);
+            object line = site.Sql("SELECT Id FROM KIT WHERE KitNumber = 'KDF-K1'");
+            SiteClient browser = site.LogIn("KDF1", "Kdf123");
+
+            SitePage kit = browser.Get("Go/Kit/Properties/" + line);
+            Assert.Equal("Kit", kit.Title);
+            Assert.Contains("name=\"KitNumber\" type=\"text\" value=\"KDF-K1\"", kit.Html);
+            Assert.Contains("Record of type INVENTRY does not exist for Item value \\u0027KDF-NONE\\u0027.", browser.Submit(kit, Form("ItemNumber", "KDF-NONE", "Quantity", "3")).Html);
+            Assert.Contains("\"Success\":true", browser.Submit(kit, Form("ItemNumber", "KDF-C1", "Quantity", "3", "KitDescription", "Three a kit")).Html);
+            Assert.Equal("KDF-C1 3 Three a kit", site.Sql("SELECT CONCAT(ItemNumber, ' ', Quantity, ' ', KitDescription) FROM KIT WHERE Id = @0", line));
+        }
+
+        [Fact]
+        public void KitIsAssembledByTransfersOfItsComponentsButNotWhenAComponentIsShort()
+        {
+            site.AddEmployee("KAS1", "Kas123");
+            AddKit("KAS-K1", "KAS-C1", 10, 3);
+            SiteClient browser = site.LogIn("KAS1", "Kas123");
+            Assert.Contains("href=\"/Kit/AssembleKit\"", browser.Get("Go/Home/Index/").Html);
+
+            SitePage screen = browser.Get("Kit/AssembleKit/KAS-K1");
+            Assert.Equal("Assemble Kit", screen.Title);
+            Assert.Contains("name=\"cribBin\" type=\"text\" value=\"1-KAS-K1\"", screen.Html);
+            Assert.Contains("<td>KAS-C1</td><td>KAS-C1</td><td>3</td>", screen.Html);
+
+            Assert.Contains("Component &#39;KAS-C1&#39; is short by 2.", browser.Get("Go/Kit/_AssembleKitCallback/?cribBin=1-KAS-K1&quantity=4").Html);
+            Assert.Contains("Component \\u0027KAS-C1\\u0027 is short by 2.", browser.Post("Go/Kit/SaveAssembleKit/", Form()).Html);
+            browser.Get("Go/Kit/_AssembleKitCallback/?cribBin=1-KAS-K1&quantity=2");
+            Assert.Contains("\"message\":\"\"", browser.Post("Go/Kit/ComputeTransfers/", Form()).Html);
+            Assert.Contains("<td>KAS-C1</td><td>6</td><td>1-KAS-C1</td><td>1-KAS-K1</td>", browser.Get("Go/Kit/_ProposedTransfersGrid/").Html);
+            Assert.Contains("\"message\":\"\"", browser.Post("Go/Kit/SaveAssembleKit/", Form()).Html);
+            Assert.Equal("1-KAS-C1 1-KAS-K1 6", site.Sql("SELECT CONCAT(CribBinFrom, ' ', CribBinTo, ' ', Quantity) FROM TRANSFERS WHERE ItemNumber = 'KAS-C1' AND TransferType = 3"));
+        }
+
         [Fact]
         public void SatelliteBinIsStockedFromItsMainBinAndABinWithoutOneIsRefused()
         {

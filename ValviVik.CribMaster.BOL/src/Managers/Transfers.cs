@@ -175,6 +175,14 @@ namespace ValviVik.CribMaster.BOL.Managers
             return TransferStatus == TransferStatuses.Initiated;
         }
 
+        /// <summary>
+        /// The row as the transfer manager writes it (its status after the save).
+        /// </summary>
+        internal void SetTransfer(Transfers transfer)
+        {
+            _transfer = transfer;
+        }
+
         internal void MarkDone(TransferFlags flag)
         {
             _flags |= flag;
@@ -366,6 +374,7 @@ namespace ValviVik.CribMaster.BOL.Managers
                 throw new InvalidOperationException(string.Format("Transfer {0} no longer exists.", tr.Counter));
             if (transfer.IsNew)
                 transfer.Update(transaction);
+            tr.SetTransfer(transfer);
             bool inTransit = transfer.TransferStatus.GetValueOrDefault() == (byte)TransferRequest.TransferStatuses.Initiated;
             int qty = tr.TsfQuantity;
 

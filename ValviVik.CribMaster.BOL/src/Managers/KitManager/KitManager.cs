@@ -109,6 +109,14 @@ namespace ValviVik.CribMaster.BOL.Managers.KitManager
         {
         }
 
+        /// <summary>
+        /// The bill of materials of no kit (no kit chosen yet): no components.
+        /// </summary>
+        internal static KitBOM Empty()
+        {
+            return new KitBOM();
+        }
+
         public static KitBOM Get(Criteria criteria)
         {
             INVENTRY kit = WORMapperBusinessBase<INVENTRY>.Get(criteria.ItemNumber);
@@ -427,6 +435,8 @@ namespace ValviVik.CribMaster.BOL.Managers.KitManager
             _bom = null;
             if (IsKitItem(_itemNumber))
                 _bom = KitBOM.Get(new KitBOM.Criteria(_itemNumber, _cribBin, Math.Max(_quantity, 1), _serialID) { Explode = true }).LocateBins();
+            else
+                _bom = KitBOM.Empty();
             ValidationRules.CheckRules();
         }
 
@@ -546,7 +556,8 @@ namespace ValviVik.CribMaster.BOL.Managers.KitManager
             }
         }
         public int Quantity { get { return _quantity; } set { SetProperty("Quantity", ref _quantity, value); } }
-        public KitBOM KitBOMObject { get { if (_bom == null) PrepareForDisassembly(); return _bom; } }
+        // The bill of materials is of the kit in the bin (the bin may be chosen after it was read).
+        public KitBOM KitBOMObject { get { if (_bom == null || _bom.KitItemNumber != _itemNumber) PrepareForDisassembly(); return _bom; } }
         public List<Transfers> TransferList { get { return _transferList; } }
         public int TransferBatchId { get { return _transferBatchId; } }
 
@@ -555,7 +566,7 @@ namespace ValviVik.CribMaster.BOL.Managers.KitManager
             _transferList.Clear();
             _bom = KitAssembler.IsKitItem(_itemNumber)
                 ? KitBOM.Get(new KitBOM.Criteria(_itemNumber, _cribBin, Math.Max(_quantity, 1), _serialID) { Explode = false })
-                : null;
+                : KitBOM.Empty();
             ValidationRules.CheckRules();
         }
 
