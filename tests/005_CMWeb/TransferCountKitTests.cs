@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -331,6 +332,58 @@ namespace ValviVik.Tests.Site
             Assert.Contains("<td>KAS-C1</td><td>6</td><td>1-KAS-C1</td><td>1-KAS-K1</td>", browser.Get("Go/Kit/_ProposedTransfersGrid/").Html);
             Assert.Contains("\"message\":\"\"", browser.Post("Go/Kit/SaveAssembleKit/", Form()).Html);
             Assert.Equal("1-KAS-C1 1-KAS-K1 6", site.Sql("SELECT CONCAT(CribBinFrom, ' ', CribBinTo, ' ', Quantity) FROM TRANSFERS WHERE ItemNumber = 'KAS-C1' AND TransferType = 3"));
+        }
+
+        [Fact]
+        public void KitIsTakenApartIntoItsComponentsBinsButOnlyFromABinOfAKit()
+        {
+            site.AddEmployee("KDA1", "Kda123");
+            AddTransTypes("TROUT");
+            AddKit("KDA-K1", "KDA-C1", 0, 3);
+            site.Sql("UPDATE STATION SET BinQuantity = 2 WHERE CribBin = '1-KDA-K1'");
+            SiteClient browser = site.LogIn("KDA1", "Kda123");
+            Assert.Contains("href=\"/Kit/DisassembleKit\"", browser.Get("Go/Home/Index/").Html);
+            Assert.Equal("Disassemble Kit", browser.Get("Kit/DisassembleKit").Title);
+
+            Assert.Contains("A bin of a kit item is required.", browser.Get("Go/Kit/_DisassembleKitCallback/?cribBin=1-KDA-C1").Html);
+            Assert.Contains("\"IsValid\":false", browser.Post("Go/Kit/ValidateKittyDisassemble/", Form()).Html);
+            SitePage kit = browser.Get("Go/Kit/_DisassembleKitCallback/?cribBin=1-KDA-K1");
+            Assert.Contains("<p>KDA-K1</p>", kit.Html);
+            Assert.Contains("\"message\":\"\"", browser.Post("Go/Kit/ComputeDisassembleTransfers/", Form()).Html);
+            Assert.Contains("<td>KDA-C1</td><td>3</td><td>1-KDA-K1</td><td>1-KDA-C1</td>", browser.Get("Go/Kit/_ProposedTransfersGrid/").Html);
+            Assert.Contains("\"message\":\"\"", browser.Post("Go/Kit/SaveDisassembleKit/", Form()).Html);
+            Assert.Equal(1, site.Sql("SELECT BinQuantity FROM STATION WHERE CribBin = '1-KDA-K1'"));
+            Assert.Equal("1-KDA-K1 1-KDA-C1 3", site.Sql("SELECT CONCAT(CribBinFrom, ' ', CribBinTo, ' ', Quantity) FROM TRANSFERS WHERE ItemNumber = 'KDA-C1' AND TransferType = 4"));
+        }
+
+        [Fact]
+        public void InspectedKitIsMarkedCompleteOnlyWithAllItsComponentsAndNoTransfersLeft()
+        {
+            site.AddEmployee("KIN1", "Kin123");
+            AddKit("KIN-K1", "KIN-C1", 10, 3);
+            site.Sql("INSERT INTO ITEMSERIAL (SerialID, ItemNumber, CribBin, AssemblyStatus) VALUES ('KIN-S1', 'KIN-K1', '1-KIN-K1', 2)");
+            SiteClient browser = site.LogIn("KIN1", "Kin123");
+            Assert.Contains("href=\"/Kit/InspectKit\"", browser.Get("Go/Home/Index/").Html);
+
+            SitePage kit = browser.Get("Kit/InspectKit/KIN-S1");
+            Assert.Contains("<p>KIN-K1 1-KIN-K1 1 KIN-S1</p>", kit.Html);
+            Assert.Contains("<td>KIN-C1</td><td>KIN-C1</td><td>3</td>", kit.Html);
+            string component = Regex.Match(kit.Html, "value=\"GoodQty_([^\"]*)\"").Groups[1].Value;
+            const string page = "Kit_InspectKit_KIN_S1";
+
+            // One of three is good: the kit lacks a component.
+            browser.Post("Go/Kit/KitInspectionUpdateField/", Form("pageId", page, "propertyname", "GoodQty_" + component, "value", "1"));
+            Assert.Contains("cannot be marked complete: KIN-C1 is missing", browser.Post("Go/Kit/InspectKitMarkComplete/", Form("pageId", page)).Html);
+            // Two are put in: the transfer into the kit is made, and while it stands the kit is not complete.
+            browser.Post("Go/Kit/KitInspectionUpdateField/", Form("pageId", page, "propertyname", "QtyIn_" + component, "value", "2"));
+            Assert.Contains("\"transferCreated\":true", browser.Post("Go/Kit/InspectKitSave/", Form("pageId", page)).Html);
+            Assert.Equal("1-KIN-C1 1-KIN-K1 2", site.Sql("SELECT CONCAT(CribBinFrom, ' ', CribBinTo, ' ', Quantity) FROM TRANSFERS WHERE KitSerialId = 'KIN-S1'"));
+            Assert.Contains("cannot be marked complete: 1-KIN-K1 is missing or still has transfers", browser.Post("Go/Kit/InspectKitMarkComplete/", Form("pageId", page)).Html);
+
+            browser.Post("Go/Kit/_InspectKitGrid/", Form("pageId", page, "cmd", "DELETETRANSFERS"));
+            Assert.Contains("Mark assembly KIN-S1 complete?", browser.Post("Go/Kit/InspectKitMarkComplete/", Form("pageId", page)).Html);
+            Assert.Contains("\"success\":true", browser.Post("Go/Kit/InspectKitMarkComplete/", Form("pageId", page, "status", "1")).Html);
+            Assert.Equal(0, Convert.ToInt32(site.Sql("SELECT AssemblyStatus FROM ITEMSERIAL WHERE SerialID = 'KIN-S1'")));
         }
 
         [Fact]
