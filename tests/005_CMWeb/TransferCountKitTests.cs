@@ -297,6 +297,54 @@ namespace ValviVik.Tests.Site
         }
 
         [Fact]
+        public void SerializedTransferIsCompletedWithTheSerialIDsChosenButNotWithFewerThanItsQuantity()
+        {
+            site.AddEmployee("CTS1", "Cts123");
+            AddTransTypes("TROUT", "TRIN");
+            AddItem("CTS-I1", "1-CTS1", 3, 10, "1-CTS2", 0, 10);
+            site.Sql("UPDATE INVENTRY SET Serialized = 1 WHERE ItemNumber = 'CTS-I1'");
+            site.Sql("INSERT INTO ITEMSERIAL (SerialID, ItemNumber, CribBin, Status) VALUES ('CTS-S1', 'CTS-I1', '1-CTS1', 1), ('CTS-S2', 'CTS-I1', '1-CTS1', 1), ('CTS-S3', 'CTS-I1', '1-CTS1', 1)");
+            SiteClient browser = site.LogIn("CTS1", "Cts123");
+            object counter = ScheduleTransfer(browser, "CTS-I1", "1-CTS1", "1-CTS2", "2");
+
+            ChooseTransfer(browser, counter);
+            Assert.Contains("\"Status\":\"SerialIDRequired\"", browser.Post("Go/CompleteTransfers/CompleteOrInitiateTransfersClick/", Form("pageId", Transfers, "cmd", "COMPLETE")).Html);
+            SitePage serials = browser.Get("Go/CompleteTransfers/_SerialIDSelectorPopup/?pageId=" + Transfers);
+            Assert.Contains("<p>CTS-I1 1-CTS1 0 / 2</p>", serials.Html);
+            Assert.Contains("<td>CTS-S3</td>", serials.Html);
+            browser.Post("Go/CompleteTransfers/UpdateSelectedSerialIDList/CTS-S1", Form("pageId", Transfers));
+            Assert.Contains("Select 2 serial ID(s); 1 selected.", browser.Post("Go/CompleteTransfers/SaveSerialID/", Form("pageId", Transfers, "flag", "COMPLETE")).Html);
+            browser.Post("Go/CompleteTransfers/UpdateSelectedSerialIDList/CTS-S3", Form("pageId", Transfers));
+            Assert.Contains("\"Success\":true", browser.Post("Go/CompleteTransfers/SaveSerialID/", Form("pageId", Transfers, "flag", "COMPLETE")).Html);
+            Assert.Contains("2 of 2 transfers processed successfully", browser.Post("Go/CompleteTransfers/CompleteOrInitiateTransfersClick/", Form("pageId", Transfers, "cmd", "COMPLETE", "trfKey", counter.ToString(), "repeatSerialID", "1")).Html);
+            Assert.Equal("CTS-S1 1-CTS2,CTS-S2 1-CTS1,CTS-S3 1-CTS2", site.Sql("SELECT GROUP_CONCAT(CONCAT(SerialID, ' ', CribBin) ORDER BY SerialID) FROM ITEMSERIAL WHERE ItemNumber = 'CTS-I1'"));
+            Assert.Equal("1 2", site.Sql("SELECT GROUP_CONCAT(BinQuantity ORDER BY CribBin SEPARATOR ' ') FROM STATION WHERE Item = 'CTS-I1'"));
+        }
+
+        [Fact]
+        public void TransferGoesIntoAnEmptyBinGivenToItsItemButNotBackIntoTheBinItWasFor()
+        {
+            site.AddEmployee("CTU1", "Ctu123");
+            AddTransTypes("TROUT", "TRIN");
+            AddItem("CTU-I1", "1-CTU1", 5, 10, "1-CTU2", 0, 10);
+            site.Sql("INSERT INTO STATION (CribBin, Crib, Bin) VALUES ('1-CTU9', 1, 'CTU9')");
+            SiteClient browser = site.LogIn("CTU1", "Ctu123");
+            object counter = ScheduleTransfer(browser, "CTU-I1", "1-CTU1", "1-CTU2", "2");
+            ChooseTransfer(browser, counter);
+
+            SitePage popup = browser.Get("Go/CompleteTransfers/_UnassignedBinLocationPopup/?pageId=" + Transfers + "&Id=" + counter);
+            Assert.Contains("<td>1-CTU9</td>", popup.Html);
+            Assert.DoesNotContain("<td>1-CTU2</td>", popup.Html);
+            // The bin the transfer is for already is no other location for it.
+            Assert.DoesNotContain("\"CribBin\"", browser.Post("Go/CompleteTransfers/UnAssignedBinLocationPopupOk/", Form("pageId", Transfers, "Id", counter.ToString(), "CribBin", "1-CTU2", "status", "1")).Html);
+            Assert.Contains("Assign item CTU-I1 to bin 1-CTU9?", browser.Post("Go/CompleteTransfers/UnAssignedBinLocationPopupOk/", Form("pageId", Transfers, "Id", counter.ToString(), "CribBin", "1-CTU9")).Html);
+            Assert.Contains("\"CribBin\":\"1-CTU9\"", browser.Post("Go/CompleteTransfers/UnAssignedBinLocationPopupOk/", Form("pageId", Transfers, "Id", counter.ToString(), "CribBin", "1-CTU9", "status", "1")).Html);
+            Assert.Contains("1 of 1 transfers processed successfully", browser.Post("Go/CompleteTransfers/CompleteOrInitiateTransfersClick/", Form("pageId", Transfers, "cmd", "COMPLETE")).Html);
+            Assert.Equal("CTU-I1 2", site.Sql("SELECT CONCAT(Item, ' ', BinQuantity) FROM STATION WHERE CribBin = '1-CTU9'"));
+            Assert.Equal(0, site.Sql("SELECT BinQuantity FROM STATION WHERE CribBin = '1-CTU2'"));
+        }
+
+        [Fact]
         public void KitLineIsChangedButNotToAnItemThatDoesNotExist()
         {
             site.AddEmployee("KDF1", "Kdf123");

@@ -746,6 +746,8 @@ namespace ValviVik.CribMaster.BOL.Managers
         {
             Transfers t = Transfers.Create();
             t.ItemNumber = _itemNumber;
+            // The row carries the item's fields (serialized, lot tracked, description).
+            t.LoadItemData();
             t.Quantity = _quantity;
             t.CribFrom = (short)_cribFrom;
             t.CribBinFrom = _cribBinFrom;
