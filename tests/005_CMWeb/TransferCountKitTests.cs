@@ -364,6 +364,7 @@ namespace ValviVik.Tests.Site
         public void KitIsAssembledByTransfersOfItsComponentsButNotWhenAComponentIsShort()
         {
             site.AddEmployee("KAS1", "Kas123");
+            AddTransTypes("TROUT", "TRIN");
             AddKit("KAS-K1", "KAS-C1", 10, 3);
             SiteClient browser = site.LogIn("KAS1", "Kas123");
             Assert.Contains("href=\"/Kit/AssembleKit\"", browser.Get("Go/Home/Index/").Html);
@@ -380,6 +381,11 @@ namespace ValviVik.Tests.Site
             Assert.Contains("<td>KAS-C1</td><td>6</td><td>1-KAS-C1</td><td>1-KAS-K1</td>", browser.Get("Go/Kit/_ProposedTransfersGrid/").Html);
             Assert.Contains("\"message\":\"\"", browser.Post("Go/Kit/SaveAssembleKit/", Form()).Html);
             Assert.Equal("1-KAS-C1 1-KAS-K1 6", site.Sql("SELECT CONCAT(CribBinFrom, ' ', CribBinTo, ' ', Quantity) FROM TRANSFERS WHERE ItemNumber = 'KAS-C1' AND TransferType = 3"));
+
+            // The transfers completed at once: the components go into the kits, the kits into their bin.
+            Assert.Contains("\"completeCount\":1,\"level\":4", browser.Post("Go/Kit/AssemblyAutoCompleteTransfer/", Form("slevel", "0", "scount", "0", "trsfOption", "1", "autoSelectOption", "false", "printAssmTrnsRpt", "false", "printTransactionRpt", "false")).Html);
+            Assert.Equal("4 2", site.Sql("SELECT CONCAT(c.BinQuantity, ' ', k.BinQuantity) FROM STATION c, STATION k WHERE c.CribBin = '1-KAS-C1' AND k.CribBin = '1-KAS-K1'"));
+            Assert.Equal(0L, site.Sql("SELECT COUNT(*) FROM TRANSFERS WHERE ItemNumber = 'KAS-C1'"));
         }
 
         [Fact]
