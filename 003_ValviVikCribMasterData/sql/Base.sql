@@ -2828,6 +2828,7 @@ FROM EMPLOYEESITE es JOIN CRIB c ON c.SiteID = es.SiteID
 CREATE FUNCTION DB_NAME() RETURNS VARCHAR(64) DETERMINISTIC RETURN DATABASE();
 CREATE FUNCTION GETDATE() RETURNS DATETIME NOT DETERMINISTIC RETURN NOW();
 CREATE FUNCTION SERVERPROPERTY(property VARCHAR(128)) RETURNS VARCHAR(128) DETERMINISTIC RETURN VERSION();
+CREATE FUNCTION CHARINDEX(expressionToFind VARCHAR(4000), expressionToSearch VARCHAR(8000)) RETURNS INT DETERMINISTIC RETURN LOCATE(expressionToFind, expressionToSearch);
 
 -- Schema revisions (SchemaChangeMgr): Base is at the last change of its list; CNS keeps its
 -- revision in the legacy key (its list stays below the second-generation numbers).
