@@ -43,12 +43,12 @@ namespace ValviVik.Tests.Site
         [Fact]
         public void BinStockGoesToPendingReworkOfTheReworkedItemAndBackToItsBinButNoMoreThanThereIs()
         {
-            site.AddEmployee("RWK1", "Rwk123");
+            site.AddEmployee("M2RWK1", "Rwk123");
             AddTransTypes("REWRK");
             AddItem("RWK-R1", "1-RWKR", 0, 10);
             AddItem("RWK-I1", "1-RWKI", 50, 100);
             site.Sql("UPDATE INVENTRY SET ReworkedItemNumber = 'RWK-R1' WHERE ItemNumber = 'RWK-I1'");
-            SiteClient browser = site.LogIn("RWK1", "Rwk123");
+            SiteClient browser = site.LogIn("M2RWK1", "Rwk123");
 
             Assert.Contains("href=\"/BinRework/BinToPendingRework\"", browser.Get("Go/Home/Index/").Html);
             SitePage screen = browser.Get("BinRework/BinToPendingRework/1-RWKI");
@@ -79,12 +79,12 @@ namespace ValviVik.Tests.Site
         [Fact]
         public void BinsOfAClassAreScheduledCountedAndVerifiedAndTheCountsAdjustTheBins()
         {
-            site.AddEmployee("CCT1", "Cct123");
+            site.AddEmployee("M2CCT1", "Cct123");
             AddTransTypes("COUNT");
             object classNo = AddCycleCountClass("CCT-A");
             AddItem("CCT-I1", "1-CCT1", 20, 50, "1-CCT2", 7, 50);
             site.Sql("UPDATE INVENTRY SET CycleCountClassNo = @0 WHERE ItemNumber = 'CCT-I1'", classNo);
-            SiteClient browser = site.LogIn("CCT1", "Cct123");
+            SiteClient browser = site.LogIn("M2CCT1", "Cct123");
             Assert.Contains("href=\"/CycleCounting/CycleCounting\"", browser.Get("Go/Home/Index/").Html);
             Assert.Equal("Cycle Counting", browser.Get("CycleCounting/CycleCounting").Title);
 
@@ -102,7 +102,7 @@ namespace ValviVik.Tests.Site
             SitePage sheet = browser.Get("Go/CycleCounting/CycleCounting/?crib=1");
             Assert.Contains("<td>1-CCT1</td><td>CCT-I1</td>", sheet.Html);
             Assert.Contains("<td>1-CCT2</td><td>CCT-I1</td>", sheet.Html);
-            Assert.Contains("\"empnumber\":\"CCT1\"", browser.Post("Go/CycleCounting/UpdateBinCount/", Form("pageId", page, "key", "1-CCT1", "field", "BinCount", "value", "18")).Html);
+            Assert.Contains("\"empnumber\":\"M2CCT1\"", browser.Post("Go/CycleCounting/UpdateBinCount/", Form("pageId", page, "key", "1-CCT1", "field", "BinCount", "value", "18")).Html);
             browser.Post("Go/CycleCounting/UpdateBinCount/", Form("pageId", page, "key", "1-CCT2", "field", "BinCount", "value", "7"));
             string verify = browser.Post("Go/CycleCounting/InventoryItemClick/", Form("pageId", page, "cmd", "markverified")).Html;
             Assert.Contains("\"1-CCT1\"", verify);
@@ -117,12 +117,12 @@ namespace ValviVik.Tests.Site
         [Fact]
         public void SerialsOfTheCribAreCountedByScanAndTheCountStampsThemButAnUnknownSerialIsNotCounted()
         {
-            site.AddEmployee("SIC1", "Sic123");
+            site.AddEmployee("M2SIC1", "Sic123");
             object classNo = AddCycleCountClass("SIC-A");
             AddItem("SIC-I1", "1-SIC1", 2, 5);
             site.Sql("UPDATE INVENTRY SET CycleCountClassNo = @0 WHERE ItemNumber = 'SIC-I1'", classNo);
             site.Sql("INSERT INTO ITEMSERIAL (SerialID, ItemNumber, CribBin) VALUES ('SIC-S1', 'SIC-I1', '1-SIC1'), ('SIC-S2', 'SIC-I1', '1-SIC1')");
-            SiteClient browser = site.LogIn("SIC1", "Sic123");
+            SiteClient browser = site.LogIn("M2SIC1", "Sic123");
             Assert.Contains("href=\"/SerialItemCount/SerialItemCount\"", browser.Get("Go/Home/Index/").Html);
 
             SitePage screen = browser.Get("SerialItemCount/SerialItemCount");
@@ -143,9 +143,9 @@ namespace ValviVik.Tests.Site
         [Fact]
         public void ClassSettingsAreChangedAndANewClassAddedButACycleOverTwoYearsIsRefused()
         {
-            site.AddEmployee("CCF1", "Ccf123");
+            site.AddEmployee("M2CCF1", "Ccf123");
             object classNo = AddCycleCountClass("CCF-A", 0);
-            SiteClient browser = site.LogIn("CCF1", "Ccf123");
+            SiteClient browser = site.LogIn("M2CCF1", "Ccf123");
             Assert.Contains("href=\"/CycleCounting/CycleCountingConfig\"", browser.Get("Go/Home/Index/").Html);
             Assert.Equal("Cycle Counting Configuration", browser.Get("CycleCounting/CycleCountingConfig").Title);
 
@@ -174,10 +174,10 @@ namespace ValviVik.Tests.Site
         [Fact]
         public void ItemsAreTransferredNowOrScheduledButNotMoreThanTheBinHolds()
         {
-            site.AddEmployee("TRF1", "Trf123");
+            site.AddEmployee("M2TRF1", "Trf123");
             AddTransTypes("TROUT", "TRIN");
             AddItem("TRF-I1", "1-TRF1", 10, 50, "1-TRF2", 0, 50);
-            SiteClient browser = site.LogIn("TRF1", "Trf123");
+            SiteClient browser = site.LogIn("M2TRF1", "Trf123");
             Assert.Contains("href=\"/TransferItems/TransferItems\"", browser.Get("Go/Home/Index/").Html);
             Assert.Equal("TransferItems", browser.Get("TransferItems/TransferItems").Title);
 
@@ -222,10 +222,10 @@ namespace ValviVik.Tests.Site
         [Fact]
         public void ScheduledTransferIsCompletedButNotWithMoreThanItWasScheduledFor()
         {
-            site.AddEmployee("CTR1", "Ctr123");
+            site.AddEmployee("M2CTR1", "Ctr123");
             AddTransTypes("TROUT", "TRIN");
             AddItem("CTR-I1", "1-CTR1", 10, 50, "1-CTR2", 0, 50);
-            SiteClient browser = site.LogIn("CTR1", "Ctr123");
+            SiteClient browser = site.LogIn("M2CTR1", "Ctr123");
             Assert.Contains("href=\"/CompleteTransfers/CompleteTransfers\"", browser.Get("Go/Home/Index/").Html);
             object counter = ScheduleTransfer(browser, "CTR-I1", "1-CTR1", "1-CTR2", "4");
 
@@ -243,10 +243,10 @@ namespace ValviVik.Tests.Site
         [Fact]
         public void TransferInTransitIsNotDeletedUntilItIsResetThenItIsDeletedWithItsReason()
         {
-            site.AddEmployee("CTD1", "Ctd123");
+            site.AddEmployee("M2CTD1", "Ctd123");
             AddTransTypes("TROUT", "TRIN");
             AddItem("CTD-I1", "1-CTD1", 10, 50, "1-CTD2", 0, 50);
-            SiteClient browser = site.LogIn("CTD1", "Ctd123");
+            SiteClient browser = site.LogIn("M2CTD1", "Ctd123");
             object counter = ScheduleTransfer(browser, "CTD-I1", "1-CTD1", "1-CTD2", "3");
 
             ChooseTransfer(browser, counter);
@@ -264,27 +264,27 @@ namespace ValviVik.Tests.Site
         [Fact]
         public void TransferIsTrackedInTheCribOfTheUserButNotInItsOwnSourceCrib()
         {
-            site.AddEmployee("CTT1", "Ctt123");
+            site.AddEmployee("M2CTT1", "Ctt123");
             AddTransTypes("TROUT", "TRIN");
-            site.Sql("INSERT IGNORE INTO CRIB (Crib, Name, SiteID) VALUES (2, 'Crib 2', 'DEFAULT'), (3, 'Crib 3', 'DEFAULT')");
+            site.Sql("INSERT IGNORE INTO CRIB (Crib, Name, SiteID) VALUES (812, 'Crib 812', 'DEFAULT'), (813, 'Crib 813', 'DEFAULT')");
             AddItem("CTT-I1", "1-CTT1", 10, 50);
-            site.Sql("INSERT INTO STATION (CribBin, Crib, Bin, Item, BinQuantity) VALUES ('2-CTT1', 2, 'CTT1', 'CTT-I1', 10), ('3-CTT1', 3, 'CTT1', 'CTT-I1', 0)");
-            SiteClient browser = site.LogIn("CTT1", "Ctt123");
+            site.Sql("INSERT INTO STATION (CribBin, Crib, Bin, Item, BinQuantity) VALUES ('812-CTT1', 812, 'CTT1', 'CTT-I1', 10), ('813-CTT1', 813, 'CTT1', 'CTT-I1', 0)");
+            SiteClient browser = site.LogIn("M2CTT1", "Ctt123");
 
             // The tracking crib is the user's crib (1): a transfer from it is not tracked there.
-            object fromHere = ScheduleTransfer(browser, "CTT-I1", "1-CTT1", "2-CTT1", "2");
+            object fromHere = ScheduleTransfer(browser, "CTT-I1", "1-CTT1", "812-CTT1", "2");
             ChooseTransfer(browser, fromHere);
             Assert.Contains("\"Status\":\"TrackPopupRequired\"", browser.Post("Go/CompleteTransfers/CompleteOrInitiateTransfersClick/", Form("pageId", Transfers, "cmd", "TRACK")).Html);
             Assert.Contains("<p>TrackingCrib 1</p>", browser.Post("Go/CompleteTransfers/_TrackTransferPopup/", Form("pageId", Transfers)).Html);
             Assert.Contains("The tracking crib is the source or destination crib.", browser.Post("Go/CompleteTransfers/TrackTransferYes/", Form("pageId", Transfers, "key", fromHere.ToString())).Html);
 
-            object between = ScheduleTransfer(browser, "CTT-I1", "2-CTT1", "3-CTT1", "2");
+            object between = ScheduleTransfer(browser, "CTT-I1", "812-CTT1", "813-CTT1", "2");
             ChooseTransfer(browser, between, true);
             browser.Post("Go/CompleteTransfers/CompleteOrInitiateTransfersClick/", Form("pageId", Transfers, "cmd", "TRACK"));
-            Assert.Contains("<p>" + between + " CTT-I1 2-CTT1 3-CTT1</p>", browser.Post("Go/CompleteTransfers/_TrackTransferPopup/", Form("pageId", Transfers)).Html);
+            Assert.Contains("<p>" + between + " CTT-I1 812-CTT1 813-CTT1</p>", browser.Post("Go/CompleteTransfers/_TrackTransferPopup/", Form("pageId", Transfers)).Html);
             Assert.Contains("\"Success\":\"true\"", browser.Post("Go/CompleteTransfers/TrackTransferYes/", Form("pageId", Transfers, "key", between.ToString())).Html);
             Assert.Contains("1 of 1 transfers processed successfully", browser.Post("Go/CompleteTransfers/SaveTransferManager/", Form("pageId", Transfers)).Html);
-            Assert.Equal("1 1 8", site.Sql("SELECT CONCAT(t.TrackingCrib, ' ', t.TransferStatus, ' ', s.BinQuantity) FROM TRANSFERS t, STATION s WHERE t.Counter = @0 AND s.CribBin = '2-CTT1'", between));
+            Assert.Equal("1 1 8", site.Sql("SELECT CONCAT(t.TrackingCrib, ' ', t.TransferStatus, ' ', s.BinQuantity) FROM TRANSFERS t, STATION s WHERE t.Counter = @0 AND s.CribBin = '812-CTT1'", between));
         }
 
         /// <summary>A kit item with its bin in crib 1 and a bill of materials of one component, QTY a kit.</summary>
@@ -299,12 +299,12 @@ namespace ValviVik.Tests.Site
         [Fact]
         public void SerializedTransferIsCompletedWithTheSerialIDsChosenButNotWithFewerThanItsQuantity()
         {
-            site.AddEmployee("CTS1", "Cts123");
+            site.AddEmployee("M2CTS1", "Cts123");
             AddTransTypes("TROUT", "TRIN");
             AddItem("CTS-I1", "1-CTS1", 3, 10, "1-CTS2", 0, 10);
             site.Sql("UPDATE INVENTRY SET Serialized = 1 WHERE ItemNumber = 'CTS-I1'");
             site.Sql("INSERT INTO ITEMSERIAL (SerialID, ItemNumber, CribBin, Status) VALUES ('CTS-S1', 'CTS-I1', '1-CTS1', 1), ('CTS-S2', 'CTS-I1', '1-CTS1', 1), ('CTS-S3', 'CTS-I1', '1-CTS1', 1)");
-            SiteClient browser = site.LogIn("CTS1", "Cts123");
+            SiteClient browser = site.LogIn("M2CTS1", "Cts123");
             object counter = ScheduleTransfer(browser, "CTS-I1", "1-CTS1", "1-CTS2", "2");
 
             ChooseTransfer(browser, counter);
@@ -324,11 +324,11 @@ namespace ValviVik.Tests.Site
         [Fact]
         public void TransferGoesIntoAnEmptyBinGivenToItsItemButNotBackIntoTheBinItWasFor()
         {
-            site.AddEmployee("CTU1", "Ctu123");
+            site.AddEmployee("M2CTU1", "Ctu123");
             AddTransTypes("TROUT", "TRIN");
             AddItem("CTU-I1", "1-CTU1", 5, 10, "1-CTU2", 0, 10);
             site.Sql("INSERT INTO STATION (CribBin, Crib, Bin) VALUES ('1-CTU9', 1, 'CTU9')");
-            SiteClient browser = site.LogIn("CTU1", "Ctu123");
+            SiteClient browser = site.LogIn("M2CTU1", "Ctu123");
             object counter = ScheduleTransfer(browser, "CTU-I1", "1-CTU1", "1-CTU2", "2");
             ChooseTransfer(browser, counter);
 
@@ -347,10 +347,10 @@ namespace ValviVik.Tests.Site
         [Fact]
         public void KitLineIsChangedButNotToAnItemThatDoesNotExist()
         {
-            site.AddEmployee("KDF1", "Kdf123");
+            site.AddEmployee("M2KDF1", "Kdf123");
             AddKit("KDF-K1", "KDF-C1", 10, 1);
             object line = site.Sql("SELECT Id FROM KIT WHERE KitNumber = 'KDF-K1'");
-            SiteClient browser = site.LogIn("KDF1", "Kdf123");
+            SiteClient browser = site.LogIn("M2KDF1", "Kdf123");
 
             SitePage kit = browser.Get("Go/Kit/Properties/" + line);
             Assert.Equal("Kit", kit.Title);
@@ -363,10 +363,10 @@ namespace ValviVik.Tests.Site
         [Fact]
         public void KitIsAssembledByTransfersOfItsComponentsButNotWhenAComponentIsShort()
         {
-            site.AddEmployee("KAS1", "Kas123");
+            site.AddEmployee("M2KAS1", "Kas123");
             AddTransTypes("TROUT", "TRIN");
             AddKit("KAS-K1", "KAS-C1", 10, 3);
-            SiteClient browser = site.LogIn("KAS1", "Kas123");
+            SiteClient browser = site.LogIn("M2KAS1", "Kas123");
             Assert.Contains("href=\"/Kit/AssembleKit\"", browser.Get("Go/Home/Index/").Html);
 
             SitePage screen = browser.Get("Kit/AssembleKit/KAS-K1");
@@ -391,11 +391,11 @@ namespace ValviVik.Tests.Site
         [Fact]
         public void KitIsTakenApartIntoItsComponentsBinsButOnlyFromABinOfAKit()
         {
-            site.AddEmployee("KDA1", "Kda123");
+            site.AddEmployee("M2KDA1", "Kda123");
             AddTransTypes("TROUT");
             AddKit("KDA-K1", "KDA-C1", 0, 3);
             site.Sql("UPDATE STATION SET BinQuantity = 2 WHERE CribBin = '1-KDA-K1'");
-            SiteClient browser = site.LogIn("KDA1", "Kda123");
+            SiteClient browser = site.LogIn("M2KDA1", "Kda123");
             Assert.Contains("href=\"/Kit/DisassembleKit\"", browser.Get("Go/Home/Index/").Html);
             Assert.Equal("Disassemble Kit", browser.Get("Kit/DisassembleKit").Title);
 
@@ -413,10 +413,10 @@ namespace ValviVik.Tests.Site
         [Fact]
         public void InspectedKitIsMarkedCompleteOnlyWithAllItsComponentsAndNoTransfersLeft()
         {
-            site.AddEmployee("KIN1", "Kin123");
+            site.AddEmployee("M2KIN1", "Kin123");
             AddKit("KIN-K1", "KIN-C1", 10, 3);
             site.Sql("INSERT INTO ITEMSERIAL (SerialID, ItemNumber, CribBin, AssemblyStatus) VALUES ('KIN-S1', 'KIN-K1', '1-KIN-K1', 2)");
-            SiteClient browser = site.LogIn("KIN1", "Kin123");
+            SiteClient browser = site.LogIn("M2KIN1", "Kin123");
             Assert.Contains("href=\"/Kit/InspectKit\"", browser.Get("Go/Home/Index/").Html);
 
             SitePage kit = browser.Get("Kit/InspectKit/KIN-S1");
@@ -443,10 +443,10 @@ namespace ValviVik.Tests.Site
         [Fact]
         public void SatelliteBinIsStockedFromItsMainBinAndABinWithoutOneIsRefused()
         {
-            site.AddEmployee("SAT1", "Sat123");
+            site.AddEmployee("M2SAT1", "Sat123");
             AddItem("SAT-I1", "1-SATM", 50, 100, "1-SATS", 2, 10);
             site.Sql("UPDATE STATION SET StockFromCribBin = '1-SATM' WHERE CribBin = '1-SATS'");
-            SiteClient browser = site.LogIn("SAT1", "Sat123");
+            SiteClient browser = site.LogIn("M2SAT1", "Sat123");
 
             Assert.Contains("href=\"/StockSatelliteBins/StockSatelliteBins\"", browser.Get("Go/Home/Index/").Html);
             SitePage screen = browser.Get("StockSatelliteBins/StockSatelliteBins");
