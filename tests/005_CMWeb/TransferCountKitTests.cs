@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -42,12 +43,12 @@ namespace ValviVik.Tests.Site
         [Fact]
         public void BinStockGoesToPendingReworkOfTheReworkedItemAndBackToItsBinButNoMoreThanThereIs()
         {
-            site.AddEmployee("RWK1", "Rwk123");
+            site.AddEmployee("M2RWK1", "Rwk123");
             AddTransTypes("REWRK");
             AddItem("RWK-R1", "1-RWKR", 0, 10);
             AddItem("RWK-I1", "1-RWKI", 50, 100);
             site.Sql("UPDATE INVENTRY SET ReworkedItemNumber = 'RWK-R1' WHERE ItemNumber = 'RWK-I1'");
-            SiteClient browser = site.LogIn("RWK1", "Rwk123");
+            SiteClient browser = site.LogIn("M2RWK1", "Rwk123");
 
             Assert.Contains("href=\"/BinRework/BinToPendingRework\"", browser.Get("Go/Home/Index/").Html);
             SitePage screen = browser.Get("BinRework/BinToPendingRework/1-RWKI");
@@ -78,12 +79,12 @@ namespace ValviVik.Tests.Site
         [Fact]
         public void BinsOfAClassAreScheduledCountedAndVerifiedAndTheCountsAdjustTheBins()
         {
-            site.AddEmployee("CCT1", "Cct123");
+            site.AddEmployee("M2CCT1", "Cct123");
             AddTransTypes("COUNT");
             object classNo = AddCycleCountClass("CCT-A");
             AddItem("CCT-I1", "1-CCT1", 20, 50, "1-CCT2", 7, 50);
             site.Sql("UPDATE INVENTRY SET CycleCountClassNo = @0 WHERE ItemNumber = 'CCT-I1'", classNo);
-            SiteClient browser = site.LogIn("CCT1", "Cct123");
+            SiteClient browser = site.LogIn("M2CCT1", "Cct123");
             Assert.Contains("href=\"/CycleCounting/CycleCounting\"", browser.Get("Go/Home/Index/").Html);
             Assert.Equal("Cycle Counting", browser.Get("CycleCounting/CycleCounting").Title);
 
@@ -101,7 +102,7 @@ namespace ValviVik.Tests.Site
             SitePage sheet = browser.Get("Go/CycleCounting/CycleCounting/?crib=1");
             Assert.Contains("<td>1-CCT1</td><td>CCT-I1</td>", sheet.Html);
             Assert.Contains("<td>1-CCT2</td><td>CCT-I1</td>", sheet.Html);
-            Assert.Contains("\"empnumber\":\"CCT1\"", browser.Post("Go/CycleCounting/UpdateBinCount/", Form("pageId", page, "key", "1-CCT1", "field", "BinCount", "value", "18")).Html);
+            Assert.Contains("\"empnumber\":\"M2CCT1\"", browser.Post("Go/CycleCounting/UpdateBinCount/", Form("pageId", page, "key", "1-CCT1", "field", "BinCount", "value", "18")).Html);
             browser.Post("Go/CycleCounting/UpdateBinCount/", Form("pageId", page, "key", "1-CCT2", "field", "BinCount", "value", "7"));
             string verify = browser.Post("Go/CycleCounting/InventoryItemClick/", Form("pageId", page, "cmd", "markverified")).Html;
             Assert.Contains("\"1-CCT1\"", verify);
@@ -116,12 +117,12 @@ namespace ValviVik.Tests.Site
         [Fact]
         public void SerialsOfTheCribAreCountedByScanAndTheCountStampsThemButAnUnknownSerialIsNotCounted()
         {
-            site.AddEmployee("SIC1", "Sic123");
+            site.AddEmployee("M2SIC1", "Sic123");
             object classNo = AddCycleCountClass("SIC-A");
             AddItem("SIC-I1", "1-SIC1", 2, 5);
             site.Sql("UPDATE INVENTRY SET CycleCountClassNo = @0 WHERE ItemNumber = 'SIC-I1'", classNo);
             site.Sql("INSERT INTO ITEMSERIAL (SerialID, ItemNumber, CribBin) VALUES ('SIC-S1', 'SIC-I1', '1-SIC1'), ('SIC-S2', 'SIC-I1', '1-SIC1')");
-            SiteClient browser = site.LogIn("SIC1", "Sic123");
+            SiteClient browser = site.LogIn("M2SIC1", "Sic123");
             Assert.Contains("href=\"/SerialItemCount/SerialItemCount\"", browser.Get("Go/Home/Index/").Html);
 
             SitePage screen = browser.Get("SerialItemCount/SerialItemCount");
@@ -142,9 +143,9 @@ namespace ValviVik.Tests.Site
         [Fact]
         public void ClassSettingsAreChangedAndANewClassAddedButACycleOverTwoYearsIsRefused()
         {
-            site.AddEmployee("CCF1", "Ccf123");
+            site.AddEmployee("M2CCF1", "Ccf123");
             object classNo = AddCycleCountClass("CCF-A", 0);
-            SiteClient browser = site.LogIn("CCF1", "Ccf123");
+            SiteClient browser = site.LogIn("M2CCF1", "Ccf123");
             Assert.Contains("href=\"/CycleCounting/CycleCountingConfig\"", browser.Get("Go/Home/Index/").Html);
             Assert.Equal("Cycle Counting Configuration", browser.Get("CycleCounting/CycleCountingConfig").Title);
 
@@ -173,10 +174,10 @@ namespace ValviVik.Tests.Site
         [Fact]
         public void ItemsAreTransferredNowOrScheduledButNotMoreThanTheBinHolds()
         {
-            site.AddEmployee("TRF1", "Trf123");
+            site.AddEmployee("M2TRF1", "Trf123");
             AddTransTypes("TROUT", "TRIN");
             AddItem("TRF-I1", "1-TRF1", 10, 50, "1-TRF2", 0, 50);
-            SiteClient browser = site.LogIn("TRF1", "Trf123");
+            SiteClient browser = site.LogIn("M2TRF1", "Trf123");
             Assert.Contains("href=\"/TransferItems/TransferItems\"", browser.Get("Go/Home/Index/").Html);
             Assert.Equal("TransferItems", browser.Get("TransferItems/TransferItems").Title);
 
@@ -194,13 +195,258 @@ namespace ValviVik.Tests.Site
             Assert.Equal(1L, site.Sql("SELECT COUNT(*) FROM TRANSFERS WHERE ItemNumber = 'TRF-I1' AND Quantity = 2 AND TransferStatus = 0 AND TransferType = 1"));
         }
 
+        /// <summary>A transfer scheduled on the transfer screen; its counter.</summary>
+        object ScheduleTransfer(SiteClient browser, string item, string from, string to, string quantity)
+        {
+            EnterTransfer(browser, item, from, to, quantity);
+            Assert.Contains(" scheduled.", browser.Post("Go/TransferItems/OnScheduleTransfer/", Form()).Html);
+            return site.Sql("SELECT MAX(Counter) FROM TRANSFERS WHERE ItemNumber = @0", item);
+        }
+
+        const string Transfers = "CompleteTransfers_CompleteTransfers_";
+
+        /// <summary>The complete transfers screen opened (on all cribs when asked) and the transfer chosen in its list.</summary>
+        static void ChooseTransfer(SiteClient browser, object counter, bool allCribs = false)
+        {
+            SitePage screen = browser.Get("CompleteTransfers/CompleteTransfers");
+            if (allCribs)
+                screen = browser.Post("Go/CompleteTransfers/_TransferListGrid/", Form("pageId", Transfers, "cmd", "ALLCRIBS"));
+            Assert.Contains("<td>" + counter + "</td>", screen.Html);
+            browser.Post("Go/CompleteTransfers/_TransferListGrid/", Form("pageId", Transfers, "Id", counter.ToString()));
+            // The list's other transfers (of other tests) are cleared: only this one is acted on.
+            string all = Regex.Match(screen.Html, "name=\"key\" type=\"hidden\" value=\"([^\"]*)\"").Groups[1].Value;
+            browser.Post("Go/CompleteTransfers/_TransferListGrid/", Form("pageId", Transfers, "cmd", "CLEARALL", "key", all));
+            Assert.Contains("\"quantity\":", browser.Post("Go/CompleteTransfers/ToggleTransfer/", Form("pageId", Transfers, "Id", counter.ToString())).Html);
+        }
+
+        [Fact]
+        public void ScheduledTransferIsCompletedButNotWithMoreThanItWasScheduledFor()
+        {
+            site.AddEmployee("M2CTR1", "Ctr123");
+            AddTransTypes("TROUT", "TRIN");
+            AddItem("CTR-I1", "1-CTR1", 10, 50, "1-CTR2", 0, 50);
+            SiteClient browser = site.LogIn("M2CTR1", "Ctr123");
+            Assert.Contains("href=\"/CompleteTransfers/CompleteTransfers\"", browser.Get("Go/Home/Index/").Html);
+            object counter = ScheduleTransfer(browser, "CTR-I1", "1-CTR1", "1-CTR2", "4");
+
+            ChooseTransfer(browser, counter);
+            Assert.Contains("The quantity to transfer must be between 0 and 4.", browser.Post("Go/CompleteTransfers/UpdateField/", Form("pageId", Transfers, "key", counter.ToString(), "propertyname", "TsfQuantity", "value", "9")).Html);
+            Assert.Contains("\"Status\":\"CancelTransfer\"", browser.Post("Go/CompleteTransfers/CompleteOrInitiateTransfersClick/", Form("pageId", Transfers, "cmd", "COMPLETE")).Html);
+            Assert.Equal("10 0", site.Sql("SELECT GROUP_CONCAT(BinQuantity ORDER BY CribBin SEPARATOR ' ') FROM STATION WHERE Item = 'CTR-I1'"));
+
+            browser.Post("Go/CompleteTransfers/UpdateField/", Form("pageId", Transfers, "key", counter.ToString(), "propertyname", "TsfQuantity", "value", "4"));
+            Assert.Contains("1 of 1 transfers processed successfully", browser.Post("Go/CompleteTransfers/CompleteOrInitiateTransfersClick/", Form("pageId", Transfers, "cmd", "COMPLETE")).Html);
+            Assert.Equal("6 4", site.Sql("SELECT GROUP_CONCAT(BinQuantity ORDER BY CribBin SEPARATOR ' ') FROM STATION WHERE Item = 'CTR-I1'"));
+            Assert.DoesNotContain("<td>" + counter + "</td>", browser.Get("CompleteTransfers/CompleteTransfers").Html);
+        }
+
+        [Fact]
+        public void TransferInTransitIsNotDeletedUntilItIsResetThenItIsDeletedWithItsReason()
+        {
+            site.AddEmployee("M2CTD1", "Ctd123");
+            AddTransTypes("TROUT", "TRIN");
+            AddItem("CTD-I1", "1-CTD1", 10, 50, "1-CTD2", 0, 50);
+            SiteClient browser = site.LogIn("M2CTD1", "Ctd123");
+            object counter = ScheduleTransfer(browser, "CTD-I1", "1-CTD1", "1-CTD2", "3");
+
+            ChooseTransfer(browser, counter);
+            Assert.Contains("1 of 1 transfers processed successfully", browser.Post("Go/CompleteTransfers/CompleteOrInitiateTransfersClick/", Form("pageId", Transfers, "cmd", "INITIATE")).Html);
+            Assert.Equal("7 1", site.Sql("SELECT CONCAT(s.BinQuantity, ' ', t.TransferStatus) FROM STATION s, TRANSFERS t WHERE s.CribBin = '1-CTD1' AND t.Counter = @0", counter));
+            Assert.Contains("<p>" + counter + " CTD-I1 3 1-CTD1 1-CTD2</p>", browser.Get("Go/CompleteTransfers/_ConfirmTransferDeletion/" + counter + "?pageId=" + Transfers).Html);
+            Assert.Contains("Transfer " + counter + " is in transit and cannot be deleted.", browser.Post("Go/CompleteTransfers/ConfirmTransferDeletionOk/", Form("pageId", Transfers, "Id", counter.ToString(), "ReasonCode", "")).Html);
+
+            Assert.Contains("\"Success\":true", browser.Post("Go/CompleteTransfers/ResetTransfersClick/", Form("pageId", Transfers, "key", counter.ToString())).Html);
+            Assert.Equal("10 0", site.Sql("SELECT CONCAT(s.BinQuantity, ' ', t.TransferStatus) FROM STATION s, TRANSFERS t WHERE s.CribBin = '1-CTD1' AND t.Counter = @0", counter));
+            Assert.Contains("\"Success\":true", browser.Post("Go/CompleteTransfers/ConfirmTransferDeletionOk/", Form("pageId", Transfers, "Id", counter.ToString(), "ReasonCode", "DAMAGED")).Html);
+            Assert.Equal(0L, site.Sql("SELECT COUNT(*) FROM TRANSFERS WHERE Counter = @0", counter));
+        }
+
+        [Fact]
+        public void TransferIsTrackedInTheCribOfTheUserButNotInItsOwnSourceCrib()
+        {
+            site.AddEmployee("M2CTT1", "Ctt123");
+            AddTransTypes("TROUT", "TRIN");
+            site.Sql("INSERT IGNORE INTO CRIB (Crib, Name, SiteID) VALUES (812, 'Crib 812', 'DEFAULT'), (813, 'Crib 813', 'DEFAULT')");
+            AddItem("CTT-I1", "1-CTT1", 10, 50);
+            site.Sql("INSERT INTO STATION (CribBin, Crib, Bin, Item, BinQuantity) VALUES ('812-CTT1', 812, 'CTT1', 'CTT-I1', 10), ('813-CTT1', 813, 'CTT1', 'CTT-I1', 0)");
+            SiteClient browser = site.LogIn("M2CTT1", "Ctt123");
+
+            // The tracking crib is the user's crib (1): a transfer from it is not tracked there.
+            object fromHere = ScheduleTransfer(browser, "CTT-I1", "1-CTT1", "812-CTT1", "2");
+            ChooseTransfer(browser, fromHere);
+            Assert.Contains("\"Status\":\"TrackPopupRequired\"", browser.Post("Go/CompleteTransfers/CompleteOrInitiateTransfersClick/", Form("pageId", Transfers, "cmd", "TRACK")).Html);
+            Assert.Contains("<p>TrackingCrib 1</p>", browser.Post("Go/CompleteTransfers/_TrackTransferPopup/", Form("pageId", Transfers)).Html);
+            Assert.Contains("The tracking crib is the source or destination crib.", browser.Post("Go/CompleteTransfers/TrackTransferYes/", Form("pageId", Transfers, "key", fromHere.ToString())).Html);
+
+            object between = ScheduleTransfer(browser, "CTT-I1", "812-CTT1", "813-CTT1", "2");
+            ChooseTransfer(browser, between, true);
+            browser.Post("Go/CompleteTransfers/CompleteOrInitiateTransfersClick/", Form("pageId", Transfers, "cmd", "TRACK"));
+            Assert.Contains("<p>" + between + " CTT-I1 812-CTT1 813-CTT1</p>", browser.Post("Go/CompleteTransfers/_TrackTransferPopup/", Form("pageId", Transfers)).Html);
+            Assert.Contains("\"Success\":\"true\"", browser.Post("Go/CompleteTransfers/TrackTransferYes/", Form("pageId", Transfers, "key", between.ToString())).Html);
+            Assert.Contains("1 of 1 transfers processed successfully", browser.Post("Go/CompleteTransfers/SaveTransferManager/", Form("pageId", Transfers)).Html);
+            Assert.Equal("1 1 8", site.Sql("SELECT CONCAT(t.TrackingCrib, ' ', t.TransferStatus, ' ', s.BinQuantity) FROM TRANSFERS t, STATION s WHERE t.Counter = @0 AND s.CribBin = '812-CTT1'", between));
+        }
+
+        /// <summary>A kit item with its bin in crib 1 and a bill of materials of one component, QTY a kit.</summary>
+        void AddKit(string kit, string component, int componentStock, int perKit)
+        {
+            AddItem(component, "1-" + component, componentStock, 50);
+            AddItem(kit, "1-" + kit, 0, 10);
+            site.Sql("UPDATE INVENTRY SET ItemType = 4 WHERE ItemNumber = @0", kit);
+            site.Sql("INSERT INTO KIT (KitNumber, ItemNumber, Quantity, KitSequence) VALUES (@0, @1, @2, 1)", kit, component, perKit);
+        }
+
+        [Fact]
+        public void SerializedTransferIsCompletedWithTheSerialIDsChosenButNotWithFewerThanItsQuantity()
+        {
+            site.AddEmployee("M2CTS1", "Cts123");
+            AddTransTypes("TROUT", "TRIN");
+            AddItem("CTS-I1", "1-CTS1", 3, 10, "1-CTS2", 0, 10);
+            site.Sql("UPDATE INVENTRY SET Serialized = 1 WHERE ItemNumber = 'CTS-I1'");
+            site.Sql("INSERT INTO ITEMSERIAL (SerialID, ItemNumber, CribBin, Status) VALUES ('CTS-S1', 'CTS-I1', '1-CTS1', 1), ('CTS-S2', 'CTS-I1', '1-CTS1', 1), ('CTS-S3', 'CTS-I1', '1-CTS1', 1)");
+            SiteClient browser = site.LogIn("M2CTS1", "Cts123");
+            object counter = ScheduleTransfer(browser, "CTS-I1", "1-CTS1", "1-CTS2", "2");
+
+            ChooseTransfer(browser, counter);
+            Assert.Contains("\"Status\":\"SerialIDRequired\"", browser.Post("Go/CompleteTransfers/CompleteOrInitiateTransfersClick/", Form("pageId", Transfers, "cmd", "COMPLETE")).Html);
+            SitePage serials = browser.Get("Go/CompleteTransfers/_SerialIDSelectorPopup/?pageId=" + Transfers);
+            Assert.Contains("<p>CTS-I1 1-CTS1 0 / 2</p>", serials.Html);
+            Assert.Contains("<td>CTS-S3</td>", serials.Html);
+            browser.Post("Go/CompleteTransfers/UpdateSelectedSerialIDList/CTS-S1", Form("pageId", Transfers));
+            Assert.Contains("Select 2 serial ID(s); 1 selected.", browser.Post("Go/CompleteTransfers/SaveSerialID/", Form("pageId", Transfers, "flag", "COMPLETE")).Html);
+            browser.Post("Go/CompleteTransfers/UpdateSelectedSerialIDList/CTS-S3", Form("pageId", Transfers));
+            Assert.Contains("\"Success\":true", browser.Post("Go/CompleteTransfers/SaveSerialID/", Form("pageId", Transfers, "flag", "COMPLETE")).Html);
+            Assert.Contains("2 of 2 transfers processed successfully", browser.Post("Go/CompleteTransfers/CompleteOrInitiateTransfersClick/", Form("pageId", Transfers, "cmd", "COMPLETE", "trfKey", counter.ToString(), "repeatSerialID", "1")).Html);
+            Assert.Equal("CTS-S1 1-CTS2,CTS-S2 1-CTS1,CTS-S3 1-CTS2", site.Sql("SELECT GROUP_CONCAT(CONCAT(SerialID, ' ', CribBin) ORDER BY SerialID) FROM ITEMSERIAL WHERE ItemNumber = 'CTS-I1'"));
+            Assert.Equal("1 2", site.Sql("SELECT GROUP_CONCAT(BinQuantity ORDER BY CribBin SEPARATOR ' ') FROM STATION WHERE Item = 'CTS-I1'"));
+        }
+
+        [Fact]
+        public void TransferGoesIntoAnEmptyBinGivenToItsItemButNotBackIntoTheBinItWasFor()
+        {
+            site.AddEmployee("M2CTU1", "Ctu123");
+            AddTransTypes("TROUT", "TRIN");
+            AddItem("CTU-I1", "1-CTU1", 5, 10, "1-CTU2", 0, 10);
+            site.Sql("INSERT INTO STATION (CribBin, Crib, Bin) VALUES ('1-CTU9', 1, 'CTU9')");
+            SiteClient browser = site.LogIn("M2CTU1", "Ctu123");
+            object counter = ScheduleTransfer(browser, "CTU-I1", "1-CTU1", "1-CTU2", "2");
+            ChooseTransfer(browser, counter);
+
+            SitePage popup = browser.Get("Go/CompleteTransfers/_UnassignedBinLocationPopup/?pageId=" + Transfers + "&Id=" + counter);
+            Assert.Contains("<td>1-CTU9</td>", popup.Html);
+            Assert.DoesNotContain("<td>1-CTU2</td>", popup.Html);
+            // The bin the transfer is for already is no other location for it.
+            Assert.DoesNotContain("\"CribBin\"", browser.Post("Go/CompleteTransfers/UnAssignedBinLocationPopupOk/", Form("pageId", Transfers, "Id", counter.ToString(), "CribBin", "1-CTU2", "status", "1")).Html);
+            Assert.Contains("Assign item CTU-I1 to bin 1-CTU9?", browser.Post("Go/CompleteTransfers/UnAssignedBinLocationPopupOk/", Form("pageId", Transfers, "Id", counter.ToString(), "CribBin", "1-CTU9")).Html);
+            Assert.Contains("\"CribBin\":\"1-CTU9\"", browser.Post("Go/CompleteTransfers/UnAssignedBinLocationPopupOk/", Form("pageId", Transfers, "Id", counter.ToString(), "CribBin", "1-CTU9", "status", "1")).Html);
+            Assert.Contains("1 of 1 transfers processed successfully", browser.Post("Go/CompleteTransfers/CompleteOrInitiateTransfersClick/", Form("pageId", Transfers, "cmd", "COMPLETE")).Html);
+            Assert.Equal("CTU-I1 2", site.Sql("SELECT CONCAT(Item, ' ', BinQuantity) FROM STATION WHERE CribBin = '1-CTU9'"));
+            Assert.Equal(0, site.Sql("SELECT BinQuantity FROM STATION WHERE CribBin = '1-CTU2'"));
+        }
+
+        [Fact]
+        public void KitLineIsChangedButNotToAnItemThatDoesNotExist()
+        {
+            site.AddEmployee("M2KDF1", "Kdf123");
+            AddKit("KDF-K1", "KDF-C1", 10, 1);
+            object line = site.Sql("SELECT Id FROM KIT WHERE KitNumber = 'KDF-K1'");
+            SiteClient browser = site.LogIn("M2KDF1", "Kdf123");
+
+            SitePage kit = browser.Get("Go/Kit/Properties/" + line);
+            Assert.Equal("Kit", kit.Title);
+            Assert.Contains("name=\"KitNumber\" type=\"text\" value=\"KDF-K1\"", kit.Html);
+            Assert.Contains("Record of type INVENTRY does not exist for Item value \\u0027KDF-NONE\\u0027.", browser.Submit(kit, Form("ItemNumber", "KDF-NONE", "Quantity", "3")).Html);
+            Assert.Contains("\"Success\":true", browser.Submit(kit, Form("ItemNumber", "KDF-C1", "Quantity", "3", "KitDescription", "Three a kit")).Html);
+            Assert.Equal("KDF-C1 3 Three a kit", site.Sql("SELECT CONCAT(ItemNumber, ' ', Quantity, ' ', KitDescription) FROM KIT WHERE Id = @0", line));
+        }
+
+        [Fact]
+        public void KitIsAssembledByTransfersOfItsComponentsButNotWhenAComponentIsShort()
+        {
+            site.AddEmployee("M2KAS1", "Kas123");
+            AddTransTypes("TROUT", "TRIN");
+            AddKit("KAS-K1", "KAS-C1", 10, 3);
+            SiteClient browser = site.LogIn("M2KAS1", "Kas123");
+            Assert.Contains("href=\"/Kit/AssembleKit\"", browser.Get("Go/Home/Index/").Html);
+
+            SitePage screen = browser.Get("Kit/AssembleKit/KAS-K1");
+            Assert.Equal("Assemble Kit", screen.Title);
+            Assert.Contains("name=\"cribBin\" type=\"text\" value=\"1-KAS-K1\"", screen.Html);
+            Assert.Contains("<td>KAS-C1</td><td>KAS-C1</td><td>3</td>", screen.Html);
+
+            Assert.Contains("Component &#39;KAS-C1&#39; is short by 2.", browser.Get("Go/Kit/_AssembleKitCallback/?cribBin=1-KAS-K1&quantity=4").Html);
+            Assert.Contains("Component \\u0027KAS-C1\\u0027 is short by 2.", browser.Post("Go/Kit/SaveAssembleKit/", Form()).Html);
+            browser.Get("Go/Kit/_AssembleKitCallback/?cribBin=1-KAS-K1&quantity=2");
+            Assert.Contains("\"message\":\"\"", browser.Post("Go/Kit/ComputeTransfers/", Form()).Html);
+            Assert.Contains("<td>KAS-C1</td><td>6</td><td>1-KAS-C1</td><td>1-KAS-K1</td>", browser.Get("Go/Kit/_ProposedTransfersGrid/").Html);
+            Assert.Contains("\"message\":\"\"", browser.Post("Go/Kit/SaveAssembleKit/", Form()).Html);
+            Assert.Equal("1-KAS-C1 1-KAS-K1 6", site.Sql("SELECT CONCAT(CribBinFrom, ' ', CribBinTo, ' ', Quantity) FROM TRANSFERS WHERE ItemNumber = 'KAS-C1' AND TransferType = 3"));
+
+            // The transfers completed at once: the components go into the kits, the kits into their bin.
+            Assert.Contains("\"completeCount\":1,\"level\":4", browser.Post("Go/Kit/AssemblyAutoCompleteTransfer/", Form("slevel", "0", "scount", "0", "trsfOption", "1", "autoSelectOption", "false", "printAssmTrnsRpt", "false", "printTransactionRpt", "false")).Html);
+            Assert.Equal("4 2", site.Sql("SELECT CONCAT(c.BinQuantity, ' ', k.BinQuantity) FROM STATION c, STATION k WHERE c.CribBin = '1-KAS-C1' AND k.CribBin = '1-KAS-K1'"));
+            Assert.Equal(0L, site.Sql("SELECT COUNT(*) FROM TRANSFERS WHERE ItemNumber = 'KAS-C1'"));
+        }
+
+        [Fact]
+        public void KitIsTakenApartIntoItsComponentsBinsButOnlyFromABinOfAKit()
+        {
+            site.AddEmployee("M2KDA1", "Kda123");
+            AddTransTypes("TROUT");
+            AddKit("KDA-K1", "KDA-C1", 0, 3);
+            site.Sql("UPDATE STATION SET BinQuantity = 2 WHERE CribBin = '1-KDA-K1'");
+            SiteClient browser = site.LogIn("M2KDA1", "Kda123");
+            Assert.Contains("href=\"/Kit/DisassembleKit\"", browser.Get("Go/Home/Index/").Html);
+            Assert.Equal("Disassemble Kit", browser.Get("Kit/DisassembleKit").Title);
+
+            Assert.Contains("A bin of a kit item is required.", browser.Get("Go/Kit/_DisassembleKitCallback/?cribBin=1-KDA-C1").Html);
+            Assert.Contains("\"IsValid\":false", browser.Post("Go/Kit/ValidateKittyDisassemble/", Form()).Html);
+            SitePage kit = browser.Get("Go/Kit/_DisassembleKitCallback/?cribBin=1-KDA-K1");
+            Assert.Contains("<p>KDA-K1</p>", kit.Html);
+            Assert.Contains("\"message\":\"\"", browser.Post("Go/Kit/ComputeDisassembleTransfers/", Form()).Html);
+            Assert.Contains("<td>KDA-C1</td><td>3</td><td>1-KDA-K1</td><td>1-KDA-C1</td>", browser.Get("Go/Kit/_ProposedTransfersGrid/").Html);
+            Assert.Contains("\"message\":\"\"", browser.Post("Go/Kit/SaveDisassembleKit/", Form()).Html);
+            Assert.Equal(1, site.Sql("SELECT BinQuantity FROM STATION WHERE CribBin = '1-KDA-K1'"));
+            Assert.Equal("1-KDA-K1 1-KDA-C1 3", site.Sql("SELECT CONCAT(CribBinFrom, ' ', CribBinTo, ' ', Quantity) FROM TRANSFERS WHERE ItemNumber = 'KDA-C1' AND TransferType = 4"));
+        }
+
+        [Fact]
+        public void InspectedKitIsMarkedCompleteOnlyWithAllItsComponentsAndNoTransfersLeft()
+        {
+            site.AddEmployee("M2KIN1", "Kin123");
+            AddKit("KIN-K1", "KIN-C1", 10, 3);
+            site.Sql("INSERT INTO ITEMSERIAL (SerialID, ItemNumber, CribBin, AssemblyStatus) VALUES ('KIN-S1', 'KIN-K1', '1-KIN-K1', 2)");
+            SiteClient browser = site.LogIn("M2KIN1", "Kin123");
+            Assert.Contains("href=\"/Kit/InspectKit\"", browser.Get("Go/Home/Index/").Html);
+
+            SitePage kit = browser.Get("Kit/InspectKit/KIN-S1");
+            Assert.Contains("<p>KIN-K1 1-KIN-K1 1 KIN-S1</p>", kit.Html);
+            Assert.Contains("<td>KIN-C1</td><td>KIN-C1</td><td>3</td>", kit.Html);
+            string component = Regex.Match(kit.Html, "value=\"GoodQty_([^\"]*)\"").Groups[1].Value;
+            const string page = "Kit_InspectKit_KIN_S1";
+
+            // One of three is good: the kit lacks a component.
+            browser.Post("Go/Kit/KitInspectionUpdateField/", Form("pageId", page, "propertyname", "GoodQty_" + component, "value", "1"));
+            Assert.Contains("cannot be marked complete: KIN-C1 is missing", browser.Post("Go/Kit/InspectKitMarkComplete/", Form("pageId", page)).Html);
+            // Two are put in: the transfer into the kit is made, and while it stands the kit is not complete.
+            browser.Post("Go/Kit/KitInspectionUpdateField/", Form("pageId", page, "propertyname", "QtyIn_" + component, "value", "2"));
+            Assert.Contains("\"transferCreated\":true", browser.Post("Go/Kit/InspectKitSave/", Form("pageId", page)).Html);
+            Assert.Equal("1-KIN-C1 1-KIN-K1 2", site.Sql("SELECT CONCAT(CribBinFrom, ' ', CribBinTo, ' ', Quantity) FROM TRANSFERS WHERE KitSerialId = 'KIN-S1'"));
+            Assert.Contains("cannot be marked complete: 1-KIN-K1 is missing or still has transfers", browser.Post("Go/Kit/InspectKitMarkComplete/", Form("pageId", page)).Html);
+
+            browser.Post("Go/Kit/_InspectKitGrid/", Form("pageId", page, "cmd", "DELETETRANSFERS"));
+            Assert.Contains("Mark assembly KIN-S1 complete?", browser.Post("Go/Kit/InspectKitMarkComplete/", Form("pageId", page)).Html);
+            Assert.Contains("\"success\":true", browser.Post("Go/Kit/InspectKitMarkComplete/", Form("pageId", page, "status", "1")).Html);
+            Assert.Equal(0, Convert.ToInt32(site.Sql("SELECT AssemblyStatus FROM ITEMSERIAL WHERE SerialID = 'KIN-S1'")));
+        }
+
         [Fact]
         public void SatelliteBinIsStockedFromItsMainBinAndABinWithoutOneIsRefused()
         {
-            site.AddEmployee("SAT1", "Sat123");
+            site.AddEmployee("M2SAT1", "Sat123");
             AddItem("SAT-I1", "1-SATM", 50, 100, "1-SATS", 2, 10);
             site.Sql("UPDATE STATION SET StockFromCribBin = '1-SATM' WHERE CribBin = '1-SATS'");
-            SiteClient browser = site.LogIn("SAT1", "Sat123");
+            SiteClient browser = site.LogIn("M2SAT1", "Sat123");
 
             Assert.Contains("href=\"/StockSatelliteBins/StockSatelliteBins\"", browser.Get("Go/Home/Index/").Html);
             SitePage screen = browser.Get("StockSatelliteBins/StockSatelliteBins");
