@@ -37,6 +37,14 @@ namespace ValviVik.Tests.Site
             return HttpUtility.HtmlDecode(link.Groups[1].Value).TrimStart('/');
         }
 
+        /// <summary>The action of the page's form whose address holds the text (without the leading slash).</summary>
+        static string Action(SitePage page, string part)
+        {
+            Match form = Regex.Match(HttpUtility.HtmlDecode(page.Html), "action=\"/([^\"]*" + Regex.Escape(part) + "[^\"]*)\"");
+            Assert.True(form.Success, "No form to " + part + " on " + page.Address);
+            return form.Groups[1].Value;
+        }
+
         /// <summary>
         /// A supplier, an item in a bin of crib 1 holding the quantity, and a purchase order (number
         /// past the highest there is) of the supplier with one line of the item; the line received
@@ -71,7 +79,9 @@ namespace ValviVik.Tests.Site
         public void BuyerBrowsesThePurchaseOrdersAndEditsOneAnUnknownSupplierIsRefused()
         {
             site.AddEmployee("PUR17", "Pur12345");
-            int po = Order("V17", "I17", "1-P17", 10, 5, false)[0];
+            int[] first = Order("V17", "I17", "1-P17", 10, 5, false);
+            int po = first[0];
+            object second = site.Sql("INSERT INTO PODETAIL (PONumber, Item, Crib, CribBin, Quantity, VendorNumber) VALUES (@0, 'I17', 1, '1-P17', 2, 'V17'); SELECT LAST_INSERT_ID()", po);
             SiteClient browser = site.LogIn("PUR17", "Pur12345");
 
             SitePage grid = browser.Get(Menu(browser, "/PURCHASING/GRIDPROPERTIES", "Purchasing/GridProperties"));
@@ -89,9 +99,13 @@ namespace ValviVik.Tests.Site
             Assert.Contains("Record of type VENDOR does not exist for Supplier value", HttpUtility.HtmlDecode(Regex.Unescape(refused.Html)));
             Assert.Equal(DBNull.Value, site.Sql("SELECT Comments FROM PO WHERE PONumber = @0", po));
 
+            // A line's quantity changed and another line removed on the page are saved with the order.
+            browser.Post(Action(order, "UpdateField/?propertyname=Quantity_" + first[1] + "&"), Fields("value", "8"));
+            browser.Post(Action(order, "_PODetailListDelete/" + po + "?childid=" + second + "&"), Fields());
             SitePage saved = browser.Submit(order, Fields("Vendor", "V17", "VendorPO", "SUP-17", "Comments", "rush"));
             Assert.Contains("\"Success\":true", saved.Html);
             Assert.Equal("SUP-17 rush", site.Sql("SELECT CONCAT(VendorPO, ' ', Comments) FROM PO WHERE PONumber = @0", po));
+            Assert.Equal("8", site.Sql("SELECT GROUP_CONCAT(Quantity) FROM PODETAIL WHERE PONumber = @0", po));
 
             Assert.Equal("Record Not Found", browser.Get("Go/Purchasing/Properties/" + (po + 5)).Title);
         }

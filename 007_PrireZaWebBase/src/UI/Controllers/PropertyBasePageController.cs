@@ -207,15 +207,18 @@ namespace PrireZa.Web.Base.UI.Controllers
         }
 
         /// <summary>
-        /// A post of an unsaved record (negative key) goes on with the current record. Other
+        /// A post of an unsaved record (negative key) or of the current record's key goes on with
+        /// the current record (with the page's changes to it, such as its child lines). Other
         /// types are loaded by the request value of their primary key; null when that fails.
         /// </summary>
         protected virtual object ICMModelGet(object key, Type modelType)
         {
             if (modelType.Equals(typeof(T)))
             {
-                if (Request.HttpMethod == "POST" && CleanKey(key) as int? < 0 && ActiveObject != null)
-                    return ActiveObject;
+                T active = ActiveObject;
+                if (Request.HttpMethod == "POST" && active != null && (CleanKey(key) as int? < 0
+                    || string.Equals(Convert.ToString(CleanKey(key)), Convert.ToString(active.GetOriginalPrimaryKeyValue()), StringComparison.OrdinalIgnoreCase)))
+                    return active;
                 return GetObject(CleanKey(key), false);
             }
 
