@@ -188,6 +188,12 @@ namespace ValviVik.Tests.Site
             SitePage saved = browser.Submit(properties, Fields("Item", "I21", "Quantity", "7", "Comments", "two boxes"));
             Assert.Contains("\"Success\":true", saved.Html);
             Assert.Equal("7 two boxes", site.Sql("SELECT CONCAT(Quantity, ' ', Comments) FROM PODETAIL WHERE Id = @0", line));
+
+            // A new line of the order, from the order's page.
+            int po = Convert.ToInt32(site.Sql("SELECT PONumber FROM PODETAIL WHERE Id = @0", line));
+            SitePage added = browser.Get(Link(browser.Get("Go/Purchasing/Properties/" + po), "/PurchasingOrderDetail/Properties/-1"));
+            Assert.Contains("\"Success\":true", browser.Submit(added, Fields("Item", "I21", "CribBin", "1-P21", "Crib", "1", "Quantity", "3", "VendorNumber", "V21")).Html);
+            Assert.Equal("7,3", site.Sql("SELECT GROUP_CONCAT(Quantity ORDER BY Id) FROM PODETAIL WHERE PONumber = @0", po));
         }
 
         [Fact]
