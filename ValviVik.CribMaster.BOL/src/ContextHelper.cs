@@ -55,6 +55,7 @@ namespace ValviVik.CribMaster.BOL
                 SecurityMgrProxy.SecurityMgr = new WxUser.SecurityManager.CurrentUserPermissions();
             STATION.SetQuantityChangeFactory(BinQuantityChanger.Create);
             ItemSerial.StatusSetterFactory = s => StatusSetter.Create(s);
+            ItemSerial.AdditionalRulesProxy = new ItemSerialRules();
             ReportSchedule.RangerBOFactory = id => Ranger.RangerBO.Create(id);
         }
 
@@ -326,6 +327,17 @@ namespace ValviVik.CribMaster.BOL
         Primary = 1,
         Secondary = 2,
         Denied = 3
+    }
+
+    /// <summary>
+    /// The rules this layer adds to a serial item (ItemSerial throws without them): its status
+    /// change rules stay on the StatusSetter that StatusSetterFactory makes, so none of its own.
+    /// </summary>
+    class ItemSerialRules : IAddBusinessRulesProxy
+    {
+        public void AddBusinessRules(Csla.Validation.ValidationRules rules)
+        {
+        }
     }
 
     /// <summary>

@@ -155,6 +155,31 @@ namespace ValviVik.Tests.Site
         }
 
         [Fact]
+        public void ReceiverTakesBackTheReceiptOfASerializedLineWithItsSerialIdsTooFewChosenIsRefused()
+        {
+            site.AddEmployee("PUR19S", "Pur12345");
+            int[] done = Order("V19S", "I19S", "1-P19S", 3, 2, true);
+            site.Sql("UPDATE INVENTRY SET Serialized = 1 WHERE ItemNumber = 'I19S';" +
+                "INSERT INTO ITEMSERIAL (SerialID, ItemNumber, CribBin, Status) VALUES ('SN19A', 'I19S', '1-P19S', 1), ('SN19B', 'I19S', '1-P19S', 1), ('SN19C', 'I19S', '1-P19S', 1)");
+            SiteClient browser = site.LogIn("PUR19S", "Pur12345");
+
+            SitePage popup = browser.Get(Link(browser.Get("Go/Purchasing/Properties/" + done[0]), "/Purchasing/_UnReceiveConfirmation/"));
+            Assert.Contains("Select the 2 serial ID(s) received.", popup.Html);
+            Assert.Contains("<td>SN19C</td>", popup.Html);
+
+            // One serial ID chosen of the two received is refused; the header chooses as many as were received.
+            SitePage one = browser.Post(Action(popup, "chkSerialId_SN19B&value=True"), Fields());
+            Assert.Contains("\"success\":false", one.Html);
+            Assert.Contains("\"success\":false", browser.Post("Go/Purchasing/UnReceiveData/", Fields("PODetailId", done[1].ToString())).Html);
+            SitePage all = browser.Post(Action(popup, "cmd=UnReceiveCheckHeader&value=True"), Fields());
+            Assert.Contains("\"serialIDCount\":2", all.Html);
+            Assert.Contains("\"success\":true", browser.Post("Go/Purchasing/UnReceiveData/", Fields("PODetailId", done[1].ToString())).Html);
+
+            Assert.Equal("SN19C", site.Sql("SELECT GROUP_CONCAT(SerialID) FROM ITEMSERIAL WHERE ItemNumber = 'I19S'"));
+            Assert.Equal(1, site.Sql("SELECT BinQuantity FROM STATION WHERE CribBin = '1-P19S'"));
+        }
+
+        [Fact]
         public void BuyerReturnsAReceivedLineOntoAnExistingReturnOrderMoreThanReceivedIsRefused()
         {
             site.AddEmployee("PUR20", "Pur12345");
