@@ -226,10 +226,23 @@ namespace ValviVik.Tests.Site
         {
             site.AddEmployee("PUR13", "Pur12345");
             int[] bought = Order("V13", "I13", "1-P13", 2, 3, true);
+            site.Sql("INSERT INTO PENDINGORDER (ItemNumber, CribBin, Crib, VendorNumber, Quantity, NeedQuantity, Type, PendingOrderType) VALUES ('I13', '1-P13', 1, 'V13', 1, 1, 2, 1)");
             SiteClient browser = site.LogIn("PUR13", "Pur12345");
 
             SitePage screen = browser.Get(Menu(browser, "/AUTHORIZEPURCHASE/RETURNPURCHASE", "AuthorizePurchase/ReturnPurchase"));
             Assert.Equal("Return Purchased Items", screen.Title);
+
+            // The pending return is purchased after the question whether replacement stock is
+            // expected is answered (no): a closed return order of the supplier.
+            Assert.Contains("<td>V13</td>", screen.Html);
+            SitePage asked = browser.Submit(screen, Fields("status", "", "step", ""));
+            Assert.Contains("Is replacement stock expected?", asked.Html);
+            Assert.Contains("\"step\":8", asked.Html);
+            Assert.Equal(0L, site.Sql("SELECT COUNT(*) FROM PO WHERE Vendor = 'V13' AND Type = 2"));
+            SitePage purchased = browser.Submit(screen, Fields("status", "2", "step", "8"));
+            Assert.Contains("\"success\":true", purchased.Html);
+            Assert.Equal("1 -1", site.Sql("SELECT CONCAT(p.POStatusNo, ' ', d.Quantity) FROM PO p JOIN PODETAIL d ON d.PONumber = p.PONumber WHERE p.Vendor = 'V13' AND p.Type = 2"));
+            Assert.Equal(0L, site.Sql("SELECT COUNT(*) FROM PENDINGORDER WHERE VendorNumber = 'V13'"));
             SitePage popup = browser.Get(Link(screen, "/_ReturnOneItem/"));
             SitePage line = browser.Submit(popup, Fields("PODetailID", bought[1].ToString()));
             Assert.Contains("\"CribBin\":\"1-P13\"", line.Html);
@@ -241,7 +254,7 @@ namespace ValviVik.Tests.Site
             Assert.Contains("\"success\":true", returned.Html);
 
             // A new return order of the supplier holds the line; the bin is empty.
-            Assert.Equal(-2, site.Sql("SELECT d.Quantity FROM PODETAIL d JOIN PO p ON p.PONumber = d.PONumber WHERE p.Vendor = 'V13' AND p.Type = 2"));
+            Assert.Equal("-1,-2", site.Sql("SELECT GROUP_CONCAT(d.Quantity ORDER BY d.Id) FROM PODETAIL d JOIN PO p ON p.PONumber = d.PONumber WHERE p.Vendor = 'V13' AND p.Type = 2"));
             Assert.Equal(0, site.Sql("SELECT BinQuantity FROM STATION WHERE CribBin = '1-P13'"));
         }
 
