@@ -37,6 +37,14 @@ namespace ValviVik.Tests.Site
             return HttpUtility.HtmlDecode(link.Groups[1].Value).TrimStart('/');
         }
 
+        /// <summary>The action of the page's form whose address holds the text (without the leading slash).</summary>
+        static string Action(SitePage page, string part)
+        {
+            Match form = Regex.Match(HttpUtility.HtmlDecode(page.Html), "action=\"/([^\"]*" + Regex.Escape(part) + "[^\"]*)\"");
+            Assert.True(form.Success, "No form to " + part + " on " + page.Address);
+            return form.Groups[1].Value;
+        }
+
         /// <summary>
         /// A supplier, an item in a bin of crib 1 holding the quantity, and a purchase order (number
         /// past the highest there is) of the supplier with one line of the item; the line received
@@ -71,7 +79,9 @@ namespace ValviVik.Tests.Site
         public void BuyerBrowsesThePurchaseOrdersAndEditsOneAnUnknownSupplierIsRefused()
         {
             site.AddEmployee("PUR17", "Pur12345");
-            int po = Order("V17", "I17", "1-P17", 10, 5, false)[0];
+            int[] first = Order("V17", "I17", "1-P17", 10, 5, false);
+            int po = first[0];
+            object second = site.Sql("INSERT INTO PODETAIL (PONumber, Item, Crib, CribBin, Quantity, VendorNumber) VALUES (@0, 'I17', 1, '1-P17', 2, 'V17'); SELECT LAST_INSERT_ID()", po);
             SiteClient browser = site.LogIn("PUR17", "Pur12345");
 
             SitePage grid = browser.Get(Menu(browser, "/PURCHASING/GRIDPROPERTIES", "Purchasing/GridProperties"));
@@ -89,9 +99,13 @@ namespace ValviVik.Tests.Site
             Assert.Contains("Record of type VENDOR does not exist for Supplier value", HttpUtility.HtmlDecode(Regex.Unescape(refused.Html)));
             Assert.Equal(DBNull.Value, site.Sql("SELECT Comments FROM PO WHERE PONumber = @0", po));
 
+            // A line's quantity changed and another line removed on the page are saved with the order.
+            browser.Post(Action(order, "UpdateField/?propertyname=Quantity_" + first[1] + "&"), Fields("value", "8"));
+            browser.Post(Action(order, "_PODetailListDelete/" + po + "?childid=" + second + "&"), Fields());
             SitePage saved = browser.Submit(order, Fields("Vendor", "V17", "VendorPO", "SUP-17", "Comments", "rush"));
             Assert.Contains("\"Success\":true", saved.Html);
             Assert.Equal("SUP-17 rush", site.Sql("SELECT CONCAT(VendorPO, ' ', Comments) FROM PO WHERE PONumber = @0", po));
+            Assert.Equal("8", site.Sql("SELECT GROUP_CONCAT(Quantity) FROM PODETAIL WHERE PONumber = @0", po));
 
             Assert.Equal("Record Not Found", browser.Get("Go/Purchasing/Properties/" + (po + 5)).Title);
         }
@@ -141,6 +155,31 @@ namespace ValviVik.Tests.Site
         }
 
         [Fact]
+        public void ReceiverTakesBackTheReceiptOfASerializedLineWithItsSerialIdsTooFewChosenIsRefused()
+        {
+            site.AddEmployee("PUR19S", "Pur12345");
+            int[] done = Order("V19S", "I19S", "1-P19S", 3, 2, true);
+            site.Sql("UPDATE INVENTRY SET Serialized = 1 WHERE ItemNumber = 'I19S';" +
+                "INSERT INTO ITEMSERIAL (SerialID, ItemNumber, CribBin, Status) VALUES ('SN19A', 'I19S', '1-P19S', 1), ('SN19B', 'I19S', '1-P19S', 1), ('SN19C', 'I19S', '1-P19S', 1)");
+            SiteClient browser = site.LogIn("PUR19S", "Pur12345");
+
+            SitePage popup = browser.Get(Link(browser.Get("Go/Purchasing/Properties/" + done[0]), "/Purchasing/_UnReceiveConfirmation/"));
+            Assert.Contains("Select the 2 serial ID(s) received.", popup.Html);
+            Assert.Contains("<td>SN19C</td>", popup.Html);
+
+            // One serial ID chosen of the two received is refused; the header chooses as many as were received.
+            SitePage one = browser.Post(Action(popup, "chkSerialId_SN19B&value=True"), Fields());
+            Assert.Contains("\"success\":false", one.Html);
+            Assert.Contains("\"success\":false", browser.Post("Go/Purchasing/UnReceiveData/", Fields("PODetailId", done[1].ToString())).Html);
+            SitePage all = browser.Post(Action(popup, "cmd=UnReceiveCheckHeader&value=True"), Fields());
+            Assert.Contains("\"serialIDCount\":2", all.Html);
+            Assert.Contains("\"success\":true", browser.Post("Go/Purchasing/UnReceiveData/", Fields("PODetailId", done[1].ToString())).Html);
+
+            Assert.Equal("SN19C", site.Sql("SELECT GROUP_CONCAT(SerialID) FROM ITEMSERIAL WHERE ItemNumber = 'I19S'"));
+            Assert.Equal(1, site.Sql("SELECT BinQuantity FROM STATION WHERE CribBin = '1-P19S'"));
+        }
+
+        [Fact]
         public void BuyerReturnsAReceivedLineOntoAnExistingReturnOrderMoreThanReceivedIsRefused()
         {
             site.AddEmployee("PUR20", "Pur12345");
@@ -174,6 +213,12 @@ namespace ValviVik.Tests.Site
             SitePage saved = browser.Submit(properties, Fields("Item", "I21", "Quantity", "7", "Comments", "two boxes"));
             Assert.Contains("\"Success\":true", saved.Html);
             Assert.Equal("7 two boxes", site.Sql("SELECT CONCAT(Quantity, ' ', Comments) FROM PODETAIL WHERE Id = @0", line));
+
+            // A new line of the order, from the order's page.
+            int po = Convert.ToInt32(site.Sql("SELECT PONumber FROM PODETAIL WHERE Id = @0", line));
+            SitePage added = browser.Get(Link(browser.Get("Go/Purchasing/Properties/" + po), "/PurchasingOrderDetail/Properties/-1"));
+            Assert.Contains("\"Success\":true", browser.Submit(added, Fields("Item", "I21", "CribBin", "1-P21", "Crib", "1", "Quantity", "3", "VendorNumber", "V21")).Html);
+            Assert.Equal("7,3", site.Sql("SELECT GROUP_CONCAT(Quantity ORDER BY Id) FROM PODETAIL WHERE PONumber = @0", po));
         }
 
         [Fact]
@@ -181,10 +226,23 @@ namespace ValviVik.Tests.Site
         {
             site.AddEmployee("PUR13", "Pur12345");
             int[] bought = Order("V13", "I13", "1-P13", 2, 3, true);
+            site.Sql("INSERT INTO PENDINGORDER (ItemNumber, CribBin, Crib, VendorNumber, Quantity, NeedQuantity, Type, PendingOrderType) VALUES ('I13', '1-P13', 1, 'V13', 1, 1, 2, 1)");
             SiteClient browser = site.LogIn("PUR13", "Pur12345");
 
             SitePage screen = browser.Get(Menu(browser, "/AUTHORIZEPURCHASE/RETURNPURCHASE", "AuthorizePurchase/ReturnPurchase"));
             Assert.Equal("Return Purchased Items", screen.Title);
+
+            // The pending return is purchased after the question whether replacement stock is
+            // expected is answered (no): a closed return order of the supplier.
+            Assert.Contains("<td>V13</td>", screen.Html);
+            SitePage asked = browser.Submit(screen, Fields("status", "", "step", ""));
+            Assert.Contains("Is replacement stock expected?", asked.Html);
+            Assert.Contains("\"step\":8", asked.Html);
+            Assert.Equal(0L, site.Sql("SELECT COUNT(*) FROM PO WHERE Vendor = 'V13' AND Type = 2"));
+            SitePage purchased = browser.Submit(screen, Fields("status", "2", "step", "8"));
+            Assert.Contains("\"success\":true", purchased.Html);
+            Assert.Equal("1 -1", site.Sql("SELECT CONCAT(p.POStatusNo, ' ', d.Quantity) FROM PO p JOIN PODETAIL d ON d.PONumber = p.PONumber WHERE p.Vendor = 'V13' AND p.Type = 2"));
+            Assert.Equal(0L, site.Sql("SELECT COUNT(*) FROM PENDINGORDER WHERE VendorNumber = 'V13'"));
             SitePage popup = browser.Get(Link(screen, "/_ReturnOneItem/"));
             SitePage line = browser.Submit(popup, Fields("PODetailID", bought[1].ToString()));
             Assert.Contains("\"CribBin\":\"1-P13\"", line.Html);
@@ -196,7 +254,7 @@ namespace ValviVik.Tests.Site
             Assert.Contains("\"success\":true", returned.Html);
 
             // A new return order of the supplier holds the line; the bin is empty.
-            Assert.Equal(-2, site.Sql("SELECT d.Quantity FROM PODETAIL d JOIN PO p ON p.PONumber = d.PONumber WHERE p.Vendor = 'V13' AND p.Type = 2"));
+            Assert.Equal("-1,-2", site.Sql("SELECT GROUP_CONCAT(d.Quantity ORDER BY d.Id) FROM PODETAIL d JOIN PO p ON p.PONumber = d.PONumber WHERE p.Vendor = 'V13' AND p.Type = 2"));
             Assert.Equal(0, site.Sql("SELECT BinQuantity FROM STATION WHERE CribBin = '1-P13'"));
         }
 

@@ -207,7 +207,8 @@ namespace PrireZa.Web.Base.UI.Controllers
         }
 
         /// <summary>
-        /// A post of an unsaved record (negative key) goes on with the current record. Other
+        /// A post of an unsaved record (negative key) or of the current record's key goes on with
+        /// the current record (with the page's changes to it, such as its child lines). Other
         /// types are loaded by the request value of their primary key; null when that fails or
         /// the type is no WORMapper business object (the binder then creates it).
         /// </summary>
@@ -215,8 +216,10 @@ namespace PrireZa.Web.Base.UI.Controllers
         {
             if (modelType.Equals(typeof(T)))
             {
-                if (Request.HttpMethod == "POST" && CleanKey(key) as int? < 0 && ActiveObject != null)
-                    return ActiveObject;
+                T active = ActiveObject;
+                if (Request.HttpMethod == "POST" && active != null && (CleanKey(key) as int? < 0
+                    || string.Equals(Convert.ToString(CleanKey(key)), Convert.ToString(active.GetOriginalPrimaryKeyValue()), StringComparison.OrdinalIgnoreCase)))
+                    return active;
                 return GetObject(CleanKey(key), false);
             }
 
