@@ -122,5 +122,60 @@ namespace ValviVik.Tests.Site
             Assert.Contains("<td>91502</td><td>RPLV2</td>", range);
             Assert.DoesNotContain("91600", range);
         }
+
+        [Fact]
+        public void ReportOfAPageIsScheduledWithItsChosenReportAfterADescriptionlessScheduleIsRefusedAndRunsNow()
+        {
+            site.Sql("INSERT INTO REPORTSCHEDULEINTERVAL (ReportScheduleIntervalNo, IntervalDescription) SELECT 1, 'Daily' FROM DUAL WHERE NOT EXISTS (SELECT * FROM REPORTSCHEDULEINTERVAL WHERE ReportScheduleIntervalNo = 1)");
+            string report = AddReport(16, "Orders to schedule");
+            site.AddEmployee("RPSCHED", "Report123");
+            SiteClient browser = site.LogIn("RPSCHED", "Report123");
+
+            // R34: the report chosen and previewed on its page is the one the page's Schedule link schedules.
+            SitePage page = browser.Get("REPORTS/PendingOrderReport/PendingOrderReport");
+            browser.Submit(page, Fields("reportId", report, "selection", "1=1"));
+            Assert.Contains("href=\"/Reports/ReportSchedule/ScheduleReport\"", page.Html);
+            SitePage schedule = browser.Get("Reports/ReportSchedule/ScheduleReport");
+            Assert.Equal("Schedule Report", schedule.Title);
+            Assert.Contains("<p>Orders to schedule</p>", schedule.Html);
+
+            SitePage refused = browser.Submit(schedule, Fields("ReportDescription", "", "ExecuteInterval", "1", "ExecuteTime", "08:00", "EmailAddress", "ops@example.com"));
+            Assert.Contains("\"Success\":false", refused.Html);
+            Assert.Contains("Description required", refused.Html);
+            Assert.Contains("\"Success\":true", browser.Submit(schedule, Fields("ReportDescription", "Orders weekly", "ExecuteInterval", "1", "ExecuteTime", "08:00", "EmailAddress", "ops@example.com")).Html);
+
+            string no = Convert.ToString(site.Sql("SELECT ReportScheduleNo FROM REPORTSCHEDULE WHERE ReportDescription = 'Orders weekly' AND EmployeeID = 'RPSCHED' AND EmailAddress = 'ops@example.com'"));
+            Assert.Contains("Orders to schedule", Convert.ToString(site.Sql("SELECT CONVERT(b.ImageData USING utf8) FROM REPORTSCHEDULE s JOIN BINARYIMAGE b ON b.BinaryImageNo = s.BinaryImageNo WHERE s.ReportScheduleNo = @0", no)));
+            Assert.Contains(">Orders weekly</a>", browser.Get("Reports/ReportSchedule/ReportScheduleGridProperties").Html);
+            Assert.Contains("\"succeed\":true", browser.Post("Reports/ReportSchedule/ExecuteSchedule", Fields("ModelId", no)).Html);
+            Assert.IsType<DateTime>(site.Sql("SELECT NextExecuteDate FROM REPORTSCHEDULE WHERE ReportScheduleNo = @0", no));
+        }
+
+        [Fact]
+        public void NewDesignerReportOfATemplateIsSavedToTheCustomFolderListedReopenedAndRunsItsQuery()
+        {
+            // The data folder (reports in its Custom folder), unless the site has one already.
+            site.Sql("INSERT IGNORE INTO GLOBALSETTINGS (KeyName, String) VALUES ('Options_DataPath', @0)", Path.Combine(Folder, "data"));
+            string data = Convert.ToString(site.Sql("SELECT String FROM GLOBALSETTINGS WHERE KeyName = 'Options_DataPath'"));
+            Directory.CreateDirectory(Path.Combine(data, "Custom"));
+            site.Sql("INSERT INTO REPORTSECTION (ReportSectionId, ReportSectionName) SELECT 1, 'Bins' FROM DUAL WHERE NOT EXISTS (SELECT * FROM REPORTSECTION WHERE ReportSectionId = 1);" +
+                "INSERT INTO STATION (CribBin, Crib, Bin, Item) VALUES ('1-RPD1', 1, 'RPD1', 'RPDITEM1')");
+            site.AddEmployee("RPDESIGN", "Report123");
+            SiteClient browser = site.LogIn("RPDESIGN", "Report123");
+
+            // R33: nothing is open in the designer yet, so there is nothing to save.
+            Assert.Equal("{\"error\":\"Could not save report\"}", browser.Post("Reports/ReportDesigner/SaveReportTemplate", Fields()).Html);
+
+            SitePage designer = browser.Submit(browser.Get("Reports/ReportDesigner/NewReport"), Fields("ReportName", "RPD bins", "TemplateValue", "Bins"));
+            Assert.Equal("/Reports/ReportDesigner/ReportDesigner", designer.Address.AbsolutePath);
+            Assert.Contains("FROM STATION</Sql>", designer.Html);
+            Assert.Equal("{\"success\":true}", browser.Submit(designer, Fields()).Html);
+            string id = Convert.ToString(site.Sql("SELECT ReportId FROM REPORTS WHERE ReportName = 'RPD bins' AND ReportSectionId = 1"));
+            Assert.True(File.Exists(Path.Combine(data, "Custom", "RPD bins.mrt")));
+
+            Assert.Contains("EditReportGrid?ReportID=" + id + "\">RPD bins</a>", browser.Get("Reports/ReportDesigner/EditReportGrid").Html);
+            Assert.Contains(">RPD bins</Text>", browser.Get("Reports/ReportDesigner/EditReportGrid?ReportID=" + id).Html);
+            Assert.Contains("<td>1-RPD1</td><td>1</td><td>RPD1</td><td>RPDITEM1</td>", browser.Get("Reports/ReportDesigner/GetReportSnapshot").Html);
+        }
     }
 }

@@ -104,13 +104,16 @@ namespace ValviVik.CribMaster.BOL.Managers.ReportDesigner
             Type entity;
             if (string.IsNullOrEmpty(template) || !Templates.TryGetValue(template, out entity))
                 return;
-            DataObject obj = new DataObject { TableName = entity.Name.ToUpperInvariant() };
+            // The table and columns are the mapping's (a property and its column may be named apart).
+            Wilson.ORMapper.Internals.EntityMap map = DataHelper.Global.GetEntityMap(entity, DataHelper.Global.GetDefaultObjectSpace(entity));
+            DataObject obj = new DataObject { TableName = map.Table };
             foreach (PropertyInfo p in entity.GetProperties(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly))
             {
                 Type t = Nullable.GetUnderlyingType(p.PropertyType) ?? p.PropertyType;
-                if (!(t.IsPrimitive || t == typeof(string) || t == typeof(decimal) || t == typeof(DateTime)) || !p.CanWrite)
+                Wilson.ORMapper.Internals.FieldMap field = map.GetFieldMap(p.Name, true);
+                if (!(t.IsPrimitive || t == typeof(string) || t == typeof(decimal) || t == typeof(DateTime)) || !p.CanWrite || field == null || field.IsLookup)
                     continue;
-                obj.DataFields.Add(new DataField { DataFieldName = p.Name, Alias = p.Name, Show = true, FieldInfo = new DataFieldInfo { DataType = t } });
+                obj.DataFields.Add(new DataField { DataFieldName = field.Field, Alias = p.Name, Show = true, FieldInfo = new DataFieldInfo { DataType = t } });
             }
             _dataObjects.Add(obj);
         }

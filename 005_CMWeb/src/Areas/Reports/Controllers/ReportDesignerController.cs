@@ -172,7 +172,7 @@ namespace CMWeb.Areas.Reports.Controllers
           break;
       }
       Session["RDD"] = rdd;
-      return RedirectToAction("CreateReport", new {ReportName = model.ReportName, ReportDialog = model.ReportDialog});
+      return RedirectToAction("CreateReport", new {ReportName = model.ReportName, reportSection = model.ReportDialog});
     }
 
     public ActionResult GetReportTemplate()

@@ -308,6 +308,25 @@ namespace CMWeb.Areas.Reports.Controllers
             return PartialView();
         }
 
+        /// <summary>
+        /// The report pages' Schedule command (the screen "/Reports/ReportSchedule/ScheduleReport"):
+        /// a new schedule of the report last shown, with its chosen reports and criteria, opened in
+        /// Properties.
+        /// </summary>
+        [CheckPermission]
+        [LicenseSecurity]
+        public ActionResult ScheduleReport()
+        {
+            RangerBO rangerBO = Session[SESSION_RANGER_KEY] as RangerBO;
+            if (rangerBO == null)
+                throw new InvalidOperationException("Open a report page to schedule its report.");
+
+            ReportSchedule rptSchedule = ReportSchedule.Create();
+            rptSchedule.RangerBO = rangerBO;
+            CMSession.Global["RptScheduleObject"] = rptSchedule;
+            return RedirectToAction("Properties");
+        }
+
         // GET: /Reports/ReportSchedule/_Properties
         public override ActionResult _Properties()
         {
