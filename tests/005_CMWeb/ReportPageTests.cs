@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Net;
+using System.Text;
 using Xunit;
 
 namespace ValviVik.Tests.Site
@@ -176,6 +178,104 @@ namespace ValviVik.Tests.Site
             Assert.Contains("EditReportGrid?ReportID=" + id + "\">RPD bins</a>", browser.Get("Reports/ReportDesigner/EditReportGrid").Html);
             Assert.Contains(">RPD bins</Text>", browser.Get("Reports/ReportDesigner/EditReportGrid?ReportID=" + id).Html);
             Assert.Contains("<td>1-RPD1</td><td>1</td><td>RPD1</td><td>RPDITEM1</td>", browser.Get("Reports/ReportDesigner/GetReportSnapshot").Html);
+        }
+    }
+
+    /// <summary>
+    /// The user's own dashboards: the designer's list of the site's dashboards, kept through the
+    /// dashboard service (DXDD.axd) the designer works with, and the viewer with its export.
+    /// </summary>
+    [Collection("Site")]
+    public class DashboardPageTests
+    {
+        readonly SiteFixture site;
+
+        public DashboardPageTests(SiteFixture site)
+        {
+            this.site = site;
+        }
+
+        /// <summary>A request of the dashboard client to the service: its status and answer.</summary>
+        string Service(string query, string json, out int status)
+        {
+            var request = (HttpWebRequest)WebRequest.Create(new Uri(site.Address, "DXDD.axd?" + query));
+            if (json != null)
+            {
+                request.Method = "POST";
+                request.ContentType = "application/json";
+                byte[] body = Encoding.UTF8.GetBytes(json);
+                using (Stream stream = request.GetRequestStream())
+                    stream.Write(body, 0, body.Length);
+            }
+            HttpWebResponse response;
+            try
+            {
+                response = (HttpWebResponse)request.GetResponse();
+            }
+            catch (WebException e) when (e.Response != null)
+            {
+                response = (HttpWebResponse)e.Response;
+            }
+            using (response)
+            using (var reader = new StreamReader(response.GetResponseStream()))
+            {
+                status = (int)response.StatusCode;
+                return reader.ReadToEnd();
+            }
+        }
+
+        [Fact]
+        public void DesignerCreatesADashboardOfTheSiteAfterABrokenOneIsRefusedAndListsIt()
+        {
+            site.AddEmployee("RPDASH", "Report123");
+            SiteClient browser = site.LogIn("RPDASH", "Report123");
+            Assert.Contains("href=\"/XYDashboardDesigner/XYDashboardDesigner\"", browser.Get("Go/Home/Index/").Html);
+            SitePage designer = browser.Get("XYDashboardDesigner/XYDashboardDesigner");
+            Assert.Equal("Edit Dashboard", designer.Title);
+            Assert.Contains(">Inventory Health</a>", designer.Html);
+
+            int status;
+            Assert.Contains("key name or", Service("action=CreateDashboardAction", "{not json", out status));
+            Assert.NotEqual(200, status);
+            string file = Path.Combine(SiteFolder(), "Content", "XYDashboards", "Site test dashboard.xml");
+            try
+            {
+                string created = Service("action=CreateDashboardAction", "{\"name\":\"Site test dashboard\",\"dashboard\":{\"Title\":{\"@Text\":\"Stock by crib\"},\"Items\":{}}}", out status);
+                Assert.Equal(200, status);
+                Assert.StartsWith("{ \"dashboardId\": \"Site test dashboard\"", created);
+                Assert.Contains("<Title Text=\"Stock by crib\" />", File.ReadAllText(file));
+                Assert.Contains("dashboardId=Site+test+dashboard\">Stock by crib</a>", browser.Get("XYDashboardDesigner/XYDashboardDesigner").Html);
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        [Fact]
+        public void ViewerShowsTheInventoryHealthDashboardAndExportsItAndTheServiceRefusesAnUnknownOne()
+        {
+            site.AddEmployee("RPVIEW", "Report123");
+            SiteClient browser = site.LogIn("RPVIEW", "Report123");
+            SitePage viewer = browser.Get("XYDashboardViewer/XYDashboardViewer");
+            Assert.Equal("Dashboard Viewer", viewer.Title);
+            Assert.Contains("<h2>Inventory Health</h2>", viewer.Html);
+            Assert.Contains("<li>Grid: Bins</li>", viewer.Html);
+            Assert.Contains("<Title Text=\"Inventory Health\" />", browser.Get("Go/XYDashboardViewer/DashboardViewerPartialExport/").Html);
+
+            browser.Get("XYDashboardDesigner/XYDashboardDesigner");
+            int status;
+            Assert.Contains("SELECT Crib, CribBin, Item, BinQuantity FROM STATION", Service("action=DashboardAction&dashboardId=Inventory%20Health", null, out status));
+            Assert.Contains("The dashboard \\\"No such\\\" is not found.", Service("action=DashboardAction&dashboardId=No%20such", null, out status));
+            Assert.Equal(404, status);
+        }
+
+        static string SiteFolder()
+        {
+            string dir = AppDomain.CurrentDomain.BaseDirectory;
+            while (!File.Exists(Path.Combine(dir, ".ci", "site-start")))
+                dir = Path.GetDirectoryName(dir);
+            return Path.Combine(dir, "005_CMWeb");
         }
     }
 }

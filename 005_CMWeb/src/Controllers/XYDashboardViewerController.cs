@@ -39,7 +39,7 @@ namespace CMWeb.Controllers
                 };
                 dummySourceModel.DashboardLoading = (sender, e) => {
                     if(e.DashboardId == "SalesDashboard") {
-                        string dashboardXml = System.IO.File.ReadAllText(HostingEnvironment.MapPath("~\\Content\\XYDashboards\\Inventory Health.xml"));
+                        string dashboardXml = System.IO.File.ReadAllText(HostingEnvironment.MapPath("~/Content/XYDashboards/Inventory Health.xml"));
                         e.DashboardXml = dashboardXml;
                     }
                 };
