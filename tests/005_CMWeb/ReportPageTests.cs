@@ -85,6 +85,9 @@ namespace ValviVik.Tests.Site
             Assert.Contains("(" + user + " " + user + ") Tj", pdf.Html);
             Assert.Contains("(" + user + "X " + user + "X) Tj", pdf.Html);
             Assert.DoesNotContain("(ADMIN", pdf.Html);
+            // The page's criteria tab (its callback) names the report chosen.
+            if (!page.Contains("Label") && !page.Contains("RedFlag") && !page.Contains("POReports"))
+                Assert.Contains("<p>List " + section + "</p>", browser.Get(page.Substring(0, page.LastIndexOf('/')) + "/OnCallback?ActiveTabIndex=0").Html);
 
             SitePage refused = browser.Submit(screen, Fields("reportId", gone, "selection", ""));
             Assert.Equal("Error", refused.Title);
