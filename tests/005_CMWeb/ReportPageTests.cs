@@ -46,25 +46,25 @@ namespace ValviVik.Tests.Site
             return fields;
         }
 
-        // R1-R15, R17: each page of the menu (four are opened by a post; the PO page by the purchasing screens) with its report section.
+        // R1-R15, R17: each page of the menu (the PO page is opened by the purchasing screens) with its report section.
         [Theory]
-        [InlineData("REPORTS/BinLabelReport/BinLabelReport", false, 4, "Bin Labels")]
-        [InlineData("REPORTS/BINREPORT/BINREPORT", true, 5, "Bin Master")]
-        [InlineData("REPORTS/CheckoutReport/CheckoutReport", false, 6, "Items Checked Out")]
-        [InlineData("REPORTS/CycleCountReport/CycleCountReport", false, 3, "Cycle Counting")]
-        [InlineData("REPORTS/EMPLOYEEREPORT/EMPLOYEEREPORT", false, 8, "Employee Master")]
-        [InlineData("REPORTS/InventryReport/InventryReport", true, 11, "Inventory Master")]
-        [InlineData("REPORTS/KitReport/KitReport", true, 12, "Kits")]
-        [InlineData("REPORTS/PendingOrderReport/PendingOrderReport", false, 16, "Pending Orders")]
-        [InlineData("REPORTS/PODetailReport/PODetailReport", false, 17, "PO Detail")]
-        [InlineData("REPORTS/ReceiptReport/ReceiptReport", false, 18, "Receiving")]
-        [InlineData("REPORTS/RedFlagReport/RedFlagReport", false, 19, "Red Flag")]
-        [InlineData("REPORTS/SerialLabelReport/SerialLabelReport", false, 23, "Serial-ID Labels")]
-        [InlineData("REPORTS/TRANSACTION/TRANSACTION", false, 25, "Transactions")]
-        [InlineData("REPORTS/SupplierReport/SupplierReport", false, 27, "Supplier Master")]
-        [InlineData("REPORTS/TransferReport/TransferReport", true, 32, "Transfers")]
-        [InlineData("Reports/POReports/POReports", false, 42, "Print Purchase Orders")]
-        public void ReportPagePreviewsTheChosenReportOfItsSectionAndRefusesOneWithoutItsFile(string page, bool posted, int section, string title)
+        [InlineData("REPORTS/BinLabelReport/BinLabelReport", 4, "Bin Labels")]
+        [InlineData("REPORTS/BINREPORT/BINREPORT", 5, "Bin Master")]
+        [InlineData("REPORTS/CheckoutReport/CheckoutReport", 6, "Items Checked Out")]
+        [InlineData("REPORTS/CycleCountReport/CycleCountReport", 3, "Cycle Counting")]
+        [InlineData("REPORTS/EMPLOYEEREPORT/EMPLOYEEREPORT", 8, "Employee Master")]
+        [InlineData("REPORTS/InventryReport/InventryReport", 11, "Inventory Master")]
+        [InlineData("REPORTS/KitReport/KitReport", 12, "Kits")]
+        [InlineData("REPORTS/PendingOrderReport/PendingOrderReport", 16, "Pending Orders")]
+        [InlineData("REPORTS/PODetailReport/PODetailReport", 17, "PO Detail")]
+        [InlineData("REPORTS/ReceiptReport/ReceiptReport", 18, "Receiving")]
+        [InlineData("REPORTS/RedFlagReport/RedFlagReport", 19, "Red Flag")]
+        [InlineData("REPORTS/SerialLabelReport/SerialLabelReport", 23, "Serial-ID Labels")]
+        [InlineData("REPORTS/TRANSACTION/TRANSACTION", 25, "Transactions")]
+        [InlineData("REPORTS/SupplierReport/SupplierReport", 27, "Supplier Master")]
+        [InlineData("REPORTS/TransferReport/TransferReport", 32, "Transfers")]
+        [InlineData("Reports/POReports/POReports", 42, "Print Purchase Orders")]
+        public void ReportPagePreviewsTheChosenReportOfItsSectionAndRefusesOneWithoutItsFile(string page, int section, string title)
         {
             string user = "RPA" + section + "Z";
             site.AddEmployee(user, "Report123", "Reports:Kits", "Reports:Red Flag");
@@ -75,7 +75,7 @@ namespace ValviVik.Tests.Site
             SiteClient browser = site.LogIn(user, "Report123");
             if (section != 42)
                 Assert.Contains("href=\"/" + page + "\"", browser.Get("Go/Home/Index/").Html);
-            SitePage screen = posted ? browser.Post(page, Fields()) : browser.Get(page);
+            SitePage screen = browser.Get(page);
             Assert.Equal(title, screen.Title);
             Assert.Contains("<option value=\"" + report + "\">List " + section + "</option>", screen.Html);
 
@@ -99,7 +99,7 @@ namespace ValviVik.Tests.Site
         {
             site.AddEmployee("RPKIT", "Report123", "Reports:Kits");
             SiteClient browser = site.LogIn("RPKIT", "Report123");
-            Assert.Equal("Kits", browser.Post("REPORTS/KitReport/KitReport", Fields()).Title);
+            Assert.Equal("Kits", browser.Get("REPORTS/KitReport/KitReport").Title);
             SitePage refused = browser.Get("REPORTS/RedFlagReport/RedFlagReport");
             Assert.Equal("Error", refused.Title);
             Assert.Contains("Authorization Denied", refused.Html);

@@ -23,7 +23,7 @@ namespace CMWeb.Areas.Reports.Controllers
         // lastRangerBO
         private static string RangerKey = "BinSection_lastRangerBOObject";
 
-        [AcceptVerbs(HttpVerbs.Post)]
+        [AcceptVerbs(HttpVerbs.Get | HttpVerbs.Post)]
         [CheckPermission]
         [LicenseSecurity]
         public ActionResult BinReport()

@@ -21,7 +21,7 @@ namespace CMWeb.Areas.Reports.Controllers
         // lastRangerBO
         private static string RangerKey = "InventoryReport_lastRangerBOObject";
        
-        [AcceptVerbs(HttpVerbs.Post)]
+        [AcceptVerbs(HttpVerbs.Get | HttpVerbs.Post)]
         [CheckPermission]
         [LicenseSecurity]
         public ActionResult InventryReport()

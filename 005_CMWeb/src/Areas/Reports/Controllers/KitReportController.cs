@@ -22,7 +22,7 @@ namespace CMWeb.Areas.Reports.Controllers
         // lastRangerBO
         private static string RangerKey = "KitSection_lastRangerBOObject";
        
-        [AcceptVerbs(HttpVerbs.Post)]
+        [AcceptVerbs(HttpVerbs.Get | HttpVerbs.Post)]
         [CheckPermission]
         [LicenseSecurity]
         public ActionResult KitReport()

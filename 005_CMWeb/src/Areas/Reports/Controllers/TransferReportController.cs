@@ -18,7 +18,7 @@ namespace CMWeb.Areas.Reports.Controllers
         // lastRangerBO
         private static string RangerKey = "TransferSection_lastRangerBOObject";
        
-        [AcceptVerbs(HttpVerbs.Post)]
+        [AcceptVerbs(HttpVerbs.Get | HttpVerbs.Post)]
         [CheckPermission]
         [LicenseSecurity]
         public ActionResult TransferReport()
