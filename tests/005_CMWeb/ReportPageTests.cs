@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Net;
+using System.Text;
 using Xunit;
 
 namespace ValviVik.Tests.Site
@@ -44,25 +46,25 @@ namespace ValviVik.Tests.Site
             return fields;
         }
 
-        // R1-R15, R17: each page of the menu (four are opened by a post; the PO page by the purchasing screens) with its report section.
+        // R1-R15, R17: each page of the menu (the PO page is opened by the purchasing screens) with its report section.
         [Theory]
-        [InlineData("REPORTS/BinLabelReport/BinLabelReport", false, 4, "Bin Labels")]
-        [InlineData("REPORTS/BINREPORT/BINREPORT", true, 5, "Bin Master")]
-        [InlineData("REPORTS/CheckoutReport/CheckoutReport", false, 6, "Items Checked Out")]
-        [InlineData("REPORTS/CycleCountReport/CycleCountReport", false, 3, "Cycle Counting")]
-        [InlineData("REPORTS/EMPLOYEEREPORT/EMPLOYEEREPORT", false, 8, "Employee Master")]
-        [InlineData("REPORTS/InventryReport/InventryReport", true, 11, "Inventory Master")]
-        [InlineData("REPORTS/KitReport/KitReport", true, 12, "Kits")]
-        [InlineData("REPORTS/PendingOrderReport/PendingOrderReport", false, 16, "Pending Orders")]
-        [InlineData("REPORTS/PODetailReport/PODetailReport", false, 17, "PO Detail")]
-        [InlineData("REPORTS/ReceiptReport/ReceiptReport", false, 18, "Receiving")]
-        [InlineData("REPORTS/RedFlagReport/RedFlagReport", false, 19, "Red Flag")]
-        [InlineData("REPORTS/SerialLabelReport/SerialLabelReport", false, 23, "Serial-ID Labels")]
-        [InlineData("REPORTS/TRANSACTION/TRANSACTION", false, 25, "Transactions")]
-        [InlineData("REPORTS/SupplierReport/SupplierReport", false, 27, "Supplier Master")]
-        [InlineData("REPORTS/TransferReport/TransferReport", true, 32, "Transfers")]
-        [InlineData("Reports/POReports/POReports", false, 42, "Print Purchase Orders")]
-        public void ReportPagePreviewsTheChosenReportOfItsSectionAndRefusesOneWithoutItsFile(string page, bool posted, int section, string title)
+        [InlineData("REPORTS/BinLabelReport/BinLabelReport", 4, "Bin Labels")]
+        [InlineData("REPORTS/BINREPORT/BINREPORT", 5, "Bin Master")]
+        [InlineData("REPORTS/CheckoutReport/CheckoutReport", 6, "Items Checked Out")]
+        [InlineData("REPORTS/CycleCountReport/CycleCountReport", 3, "Cycle Counting")]
+        [InlineData("REPORTS/EMPLOYEEREPORT/EMPLOYEEREPORT", 8, "Employee Master")]
+        [InlineData("REPORTS/InventryReport/InventryReport", 11, "Inventory Master")]
+        [InlineData("REPORTS/KitReport/KitReport", 12, "Kits")]
+        [InlineData("REPORTS/PendingOrderReport/PendingOrderReport", 16, "Pending Orders")]
+        [InlineData("REPORTS/PODetailReport/PODetailReport", 17, "PO Detail")]
+        [InlineData("REPORTS/ReceiptReport/ReceiptReport", 18, "Receiving")]
+        [InlineData("REPORTS/RedFlagReport/RedFlagReport", 19, "Red Flag")]
+        [InlineData("REPORTS/SerialLabelReport/SerialLabelReport", 23, "Serial-ID Labels")]
+        [InlineData("REPORTS/TRANSACTION/TRANSACTION", 25, "Transactions")]
+        [InlineData("REPORTS/SupplierReport/SupplierReport", 27, "Supplier Master")]
+        [InlineData("REPORTS/TransferReport/TransferReport", 32, "Transfers")]
+        [InlineData("Reports/POReports/POReports", 42, "Print Purchase Orders")]
+        public void ReportPagePreviewsTheChosenReportOfItsSectionAndRefusesOneWithoutItsFile(string page, int section, string title)
         {
             string user = "RPA" + section + "Z";
             site.AddEmployee(user, "Report123", "Reports:Kits", "Reports:Red Flag");
@@ -73,7 +75,7 @@ namespace ValviVik.Tests.Site
             SiteClient browser = site.LogIn(user, "Report123");
             if (section != 42)
                 Assert.Contains("href=\"/" + page + "\"", browser.Get("Go/Home/Index/").Html);
-            SitePage screen = posted ? browser.Post(page, Fields()) : browser.Get(page);
+            SitePage screen = browser.Get(page);
             Assert.Equal(title, screen.Title);
             Assert.Contains("<option value=\"" + report + "\">List " + section + "</option>", screen.Html);
 
@@ -83,6 +85,9 @@ namespace ValviVik.Tests.Site
             Assert.Contains("(" + user + " " + user + ") Tj", pdf.Html);
             Assert.Contains("(" + user + "X " + user + "X) Tj", pdf.Html);
             Assert.DoesNotContain("(ADMIN", pdf.Html);
+            // The page's criteria tab (its callback) names the report chosen.
+            if (!page.Contains("Label") && !page.Contains("RedFlag") && !page.Contains("POReports"))
+                Assert.Contains("<p>List " + section + "</p>", browser.Get(page.Substring(0, page.LastIndexOf('/')) + "/OnCallback?ActiveTabIndex=0").Html);
 
             SitePage refused = browser.Submit(screen, Fields("reportId", gone, "selection", ""));
             Assert.Equal("Error", refused.Title);
@@ -94,7 +99,7 @@ namespace ValviVik.Tests.Site
         {
             site.AddEmployee("RPKIT", "Report123", "Reports:Kits");
             SiteClient browser = site.LogIn("RPKIT", "Report123");
-            Assert.Equal("Kits", browser.Post("REPORTS/KitReport/KitReport", Fields()).Title);
+            Assert.Equal("Kits", browser.Get("REPORTS/KitReport/KitReport").Title);
             SitePage refused = browser.Get("REPORTS/RedFlagReport/RedFlagReport");
             Assert.Equal("Error", refused.Title);
             Assert.Contains("Authorization Denied", refused.Html);
@@ -121,6 +126,159 @@ namespace ValviVik.Tests.Site
             string range = browser.Get("Reports/POReports/POReports?StartingPONumber=91501&EndingPONumber=91502").Html;
             Assert.Contains("<td>91502</td><td>RPLV2</td>", range);
             Assert.DoesNotContain("91600", range);
+        }
+
+        [Fact]
+        public void ReportOfAPageIsScheduledWithItsChosenReportAfterADescriptionlessScheduleIsRefusedAndRunsNow()
+        {
+            site.Sql("INSERT INTO REPORTSCHEDULEINTERVAL (ReportScheduleIntervalNo, IntervalDescription) SELECT 1, 'Daily' FROM DUAL WHERE NOT EXISTS (SELECT * FROM REPORTSCHEDULEINTERVAL WHERE ReportScheduleIntervalNo = 1)");
+            string report = AddReport(16, "Orders to schedule");
+            site.AddEmployee("RPSCHED", "Report123");
+            SiteClient browser = site.LogIn("RPSCHED", "Report123");
+
+            // R34: the report chosen and previewed on its page is the one the page's Schedule link schedules.
+            SitePage page = browser.Get("REPORTS/PendingOrderReport/PendingOrderReport");
+            browser.Submit(page, Fields("reportId", report, "selection", "1=1"));
+            Assert.Contains("href=\"/Reports/ReportSchedule/ScheduleReport\"", page.Html);
+            SitePage schedule = browser.Get("Reports/ReportSchedule/ScheduleReport");
+            Assert.Equal("Schedule Report", schedule.Title);
+            Assert.Contains("<p>Orders to schedule</p>", schedule.Html);
+
+            SitePage refused = browser.Submit(schedule, Fields("ReportDescription", "", "ExecuteInterval", "1", "ExecuteTime", "08:00", "EmailAddress", "ops@example.com"));
+            Assert.Contains("\"Success\":false", refused.Html);
+            Assert.Contains("Description required", refused.Html);
+            Assert.Contains("\"Success\":true", browser.Submit(schedule, Fields("ReportDescription", "Orders weekly", "ExecuteInterval", "1", "ExecuteTime", "08:00", "EmailAddress", "ops@example.com")).Html);
+
+            string no = Convert.ToString(site.Sql("SELECT ReportScheduleNo FROM REPORTSCHEDULE WHERE ReportDescription = 'Orders weekly' AND EmployeeID = 'RPSCHED' AND EmailAddress = 'ops@example.com'"));
+            Assert.Contains("Orders to schedule", Convert.ToString(site.Sql("SELECT CONVERT(b.ImageData USING utf8) FROM REPORTSCHEDULE s JOIN BINARYIMAGE b ON b.BinaryImageNo = s.BinaryImageNo WHERE s.ReportScheduleNo = @0", no)));
+            Assert.Contains(">Orders weekly</a>", browser.Get("Reports/ReportSchedule/ReportScheduleGridProperties").Html);
+            Assert.Contains("\"succeed\":true", browser.Post("Reports/ReportSchedule/ExecuteSchedule", Fields("ModelId", no)).Html);
+            Assert.IsType<DateTime>(site.Sql("SELECT NextExecuteDate FROM REPORTSCHEDULE WHERE ReportScheduleNo = @0", no));
+        }
+
+        [Fact]
+        public void NewDesignerReportOfATemplateIsSavedToTheCustomFolderListedReopenedAndRunsItsQuery()
+        {
+            // The data folder (reports in its Custom folder), unless the site has one already.
+            site.Sql("INSERT IGNORE INTO GLOBALSETTINGS (KeyName, String) VALUES ('Options_DataPath', @0)", Path.Combine(Folder, "data"));
+            string data = Convert.ToString(site.Sql("SELECT String FROM GLOBALSETTINGS WHERE KeyName = 'Options_DataPath'"));
+            Directory.CreateDirectory(Path.Combine(data, "Custom"));
+            site.Sql("INSERT INTO REPORTSECTION (ReportSectionId, ReportSectionName) SELECT 1, 'Bins' FROM DUAL WHERE NOT EXISTS (SELECT * FROM REPORTSECTION WHERE ReportSectionId = 1);" +
+                "INSERT INTO STATION (CribBin, Crib, Bin, Item) VALUES ('1-RPD1', 1, 'RPD1', 'RPDITEM1')");
+            site.AddEmployee("RPDESIGN", "Report123");
+            SiteClient browser = site.LogIn("RPDESIGN", "Report123");
+
+            // R33: nothing is open in the designer yet, so there is nothing to save.
+            Assert.Equal("{\"error\":\"Could not save report\"}", browser.Post("Reports/ReportDesigner/SaveReportTemplate", Fields()).Html);
+
+            SitePage designer = browser.Submit(browser.Get("Reports/ReportDesigner/NewReport"), Fields("ReportName", "RPD bins", "TemplateValue", "Bins"));
+            Assert.Equal("/Reports/ReportDesigner/ReportDesigner", designer.Address.AbsolutePath);
+            Assert.Contains("FROM STATION</Sql>", designer.Html);
+            Assert.Equal("{\"success\":true}", browser.Submit(designer, Fields()).Html);
+            string id = Convert.ToString(site.Sql("SELECT ReportId FROM REPORTS WHERE ReportName = 'RPD bins' AND ReportSectionId = 1"));
+            Assert.True(File.Exists(Path.Combine(data, "Custom", "RPD bins.mrt")));
+
+            Assert.Contains("EditReportGrid?ReportID=" + id + "\">RPD bins</a>", browser.Get("Reports/ReportDesigner/EditReportGrid").Html);
+            Assert.Contains(">RPD bins</Text>", browser.Get("Reports/ReportDesigner/EditReportGrid?ReportID=" + id).Html);
+            Assert.Contains("<td>1-RPD1</td><td>1</td><td>RPD1</td><td>RPDITEM1</td>", browser.Get("Reports/ReportDesigner/GetReportSnapshot").Html);
+        }
+    }
+
+    /// <summary>
+    /// The user's own dashboards: the designer's list of the site's dashboards, kept through the
+    /// dashboard service (DXDD.axd) the designer works with, and the viewer with its export.
+    /// </summary>
+    [Collection("Site")]
+    public class DashboardPageTests
+    {
+        readonly SiteFixture site;
+
+        public DashboardPageTests(SiteFixture site)
+        {
+            this.site = site;
+        }
+
+        /// <summary>A request of the dashboard client to the service: its status and answer.</summary>
+        string Service(string query, string json, out int status)
+        {
+            var request = (HttpWebRequest)WebRequest.Create(new Uri(site.Address, "DXDD.axd?" + query));
+            if (json != null)
+            {
+                request.Method = "POST";
+                request.ContentType = "application/json";
+                byte[] body = Encoding.UTF8.GetBytes(json);
+                using (Stream stream = request.GetRequestStream())
+                    stream.Write(body, 0, body.Length);
+            }
+            HttpWebResponse response;
+            try
+            {
+                response = (HttpWebResponse)request.GetResponse();
+            }
+            catch (WebException e) when (e.Response != null)
+            {
+                response = (HttpWebResponse)e.Response;
+            }
+            using (response)
+            using (var reader = new StreamReader(response.GetResponseStream()))
+            {
+                status = (int)response.StatusCode;
+                return reader.ReadToEnd();
+            }
+        }
+
+        [Fact]
+        public void DesignerCreatesADashboardOfTheSiteAfterABrokenOneIsRefusedAndListsIt()
+        {
+            site.AddEmployee("RPDASH", "Report123");
+            SiteClient browser = site.LogIn("RPDASH", "Report123");
+            Assert.Contains("href=\"/XYDashboardDesigner/XYDashboardDesigner\"", browser.Get("Go/Home/Index/").Html);
+            SitePage designer = browser.Get("XYDashboardDesigner/XYDashboardDesigner");
+            Assert.Equal("Edit Dashboard", designer.Title);
+            Assert.Contains(">Inventory Health</a>", designer.Html);
+
+            int status;
+            Assert.Contains("key name or", Service("action=CreateDashboardAction", "{not json", out status));
+            Assert.NotEqual(200, status);
+            string file = Path.Combine(SiteFolder(), "Content", "XYDashboards", "Site test dashboard.xml");
+            try
+            {
+                string created = Service("action=CreateDashboardAction", "{\"name\":\"Site test dashboard\",\"dashboard\":{\"Title\":{\"@Text\":\"Stock by crib\"},\"Items\":{}}}", out status);
+                Assert.Equal(200, status);
+                Assert.StartsWith("{ \"dashboardId\": \"Site test dashboard\"", created);
+                Assert.Contains("<Title Text=\"Stock by crib\" />", File.ReadAllText(file));
+                Assert.Contains("dashboardId=Site+test+dashboard\">Stock by crib</a>", browser.Get("XYDashboardDesigner/XYDashboardDesigner").Html);
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        [Fact]
+        public void ViewerShowsTheInventoryHealthDashboardAndExportsItAndTheServiceRefusesAnUnknownOne()
+        {
+            site.AddEmployee("RPVIEW", "Report123");
+            SiteClient browser = site.LogIn("RPVIEW", "Report123");
+            SitePage viewer = browser.Get("XYDashboardViewer/XYDashboardViewer");
+            Assert.Equal("Dashboard Viewer", viewer.Title);
+            Assert.Contains("<h2>Inventory Health</h2>", viewer.Html);
+            Assert.Contains("<li>Grid: Bins</li>", viewer.Html);
+            Assert.Contains("<Title Text=\"Inventory Health\" />", browser.Get("Go/XYDashboardViewer/DashboardViewerPartialExport/").Html);
+
+            browser.Get("XYDashboardDesigner/XYDashboardDesigner");
+            int status;
+            Assert.Contains("SELECT Crib, CribBin, Item, BinQuantity FROM STATION", Service("action=DashboardAction&dashboardId=Inventory%20Health", null, out status));
+            Assert.Contains("The dashboard \\\"No such\\\" is not found.", Service("action=DashboardAction&dashboardId=No%20such", null, out status));
+            Assert.Equal(404, status);
+        }
+
+        static string SiteFolder()
+        {
+            string dir = AppDomain.CurrentDomain.BaseDirectory;
+            while (!File.Exists(Path.Combine(dir, ".ci", "site-start")))
+                dir = Path.GetDirectoryName(dir);
+            return Path.Combine(dir, "005_CMWeb");
         }
     }
 }
