@@ -58,6 +58,10 @@ namespace ValviVik.Tests.Site
             Assert.Contains("href=\"/Reports/Deadstock/_DeadstockBar\"", dashboard.Html);
             // The site's drill-down page.
             Assert.Contains("DEFAULT", browser.Get("Reports/Deadstock/DeadstockBarDrill?SiteID=DEFAULT").Html);
+            // From the system health chart: the site's dead stock since the date clicked.
+            SitePage drilled = browser.Get("Reports/Deadstock/DeadstockFromDrill?siteid=DEFAULT&deaddate=09-15-2026&consignmentOption=2");
+            Assert.Contains("<dd>9/15/2026</dd>", drilled.Html);
+            Assert.Contains("<dd>DEFAULT</dd>", drilled.Html);
         }
 
         [Fact]
@@ -176,6 +180,14 @@ namespace ValviVik.Tests.Site
                 Assert.Contains(link, saved.Html);
                 Assert.Contains("<dd>DEFAULT</dd>", browser.Get("Reports/" + report.Key + "/" + report.Key).Html);
             }
+
+            // The above/below average pivot: a bin's quantity against its monthly usage.
+            site.Sql("INSERT INTO INVENTRY (ItemNumber, Description1) VALUES ('D15AVG', 'Average item');" +
+                "INSERT INTO STATION (CribBin, Crib, Item, BinQuantity, MonthlyUsage) VALUES ('1-D15-AVG', 1, 'D15AVG', 10, 4)");
+            browser.Submit(browser.Get("Reports/StockUsageAboveBelowAverage/Properties"), Fields("NotIssuedSince", "2026-01-01", "Consignment", "0", "siteids", "DEFAULT"));
+            Assert.Contains("href=\"/Reports/StockUsageAboveBelowAverage/_StockUsageAboveBelowAveragePivot\"", browser.Get("Reports/StockUsageAboveBelowAverage/DrillDown").Html);
+            Assert.Contains("<tr><td>DEFAULT</td><td>1</td><td>D15AVG</td><td>10</td><td>4</td><td>6</td></tr>",
+                browser.Get("Reports/StockUsageAboveBelowAverage/_StockUsageAboveBelowAveragePivot").Html);
 
             // The UDF usage criteria need the user field.
             SitePage udf = browser.Get("Reports/UDFUsage/Properties");

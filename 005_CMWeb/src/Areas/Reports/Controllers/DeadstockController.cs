@@ -150,7 +150,7 @@ namespace CMWeb.Areas.Reports.Controllers
             r.Consignment = consignmentValue;
 
 
-            WORMapperReadOnlyListBase<SiteProfile> siteList = (WORMapperReadOnlyListBase<SiteProfile>)SiteFilterManager.GetList(typeof(SiteProfile), siteid);
+            IList<SiteProfile> siteList = (IList<SiteProfile>)SiteFilterManager.GetList(typeof(SiteProfile), siteid, null);
             if (siteList != null)
             {
                 StringBuilder sbReportSites = new StringBuilder();

@@ -214,10 +214,10 @@ namespace CMWeb.Areas.Reports.Controllers
 
             p.BinQtyFlag = BinQtyType;
             //settting related information to the siteid setting in report model..
-            var methodInvoke = (ValviVik.CribMaster.BOL.Managers.SiteFilterManager.GetList(typeof(SiteProfile), siteid));
+            var methodInvoke = (ValviVik.CribMaster.BOL.Managers.SiteFilterManager.GetList(typeof(SiteProfile), siteid, null));
             if (methodInvoke != null)
             {
-                var siteProfiles = (WORMapperReadOnlyListBase<SiteProfile>)methodInvoke;
+                var siteProfiles = (IList<SiteProfile>)methodInvoke;
                 var sitelistbuilder = new System.Text.StringBuilder();
                 foreach (var _object in siteProfiles)
                     sitelistbuilder.Append(string.Format("{0},", _object.SiteID));

@@ -187,7 +187,7 @@ namespace CMWeb.Areas.Reports.Controllers {
 
             // The drilled site is expanded through the site filter into its list of site profiles,
             // and every site in it is included in the report.
-            var execlists = ValviVik.CribMaster.BOL.Managers.SiteFilterManager.GetList(typeof(ValviVik.CribMaster.Data.SiteProfile), siteid);
+            var execlists = ValviVik.CribMaster.BOL.Managers.SiteFilterManager.GetList(typeof(ValviVik.CribMaster.Data.SiteProfile), siteid, null);
             if (execlists != null) {
                 var newSiteIds = new StringBuilder();
                 foreach (ValviVik.CribMaster.Data.SiteProfile siteprofile in execlists)
