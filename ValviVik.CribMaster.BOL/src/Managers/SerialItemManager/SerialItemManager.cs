@@ -586,18 +586,3 @@ namespace ValviVik.CribMaster.BOL.Managers.SerialItemManager
         }
     }
 }
-
-namespace ValviVik.CribMaster.BOL.Managers.SerialItemManager
-{
-    /// <summary>
-    /// The business layer's rules that ItemSerial asks for on top of its own (it refuses to load
-    /// without a proxy); no caller names a further rule, so it adds none.
-    /// </summary>
-    [Serializable]
-    public class ItemSerialRules : IAddBusinessRulesProxy
-    {
-        public void AddBusinessRules(ValidationRules rules)
-        {
-        }
-    }
-}
