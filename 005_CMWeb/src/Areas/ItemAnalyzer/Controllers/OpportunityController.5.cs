@@ -399,7 +399,7 @@ namespace CMWeb.Areas.ItemAnalyzer.Controllers
 
                 // The file is written under ~/Temp with a name built from the opportunity ID, so a
                 // new export for the same opportunity writes to the same path.
-                wb.SaveAs(Request.MapPath("~\\Temp\\" + excelFileName));
+                wb.SaveAs(Request.MapPath("~/Temp/" + excelFileName));
             }
             catch (Exception exp)
             {
