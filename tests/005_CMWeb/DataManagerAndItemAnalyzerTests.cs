@@ -3,7 +3,9 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Reflection;
+using System.Linq;
 using System.Text;
+using ClosedXML.Excel;
 using Xunit;
 
 namespace ValviVik.Tests.Site
@@ -35,10 +37,15 @@ namespace ValviVik.Tests.Site
         /// <summary>Posts one file as the form field (multipart, as the upload control does) with the browser's cookies.</summary>
         SitePage Upload(SiteClient browser, string path, string field, string fileName, string content)
         {
+            return Upload(browser, path, field, fileName, Encoding.UTF8.GetBytes(content));
+        }
+
+        SitePage Upload(SiteClient browser, string path, string field, string fileName, byte[] content)
+        {
             var cookies = (CookieContainer)typeof(SiteClient).GetField("cookies", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(browser);
             string boundary = "----cm" + Guid.NewGuid().ToString("N");
             byte[] body = Encoding.UTF8.GetBytes("--" + boundary + "\r\nContent-Disposition: form-data; name=\"" + field + "\"; filename=\"" + fileName +
-                "\"\r\nContent-Type: text/csv\r\n\r\n" + content + "\r\n--" + boundary + "--\r\n");
+                "\"\r\nContent-Type: application/octet-stream\r\n\r\n").Concat(content).Concat(Encoding.UTF8.GetBytes("\r\n--" + boundary + "--\r\n")).ToArray();
             var request = (HttpWebRequest)WebRequest.Create(new Uri(site.Address, path));
             request.CookieContainer = cookies;
             request.Method = "POST";
@@ -58,6 +65,42 @@ namespace ValviVik.Tests.Site
             using (response)
             using (var reader = new StreamReader(response.GetResponseStream()))
                 return new SitePage((int)response.StatusCode, response.ResponseUri, reader.ReadToEnd());
+        }
+
+        /// <summary>A workbook of one sheet per entry: its name and rows (the first the header); numbers as numbers, the rest text.</summary>
+        static byte[] Workbook(params Tuple<string, string[][]>[] sheets)
+        {
+            using (var workbook = new XLWorkbook())
+            using (var stream = new MemoryStream())
+            {
+                foreach (var sheet in sheets)
+                {
+                    IXLWorksheet ws = workbook.Worksheets.Add(sheet.Item1);
+                    for (int r = 0; r < sheet.Item2.Length; r++)
+                        for (int c = 0; c < sheet.Item2[r].Length; c++)
+                        {
+                            double number;
+                            if (double.TryParse(sheet.Item2[r][c], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out number))
+                                ws.Cell(r + 1, c + 1).SetValue(number);
+                            else
+                                ws.Cell(r + 1, c + 1).SetValue(sheet.Item2[r][c]);
+                        }
+                }
+                workbook.SaveAs(stream);
+                return stream.ToArray();
+            }
+        }
+
+        /// <summary>The site's folder (the tests' site links to 005_CMWeb's files).</summary>
+        static string SiteFolder
+        {
+            get
+            {
+                string dir = AppDomain.CurrentDomain.BaseDirectory;
+                while (!File.Exists(Path.Combine(dir, ".ci", "site-start")))
+                    dir = Path.GetDirectoryName(dir);
+                return Path.Combine(dir, "005_CMWeb");
+            }
         }
 
         int NewJob(SiteClient browser, string employee)
@@ -184,7 +227,47 @@ namespace ValviVik.Tests.Site
         }
 
         [Fact]
-        public void RepositoryItemsAreSavedFromTheItemRepositoryScreenWhenTheyCanBeIdentified()
+        public void AWorkbookMakesTheJobsMachinesAndAToolboxIsLaidOutByRowAndSlot()
+        {
+            site.AddEmployee("DM16E", "Dm16pass", "Misc:Data Manager (CMWeb)");
+            SiteClient browser = site.LogIn("DM16E", "Dm16pass");
+            int job = NewJob(browser, "DM16E");
+            Assert.Contains("name=\"ucParseConfigFile\"", browser.Get("DataManager/Job/Properties/" + job).Html);
+
+            // One sheet per machine: a ProStock by order lines, a toolbox by its locations.
+            byte[] workbook = Workbook(
+                Tuple.Create("Lathe16", new[] {
+                    new[] { "Description", "Order Number", "Quantity", "Unit Price ($)", "Comments", "Unit", "Account number", "Cost centre" },
+                    new[] { "Insert 16", "PO16", "4", "2.5", "-", "EA", "A16", "D16" } }),
+                Tuple.Create("Box16", new[] {
+                    new[] { "Description", "Toolbox Location", "Serial Number", "On Hand Since", "Account number", "Cost centre" },
+                    new[] { "Caliper 16", "R1-S2", "SN16", "", "A16", "D16" } }));
+            Assert.Equal(200, Upload(browser, "DataManager/Job/MultipleFileImport/" + job, "ucParseConfigFile", "machines.xlsx", workbook).Status);
+            Assert.Equal(1L, Convert.ToInt64(site.Sql("SELECT COUNT(*) FROM " + pending + ".Machine WHERE JobID = @0 AND MachineName = 'Lathe16' AND MachineType = 1", job)));
+            Assert.Equal("Insert 16", site.Sql("SELECT i.Description FROM " + pending + ".pItem i JOIN " + pending + ".Machine m ON m.MachineID = i.MachineID WHERE m.JobID = @0 AND i.OrderNo = 'PO16'", job));
+            int box = Convert.ToInt32(site.Sql("SELECT MachineID FROM " + pending + ".Machine WHERE JobID = @0 AND MachineName = 'Box16' AND MachineType = 2", job));
+            Assert.Equal("R1-S2", site.Sql("SELECT CribBinNO FROM " + pending + ".pItem WHERE MachineID = @0", box));
+
+            SitePage toolbox = browser.Get("DataManager/MachineConfig/Properties/" + box);
+            Assert.Equal("Toolbox Box16", toolbox.Title);
+            Assert.Contains("name=\"RowCount\" value=\"6\"", toolbox.Html);
+            // (The answer, the machine in JSON, fails on its ObjectType; the change is saved first.)
+            browser.Post("DataManager/MachineConfig/UpdateToolbox", Form("key", box.ToString(), "field", "RowCount", "value", "8"));
+            Assert.Equal(8, Convert.ToInt32(site.Sql("SELECT RowCount FROM " + pending + ".Machine WHERE MachineID = @0", box)));
+
+            // An item at row 2, slot 3 is placed there; one past the last slot is not placed.
+            browser.Post("DataManager/MachineConfig/AddNewItem", Form("CMModelUpdate", "true", "MachineID", box.ToString(), "ItemNumber", "TB16-1", "TotalBins", "1", "DesiredRow", "2", "DesiredSlot", "3"));
+            browser.Post("DataManager/MachineConfig/AddNewItem", Form("CMModelUpdate", "true", "MachineID", box.ToString(), "ItemNumber", "TB16-2", "TotalBins", "1", "DesiredRow", "2", "DesiredSlot", "11"));
+            SitePage layout = browser.Get("DataManager/MachineConfig/Toolbox");
+            Assert.Contains("<tr><td>2</td><td>3</td><td>TB16-1</td></tr>", layout.Html);
+            Assert.DoesNotContain("TB16-2", layout.Html);
+            SitePage report = browser.Get("DataManager/MachineConfig/ReportViewerPartial");
+            Assert.Contains("Toolbox layout: Box16 (crib 1)", report.Html);
+            Assert.Contains("<p>Row 8</p>", report.Html);
+        }
+
+        [Fact]
+        public void RepositoryItemsAreSavedSizedUploadedAndBuiltFromTheCribsWhenTheyCanBeIdentified()
         {
             site.AddEmployee("IA16A", "Ia16pass");
             SiteClient browser = site.LogIn("IA16A", "Ia16pass");
@@ -207,10 +290,38 @@ namespace ValviVik.Tests.Site
             Assert.Contains("\"success\":false", refused.Html);
             Assert.Contains("ItemCreationError", refused.Html);
             Assert.Equal(0L, Convert.ToInt64(site.Sql("SELECT COUNT(*) FROM " + pending + ".pSalesItem WHERE ItemDescription = 'Unknown 16'")));
+
+            // The item's page: weigh station sizing criteria added and edited.
+            int item = Convert.ToInt32(site.Sql("SELECT SalesItemID FROM " + pending + ".pSalesItem WHERE CustomerItemNumber = 'C16-1'"));
+            string criteria = "ItemAnalyzer/Item/{0}/" + item + "?pageId=Item_Properties_" + item + "&filter=WeighStation";
+            Assert.Contains("value=\"Drill bit 16\"", browser.Get("ItemAnalyzer/Item/Properties/" + item).Html);
+            Assert.Contains("<td>Small</td><td>20</td>", browser.Post(string.Format(criteria, "AddSalesItemDetail"), Form("CMModelUpdate", "true", "WSBinSize", "Small", "WSMaxBinCapacity", "20")).Html);
+            object detail = site.Sql("SELECT SalesItemDetailID FROM " + pending + ".SalesItemDetail WHERE SalesItemID = @0", item);
+            Assert.Contains("<td>Large</td><td>40</td>", browser.Post(string.Format(criteria, "UpdateSalesItemDetail"), Form("CMModelUpdate", "true", "SalesItemDetailID", detail.ToString(), "WSBinSize", "Large", "WSMaxBinCapacity", "40")).Html);
+            Assert.Equal("Large", site.Sql("SELECT WSBinSize FROM " + pending + ".SalesItemDetail WHERE SalesItemDetailID = @0", detail));
+
+            // Items from a workbook: the header, its description row, then the items; one that names no item is not added.
+            string[] columns = { "Manufacturer Name", "Manufacturer Part Number", "Description", "Default Issue Type", "Primary Item Number", "Length In Inches", "Width In Inches",
+                "Height In Inches", "Weight In Pounds", "ProStock Bin Size", "Pie Bin?", "ToolBox Coil Size", "Single/Large/Dual/Mini V-Channel", "Riser?", "Flip Bar?",
+                "Vertical Partition?", "ProLock Locker Size", "Max ProLock Locker Capacity (Put 1 for High Security)", "Notes" };
+            Func<string, string, string[]> row = (number, description) => columns.Select(c => c == "Primary Item Number" ? number : c == "Description" ? description
+                : c == "Max ProLock Locker Capacity (Put 1 for High Security)" ? "1" : "").ToArray();
+            byte[] workbook = Workbook(Tuple.Create("Items", new[] { columns, columns.Select(c => "(" + c + ")").ToArray(), row("U16-1", "Uploaded 16"), row("", "Nameless 16") }));
+            Assert.Equal(200, Upload(browser, "ItemAnalyzer/Item/FileImport", "ucParseConfigFile", "items.xlsx", workbook).Status);
+            Assert.Equal("Uploaded 16", site.Sql("SELECT ItemDescription FROM " + pending + ".pSalesItem WHERE CustomerItemNumber = 'U16-1'"));
+            Assert.Equal(0L, Convert.ToInt64(site.Sql("SELECT COUNT(*) FROM " + pending + ".pSalesItem WHERE ItemDescription = 'Nameless 16'")));
+
+            // The repository built from the cribs' bins takes the toolbox item of crib 1.
+            site.Sql("INSERT INTO INVENTRY (ItemNumber, Description1) VALUES ('TB16', 'Toolbox 16'); INSERT INTO STATION (CribBin, Crib, Bin, Item, BinCapacity) VALUES ('01-TB16', 1, 'TB16', 'TB16', 10)");
+            Assert.Contains("\"success\":true", browser.Post("ItemAnalyzer/Item/StartSyncItemRepository", Form()).Html);
+            Assert.Contains("items found in", browser.Post("ItemAnalyzer/Item/GetRepositoryBuilderSummary", Form()).Html);
+            browser.Post("ItemAnalyzer/Item/SaveItemsToItemRepository", Form("overwrite", "false", "prefersize", "false"));
+            Assert.Contains("updated", browser.Post("ItemAnalyzer/Item/GetSaveRepositoryStatus", Form()).Html);
+            Assert.Equal(1L, Convert.ToInt64(site.Sql("SELECT COUNT(*) FROM " + pending + ".pSalesItem WHERE CustomerItemNumber = 'TB16'")));
         }
 
         [Fact]
-        public void OpportunitiesAreAddedWithADescriptionAndWorkedOnTheirOwnPage()
+        public void OpportunitiesAreAddedWithADescriptionAndTheirItemsSizedCalculatedApprovedSubmittedAndExported()
         {
             site.AddEmployee("IA16B", "Ia16pass");
             SiteClient browser = site.LogIn("IA16B", "Ia16pass");
@@ -233,6 +344,41 @@ namespace ValviVik.Tests.Site
                 "OpportunityDescription", "Crib 16 study, second look", "UsageType", "0", "SafetyStockLevel", "1"));
             Assert.Contains("\"Success\":true", saved.Html);
             Assert.Equal("Crib 16 study, second look", site.Sql("SELECT OpportunityDescription FROM " + pending + ".Opportunity WHERE OpportunityID = @0", id));
+
+            // An item of the opportunity, once; the same item again is refused.
+            string pageId = "?pageId=Opportunity_Properties_" + id;
+            Dictionary<string, string> newItem = Form("CMModelUpdate", "true", "ModelId", "null", "status", "undefined", "CustomerItemNumber", "O16-1", "ItemDescription", "Reamer 16",
+                "currentusage", "10", "DefaultIssueQty", "1", "PSBinSize", "N/A", "TBCoilSize", "N/A", "TBCoilSlot", "N/A", "PLLockerSize", "N/A", "PLMaxLockerCapacity", "1");
+            Assert.Contains("\"success\":true", browser.Post("ItemAnalyzer/Opportunity/SaveOpportunityItem" + pageId, newItem).Html);
+            browser.Get("ItemAnalyzer/Opportunity/Properties/" + id);
+            Assert.Contains("\"duplicateFound\":true", browser.Post("ItemAnalyzer/Opportunity/SaveOpportunityItem" + pageId, newItem).Html);
+            int item = Convert.ToInt32(site.Sql("SELECT OpportunityItemID FROM " + pending + ".OpportunityItem WHERE OpportunityID = @0", id));
+            Assert.Contains("<td>Reamer 16</td>", browser.Get("ItemAnalyzer/Opportunity/Properties/" + id).Html);
+
+            // Its weigh station sizing.
+            browser.Get("ItemAnalyzer/Opportunity/_OpportunityItemDetailGrid" + pageId + "&filter=WeighStation&OpportunityItemId=" + item);
+            Assert.Contains("<td>Small</td><td>20</td>", browser.Post("ItemAnalyzer/Opportunity/AddOpportunityItemDetail" + pageId + "&filter=WeighStation",
+                Form("CMModelUpdate", "true", "OpportunityItemID", item.ToString(), "WSBinSize", "Small", "WSMaxBinCapacity", "20")).Html);
+
+            // Calculation, approval, submission of the checked items to the repository, repository items taken in.
+            Assert.Contains("<td>Total Space Consumed</td>", browser.Post("ItemAnalyzer/Opportunity/_OpportunityCalcList" + pageId, Form("freq", "1")).Html);
+            Assert.Contains("\"Approved\":\"IA16B\"", browser.Post("ItemAnalyzer/Opportunity/ApprovedChecked" + pageId, Form("Approved", "true")).Html);
+            Assert.Equal("1", Convert.ToString(site.Sql("SELECT Approved FROM " + pending + ".Opportunity WHERE OpportunityID = @0", id)));
+            Assert.Contains("\"success\":true", browser.Post("ItemAnalyzer/Opportunity/Submit" + pageId, Form("checkedItems", "{\"" + item + "\":true}")).Html);
+            int repositoryItem = Convert.ToInt32(site.Sql("SELECT SalesItemID FROM " + pending + ".pSalesItem WHERE CustomerItemNumber = 'O16-1'"));
+            Assert.Contains("\"NoofRepositoryItemAdded\":1", browser.Post("ItemAnalyzer/Opportunity/AddRepositoryItemsOk" + pageId, Form("items", repositoryItem.ToString())).Html);
+            Assert.Equal(2L, Convert.ToInt64(site.Sql("SELECT COUNT(*) FROM " + pending + ".OpportunityItem WHERE OpportunityID = @0 AND CustomerItemNumber = 'O16-1'", id)));
+
+            // The results as a workbook in the site's Temp folder, a sheet per tab asked for.
+            string file = Path.Combine(SiteFolder, "Temp", "Opportunity-" + id + ".xlsx");
+            File.Delete(file);
+            Assert.Contains("\"Success\":true", browser.Post("ItemAnalyzer/Opportunity/ExportToExcel" + pageId, Form("tab1", "0", "tab3", "1")).Html);
+            using (var workbook = new XLWorkbook(file))
+            {
+                Assert.Equal(new[] { "Tab 1", "Tab 3" }, workbook.Worksheets.Select(w => w.Name).ToArray());
+                Assert.Equal("Crib 16 study, second look", workbook.Worksheet("Tab 1").Cell("B4").GetString());
+            }
+            File.Delete(file);
 
             browser.Post("ItemAnalyzer/Opportunity/DeleteOpportunity", Form("OpportunityID", id.ToString()));
             Assert.Equal(0L, Convert.ToInt64(site.Sql("SELECT COUNT(*) FROM " + pending + ".Opportunity WHERE OpportunityID = @0", id)));
