@@ -355,6 +355,17 @@ namespace ValviVik.Tests.Site
             int item = Convert.ToInt32(site.Sql("SELECT OpportunityItemID FROM " + pending + ".OpportunityItem WHERE OpportunityID = @0", id));
             Assert.Contains("<td>Reamer 16</td>", browser.Get("ItemAnalyzer/Opportunity/Properties/" + id).Html);
 
+            // Items from a workbook: the header, its description row, then the items; one without a description is left out.
+            string[] columns = { "Manufacturer", "Mfr Part Number", "Item Description", "Customer's Item #", "End-User Number", "PS Bin Size  (S, M, W, L)", "TB Coil Size  (2, 3, 4, 6)",
+                "TB Coil Slot  (1, 2, 3, 4)", "PL Locker Size  (S, M, L)", "PL Max Locker Capacity", "Default Issue Type  (T, P, L)", "Default Issue Quantity", "Current Weekly Usage" };
+            Func<string, string, string[]> row = (number, description) => columns.Select(c => c == "Customer's Item #" ? number : c == "Item Description" ? description
+                : c == "Current Weekly Usage" ? "7" : c == "Default Issue Quantity" || c == "PL Max Locker Capacity" ? "" : "N/A").ToArray();
+            byte[] workbook = Workbook(Tuple.Create("Items", new[] { columns, columns.Select(c => c.StartsWith("Default Issue Q") ? "" : "(" + c + ")").ToArray(), row("O16-2", "Tap 16"), row("O16-3", "") }));
+            Assert.Equal(200, Upload(browser, "ItemAnalyzer/Opportunity/FileImport" + pageId, "ucParseConfigFile", "items.xlsx", workbook).Status);
+            Assert.Equal("7", site.Sql("SELECT CurrentUsage FROM " + pending + ".OpportunityItem WHERE OpportunityID = @0 AND CustomerItemNumber = 'O16-2' AND ItemDescription = 'Tap 16'", id));
+            Assert.Equal(0L, Convert.ToInt64(site.Sql("SELECT COUNT(*) FROM " + pending + ".OpportunityItem WHERE CustomerItemNumber = 'O16-3'")));
+            site.Sql("DELETE FROM " + pending + ".OpportunityItem WHERE CustomerItemNumber = 'O16-2'");
+
             // Its weigh station sizing.
             browser.Get("ItemAnalyzer/Opportunity/_OpportunityItemDetailGrid" + pageId + "&filter=WeighStation&OpportunityItemId=" + item);
             Assert.Contains("<td>Small</td><td>20</td>", browser.Post("ItemAnalyzer/Opportunity/AddOpportunityItemDetail" + pageId + "&filter=WeighStation",
@@ -373,10 +384,10 @@ namespace ValviVik.Tests.Site
             string file = Path.Combine(SiteFolder, "Temp", "Opportunity-" + id + ".xlsx");
             File.Delete(file);
             Assert.Contains("\"Success\":true", browser.Post("ItemAnalyzer/Opportunity/ExportToExcel" + pageId, Form("tab1", "0", "tab3", "1")).Html);
-            using (var workbook = new XLWorkbook(file))
+            using (var results = new XLWorkbook(file))
             {
-                Assert.Equal(new[] { "Tab 1", "Tab 3" }, workbook.Worksheets.Select(w => w.Name).ToArray());
-                Assert.Equal("Crib 16 study, second look", workbook.Worksheet("Tab 1").Cell("B4").GetString());
+                Assert.Equal(new[] { "Tab 1", "Tab 3" }, results.Worksheets.Select(w => w.Name).ToArray());
+                Assert.Equal("Crib 16 study, second look", results.Worksheet("Tab 1").Cell("B4").GetString());
             }
             File.Delete(file);
 

@@ -424,8 +424,8 @@ namespace PrireZa.Web.Base.Util
             IList list = null;
             Opportunity opportunity = Opportunity.Get(OpportunityId);
             string usgtypecolname = string.Empty;
-            // UsageType selects which usage column name is stored on every item. Any value other
-            // than 0, 1 or 2 leaves the name empty.
+            // UsageType selects the usage column read for every item. Any value other than 0, 1
+            // or 2 leaves the name empty.
             switch (opportunity.UsageType)
             {
                 case 0:
@@ -455,7 +455,7 @@ namespace PrireZa.Web.Base.Util
                             PLMaxLockerCapacity = row.Field<string>("PL Max Locker Capacity"),
                             DefaultIssueType = row.Field<string>("Default Issue Type  (T, P, L)"),
                             DefaultIssueQty = (string.IsNullOrEmpty(row.Field<string>("Default Issue Quantity")) ? 0 : Convert.ToInt32(row.Field<string>("Default Issue Quantity"))).ToString(),
-                            CurrentUsage = usgtypecolname
+                            CurrentUsage = Convert.ToString(row[usgtypecolname], System.Globalization.CultureInfo.InvariantCulture)
                         }).ToList();
             }
             // The first mapped row is always dropped. This throws if dt was null, because list is
