@@ -359,11 +359,22 @@ namespace ValviVik.Tests.Site
             string[] columns = { "Manufacturer", "Mfr Part Number", "Item Description", "Customer's Item #", "End-User Number", "PS Bin Size  (S, M, W, L)", "TB Coil Size  (2, 3, 4, 6)",
                 "TB Coil Slot  (1, 2, 3, 4)", "PL Locker Size  (S, M, L)", "PL Max Locker Capacity", "Default Issue Type  (T, P, L)", "Default Issue Quantity", "Current Weekly Usage" };
             Func<string, string, string[]> row = (number, description) => columns.Select(c => c == "Customer's Item #" ? number : c == "Item Description" ? description
-                : c == "Current Weekly Usage" ? "7" : c == "Default Issue Quantity" || c == "PL Max Locker Capacity" ? "" : "N/A").ToArray();
+                : c == "Current Weekly Usage" ? "7" : c == "Default Issue Quantity" || c == "PL Max Locker Capacity" || c.StartsWith("PS Bin") ? "" : "N/A").ToArray();
             byte[] workbook = Workbook(Tuple.Create("Items", new[] { columns, columns.Select(c => c.StartsWith("Default Issue Q") ? "" : "(" + c + ")").ToArray(), row("O16-2", "Tap 16"), row("O16-3", "") }));
             Assert.Equal(200, Upload(browser, "ItemAnalyzer/Opportunity/FileImport" + pageId, "ucParseConfigFile", "items.xlsx", workbook).Status);
             Assert.Equal("7", site.Sql("SELECT CurrentUsage FROM " + pending + ".OpportunityItem WHERE OpportunityID = @0 AND CustomerItemNumber = 'O16-2' AND ItemDescription = 'Tap 16'", id));
             Assert.Equal(0L, Convert.ToInt64(site.Sql("SELECT COUNT(*) FROM " + pending + ".OpportunityItem WHERE CustomerItemNumber = 'O16-3'")));
+
+            // The results report for the ProStock: refused while an item has no ProStock size, then rendered on request.
+            // (The site's temporary folder is this process's: the site was started from it.)
+            browser.Post("ItemAnalyzer/Opportunity/UpdateField" + pageId, Form("propertyname", "cbMachineTypes", "value", "0"));
+            Assert.Contains("without a size value", browser.Post("ItemAnalyzer/Opportunity/Export" + pageId, Form("rpttype", "0", "hideProLock", "false")).Html);
+            string exports = Path.Combine(Path.GetTempPath(), "CribMasterExports");
+            string[] before = Directory.Exists(exports) ? Directory.GetFiles(exports) : new string[0];
+            Assert.Contains("\"success\":true", browser.Post("ItemAnalyzer/Opportunity/Export" + pageId, Form("status", "1", "rpttype", "0", "hideProLock", "false")).Html);
+            string rendered = Directory.GetFiles(exports).Except(before).Single(f => File.ReadAllText(f).Contains("Configuration Analysis by Machine: " + id + " Crib 16 study"));
+            Assert.Contains("<Cell>Prostock(s)</Cell>", File.ReadAllText(rendered));
+            File.Delete(rendered);
             site.Sql("DELETE FROM " + pending + ".OpportunityItem WHERE CustomerItemNumber = 'O16-2'");
 
             // Its weigh station sizing.
