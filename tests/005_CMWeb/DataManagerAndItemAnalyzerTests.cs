@@ -224,6 +224,18 @@ namespace ValviVik.Tests.Site
             Assert.Contains("ProStock drawer layout: PS16 (crib 1)", report.Html);
             Assert.Contains("Slot 5: IT16-1 (4 slots)", report.Html);
             Assert.StartsWith("%PDF", browser.Get("DataManager/MachineConfig/ExportProstockReport").Html);
+
+            // Back on the job: the machine renamed, its items listed; another machine added and deleted.
+            string jobPage = "?pageId=Job_Properties_" + job;
+            browser.Get("DataManager/Job/Properties/" + job);
+            Assert.Contains("<td>PS16 main</td>", browser.Post("DataManager/Job/UpdateMachine" + jobPage, Form("CMModelUpdate", "true", "ModelId", job.ToString(), "MachineID", machine.ToString(),
+                "MachineName", "PS16 main", "CribNumber", "1")).Html);
+            Assert.Contains("<td>IT16-1</td>", browser.Get("DataManager/Job/MasterDetailItem?MachineID=" + machine).Html);
+            browser.Post("DataManager/Job/AddNewMachine" + jobPage, Form("CMModelUpdate", "true", "ModelId", job.ToString(), "JobID", job.ToString(), "MachineName", "PS16 spare", "MachineType", "1", "CribNumber", "1"));
+            object spare = site.Sql("SELECT MachineID FROM " + pending + ".Machine WHERE JobID = @0 AND MachineName = 'PS16 spare'", job);
+            SitePage left = browser.Post("DataManager/Job/DeleteMachine" + jobPage, Form("ModelId", job.ToString(), "MachineID", spare.ToString()));
+            Assert.DoesNotContain("PS16 spare", left.Html);
+            Assert.Contains("<td>PS16 main</td>", left.Html);
         }
 
         [Fact]
@@ -282,6 +294,10 @@ namespace ValviVik.Tests.Site
             Assert.Contains("\"success\":true", saved.Html);
             Assert.Equal("Drill bit 16", site.Sql("SELECT ItemDescription FROM " + pending + ".pSalesItem WHERE CustomerItemNumber = 'C16-1'"));
             Assert.Contains("<td>Drill bit 16</td>", browser.Get("ItemAnalyzer/Item/_SalesItemsList").Html);
+            browser.Post("ItemAnalyzer/Item/SaveOpportunityItem?pageId=Item_GridProperties_", Form("CMModelUpdate", "true", "CustomerItemNumber", "C16-X", "ItemDescription", "Spare 16", "PLMaxLockerCapacity", "1"));
+            object spare = site.Sql("SELECT SalesItemID FROM " + pending + ".pSalesItem WHERE CustomerItemNumber = 'C16-X'");
+            Assert.Contains("\"success\":true", browser.Post("ItemAnalyzer/Item/_SalesItemsList", Form("cmd", "delete", "Id", spare.ToString())).Html);
+            Assert.Equal(0L, Convert.ToInt64(site.Sql("SELECT COUNT(*) FROM " + pending + ".pSalesItem WHERE CustomerItemNumber = 'C16-X'")));
 
             // Neither a customer item number nor maker and part number with an issue type: refused.
             browser.Get("ItemAnalyzer/Item/GridProperties");
