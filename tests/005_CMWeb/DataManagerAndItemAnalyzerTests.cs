@@ -328,7 +328,7 @@ namespace ValviVik.Tests.Site
             Assert.Equal(0L, Convert.ToInt64(site.Sql("SELECT COUNT(*) FROM " + pending + ".pSalesItem WHERE ItemDescription = 'Nameless 16'")));
 
             // The repository built from the cribs' bins takes the toolbox item of crib 1.
-            site.Sql("INSERT INTO INVENTRY (ItemNumber, Description1) VALUES ('TB16', 'Toolbox 16'); INSERT INTO STATION (CribBin, Crib, Bin, Item, BinCapacity) VALUES ('01-TB16', 1, 'TB16', 'TB16', 10)");
+            site.Sql("INSERT INTO INVENTRY (ItemNumber, Description1, TrackLotNumber) VALUES ('TB16', 'Toolbox 16', 0); INSERT INTO STATION (CribBin, Crib, Bin, Item, BinCapacity) VALUES ('01-TB16', 1, 'TB16', 'TB16', 10)");
             Assert.Contains("\"success\":true", browser.Post("ItemAnalyzer/Item/StartSyncItemRepository", Form()).Html);
             Assert.Contains("items found in", browser.Post("ItemAnalyzer/Item/GetRepositoryBuilderSummary", Form()).Html);
             browser.Post("ItemAnalyzer/Item/SaveItemsToItemRepository", Form("overwrite", "false", "prefersize", "false"));
