@@ -186,6 +186,12 @@ namespace ValviVik.Tests.Site
             Assert.Equal("Ann Smith", site.Sql("SELECT Name FROM EMPLOYEE WHERE Id = 'E16NEW'"));
             Assert.Equal("3", Convert.ToString(site.Sql("SELECT PendingRecStatusNo FROM " + pending + ".pEmployee WHERE EmpId = 'E16NEW'")));
             Assert.Equal("DM16C", site.Sql("SELECT Name FROM EMPLOYEE WHERE Id = 'DM16C'"));
+
+            // The cost centers go in too; the pending grid then shows them only while imported records are shown.
+            browser.Post("DataManager/Job/LoadingPartial/" + job + "?pageId=Job_Properties_" + job, Form("SingleImport", "User1"));
+            Assert.Equal("Assembly hall", site.Sql("SELECT Name FROM User1 WHERE Id = 'D16-2'"));
+            Assert.DoesNotContain("D16-2", browser.Get("DataManager/User1/GridPage/" + job + "?ShowImportedRecs=false").Html);
+            Assert.Contains("<td>D16-2</td>", browser.Get("DataManager/User1/GridPage/" + job + "?ShowImportedRecs=true").Html);
         }
 
         [Fact]
