@@ -151,6 +151,8 @@ namespace ValviVik.Tests.Site
             SitePage page = browser.Get("DataManager/Job/Properties/" + job);
             Assert.Equal("Job " + job, page.Title);
             Assert.Contains("name=\"pUser1ucDataFile\"", page.Html);
+            Assert.Equal("Job " + job, browser.Submit(page, Form("JobDate", "12/24/2026")).Title);
+            Assert.Equal(new DateTime(2026, 12, 24), Convert.ToDateTime(site.Sql("SELECT JobDate FROM " + pending + ".Job WHERE JobID = @0", job)));
 
             // Cost centers and employees from CSV files; another kind of file is refused.
             Assert.Equal(200, Upload(browser, "DataManager/Job/DataFileImport/pUser1?JobId=" + job + "&SiteId=DEFAULT", "pUser1ucDataFile", "cc.csv",
