@@ -405,6 +405,17 @@ namespace ValviVik.Tests.Site
             browser.Get("ItemAnalyzer/Opportunity/_OpportunityItemDetailGrid" + pageId + "&filter=WeighStation&OpportunityItemId=" + item);
             Assert.Contains("<td>Small</td><td>20</td>", browser.Post("ItemAnalyzer/Opportunity/AddOpportunityItemDetail" + pageId + "&filter=WeighStation",
                 Form("CMModelUpdate", "true", "OpportunityItemID", item.ToString(), "WSBinSize", "Small", "WSMaxBinCapacity", "20")).Html);
+            object sizing = site.Sql("SELECT OpportunityItemDetailID FROM " + pending + ".OpportunityItemDetail WHERE OpportunityItemID = @0", item);
+            Assert.Contains("<td>Large</td><td>30</td>", browser.Post("ItemAnalyzer/Opportunity/UpdateOpportunityItemDetail" + pageId + "&filter=WeighStation",
+                Form("CMModelUpdate", "true", "ModelId", sizing.ToString(), "WSBinSize", "Large", "WSMaxBinCapacity", "30")).Html);
+            Assert.Equal("Large", site.Sql("SELECT WSBinSize FROM " + pending + ".OpportunityItemDetail WHERE OpportunityItemDetailID = @0", sizing));
+            browser.Get("ItemAnalyzer/Opportunity/_OpportunityItemDetailGrid" + pageId + "&filter=WeighStation&OpportunityItemId=" + item);
+            browser.Post("ItemAnalyzer/Opportunity/DeleteOpportunityItemDetail" + pageId + "&filter=WeighStation", Form("ModelId", sizing.ToString()));
+            Assert.Equal(0L, Convert.ToInt64(site.Sql("SELECT COUNT(*) FROM " + pending + ".OpportunityItemDetail WHERE OpportunityItemID = @0", item)));
+            Assert.Contains("\"success\":true", browser.Post("ItemAnalyzer/Opportunity/SizingComplete" + pageId, Form("opportunityItemID", item.ToString(), "sizingComplete", "true", "controlName", "chkWSSizingComplete")).Html);
+            Assert.True(Convert.ToBoolean(site.Sql("SELECT WSSizingComplete FROM " + pending + ".OpportunityItem WHERE OpportunityItemID = @0", item)));
+            browser.Post("ItemAnalyzer/Opportunity/UpdateSafetyStockLevel" + pageId, Form("key", id.ToString(), "field", "SafetyStockLevel", "value", "2"));
+            Assert.Equal("2", Convert.ToString(site.Sql("SELECT SafetyStockLevel FROM " + pending + ".Opportunity WHERE OpportunityID = @0", id)));
 
             // Calculation, approval, submission of the checked items to the repository, repository items taken in.
             Assert.Contains("<td>Total Space Consumed</td>", browser.Post("ItemAnalyzer/Opportunity/_OpportunityCalcList" + pageId, Form("freq", "1")).Html);
