@@ -2843,3 +2843,9 @@ INSERT INTO TABLEAUDIT (TableName, TableAuditType) VALUES ('GLOBALSETTINGS', 1);
 -- needs one.
 INSERT INTO SITEPROFILE (SiteID, SiteName) VALUES ('DEFAULT', 'Default site');
 INSERT INTO CRIB (Crib, Name, SiteID) VALUES (1, 'Crib 1', 'DEFAULT');
+-- The serial statuses (GaugeStatuses): SerialStatusList is read by status number, so a serial
+-- item's status change needs a row for each.
+INSERT INTO SERIALSTATUS (SerialStatusNo, SerialStatusDescription) VALUES
+  (0, 'Unassigned'), (1, 'Checked In'), (2, 'Checked Out'), (3, 'Inactive'), (4, 'Out Of Service'),
+  (5, 'Scrapped'), (6, 'Assembled'), (7, 'In Calibration'), (8, 'Lost'), (9, 'Off Site'),
+  (10, 'In Repair'), (11, 'Unusable'), (12, 'Assembly Checkout');

@@ -71,6 +71,18 @@ namespace ValviVik.Tests.Site
             object number = site.Sql("SELECT MAX(ReservationNo) FROM RESERVATION WHERE ReservedForEmployee = 'R14RES'");
             Assert.NotEqual(DBNull.Value, number);
             Assert.Contains("/Reservation/Properties/" + number + "\"", browser.Get("Reservation/GRIDPROPERTIES").Html);
+
+            // A line of the reservation: an item that does not exist is refused.
+            AddItem("R14RESITEM");
+            site.Sql("INSERT INTO STATION (CribBin, Crib, Bin, Item, BinQuantity) VALUES ('1-R14RES', 1, 'R14RES', 'R14RESITEM', 4)");
+            SitePage reservation = browser.Get("Reservation/Properties/" + number);
+            Match add = Regex.Match(reservation.Html, "href=\"/([^\"]*ReservationDetail/Properties/-1\\?ReservationNo=" + number + ")\"");
+            refused = browser.Submit(browser.Get(add.Groups[1].Value), Fields("ReservationItemNumber", "R14NOITEM", "ReservationCribBin", "1-R14RES", "ReservationQuantity", "2"));
+            Assert.Contains("Record of type INVENTRY does not exist", refused.Html);
+            saved = browser.Submit(browser.Get(add.Groups[1].Value), Fields("ReservationItemNumber", "R14RESITEM", "ReservationCribBin", "1-R14RES", "ReservationQuantity", "2"));
+            Assert.Contains("\"Success\":true", saved.Html);
+            Assert.Equal(2, site.Sql("SELECT ReservationQuantity FROM RESERVATIONDETAIL WHERE ReservationNo = @0 AND ReservationItemNumber = 'R14RESITEM'", number));
+            Assert.Contains(">1-R14RES<", browser.Get("Reservation/Properties/" + number).Html);
         }
 
         [Fact]
@@ -110,6 +122,48 @@ namespace ValviVik.Tests.Site
         }
 
         [Fact]
+        public void SerialItemStatusChangesToCheckedInWithABinOnlyAndItsHistoryShowsIt()
+        {
+            AddItem("R14STSITEM", serialized: 1);
+            site.Sql("INSERT INTO ITEMSERIAL (SerialID, ItemNumber, Status) VALUES ('R14STS', 'R14STSITEM', 0)");
+            SiteClient browser = LogIn("R14STS");
+            SitePage serial = browser.Get("SerialInformation/Properties/R14STS");
+            string pageId = "SerialInformation_Properties_R14STS";
+            SitePage change = browser.Get("Go/SerialInformation/_StatusChange/?pageId=" + pageId + "&Id=R14STS");
+            Assert.Contains("<option value=\"1\" >Checked In</option>", change.Html);
+
+            // Checked in needs a bin; the item has none yet.
+            browser.Post("Go/SerialInformation/UpdateStatusSetter/", Fields("pageId", pageId, "propertyname", "Status", "value", "1"));
+            Assert.Contains("\"success\":false", browser.Post("Go/SerialInformation/YesStatusChange/", Fields("pageId", pageId, "Id", "R14STS")).Html);
+
+            site.Sql("INSERT INTO STATION (CribBin, Crib, Bin, Item, BinQuantity) VALUES ('1-R14STS', 1, 'R14STS', 'R14STSITEM', 0)");
+            browser.Post("Go/SerialInformation/UpdateStatusSetter/", Fields("pageId", pageId, "propertyname", "CribBin", "value", "1-R14STS"));
+            Assert.Contains("\"success\":true", browser.Post("Go/SerialInformation/YesStatusChange/", Fields("pageId", pageId, "Id", "R14STS")).Html);
+            Assert.Contains("\"Success\":true", browser.Submit(serial, Fields()).Html);
+            Assert.Equal("1-R14STS", site.Sql("SELECT CribBin FROM ITEMSERIAL WHERE SerialID = 'R14STS' AND Status = 1"));
+
+            SitePage history = browser.Get("Go/SerialInformation/_PropertiesStatusHistoryGrid/?pageId=" + pageId + "&Id=R14STS");
+            object entry = site.Sql("SELECT SerialStatusHistoryNo FROM SERIALSTATUSHISTORY WHERE SerialId = 'R14STS' AND Status = 1");
+            Assert.Contains("/StatusHistory/Properties/" + entry + "\"", history.Html);
+            Assert.Equal(200, browser.Get("StatusHistory/Properties/" + entry).Status);
+            // The status history screen has no screen entry of its own: it is refused.
+            Assert.Contains("Authorization Denied", browser.Get("SerialInformation/StatusHistory/" + entry).Html);
+        }
+
+        [Fact]
+        public void LotIsAddedFromTheLotPopupOfAnItemAndAnEmptyOneIsRefused()
+        {
+            AddItem("R14POPITEM", trackLots: 1);
+            SiteClient browser = LogIn("R14POP");
+            SitePage popup = browser.Get("Go/LotNumber/_LotNumberPopup/?ItemNumber=R14POPITEM&pageId=R14Issue");
+            Assert.Contains("R14POPITEM", popup.Html);
+            Assert.Contains("Lot Number required", browser.Submit(popup, Fields("LotNumberMember", "")).Html);
+            Assert.Contains("\"lotnumber\":\"R14POP1\"", browser.Submit(popup, Fields("LotNumberMember", "R14POP1")).Html);
+            Assert.Equal("R14POPITEM", site.Sql("SELECT LotItemNumber FROM LOTNUMBER WHERE LotNumber = 'R14POP1'"));
+            Assert.Contains(">R14POP1</a>", browser.Get("Go/LotNumber/_LotNumberPopup/?ItemNumber=R14POPITEM&pageId=R14Issue").Html);
+        }
+
+        [Fact]
         public void RfidTagIsDefinedByAnEmployeeWithTheRightOnly()
         {
             AddItem("R14RFIDITEM");
@@ -124,6 +178,16 @@ namespace ValviVik.Tests.Site
             SitePage saved = browser.Submit(browser.Get("RFID/Properties/-1"), Fields("RFIDMember", "R14TAG1", "ItemNumber", "R14RFIDITEM"));
             Assert.Contains("\"Success\":true", saved.Html);
             Assert.Equal("R14RFIDITEM", site.Sql("SELECT ItemNumber FROM RFID WHERE RFID = 'R14TAG1'"));
+
+            // Its batch log: an entry removed is gone once the tag is saved.
+            object tag = site.Sql("SELECT RFIDNo FROM RFID WHERE RFID = 'R14TAG1'");
+            site.Sql("INSERT INTO BATCHLOG (BatchRFIDNo, BatchSequenceNo, BatchCrib, BatchQuantity) VALUES (@0, 1, 1, 3)", tag);
+            object entry = site.Sql("SELECT BatchLogNo FROM BATCHLOG WHERE BatchRFIDNo = @0", tag);
+            SitePage page = browser.Get("RFID/Properties/" + tag);
+            Assert.Contains("name=\"childid\" value=\"" + entry + "\"", page.Html);
+            browser.Post("Go/RFID/DeleteBatchLogGrid/", Fields("pageId", "RFID_Properties_" + tag, "parentid", tag.ToString(), "childid", entry.ToString()));
+            Assert.Contains("\"Success\":true", browser.Submit(page, Fields()).Html);
+            Assert.Equal(0L, site.Sql("SELECT COUNT(*) FROM BATCHLOG WHERE BatchRFIDNo = @0", tag));
         }
 
         [Fact]
