@@ -83,6 +83,14 @@ namespace ValviVik.Tests.Site
             Assert.Contains("\"Success\":true", saved.Html);
             Assert.Equal(2, site.Sql("SELECT ReservationQuantity FROM RESERVATIONDETAIL WHERE ReservationNo = @0 AND ReservationItemNumber = 'R14RESITEM'", number));
             Assert.Contains(">1-R14RES<", browser.Get("Reservation/Properties/" + number).Html);
+
+            // The status filters of the grid and its tool bar: an open reservation is not among the closed ones.
+            string link = "/Reservation/Properties/" + number + "\"";
+            Assert.DoesNotContain(link, browser.Get("Reservation/GRIDPROPERTIES?filterButtons=O:false,A:false,P:false,C:true,R:false,D:false").Html);
+            SitePage open = browser.Get("Reservation/GRIDPROPERTIES?filterButtons=O:true,A:false,P:false,C:false,R:false,D:false");
+            Assert.Contains(link, open.Html);
+            Assert.Contains("<button type=\"button\" name=\"ResvFilterC\" >Closed</button>", open.Html);
+            Assert.Contains(link, browser.Get("Reservation/GRIDPROPERTIES?filterButtons=O:false,A:false,P:false,C:false,R:false,D:false&isClearFilter=true").Html);
         }
 
         [Fact]
