@@ -283,6 +283,9 @@ namespace ValviVik.Tests.Site
             SitePage saved = browser.Submit(options, Options("1", "DeadStockNotIssuedOffset", "61"));
             Assert.Contains("\"siteid\":\"DEFAULT\",\"errmsg\":\"\"", saved.Html);
             Assert.Equal(61, site.Sql("SELECT `Int` FROM GLOBALSETTINGS WHERE KeyName = 'Dashboard_DeadStockNotIssuedOffset'"));
+            // The crib menu's "set as current crib": the same access rule.
+            Assert.Contains("\"success\":true", browser.Post("Go/Config/SetCurrentCrib/", Fields("crib", "1")).Html);
+            Assert.Contains("\"err\":\"Access Denied\"", noSite.Post("Go/Config/SetCurrentCrib/", Fields("crib", "1")).Html);
         }
 
         [Fact]
@@ -317,6 +320,7 @@ namespace ValviVik.Tests.Site
         [Fact]
         public void GridRowMenuOffersTheCommandsOfTheRowAndRemembersTheFilter()
         {
+            AddItem("R14MENUITEM", trackLots: 1);
             site.Sql("INSERT INTO LOTNUMBER (LotNumber, LotItemNumber, LotInactive) VALUES ('R14MENU', 'R14MENUITEM', 0)");
             string key = site.Sql("SELECT LotNo FROM LOTNUMBER WHERE LotNumber = 'R14MENU'").ToString();
             SiteClient browser = LogIn("R14MNU");
@@ -329,6 +333,9 @@ namespace ValviVik.Tests.Site
             Assert.Contains("\"PropertyPageByKey\"", enabled);
             Assert.Contains("\"DeleteObjectRecord\"", enabled);
             Assert.Contains("Could not process request!", browser.Post("Go/UICommand/UICommandInvoke/", Fields("name", "R14NoCommand", "key", key, "modelType", type)).Html);
+            // A command run on the server for a row: where an item is.
+            Assert.Contains("\"details\":\"/FindItem/FindItem/R14MENUITEM\"", browser.Post("Go/UICommand/UICommandInvoke/",
+                Fields("name", "ShowItemLocation", "key", "R14MENUITEM", "modelType", "ValviVik.CribMaster.Data.INVENTRY")).Html);
 
             bool first = browser.Post("Go/UICommand/RememberFilter/", Fields("name", "RememberFilter", "modelType", type)).Html.Contains("true");
             Assert.Contains(first ? "false" : "true", browser.Post("Go/UICommand/RememberFilter/", Fields("name", "RememberFilter", "modelType", type)).Html);
