@@ -91,6 +91,13 @@ namespace ValviVik.Tests.Site
             Assert.Contains(link, open.Html);
             Assert.Contains("<button type=\"button\" name=\"ResvFilterC\" >Closed</button>", open.Html);
             Assert.Contains(link, browser.Get("Reservation/GRIDPROPERTIES?filterButtons=O:false,A:false,P:false,C:false,R:false,D:false&isClearFilter=true").Html);
+
+            // A line removed from the reservation goes when it is saved.
+            reservation = browser.Get("Reservation/Properties/" + number);
+            object line = site.Sql("SELECT ReservationDetailNo FROM RESERVATIONDETAIL WHERE ReservationNo = @0", number);
+            Assert.Contains("\"Error\":\"\"", browser.Post("Go/Reservation/DeleteReservationItemsGrid/", Fields("pageId", "Reservation_Properties_" + number, "Id", line.ToString())).Html);
+            Assert.Contains("\"Success\":true", browser.Submit(reservation, Fields()).Html);
+            Assert.Equal(0L, site.Sql("SELECT COUNT(*) FROM RESERVATIONDETAIL WHERE ReservationNo = @0", number));
         }
 
         [Fact]
