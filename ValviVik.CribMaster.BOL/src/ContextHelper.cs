@@ -56,6 +56,7 @@ namespace ValviVik.CribMaster.BOL
             STATION.SetQuantityChangeFactory(BinQuantityChanger.Create);
             ItemSerial.StatusSetterFactory = s => StatusSetter.Create(s);
             ItemSerial.AdditionalRulesProxy = new ItemSerialRules();
+            GaugeDateCalculatorProxy.Proxy = new GaugeDateCalculator();
             ReportSchedule.RangerBOFactory = id => Ranger.RangerBO.Create(id);
         }
 

@@ -166,6 +166,27 @@ namespace ValviVik.Tests.Site
         }
 
         [Fact]
+        public void GaugeNextCertificationFollowsItsIntervalUnlessAnEarlierSpecialDateIsSet()
+        {
+            site.Sql("INSERT INTO INVENTRY (ItemNumber, Description1, Serialized, TrackLotNumber, ItemType) VALUES ('R14GAUGEITEM', 'Caliper', 1, 0, 3)");
+            site.Sql("INSERT INTO ITEMSERIAL (SerialID, ItemNumber, Status) VALUES ('R14GAUGE', 'R14GAUGEITEM', 0)");
+            // Certified on 15 January, every 6 months.
+            site.Sql("INSERT INTO GAUGE (SerialId, LastCertifyDate, CertifyIntervalBaseDate, OvrCertifyInterval, OvrCertifyIntervalType) VALUES ('R14GAUGE', '2026-01-15', '2026-01-15', 6, 1)");
+            SiteClient browser = LogIn("R14GAU");
+            SitePage gauge = browser.Get("SerialInformation/Properties/R14GAUGE");
+            var page = Fields("pageId", "SerialInformation_Properties_R14GAUGE", "Id", "R14GAUGE");
+            Assert.Contains("\"nextCertifyDate\":\"7/15/2026\"", browser.Post("Go/SerialInformation/NextCertifyDateCalc/", page).Html);
+
+            page["propertyname"] = "Gauge_SpecialCertifyDate";
+            page["value"] = "not a date";
+            Assert.Contains("\"success\":false", browser.Post("Go/SerialInformation/UpdateField/", page).Html);
+            page["value"] = "2026-03-01";
+            Assert.Contains("\"nextCertifyDate\":\"3/1/2026\"", browser.Post("Go/SerialInformation/UpdateField/", page).Html);
+            Assert.Contains("\"Success\":true", browser.Submit(gauge, Fields()).Html);
+            Assert.Equal(new DateTime(2026, 3, 1), site.Sql("SELECT NextCertifyDate FROM GAUGE WHERE SerialId = 'R14GAUGE'"));
+        }
+
+        [Fact]
         public void LotIsAddedFromTheLotPopupOfAnItemAndAnEmptyOneIsRefused()
         {
             AddItem("R14POPITEM", trackLots: 1);
