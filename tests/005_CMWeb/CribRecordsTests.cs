@@ -54,6 +54,14 @@ namespace ValviVik.Tests.Site
             Assert.Contains("\"Success\":true", saved.Html);
             Assert.Equal("Paint shop", site.Sql("SELECT Name FROM User1 WHERE Id = 'R14CC'"));
             Assert.Contains("/User1/Properties/R14CC\"", browser.Get("User1/GridProperties").Html);
+
+            // An item restricted to the cost center is marked in its item list.
+            AddItem("R14CCITEM");
+            browser.Get("User1/Properties/R14CC");
+            Assert.Contains("\"success\":true", browser.Post("Go/User1/UpdateAssignedItems/", Fields("pageId", "User1_Properties_R14CC", "cmd", "ADD", "key", "R14CCITEM")).Html);
+            string items = browser.Get("Go/User1/_AssignedItemsGrid/?pageId=User1_Properties_R14CC&showRestrictedAssignedItemsOnly=true&btnRestrictIssue=true").Html;
+            Assert.Contains("<td>R14CCITEM</td>", items);
+            Assert.Contains("<td>X</td>", items);
         }
 
         [Fact]
