@@ -407,6 +407,17 @@ namespace Csla.WORMapper
         }
 
         /// <summary>
+        /// A new child added to the list (Add as well as AddNew) takes the parent's key: a saved
+        /// parent gives it to no child on its save.
+        /// </summary>
+        protected override void InsertItem(int index, C item)
+        {
+            base.InsertItem(index, item);
+            if (item.IsNew)
+                SetChildForeignKey(item);
+        }
+
+        /// <summary>
         /// Returns true only when the parent is a BusinessBase that implements IChildForeignKey.
         /// </summary>
         private bool SetChildForeignKey(C child)

@@ -57,11 +57,13 @@ namespace ValviVik.Tests.Site
 
             // An item restricted to the cost center is marked in its item list.
             AddItem("R14CCITEM");
-            browser.Get("User1/Properties/R14CC");
+            SitePage costCenter = browser.Get("User1/Properties/R14CC");
             Assert.Contains("\"success\":true", browser.Post("Go/User1/UpdateAssignedItems/", Fields("pageId", "User1_Properties_R14CC", "cmd", "ADD", "key", "R14CCITEM")).Html);
             string items = browser.Get("Go/User1/_AssignedItemsGrid/?pageId=User1_Properties_R14CC&showRestrictedAssignedItemsOnly=true&btnRestrictIssue=true").Html;
             Assert.Contains("<td>R14CCITEM</td>", items);
             Assert.Contains("<td>X</td>", items);
+            Assert.Contains("\"Success\":true", browser.Submit(costCenter, Fields()).Html);
+            Assert.Equal("R14CCITEM", site.Sql("SELECT ItemNumber FROM UserItem1 WHERE Id = 'R14CC'"));
         }
 
         [Fact]
