@@ -54,6 +54,16 @@ namespace ValviVik.Tests.Site
             Assert.Contains("\"Success\":true", saved.Html);
             Assert.Equal("Paint shop", site.Sql("SELECT Name FROM User1 WHERE Id = 'R14CC'"));
             Assert.Contains("/User1/Properties/R14CC\"", browser.Get("User1/GridProperties").Html);
+
+            // An item restricted to the cost center is marked in its item list.
+            AddItem("R14CCITEM");
+            SitePage costCenter = browser.Get("User1/Properties/R14CC");
+            Assert.Contains("\"success\":true", browser.Post("Go/User1/UpdateAssignedItems/", Fields("pageId", "User1_Properties_R14CC", "cmd", "ADD", "key", "R14CCITEM")).Html);
+            string items = browser.Get("Go/User1/_AssignedItemsGrid/?pageId=User1_Properties_R14CC&showRestrictedAssignedItemsOnly=true&btnRestrictIssue=true").Html;
+            Assert.Contains("<td>R14CCITEM</td>", items);
+            Assert.Contains("<td>X</td>", items);
+            Assert.Contains("\"Success\":true", browser.Submit(costCenter, Fields()).Html);
+            Assert.Equal("R14CCITEM", site.Sql("SELECT ItemNumber FROM UserItem1 WHERE Id = 'R14CC'"));
         }
 
         [Fact]
@@ -71,6 +81,33 @@ namespace ValviVik.Tests.Site
             object number = site.Sql("SELECT MAX(ReservationNo) FROM RESERVATION WHERE ReservedForEmployee = 'R14RES'");
             Assert.NotEqual(DBNull.Value, number);
             Assert.Contains("/Reservation/Properties/" + number + "\"", browser.Get("Reservation/GRIDPROPERTIES").Html);
+
+            // A line of the reservation: an item that does not exist is refused.
+            AddItem("R14RESITEM");
+            site.Sql("INSERT INTO STATION (CribBin, Crib, Bin, Item, BinQuantity) VALUES ('1-R14RES', 1, 'R14RES', 'R14RESITEM', 4)");
+            SitePage reservation = browser.Get("Reservation/Properties/" + number);
+            Match add = Regex.Match(reservation.Html, "href=\"/([^\"]*ReservationDetail/Properties/-1\\?ReservationNo=" + number + ")\"");
+            refused = browser.Submit(browser.Get(add.Groups[1].Value), Fields("ReservationItemNumber", "R14NOITEM", "ReservationCribBin", "1-R14RES", "ReservationQuantity", "2"));
+            Assert.Contains("Record of type INVENTRY does not exist", refused.Html);
+            saved = browser.Submit(browser.Get(add.Groups[1].Value), Fields("ReservationItemNumber", "R14RESITEM", "ReservationCribBin", "1-R14RES", "ReservationQuantity", "2"));
+            Assert.Contains("\"Success\":true", saved.Html);
+            Assert.Equal(2, site.Sql("SELECT ReservationQuantity FROM RESERVATIONDETAIL WHERE ReservationNo = @0 AND ReservationItemNumber = 'R14RESITEM'", number));
+            Assert.Contains(">1-R14RES<", browser.Get("Reservation/Properties/" + number).Html);
+
+            // The status filters of the grid and its tool bar: an open reservation is not among the closed ones.
+            string link = "/Reservation/Properties/" + number + "\"";
+            Assert.DoesNotContain(link, browser.Get("Reservation/GRIDPROPERTIES?filterButtons=O:false,A:false,P:false,C:true,R:false,D:false").Html);
+            SitePage open = browser.Get("Reservation/GRIDPROPERTIES?filterButtons=O:true,A:false,P:false,C:false,R:false,D:false");
+            Assert.Contains(link, open.Html);
+            Assert.Contains("<button type=\"button\" name=\"ResvFilterC\" >Closed</button>", open.Html);
+            Assert.Contains(link, browser.Get("Reservation/GRIDPROPERTIES?filterButtons=O:false,A:false,P:false,C:false,R:false,D:false&isClearFilter=true").Html);
+
+            // A line removed from the reservation goes when it is saved.
+            reservation = browser.Get("Reservation/Properties/" + number);
+            object line = site.Sql("SELECT ReservationDetailNo FROM RESERVATIONDETAIL WHERE ReservationNo = @0", number);
+            Assert.Contains("\"Error\":\"\"", browser.Post("Go/Reservation/DeleteReservationItemsGrid/", Fields("pageId", "Reservation_Properties_" + number, "Id", line.ToString())).Html);
+            Assert.Contains("\"Success\":true", browser.Submit(reservation, Fields()).Html);
+            Assert.Equal(0L, site.Sql("SELECT COUNT(*) FROM RESERVATIONDETAIL WHERE ReservationNo = @0", number));
         }
 
         [Fact]
@@ -110,6 +147,69 @@ namespace ValviVik.Tests.Site
         }
 
         [Fact]
+        public void SerialItemStatusChangesToCheckedInWithABinOnlyAndItsHistoryShowsIt()
+        {
+            AddItem("R14STSITEM", serialized: 1);
+            site.Sql("INSERT INTO ITEMSERIAL (SerialID, ItemNumber, Status) VALUES ('R14STS', 'R14STSITEM', 0)");
+            SiteClient browser = LogIn("R14STS");
+            SitePage serial = browser.Get("SerialInformation/Properties/R14STS");
+            string pageId = "SerialInformation_Properties_R14STS";
+            SitePage change = browser.Get("Go/SerialInformation/_StatusChange/?pageId=" + pageId + "&Id=R14STS");
+            Assert.Contains("<option value=\"1\" >Checked In</option>", change.Html);
+
+            // Checked in needs a bin; the item has none yet.
+            browser.Post("Go/SerialInformation/UpdateStatusSetter/", Fields("pageId", pageId, "propertyname", "Status", "value", "1"));
+            Assert.Contains("\"success\":false", browser.Post("Go/SerialInformation/YesStatusChange/", Fields("pageId", pageId, "Id", "R14STS")).Html);
+
+            site.Sql("INSERT INTO STATION (CribBin, Crib, Bin, Item, BinQuantity) VALUES ('1-R14STS', 1, 'R14STS', 'R14STSITEM', 0)");
+            browser.Post("Go/SerialInformation/UpdateStatusSetter/", Fields("pageId", pageId, "propertyname", "CribBin", "value", "1-R14STS"));
+            Assert.Contains("\"success\":true", browser.Post("Go/SerialInformation/YesStatusChange/", Fields("pageId", pageId, "Id", "R14STS")).Html);
+            Assert.Contains("\"Success\":true", browser.Submit(serial, Fields()).Html);
+            Assert.Equal("1-R14STS", site.Sql("SELECT CribBin FROM ITEMSERIAL WHERE SerialID = 'R14STS' AND Status = 1"));
+
+            SitePage history = browser.Get("Go/SerialInformation/_PropertiesStatusHistoryGrid/?pageId=" + pageId + "&Id=R14STS");
+            object entry = site.Sql("SELECT SerialStatusHistoryNo FROM SERIALSTATUSHISTORY WHERE SerialId = 'R14STS' AND Status = 1");
+            Assert.Contains("/StatusHistory/Properties/" + entry + "\"", history.Html);
+            Assert.Equal(200, browser.Get("StatusHistory/Properties/" + entry).Status);
+            // The status history screen has no screen entry of its own: it is refused.
+            Assert.Contains("Authorization Denied", browser.Get("SerialInformation/StatusHistory/" + entry).Html);
+        }
+
+        [Fact]
+        public void GaugeNextCertificationFollowsItsIntervalUnlessAnEarlierSpecialDateIsSet()
+        {
+            site.Sql("INSERT INTO INVENTRY (ItemNumber, Description1, Serialized, TrackLotNumber, ItemType) VALUES ('R14GAUGEITEM', 'Caliper', 1, 0, 3)");
+            site.Sql("INSERT INTO ITEMSERIAL (SerialID, ItemNumber, Status) VALUES ('R14GAUGE', 'R14GAUGEITEM', 0)");
+            // Certified on 15 January, every 6 months.
+            site.Sql("INSERT INTO GAUGE (SerialId, LastCertifyDate, CertifyIntervalBaseDate, OvrCertifyInterval, OvrCertifyIntervalType) VALUES ('R14GAUGE', '2026-01-15', '2026-01-15', 6, 1)");
+            SiteClient browser = LogIn("R14GAU");
+            SitePage gauge = browser.Get("SerialInformation/Properties/R14GAUGE");
+            var page = Fields("pageId", "SerialInformation_Properties_R14GAUGE", "Id", "R14GAUGE");
+            Assert.Contains("\"nextCertifyDate\":\"7/15/2026\"", browser.Post("Go/SerialInformation/NextCertifyDateCalc/", page).Html);
+
+            page["propertyname"] = "Gauge_SpecialCertifyDate";
+            page["value"] = "not a date";
+            Assert.Contains("\"success\":false", browser.Post("Go/SerialInformation/UpdateField/", page).Html);
+            page["value"] = "2026-03-01";
+            Assert.Contains("\"nextCertifyDate\":\"3/1/2026\"", browser.Post("Go/SerialInformation/UpdateField/", page).Html);
+            Assert.Contains("\"Success\":true", browser.Submit(gauge, Fields()).Html);
+            Assert.Equal(new DateTime(2026, 3, 1), site.Sql("SELECT NextCertifyDate FROM GAUGE WHERE SerialId = 'R14GAUGE'"));
+        }
+
+        [Fact]
+        public void LotIsAddedFromTheLotPopupOfAnItemAndAnEmptyOneIsRefused()
+        {
+            AddItem("R14POPITEM", trackLots: 1);
+            SiteClient browser = LogIn("R14POP");
+            SitePage popup = browser.Get("Go/LotNumber/_LotNumberPopup/?ItemNumber=R14POPITEM&pageId=R14Issue");
+            Assert.Contains("R14POPITEM", popup.Html);
+            Assert.Contains("Lot Number required", browser.Submit(popup, Fields("LotNumberMember", "")).Html);
+            Assert.Contains("\"lotnumber\":\"R14POP1\"", browser.Submit(popup, Fields("LotNumberMember", "R14POP1")).Html);
+            Assert.Equal("R14POPITEM", site.Sql("SELECT LotItemNumber FROM LOTNUMBER WHERE LotNumber = 'R14POP1'"));
+            Assert.Contains(">R14POP1</a>", browser.Get("Go/LotNumber/_LotNumberPopup/?ItemNumber=R14POPITEM&pageId=R14Issue").Html);
+        }
+
+        [Fact]
         public void RfidTagIsDefinedByAnEmployeeWithTheRightOnly()
         {
             AddItem("R14RFIDITEM");
@@ -124,6 +224,16 @@ namespace ValviVik.Tests.Site
             SitePage saved = browser.Submit(browser.Get("RFID/Properties/-1"), Fields("RFIDMember", "R14TAG1", "ItemNumber", "R14RFIDITEM"));
             Assert.Contains("\"Success\":true", saved.Html);
             Assert.Equal("R14RFIDITEM", site.Sql("SELECT ItemNumber FROM RFID WHERE RFID = 'R14TAG1'"));
+
+            // Its batch log: an entry removed is gone once the tag is saved.
+            object tag = site.Sql("SELECT RFIDNo FROM RFID WHERE RFID = 'R14TAG1'");
+            site.Sql("INSERT INTO BATCHLOG (BatchRFIDNo, BatchSequenceNo, BatchCrib, BatchQuantity) VALUES (@0, 1, 1, 3)", tag);
+            object entry = site.Sql("SELECT BatchLogNo FROM BATCHLOG WHERE BatchRFIDNo = @0", tag);
+            SitePage page = browser.Get("RFID/Properties/" + tag);
+            Assert.Contains("name=\"childid\" value=\"" + entry + "\"", page.Html);
+            browser.Post("Go/RFID/DeleteBatchLogGrid/", Fields("pageId", "RFID_Properties_" + tag, "parentid", tag.ToString(), "childid", entry.ToString()));
+            Assert.Contains("\"Success\":true", browser.Submit(page, Fields()).Html);
+            Assert.Equal(0L, site.Sql("SELECT COUNT(*) FROM BATCHLOG WHERE BatchRFIDNo = @0", tag));
         }
 
         [Fact]
@@ -211,6 +321,9 @@ namespace ValviVik.Tests.Site
             SitePage saved = browser.Submit(options, Options("1", "DeadStockNotIssuedOffset", "61"));
             Assert.Contains("\"siteid\":\"DEFAULT\",\"errmsg\":\"\"", saved.Html);
             Assert.Equal(61, site.Sql("SELECT `Int` FROM GLOBALSETTINGS WHERE KeyName = 'Dashboard_DeadStockNotIssuedOffset'"));
+            // The crib menu's "set as current crib": the same access rule.
+            Assert.Contains("\"success\":true", browser.Post("Go/Config/SetCurrentCrib/", Fields("crib", "1")).Html);
+            Assert.Contains("\"err\":\"Access Denied\"", noSite.Post("Go/Config/SetCurrentCrib/", Fields("crib", "1")).Html);
         }
 
         [Fact]
@@ -245,6 +358,7 @@ namespace ValviVik.Tests.Site
         [Fact]
         public void GridRowMenuOffersTheCommandsOfTheRowAndRemembersTheFilter()
         {
+            AddItem("R14MENUITEM", trackLots: 1);
             site.Sql("INSERT INTO LOTNUMBER (LotNumber, LotItemNumber, LotInactive) VALUES ('R14MENU', 'R14MENUITEM', 0)");
             string key = site.Sql("SELECT LotNo FROM LOTNUMBER WHERE LotNumber = 'R14MENU'").ToString();
             SiteClient browser = LogIn("R14MNU");
@@ -257,6 +371,9 @@ namespace ValviVik.Tests.Site
             Assert.Contains("\"PropertyPageByKey\"", enabled);
             Assert.Contains("\"DeleteObjectRecord\"", enabled);
             Assert.Contains("Could not process request!", browser.Post("Go/UICommand/UICommandInvoke/", Fields("name", "R14NoCommand", "key", key, "modelType", type)).Html);
+            // A command run on the server for a row: where an item is.
+            Assert.Contains("\"details\":\"/FindItem/FindItem/R14MENUITEM\"", browser.Post("Go/UICommand/UICommandInvoke/",
+                Fields("name", "ShowItemLocation", "key", "R14MENUITEM", "modelType", "ValviVik.CribMaster.Data.INVENTRY")).Html);
 
             bool first = browser.Post("Go/UICommand/RememberFilter/", Fields("name", "RememberFilter", "modelType", type)).Html.Contains("true");
             Assert.Contains(first ? "false" : "true", browser.Post("Go/UICommand/RememberFilter/", Fields("name", "RememberFilter", "modelType", type)).Html);
