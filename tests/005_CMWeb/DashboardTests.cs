@@ -27,6 +27,14 @@ namespace ValviVik.Tests.Site
             return fields;
         }
 
+        const string DefaultCribs = "SELECT GROUP_CONCAT('\"', Crib, '\"' ORDER BY Crib) FROM CRIB WHERE SiteID = 'DEFAULT'";
+
+        /// <summary>The values the query joins, as the JSON list the site answers.</summary>
+        string Listed(string sql)
+        {
+            return "[" + site.Sql(sql) + "]";
+        }
+
         /// <summary>Logs on, opens the dashboard's criteria page from the menu; the page.</summary>
         SitePage OpenCriteria(string employee, string controller, out SiteClient browser)
         {
@@ -231,8 +239,9 @@ namespace ValviVik.Tests.Site
             Assert.Contains("href=\"/Reports/XDashboard/XDashboard\"", browser.Get("Go/Home/Index/").Html);
             Assert.Contains("href=\"/api/InvPerformance/GetTwoMonthTopItemsValue\"", browser.Get("Reports/XDashboard/XDashboard").Html);
             Assert.Contains("href=\"/api/SiteOrderingData/GetPODetails\"", browser.Get("Reports/XDashboard/XDashboard?viewName=OpenOrders").Html);
-            Assert.Equal("[\"DEFAULT\"]", browser.Get("Reports/XDashboard/GetAllowedSites").Html);
-            Assert.Equal("[\"1\"]", browser.Get("Reports/XDashboard/GetCribsForTheSite?siteID=DEFAULT").Html);
+            // A manager may see every site; a site's cribs are all its own (other tests add sites and cribs).
+            Assert.Equal(Listed("SELECT GROUP_CONCAT('\"', SiteID, '\"' ORDER BY SiteID) FROM SITEPROFILE"), browser.Get("Reports/XDashboard/GetAllowedSites").Html);
+            Assert.Equal(Listed(DefaultCribs), browser.Get("Reports/XDashboard/GetCribsForTheSite?siteID=DEFAULT").Html);
             Assert.Equal("[]", browser.Get("Reports/XDashboard/GetCribsForTheSite?siteID=NOSITE").Html);
         }
 
@@ -253,7 +262,7 @@ namespace ValviVik.Tests.Site
             Assert.Equal("[\"Default site|1 Dock Road|\",\"555-0100|\"]", browser.Get("api/SiteData?siteProfileID=DEFAULT").Html);
             Assert.Equal(500, browser.Get("api/SiteData?siteProfileID=NOSITE").Status);
             Assert.Contains("\"defaultSiteID\":\"DEFAULT\"", browser.Get("api/SiteData").Html);
-            Assert.Equal("[\"1\"]", browser.Get("api/SiteData?siteID=DEFAULT").Html);
+            Assert.Equal(Listed(DefaultCribs), browser.Get("api/SiteData?siteID=DEFAULT").Html);
         }
     }
 }

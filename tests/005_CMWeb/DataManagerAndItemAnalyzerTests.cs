@@ -129,8 +129,11 @@ namespace ValviVik.Tests.Site
             browser.Post("DataManager/Job/UpdateGridPage?gridkey=" + job, Form("CMModelUpdate", "true", "JobDate", "12/02/2026", "JobStatusNo", "1"));
             Assert.Equal("1", Convert.ToString(site.Sql("SELECT JobStatusNo FROM " + pending + ".Job WHERE JobID = @0", job)));
 
-            // One site: the site choice goes on to the main menu; the sites' grid shows the job under its site.
-            Assert.Equal("/Go/Home/Index/", browser.Get("DataManager/Site/Sites").Address.AbsolutePath);
+            // Several sites: the site choice lists them; the sites' grid shows the job under its site.
+            site.Sql("INSERT INTO SITEPROFILE (SiteID, SiteDescription) VALUES ('DM16WEST', 'West 16')");
+            SitePage choice = browser.Get("DataManager/Site/Sites");
+            Assert.Equal("/DataManager/Site/Sites", choice.Address.AbsolutePath);
+            Assert.Contains("<td>DM16WEST</td>", choice.Html);
             SitePage sites = browser.Get("DataManager/Site/SiteGrid");
             Assert.Contains("<td>DEFAULT</td>", sites.Html);
             Assert.Contains("href=\"/DataManager/Job/Properties/" + job + "\"", sites.Html);
@@ -335,8 +338,8 @@ namespace ValviVik.Tests.Site
             Assert.Equal("Uploaded 16", site.Sql("SELECT ItemDescription FROM " + pending + ".pSalesItem WHERE CustomerItemNumber = 'U16-1'"));
             Assert.Equal(0L, Convert.ToInt64(site.Sql("SELECT COUNT(*) FROM " + pending + ".pSalesItem WHERE ItemDescription = 'Nameless 16'")));
 
-            // The repository built from the cribs' bins takes the toolbox item of crib 1.
-            site.Sql("INSERT INTO INVENTRY (ItemNumber, Description1, TrackLotNumber) VALUES ('TB16', 'Toolbox 16', 0); INSERT INTO STATION (CribBin, Crib, Bin, Item, BinCapacity) VALUES ('01-TB16', 1, 'TB16', 'TB16', 10)");
+            // The repository built from the cribs' bins takes the toolbox item of crib 1 (its bin's position 10 sizes it whatever bin follows).
+            site.Sql("INSERT INTO INVENTRY (ItemNumber, Description1, TrackLotNumber) VALUES ('TB16', 'Toolbox 16', 0); INSERT INTO STATION (CribBin, Crib, Bin, Item, BinCapacity) VALUES ('01-TB16', 1, 'TB-10', 'TB16', 10)");
             Assert.Contains("\"success\":true", browser.Post("ItemAnalyzer/Item/StartSyncItemRepository", Form()).Html);
             Assert.Contains("items found in", browser.Post("ItemAnalyzer/Item/GetRepositoryBuilderSummary", Form()).Html);
             browser.Post("ItemAnalyzer/Item/SaveItemsToItemRepository", Form("overwrite", "false", "prefersize", "false"));
