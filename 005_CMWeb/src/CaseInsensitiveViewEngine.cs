@@ -41,6 +41,12 @@ namespace CMWeb
             string actual = "~";
             foreach (string part in virtualPath.TrimStart('~', '/').Split('/'))
             {
+                if (part == "..")
+                {
+                    dir = Path.GetDirectoryName(dir);
+                    actual = actual.Substring(0, actual.LastIndexOf('/'));
+                    continue;
+                }
                 string entry = Directory.Exists(dir) ? Directory.GetFileSystemEntries(dir).Select(Path.GetFileName)
                     .FirstOrDefault(e => e.Equals(part, StringComparison.OrdinalIgnoreCase)) : null;
                 if (entry == null)

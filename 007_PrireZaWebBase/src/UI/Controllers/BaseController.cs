@@ -264,13 +264,6 @@ namespace PrireZa.Web.Base.UI.Controllers
 
         protected override void OnActionExecuting(ActionExecutingContext filterContext)
         {
-            // Views are looked up by the route's names, which keep the case of the address (the menu
-            // links "/RETURNITEMS/RETURNITEMS"): they take the case of the controller and action
-            // they name, so a case-sensitive file system finds them too.
-            RouteData.Values["controller"] = filterContext.ActionDescriptor.ControllerDescriptor.ControllerName;
-            var action = filterContext.ActionDescriptor as ReflectedActionDescriptor;
-            if (action != null && string.Equals(action.MethodInfo.Name, action.ActionName, StringComparison.OrdinalIgnoreCase))
-                RouteData.Values["action"] = action.MethodInfo.Name;
             base.OnActionExecuting(filterContext);
         }
 
