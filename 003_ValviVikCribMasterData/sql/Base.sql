@@ -839,7 +839,7 @@ CREATE TABLE `INVENTRY` (
   `Serialized` INT NULL,
   `ShortDesc` VARCHAR(50) NULL,
   `Special` VARCHAR(50) NULL,
-  `TrackLotNumber` BOOLEAN NULL,
+  `TrackLotNumber` BOOLEAN NOT NULL DEFAULT 0,
   `TrackUsage` BOOLEAN NULL,
   `UPCCode` VARCHAR(20) NULL,
   `UseCheckList` BOOLEAN NULL,

@@ -338,11 +338,12 @@ namespace ValviVik.Tests.Site
         [Fact]
         public void CribAnalysisListsTheBinsOfACribAndNoneOfAnUnknownOne()
         {
-            site.Sql("INSERT INTO STATION (CribBin, Crib, Bin, Item, BinQuantity) VALUES ('1-R14A', 1, 'R14A', 'R14ANITEM', 4)");
+            site.Sql("INSERT INTO Crib (Crib, Name, SiteID) VALUES (814, 'Crib 814', 'DEFAULT')");
+            site.Sql("INSERT INTO STATION (CribBin, Crib, Bin, Item, BinQuantity) VALUES ('814-R14A', 814, 'R14A', 'R14ANITEM', 4)");
             SiteClient browser = LogIn("R14ANA");
             SitePage analysis = browser.Get("CribAnalysis/Analysis");
             Assert.Equal("Crib Analysis", analysis.Title);
-            Assert.Contains("\"CribBin\":\"1-R14A\"", browser.Submit(analysis, Fields("crib", "1")).Html);
+            Assert.Contains("\"CribBin\":\"814-R14A\"", browser.Submit(analysis, Fields("crib", "814")).Html);
             Assert.DoesNotContain("\"bins\"", browser.Submit(analysis, Fields("crib", "999")).Html);
             Assert.Contains("\"DEFAULT\"", browser.Get("Go/CribAnalysis/GetAllowedSites/").Html);
         }

@@ -324,7 +324,7 @@ namespace ValviVik.Tests.Site
             site.Sql("INSERT INTO EmployeeSite (EmployeeID, SiteID, SiteAccessOption, CribAccessOption) VALUES ('PPCOUNT', 'DEFAULT', 1, 1)");
             site.Sql("INSERT INTO Crib (Crib, Name, SiteID) VALUES (46, 'Crib 46', 'DEFAULT')");
             site.Sql("INSERT INTO CycleCountClass (CycleCountClassNo, CycleCountClassID, Description) SELECT 46, 'PPA', 'Class PPA' FROM DUAL WHERE NOT EXISTS (SELECT * FROM CycleCountClass)");
-            object classNo = site.Sql("SELECT MIN(CycleCountClassNo) FROM CycleCountClass");
+            object classNo = site.Sql("SELECT CycleCountClassNo FROM CycleCountClass ORDER BY CycleCountClassID LIMIT 1");
             site.Sql("INSERT INTO CycleCountSettings (Crib, CycleCountClassNo, CycleDuration, ExpectedAccuracy, CycleEndDay, CycleEndDate) SELECT 0, @0, 12, 95, 1, '2027-01-01' FROM DUAL WHERE NOT EXISTS (SELECT * FROM CycleCountSettings WHERE Crib = 0 AND CycleCountClassNo = @0)", classNo);
             SiteClient browser = site.LogIn("PPCOUNT", "Count123");
             SitePage page = browser.Get("Go/Crib/Properties/46");
