@@ -2865,3 +2865,6 @@ INSERT INTO RESERVATIONSTATUS (ReservationStatus, ReservationStatusDesc) VALUES
 INSERT INTO SERIALSTATUS (SerialStatusNo, SerialStatusDescription) VALUES
   (0, 'Unassigned'), (1, 'Checked In'), (2, 'Checked Out'), (3, 'Inactive'), (4, 'Out Of Service'), (5, 'Scrapped'), (6, 'Assembled'),
   (7, 'In Calibration'), (8, 'Lost'), (9, 'Off Site'), (10, 'In Repair'), (11, 'Unusable'), (12, 'Assembly Checkout');
+-- The item types (ItemTypes): an item's type description is read by its position in this list.
+INSERT INTO ITEMTYPE (ItemType, ItemTypeDesc) VALUES
+  (0, 'Expendable'), (1, 'Reworkable'), (2, 'Durable'), (3, 'Gauge'), (4, 'Kit'), (5, 'Weld Torch'), (6, 'Inspection Tool');
