@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Xunit;
+using static ValviVik.Tests.Site.SiteFixture;
 
 namespace ValviVik.Tests.Site
 {
@@ -17,14 +18,6 @@ namespace ValviVik.Tests.Site
         public DashboardTests(SiteFixture site)
         {
             this.site = site;
-        }
-
-        static Dictionary<string, string> Fields(params string[] pairs)
-        {
-            var fields = new Dictionary<string, string>();
-            for (int i = 0; i < pairs.Length; i += 2)
-                fields[pairs[i]] = pairs[i + 1];
-            return fields;
         }
 
         const string DefaultCribs = "SELECT GROUP_CONCAT('\"', Crib, '\"' ORDER BY Crib) FROM CRIB WHERE SiteID = 'DEFAULT'";

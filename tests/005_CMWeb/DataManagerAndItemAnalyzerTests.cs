@@ -42,29 +42,10 @@ namespace ValviVik.Tests.Site
 
         SitePage Upload(SiteClient browser, string path, string field, string fileName, byte[] content)
         {
-            var cookies = (CookieContainer)typeof(SiteClient).GetField("cookies", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(browser);
             string boundary = "----cm" + Guid.NewGuid().ToString("N");
             byte[] body = Encoding.UTF8.GetBytes("--" + boundary + "\r\nContent-Disposition: form-data; name=\"" + field + "\"; filename=\"" + fileName +
                 "\"\r\nContent-Type: application/octet-stream\r\n\r\n").Concat(content).Concat(Encoding.UTF8.GetBytes("\r\n--" + boundary + "--\r\n")).ToArray();
-            var request = (HttpWebRequest)WebRequest.Create(new Uri(site.Address, path));
-            request.CookieContainer = cookies;
-            request.Method = "POST";
-            request.ContentType = "multipart/form-data; boundary=" + boundary;
-            request.Accept = "text/html, */*";
-            using (Stream stream = request.GetRequestStream())
-                stream.Write(body, 0, body.Length);
-            HttpWebResponse response;
-            try
-            {
-                response = (HttpWebResponse)request.GetResponse();
-            }
-            catch (WebException e) when (e.Response != null)
-            {
-                response = (HttpWebResponse)e.Response;
-            }
-            using (response)
-            using (var reader = new StreamReader(response.GetResponseStream()))
-                return new SitePage((int)response.StatusCode, response.ResponseUri, reader.ReadToEnd());
+            return browser.Send(path, body, "multipart/form-data; boundary=" + boundary);
         }
 
         /// <summary>A workbook of one sheet per entry: its name and rows (the first the header); numbers as numbers, the rest text.</summary>

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Xunit;
+using static ValviVik.Tests.Site.SiteFixture;
 
 namespace ValviVik.Tests.Site
 {
@@ -15,14 +16,6 @@ namespace ValviVik.Tests.Site
         public PropertyPagesTests(SiteFixture site)
         {
             this.site = site;
-        }
-
-        static Dictionary<string, string> Fields(params string[] nameValues)
-        {
-            var fields = new Dictionary<string, string>();
-            for (int i = 0; i < nameValues.Length; i += 2)
-                fields[nameValues[i]] = nameValues[i + 1];
-            return fields;
         }
 
         [Fact]

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using System.Web;
 using Xunit;
+using static ValviVik.Tests.Site.SiteFixture;
 
 namespace ValviVik.Tests.Site
 {
@@ -19,14 +20,6 @@ namespace ValviVik.Tests.Site
         public PurchasingSiteTests(SiteFixture site)
         {
             this.site = site;
-        }
-
-        static Dictionary<string, string> Fields(params string[] pairs)
-        {
-            var fields = new Dictionary<string, string>();
-            for (int i = 0; i < pairs.Length; i += 2)
-                fields[pairs[i]] = pairs[i + 1];
-            return fields;
         }
 
         /// <summary>The address of the page's first link whose address holds the text (without the leading slash).</summary>

@@ -4,6 +4,7 @@ using System.IO;
 using System.Net;
 using System.Text;
 using Xunit;
+using static ValviVik.Tests.Site.SiteFixture;
 
 namespace ValviVik.Tests.Site
 {
@@ -36,14 +37,6 @@ namespace ValviVik.Tests.Site
                     "<DataBand Name='DataBand1' DataSource='E'><Text Name='T1'>{E.Id} {E.Name}</Text></DataBand></Page></StiReport>");
             site.Sql("INSERT INTO REPORTSECTION (ReportSectionId, ReportSectionName) SELECT @0, @1 FROM DUAL WHERE NOT EXISTS (SELECT * FROM REPORTSECTION WHERE ReportSectionId = @0)", section, "Section " + section);
             return Convert.ToString(site.Sql("INSERT INTO REPORTS (ReportSectionId, ReportName, ReportFilename) VALUES (@0, @1, @2); SELECT LAST_INSERT_ID()", section, name, file));
-        }
-
-        static Dictionary<string, string> Fields(params string[] nameValues)
-        {
-            var fields = new Dictionary<string, string>();
-            for (int i = 0; i < nameValues.Length; i += 2)
-                fields[nameValues[i]] = nameValues[i + 1];
-            return fields;
         }
 
         // R1-R15, R17: each page of the menu (the PO page is opened by the purchasing screens) with its report section.
@@ -201,30 +194,9 @@ namespace ValviVik.Tests.Site
         /// <summary>A request of the dashboard client to the service: its status and answer.</summary>
         string Service(string query, string json, out int status)
         {
-            var request = (HttpWebRequest)WebRequest.Create(new Uri(site.Address, "DXDD.axd?" + query));
-            if (json != null)
-            {
-                request.Method = "POST";
-                request.ContentType = "application/json";
-                byte[] body = Encoding.UTF8.GetBytes(json);
-                using (Stream stream = request.GetRequestStream())
-                    stream.Write(body, 0, body.Length);
-            }
-            HttpWebResponse response;
-            try
-            {
-                response = (HttpWebResponse)request.GetResponse();
-            }
-            catch (WebException e) when (e.Response != null)
-            {
-                response = (HttpWebResponse)e.Response;
-            }
-            using (response)
-            using (var reader = new StreamReader(response.GetResponseStream()))
-            {
-                status = (int)response.StatusCode;
-                return reader.ReadToEnd();
-            }
+            SitePage answer = site.Client().Send("DXDD.axd?" + query, json == null ? null : Encoding.UTF8.GetBytes(json), "application/json");
+            status = answer.Status;
+            return answer.Html;
         }
 
         [Fact]

@@ -81,6 +81,15 @@ namespace ValviVik.Tests.Site
             }
         }
 
+        /// <summary>Form fields from name, value pairs.</summary>
+        public static Dictionary<string, string> Fields(params string[] pairs)
+        {
+            var fields = new Dictionary<string, string>();
+            for (int i = 0; i < pairs.Length; i += 2)
+                fields[pairs[i]] = pairs[i + 1];
+            return fields;
+        }
+
         /// <summary>The site's address (http://127.0.0.1:PORT/).</summary>
         public Uri Address { get; private set; }
 
@@ -211,13 +220,14 @@ namespace ValviVik.Tests.Site
         /// <summary>The page at the path (relative to the site's address).</summary>
         public SitePage Get(string path)
         {
-            return Send(path, null);
+            return Send(path, null, null);
         }
 
         /// <summary>Posts the fields to the path as a form.</summary>
         public SitePage Post(string path, IDictionary<string, string> fields)
         {
-            return Send(path, string.Join("&", fields.Select(f => HttpUtility.UrlEncode(f.Key) + "=" + HttpUtility.UrlEncode(f.Value))));
+            string form = string.Join("&", fields.Select(f => HttpUtility.UrlEncode(f.Key) + "=" + HttpUtility.UrlEncode(f.Value)));
+            return Send(path, Encoding.UTF8.GetBytes(form), "application/x-www-form-urlencoded");
         }
 
         /// <summary>
@@ -247,7 +257,8 @@ namespace ValviVik.Tests.Site
             return value.Success ? HttpUtility.HtmlDecode(value.Groups[1].Value) : null;
         }
 
-        SitePage Send(string path, string form)
+        /// <summary>Posts the body of the content type to the path (a GET without a body).</summary>
+        public SitePage Send(string path, byte[] body, string contentType)
         {
             var request = (HttpWebRequest)System.Net.WebRequest.Create(new Uri(site, path));
             request.CookieContainer = cookies;
@@ -255,11 +266,10 @@ namespace ValviVik.Tests.Site
             // What a browser accepts: the permission check answers by it (no list failed there).
             request.Accept = "text/html,application/xhtml+xml,*/*";
             request.Timeout = 120000;
-            if (form != null)
+            if (body != null)
             {
-                byte[] body = Encoding.UTF8.GetBytes(form);
                 request.Method = "POST";
-                request.ContentType = "application/x-www-form-urlencoded";
+                request.ContentType = contentType;
                 using (Stream stream = request.GetRequestStream())
                     stream.Write(body, 0, body.Length);
             }
