@@ -148,6 +148,12 @@ namespace ValviVik.Tests.Site
             Assert.Contains("42-A01", browser.Post("Go/INVENTORY/_AddNewPropertiesCribBin/", Add(tab, "CribBin", "42-A01", "Item", "PPHAMMER")).Html);
             Assert.Contains("Nail supplier", browser.Post("Go/INVENTORY/_AddNewPropertiesSuppliersGrid/", Add(tab, "VendorNumber", "PPVEND", "VendorItemNumber", "N-1", "Cost0", "3.5")).Html);
             Assert.Contains("PPNAIL", browser.Post("Go/INVENTORY/_AddNewPropertiesKit/", Add(tab, "kitItemNumber", "PPNAIL", "kitQuantity", "2", "kitKitDescription", "nails", "KitSequence", "1")).Html);
+            // Several components at once (the kit tab's popup): a quantity that is no number is refused, 3 more nails are added.
+            Assert.Contains("_KitAddMultiplePopup/?pageId=INVENTORY_Properties_PPHAMMER", browser.Get("Go/INVENTORY/_PropertiesKitGrid/?pageId=INVENTORY_Properties_PPHAMMER").Html);
+            Assert.Contains("txtqty_PPNAIL", browser.Get("Go/INVENTORY/_KitAddMultiplePopup/?pageId=INVENTORY_Properties_PPHAMMER").Html);
+            Assert.Contains("\"hasError\":true", browser.Post("Go/Kit/KitQtyUpdate/", Fields("propertyname", "txtqty_PPNAIL", "value", "x")).Html);
+            browser.Post("Go/Kit/KitQtyUpdate/", Fields("propertyname", "txtqty_PPNAIL", "value", "3"));
+            Assert.Contains("\"success\":true", browser.Post("Go/INVENTORY/KitAddMultipleApply/", tab).Html);
             Assert.Contains("Record of type RelationshipType does not exist", browser.Post("Go/INVENTORY/_AddNewPropertiesXREFItemsGrid/", Add(tab, "RelatedItemNumber", "PPNAIL", "RelatedQuantity", "1", "RelationshipTypeId", "4242")).Html);
             Assert.Contains("PPNAIL", browser.Post("Go/INVENTORY/_AddNewPropertiesXREFItemsGrid/", Add(tab, "RelatedItemNumber", "PPNAIL", "RelatedQuantity", "1", "RelationshipTypeId", "42")).Html);
             Assert.Contains("PPITEMCC", browser.Get("Go/INVENTORY/_PropertiesLimitsGrid/?pageId=INVENTORY_Properties_PPHAMMER").Html);
@@ -156,7 +162,7 @@ namespace ValviVik.Tests.Site
 
             Assert.Equal("PPHAMMER", site.Sql("SELECT Item FROM STATION WHERE CribBin = '42-A01'"));
             Assert.Equal("N-1", site.Sql("SELECT VendorItemNumber FROM AltVendor WHERE ItemNumber = 'PPHAMMER' AND VendorNumber = 'PPVEND'"));
-            Assert.Equal(2, System.Convert.ToInt32(site.Sql("SELECT Quantity FROM KIT WHERE KitNumber = 'PPHAMMER' AND ItemNumber = 'PPNAIL'")));
+            Assert.Equal(5, System.Convert.ToInt32(site.Sql("SELECT Quantity FROM KIT WHERE KitNumber = 'PPHAMMER' AND ItemNumber = 'PPNAIL'")));
             Assert.Equal(1L, site.Sql("SELECT COUNT(*) FROM ItemRelationship WHERE ItemNumber = 'PPHAMMER' AND RelatedItemNumber = 'PPNAIL'"));
             Assert.Equal(3, System.Convert.ToInt32(site.Sql("SELECT ItemLimit FROM ItemLimit WHERE ItemNumber = 'PPHAMMER' AND CraftCode = 'PPITEMCC'")));
 
