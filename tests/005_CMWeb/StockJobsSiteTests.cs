@@ -377,6 +377,12 @@ namespace ValviVik.Tests.Site
             Assert.Equal("91001", site.Sql("SELECT RelatedKey FROM TRANS WHERE CribBin = '1-RCV1' AND TypeDescription = 'RECVE'"));
             string rest = site.Sql("SELECT Id FROM PODETAIL WHERE PONumber = 91001 AND Received IS NULL AND Quantity = 1").ToString();
             Assert.Contains("<td>91001</td><td>" + rest + "</td>", browser.Get("RECEIVEITEMS/RECEIVEITEMS").Html);
+
+            // A new bin for the line's item from the grid's popup: a bin outside the crib-bin pattern is refused.
+            SitePage popup = browser.Get(Regex.Match(screen.Html, "href=\"/(Go/ReceiveItems/_AddCribBinPopUp[^\"]*)\"").Groups[1].Value.Replace("&amp;", "&"));
+            Assert.Contains("Crib-Bin does not match regular expression", browser.Submit(popup, Form("CribBin", "1-RCV1B", "Bin", "RCV1B")).Html);
+            Assert.Contains("\"Success\":true", browser.Submit(popup, Form("CribBin", "01-RCV1B", "Bin", "RCV1B")).Html);
+            Assert.Equal("RCV1-IT", site.Sql("SELECT Item FROM STATION WHERE CribBin = '01-RCV1B'"));
         }
 
         [Fact]
