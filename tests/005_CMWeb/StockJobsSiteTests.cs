@@ -383,6 +383,11 @@ namespace ValviVik.Tests.Site
             Assert.Contains("Crib-Bin does not match regular expression", browser.Submit(popup, Form("CribBin", "1-RCV1B", "Bin", "RCV1B")).Html);
             Assert.Contains("\"Success\":true", browser.Submit(popup, Form("CribBin", "01-RCV1B", "Bin", "RCV1B")).Html);
             Assert.Equal("RCV1-IT", site.Sql("SELECT Item FROM STATION WHERE CribBin = '01-RCV1B'"));
+            // Its quantity (the changer reads the bin the popup left as the page's bin; here it only validates): a negative one is refused.
+            SitePage qty = browser.Get("Go/ReceiveItems/BinQtyChanger/01-RCV1B?pageId=" + pageId);
+            Assert.Contains("\"Success\":false", browser.Submit(qty, Form("NewBinQuantity", "-1")).Html);
+            Assert.Contains("\"Success\":true", browser.Submit(qty, Form("NewBinQuantity", "6")).Html);
+            Assert.Equal(0, BinQuantity("01-RCV1B"));
         }
 
         [Fact]
