@@ -2868,3 +2868,7 @@ INSERT INTO SERIALSTATUS (SerialStatusNo, SerialStatusDescription) VALUES
 -- The item types (ItemTypes): an item's type description is read by its position in this list.
 INSERT INTO ITEMTYPE (ItemType, ItemTypeDesc) VALUES
   (0, 'Expendable'), (1, 'Reworkable'), (2, 'Durable'), (3, 'Gauge'), (4, 'Kit'), (5, 'Weld Torch'), (6, 'Inspection Tool');
+-- A cycle-count class with its system-wide settings (crib 0): the cycle-count configuration page,
+-- where classes are added, opens on the first of these settings.
+INSERT INTO CYCLECOUNTCLASS (CycleCountClassID, Description) VALUES ('A', 'Class A');
+INSERT INTO CYCLECOUNTSETTINGS (Crib, CycleCountClassNo, CycleDuration, SubCycleType, ExpectedAccuracy) VALUES (0, 1, 12, 0, 95);
