@@ -543,18 +543,6 @@ namespace ValviVik.CribMaster.BOL.Managers.SerialItemManager
 namespace ValviVik.CribMaster.BOL.Managers.SerialItemManager
 {
     /// <summary>
-    /// The rules this layer adds to a serial record (ItemSerial.AdditionalRulesProxy, which a
-    /// serial record needs before it loads): none beyond the record's own, since its status
-    /// changes go through the StatusSetter and its rules.
-    /// </summary>
-    public class ItemSerialRules : IAddBusinessRulesProxy
-    {
-        public void AddBusinessRules(ValidationRules rules)
-        {
-        }
-    }
-
-    /// <summary>
     /// Checks and date keeping of serialized gauges that the issue and serial ID pages call.
     /// </summary>
     public static class SerialItemManager
