@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Net;
-using System.Reflection;
 using System.Linq;
 using System.Text;
 using ClosedXML.Excel;
@@ -69,18 +67,6 @@ namespace ValviVik.Tests.Site
                 }
                 workbook.SaveAs(stream);
                 return stream.ToArray();
-            }
-        }
-
-        /// <summary>The site's folder (the tests' site links to 005_CMWeb's files).</summary>
-        static string SiteFolder
-        {
-            get
-            {
-                string dir = AppDomain.CurrentDomain.BaseDirectory;
-                while (!File.Exists(Path.Combine(dir, ".ci", "site-start")))
-                    dir = Path.GetDirectoryName(dir);
-                return Path.Combine(dir, "005_CMWeb");
             }
         }
 
@@ -411,7 +397,7 @@ namespace ValviVik.Tests.Site
             Assert.Equal(2L, Convert.ToInt64(site.Sql("SELECT COUNT(*) FROM " + pending + ".OpportunityItem WHERE OpportunityID = @0 AND CustomerItemNumber = 'O16-1'", id)));
 
             // The results as a workbook in the site's Temp folder, a sheet per tab asked for.
-            string file = Path.Combine(SiteFolder, "Temp", "Opportunity-" + id + ".xlsx");
+            string file = Path.Combine(SiteFixture.SiteFolder, "Temp", "Opportunity-" + id + ".xlsx");
             File.Delete(file);
             Assert.Contains("\"Success\":true", browser.Post("ItemAnalyzer/Opportunity/ExportToExcel" + pageId, Form("tab1", "0", "tab3", "1")).Html);
             using (var results = new XLWorkbook(file))

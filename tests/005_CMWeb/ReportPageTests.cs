@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Net;
 using System.Text;
 using Xunit;
 using static ValviVik.Tests.Site.SiteFixture;
@@ -212,7 +211,7 @@ namespace ValviVik.Tests.Site
             int status;
             Assert.Contains("key name or", Service("action=CreateDashboardAction", "{not json", out status));
             Assert.NotEqual(200, status);
-            string file = Path.Combine(SiteFolder(), "Content", "XYDashboards", "Site test dashboard.xml");
+            string file = Path.Combine(SiteFolder, "Content", "XYDashboards", "Site test dashboard.xml");
             try
             {
                 string created = Service("action=CreateDashboardAction", "{\"name\":\"Site test dashboard\",\"dashboard\":{\"Title\":{\"@Text\":\"Stock by crib\"},\"Items\":{}}}", out status);
@@ -243,14 +242,6 @@ namespace ValviVik.Tests.Site
             Assert.Contains("SELECT Crib, CribBin, Item, BinQuantity FROM STATION", Service("action=DashboardAction&dashboardId=Inventory%20Health", null, out status));
             Assert.Contains("The dashboard \\\"No such\\\" is not found.", Service("action=DashboardAction&dashboardId=No%20such", null, out status));
             Assert.Equal(404, status);
-        }
-
-        static string SiteFolder()
-        {
-            string dir = AppDomain.CurrentDomain.BaseDirectory;
-            while (!File.Exists(Path.Combine(dir, ".ci", "site-start")))
-                dir = Path.GetDirectoryName(dir);
-            return Path.Combine(dir, "005_CMWeb");
         }
     }
 }

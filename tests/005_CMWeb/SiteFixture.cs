@@ -54,7 +54,7 @@ namespace ValviVik.Tests.Site
             // A site left on the port by an interrupted run goes first.
             Script("site-stop");
             string site = Path.Combine(run, "site");
-            string source = Path.Combine(root, "005_CMWeb");
+            string source = SiteFolder;
             var files = Directory.GetFileSystemEntries(source).Select(Path.GetFileName)
                 .Where(f => f != "Web.config" && f != "src" && f != "obj" && !f.EndsWith(".csproj"));
             Bash("rm -rf site && mkdir site && ln -s " + string.Join(" ", files.Select(f => Quote(Path.Combine(source, f)))) + " site/");
@@ -88,6 +88,12 @@ namespace ValviVik.Tests.Site
             for (int i = 0; i < pairs.Length; i += 2)
                 fields[pairs[i]] = pairs[i + 1];
             return fields;
+        }
+
+        /// <summary>The site's folder, 005_CMWeb (the tests' site links to its files).</summary>
+        public static string SiteFolder
+        {
+            get { return Path.Combine(RepositoryRoot(), "005_CMWeb"); }
         }
 
         /// <summary>The site's address (http://127.0.0.1:PORT/).</summary>
