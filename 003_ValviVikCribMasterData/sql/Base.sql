@@ -2872,3 +2872,18 @@ INSERT INTO ITEMTYPE (ItemType, ItemTypeDesc) VALUES
 -- where classes are added, opens on the first of these settings.
 INSERT INTO CYCLECOUNTCLASS (CycleCountClassID, Description) VALUES ('A', 'Class A');
 INSERT INTO CYCLECOUNTSETTINGS (Crib, CycleCountClassNo, CycleDuration, SubCycleType, ExpectedAccuracy) VALUES (0, 1, 12, 0, 95);
+-- The report sections of the report pages (R1-R17) with one report each: its file in the reports
+-- folder of the Options_DataPath setting (a new site has none, so the site folder's Reports/).
+INSERT INTO REPORTSECTION (ReportSectionId, ReportSectionName) VALUES
+  (3, 'Cycle Counting'), (4, 'Bin Labels'), (5, 'Bin Master'), (6, 'Items Checked Out'), (8, 'Employee Master'),
+  (11, 'Inventory Master'), (12, 'Kits'), (16, 'Pending Orders'), (17, 'PO Detail'), (18, 'Receiving'), (19, 'Red Flag'),
+  (23, 'Serial-ID Labels'), (25, 'Transactions'), (27, 'Supplier Master'), (32, 'Transfers'), (35, 'User1'), (36, 'User2'),
+  (37, 'User3'), (38, 'User4'), (39, 'User5'), (40, 'User6'), (42, 'Print Purchase Orders');
+INSERT INTO REPORTS (ReportSectionId, ReportName, ReportFilename) VALUES
+  (3, 'Bins to count', 'CycleCount.mrt'), (4, 'Bin labels', 'BinLabels.mrt'), (5, 'Bin list', 'BinMaster.mrt'),
+  (6, 'Items checked out', 'ItemsCheckedOut.mrt'), (8, 'Employee list', 'EmployeeMaster.mrt'), (11, 'Item list', 'InventoryMaster.mrt'),
+  (12, 'Kit list', 'Kits.mrt'), (16, 'Pending orders', 'PendingOrders.mrt'), (17, 'PO lines', 'PODetail.mrt'),
+  (18, 'Receipts', 'Receipts.mrt'), (19, 'Red flag items', 'RedFlag.mrt'), (23, 'Serial-ID labels', 'SerialLabels.mrt'),
+  (25, 'Transaction list', 'Transactions.mrt'), (27, 'Supplier list', 'SupplierMaster.mrt'), (32, 'Transfer list', 'Transfers.mrt'),
+  (35, 'User1 list', 'User1.mrt'), (36, 'User2 list', 'User2.mrt'), (37, 'User3 list', 'User3.mrt'), (38, 'User4 list', 'User4.mrt'),
+  (39, 'User5 list', 'User5.mrt'), (40, 'User6 list', 'User6.mrt'), (42, 'Purchase orders', 'PurchaseOrders.mrt');

@@ -158,13 +158,13 @@ namespace ValviVik.CribMaster.BOL.Ranger
         }
 
         /// <summary>
-        /// Sets up a designer (.mrt) report: database connection and the selection as variable.
+        /// Sets up a designer (.mrt) report: database connection and the selection as variable
+        /// (an empty selection selects every row).
         /// </summary>
         public void SetupReport(Stimulsoft.Report.StiReport report, string friendlyName)
         {
             Managers.ReportDesigner.CMReport.SetupStimulsoftConnection(report);
-            if (!string.IsNullOrEmpty(SomeSelectionFormula))
-                report.Dictionary.Variables.Add("SelectionFormula", SomeSelectionFormula);
+            report.Dictionary.Variables.Add("SelectionFormula", string.IsNullOrEmpty(SomeSelectionFormula) ? "1=1" : SomeSelectionFormula);
             if (PONumber > 0)
                 report.Dictionary.Variables.Add("PONumber", PONumber);
             if (!string.IsNullOrEmpty(friendlyName))
