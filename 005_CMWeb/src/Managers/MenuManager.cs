@@ -88,7 +88,8 @@ namespace CMWeb
             AddMain(main, groups, screens, "Purchasing", "authorize-purchase", new Dictionary<string, IEnumerable<string>>
             {
                 { "Purchasing", new[] { "/AUTHORIZEPURCHASE/AUTHORIZEPURCHASE", "/REVIEW/REVIEW", "/AUTHORIZEPURCHASE/RETURNPURCHASE", "/AUTHORIZEPURCHASE/PendingReworkToSupplier",
-                    "/RECEIVEITEMS/RECEIVEITEMS", "/RECEIVEITEMS/INSPECTRECEIPTS", "/PURCHASING/GRIDPROPERTIES", "/PURCHASINGORDERDETAIL/GRIDPROPERTIES" } }
+                    "/RECEIVEITEMS/RECEIVEITEMS", "/RECEIVEITEMS/INSPECTRECEIPTS", "/PURCHASING/GRIDPROPERTIES", "/PURCHASINGORDERDETAIL/GRIDPROPERTIES",
+                    "/Reports/POReports/POReports" } }
             });
             AddMain(main, groups, screens, "Reports", "report", new Dictionary<string, IEnumerable<string>>
             {

@@ -33,12 +33,30 @@ namespace CMWeb.Areas.Reports.Controllers
         public ActionResult POReports()
         {
             ReportId = "42";
-            // A missing parameter leaves the bound at 0; a value that is not a number throws from
-            // Convert.ToInt32.
-            StartingPONumber = (HttpContext.Request["StartingPONumber"] != null) ? Convert.ToInt32(HttpContext.Request["StartingPONumber"].ToString()) : 0;
-            EndingPONumber = (HttpContext.Request["EndingPONumber"] != null) ? Convert.ToInt32(HttpContext.Request["EndingPONumber"].ToString()) : 0;
+            // A missing or empty parameter leaves the bound at 0; a value that is not a number is refused.
+            StartingPONumber = PONumber("StartingPONumber");
+            EndingPONumber = PONumber("EndingPONumber");
             SetRangerSessionData(RangerKey);
             return View();
+        }
+
+        private int PONumber(string field)
+        {
+            int number = 0;
+            if (!string.IsNullOrEmpty(HttpContext.Request[field]) && !int.TryParse(HttpContext.Request[field], out number))
+                throw new InvalidOperationException("The PO range must be PO numbers.");
+            return number;
+        }
+
+        /// <summary>
+        /// Preview of the chosen report for the POs of the range (as the grid lists them) and the selection.
+        /// </summary>
+        [HttpPost]
+        public override ActionResult Preview(int? reportId, string selection)
+        {
+            if (StartingPONumber > 0)
+                selection = string.Format("PONumber >= {0} and PONumber<={1}", StartingPONumber, EndingPONumber) + (string.IsNullOrEmpty(selection) ? "" : " and (" + selection + ")");
+            return base.Preview(reportId, selection);
         }
 
         public ActionResult POReportGrid()

@@ -94,7 +94,7 @@ namespace CMWeb.Areas.Reports.Controllers
         /// last shown) runs with the selection given through the report runner, and its PDF is sent.
         /// </summary>
         [HttpPost]
-        public ActionResult Preview(int? reportId, string selection)
+        public virtual ActionResult Preview(int? reportId, string selection)
         {
             RangerBO rangerBO = GetSelectedReport();
             ValviVik.CribMaster.Data.Reports report = reportId.HasValue ? ValviVik.CribMaster.Data.Reports.Get(reportId.Value) : null;
