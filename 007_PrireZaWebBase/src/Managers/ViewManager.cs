@@ -1245,6 +1245,10 @@ namespace PrireZa.Web.Base.Managers
             };
             AddView(view);
 
+            view = new CMView("/Reports/ReportDesigner/ExitDesigner");
+            view.Permissions = "Database Utilities:Report Management";
+            AddView(view);
+
             view = new CMView("/Reports/POReports/POReports", "report", "PurchaseOrders");
             view.Permissions = "Purchasing:Print Purchase Orders";
             view.ShowSiteIDDropDown = false;

@@ -80,8 +80,9 @@ namespace ValviVik.CribMaster.BOL.Managers.ReportDesigner
             { "Inventory", typeof(INVENTRY) },
             { "Bins", typeof(STATION) },
             { "Checkouts", typeof(CHECKOUT) },
-            { "Employees", typeof(EMPLOYEE) },
-            { "PurchaseOrders", typeof(PODETAIL) },
+            { "Employee", typeof(EMPLOYEE) },
+            { "Purchasing", typeof(PODETAIL) },
+            { "BinLabels", typeof(STATION) },
             { "SerialItems", typeof(ItemSerial) },
             { "Transfers", typeof(Transfers) },
         };

@@ -97,7 +97,8 @@ namespace CMWeb.Areas.Reports.Controllers
       {
 
         var rdd = Session["RDD"] as ReportDataDefinition;
-        var sql = rdd.GetReportSQL();
+        var sql = rdd.GetReportSQL() + " WHERE {SelectionFormula}";
+        report.Dictionary.Variables.Add("Internal", "SelectionFormula", "1=1");
         var source = new StiSqlSource("CribMaster", rdd.DefinitionName, rdd.DefinitionName, sql, true, false);
         report.Dictionary.DataSources.Add(source);
         foreach (var obj in rdd.DataObjects)
@@ -156,7 +157,7 @@ namespace CMWeb.Areas.Reports.Controllers
       switch (template)
       {
         case "Transactions" :
-          model.ReportDialog = 12;
+          model.ReportDialog = 25;
           break;
         case "Bins" :
           model.ReportDialog = 1;
