@@ -37,7 +37,8 @@ namespace ValviVik.CribMaster.BOL.Ranger
         }
 
         /// <summary>
-        /// The chooser saved in a binary image (the chosen reports, one "file|name" a line).
+        /// The chooser saved in a binary image (the chosen reports, one "file|name" a line, and
+        /// its section and selection).
         /// </summary>
         public static RangerBO Create(int? binaryImageNo)
         {
@@ -53,6 +54,8 @@ namespace ValviVik.CribMaster.BOL.Ranger
                         string[] parts = line.TrimEnd('\r').Split('|');
                         if (parts[0].StartsWith("#section=", StringComparison.Ordinal))
                             int.TryParse(parts[0].Substring(9), out r._sectionId);
+                        else if (parts[0].StartsWith("#selection=", StringComparison.Ordinal))
+                            r.SomeSelectionFormula = line.TrimEnd('\r').Substring(11);
                         else
                             r._reportsChoosen.Add(ChosenReport.Create(parts[0], parts.Length > 1 ? parts[1] : parts[0]));
                     }
@@ -85,7 +88,7 @@ namespace ValviVik.CribMaster.BOL.Ranger
         }
 
         /// <summary>
-        /// Saves the chosen reports into the chooser's binary image.
+        /// Saves the chosen reports, section and selection into the chooser's binary image.
         /// </summary>
         public override void Update(TransactionContext transaction)
         {
@@ -98,6 +101,7 @@ namespace ValviVik.CribMaster.BOL.Ranger
             }
             StringBuilder sb = new StringBuilder();
             sb.AppendLine("#section=" + _sectionId);
+            sb.AppendLine("#selection=" + SomeSelectionFormula);
             foreach (ChosenReport c in _reportsChoosen)
                 sb.AppendLine(c.ReportFilename + "|" + c.ReportFriendlyName);
             _binaryImage.ImageData = Encoding.UTF8.GetBytes(sb.ToString());
