@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
+using System.Text.RegularExpressions;
 using Xunit;
 using static ValviVik.Tests.Site.SiteFixture;
 
@@ -38,7 +39,7 @@ namespace ValviVik.Tests.Site
             return Convert.ToString(site.Sql("INSERT INTO REPORTS (ReportSectionId, ReportName, ReportFilename) VALUES (@0, @1, @2); SELECT LAST_INSERT_ID()", section, name, file));
         }
 
-        // R1-R15, R17: each page of the menu (the PO page is opened by the purchasing screens) with its report section.
+        // R1-R15, R17: each page of the menu (the PO page in the purchasing menu) with its report section.
         [Theory]
         [InlineData("REPORTS/BinLabelReport/BinLabelReport", 4, "Bin Labels")]
         [InlineData("REPORTS/BINREPORT/BINREPORT", 5, "Bin Master")]
@@ -65,8 +66,7 @@ namespace ValviVik.Tests.Site
             string gone = AddReport(section, "Gone " + section, false);
 
             SiteClient browser = site.LogIn(user, "Report123");
-            if (section != 42)
-                Assert.Contains("href=\"/" + page + "\"", browser.Get("Go/Home/Index/").Html);
+            Assert.Contains("href=\"/" + page + "\"", browser.Get("Go/Home/Index/").Html);
             SitePage screen = browser.Get(page);
             Assert.Equal(title, screen.Title);
             Assert.Contains("<option value=\"" + report + "\">List " + section + "</option>", screen.Html);
@@ -84,6 +84,78 @@ namespace ValviVik.Tests.Site
             SitePage refused = browser.Submit(screen, Fields("reportId", gone, "selection", ""));
             Assert.Equal("Error", refused.Title);
             Assert.Contains("was not found.", refused.Html);
+        }
+
+        /// <summary>The report of the page's section that a new database has: its id from the page's list.</summary>
+        static string ShippedReport(SitePage page, string name)
+        {
+            Match option = Regex.Match(page.Html, "<option value=\"(\\d+)\">" + Regex.Escape(name) + "</option>");
+            Assert.True(option.Success, name + " is not listed on " + page.Address);
+            return option.Groups[1].Value;
+        }
+
+        // R1-R15, R17: the report each page has on a new database reads the page's table with the selection;
+        // an empty selection lists every row.
+        [Theory]
+        [InlineData("REPORTS/BinLabelReport/BinLabelReport", "Bin labels", "INSERT INTO STATION (CribBin, Crib, Bin, Item) VALUES ('91-RNL1', 91, 'RNL1', 'RNLITEM1'), ('91-RNL2', 91, 'RNL2', 'RNLITEM2')", "Item = 'RNLITEM1'", "RNLITEM1", "RNLITEM2")]
+        [InlineData("REPORTS/BINREPORT/BINREPORT", "Bin list", "INSERT INTO STATION (CribBin, Crib, Bin, Item) VALUES ('91-RNB1', 91, 'RNB1', 'RNBITEM1'), ('91-RNB2', 91, 'RNB2', 'RNBITEM2')", "Item = 'RNBITEM1'", "RNBITEM1", "RNBITEM2")]
+        [InlineData("REPORTS/CheckoutReport/CheckoutReport", "Items checked out", "INSERT INTO CHECKOUT (Employee, Item, Quantity) VALUES ('RNCEMP', 'RNCITEM1', 1), ('RNCEMP', 'RNCITEM2', 1)", "Item = 'RNCITEM1'", "RNCITEM1", "RNCITEM2")]
+        [InlineData("REPORTS/CycleCountReport/CycleCountReport", "Bins to count", "INSERT INTO STATION (CribBin, Crib, Bin, Item) VALUES ('91-RNY1', 91, 'RNY1', 'RNYITEM1'), ('91-RNY2', 91, 'RNY2', 'RNYITEM2')", "Item = 'RNYITEM1'", "RNYITEM1", "RNYITEM2")]
+        [InlineData("REPORTS/EMPLOYEEREPORT/EMPLOYEEREPORT", "Employee list", "INSERT INTO EMPLOYEE (Id, Name) VALUES ('RNEMP1', 'Ann Rn'), ('RNEMP2', 'Bob Rn')", "Id = 'RNEMP1'", "Ann Rn", "Bob Rn")]
+        [InlineData("REPORTS/InventryReport/InventryReport", "Item list", "INSERT INTO INVENTRY (ItemNumber, Description1) VALUES ('RNIITEM1', 'Drill'), ('RNIITEM2', 'Tap')", "ItemNumber = 'RNIITEM1'", "RNIITEM1", "RNIITEM2")]
+        [InlineData("REPORTS/KitReport/KitReport", "Kit list", "INSERT INTO KIT (KitNumber, ItemNumber, Quantity) VALUES ('RNKIT1', 'RNKITEM1', 1), ('RNKIT2', 'RNKITEM2', 1)", "KitNumber = 'RNKIT1'", "RNKITEM1", "RNKITEM2")]
+        [InlineData("REPORTS/PendingOrderReport/PendingOrderReport", "Pending orders", "INSERT INTO PENDINGORDER (VendorNumber, ItemNumber, Quantity) VALUES ('RNOV', 'RNOITEM1', 1), ('RNOV', 'RNOITEM2', 1)", "ItemNumber = 'RNOITEM1'", "RNOITEM1", "RNOITEM2")]
+        [InlineData("REPORTS/PODetailReport/PODetailReport", "PO lines", "INSERT INTO PODETAIL (PONumber, Item, Quantity) VALUES (91701, 'RNPITEM1', 1), (91702, 'RNPITEM2', 1)", "Item = 'RNPITEM1'", "RNPITEM1", "RNPITEM2")]
+        [InlineData("REPORTS/ReceiptReport/ReceiptReport", "Receipts", "INSERT INTO TRANS (TypeDescription, CribBin, Item, Quantity) VALUES ('RECVE', '1-RNR', 'RNRITEM1', 1), ('RECVE', '1-RNR', 'RNRITEM2', 1)", "Item = 'RNRITEM1'", "RNRITEM1", "RNRITEM2")]
+        [InlineData("REPORTS/RedFlagReport/RedFlagReport", "Red flag items", "INSERT INTO INVENTRY (ItemNumber, Description1) VALUES ('RNFITEM1', 'Drill'), ('RNFITEM2', 'Tap')", "ItemNumber = 'RNFITEM1'", "RNFITEM1", "RNFITEM2")]
+        [InlineData("REPORTS/SerialLabelReport/SerialLabelReport", "Serial-ID labels", "INSERT INTO ITEMSERIAL (SerialID, ItemNumber) VALUES ('RNSER1', 'RNSITEM'), ('RNSER2', 'RNSITEM')", "SerialID = 'RNSER1'", "RNSER1", "RNSER2")]
+        [InlineData("REPORTS/TRANSACTION/TRANSACTION", "Transaction list", "INSERT INTO TRANS (TypeDescription, CribBin, Item, Quantity) VALUES ('ISSUE', '1-RNT', 'RNTITEM1', 1), ('ISSUE', '1-RNT', 'RNTITEM2', 1)", "Item = 'RNTITEM1'", "RNTITEM1", "RNTITEM2")]
+        [InlineData("REPORTS/SupplierReport/SupplierReport", "Supplier list", "INSERT INTO VENDOR (VendorNumber, VendorName) VALUES ('RNV1', 'Rn Tools'), ('RNV2', 'Rn Steel')", "VendorNumber = 'RNV1'", "Rn Tools", "Rn Steel")]
+        [InlineData("REPORTS/TransferReport/TransferReport", "Transfer list", "INSERT INTO TRANSFERS (ItemNumber, Quantity) VALUES ('RNXITEM1', 1), ('RNXITEM2', 1)", "ItemNumber = 'RNXITEM1'", "RNXITEM1", "RNXITEM2")]
+        [InlineData("Reports/POReports/POReports", "Purchase orders", "INSERT INTO PO (PONumber, Vendor) VALUES (94201, 'RNPOV1'), (94202, 'RNPOV2')", "Vendor = 'RNPOV1'", "RNPOV1", "RNPOV2")]
+        public void ReportOfANewDatabaseListsThePagesRowsOfTheSelectionAndEveryRowOfNone(string page, string report, string rows, string selection, string shown, string left)
+        {
+            site.Sql(rows);
+            string user = "RN" + Math.Abs(page.GetHashCode() % 100000);
+            site.AddEmployee(user, "Report123", "Reports:Kits", "Reports:Red Flag");
+            SiteClient browser = site.LogIn(user, "Report123");
+            SitePage screen = browser.Get(page);
+            string id = ShippedReport(screen, report);
+
+            string pdf = browser.Submit(screen, Fields("reportId", id, "selection", selection)).Html;
+            Assert.StartsWith("%PDF", pdf);
+            Assert.Contains("(" + report + ") Tj", pdf);
+            Assert.Contains(shown, pdf);
+            Assert.DoesNotContain(left, pdf);
+
+            string all = browser.Submit(browser.Get(page), Fields("reportId", id, "selection", "")).Html;
+            Assert.Contains(shown, all);
+            Assert.Contains(left, all);
+        }
+
+        [Fact]
+        public void PurchaseOrderPageFromThePurchasingMenuPreviewsThePORangeAndRefusesARangeThatIsNoNumber()
+        {
+            site.Sql("INSERT INTO PO (PONumber, Vendor) VALUES (95501, 'RQV1'), (95502, 'RQV2'), (95600, 'RQV3')");
+            site.AddEmployee("RQPO", "Report123");
+            SiteClient browser = site.LogIn("RQPO", "Report123");
+            Assert.Contains("href=\"/Reports/POReports/POReports\"", browser.Get("Go/Home/Index/").Html);
+            SitePage page = browser.Get("Reports/POReports/POReports");
+            // The range form (a GET form, after the report form) as the browser sends it.
+            Match range = Regex.Match(page.Html, "<form action=\"([^\"]*)\" method=\"get\">.*?name=\"(StartingPONumber)\".*?name=\"(EndingPONumber)\"", RegexOptions.Singleline);
+            Assert.True(range.Success);
+            SitePage ranged = browser.Get(range.Groups[1].Value.TrimStart('/') + "?StartingPONumber=95501&EndingPONumber=95502");
+            Assert.Contains("<td>95502</td><td>RQV2</td>", ranged.Html);
+
+            string pdf = browser.Submit(ranged, Fields("reportId", ShippedReport(ranged, "Purchase orders"), "selection", "Vendor <> 'RQV2'")).Html;
+            Assert.Contains("RQV1", pdf);
+            Assert.DoesNotContain("RQV2", pdf);
+            Assert.DoesNotContain("RQV3", pdf);
+
+            SitePage refused = browser.Get(range.Groups[1].Value.TrimStart('/') + "?StartingPONumber=abc&EndingPONumber=95502");
+            Assert.Equal("Error", refused.Title);
+            Assert.Contains("The PO range must be PO numbers.", refused.Html);
+            Assert.DoesNotContain("FormatException", refused.Html);
         }
 
         [Fact]
@@ -120,17 +192,30 @@ namespace ValviVik.Tests.Site
             Assert.DoesNotContain("91600", range);
         }
 
-        [Fact]
-        public void ReportOfAPageIsScheduledWithItsChosenReportAfterADescriptionlessScheduleIsRefusedAndRunsNow()
+        /// <summary>The form of the grid's row (by its hidden Id/ModelId) that posts to the action, as the browser posts it.</summary>
+        static Dictionary<string, string> RowForm(SitePage grid, string action, string no, out string address)
         {
-            site.Sql("INSERT INTO REPORTSCHEDULEINTERVAL (ReportScheduleIntervalNo, IntervalDescription) SELECT 1, 'Daily' FROM DUAL WHERE NOT EXISTS (SELECT * FROM REPORTSCHEDULEINTERVAL WHERE ReportScheduleIntervalNo = 1)");
+            Match form = Regex.Match(grid.Html, "<form method=\"post\" action=\"([^\"]*/" + action + ")\"[^>]*>((?:(?!</form>).)*value=\"" + no + "\"(?:(?!</form>).)*)</form>", RegexOptions.Singleline);
+            Assert.True(form.Success, action + " of " + no + " is not on the grid");
+            address = form.Groups[1].Value.TrimStart('/');
+            var fields = new Dictionary<string, string>();
+            foreach (Match input in Regex.Matches(form.Groups[2].Value, "<input type=\"hidden\" name=\"([^\"]*)\" value=\"([^\"]*)\""))
+                fields[input.Groups[1].Value] = input.Groups[2].Value;
+            return fields;
+        }
+
+        [Fact]
+        public void ReportOfAPageIsScheduledWithItsReportAndSelectionRunsNowGivesItsNextRunAndIsDeletedFromTheGrid()
+        {
+            site.Sql("INSERT INTO REPORTSCHEDULEINTERVAL (ReportScheduleIntervalNo, IntervalDescription) SELECT 1, 'Daily' FROM DUAL WHERE NOT EXISTS (SELECT * FROM REPORTSCHEDULEINTERVAL WHERE ReportScheduleIntervalNo = 1);" +
+                "INSERT INTO REPORTSCHEDULEINTERVAL (ReportScheduleIntervalNo, IntervalDescription) SELECT 3, 'Daily' FROM DUAL WHERE NOT EXISTS (SELECT * FROM REPORTSCHEDULEINTERVAL WHERE ReportScheduleIntervalNo = 3)");
             string report = AddReport(16, "Orders to schedule");
             site.AddEmployee("RPSCHED", "Report123");
             SiteClient browser = site.LogIn("RPSCHED", "Report123");
 
-            // R34: the report chosen and previewed on its page is the one the page's Schedule link schedules.
+            // R34: the report chosen and previewed on its page, with its selection, is the one the page's Schedule link schedules.
             SitePage page = browser.Get("REPORTS/PendingOrderReport/PendingOrderReport");
-            browser.Submit(page, Fields("reportId", report, "selection", "1=1"));
+            browser.Submit(page, Fields("reportId", report, "selection", "Id LIKE 'RPSCHED%'"));
             Assert.Contains("href=\"/Reports/ReportSchedule/ScheduleReport\"", page.Html);
             SitePage schedule = browser.Get("Reports/ReportSchedule/ScheduleReport");
             Assert.Equal("Schedule Report", schedule.Title);
@@ -142,19 +227,49 @@ namespace ValviVik.Tests.Site
             Assert.Contains("\"Success\":true", browser.Submit(schedule, Fields("ReportDescription", "Orders weekly", "ExecuteInterval", "1", "ExecuteTime", "08:00", "EmailAddress", "ops@example.com")).Html);
 
             string no = Convert.ToString(site.Sql("SELECT ReportScheduleNo FROM REPORTSCHEDULE WHERE ReportDescription = 'Orders weekly' AND EmployeeID = 'RPSCHED' AND EmailAddress = 'ops@example.com'"));
-            Assert.Contains("Orders to schedule", Convert.ToString(site.Sql("SELECT CONVERT(b.ImageData USING utf8) FROM REPORTSCHEDULE s JOIN BINARYIMAGE b ON b.BinaryImageNo = s.BinaryImageNo WHERE s.ReportScheduleNo = @0", no)));
-            Assert.Contains(">Orders weekly</a>", browser.Get("Reports/ReportSchedule/ReportScheduleGridProperties").Html);
-            Assert.Contains("\"succeed\":true", browser.Post("Reports/ReportSchedule/ExecuteSchedule", Fields("ModelId", no)).Html);
+            const string Image = "SELECT CONVERT(b.ImageData USING utf8) FROM REPORTSCHEDULE s JOIN BINARYIMAGE b ON b.BinaryImageNo = s.BinaryImageNo WHERE s.ReportScheduleNo = @0";
+            Assert.Contains("Orders to schedule", Convert.ToString(site.Sql(Image, no)));
+            Assert.Contains("Id LIKE 'RPSCHED%'", Convert.ToString(site.Sql(Image, no)));
+
+            // The schedule opened from the grid and saved again keeps its selection.
+            SitePage grid = browser.Get("Reports/ReportSchedule/ReportScheduleGridProperties");
+            Match edit = Regex.Match(grid.Html, "href=\"/([^\"]*)\">Orders weekly</a>");
+            SitePage properties = browser.Get(System.Web.HttpUtility.HtmlDecode(edit.Groups[1].Value));
+            Assert.Contains("\"Success\":true", browser.Submit(properties, Fields("ReportDescription", "Orders weekly", "ExecuteInterval", "3", "ExecuteTime", "08:00:00", "EmailAddress", "ops@example.com")).Html);
+            Assert.Contains("Id LIKE 'RPSCHED%'", Convert.ToString(site.Sql(Image, no)));
+
+            string address;
+            Dictionary<string, string> fields = RowForm(grid, "GetNextRunDate", no, out address);
+            Assert.Matches("\"value\":\"\\d{4}-\\d\\d-\\d\\dT08:00:00\",\"succeed\":true", browser.Post(address, fields).Html);
+            fields = RowForm(grid, "ExecuteSchedule", no, out address);
+            site.Sql("UPDATE REPORTSCHEDULE SET NextExecuteDate = NULL WHERE ReportScheduleNo = @0", no);
+            Assert.Contains("\"succeed\":true", browser.Post(address, fields).Html);
             Assert.IsType<DateTime>(site.Sql("SELECT NextExecuteDate FROM REPORTSCHEDULE WHERE ReportScheduleNo = @0", no));
+            fields = RowForm(grid, "_Properties", no, out address);
+            Assert.Contains("\"success\":true", browser.Post(address, fields).Html);
+            Assert.Null(site.Sql("SELECT ReportScheduleNo FROM REPORTSCHEDULE WHERE ReportScheduleNo = @0", no));
+            Assert.DoesNotContain(">Orders weekly</a>", browser.Get("Reports/ReportSchedule/ReportScheduleGridProperties").Html);
+        }
+
+        /// <summary>
+        /// The data folder (reports in its Custom folder), unless the site has one already; it holds
+        /// the site's shipped reports too, as the pages of the other tests read them from it then.
+        /// </summary>
+        string DataFolder()
+        {
+            site.Sql("INSERT IGNORE INTO GLOBALSETTINGS (KeyName, String) VALUES ('Options_DataPath', @0)", Path.Combine(Folder, "data"));
+            string data = Convert.ToString(site.Sql("SELECT String FROM GLOBALSETTINGS WHERE KeyName = 'Options_DataPath'"));
+            Directory.CreateDirectory(Path.Combine(data, "Custom"));
+            Directory.CreateDirectory(Path.Combine(data, "Reports"));
+            foreach (string file in Directory.GetFiles(Path.Combine(SiteFolder, "Reports")))
+                File.Copy(file, Path.Combine(data, "Reports", Path.GetFileName(file)), true);
+            return data;
         }
 
         [Fact]
         public void NewDesignerReportOfATemplateIsSavedToTheCustomFolderListedReopenedAndRunsItsQuery()
         {
-            // The data folder (reports in its Custom folder), unless the site has one already.
-            site.Sql("INSERT IGNORE INTO GLOBALSETTINGS (KeyName, String) VALUES ('Options_DataPath', @0)", Path.Combine(Folder, "data"));
-            string data = Convert.ToString(site.Sql("SELECT String FROM GLOBALSETTINGS WHERE KeyName = 'Options_DataPath'"));
-            Directory.CreateDirectory(Path.Combine(data, "Custom"));
+            string data = DataFolder();
             site.Sql("INSERT INTO REPORTSECTION (ReportSectionId, ReportSectionName) SELECT 1, 'Bins' FROM DUAL WHERE NOT EXISTS (SELECT * FROM REPORTSECTION WHERE ReportSectionId = 1);" +
                 "INSERT INTO STATION (CribBin, Crib, Bin, Item) VALUES ('1-RPD1', 1, 'RPD1', 'RPDITEM1')");
             site.AddEmployee("RPDESIGN", "Report123");
@@ -165,7 +280,7 @@ namespace ValviVik.Tests.Site
 
             SitePage designer = browser.Submit(browser.Get("Reports/ReportDesigner/NewReport"), Fields("ReportName", "RPD bins", "TemplateValue", "Bins"));
             Assert.Equal("/Reports/ReportDesigner/ReportDesigner", designer.Address.AbsolutePath);
-            Assert.Contains("FROM STATION</Sql>", designer.Html);
+            Assert.Contains("FROM STATION WHERE {SelectionFormula}</Sql>", designer.Html);
             Assert.Equal("{\"success\":true}", browser.Submit(designer, Fields()).Html);
             string id = Convert.ToString(site.Sql("SELECT ReportId FROM REPORTS WHERE ReportName = 'RPD bins' AND ReportSectionId = 1"));
             Assert.True(File.Exists(Path.Combine(data, "Custom", "RPD bins.mrt")));
@@ -173,6 +288,30 @@ namespace ValviVik.Tests.Site
             Assert.Contains("EditReportGrid?ReportID=" + id + "\">RPD bins</a>", browser.Get("Reports/ReportDesigner/EditReportGrid").Html);
             Assert.Contains(">RPD bins</Text>", browser.Get("Reports/ReportDesigner/EditReportGrid?ReportID=" + id).Html);
             Assert.Contains("<td>1-RPD1</td><td>1</td><td>RPD1</td><td>RPDITEM1</td>", browser.Get("Reports/ReportDesigner/GetReportSnapshot").Html);
+        }
+        [Fact]
+        public void DesignerTemplatesGiveTheirTablesATransactionsReportRunsOnItsPageWithTheSelectionAndExitLeadsToTheMenu()
+        {
+            DataFolder();
+            site.Sql("INSERT INTO TRANS (TypeDescription, CribBin, Item, Quantity) VALUES ('ISSUE', '1-RDT', 'RDTITEM1', 1), ('ISSUE', '1-RDT', 'RDTITEM2', 1)");
+            site.AddEmployee("RDTRANS", "Report123");
+            SiteClient browser = site.LogIn("RDTRANS", "Report123");
+
+            // R33: each template the page offers gives its table's query, with the selection's place.
+            foreach (string[] template in new[] { new[] { "Employee", "EMPLOYEE" }, new[] { "Purchasing", "PODETAIL" }, new[] { "BinLabels", "STATION" } })
+                Assert.Contains(" FROM " + template[1] + " WHERE {SelectionFormula}</Sql>",
+                    browser.Submit(browser.Get("Reports/ReportDesigner/NewReport"), Fields("ReportName", "RDT " + template[0], "TemplateValue", template[0])).Html);
+
+            SitePage designer = browser.Submit(browser.Get("Reports/ReportDesigner/NewReport"), Fields("ReportName", "RDT moves", "TemplateValue", "Transactions"));
+            Assert.Equal("{\"success\":true}", browser.Submit(designer, Fields()).Html);
+            SitePage page = browser.Get("REPORTS/TRANSACTION/TRANSACTION");
+            string pdf = browser.Submit(page, Fields("reportId", ShippedReport(page, "RDT moves"), "selection", "Item = 'RDTITEM1'")).Html;
+            Assert.Contains("RDTITEM1", pdf);
+            Assert.DoesNotContain("RDTITEM2", pdf);
+
+            SitePage menu = browser.Get(Regex.Match(designer.Html, "href=\"/([^\"]*ExitDesigner)\"").Groups[1].Value);
+            Assert.DoesNotContain("Authorization Denied", menu.Html);
+            Assert.Contains("href=\"/Reports/ReportDesigner/NewReport\"", menu.Html);
         }
     }
 
@@ -229,13 +368,18 @@ namespace ValviVik.Tests.Site
         [Fact]
         public void ViewerShowsTheInventoryHealthDashboardAndExportsItAndTheServiceRefusesAnUnknownOne()
         {
+            site.Sql("INSERT INTO STATION (CribBin, Crib, Bin, Item, BinQuantity) VALUES ('1-DV1', 1, 'DV1', 'DVITEM1', 7)");
             site.AddEmployee("RPVIEW", "Report123");
             SiteClient browser = site.LogIn("RPVIEW", "Report123");
             SitePage viewer = browser.Get("XYDashboardViewer/XYDashboardViewer");
             Assert.Equal("Dashboard Viewer", viewer.Title);
             Assert.Contains("<h2>Inventory Health</h2>", viewer.Html);
             Assert.Contains("<li>Grid: Bins</li>", viewer.Html);
-            Assert.Contains("<Title Text=\"Inventory Health\" />", browser.Get("Go/XYDashboardViewer/DashboardViewerPartialExport/").Html);
+            // M75: the grid shows the rows of its data source's query; Export (the page's link) writes them.
+            Assert.Contains("<td>1-DV1</td><td>DVITEM1</td><td>7</td>", viewer.Html);
+            string export = browser.Get(Regex.Match(viewer.Html, "href=\"/([^\"]*DashboardViewerPartialExport[^\"]*)\"").Groups[1].Value).Html;
+            Assert.Contains("CribBin,Item,BinQuantity", export);
+            Assert.Contains("1-DV1,DVITEM1,7", export);
 
             browser.Get("XYDashboardDesigner/XYDashboardDesigner");
             int status;
