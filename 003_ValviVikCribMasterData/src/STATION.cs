@@ -288,8 +288,10 @@ namespace ValviVik.CribMaster.Data
         {
             Wilson.ORMapper.Internals.EntityKey thisWithKey = new Wilson.ORMapper.Internals.EntityKey(transaction.ObjectSpace.Context, this, true);
 
-            // The previous key is an object array, and the element at index 1 is used below as the
-            // old HomeCrib value for ItemSerial.
+            // The mapping keys STATION on CribBin alone: the previous key is read as the old CribBin
+            // and its crib, whose element at index 1 is used below as the old HomeCrib value for ItemSerial.
+            if (!(previousKeyValue is object[]))
+                previousKeyValue = new object[] { previousKeyValue, CribOf((string)previousKeyValue) };
             object prevWithoutCrib = ((object[])previousKeyValue)[1];
             foreach (ReferentialIntegrityRule rule in ReferentialIntegrityRules)
             {

@@ -230,7 +230,7 @@ namespace ValviVik.Tests.Site
         }
 
         /// <summary>Posts the fields to the path as a form.</summary>
-        public SitePage Post(string path, IDictionary<string, string> fields)
+        public SitePage Post(string path, IEnumerable<KeyValuePair<string, string>> fields)
         {
             string form = string.Join("&", fields.Select(f => HttpUtility.UrlEncode(f.Key) + "=" + HttpUtility.UrlEncode(f.Value)));
             return Send(path, Encoding.UTF8.GetBytes(form), "application/x-www-form-urlencoded");
@@ -254,6 +254,38 @@ namespace ValviVik.Tests.Site
             }
             foreach (var field in fields)
                 values[field.Key] = field.Value;
+            return Post(HttpUtility.HtmlDecode(form.Groups[1].Value).TrimStart('/'), values);
+        }
+
+        /// <summary>
+        /// Posts a form of the page as a browser does: every field with the page's value (ticked
+        /// boxes only, a list's chosen option, a text area's text), the fields given in their place
+        /// (or added). The form is the first whose action holds the text given.
+        /// </summary>
+        public SitePage SubmitForm(SitePage page, IDictionary<string, string> fields, string action = "")
+        {
+            Match form = Regex.Matches(page.Html, "<form[^>]*action=\"([^\"]*)\"[^>]*>(.*?)</form>", RegexOptions.Singleline).Cast<Match>()
+                .FirstOrDefault(f => f.Groups[1].Value.Contains(action));
+            if (form == null)
+                throw new InvalidOperationException("No form " + action + " on " + page.Address);
+            var values = new List<KeyValuePair<string, string>>();
+            foreach (Match field in Regex.Matches(form.Groups[2].Value, "<input[^>]*>|<select[^>]*>.*?</select>|<textarea[^>]*>.*?</textarea>", RegexOptions.Singleline))
+            {
+                string tag = Regex.Match(field.Value, "<[^>]*>").Value, name = Attribute(tag, "name"), type = Attribute(tag, "type");
+                if (name == null || type == "submit" || type == "button" || type == "file" || ((type == "checkbox" || type == "radio") && !tag.Contains(" checked")))
+                    continue;
+                string value = tag.StartsWith("<select") ? Regex.Match(field.Value, "<option[^>]*selected[^>]*>|<option[^>]*>").Value
+                    : tag.StartsWith("<textarea") ? null : tag;
+                value = value == null ? HttpUtility.HtmlDecode(Regex.Match(field.Value, ">(.*)</textarea>", RegexOptions.Singleline).Groups[1].Value) : Attribute(value, "value") ?? "";
+                if (fields.ContainsKey(name))
+                {
+                    if (values.Any(v => v.Key == name))
+                        continue;
+                    value = fields[name];
+                }
+                values.Add(new KeyValuePair<string, string>(name, value));
+            }
+            values.AddRange(fields.Where(f => !values.Any(v => v.Key == f.Key)));
             return Post(HttpUtility.HtmlDecode(form.Groups[1].Value).TrimStart('/'), values);
         }
 
