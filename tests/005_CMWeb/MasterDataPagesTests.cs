@@ -1,3 +1,5 @@
+using System;
+using System.Text.RegularExpressions;
 using Xunit;
 using static ValviVik.Tests.Site.SiteFixture;
 
@@ -91,13 +93,29 @@ namespace ValviVik.Tests.Site
             SiteClient browser = LogIn("R28M52");
             SitePage crib = browser.Get("Crib/Properties/28");
             Assert.Contains("\"Success\":true", browser.SubmitForm(crib, Fields("IsUserOverride", "true")).Html);
-            Assert.NotEqual(System.DBNull.Value, site.Sql("SELECT CribUserOverrideNo FROM CRIB WHERE Crib = 28"));
+            Assert.NotEqual(DBNull.Value, site.Sql("SELECT CribUserOverrideNo FROM CRIB WHERE Crib = 28"));
 
             crib = browser.Get("Crib/Properties/28");
             SitePage overrides = browser.Get("Go/Crib/_PropertiesUserOverride/?pageId=Crib_Properties_28");
             Assert.Contains("\"Success\":true", browser.SubmitForm(overrides, Fields("value", "Department"), "UpdateField").Html);
             Assert.Contains("\"Success\":true", browser.SubmitForm(crib, Fields("IsUserOverride", "true")).Html);
             Assert.Equal("Department", site.Sql("SELECT o.User1Label FROM USEROVERRIDE o JOIN CRIB c ON c.CribUserOverrideNo = o.UserOverrideNo WHERE c.Crib = 28"));
+        }
+
+        [Fact]
+        public void ItemLimitIsSetFromTheItemsRowOfTheItemLimitsScreen()
+        {
+            site.Sql("INSERT INTO INVENTRY (ItemNumber, Description1) VALUES ('R28M58', 'Gloves');" +
+                "INSERT INTO STATION (CribBin, Crib, Bin, Item, BinQuantity) VALUES ('1-R28L', 1, 'R28L', 'R28M58', 9);" +
+                "INSERT IGNORE INTO CRAFTCODE (CraftCode, CraftDescription) VALUES ('R28CC', 'Fitters')");
+            SiteClient browser = LogIn("R28M58");
+            SitePage items = browser.Get("Go/ITEMLIMIT/_INVENTRYGrid/?pageId=ITEMLIMIT_ItemLimits_");
+            Match link = Regex.Match(items.Html, "href=\"/([^\"]*_CraftCodesLimitsGrid/R28M58)\"");
+            Assert.True(link.Success, items.Html);
+
+            SitePage limits = browser.Get(link.Groups[1].Value);
+            Assert.Contains("\"success\":true", browser.SubmitForm(limits, Fields("key", "R28CC", "value", "5")).Html);
+            Assert.Equal(5, Convert.ToInt32(site.Sql("SELECT ItemLimit FROM ITEMLIMIT WHERE ItemNumber = 'R28M58' AND CraftCode = 'R28CC'")));
         }
     }
 }

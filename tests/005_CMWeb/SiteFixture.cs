@@ -274,9 +274,15 @@ namespace ValviVik.Tests.Site
                 string tag = Regex.Match(field.Value, "<[^>]*>").Value, name = Attribute(tag, "name"), type = Attribute(tag, "type");
                 if (name == null || type == "submit" || type == "button" || type == "file" || ((type == "checkbox" || type == "radio") && !tag.Contains(" checked")))
                     continue;
-                string value = tag.StartsWith("<select") ? Regex.Match(field.Value, "<option[^>]*selected[^>]*>|<option[^>]*>").Value
-                    : tag.StartsWith("<textarea") ? null : tag;
-                value = value == null ? HttpUtility.HtmlDecode(Regex.Match(field.Value, ">(.*)</textarea>", RegexOptions.Singleline).Groups[1].Value) : Attribute(value, "value") ?? "";
+                string value;
+                if (tag.StartsWith("<select"))
+                {
+                    Match option = Regex.Match(field.Value, "<option[^>]*selected[^>]*>([^<]*)|<option[^>]*>([^<]*)");
+                    value = Attribute(option.Value, "value") ?? HttpUtility.HtmlDecode(option.Groups[1].Value + option.Groups[2].Value);
+                }
+                else
+                    value = tag.StartsWith("<textarea") ? HttpUtility.HtmlDecode(Regex.Match(field.Value, ">(.*)</textarea>", RegexOptions.Singleline).Groups[1].Value)
+                        : Attribute(tag, "value") ?? "";
                 if (fields.ContainsKey(name))
                 {
                     if (values.Any(v => v.Key == name))
