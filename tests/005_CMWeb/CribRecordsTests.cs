@@ -33,6 +33,24 @@ namespace ValviVik.Tests.Site
             site.Sql("INSERT INTO INVENTRY (ItemNumber, Description1, Serialized, TrackLotNumber) VALUES (@0, @0, @1, @2)", item, serialized, trackLots);
         }
 
+        /// <summary>The page from the form around the first place the text stands (Submit posts its first form).</summary>
+        static SitePage FormAt(SitePage page, string text)
+        {
+            return new SitePage(page.Status, page.Address, page.Html.Substring(page.Html.LastIndexOf("<form", page.Html.IndexOf(text))));
+        }
+
+        /// <summary>The text fields of the first form of the page with their values, and those given.</summary>
+        static Dictionary<string, string> TextFields(SitePage page, params string[] pairs)
+        {
+            var fields = new Dictionary<string, string>();
+            string form = Regex.Match(page.Html, "<form.*?</form>", RegexOptions.Singleline).Value;
+            foreach (Match input in Regex.Matches(form, "<input type=\"text\"[^>]*name=\"([^\"]*)\" value=\"([^\"]*)\""))
+                fields[input.Groups[1].Value] = HttpUtility.HtmlDecode(input.Groups[2].Value);
+            foreach (var field in Fields(pairs))
+                fields[field.Key] = field.Value;
+            return fields;
+        }
+
         [Fact]
         public void CostCenterIsAddedFromItsPageAfterAnEmptyIdIsRefused()
         {
@@ -246,6 +264,19 @@ namespace ValviVik.Tests.Site
             Assert.Contains("\"wasAdded\":true", browser.Submit(popup, Fields("tag", "E20000000000000000001414")).Html);
             Assert.Contains("\"status\":1", browser.Post("Go/RFID/btnAssignTagsClick/", assign).Html);
             Assert.Equal("R14TAGITEM", site.Sql("SELECT ItemNumber FROM RFID WHERE RFID = 'E20000000000000000001414' AND LotNo = @0", lot));
+        }
+
+        [Fact]
+        public void RfidTagIsAssignedToASerialFromTheFormOfItsRowMenuPopup()
+        {
+            AddItem("R24TAGITEM", serialized: 1);
+            site.Sql("INSERT INTO ITEMSERIAL (SerialID, ItemNumber, Status) VALUES ('R24TAGSER', 'R24TAGITEM', 0)");
+            SiteClient browser = LogIn("R24TAG");
+            Match link = Regex.Match(browser.Get("SerialInformation/GRIDPROPERTIES").Html, "href=\"/([^\"]*_AssignTagsPopup/R24TAGSER\\?[^\"]*)\"");
+            SitePage popup = browser.Get(HttpUtility.HtmlDecode(link.Groups[1].Value));
+            Assert.Contains("\"wasAdded\":true", browser.Submit(popup, Fields("tag", "E20000000000000000002424")).Html);
+            Assert.Contains("\"status\":1", browser.Submit(FormAt(popup, "/btnAssignTagsClick"), Fields("tag", "E20000000000000000002424", "overrideCribValue", "")).Html);
+            Assert.Equal("R24TAGITEM", site.Sql("SELECT ItemNumber FROM RFID WHERE RFID = 'E20000000000000000002424' AND SerialID = 'R24TAGSER'"));
         }
 
         [Fact]
