@@ -238,13 +238,18 @@ namespace ValviVik.Tests.Site
 
             // Its batch log: an entry removed is gone once the tag is saved.
             object tag = site.Sql("SELECT RFIDNo FROM RFID WHERE RFID = 'R14TAG1'");
-            site.Sql("INSERT INTO BATCHLOG (BatchRFIDNo, BatchSequenceNo, BatchCrib, BatchQuantity) VALUES (@0, 1, 1, 3)", tag);
-            object entry = site.Sql("SELECT BatchLogNo FROM BATCHLOG WHERE BatchRFIDNo = @0", tag);
+            site.Sql("INSERT INTO BATCHLOG (BatchRFIDNo, BatchSequenceNo, BatchCrib, BatchQuantity) VALUES (@0, 1, 1, 3), (@0, 2, 1, 4)", tag);
+            object entry = site.Sql("SELECT BatchLogNo FROM BATCHLOG WHERE BatchRFIDNo = @0 AND BatchSequenceNo = 1", tag);
+            object kept = site.Sql("SELECT BatchLogNo FROM BATCHLOG WHERE BatchRFIDNo = @0 AND BatchSequenceNo = 2", tag);
             SitePage page = browser.Get("RFID/Properties/" + tag);
-            Assert.Contains("name=\"childid\" value=\"" + entry + "\"", page.Html);
-            browser.Post("Go/RFID/DeleteBatchLogGrid/", Fields("pageId", "RFID_Properties_" + tag, "parentid", tag.ToString(), "childid", entry.ToString()));
+            SitePage update = FormAt(page, "name=\"origBatchLogNo\" value=\"" + kept + "\"");
+            browser.Submit(update, TextFields(update, "BatchQuantity", "9"));
             Assert.Contains("\"Success\":true", browser.Submit(page, Fields()).Html);
-            Assert.Equal(0L, site.Sql("SELECT COUNT(*) FROM BATCHLOG WHERE BatchRFIDNo = @0", tag));
+            Assert.Equal(9, site.Sql("SELECT BatchQuantity FROM BATCHLOG WHERE BatchLogNo = @0", kept));
+            page = browser.Get("RFID/Properties/" + tag);
+            browser.Submit(FormAt(page, "name=\"childid\" value=\"" + entry + "\""), Fields());
+            Assert.Contains("\"Success\":true", browser.Submit(page, Fields()).Html);
+            Assert.Equal(1L, site.Sql("SELECT COUNT(*) FROM BATCHLOG WHERE BatchRFIDNo = @0", tag));
         }
 
         [Fact]
