@@ -195,14 +195,12 @@ namespace ValviVik.Tests.Site
             site.Sql("INSERT INTO GAUGE (SerialId, LastCertifyDate, CertifyIntervalBaseDate, OvrCertifyInterval, OvrCertifyIntervalType) VALUES ('R14GAUGE', '2026-01-15', '2026-01-15', 6, 1)");
             SiteClient browser = LogIn("R14GAU");
             SitePage gauge = browser.Get("SerialInformation/Properties/R14GAUGE");
-            var page = Fields("pageId", "SerialInformation_Properties_R14GAUGE", "Id", "R14GAUGE");
-            Assert.Contains("\"nextCertifyDate\":\"7/15/2026\"", browser.Post("Go/SerialInformation/NextCertifyDateCalc/", page).Html);
+            Assert.Contains("\"nextCertifyDate\":\"7/15/2026\"", browser.Submit(FormAt(gauge, "/NextCertifyDateCalc"), Fields()).Html);
+            Assert.Contains("value=\"6\"", FormAt(gauge, "Gauge_OvrCertifyInterval").Html);
 
-            page["propertyname"] = "Gauge_SpecialCertifyDate";
-            page["value"] = "not a date";
-            Assert.Contains("\"success\":false", browser.Post("Go/SerialInformation/UpdateField/", page).Html);
-            page["value"] = "2026-03-01";
-            Assert.Contains("\"nextCertifyDate\":\"3/1/2026\"", browser.Post("Go/SerialInformation/UpdateField/", page).Html);
+            SitePage special = FormAt(gauge, "Gauge_SpecialCertifyDate");
+            Assert.Contains("\"success\":false", browser.Submit(special, Fields("value", "not a date")).Html);
+            Assert.Contains("\"nextCertifyDate\":\"3/1/2026\"", browser.Submit(special, Fields("value", "2026-03-01")).Html);
             Assert.Contains("\"Success\":true", browser.Submit(gauge, Fields()).Html);
             Assert.Equal(new DateTime(2026, 3, 1), site.Sql("SELECT NextCertifyDate FROM GAUGE WHERE SerialId = 'R14GAUGE'"));
         }
