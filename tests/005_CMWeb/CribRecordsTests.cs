@@ -357,6 +357,7 @@ namespace ValviVik.Tests.Site
         public void PreferencesKeepTheThemeChosen()
         {
             SiteClient browser = LogIn("R14PRF");
+            Assert.Contains("href=\"/Preferences/Preferences\"", browser.Get("Go/Home/Index/").Html);
             SitePage saved = browser.Submit(browser.Get("Preferences/Preferences"), Fields("theme", "R14Theme"));
             Assert.Contains("\"success\":true", saved.Html);
             Assert.Contains("value=\"R14Theme\"", browser.Get("Preferences/Preferences").Html);

@@ -1499,7 +1499,7 @@ namespace PrireZa.Web.Base.Managers
             AddView(view);
 
             // Preferences has no Permissions set.
-            view = new CMView("/Preferences/Preferences", "configuration");
+            view = new CMView("/Preferences/Preferences", "configuration", "Preferences");
             view.Commands = () =>
             {
                 return new List<UICommand>()
