@@ -303,24 +303,28 @@ namespace ValviVik.Tests.Site
         }
 
         [Fact]
-        public void CodeTableRecordIsShownInItsPanelAndDeletedAndAGuardedPanelIsRefused()
+        public void CodeTableRecordsAreAddedAndChangedInTheirPagesAndDeleted()
         {
             site.Sql("INSERT INTO ITEMLIMITGRP (GrpName, GrpDescription, SiteID) VALUES ('R14GRP', 'Gloves', 'DEFAULT')");
             string key = site.Sql("SELECT ItemLimitGrpNo FROM ITEMLIMITGRP WHERE GrpName = 'R14GRP'").ToString();
             SiteClient browser = LogIn("R14SRC");
             Assert.Contains("/ItemLimitGrp/_Properties/" + key + "\">R14GRP</a>", browser.Get("ItemLimitGrp/GridProperties").Html);
-            Assert.Contains("value=\"Gloves\"", browser.Get("ItemLimitGrp/_Properties/" + key).Html);
+            SitePage panel = browser.Get("ItemLimitGrp/_Properties/" + key);
+            Assert.Contains("\"Success\":true", browser.Submit(panel, TextFields(panel, "GrpDescription", "Mittens")).Html);
+            Assert.Equal("Mittens", site.Sql("SELECT GrpDescription FROM ITEMLIMITGRP WHERE GrpName = 'R14GRP'"));
 
             SitePage deleted = browser.Post("Go/ItemLimitGrp/_Properties/", Fields("cmd", "delete", "Id", key, "pageId", "ItemLimitGrp_GridProperties_"));
             Assert.Contains("\"success\":true", deleted.Html);
             Assert.Equal(0L, site.Sql("SELECT COUNT(*) FROM ITEMLIMITGRP WHERE GrpName = 'R14GRP'"));
 
-            // The status reason codes' screen is guarded as a whole: its grid opens, the panel has no screen of its own.
-            site.Sql("INSERT INTO STATUSREASONCODE (StatusReasonCode, StatusReasonDescription) VALUES ('R14BRK', 'Broken')");
+            // The status reason codes' screen is guarded as a whole: a new code from the grid's "New", changed in its panel.
+            Match add = Regex.Match(browser.Get("StatusReasonCode/GridProperties").Html, "href=\"/(StatusReasonCode/Properties/-1)\"");
+            SitePage code = browser.Get(add.Groups[1].Value);
+            Assert.Contains("\"Success\":true", browser.Submit(code, Fields("StatusReasonCodeMember", "R14BRK", "StatusReasonDescription", "Broken")).Html);
             Assert.Contains("/StatusReasonCode/_Properties/R14BRK\">R14BRK</a>", browser.Get("StatusReasonCode/GridProperties").Html);
-            SitePage refused = browser.Get("StatusReasonCode/_Properties/R14BRK");
-            Assert.Equal("Error", refused.Title);
-            Assert.Contains("Authorization Denied", refused.Html);
+            panel = browser.Get("StatusReasonCode/_Properties/R14BRK");
+            Assert.Contains("\"Success\":true", browser.Submit(panel, TextFields(panel, "StatusReasonDescription", "Cracked")).Html);
+            Assert.Equal("Cracked", site.Sql("SELECT StatusReasonDescription FROM STATUSREASONCODE WHERE StatusReasonCode = 'R14BRK'"));
         }
 
         /// <summary>The options form as the page fills it, with the crib and the values given.</summary>

@@ -162,6 +162,11 @@ namespace PrireZa.Web.Base.Managers
             };
             AddView(view);
 
+            // The properties panel of a grid and the save of a record, for the controllers that
+            // are guarded as a whole ([CheckPermission] on the class).
+            AddView(new CMView("_Properties"));
+            AddView(new CMView("Save"));
+
             // Base toolbar for grid-with-properties screens. Other views copy it by name through
             // GetCommands, so renaming it breaks them. Save stays hidden and is presumably
             // triggered from script.

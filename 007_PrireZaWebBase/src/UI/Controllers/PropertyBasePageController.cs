@@ -426,6 +426,23 @@ namespace PrireZa.Web.Base.UI.Controllers
             return PartialView("_GridProperties");
         }
 
+        /// <summary>
+        /// The properties page of a record (key -1: a new one) for the controllers without one of
+        /// their own; its form (Shared/Properties) posts to Save.
+        /// </summary>
+        [CheckPermission, LicenseSecurity, OwnActionFirst]
+        public ActionResult Properties(string id)
+        {
+            ActiveObject = GetObject(id);
+            return View("Properties", ActiveObject);
+        }
+
+        [HttpPost, ValidateInput(false), OwnActionFirst]
+        public JsonResult Save(T viewmodel)
+        {
+            return SaveAndReturn(viewmodel);
+        }
+
         public virtual ActionResult _Properties()
         {
             return PartialView("_Properties", ActiveObject ?? GetSelectedObject());
@@ -591,5 +608,17 @@ namespace PrireZa.Web.Base.UI.Controllers
         }
 
         #endregion
+    }
+
+    /// <summary>
+    /// An action of PropertyBasePageController serves only the controllers that declare no action
+    /// of its name.
+    /// </summary>
+    class OwnActionFirstAttribute : ActionMethodSelectorAttribute
+    {
+        public override bool IsValidForRequest(ControllerContext controllerContext, MethodInfo methodInfo)
+        {
+            return !controllerContext.Controller.GetType().GetMethods().Any(m => m.Name == methodInfo.Name && m.DeclaringType != methodInfo.DeclaringType);
+        }
     }
 }
