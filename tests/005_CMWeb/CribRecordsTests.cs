@@ -389,6 +389,45 @@ namespace ValviVik.Tests.Site
         }
 
         [Fact]
+        public void GridRowMenusOfferTheScreensOfTheCommandsThatFitTheRow()
+        {
+            site.Sql("INSERT INTO INVENTRY (ItemNumber, Description1, Serialized, ItemType) VALUES ('R24KIT', 'Kit', 1, 4), ('R24CAL', 'Caliper', 1, 3)");
+            site.Sql("INSERT INTO STATION (CribBin, Crib, Bin, Item, BinQuantity, ItemType) VALUES ('1-R24KIT', 1, 'R24KIT', 'R24KIT', 1, 4), ('1-R24CAL', 1, 'R24CAL', 'R24CAL', 1, 3)");
+            site.Sql("INSERT INTO ITEMSERIAL (SerialID, ItemNumber, CribBin, Status, ItemType) VALUES ('R24KITS', 'R24KIT', '1-R24KIT', 1, 4), ('R24CALS', 'R24CAL', '1-R24CAL', 1, 3)");
+            // A right granted in the crib, which setting it current asks for.
+            site.AddEmployee("R24ROW", "Pass1234", "Reports:Kits");
+            site.Sql("INSERT INTO EMPLOYEESITE (EmployeeID, SiteID, SiteAccessOption) VALUES ('R24ROW', 'DEFAULT', 1)");
+            SiteClient browser = site.LogIn("R24ROW", "Pass1234");
+
+            // A kit's serial opens its disassembly and inspection; a caliper's offers neither.
+            SitePage serials = browser.Get("SerialInformation/GRIDPROPERTIES");
+            Assert.DoesNotContain("/Kit/DisassembleKit/1-R24CAL", serials.Html);
+            Assert.DoesNotContain("/Kit/InspectKit/R24CALS", serials.Html);
+            Match disassemble = Regex.Match(serials.Html, "href=\"/([^\"]*Kit/DisassembleKit/1-R24KIT\\?serialID=R24KITS)\"");
+            Assert.Contains("R24KIT", browser.Get(disassemble.Groups[1].Value).Html);
+            Match inspect = Regex.Match(serials.Html, "href=\"/([^\"]*Kit/InspectKit/R24KITS\\?[^\"]*)\"");
+            Assert.Contains("<p>R24KIT 1-R24KIT 1 R24KITS</p>", browser.Get(HttpUtility.HtmlDecode(inspect.Groups[1].Value)).Html);
+
+            // The bins: a kit's bin is assembled, any bin purged.
+            SitePage bins = browser.Get("CribBin/CribBinGridProperties");
+            Assert.Contains("/Kit/AssembleKit/R24KIT?Cribbin=1-R24KIT\"", bins.Html);
+            Assert.DoesNotContain("/Kit/AssembleKit/R24CAL", bins.Html);
+            Match purge = Regex.Match(bins.Html, "href=\"/([^\"]*CribBin/_PurgeBinPopup/1-R24CAL)\"");
+            Assert.Contains("PurgeBinOk", browser.Get(purge.Groups[1].Value).Html);
+
+            // The cribs: set as the current crib.
+            Assert.Contains("\"success\":true", browser.Submit(FormAt(browser.Get("Crib/GridProperties"), "SetCurrentCrib"), Fields()).Html);
+
+            // The orders: their purchasing screens.
+            site.Sql("INSERT INTO PO (PONumber, Vendor, SiteID, Type, POStatusNo, PODate) VALUES (92424, 'R24V', 'DEFAULT', 0, 1, NOW())");
+            Assert.Contains("href=\"/RECEIVEITEMS/RECEIVEITEMS\"", browser.Get("Purchasing/GridProperties").Html);
+
+            // "New" where a screen has a new record only.
+            Assert.DoesNotContain("/TRANSACTIONS/Properties/-1\"", browser.Get("TRANSACTIONS/GRIDPROPERTIES").Html);
+            Assert.Contains("/Crib/Properties/-1\"", browser.Get("Crib/GridProperties").Html);
+        }
+
+        [Fact]
         public void GridRowMenuOffersTheCommandsOfTheRowAndRemembersTheFilter()
         {
             AddItem("R14MENUITEM", trackLots: 1);
