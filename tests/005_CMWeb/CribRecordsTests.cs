@@ -39,6 +39,13 @@ namespace ValviVik.Tests.Site
             return new SitePage(page.Status, page.Address, page.Html.Substring(page.Html.LastIndexOf("<form", page.Html.IndexOf(text))));
         }
 
+        /// <summary>The address of the tool bar's link of that text.</summary>
+        static string ToolbarLink(SitePage page, string text)
+        {
+            string toolbar = Regex.Match(page.Html, "<div class=\"cm-toolbar\">.*?</div>", RegexOptions.Singleline).Value;
+            return HttpUtility.HtmlDecode(Regex.Match(toolbar, "href=\"/([^\"]*)\">" + text + "<").Groups[1].Value);
+        }
+
         /// <summary>The text fields of the first form of the page with their values, and those given.</summary>
         static Dictionary<string, string> TextFields(SitePage page, params string[] pairs)
         {
@@ -105,13 +112,13 @@ namespace ValviVik.Tests.Site
             Assert.Equal(2, site.Sql("SELECT ReservationQuantity FROM RESERVATIONDETAIL WHERE ReservationNo = @0 AND ReservationItemNumber = 'R14RESITEM'", number));
             Assert.Contains(">1-R14RES<", browser.Get("Reservation/Properties/" + number).Html);
 
-            // The status filters of the grid and its tool bar: an open reservation is not among the closed ones.
+            // The status filters of the grid's tool bar: an open reservation is not among the closed ones.
             string link = "/Reservation/Properties/" + number + "\"";
-            Assert.DoesNotContain(link, browser.Get("Reservation/GRIDPROPERTIES?filterButtons=O:false,A:false,P:false,C:true,R:false,D:false").Html);
-            SitePage open = browser.Get("Reservation/GRIDPROPERTIES?filterButtons=O:true,A:false,P:false,C:false,R:false,D:false");
+            SitePage closed = browser.Get(ToolbarLink(browser.Get("Reservation/GRIDPROPERTIES"), "Closed"));
+            Assert.DoesNotContain(link, closed.Html);
+            SitePage open = browser.Get(ToolbarLink(closed, "Open"));
             Assert.Contains(link, open.Html);
-            Assert.Contains("<button type=\"button\" name=\"ResvFilterC\" >Closed</button>", open.Html);
-            Assert.Contains(link, browser.Get("Reservation/GRIDPROPERTIES?filterButtons=O:false,A:false,P:false,C:false,R:false,D:false&isClearFilter=true").Html);
+            Assert.Contains(link, browser.Get(ToolbarLink(closed, "Clear Filter")).Html);
 
             // A line removed from the reservation goes when it is saved.
             reservation = browser.Get("Reservation/Properties/" + number);
@@ -425,6 +432,20 @@ namespace ValviVik.Tests.Site
             // "New" where a screen has a new record only.
             Assert.DoesNotContain("/TRANSACTIONS/Properties/-1\"", browser.Get("TRANSACTIONS/GRIDPROPERTIES").Html);
             Assert.Contains("/Crib/Properties/-1\"", browser.Get("Crib/GridProperties").Html);
+        }
+
+        [Fact]
+        public void ToolbarAddsACodeAndCancelsATransactionOfTheGrid()
+        {
+            site.Sql("INSERT INTO TRANS (Crib, Item, Quantity, TypeDescription, Employee, Transdate) VALUES (1, 'R24TRITEM', 2, 'ISSUE', 'R24TLB', NOW())");
+            object number = site.Sql("SELECT MAX(Transnumber) FROM TRANS WHERE Employee = 'R24TLB'");
+            SiteClient browser = LogIn("R24TLB");
+            SitePage cancel = browser.Submit(FormAt(browser.Get("TRANSACTIONS/GRIDPROPERTIES"), "CancelTransactionCommand"), Fields("id", number.ToString()));
+            Assert.Contains("Crib bin", cancel.Html);
+
+            SitePage panel = browser.Submit(FormAt(browser.Get("ItemLimitGrp/GridProperties"), "name=\"cmd\" value=\"addnew\""), Fields());
+            Assert.Contains("\"Success\":true", browser.Submit(panel, TextFields(panel, "GrpName", "R24GRP", "GrpDescription", "Boots")).Html);
+            Assert.Equal("Boots", site.Sql("SELECT GrpDescription FROM ITEMLIMITGRP WHERE GrpName = 'R24GRP'"));
         }
 
         [Fact]
