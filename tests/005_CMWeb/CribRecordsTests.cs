@@ -435,13 +435,21 @@ namespace ValviVik.Tests.Site
         }
 
         [Fact]
-        public void ToolbarAddsACodeAndCancelsATransactionOfTheGrid()
+        public void ToolbarAddsACodeFiltersSerialsAndCancelsATransactionOfTheGrid()
         {
             site.Sql("INSERT INTO TRANS (Crib, Item, Quantity, TypeDescription, Employee, Transdate) VALUES (1, 'R24TRITEM', 2, 'ISSUE', 'R24TLB', NOW())");
             object number = site.Sql("SELECT MAX(Transnumber) FROM TRANS WHERE Employee = 'R24TLB'");
             SiteClient browser = LogIn("R24TLB");
             SitePage cancel = browser.Submit(FormAt(browser.Get("TRANSACTIONS/GRIDPROPERTIES"), "CancelTransactionCommand"), Fields("id", number.ToString()));
             Assert.Contains("Crib bin", cancel.Html);
+
+            // The serial IDs' filters: gauges only, then all again.
+            site.Sql("INSERT INTO INVENTRY (ItemNumber, Description1, Serialized, ItemType) VALUES ('R24TLBG', 'Caliper', 1, 3), ('R24TLBD', 'Drill', 1, 2)");
+            site.Sql("INSERT INTO ITEMSERIAL (SerialID, ItemNumber, Status, ItemType) VALUES ('R24TLBGS', 'R24TLBG', 1, 3), ('R24TLBDS', 'R24TLBD', 1, 2)");
+            SitePage gauges = browser.Get(ToolbarLink(browser.Get("SerialInformation/GRIDPROPERTIES"), "Gauge"));
+            Assert.Contains("/SerialInformation/Properties/R24TLBGS\"", gauges.Html);
+            Assert.DoesNotContain("/SerialInformation/Properties/R24TLBDS\"", gauges.Html);
+            Assert.Contains("/SerialInformation/Properties/R24TLBDS\"", browser.Get(ToolbarLink(gauges, "Clear Filter")).Html);
 
             SitePage panel = browser.Submit(FormAt(browser.Get("ItemLimitGrp/GridProperties"), "name=\"cmd\" value=\"addnew\""), Fields());
             Assert.Contains("\"Success\":true", browser.Submit(panel, TextFields(panel, "GrpName", "R24GRP", "GrpDescription", "Boots")).Html);

@@ -248,8 +248,9 @@ namespace PrireZa.Web.Base.Managers
                 // GetCommands returns null when the name is not registered, and AddRange(null)
                 // throws. "GridProperties" must therefore stay registered under exactly this name.
                 commands.AddRange(GetCommands("GridProperties"));
-                commands.Add(new UICommand("SerialFilterG", "filter-gauge") { ClientEnabled = true, Click = "HandleGridSerialFilter", GroupName = "SerialFilterG", ToolTip = "SerialGauge_tooltip", Description = "Gauge" });
+                // In the order of the list's filterButtons: gauges second.
                 commands.Add(new UICommand("SerialFilterD", "filter-durable") { ClientEnabled = true, Click = "HandleGridSerialFilter", GroupName = "SerialFilterD", ToolTip = "SerialDurable_tooltip", Description = "Durable" });
+                commands.Add(new UICommand("SerialFilterG", "filter-gauge") { ClientEnabled = true, Click = "HandleGridSerialFilter", GroupName = "SerialFilterG", ToolTip = "SerialGauge_tooltip", Description = "Gauge" });
                 commands.Add(new UICommand("SerialFilterK", "filter-kit") { ClientEnabled = true, Click = "HandleGridSerialFilter", GroupName = "SerialFilterK", ToolTip = "SerialKit_tooltip", Description = "Kit" });
                 commands.Add(new UICommand("SerialFilterI", "filter-inspected") { ClientEnabled = true, Click = "HandleGridSerialFilter", GroupName = "SerialFilterI", ToolTip = "SerialInspected_tooltip", Description = "Inspected" });
                 commands.Add(new UICommand("SerialFilterOut", "filter-out-of-service") { ClientEnabled = true, Click = "HandleGridSerialFilter", GroupName = "SerialFilterOut", ToolTip = "OutOfService_tooltip", Description = "Out of Service" });
