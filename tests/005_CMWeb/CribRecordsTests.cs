@@ -33,6 +33,31 @@ namespace ValviVik.Tests.Site
             site.Sql("INSERT INTO INVENTRY (ItemNumber, Description1, Serialized, TrackLotNumber) VALUES (@0, @0, @1, @2)", item, serialized, trackLots);
         }
 
+        /// <summary>The page from the form around the first place the text stands (Submit posts its first form).</summary>
+        static SitePage FormAt(SitePage page, string text)
+        {
+            return new SitePage(page.Status, page.Address, page.Html.Substring(page.Html.LastIndexOf("<form", page.Html.IndexOf(text))));
+        }
+
+        /// <summary>The address of the tool bar's link of that text.</summary>
+        static string ToolbarLink(SitePage page, string text)
+        {
+            string toolbar = Regex.Match(page.Html, "<div class=\"cm-toolbar\">.*?</div>", RegexOptions.Singleline).Value;
+            return HttpUtility.HtmlDecode(Regex.Match(toolbar, "href=\"/([^\"]*)\">" + text + "<").Groups[1].Value);
+        }
+
+        /// <summary>The text fields of the first form of the page with their values, and those given.</summary>
+        static Dictionary<string, string> TextFields(SitePage page, params string[] pairs)
+        {
+            var fields = new Dictionary<string, string>();
+            string form = Regex.Match(page.Html, "<form.*?</form>", RegexOptions.Singleline).Value;
+            foreach (Match input in Regex.Matches(form, "<input type=\"text\"[^>]*name=\"([^\"]*)\" value=\"([^\"]*)\""))
+                fields[input.Groups[1].Value] = HttpUtility.HtmlDecode(input.Groups[2].Value);
+            foreach (var field in Fields(pairs))
+                fields[field.Key] = field.Value;
+            return fields;
+        }
+
         [Fact]
         public void CostCenterIsAddedFromItsPageAfterAnEmptyIdIsRefused()
         {
@@ -87,13 +112,13 @@ namespace ValviVik.Tests.Site
             Assert.Equal(2, site.Sql("SELECT ReservationQuantity FROM RESERVATIONDETAIL WHERE ReservationNo = @0 AND ReservationItemNumber = 'R14RESITEM'", number));
             Assert.Contains(">1-R14RES<", browser.Get("Reservation/Properties/" + number).Html);
 
-            // The status filters of the grid and its tool bar: an open reservation is not among the closed ones.
+            // The status filters of the grid's tool bar: an open reservation is not among the closed ones.
             string link = "/Reservation/Properties/" + number + "\"";
-            Assert.DoesNotContain(link, browser.Get("Reservation/GRIDPROPERTIES?filterButtons=O:false,A:false,P:false,C:true,R:false,D:false").Html);
-            SitePage open = browser.Get("Reservation/GRIDPROPERTIES?filterButtons=O:true,A:false,P:false,C:false,R:false,D:false");
+            SitePage closed = browser.Get(ToolbarLink(browser.Get("Reservation/GRIDPROPERTIES"), "Closed"));
+            Assert.DoesNotContain(link, closed.Html);
+            SitePage open = browser.Get(ToolbarLink(closed, "Open"));
             Assert.Contains(link, open.Html);
-            Assert.Contains("<button type=\"button\" name=\"ResvFilterC\" >Closed</button>", open.Html);
-            Assert.Contains(link, browser.Get("Reservation/GRIDPROPERTIES?filterButtons=O:false,A:false,P:false,C:false,R:false,D:false&isClearFilter=true").Html);
+            Assert.Contains(link, browser.Get(ToolbarLink(closed, "Clear Filter")).Html);
 
             // A line removed from the reservation goes when it is saved.
             reservation = browser.Get("Reservation/Properties/" + number);
@@ -177,14 +202,12 @@ namespace ValviVik.Tests.Site
             site.Sql("INSERT INTO GAUGE (SerialId, LastCertifyDate, CertifyIntervalBaseDate, OvrCertifyInterval, OvrCertifyIntervalType) VALUES ('R14GAUGE', '2026-01-15', '2026-01-15', 6, 1)");
             SiteClient browser = LogIn("R14GAU");
             SitePage gauge = browser.Get("SerialInformation/Properties/R14GAUGE");
-            var page = Fields("pageId", "SerialInformation_Properties_R14GAUGE", "Id", "R14GAUGE");
-            Assert.Contains("\"nextCertifyDate\":\"7/15/2026\"", browser.Post("Go/SerialInformation/NextCertifyDateCalc/", page).Html);
+            Assert.Contains("\"nextCertifyDate\":\"7/15/2026\"", browser.Submit(FormAt(gauge, "/NextCertifyDateCalc"), Fields()).Html);
+            Assert.Contains("value=\"6\"", FormAt(gauge, "Gauge_OvrCertifyInterval").Html);
 
-            page["propertyname"] = "Gauge_SpecialCertifyDate";
-            page["value"] = "not a date";
-            Assert.Contains("\"success\":false", browser.Post("Go/SerialInformation/UpdateField/", page).Html);
-            page["value"] = "2026-03-01";
-            Assert.Contains("\"nextCertifyDate\":\"3/1/2026\"", browser.Post("Go/SerialInformation/UpdateField/", page).Html);
+            SitePage special = FormAt(gauge, "Gauge_SpecialCertifyDate");
+            Assert.Contains("\"success\":false", browser.Submit(special, Fields("value", "not a date")).Html);
+            Assert.Contains("\"nextCertifyDate\":\"3/1/2026\"", browser.Submit(special, Fields("value", "2026-03-01")).Html);
             Assert.Contains("\"Success\":true", browser.Submit(gauge, Fields()).Html);
             Assert.Equal(new DateTime(2026, 3, 1), site.Sql("SELECT NextCertifyDate FROM GAUGE WHERE SerialId = 'R14GAUGE'"));
         }
@@ -220,13 +243,18 @@ namespace ValviVik.Tests.Site
 
             // Its batch log: an entry removed is gone once the tag is saved.
             object tag = site.Sql("SELECT RFIDNo FROM RFID WHERE RFID = 'R14TAG1'");
-            site.Sql("INSERT INTO BATCHLOG (BatchRFIDNo, BatchSequenceNo, BatchCrib, BatchQuantity) VALUES (@0, 1, 1, 3)", tag);
-            object entry = site.Sql("SELECT BatchLogNo FROM BATCHLOG WHERE BatchRFIDNo = @0", tag);
+            site.Sql("INSERT INTO BATCHLOG (BatchRFIDNo, BatchSequenceNo, BatchCrib, BatchQuantity) VALUES (@0, 1, 1, 3), (@0, 2, 1, 4)", tag);
+            object entry = site.Sql("SELECT BatchLogNo FROM BATCHLOG WHERE BatchRFIDNo = @0 AND BatchSequenceNo = 1", tag);
+            object kept = site.Sql("SELECT BatchLogNo FROM BATCHLOG WHERE BatchRFIDNo = @0 AND BatchSequenceNo = 2", tag);
             SitePage page = browser.Get("RFID/Properties/" + tag);
-            Assert.Contains("name=\"childid\" value=\"" + entry + "\"", page.Html);
-            browser.Post("Go/RFID/DeleteBatchLogGrid/", Fields("pageId", "RFID_Properties_" + tag, "parentid", tag.ToString(), "childid", entry.ToString()));
+            SitePage update = FormAt(page, "name=\"origBatchLogNo\" value=\"" + kept + "\"");
+            browser.Submit(update, TextFields(update, "BatchQuantity", "9"));
             Assert.Contains("\"Success\":true", browser.Submit(page, Fields()).Html);
-            Assert.Equal(0L, site.Sql("SELECT COUNT(*) FROM BATCHLOG WHERE BatchRFIDNo = @0", tag));
+            Assert.Equal(9, site.Sql("SELECT BatchQuantity FROM BATCHLOG WHERE BatchLogNo = @0", kept));
+            page = browser.Get("RFID/Properties/" + tag);
+            browser.Submit(FormAt(page, "name=\"childid\" value=\"" + entry + "\""), Fields());
+            Assert.Contains("\"Success\":true", browser.Submit(page, Fields()).Html);
+            Assert.Equal(1L, site.Sql("SELECT COUNT(*) FROM BATCHLOG WHERE BatchRFIDNo = @0", tag));
         }
 
         [Fact]
@@ -246,6 +274,19 @@ namespace ValviVik.Tests.Site
             Assert.Contains("\"wasAdded\":true", browser.Submit(popup, Fields("tag", "E20000000000000000001414")).Html);
             Assert.Contains("\"status\":1", browser.Post("Go/RFID/btnAssignTagsClick/", assign).Html);
             Assert.Equal("R14TAGITEM", site.Sql("SELECT ItemNumber FROM RFID WHERE RFID = 'E20000000000000000001414' AND LotNo = @0", lot));
+        }
+
+        [Fact]
+        public void RfidTagIsAssignedToASerialFromTheFormOfItsRowMenuPopup()
+        {
+            AddItem("R24TAGITEM", serialized: 1);
+            site.Sql("INSERT INTO ITEMSERIAL (SerialID, ItemNumber, Status) VALUES ('R24TAGSER', 'R24TAGITEM', 0)");
+            SiteClient browser = LogIn("R24TAG");
+            Match link = Regex.Match(browser.Get("SerialInformation/GRIDPROPERTIES").Html, "href=\"/([^\"]*_AssignTagsPopup/R24TAGSER\\?[^\"]*)\"");
+            SitePage popup = browser.Get(HttpUtility.HtmlDecode(link.Groups[1].Value));
+            Assert.Contains("\"wasAdded\":true", browser.Submit(popup, Fields("tag", "E20000000000000000002424")).Html);
+            Assert.Contains("\"status\":1", browser.Submit(FormAt(popup, "/btnAssignTagsClick"), Fields("tag", "E20000000000000000002424", "overrideCribValue", "")).Html);
+            Assert.Equal("R24TAGITEM", site.Sql("SELECT ItemNumber FROM RFID WHERE RFID = 'E20000000000000000002424' AND SerialID = 'R24TAGSER'"));
         }
 
         [Fact]
@@ -269,24 +310,28 @@ namespace ValviVik.Tests.Site
         }
 
         [Fact]
-        public void CodeTableRecordIsShownInItsPanelAndDeletedAndAGuardedPanelIsRefused()
+        public void CodeTableRecordsAreAddedAndChangedInTheirPagesAndDeleted()
         {
             site.Sql("INSERT INTO ITEMLIMITGRP (GrpName, GrpDescription, SiteID) VALUES ('R14GRP', 'Gloves', 'DEFAULT')");
             string key = site.Sql("SELECT ItemLimitGrpNo FROM ITEMLIMITGRP WHERE GrpName = 'R14GRP'").ToString();
             SiteClient browser = LogIn("R14SRC");
             Assert.Contains("/ItemLimitGrp/_Properties/" + key + "\">R14GRP</a>", browser.Get("ItemLimitGrp/GridProperties").Html);
-            Assert.Contains("value=\"Gloves\"", browser.Get("ItemLimitGrp/_Properties/" + key).Html);
+            SitePage panel = browser.Get("ItemLimitGrp/_Properties/" + key);
+            Assert.Contains("\"Success\":true", browser.Submit(panel, TextFields(panel, "GrpDescription", "Mittens")).Html);
+            Assert.Equal("Mittens", site.Sql("SELECT GrpDescription FROM ITEMLIMITGRP WHERE GrpName = 'R14GRP'"));
 
             SitePage deleted = browser.Post("Go/ItemLimitGrp/_Properties/", Fields("cmd", "delete", "Id", key, "pageId", "ItemLimitGrp_GridProperties_"));
             Assert.Contains("\"success\":true", deleted.Html);
             Assert.Equal(0L, site.Sql("SELECT COUNT(*) FROM ITEMLIMITGRP WHERE GrpName = 'R14GRP'"));
 
-            // The status reason codes' screen is guarded as a whole: its grid opens, the panel has no screen of its own.
-            site.Sql("INSERT INTO STATUSREASONCODE (StatusReasonCode, StatusReasonDescription) VALUES ('R14BRK', 'Broken')");
+            // The status reason codes' screen is guarded as a whole: a new code from the grid's "New", changed in its panel.
+            Match add = Regex.Match(browser.Get("StatusReasonCode/GridProperties").Html, "href=\"/(StatusReasonCode/Properties/-1)\"");
+            SitePage code = browser.Get(add.Groups[1].Value);
+            Assert.Contains("\"Success\":true", browser.Submit(code, Fields("StatusReasonCodeMember", "R14BRK", "StatusReasonDescription", "Broken")).Html);
             Assert.Contains("/StatusReasonCode/_Properties/R14BRK\">R14BRK</a>", browser.Get("StatusReasonCode/GridProperties").Html);
-            SitePage refused = browser.Get("StatusReasonCode/_Properties/R14BRK");
-            Assert.Equal("Error", refused.Title);
-            Assert.Contains("Authorization Denied", refused.Html);
+            panel = browser.Get("StatusReasonCode/_Properties/R14BRK");
+            Assert.Contains("\"Success\":true", browser.Submit(panel, TextFields(panel, "StatusReasonDescription", "Cracked")).Html);
+            Assert.Equal("Cracked", site.Sql("SELECT StatusReasonDescription FROM STATUSREASONCODE WHERE StatusReasonCode = 'R14BRK'"));
         }
 
         /// <summary>The options form as the page fills it, with the crib and the values given.</summary>
@@ -323,6 +368,7 @@ namespace ValviVik.Tests.Site
         public void PreferencesKeepTheThemeChosen()
         {
             SiteClient browser = LogIn("R14PRF");
+            Assert.Contains("href=\"/Preferences/Preferences\"", browser.Get("Go/Home/Index/").Html);
             SitePage saved = browser.Submit(browser.Get("Preferences/Preferences"), Fields("theme", "R14Theme"));
             Assert.Contains("\"success\":true", saved.Html);
             Assert.Contains("value=\"R14Theme\"", browser.Get("Preferences/Preferences").Html);
@@ -347,6 +393,67 @@ namespace ValviVik.Tests.Site
             SiteClient browser = LogIn("R14UIR");
             foreach (string page in new[] { "Index", "KitchenSink", "CMIcons" })
                 Assert.Equal(page, browser.Get("UIReference/" + page).Title);
+        }
+
+        [Fact]
+        public void GridRowMenusOfferTheScreensOfTheCommandsThatFitTheRow()
+        {
+            site.Sql("INSERT INTO INVENTRY (ItemNumber, Description1, Serialized, ItemType) VALUES ('R24KIT', 'Kit', 1, 4), ('R24CAL', 'Caliper', 1, 3)");
+            site.Sql("INSERT INTO STATION (CribBin, Crib, Bin, Item, BinQuantity, ItemType) VALUES ('1-R24KIT', 1, 'R24KIT', 'R24KIT', 1, 4), ('1-R24CAL', 1, 'R24CAL', 'R24CAL', 1, 3)");
+            site.Sql("INSERT INTO ITEMSERIAL (SerialID, ItemNumber, CribBin, Status, ItemType) VALUES ('R24KITS', 'R24KIT', '1-R24KIT', 1, 4), ('R24CALS', 'R24CAL', '1-R24CAL', 1, 3)");
+            // A right granted in the crib, which setting it current asks for.
+            site.AddEmployee("R24ROW", "Pass1234", "Reports:Kits");
+            site.Sql("INSERT INTO EMPLOYEESITE (EmployeeID, SiteID, SiteAccessOption) VALUES ('R24ROW', 'DEFAULT', 1)");
+            SiteClient browser = site.LogIn("R24ROW", "Pass1234");
+
+            // A kit's serial opens its disassembly and inspection; a caliper's offers neither.
+            SitePage serials = browser.Get("SerialInformation/GRIDPROPERTIES");
+            Assert.DoesNotContain("/Kit/DisassembleKit/1-R24CAL", serials.Html);
+            Assert.DoesNotContain("/Kit/InspectKit/R24CALS", serials.Html);
+            Match disassemble = Regex.Match(serials.Html, "href=\"/([^\"]*Kit/DisassembleKit/1-R24KIT\\?serialID=R24KITS)\"");
+            Assert.Contains("R24KIT", browser.Get(disassemble.Groups[1].Value).Html);
+            Match inspect = Regex.Match(serials.Html, "href=\"/([^\"]*Kit/InspectKit/R24KITS\\?[^\"]*)\"");
+            Assert.Contains("<p>R24KIT 1-R24KIT 1 R24KITS</p>", browser.Get(HttpUtility.HtmlDecode(inspect.Groups[1].Value)).Html);
+
+            // The bins: a kit's bin is assembled, any bin purged.
+            SitePage bins = browser.Get("CribBin/CribBinGridProperties");
+            Assert.Contains("/Kit/AssembleKit/R24KIT?Cribbin=1-R24KIT\"", bins.Html);
+            Assert.DoesNotContain("/Kit/AssembleKit/R24CAL", bins.Html);
+            Match purge = Regex.Match(bins.Html, "href=\"/([^\"]*CribBin/_PurgeBinPopup/1-R24CAL)\"");
+            Assert.Contains("PurgeBinOk", browser.Get(purge.Groups[1].Value).Html);
+
+            // The cribs: set as the current crib.
+            Assert.Contains("\"success\":true", browser.Submit(FormAt(browser.Get("Crib/GridProperties"), "SetCurrentCrib"), Fields()).Html);
+
+            // The orders: their purchasing screens.
+            site.Sql("INSERT INTO PO (PONumber, Vendor, SiteID, Type, POStatusNo, PODate) VALUES (92424, 'R24V', 'DEFAULT', 0, 1, NOW())");
+            Assert.Contains("href=\"/RECEIVEITEMS/RECEIVEITEMS\"", browser.Get("Purchasing/GridProperties").Html);
+
+            // "New" where a screen has a new record only.
+            Assert.DoesNotContain("/TRANSACTIONS/Properties/-1\"", browser.Get("TRANSACTIONS/GRIDPROPERTIES").Html);
+            Assert.Contains("/Crib/Properties/-1\"", browser.Get("Crib/GridProperties").Html);
+        }
+
+        [Fact]
+        public void ToolbarAddsACodeFiltersSerialsAndCancelsATransactionOfTheGrid()
+        {
+            site.Sql("INSERT INTO TRANS (Crib, Item, Quantity, TypeDescription, Employee, Transdate) VALUES (1, 'R24TRITEM', 2, 'ISSUE', 'R24TLB', NOW())");
+            object number = site.Sql("SELECT MAX(Transnumber) FROM TRANS WHERE Employee = 'R24TLB'");
+            SiteClient browser = LogIn("R24TLB");
+            SitePage cancel = browser.Submit(FormAt(browser.Get("TRANSACTIONS/GRIDPROPERTIES"), "CancelTransactionCommand"), Fields("id", number.ToString()));
+            Assert.Contains("Crib bin", cancel.Html);
+
+            // The serial IDs' filters: gauges only, then all again.
+            site.Sql("INSERT INTO INVENTRY (ItemNumber, Description1, Serialized, ItemType) VALUES ('R24TLBG', 'Caliper', 1, 3), ('R24TLBD', 'Drill', 1, 2)");
+            site.Sql("INSERT INTO ITEMSERIAL (SerialID, ItemNumber, Status, ItemType) VALUES ('R24TLBGS', 'R24TLBG', 1, 3), ('R24TLBDS', 'R24TLBD', 1, 2)");
+            SitePage gauges = browser.Get(ToolbarLink(browser.Get("SerialInformation/GRIDPROPERTIES"), "Gauge"));
+            Assert.Contains("/SerialInformation/Properties/R24TLBGS\"", gauges.Html);
+            Assert.DoesNotContain("/SerialInformation/Properties/R24TLBDS\"", gauges.Html);
+            Assert.Contains("/SerialInformation/Properties/R24TLBDS\"", browser.Get(ToolbarLink(gauges, "Clear Filter")).Html);
+
+            SitePage panel = browser.Submit(FormAt(browser.Get("ItemLimitGrp/GridProperties"), "name=\"cmd\" value=\"addnew\""), Fields());
+            Assert.Contains("\"Success\":true", browser.Submit(panel, TextFields(panel, "GrpName", "R24GRP", "GrpDescription", "Boots")).Html);
+            Assert.Equal("Boots", site.Sql("SELECT GrpDescription FROM ITEMLIMITGRP WHERE GrpName = 'R24GRP'"));
         }
 
         [Fact]

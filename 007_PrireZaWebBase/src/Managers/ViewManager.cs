@@ -162,6 +162,11 @@ namespace PrireZa.Web.Base.Managers
             };
             AddView(view);
 
+            // The properties panel of a grid and the save of a record, for the controllers that
+            // are guarded as a whole ([CheckPermission] on the class).
+            AddView(new CMView("_Properties"));
+            AddView(new CMView("Save"));
+
             // Base toolbar for grid-with-properties screens. Other views copy it by name through
             // GetCommands, so renaming it breaks them. Save stays hidden and is presumably
             // triggered from script.
@@ -243,8 +248,9 @@ namespace PrireZa.Web.Base.Managers
                 // GetCommands returns null when the name is not registered, and AddRange(null)
                 // throws. "GridProperties" must therefore stay registered under exactly this name.
                 commands.AddRange(GetCommands("GridProperties"));
-                commands.Add(new UICommand("SerialFilterG", "filter-gauge") { ClientEnabled = true, Click = "HandleGridSerialFilter", GroupName = "SerialFilterG", ToolTip = "SerialGauge_tooltip", Description = "Gauge" });
+                // In the order of the list's filterButtons: gauges second.
                 commands.Add(new UICommand("SerialFilterD", "filter-durable") { ClientEnabled = true, Click = "HandleGridSerialFilter", GroupName = "SerialFilterD", ToolTip = "SerialDurable_tooltip", Description = "Durable" });
+                commands.Add(new UICommand("SerialFilterG", "filter-gauge") { ClientEnabled = true, Click = "HandleGridSerialFilter", GroupName = "SerialFilterG", ToolTip = "SerialGauge_tooltip", Description = "Gauge" });
                 commands.Add(new UICommand("SerialFilterK", "filter-kit") { ClientEnabled = true, Click = "HandleGridSerialFilter", GroupName = "SerialFilterK", ToolTip = "SerialKit_tooltip", Description = "Kit" });
                 commands.Add(new UICommand("SerialFilterI", "filter-inspected") { ClientEnabled = true, Click = "HandleGridSerialFilter", GroupName = "SerialFilterI", ToolTip = "SerialInspected_tooltip", Description = "Inspected" });
                 commands.Add(new UICommand("SerialFilterOut", "filter-out-of-service") { ClientEnabled = true, Click = "HandleGridSerialFilter", GroupName = "SerialFilterOut", ToolTip = "OutOfService_tooltip", Description = "Out of Service" });
@@ -1503,7 +1509,7 @@ namespace PrireZa.Web.Base.Managers
             AddView(view);
 
             // Preferences has no Permissions set.
-            view = new CMView("/Preferences/Preferences", "configuration");
+            view = new CMView("/Preferences/Preferences", "configuration", "Preferences");
             view.Commands = () =>
             {
                 return new List<UICommand>()
