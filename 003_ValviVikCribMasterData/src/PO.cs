@@ -15,6 +15,8 @@ namespace ValviVik.CribMaster.Data
 	/// </summary>
 	[Serializable]
 	[DataObject(true)]
+	[Permission(PermissionType.Edit, "Purchasing:Edit Purchase Orders")]
+	[Permission(PermissionType.View, "Purchasing:View Purchase Orders")]
 	public class PO : PersistBase<PO>, IObjectHelper, IComparable<PO>
 	{
 		/// <summary>

@@ -53,6 +53,32 @@ namespace ValviVik.Tests.CribMasterData
         }
 
         [Fact]
+        public void APurchaseOrderIsOpenedWithThePurchasingRightsOnly()
+        {
+            CribMasterDatabase.Scalar(
+                "INSERT INTO FUNCTIONNAMES (FunctionId, FunctionGrpName, FunctionName) VALUES (2101, 'Purchasing', NULL), (2102, 'Purchasing', 'View Purchase Orders'), (2103, 'Purchasing', 'Edit Purchase Orders');" +
+                "INSERT INTO SECURITYGRP (SecurityGrpId, SecurityGrpName) VALUES (2101, 'PO viewers');" +
+                "INSERT INTO SECURITYGRPACCESS (SecurityGrpId, FunctionId) VALUES (2101, 2102);" +
+                "INSERT INTO EMPLOYEESECURITY (EmployeeID, SecurityGrpId, ScopeType) VALUES ('SEC21A', 2101, 0)");
+            FunctionNames.OnDatabaseReset("Base");
+            EMPLOYEE viewer = NewEmployee("SEC21A");
+            EMPLOYEE other = NewEmployee("SEC21B");
+            try
+            {
+                CribMasterDatabase.Security.CurrentEmployee = viewer;
+                Assert.True(SecurityMgrProxy.HasObjectPermission(typeof(PO), PermissionType.View, 10));
+                Assert.False(SecurityMgrProxy.HasObjectPermission(typeof(PO), PermissionType.Edit, 10));
+                CribMasterDatabase.Security.CurrentEmployee = other;
+                Assert.False(SecurityMgrProxy.HasObjectPermission(typeof(PO), PermissionType.View, 10));
+                Assert.False(SecurityMgrProxy.HasObjectPermission(typeof(PO), PermissionType.Edit, 10));
+            }
+            finally
+            {
+                CribMasterDatabase.Security.CurrentEmployee = null;
+            }
+        }
+
+        [Fact]
         public void ViewsAreOnlySavedAndRolelessPermissionsDenied()
         {
             Assert.False(SecurityMgrProxy.HasObjectPermission(typeof(VSecAuditHistory), PermissionType.Edit, 10));
