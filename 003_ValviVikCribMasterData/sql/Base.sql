@@ -1298,6 +1298,7 @@ CREATE TABLE `PODETAIL` (
   `User6` VARCHAR(50) NULL,
   `VendorItemNumber` VARCHAR(12) NULL,
   `VendorNumber` VARCHAR(12) NULL,
+  `VendorPONumber` VARCHAR(50) NULL,
   `WONo` INT NULL,
   PRIMARY KEY (`Id`)
 );

@@ -1,6 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Text;
 using System.Text.RegularExpressions;
+using System.Web;
 using Xunit;
 
 namespace ValviVik.Tests.Site
@@ -34,6 +37,48 @@ namespace ValviVik.Tests.Site
             Match id = Regex.Match(page.Html, "name=\"pageId\" type=\"hidden\" value=\"([^\"]*)\"");
             Assert.True(id.Success, "no page id on " + page.Address);
             return id.Groups[1].Value;
+        }
+
+        /// <summary>
+        /// Sends the page's form to the action (the first whose fields hold the text, when given) as
+        /// a browser does: every field with the page's value (the selected option; a check box only
+        /// when its name is given the value "ticked"), the values given in place of the page's; a GET
+        /// form as its query.
+        /// </summary>
+        static SitePage SendForm(SiteClient browser, SitePage page, string action, string within, params string[] values)
+        {
+            var given = Form(values);
+            foreach (Match form in Regex.Matches(page.Html, "<form[^>]*action=\"/([^\"]*/" + action + "/?)\"[^>]*>(.*?)</form>", RegexOptions.Singleline))
+            {
+                if (within != null && !form.Groups[2].Value.Contains(within))
+                    continue;
+                var fields = new List<KeyValuePair<string, string>>();
+                foreach (Match field in Regex.Matches(form.Groups[2].Value, "<input[^>]*>|<select[^>]*>.*?</select>", RegexOptions.Singleline))
+                {
+                    string name = Regex.Match(field.Value, "name=\"([^\"]*)\"").Groups[1].Value, value;
+                    // A list sends its selected option (else its first): the option's value, or its text.
+                    string option = Regex.Match(field.Value, "<option selected[^>]*>[^<]*").Value;
+                    if (option == "")
+                        option = Regex.Match(field.Value, "<option[^>]*>[^<]*").Value;
+                    Match own = Regex.Match(option == "" ? field.Value : option, option == "" || option.Contains("value=") ? "value=\"([^\"]*)\"" : ">(.*)");
+                    if (field.Value.Contains("type=\"checkbox\""))
+                    {
+                        if (!given.TryGetValue(name, out value) || value != "ticked")
+                            continue;
+                        value = own.Groups[1].Value;
+                    }
+                    else if (!given.TryGetValue(name, out value))
+                        value = HttpUtility.HtmlDecode(own.Groups[1].Value);
+                    fields.Add(new KeyValuePair<string, string>(name, value));
+                }
+                fields.AddRange(given.Where(v => !fields.Any(f => f.Key == v.Key)));
+                string path = HttpUtility.HtmlDecode(form.Groups[1].Value);
+                string query = string.Join("&", fields.Select(f => HttpUtility.UrlEncode(f.Key) + "=" + HttpUtility.UrlEncode(f.Value)));
+                if (Regex.IsMatch(form.Value, "^<form[^>]*method=\"get\""))
+                    return browser.Get(path + "?" + query);
+                return browser.Send(path, Encoding.UTF8.GetBytes(query), "application/x-www-form-urlencoded");
+            }
+            throw new InvalidOperationException("No form to " + action + " on " + page.Address + ":\n" + page.Html);
         }
 
         /// <summary>An item (type: 0 expendable, 2 durable, 4 kit) with a bin of it in crib 1.</summary>
@@ -475,6 +520,27 @@ namespace ValviVik.Tests.Site
             Assert.Equal(0, BinQuantity("1-INS1"));
             // The queue is done: another fail finds nothing to fail.
             Assert.Contains("\"success\":false", browser.Post("Go/ReceiveItems/UpdateFailReceiptsPopUp/", fail).Html);
+        }
+
+        [Fact]
+        public void ReceiveTheLinesOfASupplierPONumber()
+        {
+            Stock("VPO1-IT", 0, "1-VPO1", 0);
+            string line = Order(91008, "VPO1-IT", "1-VPO1", 2).ToString();
+            string other = Order(91009, "VPO1-IT", "1-VPO1", 3).ToString();
+            site.Sql("UPDATE PODETAIL SET VendorPONumber = 'VPO1-S', Type = 0 WHERE Id = @0; UPDATE PO SET POStatusNo = 0 WHERE PONumber = 91008", line);
+            SiteClient browser;
+            SitePage screen = OpenFromMenu("VPO1", "/RECEIVEITEMS/RECEIVEITEMS", out browser);
+            Assert.Contains("<td>91009</td><td>" + other + "</td>", screen.Html);
+
+            SitePage lines = SendForm(browser, screen, "ReceiveItems", "vponum", "vponum", "VPO1-S");
+            Assert.Contains("<td>91008</td><td>" + line + "</td>", lines.Html);
+            Assert.DoesNotContain("<td>91009</td>", lines.Html);
+            // The Web API's open-order lines give the supplier's PO number too.
+            Assert.Contains("\"VendorPONumber\":\"VPO1-S\"", browser.Get("api/SiteOrderingData/GetPODetailList?siteID=DEFAULT&crib=1&ltStatus=All").Html);
+            SendForm(browser, lines, "ReceiveUpdateValue", "value=\"RecdQuantity\"", "value", "2");
+            Assert.Contains("1 items received successfully", SendForm(browser, lines, "ReceiveItemsClick", null, "cmd", "RECEIVE").Html);
+            Assert.Equal(2, BinQuantity("1-VPO1"));
         }
 
         [Fact]
