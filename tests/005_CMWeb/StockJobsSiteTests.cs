@@ -502,24 +502,27 @@ namespace ValviVik.Tests.Site
             SiteClient browser = site.LogIn("INS1", "PwINS1");
             Assert.Contains("href=\"/RECEIVEITEMS/INSPECTRECEIPTS\"", browser.Get("Go/Home/Index/").Html);
             SitePage screen = browser.Get("RECEIVEITEMS/INSPECTRECEIPTS");
-            string pageId = PageId(screen);
             Assert.Contains("<td>91003</td><td>" + line + "</td>", screen.Html);
+            // No line chosen: nothing to fail.
+            Assert.Contains("No line item selected", SendForm(browser, screen, "_JsonFailInspection", null).Html);
 
-            browser.Post("Go/ReceiveItems/ReceiveUpdateValue/", Form("pageId", pageId, "key", line, "field", "RecdQuantity", "value", "3"));
-            Assert.Contains("\"success\":true", browser.Post("Go/ReceiveItems/_JsonFailInspection/", Form("pageId", pageId)).Html);
-            Assert.Contains("1 / 1", browser.Get("Go/ReceiveItems/_FailInspection/?pageId=" + pageId).Html);
-            var fail = Form("pageId", pageId, "FailQuantity", "3", "TransReasonCode", "BAD", "AutoGenerateReturnPO", "true", "AddToOriginalPOforReturns", "false",
+            // 1 of the 3 fails: it goes back to the supplier on a return order, the other 2 stay at inspection on a line of their own.
+            SendForm(browser, screen, "ReceiveUpdateValue", "value=\"RecdQuantity\"", "value", "3");
+            Assert.Contains("\"success\":true", SendForm(browser, screen, "_JsonFailInspection", null).Html);
+            SitePage popup = browser.Get(HttpUtility.HtmlDecode(Regex.Match(screen.Html, "href=\"/([^\"]*/_FailInspection[^\"]*)\"").Groups[1].Value));
+            Assert.Contains("1 / 1", popup.Html);
+            SitePage failed = SendForm(browser, popup, "UpdateFailReceiptsPopUp", null, "FailQuantity", "1", "TransReasonCode", "BAD", "AutoGenerateReturnPO", "true",
                 "ReturnPODetailComment", "cracked", "command", "Yes");
-            SitePage failed = browser.Post("Go/ReceiveItems/UpdateFailReceiptsPopUp/", fail);
             string returnPO = Regex.Match(failed.Html, "\"startponumber\":(\\d+)").Groups[1].Value;
             Assert.NotEqual("", returnPO);
 
-            Assert.NotNull(site.Sql("SELECT ReturnedDate FROM PODETAIL WHERE Id = @0", line) as DateTime?);
+            Assert.NotNull(site.Sql("SELECT ReturnedDate FROM PODETAIL WHERE Id = @0 AND Quantity = 1", line) as DateTime?);
+            Assert.Equal(1L, Convert.ToInt64(site.Sql("SELECT COUNT(*) FROM PODETAIL WHERE PONumber = 91003 AND Quantity = 2 AND ToInspectionDate IS NOT NULL AND ReturnedDate IS NULL AND Received IS NULL")));
             Assert.Equal(2, Convert.ToInt32(site.Sql("SELECT Type FROM PO WHERE PONumber = @0", returnPO)));
-            Assert.Equal(-3, Convert.ToInt32(site.Sql("SELECT Quantity FROM PODETAIL WHERE PONumber = @0 AND Item = 'INS1-IT'", returnPO)));
+            Assert.Equal(-1, Convert.ToInt32(site.Sql("SELECT Quantity FROM PODETAIL WHERE PONumber = @0 AND Item = 'INS1-IT'", returnPO)));
             Assert.Equal(0, BinQuantity("1-INS1"));
             // The queue is done: another fail finds nothing to fail.
-            Assert.Contains("\"success\":false", browser.Post("Go/ReceiveItems/UpdateFailReceiptsPopUp/", fail).Html);
+            Assert.Contains("\"success\":false", SendForm(browser, popup, "UpdateFailReceiptsPopUp", null, "FailQuantity", "1", "command", "Yes").Html);
         }
 
         [Fact]

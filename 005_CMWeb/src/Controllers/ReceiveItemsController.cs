@@ -647,7 +647,7 @@ namespace CMWeb.Controllers
         public ActionResult _JsonFailInspection(string key)
         {
             StringBuilder errorMessage = new StringBuilder();
-            errorMessage.Append("this is a test");
+            errorMessage.Append(CommonResources.ATRMessage.No_line_item_selected);
             // An empty message means the collected items can all be taken out of inspection.
             if (this.CollectItemsToProcess(CanUninspectItem))
                 errorMessage.Remove(0, errorMessage.Length);
@@ -751,6 +751,7 @@ namespace CMWeb.Controllers
                     {
                         Dictionary<string, string> propertiesInError = null;
 
+                        failOne.FailQuantity = FailQuantity;
                         failOne.AddToOriginalPOforReturns = Convert.ToBoolean(AddToOriginalPOforReturns);
                         failOne.AutoGenerateReturnPO = Convert.ToBoolean(AutoGenerateReturnPO);
                         failOne.ReturnPODetailComment = ReturnPODetailComment;

@@ -347,6 +347,8 @@ namespace ValviVik.CribMaster.BOL.Managers.Receiving
         public bool AddToOriginalPOforReturns { get; set; }
         public bool AutoGenerateReturnPO { get; set; }
         public string ReturnPODetailComment { get; set; }
+        /// <summary>The quantity failed; none, or the line's whole quantity, fails the whole line.</summary>
+        public int FailQuantity { get; set; }
         public int? PendingOrderID { get; private set; }
         public int? ReturnPONumber { get; private set; }
 
@@ -366,6 +368,14 @@ namespace ValviVik.CribMaster.BOL.Managers.Receiving
         public override void Update(TransactionContext transaction)
         {
             PODETAIL detail = _item.GetPODetail();
+            if (FailQuantity > 0 && FailQuantity < detail.Quantity.GetValueOrDefault())
+            {
+                // The part failed goes on its own line; the rest stays at inspection.
+                PODETAIL rest = detail.CloneForCreate();
+                rest.Quantity = detail.Quantity - FailQuantity;
+                rest.Update(transaction);
+                detail.Quantity = FailQuantity;
+            }
             detail.ReturnedDate = StockHelper.Now;
             if (!string.IsNullOrEmpty(_reasonCode))
                 detail.Comments = string.IsNullOrEmpty(detail.Comments) ? _reasonCode : detail.Comments + " " + _reasonCode;
