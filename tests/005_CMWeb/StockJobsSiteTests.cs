@@ -212,25 +212,30 @@ namespace ValviVik.Tests.Site
         public void IssueTheItemsOfAWorkOrder()
         {
             Stock("WO1-IT", 0, "1-WO1", 5);
+            Stock("WO1-IT2", 0, "1-WO1B", 5);
             site.Sql("INSERT INTO WO (WOID, WODescription) VALUES ('WO1-ID', 'Fix the press'); SET @wo = LAST_INSERT_ID();" +
-                "INSERT INTO WOTASKITEM (WONo, ItemNumber, TaskQuantity, WOTIComplete) VALUES (@wo, 'WO1-IT', 3, 0)");
+                "INSERT INTO WOTASKITEM (WONo, ItemNumber, TaskQuantity, WOTIComplete) VALUES (@wo, 'WO1-IT', 3, 0), (@wo, 'WO1-IT2', 2, 0)");
             int woNo = Convert.ToInt32(site.Sql("SELECT WONo FROM WO WHERE WOID = 'WO1-ID'"));
             SiteClient browser;
             string pageId;
-            OpenIssue("WO1", "WO1-TO", out browser, out pageId);
+            SitePage screen = OpenIssue("WO1", "WO1-TO", out browser, out pageId);
 
-            // An unknown work order is not taken.
-            Assert.Contains("\"id\":\"\"", browser.Post("Go/IssueItems/ProcessWOEntry/", Form("pageId", pageId, "WOId", "NO-SUCH-WO")).Html);
-            Assert.Contains("\"id\":\"WO1-ID\",\"Number\":" + woNo, browser.Post("Go/IssueItems/ProcessWOEntry/", Form("pageId", pageId, "WOId", "WO1-ID")).Html);
+            // The work order typed on the screen: an unknown one is not taken.
+            Assert.Contains("\"id\":\"\"", SendForm(browser, screen, "ProcessWOEntry", null, "WOId", "NO-SUCH-WO").Html);
+            Assert.Contains("\"id\":\"WO1-ID\",\"Number\":" + woNo, SendForm(browser, screen, "ProcessWOEntry", null, "WOId", "WO1-ID").Html);
 
-            SitePage items = browser.Get("Go/IssueItems/WOItemSelection/?WoNo=" + woNo + "&pageId=" + pageId);
-            string taskItem = Regex.Match(items.Html, "name=\"WOTaskIDs\" value=\"(\\d+)\"").Groups[1].Value;
+            // The panel then links its items; both are ticked and go on the pick list with their quantities.
+            SitePage panel = SendForm(browser, screen, "_IssueEmployeeCallback", null, "EmployeeID", "WO1-TO");
+            SitePage items = browser.Get(HttpUtility.HtmlDecode(Regex.Match(panel.Html, "href=\"/(Go/IssueItems/WOItemSelection/[^\"]*)\"").Groups[1].Value));
             Assert.Contains("<td>WO1-IT</td><td>3</td>", items.Html);
-            browser.Post("Go/IssueItems/AddWOItems/", Form("pageId", pageId, "WOTaskIDs", taskItem));
-            Assert.Contains("value=\"3\"", browser.Post("Go/IssueItems/_IssuePickList/", Form("pageId", pageId)).Html);
+            SendForm(browser, items, "AddWOItems", null, "WOTaskIDs", "ticked");
+            SitePage list = browser.Get("Go/IssueItems/_IssuePickList/?pageId=" + pageId);
+            Assert.Contains("<td>1-WO1</td><td>WO1-IT</td>", list.Html);
+            Assert.Contains("<td>1-WO1B</td><td>WO1-IT2</td>", list.Html);
 
-            Assert.Contains("\"status\":true", browser.Post("Go/IssueItems/ItemIssueClick/", Form("pageId", pageId, "cmd", "issue", "status", "0")).Html);
+            Assert.Contains("\"status\":true", SendForm(browser, screen, "ItemIssueClick", null, "cmd", "issue").Html);
             Assert.Equal(woNo, Convert.ToInt32(site.Sql("SELECT WONo FROM TRANS WHERE CribBin = '1-WO1' AND TypeDescription = 'ISSUE' AND Quantity = 3")));
+            Assert.Equal(woNo, Convert.ToInt32(site.Sql("SELECT WONo FROM TRANS WHERE CribBin = '1-WO1B' AND TypeDescription = 'ISSUE' AND Quantity = 2")));
             Assert.Equal(2, BinQuantity("1-WO1"));
         }
 

@@ -1713,9 +1713,9 @@ namespace CMWeb.Controllers
 			return PartialView(r.WOTaskItemList.ToList());
 		}
 
-		public ActionResult AddWOItems(string WOTaskIDs)
+		public ActionResult AddWOItems(string[] WOTaskIDs)
 		{
-			string[] rows = WOTaskIDs.Split(',');
+			string[] rows = string.Join(",", WOTaskIDs).Split(',');
 			foreach (var row in rows)
 			{
 				WOTaskItem r = WOTaskItem.Get(row);
