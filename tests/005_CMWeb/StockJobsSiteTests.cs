@@ -302,20 +302,25 @@ namespace ValviVik.Tests.Site
         {
             site.Sql("INSERT INTO INVENTRY (ItemNumber, Description1, ItemType, TrackLotNumber) VALUES ('LOTI1-IT', 'Glue', 0, 1);" +
                 "INSERT INTO STATION (CribBin, Crib, Bin, Item, BinQuantity, Quantity, DefaultQty, ItemType, Serialized) VALUES ('1-LOTI1', 1, 'A', 'LOTI1-IT', 10, 10, 1, 0, 0);" +
-                "INSERT INTO LOTNUMBER (LotItemNumber, LotNumber, LotTotalQuantity, LotInactive) VALUES ('LOTI1-IT', 'LOTI1-A', 10, 0)");
-            string lot = site.Sql("SELECT LotNo FROM LOTNUMBER WHERE LotNumber = 'LOTI1-A'").ToString();
+                "INSERT INTO LOTNUMBER (LotItemNumber, LotNumber, LotTotalQuantity, LotInactive) VALUES ('LOTI1-IT', 'LOTI1-A', 4, 0), ('LOTI1-IT', 'LOTI1-B', 6, 0)");
+            string lot = site.Sql("SELECT LotNo FROM LOTNUMBER WHERE LotNumber = 'LOTI1-B'").ToString();
             SiteClient browser;
             string pageId;
-            OpenIssue("LOTI1", "LOTI1-TO", out browser, out pageId);
-            browser.Post("Go/IssueItems/_IssuePickList/", Form("pageId", pageId, "cmd", "add", "key", "1-LOTI1", "issueRemaining", "false"));
+            SitePage screen = OpenIssue("LOTI1", "LOTI1-TO", out browser, out pageId);
+            SendForm(browser, screen, "_IssuePickList", "value=\"1-LOTI1\"", "cmd", "add");
 
-            Assert.Contains("\"LotNumber\":\"true\",\"ItemNumber\":\"LOTI1-IT\"", browser.Post("Go/IssueItems/ItemIssueClick/", Form("pageId", pageId, "cmd", "issue", "status", "0")).Html);
+            // The issue asks the line's lot; the pick list then offers the item's lots (and the lot popup), not the item-limit override.
+            Assert.Contains("\"LotNumber\":\"true\",\"ItemNumber\":\"LOTI1-IT\"", SendForm(browser, screen, "ItemIssueClick", null, "cmd", "issue").Html);
             Assert.Equal(10, BinQuantity("1-LOTI1"));
-            Assert.Contains("\"status\":true", browser.Post("Go/IssueItems/LotNumberOkay/", Form("pageId", pageId, "lotNo", lot)).Html);
-            Assert.Contains("\"status\":true", browser.Post("Go/IssueItems/ItemIssueClick/", Form("pageId", pageId, "cmd", "issue", "status", "0")).Html);
+            SitePage list = browser.Get("Go/IssueItems/_IssuePickList/?pageId=" + pageId);
+            Assert.Contains(">LOTI1-B</option>", list.Html);
+            Assert.Contains("href=\"/Go/LotNumber/_LotNumberPopup/?ItemNumber=LOTI1-IT", list.Html);
+            Assert.DoesNotContain("_OverrideItemLimitPopup", list.Html);
+            Assert.Contains("\"status\":true", SendForm(browser, list, "LotNumberOkay", null, "lotNo", lot).Html);
+            Assert.Contains("\"status\":true", SendForm(browser, screen, "ItemIssueClick", null, "cmd", "issue").Html);
 
             Assert.Equal(lot, site.Sql("SELECT LotNo FROM TRANS WHERE CribBin = '1-LOTI1' AND TypeDescription = 'ISSUE'").ToString());
-            Assert.Equal(9, Convert.ToInt32(site.Sql("SELECT LotTotalQuantity FROM LOTNUMBER WHERE LotNo = @0", lot)));
+            Assert.Equal(5, Convert.ToInt32(site.Sql("SELECT LotTotalQuantity FROM LOTNUMBER WHERE LotNo = @0", lot)));
         }
 
         [Fact]
