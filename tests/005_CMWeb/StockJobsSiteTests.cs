@@ -198,6 +198,7 @@ namespace ValviVik.Tests.Site
             Assert.Contains("\"ItemLimit\":\"true\",\"CribBin\":\"1-LIM1\"", refused.Html);
             Assert.Contains("Item limit exceeded for item LIM1-IT: 1 allowed", refused.Html);
 
+            Assert.Contains("href=\"/Go/IssueItems/_OverrideItemLimitPopup/?key=1-LIM1", browser.Get("Go/IssueItems/_IssuePickList/?pageId=" + pageId).Html);
             Assert.Contains("action=\"/Go/IssueItems/OverrideItemLimit/\"", browser.Get("Go/IssueItems/_OverrideItemLimitPopup/?key=1-LIM1&pageId=" + pageId).Html);
             Assert.Contains("The password is not correct.", browser.Post("Go/IssueItems/OverrideItemLimit/", Form("pageId", pageId, "Id", "LIM1", "Pwd", "wrong")).Html);
             Assert.Contains("\"isvalid\":true", browser.Post("Go/IssueItems/OverrideItemLimit/", Form("pageId", pageId, "Id", "LIM1", "Pwd", "PwLIM1")).Html);
