@@ -347,7 +347,7 @@ namespace ValviVik.CribMaster.BOL.Managers.Receiving
         public bool AddToOriginalPOforReturns { get; set; }
         public bool AutoGenerateReturnPO { get; set; }
         public string ReturnPODetailComment { get; set; }
-        /// <summary>The quantity failed; none, or the line's whole quantity, fails the whole line.</summary>
+        /// <summary>The quantity failed; none, or the whole quantity of the line or more, fails the whole line.</summary>
         public int FailQuantity { get; set; }
         public int? PendingOrderID { get; private set; }
         public int? ReturnPONumber { get; private set; }
