@@ -1,6 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Text;
 using System.Text.RegularExpressions;
+using System.Web;
 using Xunit;
 
 namespace ValviVik.Tests.Site
@@ -34,6 +37,48 @@ namespace ValviVik.Tests.Site
             Match id = Regex.Match(page.Html, "name=\"pageId\" type=\"hidden\" value=\"([^\"]*)\"");
             Assert.True(id.Success, "no page id on " + page.Address);
             return id.Groups[1].Value;
+        }
+
+        /// <summary>
+        /// Sends the page's form to the action (the first whose fields hold the text, when given) as
+        /// a browser does: every field with the page's value (the selected option; a check box only
+        /// when its name is given the value "ticked"), the values given in place of the page's; a GET
+        /// form as its query.
+        /// </summary>
+        static SitePage SendForm(SiteClient browser, SitePage page, string action, string within, params string[] values)
+        {
+            var given = Form(values);
+            foreach (Match form in Regex.Matches(page.Html, "<form[^>]*action=\"/([^\"]*/" + action + "/?)\"[^>]*>(.*?)</form>", RegexOptions.Singleline))
+            {
+                if (within != null && !form.Groups[2].Value.Contains(within))
+                    continue;
+                var fields = new List<KeyValuePair<string, string>>();
+                foreach (Match field in Regex.Matches(form.Groups[2].Value, "<input[^>]*>|<select[^>]*>.*?</select>", RegexOptions.Singleline))
+                {
+                    string name = Regex.Match(field.Value, "name=\"([^\"]*)\"").Groups[1].Value, value;
+                    // A list sends its selected option (else its first): the option's value, or its text.
+                    string option = Regex.Match(field.Value, "<option selected[^>]*>[^<]*").Value;
+                    if (option == "")
+                        option = Regex.Match(field.Value, "<option[^>]*>[^<]*").Value;
+                    Match own = Regex.Match(option == "" ? field.Value : option, option == "" || option.Contains("value=") ? "value=\"([^\"]*)\"" : ">(.*)");
+                    if (field.Value.Contains("type=\"checkbox\""))
+                    {
+                        if (!given.TryGetValue(name, out value) || value != "ticked")
+                            continue;
+                        value = own.Groups[1].Value;
+                    }
+                    else if (!given.TryGetValue(name, out value))
+                        value = HttpUtility.HtmlDecode(own.Groups[1].Value);
+                    fields.Add(new KeyValuePair<string, string>(name, value));
+                }
+                fields.AddRange(given.Where(v => !fields.Any(f => f.Key == v.Key)));
+                string path = HttpUtility.HtmlDecode(form.Groups[1].Value);
+                string query = string.Join("&", fields.Select(f => HttpUtility.UrlEncode(f.Key) + "=" + HttpUtility.UrlEncode(f.Value)));
+                if (Regex.IsMatch(form.Value, "^<form[^>]*method=\"get\""))
+                    return browser.Get(path + "?" + query);
+                return browser.Send(path, Encoding.UTF8.GetBytes(query), "application/x-www-form-urlencoded");
+            }
+            throw new InvalidOperationException("No form to " + action + " on " + page.Address + ":\n" + page.Html);
         }
 
         /// <summary>An item (type: 0 expendable, 2 durable, 4 kit) with a bin of it in crib 1.</summary>
@@ -153,6 +198,7 @@ namespace ValviVik.Tests.Site
             Assert.Contains("\"ItemLimit\":\"true\",\"CribBin\":\"1-LIM1\"", refused.Html);
             Assert.Contains("Item limit exceeded for item LIM1-IT: 1 allowed", refused.Html);
 
+            Assert.Contains("href=\"/Go/IssueItems/_OverrideItemLimitPopup/?key=1-LIM1", browser.Get("Go/IssueItems/_IssuePickList/?pageId=" + pageId).Html);
             Assert.Contains("action=\"/Go/IssueItems/OverrideItemLimit/\"", browser.Get("Go/IssueItems/_OverrideItemLimitPopup/?key=1-LIM1&pageId=" + pageId).Html);
             Assert.Contains("The password is not correct.", browser.Post("Go/IssueItems/OverrideItemLimit/", Form("pageId", pageId, "Id", "LIM1", "Pwd", "wrong")).Html);
             Assert.Contains("\"isvalid\":true", browser.Post("Go/IssueItems/OverrideItemLimit/", Form("pageId", pageId, "Id", "LIM1", "Pwd", "PwLIM1")).Html);
@@ -167,25 +213,30 @@ namespace ValviVik.Tests.Site
         public void IssueTheItemsOfAWorkOrder()
         {
             Stock("WO1-IT", 0, "1-WO1", 5);
+            Stock("WO1-IT2", 0, "1-WO1B", 5);
             site.Sql("INSERT INTO WO (WOID, WODescription) VALUES ('WO1-ID', 'Fix the press'); SET @wo = LAST_INSERT_ID();" +
-                "INSERT INTO WOTASKITEM (WONo, ItemNumber, TaskQuantity, WOTIComplete) VALUES (@wo, 'WO1-IT', 3, 0)");
+                "INSERT INTO WOTASKITEM (WONo, ItemNumber, TaskQuantity, WOTIComplete) VALUES (@wo, 'WO1-IT', 3, 0), (@wo, 'WO1-IT2', 2, 0)");
             int woNo = Convert.ToInt32(site.Sql("SELECT WONo FROM WO WHERE WOID = 'WO1-ID'"));
             SiteClient browser;
             string pageId;
-            OpenIssue("WO1", "WO1-TO", out browser, out pageId);
+            SitePage screen = OpenIssue("WO1", "WO1-TO", out browser, out pageId);
 
-            // An unknown work order is not taken.
-            Assert.Contains("\"id\":\"\"", browser.Post("Go/IssueItems/ProcessWOEntry/", Form("pageId", pageId, "WOId", "NO-SUCH-WO")).Html);
-            Assert.Contains("\"id\":\"WO1-ID\",\"Number\":" + woNo, browser.Post("Go/IssueItems/ProcessWOEntry/", Form("pageId", pageId, "WOId", "WO1-ID")).Html);
+            // The work order typed on the screen: an unknown one is not taken.
+            Assert.Contains("\"id\":\"\"", SendForm(browser, screen, "ProcessWOEntry", null, "WOId", "NO-SUCH-WO").Html);
+            Assert.Contains("\"id\":\"WO1-ID\",\"Number\":" + woNo, SendForm(browser, screen, "ProcessWOEntry", null, "WOId", "WO1-ID").Html);
 
-            SitePage items = browser.Get("Go/IssueItems/WOItemSelection/?WoNo=" + woNo + "&pageId=" + pageId);
-            string taskItem = Regex.Match(items.Html, "name=\"WOTaskIDs\" value=\"(\\d+)\"").Groups[1].Value;
+            // The panel then links its items; both are ticked and go on the pick list with their quantities.
+            SitePage panel = SendForm(browser, screen, "_IssueEmployeeCallback", null, "EmployeeID", "WO1-TO");
+            SitePage items = browser.Get(HttpUtility.HtmlDecode(Regex.Match(panel.Html, "href=\"/(Go/IssueItems/WOItemSelection/[^\"]*)\"").Groups[1].Value));
             Assert.Contains("<td>WO1-IT</td><td>3</td>", items.Html);
-            browser.Post("Go/IssueItems/AddWOItems/", Form("pageId", pageId, "WOTaskIDs", taskItem));
-            Assert.Contains("value=\"3\"", browser.Post("Go/IssueItems/_IssuePickList/", Form("pageId", pageId)).Html);
+            SendForm(browser, items, "AddWOItems", null, "WOTaskIDs", "ticked");
+            SitePage list = browser.Get("Go/IssueItems/_IssuePickList/?pageId=" + pageId);
+            Assert.Contains("<td>1-WO1</td><td>WO1-IT</td>", list.Html);
+            Assert.Contains("<td>1-WO1B</td><td>WO1-IT2</td>", list.Html);
 
-            Assert.Contains("\"status\":true", browser.Post("Go/IssueItems/ItemIssueClick/", Form("pageId", pageId, "cmd", "issue", "status", "0")).Html);
+            Assert.Contains("\"status\":true", SendForm(browser, screen, "ItemIssueClick", null, "cmd", "issue").Html);
             Assert.Equal(woNo, Convert.ToInt32(site.Sql("SELECT WONo FROM TRANS WHERE CribBin = '1-WO1' AND TypeDescription = 'ISSUE' AND Quantity = 3")));
+            Assert.Equal(woNo, Convert.ToInt32(site.Sql("SELECT WONo FROM TRANS WHERE CribBin = '1-WO1B' AND TypeDescription = 'ISSUE' AND Quantity = 2")));
             Assert.Equal(2, BinQuantity("1-WO1"));
         }
 
@@ -252,20 +303,25 @@ namespace ValviVik.Tests.Site
         {
             site.Sql("INSERT INTO INVENTRY (ItemNumber, Description1, ItemType, TrackLotNumber) VALUES ('LOTI1-IT', 'Glue', 0, 1);" +
                 "INSERT INTO STATION (CribBin, Crib, Bin, Item, BinQuantity, Quantity, DefaultQty, ItemType, Serialized) VALUES ('1-LOTI1', 1, 'A', 'LOTI1-IT', 10, 10, 1, 0, 0);" +
-                "INSERT INTO LOTNUMBER (LotItemNumber, LotNumber, LotTotalQuantity, LotInactive) VALUES ('LOTI1-IT', 'LOTI1-A', 10, 0)");
-            string lot = site.Sql("SELECT LotNo FROM LOTNUMBER WHERE LotNumber = 'LOTI1-A'").ToString();
+                "INSERT INTO LOTNUMBER (LotItemNumber, LotNumber, LotTotalQuantity, LotInactive) VALUES ('LOTI1-IT', 'LOTI1-A', 4, 0), ('LOTI1-IT', 'LOTI1-B', 6, 0)");
+            string lot = site.Sql("SELECT LotNo FROM LOTNUMBER WHERE LotNumber = 'LOTI1-B'").ToString();
             SiteClient browser;
             string pageId;
-            OpenIssue("LOTI1", "LOTI1-TO", out browser, out pageId);
-            browser.Post("Go/IssueItems/_IssuePickList/", Form("pageId", pageId, "cmd", "add", "key", "1-LOTI1", "issueRemaining", "false"));
+            SitePage screen = OpenIssue("LOTI1", "LOTI1-TO", out browser, out pageId);
+            SendForm(browser, screen, "_IssuePickList", "value=\"1-LOTI1\"", "cmd", "add");
 
-            Assert.Contains("\"LotNumber\":\"true\",\"ItemNumber\":\"LOTI1-IT\"", browser.Post("Go/IssueItems/ItemIssueClick/", Form("pageId", pageId, "cmd", "issue", "status", "0")).Html);
+            // The issue asks the line's lot; the pick list then offers the item's lots (and the lot popup), not the item-limit override.
+            Assert.Contains("\"LotNumber\":\"true\",\"ItemNumber\":\"LOTI1-IT\"", SendForm(browser, screen, "ItemIssueClick", null, "cmd", "issue").Html);
             Assert.Equal(10, BinQuantity("1-LOTI1"));
-            Assert.Contains("\"status\":true", browser.Post("Go/IssueItems/LotNumberOkay/", Form("pageId", pageId, "lotNo", lot)).Html);
-            Assert.Contains("\"status\":true", browser.Post("Go/IssueItems/ItemIssueClick/", Form("pageId", pageId, "cmd", "issue", "status", "0")).Html);
+            SitePage list = browser.Get("Go/IssueItems/_IssuePickList/?pageId=" + pageId);
+            Assert.Contains(">LOTI1-B</option>", list.Html);
+            Assert.Contains("href=\"/Go/LotNumber/_LotNumberPopup/?ItemNumber=LOTI1-IT", list.Html);
+            Assert.DoesNotContain("_OverrideItemLimitPopup", list.Html);
+            Assert.Contains("\"status\":true", SendForm(browser, list, "LotNumberOkay", null, "lotNo", lot).Html);
+            Assert.Contains("\"status\":true", SendForm(browser, screen, "ItemIssueClick", null, "cmd", "issue").Html);
 
             Assert.Equal(lot, site.Sql("SELECT LotNo FROM TRANS WHERE CribBin = '1-LOTI1' AND TypeDescription = 'ISSUE'").ToString());
-            Assert.Equal(9, Convert.ToInt32(site.Sql("SELECT LotTotalQuantity FROM LOTNUMBER WHERE LotNo = @0", lot)));
+            Assert.Equal(5, Convert.ToInt32(site.Sql("SELECT LotTotalQuantity FROM LOTNUMBER WHERE LotNo = @0", lot)));
         }
 
         [Fact]
@@ -457,24 +513,48 @@ namespace ValviVik.Tests.Site
             SiteClient browser = site.LogIn("INS1", "PwINS1");
             Assert.Contains("href=\"/RECEIVEITEMS/INSPECTRECEIPTS\"", browser.Get("Go/Home/Index/").Html);
             SitePage screen = browser.Get("RECEIVEITEMS/INSPECTRECEIPTS");
-            string pageId = PageId(screen);
             Assert.Contains("<td>91003</td><td>" + line + "</td>", screen.Html);
+            // No line chosen: nothing to fail.
+            Assert.Contains("No line item selected", SendForm(browser, screen, "_JsonFailInspection", null).Html);
 
-            browser.Post("Go/ReceiveItems/ReceiveUpdateValue/", Form("pageId", pageId, "key", line, "field", "RecdQuantity", "value", "3"));
-            Assert.Contains("\"success\":true", browser.Post("Go/ReceiveItems/_JsonFailInspection/", Form("pageId", pageId)).Html);
-            Assert.Contains("1 / 1", browser.Get("Go/ReceiveItems/_FailInspection/?pageId=" + pageId).Html);
-            var fail = Form("pageId", pageId, "FailQuantity", "3", "TransReasonCode", "BAD", "AutoGenerateReturnPO", "true", "AddToOriginalPOforReturns", "false",
+            // 1 of the 3 fails: it goes back to the supplier on a return order, the other 2 stay at inspection on a line of their own.
+            SendForm(browser, screen, "ReceiveUpdateValue", "value=\"RecdQuantity\"", "value", "3");
+            Assert.Contains("\"success\":true", SendForm(browser, screen, "_JsonFailInspection", null).Html);
+            SitePage popup = browser.Get(HttpUtility.HtmlDecode(Regex.Match(screen.Html, "href=\"/([^\"]*/_FailInspection[^\"]*)\"").Groups[1].Value));
+            Assert.Contains("1 / 1", popup.Html);
+            SitePage failed = SendForm(browser, popup, "UpdateFailReceiptsPopUp", null, "FailQuantity", "1", "TransReasonCode", "BAD", "AutoGenerateReturnPO", "true",
                 "ReturnPODetailComment", "cracked", "command", "Yes");
-            SitePage failed = browser.Post("Go/ReceiveItems/UpdateFailReceiptsPopUp/", fail);
             string returnPO = Regex.Match(failed.Html, "\"startponumber\":(\\d+)").Groups[1].Value;
             Assert.NotEqual("", returnPO);
 
-            Assert.NotNull(site.Sql("SELECT ReturnedDate FROM PODETAIL WHERE Id = @0", line) as DateTime?);
+            Assert.NotNull(site.Sql("SELECT ReturnedDate FROM PODETAIL WHERE Id = @0 AND Quantity = 1", line) as DateTime?);
+            Assert.Equal(1L, Convert.ToInt64(site.Sql("SELECT COUNT(*) FROM PODETAIL WHERE PONumber = 91003 AND Quantity = 2 AND ToInspectionDate IS NOT NULL AND ReturnedDate IS NULL AND Received IS NULL")));
             Assert.Equal(2, Convert.ToInt32(site.Sql("SELECT Type FROM PO WHERE PONumber = @0", returnPO)));
-            Assert.Equal(-3, Convert.ToInt32(site.Sql("SELECT Quantity FROM PODETAIL WHERE PONumber = @0 AND Item = 'INS1-IT'", returnPO)));
+            Assert.Equal(-1, Convert.ToInt32(site.Sql("SELECT Quantity FROM PODETAIL WHERE PONumber = @0 AND Item = 'INS1-IT'", returnPO)));
             Assert.Equal(0, BinQuantity("1-INS1"));
             // The queue is done: another fail finds nothing to fail.
-            Assert.Contains("\"success\":false", browser.Post("Go/ReceiveItems/UpdateFailReceiptsPopUp/", fail).Html);
+            Assert.Contains("\"success\":false", SendForm(browser, popup, "UpdateFailReceiptsPopUp", null, "FailQuantity", "1", "command", "Yes").Html);
+        }
+
+        [Fact]
+        public void ReceiveTheLinesOfASupplierPONumber()
+        {
+            Stock("VPO1-IT", 0, "1-VPO1", 0);
+            string line = Order(91008, "VPO1-IT", "1-VPO1", 2).ToString();
+            string other = Order(91009, "VPO1-IT", "1-VPO1", 3).ToString();
+            site.Sql("UPDATE PODETAIL SET VendorPONumber = 'VPO1-S', Type = 0 WHERE Id = @0; UPDATE PO SET POStatusNo = 0 WHERE PONumber = 91008", line);
+            SiteClient browser;
+            SitePage screen = OpenFromMenu("VPO1", "/RECEIVEITEMS/RECEIVEITEMS", out browser);
+            Assert.Contains("<td>91009</td><td>" + other + "</td>", screen.Html);
+
+            SitePage lines = SendForm(browser, screen, "ReceiveItems", "vponum", "vponum", "VPO1-S");
+            Assert.Contains("<td>91008</td><td>" + line + "</td>", lines.Html);
+            Assert.DoesNotContain("<td>91009</td>", lines.Html);
+            // The Web API's open-order lines give the supplier's PO number too.
+            Assert.Contains("\"VendorPONumber\":\"VPO1-S\"", browser.Get("api/SiteOrderingData/GetPODetailList?siteID=DEFAULT&crib=1&ltStatus=All").Html);
+            SendForm(browser, lines, "ReceiveUpdateValue", "value=\"RecdQuantity\"", "value", "2");
+            Assert.Contains("1 items received successfully", SendForm(browser, lines, "ReceiveItemsClick", null, "cmd", "RECEIVE").Html);
+            Assert.Equal(2, BinQuantity("1-VPO1"));
         }
 
         [Fact]
