@@ -258,14 +258,23 @@ namespace ValviVik.Tests.Site
             SiteClient browser = site.LogIn("PUR12", "Pur12345");
 
             // Items to order, pending rework to suppliers and the review of requirements need a
-            // licence that covers the sites and bins: none is on the menu, and each is refused.
-            SitePage home = browser.Get("Go/Home/Index/");
-            foreach (string screen in new[] { "AuthorizePurchase/AuthorizePurchase", "AuthorizePurchase/PendingReworkToSupplier", "Review/Review" })
+            // licence that covers the sites and bins: none is on the menu, and each is refused,
+            // even with no site defined.
+            site.Sql("CREATE TABLE SITEPROFILE_AWAY AS SELECT * FROM SITEPROFILE; DELETE FROM SITEPROFILE");
+            try
             {
-                Assert.DoesNotContain("\"/" + screen + "\"", home.Html, StringComparison.OrdinalIgnoreCase);
-                SitePage refused = browser.Get(screen);
-                Assert.Equal("Error", refused.Title);
-                Assert.Contains("Authorization Denied", refused.Html);
+                SitePage home = browser.Get("Go/Home/Index/");
+                foreach (string screen in new[] { "AuthorizePurchase/AuthorizePurchase", "AuthorizePurchase/PendingReworkToSupplier", "Review/Review" })
+                {
+                    Assert.DoesNotContain("\"/" + screen + "\"", home.Html, StringComparison.OrdinalIgnoreCase);
+                    SitePage refused = browser.Get(screen);
+                    Assert.Equal("Error", refused.Title);
+                    Assert.Contains("Authorization Denied", refused.Html);
+                }
+            }
+            finally
+            {
+                site.Sql("INSERT INTO SITEPROFILE SELECT * FROM SITEPROFILE_AWAY; DROP TABLE SITEPROFILE_AWAY");
             }
         }
     }

@@ -3,6 +3,7 @@ using System.IO;
 using ValviVik.Crystal.Interface;
 using ValviVik.CribMaster.BOL.Managers;
 using ValviVik.CribMaster.BOL.Ranger;
+using ValviVik.Tests.CribMasterData;
 using Xunit;
 
 namespace ValviVik.Tests.BOL
@@ -21,6 +22,24 @@ namespace ValviVik.Tests.BOL
             Assert.False(licence.IsEnterprise);
             Assert.True(licence.UseBinLimit);
             Assert.Equal(0, licence.BinLimit);
+        }
+
+        [Fact]
+        public void SiteCountIsRefusedWithoutAValidLicenceEvenWithNoSites()
+        {
+            CribMasterDatabase.EnsureBase();
+            CMLicenseManager licence = new CMLicenseManager();
+            licence.Initialize();
+            CribMasterDatabase.Scalar("CREATE TABLE SITEPROFILE_AWAY AS SELECT * FROM SITEPROFILE; DELETE FROM SITEPROFILE");
+            try
+            {
+                Assert.Equal(-1, licence.CheckSiteCount(false));
+                Assert.Throws<LicenseException>(() => licence.CheckSiteCount(true));
+            }
+            finally
+            {
+                CribMasterDatabase.Scalar("INSERT INTO SITEPROFILE SELECT * FROM SITEPROFILE_AWAY; DROP TABLE SITEPROFILE_AWAY");
+            }
         }
     }
 

@@ -91,15 +91,15 @@ namespace ValviVik.CribMaster.BOL.Managers
         }
 
         /// <summary>
-        /// The number of sites still allowed, or -1 when the licence does not allow the sites in
-        /// use; with displayMessage the refusal is raised as a LicenseException.
+        /// The number of sites still allowed, or -1 without a valid licence or when it does not
+        /// allow the sites in use; with displayMessage the refusal is raised as a LicenseException.
         /// </summary>
         public int CheckSiteCount(bool displayMessage)
         {
             int allowed = _keyStoneValid ? GlobalSettingsCache.Get("License", "Sites", 0) : 0;
             int used = WORMapperBusinessBase<SiteProfile>.Count(string.Empty);
             int remaining = allowed - used;
-            if (remaining < 0)
+            if (!_keyStoneValid || remaining < 0)
             {
                 if (displayMessage)
                     throw new LicenseException(string.Format("The licence allows {0} site(s); {1} are defined.", allowed, used));
