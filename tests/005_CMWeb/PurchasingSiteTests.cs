@@ -132,12 +132,17 @@ namespace ValviVik.Tests.Site
             int[] done = Order("V19", "I19", "1-P19", 10, 4, true, 1);
             SiteClient browser = site.LogIn("PUR19", "Pur12345");
 
-            SitePage popup = browser.Get(Link(browser.Get("Go/Purchasing/Properties/" + open[0]), "/Purchasing/_UnReceiveConfirmation/"));
-            Assert.Contains("Line " + open[1] + " is not received.", popup.Html);
+            // The line not received offers no un-receive, and the receipt it lacks is refused.
+            Assert.DoesNotContain("/Purchasing/_UnReceiveConfirmation/", browser.Get("Go/Purchasing/Properties/" + open[0]).Html);
             SitePage refused = browser.Post("Go/Purchasing/UnReceiveData/", Fields("PODetailId", open[1].ToString()));
             Assert.Contains("\"success\":false", refused.Html);
+            Assert.Contains("Line " + open[1] + " is not received.", refused.Html);
 
-            browser.Get(Link(browser.Get("Go/Purchasing/Properties/" + done[0]), "/Purchasing/_UnReceiveConfirmation/"));
+            // The received line of the closed order offers un-receive only: neither removal nor another supplier.
+            SitePage closed = browser.Get("Go/Purchasing/Properties/" + done[0]);
+            Assert.DoesNotContain("/Purchasing/_PODetailListDelete/", closed.Html);
+            Assert.DoesNotContain("/Purchasing/_ChangeSupplier/", closed.Html);
+            browser.Get(Link(closed, "/Purchasing/_UnReceiveConfirmation/"));
             SitePage taken = browser.Post("Go/Purchasing/UnReceiveData/", Fields("PODetailId", done[1].ToString()));
             Assert.Contains("\"success\":true", taken.Html);
             Assert.Equal(DBNull.Value, site.Sql("SELECT Received FROM PODETAIL WHERE Id = @0", done[1]));

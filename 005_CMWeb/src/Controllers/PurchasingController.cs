@@ -134,6 +134,7 @@ namespace CMWeb.Controllers
             if (Convert.ToBoolean(Request["refresh"]))
                 ActiveObject.ClearChildProperty("PODetailList");
 
+            ViewBag.ParentModel = ActiveObject;
             return PartialView(ActiveObject.PODetailList);
         }
 
@@ -155,6 +156,7 @@ namespace CMWeb.Controllers
             {
                 ViewData["EditError"] = e.Message;
             }
+            ViewBag.ParentModel = ActiveObject;
             return PartialView("_PODetailList", ActiveObject.PODetailList);
         }
 
