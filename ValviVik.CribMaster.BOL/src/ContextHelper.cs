@@ -372,19 +372,19 @@ namespace ValviVik.CribMaster.BOL
     public class YourPurchasingOrders
     {
         /// <summary>
-        /// Status numbers (POSTATUSNO) of the "your purchasing orders" list, in the order of its
-        /// status filter buttons.
+        /// The PO status numbers (POSTATUSNO) that the PO lines' status filter buttons select, in
+        /// the order of the buttons, which are labelled with the members' names.
         /// </summary>
         public enum Status
         {
-            OPEN = 0,
-            DELETED,
-            CANCELED,
-            CLOSED,
-            PRINTED,
-            COMPLETE,
-            BACKORDER,
-            PARTLYCOMPLETE
+            OPEN = (int)POStatuses.Ordered,
+            DELETED = (int)POStatuses.Rejected,
+            CANCELED = (int)POStatuses.Rejected,
+            CLOSED = (int)POStatuses.Closed,
+            PRINTED = (int)POStatuses.Approved,
+            COMPLETE = (int)POStatuses.Closed,
+            BACKORDER = (int)POStatuses.Partial,
+            PARTLYCOMPLETE = (int)POStatuses.Partial
         }
     }
 

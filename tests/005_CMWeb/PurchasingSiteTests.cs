@@ -201,10 +201,17 @@ namespace ValviVik.Tests.Site
         {
             site.AddEmployee("PUR21", "Pur12345");
             int line = Order("V21", "I21", "1-P21", 10, 5, false)[1];
+            int closed = Order("V21", "I21", "1-P21", 10, 2, true, 1)[1];
+            int requested = Order("V21", "I21", "1-P21", 10, 2, false, 3)[1];
             SiteClient browser = site.LogIn("PUR21", "Pur12345");
 
-            SitePage grid = browser.Get(Menu(browser, "/PURCHASINGORDERDETAIL/GRIDPROPERTIES", "PurchasingOrderDetail/GridProperties"));
-            SitePage properties = browser.Get(Link(grid, "/PurchasingOrderDetail/Properties/" + line));
+            // The status filter buttons: the closed order's line is closed, not deleted; the requested order's is not closed.
+            Func<SitePage, string, SitePage> filter = (page, status) => browser.Get(HttpUtility.HtmlDecode(Regex.Match(page.Html, "href=\"/([^\"]*)\">" + status + "<").Groups[1].Value));
+            SitePage grid = filter(browser.Get(Menu(browser, "/PURCHASINGORDERDETAIL/GRIDPROPERTIES", "PurchasingOrderDetail/GridProperties")), "CLOSED");
+            Assert.Contains("/PurchasingOrderDetail/Properties/" + closed + "\"", grid.Html);
+            Assert.DoesNotContain("/PurchasingOrderDetail/Properties/" + requested + "\"", grid.Html);
+            Assert.DoesNotContain("/PurchasingOrderDetail/Properties/" + closed + "\"", filter(grid, "DELETED").Html);
+            SitePage properties = browser.Get(Link(filter(grid, "OPEN"), "/PurchasingOrderDetail/Properties/" + line));
 
             SitePage refused = browser.Submit(properties, Fields("Item", "NOPE21"));
             Assert.Contains("Record of type INVENTRY does not exist for Item value", HttpUtility.HtmlDecode(Regex.Unescape(refused.Html)));
