@@ -188,5 +188,35 @@ namespace ValviVik.Tests.BOL
             Assert.Equal((byte)PendingOrderType.Types.Manual, BolStock.Value("SELECT PendingOrderType FROM PENDINGORDER WHERE CribBin = '32-BP6'"));
             Assert.ThrowsAny<Exception>(() => fill.BinList.Single(b => b.CribBin == "32-BP8").DoFill());
         }
+
+        [Fact]
+        public void PendingReworkOfABinIsSentToItsSupplierNotAmongTheItemsToOrder()
+        {
+            // A reworkable item (no reworked item of its own) of supplier BPV1, its bin with 4
+            // pending rework; the bin's order need computed and saved as the crib bin screen does.
+            if (VENDOR.Get("BPV1") == null)
+                EntityTests.NewVendor("BPV1", "Supplier BPV1");
+            BolStock.Item("BP9", ItemTypes.Reworkable);
+            BolStock.Bin("30-BP9", "BP9", 0);
+            BolStock.Value("INSERT INTO ALTVENDOR (ItemNumber, VendorNumber) VALUES ('BP9', 'BPV1');" +
+                "UPDATE INVENTRY SET AltVendorNo = LAST_INSERT_ID(), VendorNumber = 'BPV1' WHERE ItemNumber = 'BP9';" +
+                "UPDATE STATION SET PendingRework = 4 WHERE CribBin = '30-BP9'");
+            STATION bin = STATION.Get("30-BP9");
+            bin.ComputeOrderNeed();
+            bin.Save();
+
+            Assert.DoesNotContain(Purchaser.Create(PurchaseActionType.Purchase).EachOrderList, d => d.ItemNumber == "BP9");
+            Purchaser all = Purchaser.Create(PurchaseActionType.PendingRework);
+            EachOrderData rework = Assert.Single(all.EachOrderList, d => d.ItemNumber == "BP9");
+            rework.OrderQuantity = rework.OriginalQuantity;
+            Purchaser purchaser = all.ExtractSpecificList(all.EachOrderList.ToList(), x => x.OrderQuantity > 0, null);
+            purchaser.PrePurchaseCheck();
+            purchaser = purchaser.Save();
+
+            int poNumber = Assert.Single(purchaser.NewPONumberList);
+            Assert.Equal(4, BolStock.Value("SELECT Quantity FROM PODETAIL WHERE PONumber = " + poNumber + " AND Item = 'BP9'"));
+            Assert.Equal("0 4", BolStock.Value("SELECT CONCAT(PendingRework, ' ', OnOrder) FROM STATION WHERE CribBin = '30-BP9'"));
+            Assert.Equal(0L, BolStock.Value("SELECT COUNT(*) FROM PENDINGORDER WHERE ItemNumber = 'BP9'"));
+        }
     }
 }

@@ -453,10 +453,10 @@ namespace ValviVik.CribMaster.BOL.Managers
                     filter.AppendFormat("TYPE={0}", (int)PoType.Types.Return);
                     break;
                 case PurchaseActionType.PendingRework:
-                    filter.AppendFormat("PENDINGORDERTYPE={0}", (int)ValviVik.CribMaster.Data.PendingOrderType.Types.Rework);
+                    filter.AppendFormat("TYPE={0}", (int)ValviVik.CribMaster.Data.PendingOrderType.Types.Rework);
                     break;
                 default:
-                    filter.AppendFormat("(TYPE IS NULL OR TYPE <> {0})", (int)PoType.Types.Return);
+                    filter.AppendFormat("(TYPE IS NULL OR TYPE NOT IN ({0}, {1}))", (int)PoType.Types.Return, (int)ValviVik.CribMaster.Data.PendingOrderType.Types.Rework);
                     break;
             }
             if ((SelectionFlags & PendingOrder.SelectionFlags.All) == 0)
@@ -613,6 +613,9 @@ namespace ValviVik.CribMaster.BOL.Managers
                     if (st != null)
                     {
                         st.OnOrder = st.OnOrder.GetValueOrDefault() + line.Quantity.GetValueOrDefault();
+                        // Rework sent to the supplier is no longer pending rework of the bin.
+                        if (pending.Type == (int)ValviVik.CribMaster.Data.PendingOrderType.Types.Rework)
+                            st.PendingRework = st.PendingRework.GetValueOrDefault() - line.Quantity.GetValueOrDefault();
                         st.Update(context);
                     }
                 }
