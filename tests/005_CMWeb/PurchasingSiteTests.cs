@@ -132,12 +132,17 @@ namespace ValviVik.Tests.Site
             int[] done = Order("V19", "I19", "1-P19", 10, 4, true, 1);
             SiteClient browser = site.LogIn("PUR19", "Pur12345");
 
-            SitePage popup = browser.Get(Link(browser.Get("Go/Purchasing/Properties/" + open[0]), "/Purchasing/_UnReceiveConfirmation/"));
-            Assert.Contains("Line " + open[1] + " is not received.", popup.Html);
+            // The line not received offers no un-receive, and the receipt it lacks is refused.
+            Assert.DoesNotContain("/Purchasing/_UnReceiveConfirmation/", browser.Get("Go/Purchasing/Properties/" + open[0]).Html);
             SitePage refused = browser.Post("Go/Purchasing/UnReceiveData/", Fields("PODetailId", open[1].ToString()));
             Assert.Contains("\"success\":false", refused.Html);
+            Assert.Contains("Line " + open[1] + " is not received.", refused.Html);
 
-            browser.Get(Link(browser.Get("Go/Purchasing/Properties/" + done[0]), "/Purchasing/_UnReceiveConfirmation/"));
+            // The received line of the closed order offers un-receive only: neither removal nor another supplier.
+            SitePage closed = browser.Get("Go/Purchasing/Properties/" + done[0]);
+            Assert.DoesNotContain("/Purchasing/_PODetailListDelete/", closed.Html);
+            Assert.DoesNotContain("/Purchasing/_ChangeSupplier/", closed.Html);
+            browser.Get(Link(closed, "/Purchasing/_UnReceiveConfirmation/"));
             SitePage taken = browser.Post("Go/Purchasing/UnReceiveData/", Fields("PODetailId", done[1].ToString()));
             Assert.Contains("\"success\":true", taken.Html);
             Assert.Equal(DBNull.Value, site.Sql("SELECT Received FROM PODETAIL WHERE Id = @0", done[1]));
@@ -196,10 +201,17 @@ namespace ValviVik.Tests.Site
         {
             site.AddEmployee("PUR21", "Pur12345");
             int line = Order("V21", "I21", "1-P21", 10, 5, false)[1];
+            int closed = Order("V21", "I21", "1-P21", 10, 2, true, 1)[1];
+            int requested = Order("V21", "I21", "1-P21", 10, 2, false, 3)[1];
             SiteClient browser = site.LogIn("PUR21", "Pur12345");
 
-            SitePage grid = browser.Get(Menu(browser, "/PURCHASINGORDERDETAIL/GRIDPROPERTIES", "PurchasingOrderDetail/GridProperties"));
-            SitePage properties = browser.Get(Link(grid, "/PurchasingOrderDetail/Properties/" + line));
+            // The status filter buttons: the closed order's line is closed, not deleted; the requested order's is not closed.
+            Func<SitePage, string, SitePage> filter = (page, status) => browser.Get(HttpUtility.HtmlDecode(Regex.Match(page.Html, "href=\"/([^\"]*)\">" + status + "<").Groups[1].Value));
+            SitePage grid = filter(browser.Get(Menu(browser, "/PURCHASINGORDERDETAIL/GRIDPROPERTIES", "PurchasingOrderDetail/GridProperties")), "CLOSED");
+            Assert.Contains("/PurchasingOrderDetail/Properties/" + closed + "\"", grid.Html);
+            Assert.DoesNotContain("/PurchasingOrderDetail/Properties/" + requested + "\"", grid.Html);
+            Assert.DoesNotContain("/PurchasingOrderDetail/Properties/" + closed + "\"", filter(grid, "DELETED").Html);
+            SitePage properties = browser.Get(Link(filter(grid, "OPEN"), "/PurchasingOrderDetail/Properties/" + line));
 
             SitePage refused = browser.Submit(properties, Fields("Item", "NOPE21"));
             Assert.Contains("Record of type INVENTRY does not exist for Item value", HttpUtility.HtmlDecode(Regex.Unescape(refused.Html)));
@@ -258,14 +270,23 @@ namespace ValviVik.Tests.Site
             SiteClient browser = site.LogIn("PUR12", "Pur12345");
 
             // Items to order, pending rework to suppliers and the review of requirements need a
-            // licence that covers the sites and bins: none is on the menu, and each is refused.
-            SitePage home = browser.Get("Go/Home/Index/");
-            foreach (string screen in new[] { "AuthorizePurchase/AuthorizePurchase", "AuthorizePurchase/PendingReworkToSupplier", "Review/Review" })
+            // licence that covers the sites and bins: none is on the menu, and each is refused,
+            // even with no site defined.
+            site.Sql("CREATE TABLE SITEPROFILE_AWAY AS SELECT * FROM SITEPROFILE; DELETE FROM SITEPROFILE");
+            try
             {
-                Assert.DoesNotContain("\"/" + screen + "\"", home.Html, StringComparison.OrdinalIgnoreCase);
-                SitePage refused = browser.Get(screen);
-                Assert.Equal("Error", refused.Title);
-                Assert.Contains("Authorization Denied", refused.Html);
+                SitePage home = browser.Get("Go/Home/Index/");
+                foreach (string screen in new[] { "AuthorizePurchase/AuthorizePurchase", "AuthorizePurchase/PendingReworkToSupplier", "Review/Review" })
+                {
+                    Assert.DoesNotContain("\"/" + screen + "\"", home.Html, StringComparison.OrdinalIgnoreCase);
+                    SitePage refused = browser.Get(screen);
+                    Assert.Equal("Error", refused.Title);
+                    Assert.Contains("Authorization Denied", refused.Html);
+                }
+            }
+            finally
+            {
+                site.Sql("INSERT INTO SITEPROFILE SELECT * FROM SITEPROFILE_AWAY; DROP TABLE SITEPROFILE_AWAY");
             }
         }
     }
