@@ -35,7 +35,8 @@ namespace DevExpress.Web.Mvc {
     public static class UploadControlExtension {
         /// <summary>
         /// The files posted for the upload control with this name; each is checked against the
-        /// settings and handed to the handlers, which may still mark it invalid.
+        /// settings and handed to the handlers, which may still mark it invalid. What the handlers
+        /// answer (their CallbackData, or ErrorText) is written to the response.
         /// </summary>
         public static UploadedFile[] GetUploadedFiles(string name, UploadControlValidationSettings validationSettings, params EventHandler<FileUploadCompleteEventArgs>[] fileUploadCompleteHandlers) {
             HttpFileCollection posted = HttpContext.Current.Request.Files;
@@ -56,6 +57,7 @@ namespace DevExpress.Web.Mvc {
             foreach(var handler in handlers ?? new EventHandler<FileUploadCompleteEventArgs>[0])
                 if(handler != null) handler(null, args);
             file.IsValid = args.IsValid;
+            HttpContext.Current.Response.Write(string.IsNullOrEmpty(args.ErrorText) ? args.CallbackData : args.ErrorText);
             return file;
         }
     }

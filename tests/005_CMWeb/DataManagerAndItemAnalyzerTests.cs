@@ -125,8 +125,8 @@ namespace ValviVik.Tests.Site
             Assert.Equal(new DateTime(2026, 12, 24), Convert.ToDateTime(site.Sql("SELECT JobDate FROM " + pending + ".Job WHERE JobID = @0", job)));
 
             // Cost centers and employees from CSV files; another kind of file is refused.
-            Assert.Equal(200, Upload(browser, "DataManager/Job/DataFileImport/pUser1?JobId=" + job + "&SiteId=DEFAULT", "pUser1ucDataFile", "cc.csv",
-                "USER1VALUE,DESCRIPTION\r\nD16-1,Paint shop\r\nD16-2,Assembly line\r\n").Status);
+            Assert.Contains("records uploaded", Upload(browser, "DataManager/Job/DataFileImport/pUser1?JobId=" + job + "&SiteId=DEFAULT", "pUser1ucDataFile", "cc.csv",
+                "USER1VALUE,DESCRIPTION\r\nD16-1,Paint shop\r\nD16-2,Assembly line\r\n").Html);
             Assert.Equal(200, Upload(browser, "DataManager/Job/DataFileImport/pEmployee?JobId=" + job + "&SiteId=DEFAULT", "pEmployeeucDataFile", "emp.csv",
                 "EMPID,LASTNAME,FIRSTNAME,EMPLOYEEPASSWORD,NAME,USER1,USER2,USER3,USER4,USER5,USER6,EMPLOYEELOCALID,EMPLOYEESITEID,EMPLOYEEACCESSLEVEL\r\n" +
                 "E16NEW,Smith,Ann,pw1,Ann Smith,,,,,,,,DEFAULT,1\r\nDM16C,Old,Al,pw2,Already here,,,,,,,,DEFAULT,1\r\n").Status);
@@ -301,7 +301,7 @@ namespace ValviVik.Tests.Site
             Func<string, string, string[]> row = (number, description) => columns.Select(c => c == "Primary Item Number" ? number : c == "Description" ? description
                 : c == "Max ProLock Locker Capacity (Put 1 for High Security)" ? "1" : "").ToArray();
             byte[] workbook = Workbook(Tuple.Create("Items", new[] { columns, columns.Select(c => "(" + c + ")").ToArray(), row("U16-1", "Uploaded 16"), row("", "Nameless 16") }));
-            Assert.Equal(200, Upload(browser, "ItemAnalyzer/Item/FileImport", "ucParseConfigFile", "items.xlsx", workbook).Status);
+            Assert.NotEmpty(Upload(browser, "ItemAnalyzer/Item/FileImport", "ucParseConfigFile", "items.xlsx", workbook).Html);
             Assert.Equal("Uploaded 16", site.Sql("SELECT ItemDescription FROM " + pending + ".pSalesItem WHERE CustomerItemNumber = 'U16-1'"));
             Assert.Equal(0L, Convert.ToInt64(site.Sql("SELECT COUNT(*) FROM " + pending + ".pSalesItem WHERE ItemDescription = 'Nameless 16'")));
 
@@ -355,7 +355,7 @@ namespace ValviVik.Tests.Site
             Func<string, string, string[]> row = (number, description) => columns.Select(c => c == "Customer's Item #" ? number : c == "Item Description" ? description
                 : c == "Current Weekly Usage" ? "7" : c == "Default Issue Quantity" || c == "PL Max Locker Capacity" || c.StartsWith("PS Bin") ? "" : "N/A").ToArray();
             byte[] workbook = Workbook(Tuple.Create("Items", new[] { columns, columns.Select(c => c.StartsWith("Default Issue Q") ? "" : "(" + c + ")").ToArray(), row("O16-2", "Tap 16"), row("O16-3", "") }));
-            Assert.Equal(200, Upload(browser, "ItemAnalyzer/Opportunity/FileImport" + pageId, "ucParseConfigFile", "items.xlsx", workbook).Status);
+            Assert.Contains("records uploaded", Upload(browser, "ItemAnalyzer/Opportunity/FileImport" + pageId, "ucParseConfigFile", "items.xlsx", workbook).Html);
             Assert.Equal("7", site.Sql("SELECT CurrentUsage FROM " + pending + ".OpportunityItem WHERE OpportunityID = @0 AND CustomerItemNumber = 'O16-2' AND ItemDescription = 'Tap 16'", id));
             Assert.Equal(0L, Convert.ToInt64(site.Sql("SELECT COUNT(*) FROM " + pending + ".OpportunityItem WHERE CustomerItemNumber = 'O16-3'")));
 
