@@ -248,7 +248,9 @@ namespace CMWeb
                 targetPath = Request.Path;
             }
 
-            if (rawException != null)
+            // Before the session is acquired (a path refused by request validation) there is no
+            // session to leave the error in.
+            if (rawException != null && Context.Session != null)
             {
                 // The message is taken from the innermost exception because the upgrade text may
                 // sit inside wrapped exceptions.

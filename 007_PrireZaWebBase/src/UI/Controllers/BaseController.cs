@@ -51,8 +51,10 @@ namespace PrireZa.Web.Base.UI.Controllers
         protected override void OnException(ExceptionContext filterContext)
         {
             // Marked as handled up front. The DevExpress callback branch below resets this so the
-            // exception carries on.
+            // exception carries on. What is written below is the whole answer: the result an
+            // earlier [HandleError] set is not run after it.
             filterContext.ExceptionHandled = true;
+            filterContext.Result = new EmptyResult();
 
             // An anti-forgery failure on Account/Login for a user who is already signed in, such
             // as a stale login form, goes to Home instead of the error page. This assumes the
@@ -82,19 +84,14 @@ namespace PrireZa.Web.Base.UI.Controllers
             filterContext.Controller.TempData["StackTrace"] = filterContext.Exception.StackTrace;
 
 
-            // For licence and permission errors the Error view is executed directly on non-Ajax
-            // requests. Execution then continues, so the branches below can write further output
-            // to the same response.
+            // Licence and permission errors are marked as error pages; the branches below write
+            // the page or message.
             if (filterContext.Exception is LicenseException || filterContext.Exception is PermissionException)
             {
                 // ContainsKey guards Add, which throws on a duplicate key. The flag may already
                 // have been set by the branch above.
                 if (!filterContext.RouteData.DataTokens.ContainsKey("IsErrorPage"))
                     filterContext.RouteData.DataTokens.Add("IsErrorPage", true);
-
-                if (! Request.IsAjaxRequest() )
-                    View("Error").ExecuteResult(this.ControllerContext);
-
             }
 
             // A child action rendered inside a parent view gets the partial error view, so a whole
