@@ -386,11 +386,16 @@ namespace Wilson.ORMapper.Internals
     /// <summary>The key of a mapped object (one value, or an object[] for a composite key).</summary>
     public class EntityKey
     {
+        private static int lastTemporaryKey;
+
+        /// <summary>A new object with an auto key and none yet is given a temporary key, negative and one less each time, until its insert reads the database's.</summary>
         public EntityKey(Context context, object entityObject, bool isPersisted)
         {
             EntityMap map = context.Mappings.Require(entityObject.GetType());
             Type = entityObject.GetType();
             FieldMap[] keys = map.KeyFields;
+            if (keys.Length == 1 && !isPersisted && map.KeyType == KeyType.Auto && IsNull(keys[0].GetValue(entityObject), false))
+                keys[0].SetValue(entityObject, System.Threading.Interlocked.Decrement(ref lastTemporaryKey));
             if (keys.Length == 1)
                 Value = keys[0].GetValue(entityObject);
             else

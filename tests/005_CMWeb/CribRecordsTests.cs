@@ -372,5 +372,20 @@ namespace ValviVik.Tests.Site
             bool first = browser.Post("Go/UICommand/RememberFilter/", Fields("name", "RememberFilter", "modelType", type)).Html.Contains("true");
             Assert.Contains(first ? "false" : "true", browser.Post("Go/UICommand/RememberFilter/", Fields("name", "RememberFilter", "modelType", type)).Html);
         }
+
+        [Fact]
+        public void ALineAddedToANewReservationIsSavedWithIt()
+        {
+            site.Sql("INSERT IGNORE INTO RESERVATIONSTATUS (ReservationStatus, ReservationStatusDesc) VALUES (0, 'Open')");
+            AddItem("PLRESITEM");
+            site.Sql("INSERT INTO STATION (CribBin, Crib, Bin, Item, BinQuantity) VALUES ('1-PLRES', 1, 'PLRES', 'PLRESITEM', 4)");
+            SiteClient browser = LogIn("PLRES");
+            SitePage reservation = browser.Get("Reservation/Properties/-1");
+            Match add = Regex.Match(reservation.Html, "href=\"/([^\"]*ReservationDetail/Properties/-1\\?ReservationNo=-[0-9]+)\"");
+            Assert.True(add.Success);
+            Assert.Contains("\"Success\":true", browser.Submit(browser.Get(add.Groups[1].Value), Fields("ReservationItemNumber", "PLRESITEM", "ReservationCribBin", "1-PLRES", "ReservationQuantity", "3")).Html);
+            Assert.Contains("\"Success\":true", browser.Submit(reservation, Fields("ReservationStatus", "0", "ReservedForEmployee", "PLRES")).Html);
+            Assert.Equal(3, site.Sql("SELECT d.ReservationQuantity FROM RESERVATIONDETAIL d JOIN RESERVATION r ON r.ReservationNo = d.ReservationNo WHERE r.ReservedForEmployee = 'PLRES'"));
+        }
     }
 }
