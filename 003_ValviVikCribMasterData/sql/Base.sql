@@ -2840,6 +2840,12 @@ INSERT INTO GLOBALSETTINGS (KeyName, `Int`) VALUES
   ('CNSDatabase_UpdateRevision', 8);
 -- The settings table is audited (the CNS revision check enables it on every start).
 INSERT INTO TABLEAUDIT (TableName, TableAuditType) VALUES ('GLOBALSETTINGS', 1);
+-- The tables with audit columns are listed as enabling their audit writes them (EnableAuditSchemaChange:
+-- the columns and a row of type 0, auditing off): their audit histories read through the rule each row gives.
+INSERT INTO TABLEAUDIT (TableName, TableAuditType) VALUES ('ALTVENDOR', 0), ('ASSET', 0), ('CRIB', 0),
+  ('CYCLECOUNTCLASS', 0), ('CYCLECOUNTSETTINGS', 0), ('EMPLOYEE', 0), ('GAUGE', 0), ('INVENTRY', 0), ('ITEMSERIAL', 0),
+  ('KIT', 0), ('PO', 0), ('PODETAIL', 0), ('RFID', 0), ('STATION', 0), ('TASK', 0), ('TASKITEM', 0), ('VENDOR', 0),
+  ('WO', 0), ('WODEF', 0), ('WODEFSCHEDULE', 0);
 -- The default site (SiteProfile.DEFAULTID, a system record new cribs take) and crib 1, the crib
 -- the data layer reports as current until one is chosen: the site's pages run in the current crib,
 -- which without a choice is the first crib there is (WebCurrentCribProvider), so the home page

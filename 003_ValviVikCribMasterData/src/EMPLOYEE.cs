@@ -80,14 +80,15 @@ namespace ValviVik.CribMaster.Data
 		}
 
 		/// <summary>
-		/// The add/update stamps of every audited table hold employee ids; renaming an employee renames
+		/// The add/update stamps of every audited table that has them hold employee ids; renaming an employee renames
 		/// them, deleting one leaves them as history.
 		/// </summary>
 		public static void AddAuditReferentialIntegrityRules(IList<TableAudit> tableList)
 		{
 			foreach (TableAudit table in tableList)
 			{
-				if (string.IsNullOrEmpty(table.TableName) || Csla.WORMapper.DataHelper.Global.GetEntityType(table.TableName) == null)
+				Type type = string.IsNullOrEmpty(table.TableName) ? null : Csla.WORMapper.DataHelper.Global.GetEntityType(table.TableName);
+				if (type == null || string.IsNullOrEmpty(Csla.WORMapper.DatabaseHelper.GetColumnInfoCollection(type).ResolveProperty(type, table.TableName + "Adduid")))
 					continue;
 				IMPLEMENT_RELATEDTABLEEX(table.TableName, table.TableName + "Adduid", IntegrityRule.DRT_REFISCHAR);
 				IMPLEMENT_RELATEDTABLEEX(table.TableName, table.TableName + "Updateuid", IntegrityRule.DRT_REFISCHAR);

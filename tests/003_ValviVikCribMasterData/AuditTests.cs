@@ -12,7 +12,7 @@ namespace ValviVik.Tests.CribMasterData
         [Fact]
         public void FieldLevelAuditWritesHistoryAndStamps()
         {
-            CribMasterDatabase.Scalar("INSERT INTO TABLEAUDIT (TableName, TableAuditType) VALUES ('VENDOR', 2)");
+            CribMasterDatabase.Scalar("UPDATE TABLEAUDIT SET TableAuditType = 2 WHERE TableName = 'VENDOR'");
             TableAudit.LoadAuditRules("Base");
             var user = ApplicationContext.User;
             ApplicationContext.User = new GenericPrincipal(new GenericIdentity("AUDITOR"), new string[0]);
@@ -30,7 +30,24 @@ namespace ValviVik.Tests.CribMasterData
             finally
             {
                 ApplicationContext.User = user;
-                CribMasterDatabase.Scalar("DELETE FROM TABLEAUDIT WHERE TableName = 'VENDOR'");
+                CribMasterDatabase.Scalar("UPDATE TABLEAUDIT SET TableAuditType = 0 WHERE TableName = 'VENDOR'");
+                TableAudit.LoadAuditRules("Base");
+            }
+        }
+
+        [Fact]
+        public void ATableListedForAuditWithoutStampColumnsStillLoadsAndAVendorHasAnEmptyHistory()
+        {
+            Assert.Empty(EntityTests.NewVendor("AU2", "No history").AuditHistory);
+            CribMasterDatabase.Scalar("INSERT INTO TABLEAUDIT (TableName, TableAuditType) VALUES ('SITEPROFILE', 0)");
+            TableAudit.LoadAuditRules("Base");
+            try
+            {
+                Assert.Equal("Default site", SiteProfile.Get("DEFAULT").SiteName);
+            }
+            finally
+            {
+                CribMasterDatabase.Scalar("DELETE FROM TABLEAUDIT WHERE TableName = 'SITEPROFILE'");
                 TableAudit.LoadAuditRules("Base");
             }
         }
