@@ -49,7 +49,8 @@ namespace Csla
     {
         private List<C> _deletedList;
         private bool _isChild;
-        [NonSerialized] private IParent _parent;
+        // Copied with the list: the lists of a parent's saved copy belong to that copy.
+        private IParent _parent;
         [NonSerialized] private EventHandler<SavedEventArgs> _saved;
         private Stack<Tuple<List<C>, List<C>>> _stateStack = new Stack<Tuple<List<C>, List<C>>>();
         private bool _undoing;

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Text.RegularExpressions;
 using Xunit;
 using static ValviVik.Tests.Site.SiteFixture;
 
@@ -330,6 +331,10 @@ namespace ValviVik.Tests.Site
             Assert.Contains("_CBCycleCountClassNoCallback/?pageId=Crib_Properties_46", page.Html);
             Assert.Contains("value=\"" + classNo + "\" selected", browser.Get("Go/Crib/_CBCycleCountClassNoCallback/?pageId=Crib_Properties_46").Html);
             Assert.Contains("Crib: 46", browser.Get("Go/Crib/_ScheduleCriteria/?pageId=Crib_Properties_46&CycleCountClassNo=" + classNo + "&flagOverrideClass=true").Html);
+            // The audit history tabs of the crib and its cycle-count settings: empty on a new database.
+            Assert.Contains("_AuditHistory/?pageId=Crib_Properties_46", page.Html);
+            Assert.Equal(200, browser.Get("Go/Crib/_AuditHistory/?pageId=Crib_Properties_46").Status);
+            Assert.Equal(200, browser.Get("Go/Crib/_CycleCountingAuditHistory/?pageId=Crib_Properties_46").Status);
 
             var duration = Fields("pageId", "Crib_Properties_46", "propertyname", "CycleDuration", "value", "60");
             browser.Post("Go/Crib/UpdateField/", duration);
@@ -366,6 +371,27 @@ namespace ValviVik.Tests.Site
             Assert.Contains("PPMETER-0002", browser.Get("Go/Inventory/_SerialIdsToCreateGrid/?pageId=Inventory_CreateSerialID_PPMETER").Html);
             Assert.Contains("\"success\":true", browser.Post("Go/Inventory/CreateSerialIDClick/", serial).Html);
             Assert.Equal(2L, site.Sql("SELECT COUNT(*) FROM ItemSerial WHERE ItemNumber = 'PPMETER' AND CribBin = '47-E1'"));
+        }
+
+        [Fact]
+        public void ASupplierAddedAfterTheItemsFirstSaveIsTheItemsAndTheSuppliersHistoryIsEmpty()
+        {
+            site.Sql("INSERT INTO VENDOR (VendorNumber, VendorName) VALUES ('PLVENDA', 'First supplier'), ('PLVENDB', 'Second supplier')");
+            site.AddEmployee("PLSUP", "Sup12345", "Supplier:View Supplier");
+            SiteClient browser = site.LogIn("PLSUP", "Sup12345");
+            SitePage page = browser.Get("Go/INVENTORY/Properties/-1");
+            var tab = Fields("pageId", Regex.Match(page.Html, "name=\"pageId\" type=\"hidden\" value=\"([^\"]*)\"").Groups[1].Value, "CMModelUpdate", "true");
+            Assert.Contains("First supplier", browser.Post("Go/INVENTORY/_AddNewPropertiesSuppliersGrid/", Add(tab, "VendorNumber", "PLVENDA", "VendorItemNumber", "A-1", "Cost0", "1")).Html);
+            Assert.Contains("\"Success\":true", browser.Submit(page, Fields("ItemNumber", "PLSUPITEM", "Description1", "Supplied")).Html);
+            Assert.Contains("Second supplier", browser.Post("Go/INVENTORY/_AddNewPropertiesSuppliersGrid/", Add(tab, "VendorNumber", "PLVENDB", "VendorItemNumber", "B-1", "Cost0", "2")).Html);
+            Assert.Contains("\"Success\":true", browser.Submit(page, Fields()).Html);
+            Assert.Equal("PLSUPITEM", site.Sql("SELECT ItemNumber FROM AltVendor WHERE VendorNumber = 'PLVENDB'"));
+
+            SitePage supplier = browser.Get("Go/Supplier/Properties/PLVENDB");
+            SitePage history = browser.Get(Regex.Match(supplier.Html, "href=\"/([^\"]*_HistoryGrid[^\"]*)\"").Groups[1].Value);
+            Assert.Equal(200, history.Status);
+            Assert.Contains("<table", history.Html);
+            Assert.DoesNotContain("<td>", history.Html);
         }
     }
 }
