@@ -230,6 +230,13 @@ namespace ValviVik.Tests.Site
             Assert.Contains("PPPAINT", browser.Get("Go/ITEMLIMIT/_CraftCodesLimitsGrid/" + group + "?pageId=ITEMLIMIT_ItemLimits_").Html);
             Assert.Contains("\"success\":true", browser.Post("Go/ITEMLIMIT/UpdateCraftCodeLimit/", Fields("pageId", "ITEMLIMIT_ItemLimits_", "key", "PPPAINT", "propertyname", "Limit", "value", "4")).Html);
             Assert.Equal(4, System.Convert.ToInt32(site.Sql("SELECT ItemLimit FROM ItemLimitGrpLimit WHERE ItemLimitGrpNo = @0 AND CraftCode = 'PPPAINT'", group)));
+
+            // Items of the group, one after another: the group is saved after each.
+            site.Sql("INSERT INTO INVENTRY (ItemNumber, Description1) VALUES ('PPGLOVE1', 'Glove 1'), ('PPGLOVE2', 'Glove 2')");
+            Assert.Contains("PPGLOVE2", browser.Get("Go/ITEMLIMIT/_Items/" + group + "?pageId=ITEMLIMIT_ItemLimits_").Html);
+            foreach (string item in new[] { "PPGLOVE1", "PPGLOVE2" })
+                Assert.Contains("\"success\":true", browser.Post("Go/ITEMLIMIT/UpdateItemLimitGrpLimit/", Fields("pageId", "ITEMLIMIT_ItemLimits_", "key", item, "value", "true")).Html);
+            Assert.Equal(2L, site.Sql("SELECT COUNT(*) FROM ItemLimitGrpExt WHERE ItemLimitGrpNo = @0 AND ItemNumber LIKE 'PPGLOVE%'", group));
         }
     
         [Fact]

@@ -90,7 +90,7 @@ namespace ValviVik.Tests.CslaWORMapper
             Assert.True(copy.IsNew);
             Assert.False(copy.IsChild);
             Assert.Equal("Wrench", copy.Description);
-            Assert.Equal(0, copy.ItemNo);
+            Assert.True(copy.ItemNo < 0);   // a temporary key until its insert
             copy = copy.Save();
             Assert.NotEqual(source.ItemNo, copy.ItemNo);
 
