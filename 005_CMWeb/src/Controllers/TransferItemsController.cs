@@ -107,6 +107,7 @@ namespace CMWeb.Controllers
         public ActionResult TransferItems(string id, string cribbin, string itemnumber, string serialid)
         {
             _builder = TransferBuilder.Create();
+            tr = null;
             if (string.IsNullOrEmpty(cribbin) && string.IsNullOrEmpty(itemnumber) && string.IsNullOrEmpty(serialid))
                 _builder.FromCribsOnly = LocalSettingsCache.Get("Options\\Local", "TransferFromCribOnly", false);
             else
@@ -204,6 +205,7 @@ namespace CMWeb.Controllers
 
             try
             {
+                tr = null;
                 if (propertyname.Equals("CribFrom", StringComparison.CurrentCultureIgnoreCase))
                 {
                     _builder.CribFrom = System.Convert.ToInt32(value);
