@@ -374,10 +374,10 @@ namespace CMWeb.Controllers
             TempData["edit_cribbin"] = cribbin;
             return PartialView("_AddCribBinPopUp");
         }
-        public ActionResult _UnassignedBinLocationPopup()
+        public ActionResult _UnassignedBinLocationPopup(string Id)
         {
             GetUnassignedBinList();
-            return PartialView("_UnassignedBinLocationPopup");
+            return PartialView("_UnassignedBinLocationPopup", GetTransferRequest(Id));
         }
 
         private void GetUnassignedBinList()

@@ -136,16 +136,16 @@ namespace ValviVik.CribMaster.BOL.Managers.Receiving
         }
 
         /// <summary>
-        /// True when the bin chosen to receive into differs from the line's own bin (or the bin
-        /// expected) and so needs the user's confirmation.
+        /// True when the bin chosen may take the quantity instead of the bin expected: another
+        /// bin, in the crib expected when sameAreaOnly.
         /// </summary>
         public static bool ValidateAltLocation(string expectedBin, int expectedCrib, string chosenBin, short chosenCrib, bool sameAreaOnly)
         {
             if (string.IsNullOrEmpty(chosenBin))
                 return false;
-            if (!string.IsNullOrEmpty(expectedBin))
-                return !string.Equals(expectedBin, chosenBin, StringComparison.OrdinalIgnoreCase);
-            return expectedCrib != 0 && expectedCrib != chosenCrib;
+            if (!string.IsNullOrEmpty(expectedBin) && string.Equals(expectedBin, chosenBin, StringComparison.OrdinalIgnoreCase))
+                return false;
+            return !sameAreaOnly || expectedCrib == 0 || expectedCrib == chosenCrib;
         }
 
         public PODETAIL GetPODetail() { return _detail; }
