@@ -9,6 +9,7 @@ using PrireZa.Web.Base;
 using PrireZa.Web.Base.Session;
 using PrireZa.Web.Base.UI.Attributes;
 using PrireZa.Web.Base.UI.Controllers;
+using PrireZa.Web.Base.Util.Helper;
 using Csla.Validation;
 using ValviVik.CribMaster.BOL.Managers;
 using ValviVik.CribMaster.Data;
@@ -534,7 +535,11 @@ namespace CMWeb.Controllers
                     bs.RemainBins = Convert.ToInt32(RemainBins);
                     bs.RemainCycles = Convert.ToInt32(RemainCycles);
                     bs.BinsToSched = Convert.ToInt32(BinsToSched);
-                    bs.Save();
+                    string error = null;
+                    if (ExceptionHelper.GetFirstError(bs, ref error))
+                        errorInfo.Append(error);
+                    else
+                        bs.Save();
                 }
                 else if (cmd.Equals("ScheduleAll", StringComparison.CurrentCultureIgnoreCase))
                 {

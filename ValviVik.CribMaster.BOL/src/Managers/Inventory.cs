@@ -386,8 +386,10 @@ namespace ValviVik.CribMaster.BOL.Managers
         public static BinScheduler Create(int crib, bool selectFirst)
         {
             BinScheduler s = new BinScheduler { _cribNumber = crib };
-            foreach (CycleCountSettings settings in WORMapperBusinessBase<CycleCountSettings>.GetList("CRIB={0}", "CYCLECOUNTCLASSNO", crib))
-                s._statisticsObjects.Add(new CycleCountStatistics(settings));
+            // The crib's own settings of a class, else the system-wide ones (crib 0).
+            foreach (CycleCountSettings settings in WORMapperBusinessBase<CycleCountSettings>.GetList("CRIB={0} OR CRIB=0", "CYCLECOUNTCLASSNO, CRIB DESC", crib))
+                if (!s._statisticsObjects.Any(o => o.Settings.CycleCountClassNo == settings.CycleCountClassNo))
+                    s._statisticsObjects.Add(new CycleCountStatistics(settings));
             if (selectFirst && s._statisticsObjects.Count > 0)
                 s.SelectedObject = s._statisticsObjects[0];
             s.ValidationRules.CheckRules();
