@@ -424,7 +424,7 @@ namespace ValviVik.CribMaster.BOL
             if (!_itemSerialList.Any(s => string.Equals(s.SerialID, serial.SerialID, StringComparison.OrdinalIgnoreCase)))
                 _itemSerialList.Add(serial);
             // The first serial counted in a bin starts the bin's count (its count sheet line).
-            if (serial.Station != null && !_cycleCountDetailList.Any(d => string.Equals(d.CribBin, serial.CribBin, StringComparison.OrdinalIgnoreCase)))
+            if (serial.Station != null && serial.Station.GetCycleCountStatisticsObject(true) != null && !_cycleCountDetailList.Any(d => string.Equals(d.CribBin, serial.CribBin, StringComparison.OrdinalIgnoreCase)))
                 CycleCountDetail.InitForSerialItemCount(serial.Station);
             CycleCountDetail detail = _cycleCountDetailList.AddNew();
             detail.SerialID = serial.SerialID;
@@ -457,9 +457,10 @@ namespace ValviVik.CribMaster.BOL
 
         public void RemoveSerialId(ItemSerial serial)
         {
-            CycleCountDetail detail = serial == null ? null : _cycleCountDetailList.FirstOrDefault(d => string.Equals(d.SerialID, serial.SerialID, StringComparison.OrdinalIgnoreCase));
-            if (detail != null)
-                _cycleCountDetailList.Remove(detail);
+            // By position: unsaved lines share one key, and Remove would take off the first of them.
+            int index = serial == null ? -1 : _cycleCountDetailList.ToList().FindIndex(d => string.Equals(d.SerialID, serial.SerialID, StringComparison.OrdinalIgnoreCase));
+            if (index >= 0)
+                _cycleCountDetailList.RemoveAt(index);
             MarkDirty();
         }
 
