@@ -34,9 +34,13 @@ namespace ValviVik.Tests.BOL
             return builder;
         }
 
+        /// <summary>The item's pending transfer, chosen at its full quantity (the list gives it unchosen).</summary>
         static TransferRequest Pending(string item)
         {
-            return new Assistant().GetTransferList().Single(t => t.ItemNumber == item);
+            TransferRequest request = new Assistant().GetTransferList().Single(t => t.ItemNumber == item);
+            Assert.Equal(0, request.TsfQuantity);
+            request.TsfQuantity = request.Quantity;
+            return request;
         }
 
         [Fact]

@@ -994,6 +994,11 @@ namespace ValviVik.CribMaster.BOL.Managers
         public SQLFilterBuilder GetTranferListFilter()
         {
             SQLFilterBuilder filter = AllCribs ? new SQLFilterBuilder() : Transfers.PendingFilter(ContextHelper.CurrentCrib);
+            if (!filter.IsEmpty)
+            {
+                filter.Insert(0, '(');
+                filter.Append(')');
+            }
             filter.AppendWhereSQL(filter.IsEmpty ? string.Empty : "AND",
                 AssemblyTransfers ? "TRANSFERTYPE IN ({0},{1})" : "(TRANSFERTYPE IS NULL OR TRANSFERTYPE NOT IN ({0},{1}))",
                 (int)Transfers.TransferTypes.Assembly, (int)Transfers.TransferTypes.Disassembly);
@@ -1005,7 +1010,12 @@ namespace ValviVik.CribMaster.BOL.Managers
             SQLFilterBuilder filter = GetTranferListFilter();
             TransferRequestList list = new TransferRequestList();
             foreach (Transfers t in WORMapperBusinessBase<Transfers>.GetList(filter.GetFilterString(), "COUNTER", filter.Parameters))
-                list.Add(TransferRequest.Create(t, TransferFlags.None));
+            {
+                // Listed unchosen: a transfer is acted on once the user gives it a quantity.
+                TransferRequest tr = TransferRequest.Create(t, TransferFlags.None);
+                tr.TsfQuantity = 0;
+                list.Add(tr);
+            }
             return list;
         }
 
