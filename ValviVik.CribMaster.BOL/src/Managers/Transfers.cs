@@ -458,8 +458,9 @@ namespace ValviVik.CribMaster.BOL.Managers
         }
 
         /// <summary>
-        /// A kit batch whose component transfers were all completed here gives its kits to the
-        /// kit bin: the kit quantity is a component's transferred quantity over its BOM quantity.
+        /// A kit batch whose component transfers were all completed here (or, of a batch not
+        /// loaded whole, whose last ones were) gives its kits to the kit bin: the kit quantity is
+        /// a component's transferred quantity over its BOM quantity.
         /// </summary>
         void CompleteKits(TransactionContext transaction)
         {
@@ -468,7 +469,8 @@ namespace ValviVik.CribMaster.BOL.Managers
             foreach (var batch in _completedKitComponents.GroupBy(t => new { Batch = t.TransferBatchId.Value, Bin = t.CribBinTo }))
             {
                 int expected;
-                if (!_batchSizes.TryGetValue(batch.Key.Batch, out expected) || expected != batch.Count())
+                if (_batchSizes.TryGetValue(batch.Key.Batch, out expected) ? expected != batch.Count()
+                    : transaction.GetScalar<int>("SELECT COUNT(*) FROM TRANSFERS WHERE TRANSFERBATCHID={0}", batch.Key.Batch) > 0)
                     continue;
                 STATION kitBin = StockHelper.GetStation(batch.Key.Bin);
                 Transfers first = batch.First();
