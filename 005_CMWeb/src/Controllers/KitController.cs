@@ -53,6 +53,9 @@ namespace CMWeb.Controllers
         [ValidateInput(false)]
         public JsonResult Save(KIT viewmodel)
         {
+            // A new line's kit: its setter is not public, so the binder leaves it.
+            if (viewmodel.IsNew)
+                UpdateField(viewmodel, "KitNumber", Request["KitNumber"]);
             GetCustomFieldsValues(viewmodel);
             GetExtendedData(viewmodel.ExtendUserDataObject);
             return SaveAndReturn(viewmodel);

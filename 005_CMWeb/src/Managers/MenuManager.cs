@@ -83,7 +83,7 @@ namespace CMWeb
                 { "CribBins", new[] { "/CRIBBIN/CRIBBINGRIDPROPERTIES", "/Crib/GridProperties", "/INVENTORY/GRIDPROPERTIES", "/ITEMLIMIT/ItemLimits",
                     "/SerialInformation/GRIDPROPERTIES", "/SerialItemCount/SerialItemCount", "/Reservation/GRIDPROPERTIES", "/TRANSACTIONS/GRIDPROPERTIES" } },
                 { "CycleCounting", new[] { "/CycleCounting/CycleCounting", "/CycleCounting/CycleCountingConfig" } },
-                { "Kit", new[] { "/Kit/AssembleKit", "/Kit/DisassembleKit", "/Kit/InspectKit" } }
+                { "Kit", new[] { "/Kit/Properties", "/Kit/AssembleKit", "/Kit/DisassembleKit", "/Kit/InspectKit" } }
             });
             AddMain(main, groups, screens, "Purchasing", "authorize-purchase", new Dictionary<string, IEnumerable<string>>
             {

@@ -1098,6 +1098,8 @@ namespace PrireZa.Web.Base.Managers
             };
             AddView(view);
 
+            AddView(new CMView("/Kit/Properties", "kit", "Kit"));
+
             view = new CMView("/Kit/AssembleKit", "kit", "AssembleKit");
             view.Commands = () =>
             {
