@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text.RegularExpressions;
+using System.Web;
 using Xunit;
 
 namespace ValviVik.Tests.Site
@@ -22,6 +24,60 @@ namespace ValviVik.Tests.Site
             for (int i = 0; i < fields.Length; i += 2)
                 form[fields[i]] = fields[i + 1];
             return form;
+        }
+
+        /// <summary>
+        /// What a browser sends with a form of the page: the first form whose action (or one of
+        /// whose buttons' formaction) holds ACTION and whose HTML holds HOLDING, with its inputs as
+        /// the page gives them (a box only when checked), each select's chosen (else first) option,
+        /// then the fields given (what the user types, picks or the button pressed). A GET form
+        /// sends them in the address.
+        /// </summary>
+        static SitePage Send(SiteClient browser, SitePage page, string action, string holding, params string[] fields)
+        {
+            foreach (Match form in Regex.Matches(page.Html, "<form([^>]*)>(.*?)</form>", RegexOptions.Singleline))
+            {
+                string body = form.Groups[2].Value;
+                Match button = Regex.Match(body, "formaction=\"([^\"]*" + Regex.Escape(action) + "[^\"]*)\"", RegexOptions.IgnoreCase);
+                string url = button.Success ? button.Groups[1].Value : Attribute(form.Groups[1].Value, "action");
+                if (url == null || url.IndexOf(action, StringComparison.OrdinalIgnoreCase) < 0 || holding != null && !body.Contains(holding))
+                    continue;
+                var values = new Dictionary<string, string>();
+                foreach (Match input in Regex.Matches(body, "<input[^>]*>"))
+                {
+                    string name = Attribute(input.Value, "name");
+                    if (name != null && !values.ContainsKey(name) && (Attribute(input.Value, "type") != "checkbox" || input.Value.Contains(" checked")))
+                        values[name] = Attribute(input.Value, "value") ?? string.Empty;
+                }
+                foreach (Match select in Regex.Matches(body, "<select([^>]*)>(.*?)</select>", RegexOptions.Singleline))
+                {
+                    Match chosen = Regex.Match(select.Groups[2].Value, "<option[^>]*selected[^>]*>");
+                    if (!chosen.Success)
+                        chosen = Regex.Match(select.Groups[2].Value, "<option[^>]*>");
+                    values[Attribute(select.Groups[1].Value, "name")] = chosen.Success ? Attribute(chosen.Value, "value") : string.Empty;
+                }
+                for (int i = 0; i < fields.Length; i += 2)
+                    values[fields[i]] = fields[i + 1];
+                url = HttpUtility.HtmlDecode(url).TrimStart('/');
+                if (string.Equals(Attribute(form.Groups[1].Value, "method"), "get", StringComparison.OrdinalIgnoreCase))
+                    return browser.Get(url + "?" + string.Join("&", values.Select(v => HttpUtility.UrlEncode(v.Key) + "=" + HttpUtility.UrlEncode(v.Value))));
+                return browser.Post(url, values);
+            }
+            throw new InvalidOperationException("No form for " + action + " on " + page.Address + ":\n" + page.Html);
+        }
+
+        /// <summary>The page a link of the page (its address holding ADDRESS) leads to.</summary>
+        static SitePage Follow(SiteClient browser, SitePage page, string address)
+        {
+            Match link = Regex.Match(page.Html, "href=\"([^\"]*" + Regex.Escape(address) + "[^\"]*)\"", RegexOptions.IgnoreCase);
+            Assert.True(link.Success, "No link to " + address + " on " + page.Address + ":\n" + page.Html);
+            return browser.Get(HttpUtility.HtmlDecode(link.Groups[1].Value).TrimStart('/'));
+        }
+
+        static string Attribute(string tag, string name)
+        {
+            Match value = Regex.Match(tag, "\\s" + name + "=\"([^\"]*)\"");
+            return value.Success ? HttpUtility.HtmlDecode(value.Groups[1].Value) : null;
         }
 
         /// <summary>An item and its bins in crib 1, "1-BIN" (quantity, maximum) each.</summary>
@@ -50,13 +106,13 @@ namespace ValviVik.Tests.Site
             site.Sql("UPDATE INVENTRY SET ReworkedItemNumber = 'RWK-R1' WHERE ItemNumber = 'RWK-I1'");
             SiteClient browser = site.LogIn("M2RWK1", "Rwk123");
 
-            Assert.Contains("href=\"/BinRework/BinToPendingRework\"", browser.Get("Go/Home/Index/").Html);
-            SitePage screen = browser.Get("BinRework/BinToPendingRework/1-RWKI");
+            // From the menu, the bin is loaded and its rework bin offered.
+            SitePage screen = Follow(browser, browser.Get("Go/Home/Index/"), "/BinRework/BinToPendingRework");
             Assert.Equal("Bin To Pending Rework", screen.Title);
+            screen = Send(browser, screen, "BinToPendingRework", null, "Id", "1-RWKI");
             Assert.Contains("<option value=\"1-RWKR\">1-RWKR</option>", screen.Html);
-            Assert.Contains("\"Description\":\"The quantity must be between 1 and 50.\"",
-                browser.Post("Go/BinRework/SaveBinToPendingRework/", Form("CribBin", "1-RWKI", "Quantity", "60", "ReworkCribBin", "1-RWKR")).Html);
-            Assert.Contains("\"IsValid\":true", browser.Post("Go/BinRework/SaveBinToPendingRework/", Form("CribBin", "1-RWKI", "Quantity", "5", "ReworkCribBin", "1-RWKR")).Html);
+            Assert.Contains("\"Description\":\"The quantity must be between 1 and 50.\"", Send(browser, screen, "SaveBinToPendingRework", null, "Quantity", "60").Html);
+            Assert.Contains("\"IsValid\":true", Send(browser, screen, "SaveBinToPendingRework", null, "Quantity", "5").Html);
             Assert.Equal("45 5", site.Sql("SELECT CONCAT(i.BinQuantity, ' ', r.PendingRework) FROM STATION i, STATION r WHERE i.CribBin = '1-RWKI' AND r.CribBin = '1-RWKR'"));
 
             screen = browser.Get("BinRework/PendingReworkBackToBin?CribBin=1-RWKR");
@@ -81,21 +137,25 @@ namespace ValviVik.Tests.Site
         {
             site.AddEmployee("M2CCT1", "Cct123");
             AddTransTypes("COUNT");
-            object classNo = AddCycleCountClass("CCT-A");
+            // A class set up for every crib (crib 0, as the configuration screen makes it).
+            object classNo = AddCycleCountClass("CCT-A", 0);
             AddItem("CCT-I1", "1-CCT1", 20, 50, "1-CCT2", 7, 50);
             site.Sql("UPDATE INVENTRY SET CycleCountClassNo = @0 WHERE ItemNumber = 'CCT-I1'", classNo);
             SiteClient browser = site.LogIn("M2CCT1", "Cct123");
             Assert.Contains("href=\"/CycleCounting/CycleCounting\"", browser.Get("Go/Home/Index/").Html);
-            Assert.Equal("Cycle Counting", browser.Get("CycleCounting/CycleCounting").Title);
+            SitePage screen = browser.Get("CycleCounting/CycleCounting");
+            Assert.Equal("Cycle Counting", screen.Title);
 
             // The scheduler of crib 1, on the class: more bins than it has are refused, its two bins are scheduled.
-            SitePage scheduler = browser.Get("Go/CycleCounting/BinScheduler/1");
+            SitePage scheduler = Follow(browser, screen, "BinScheduler/1");
             string index = Regex.Match(scheduler.Html, "<option value=\"(\\d+)\"[^>]*>CCT-A ").Groups[1].Value;
-            Assert.Contains("\"totalbins\":2,", browser.Post("Go/CycleCounting/ClassificationChanged/1", Form("Class", index)).Html);
-            var schedule = Form("cmd", "Ok", "CribNumber", "1", "TotalBins", "2", "CountedBins", "0", "SchedBins", "0", "RemainBins", "2", "RemainCycles", "1", "BinsToSched", "9");
-            Assert.Contains("Only 2 bin(s) can still be scheduled.", browser.Post("Go/CycleCounting/BinSchedulerClick/", schedule).Html);
-            schedule["BinsToSched"] = "2";
-            Assert.Contains("\"success\":true", browser.Post("Go/CycleCounting/BinSchedulerClick/", schedule).Html);
+            Assert.Contains("\"totalbins\":2,", Send(browser, scheduler, "ClassificationChanged", null, "Class", index).Html);
+            scheduler = Follow(browser, screen, "BinScheduler/1");
+            Assert.Contains("name=\"TotalBins\" type=\"text\" value=\"2\"", scheduler.Html);
+            SitePage refused = Send(browser, scheduler, "BinSchedulerClick", null, "cmd", "Ok", "BinsToSched", "9");
+            Assert.Equal(200, refused.Status);
+            Assert.Contains("Only 2 bin(s) can still be scheduled.", refused.Html);
+            Assert.Contains("\"success\":true", Send(browser, scheduler, "BinSchedulerClick", null, "cmd", "Ok", "BinsToSched", "2").Html);
 
             // The count sheet of the page holds both bins; one count differs, it is verified by changing the bin.
             const string page = "CycleCounting_CycleCounting_";
@@ -122,6 +182,9 @@ namespace ValviVik.Tests.Site
             AddItem("SIC-I1", "1-SIC1", 2, 5);
             site.Sql("UPDATE INVENTRY SET CycleCountClassNo = @0 WHERE ItemNumber = 'SIC-I1'", classNo);
             site.Sql("INSERT INTO ITEMSERIAL (SerialID, ItemNumber, CribBin) VALUES ('SIC-S1', 'SIC-I1', '1-SIC1'), ('SIC-S2', 'SIC-I1', '1-SIC1')");
+            // An item of no cycle count class is counted too.
+            AddItem("SIC-I2", "1-SIC2", 1, 5);
+            site.Sql("INSERT INTO ITEMSERIAL (SerialID, ItemNumber, CribBin) VALUES ('SIC-S3', 'SIC-I2', '1-SIC2')");
             SiteClient browser = site.LogIn("M2SIC1", "Sic123");
             Assert.Contains("href=\"/SerialItemCount/SerialItemCount\"", browser.Get("Go/Home/Index/").Html);
 
@@ -129,15 +192,18 @@ namespace ValviVik.Tests.Site
             Assert.Equal("Serial Item Count", screen.Title);
             Assert.Contains("<td>SIC-S1</td><td>SIC-I1</td><td>1-SIC1</td>", screen.Html);
             const string page = "SerialItemCount_SerialItemCount_";
-            Assert.Contains("\"success\":true", browser.Post("Go/SerialItemCount/ScanEnter/", Form("pageId", page, "barcode", "SIC-S1")).Html);
-            Assert.Contains("\"success\":false", browser.Post("Go/SerialItemCount/ScanEnter/", Form("pageId", page, "barcode", "SIC-NONE")).Html);
+            foreach (string serial in new[] { "SIC-S1", "SIC-S2", "SIC-S3" })
+                Assert.Contains("\"success\":true", Send(browser, screen, "ScanEnter", null, "barcode", serial).Html);
+            Assert.Contains("\"success\":false", Send(browser, screen, "ScanEnter", null, "barcode", "SIC-NONE").Html);
+            // The serial removed is the one whose Remove is pressed.
+            Send(browser, browser.Get("Go/SerialItemCount/_CountedItemsGrid/?pageId=" + page), "RemoveSelectedSerials/?serialid=SIC-S2", null);
             SitePage counted = browser.Get("Go/SerialItemCount/_CountedItemsGrid/?pageId=" + page);
             Assert.Contains("<td>SIC-S1</td>", counted.Html);
+            Assert.Contains("<td>SIC-S3</td>", counted.Html);
             Assert.DoesNotContain("<td>SIC-S2</td>", counted.Html);
 
-            Assert.Contains("\"success\":true", browser.Post("Go/SerialItemCount/Okay/", Form("pageId", page)).Html);
-            Assert.Equal(1L, site.Sql("SELECT COUNT(*) FROM ITEMSERIAL WHERE ItemNumber = 'SIC-I1' AND DateLastCount IS NOT NULL AND SerialID = 'SIC-S1'"));
-            Assert.Equal(0L, site.Sql("SELECT COUNT(*) FROM ITEMSERIAL WHERE SerialID = 'SIC-S2' AND DateLastCount IS NOT NULL"));
+            Assert.Contains("\"success\":true", Send(browser, screen, "Okay", null).Html);
+            Assert.Equal("SIC-S1,SIC-S3", site.Sql("SELECT GROUP_CONCAT(SerialID ORDER BY SerialID) FROM ITEMSERIAL WHERE SerialID LIKE 'SIC-S%' AND DateLastCount IS NOT NULL"));
         }
 
         [Fact]
@@ -163,12 +229,13 @@ namespace ValviVik.Tests.Site
             Assert.Equal("Class B 0 6", site.Sql("SELECT CONCAT(c.Description, ' ', s.Crib, ' ', s.CycleDuration) FROM CYCLECOUNTCLASS c JOIN CYCLECOUNTSETTINGS s ON s.CycleCountClassNo = c.CycleCountClassNo WHERE c.CycleCountClassID = 'CCF-B'"));
         }
 
-        /// <summary>The transfer screen's builder filled in, field by field, as the user enters them.</summary>
-        static void EnterTransfer(SiteClient browser, string item, string from, string to, string quantity)
+        /// <summary>The transfer screen opened and filled in, field by field, with its forms, as the user enters them; the screen.</summary>
+        static SitePage EnterTransfer(SiteClient browser, string item, string from, string to, string quantity)
         {
-            browser.Get("TransferItems/TransferItems");
+            SitePage screen = browser.Get("TransferItems/TransferItems");
             foreach (var field in Form("ItemNumber", item, "CribBinFrom", from, "CribBinTo", to, "Quantity", quantity))
-                Assert.Contains("\"Success\":true", browser.Post("Go/TransferItems/UpdateField/", Form("propertyname", field.Key, "value", field.Value)).Html);
+                Assert.Contains("\"Success\":true", Send(browser, screen, "UpdateField", "value=\"" + field.Key + "\"", "value", field.Value).Html);
+            return screen;
         }
 
         [Fact]
@@ -181,16 +248,18 @@ namespace ValviVik.Tests.Site
             Assert.Contains("href=\"/TransferItems/TransferItems\"", browser.Get("Go/Home/Index/").Html);
             Assert.Equal("TransferItems", browser.Get("TransferItems/TransferItems").Title);
 
-            EnterTransfer(browser, "TRF-I1", "1-TRF1", "1-TRF2", "3");
+            SitePage screen = EnterTransfer(browser, "TRF-I1", "1-TRF1", "1-TRF2", "3");
             Assert.Contains("<td>1-TRF1</td><td>TRF-I1</td><td>10</td>", browser.Get("Go/TransferItems/_FromLocationGrid/").Html);
-            Assert.Contains("Complete the one-step transfer of 3 TRF-I1 from 1-TRF1 to 1-TRF2?", browser.Post("Go/TransferItems/OnTransferNow/", Form()).Html);
-            Assert.Contains("Transfer of 3 TRF-I1 from 1-TRF1 to 1-TRF2 completed.", browser.Post("Go/TransferItems/OnTransferNow/", Form("status", "1")).Html);
-            Assert.Equal("7 3", site.Sql("SELECT GROUP_CONCAT(BinQuantity ORDER BY CribBin SEPARATOR ' ') FROM STATION WHERE Item = 'TRF-I1'"));
+            Assert.Contains("Complete the one-step transfer of 3 TRF-I1 from 1-TRF1 to 1-TRF2?", Send(browser, screen, "OnTransferNow", null).Html);
+            // Not confirmed, the quantity is changed: the transfer confirmed then is of the new quantity.
+            Send(browser, screen, "UpdateField", "value=\"Quantity\"", "value", "5");
+            Assert.Contains("Transfer of 5 TRF-I1 from 1-TRF1 to 1-TRF2 completed.", Send(browser, screen, "OnTransferNow", null, "status", "1").Html);
+            Assert.Equal("5 5", site.Sql("SELECT GROUP_CONCAT(BinQuantity ORDER BY CribBin SEPARATOR ' ') FROM STATION WHERE Item = 'TRF-I1'"));
 
-            EnterTransfer(browser, "TRF-I1", "1-TRF1", "1-TRF2", "8");
-            Assert.Contains("Bin \\u00271-TRF1\\u0027 holds only 7.", browser.Post("Go/TransferItems/OnScheduleTransfer/", Form()).Html);
-            browser.Post("Go/TransferItems/UpdateField/", Form("propertyname", "Quantity", "value", "2"));
-            Assert.Contains("of 2 TRF-I1 from 1-TRF1 to 1-TRF2 scheduled.", browser.Post("Go/TransferItems/OnScheduleTransfer/", Form()).Html);
+            screen = EnterTransfer(browser, "TRF-I1", "1-TRF1", "1-TRF2", "8");
+            Assert.Contains("Bin \\u00271-TRF1\\u0027 holds only 5.", Send(browser, screen, "OnScheduleTransfer", null).Html);
+            Send(browser, screen, "UpdateField", "value=\"Quantity\"", "value", "2");
+            Assert.Contains("of 2 TRF-I1 from 1-TRF1 to 1-TRF2 scheduled.", Send(browser, screen, "OnScheduleTransfer", null).Html);
             Assert.Contains("<td>TRF-I1</td><td>2</td><td>1-TRF1</td><td>1-TRF2</td>", browser.Get("Go/TransferItems/_TransfersGrid/").Html);
             Assert.Equal(1L, site.Sql("SELECT COUNT(*) FROM TRANSFERS WHERE ItemNumber = 'TRF-I1' AND Quantity = 2 AND TransferStatus = 0 AND TransferType = 1"));
         }
@@ -198,25 +267,26 @@ namespace ValviVik.Tests.Site
         /// <summary>A transfer scheduled on the transfer screen; its counter.</summary>
         object ScheduleTransfer(SiteClient browser, string item, string from, string to, string quantity)
         {
-            EnterTransfer(browser, item, from, to, quantity);
-            Assert.Contains(" scheduled.", browser.Post("Go/TransferItems/OnScheduleTransfer/", Form()).Html);
+            Assert.Contains(" scheduled.", Send(browser, EnterTransfer(browser, item, from, to, quantity), "OnScheduleTransfer", null).Html);
             return site.Sql("SELECT MAX(Counter) FROM TRANSFERS WHERE ItemNumber = @0", item);
         }
 
         const string Transfers = "CompleteTransfers_CompleteTransfers_";
 
-        /// <summary>The complete transfers screen opened (on all cribs when asked) and the transfer chosen in its list.</summary>
-        static void ChooseTransfer(SiteClient browser, object counter, bool allCribs = false)
+        /// <summary>The row of the transfer in the complete transfers list (its form's field).</summary>
+        static string Row(object counter)
+        {
+            return "name=\"Id\" value=\"" + counter + "\"";
+        }
+
+        /// <summary>The complete transfers screen opened (on all cribs when asked) and the transfer chosen in its list (Select, Toggle); the screen.</summary>
+        static SitePage ChooseTransfer(SiteClient browser, object counter, bool allCribs = false)
         {
             SitePage screen = browser.Get("CompleteTransfers/CompleteTransfers");
-            if (allCribs)
-                screen = browser.Post("Go/CompleteTransfers/_TransferListGrid/", Form("pageId", Transfers, "cmd", "ALLCRIBS"));
-            Assert.Contains("<td>" + counter + "</td>", screen.Html);
-            browser.Post("Go/CompleteTransfers/_TransferListGrid/", Form("pageId", Transfers, "Id", counter.ToString()));
-            // The list's other transfers (of other tests) are cleared: only this one is acted on.
-            string all = Regex.Match(screen.Html, "name=\"key\" type=\"hidden\" value=\"([^\"]*)\"").Groups[1].Value;
-            browser.Post("Go/CompleteTransfers/_TransferListGrid/", Form("pageId", Transfers, "cmd", "CLEARALL", "key", all));
-            Assert.Contains("\"quantity\":", browser.Post("Go/CompleteTransfers/ToggleTransfer/", Form("pageId", Transfers, "Id", counter.ToString())).Html);
+            SitePage list = allCribs ? Send(browser, screen, "_TransferListGrid", "value=\"ALLCRIBS\"", "cmd", "ALLCRIBS") : screen;
+            Send(browser, list, "_TransferListGrid", Row(counter));
+            Assert.Contains("\"quantity\":", Send(browser, list, "ToggleTransfer/" + counter, Row(counter)).Html);
+            return screen;
         }
 
         [Fact]
@@ -228,16 +298,20 @@ namespace ValviVik.Tests.Site
             SiteClient browser = site.LogIn("M2CTR1", "Ctr123");
             Assert.Contains("href=\"/CompleteTransfers/CompleteTransfers\"", browser.Get("Go/Home/Index/").Html);
             object counter = ScheduleTransfer(browser, "CTR-I1", "1-CTR1", "1-CTR2", "4");
+            object other = ScheduleTransfer(browser, "CTR-I1", "1-CTR1", "1-CTR2", "1");
 
-            ChooseTransfer(browser, counter);
-            Assert.Contains("The quantity to transfer must be between 0 and 4.", browser.Post("Go/CompleteTransfers/UpdateField/", Form("pageId", Transfers, "key", counter.ToString(), "propertyname", "TsfQuantity", "value", "9")).Html);
-            Assert.Contains("\"Status\":\"CancelTransfer\"", browser.Post("Go/CompleteTransfers/CompleteOrInitiateTransfersClick/", Form("pageId", Transfers, "cmd", "COMPLETE")).Html);
+            SitePage screen = ChooseTransfer(browser, counter);
+            Assert.Contains("The quantity to transfer must be between 0 and 4.", Send(browser, screen, "UpdateField", null, "key", counter.ToString(), "propertyname", "TsfQuantity", "value", "9").Html);
+            Assert.Contains("\"Status\":\"CancelTransfer\"", Send(browser, screen, "CompleteOrInitiateTransfersClick", null, "cmd", "COMPLETE").Html);
             Assert.Equal("10 0", site.Sql("SELECT GROUP_CONCAT(BinQuantity ORDER BY CribBin SEPARATOR ' ') FROM STATION WHERE Item = 'CTR-I1'"));
 
-            browser.Post("Go/CompleteTransfers/UpdateField/", Form("pageId", Transfers, "key", counter.ToString(), "propertyname", "TsfQuantity", "value", "4"));
-            Assert.Contains("1 of 1 transfers processed successfully", browser.Post("Go/CompleteTransfers/CompleteOrInitiateTransfersClick/", Form("pageId", Transfers, "cmd", "COMPLETE")).Html);
+            // Only the transfer chosen is completed.
+            Send(browser, screen, "UpdateField", null, "key", counter.ToString(), "propertyname", "TsfQuantity", "value", "4");
+            Assert.Contains("1 of 1 transfers processed successfully", Send(browser, screen, "CompleteOrInitiateTransfersClick", null, "cmd", "COMPLETE").Html);
             Assert.Equal("6 4", site.Sql("SELECT GROUP_CONCAT(BinQuantity ORDER BY CribBin SEPARATOR ' ') FROM STATION WHERE Item = 'CTR-I1'"));
-            Assert.DoesNotContain("<td>" + counter + "</td>", browser.Get("CompleteTransfers/CompleteTransfers").Html);
+            screen = browser.Get("CompleteTransfers/CompleteTransfers");
+            Assert.DoesNotContain(Row(counter), screen.Html);
+            Assert.Contains(Row(other), screen.Html);
         }
 
         [Fact]
@@ -273,17 +347,20 @@ namespace ValviVik.Tests.Site
 
             // The tracking crib is the user's crib (1): a transfer from it is not tracked there.
             object fromHere = ScheduleTransfer(browser, "CTT-I1", "1-CTT1", "812-CTT1", "2");
-            ChooseTransfer(browser, fromHere);
-            Assert.Contains("\"Status\":\"TrackPopupRequired\"", browser.Post("Go/CompleteTransfers/CompleteOrInitiateTransfersClick/", Form("pageId", Transfers, "cmd", "TRACK")).Html);
-            Assert.Contains("<p>TrackingCrib 1</p>", browser.Post("Go/CompleteTransfers/_TrackTransferPopup/", Form("pageId", Transfers)).Html);
-            Assert.Contains("The tracking crib is the source or destination crib.", browser.Post("Go/CompleteTransfers/TrackTransferYes/", Form("pageId", Transfers, "key", fromHere.ToString())).Html);
+            SitePage screen = ChooseTransfer(browser, fromHere);
+            Assert.Contains("\"Status\":\"TrackPopupRequired\"", Send(browser, screen, "CompleteOrInitiateTransfersClick", null, "cmd", "TRACK").Html);
+            SitePage popup = Send(browser, screen, "_TrackTransferPopup", null);
+            Assert.Contains("<p>TrackingCrib 1</p>", popup.Html);
+            Assert.Contains("The tracking crib is the source or destination crib.", Send(browser, popup, "TrackTransferYes", null).Html);
 
+            // Yes queues the transfer to track, Save tracks it.
             object between = ScheduleTransfer(browser, "CTT-I1", "812-CTT1", "813-CTT1", "2");
-            ChooseTransfer(browser, between, true);
-            browser.Post("Go/CompleteTransfers/CompleteOrInitiateTransfersClick/", Form("pageId", Transfers, "cmd", "TRACK"));
-            Assert.Contains("<p>" + between + " CTT-I1 812-CTT1 813-CTT1</p>", browser.Post("Go/CompleteTransfers/_TrackTransferPopup/", Form("pageId", Transfers)).Html);
-            Assert.Contains("\"Success\":\"true\"", browser.Post("Go/CompleteTransfers/TrackTransferYes/", Form("pageId", Transfers, "key", between.ToString())).Html);
-            Assert.Contains("1 of 1 transfers processed successfully", browser.Post("Go/CompleteTransfers/SaveTransferManager/", Form("pageId", Transfers)).Html);
+            screen = ChooseTransfer(browser, between, true);
+            Send(browser, screen, "CompleteOrInitiateTransfersClick", null, "cmd", "TRACK");
+            popup = Send(browser, screen, "_TrackTransferPopup", null);
+            Assert.Contains("<p>" + between + " CTT-I1 812-CTT1 813-CTT1</p>", popup.Html);
+            Assert.Contains("\"Success\":\"true\"", Send(browser, popup, "TrackTransferYes", null).Html);
+            Assert.Contains("1 of 1 transfers processed successfully", Send(browser, screen, "SaveTransferManager", null).Html);
             Assert.Equal("1 1 8", site.Sql("SELECT CONCAT(t.TrackingCrib, ' ', t.TransferStatus, ' ', s.BinQuantity) FROM TRANSFERS t, STATION s WHERE t.Counter = @0 AND s.CribBin = '812-CTT1'", between));
         }
 
@@ -327,19 +404,23 @@ namespace ValviVik.Tests.Site
             site.AddEmployee("M2CTU1", "Ctu123");
             AddTransTypes("TROUT", "TRIN");
             AddItem("CTU-I1", "1-CTU1", 5, 10, "1-CTU2", 0, 10);
-            site.Sql("INSERT INTO STATION (CribBin, Crib, Bin) VALUES ('1-CTU9', 1, 'CTU9')");
+            site.Sql("INSERT IGNORE INTO CRIB (Crib, Name, SiteID) VALUES (812, 'Crib 812', 'DEFAULT')");
+            site.Sql("INSERT INTO STATION (CribBin, Crib, Bin) VALUES ('1-CTU9', 1, 'CTU9'), ('812-CTU9', 812, 'CTU9')");
             SiteClient browser = site.LogIn("M2CTU1", "Ctu123");
             object counter = ScheduleTransfer(browser, "CTU-I1", "1-CTU1", "1-CTU2", "2");
-            ChooseTransfer(browser, counter);
+            SitePage screen = ChooseTransfer(browser, counter);
 
-            SitePage popup = browser.Get("Go/CompleteTransfers/_UnassignedBinLocationPopup/?pageId=" + Transfers + "&Id=" + counter);
+            SitePage popup = Follow(browser, screen, "_UnassignedBinLocationPopup/" + counter + "?");
             Assert.Contains("<td>1-CTU9</td>", popup.Html);
             Assert.DoesNotContain("<td>1-CTU2</td>", popup.Html);
-            // The bin the transfer is for already is no other location for it.
-            Assert.DoesNotContain("\"CribBin\"", browser.Post("Go/CompleteTransfers/UnAssignedBinLocationPopupOk/", Form("pageId", Transfers, "Id", counter.ToString(), "CribBin", "1-CTU2", "status", "1")).Html);
-            Assert.Contains("Assign item CTU-I1 to bin 1-CTU9?", browser.Post("Go/CompleteTransfers/UnAssignedBinLocationPopupOk/", Form("pageId", Transfers, "Id", counter.ToString(), "CribBin", "1-CTU9")).Html);
-            Assert.Contains("\"CribBin\":\"1-CTU9\"", browser.Post("Go/CompleteTransfers/UnAssignedBinLocationPopupOk/", Form("pageId", Transfers, "Id", counter.ToString(), "CribBin", "1-CTU9", "status", "1")).Html);
-            Assert.Contains("1 of 1 transfers processed successfully", browser.Post("Go/CompleteTransfers/CompleteOrInitiateTransfersClick/", Form("pageId", Transfers, "cmd", "COMPLETE")).Html);
+            // A new bin is added in the transfer's crib, for its item.
+            Assert.Contains("value=\"CTU-I1\"", Follow(browser, popup, "_AddCribBinPopUp").Html);
+            // The bin the transfer is for already, and a bin of another crib, are no other location for it.
+            Assert.DoesNotContain("\"CribBin\"", Send(browser, popup, "UnAssignedBinLocationPopupOk", null, "CribBin", "1-CTU2", "status", "1").Html);
+            Assert.DoesNotContain("\"CribBin\"", Send(browser, popup, "UnAssignedBinLocationPopupOk", null, "CribBin", "812-CTU9", "status", "1").Html);
+            Assert.Contains("Assign item CTU-I1 to bin 1-CTU9?", Send(browser, popup, "UnAssignedBinLocationPopupOk", null, "CribBin", "1-CTU9").Html);
+            Assert.Contains("\"CribBin\":\"1-CTU9\"", Send(browser, popup, "UnAssignedBinLocationPopupOk", null, "CribBin", "1-CTU9", "status", "1").Html);
+            Assert.Contains("1 of 1 transfers processed successfully", Send(browser, screen, "CompleteOrInitiateTransfersClick", null, "cmd", "COMPLETE").Html);
             Assert.Equal("CTU-I1 2", site.Sql("SELECT CONCAT(Item, ' ', BinQuantity) FROM STATION WHERE CribBin = '1-CTU9'"));
             Assert.Equal(0, site.Sql("SELECT BinQuantity FROM STATION WHERE CribBin = '1-CTU2'"));
         }
@@ -358,6 +439,22 @@ namespace ValviVik.Tests.Site
             Assert.Contains("Record of type INVENTRY does not exist for Item value \\u0027KDF-NONE\\u0027.", browser.Submit(kit, Form("ItemNumber", "KDF-NONE", "Quantity", "3")).Html);
             Assert.Contains("\"Success\":true", browser.Submit(kit, Form("ItemNumber", "KDF-C1", "Quantity", "3", "KitDescription", "Three a kit")).Html);
             Assert.Equal("KDF-C1 3 Three a kit", site.Sql("SELECT CONCAT(ItemNumber, ' ', Quantity, ' ', KitDescription) FROM KIT WHERE Id = @0", line));
+        }
+
+        [Fact]
+        public void KitLinesAreAddedFromTheMenusKitScreenOneAfterTheOther()
+        {
+            site.AddEmployee("M2KDN1", "Kdn123");
+            AddKit("KDN-K1", "KDN-C1", 10, 1);
+            AddItem("KDN-C2");
+            AddItem("KDN-C3");
+            SiteClient browser = site.LogIn("M2KDN1", "Kdn123");
+
+            SitePage kit = Follow(browser, browser.Get("Go/Home/Index/"), "/Kit/Properties");
+            Assert.Equal("Kit", kit.Title);
+            Assert.Contains("\"Success\":true", Send(browser, kit, "Save", null, "KitNumber", "KDN-K1", "ItemNumber", "KDN-C2", "Quantity", "2", "KitSequence", "2").Html);
+            Assert.Contains("\"Success\":true", Send(browser, kit, "Save", null, "KitNumber", "KDN-K1", "ItemNumber", "KDN-C3", "Quantity", "4", "KitSequence", "3").Html);
+            Assert.Equal("KDN-C1 1,KDN-C2 2,KDN-C3 4", site.Sql("SELECT GROUP_CONCAT(CONCAT(ItemNumber, ' ', Quantity) ORDER BY ItemNumber) FROM KIT WHERE KitNumber = 'KDN-K1'"));
         }
 
         [Fact]
@@ -386,6 +483,31 @@ namespace ValviVik.Tests.Site
             Assert.Contains("\"completeCount\":1,\"level\":4", browser.Post("Go/Kit/AssemblyAutoCompleteTransfer/", Form("slevel", "0", "scount", "0", "trsfOption", "1", "autoSelectOption", "false", "printAssmTrnsRpt", "false", "printTransactionRpt", "false")).Html);
             Assert.Equal("4 2", site.Sql("SELECT CONCAT(c.BinQuantity, ' ', k.BinQuantity) FROM STATION c, STATION k WHERE c.CribBin = '1-KAS-C1' AND k.CribBin = '1-KAS-K1'"));
             Assert.Equal(0L, site.Sql("SELECT COUNT(*) FROM TRANSFERS WHERE ItemNumber = 'KAS-C1'"));
+        }
+
+        [Fact]
+        public void KitsAreBuiltWhenTheirComponentTransfersAreCompletedOnCompleteTransfers()
+        {
+            site.AddEmployee("M2KAC1", "Kac123");
+            AddTransTypes("TROUT", "TRIN");
+            AddKit("KAC-K1", "KAC-C1", 10, 3);
+            SiteClient browser = site.LogIn("M2KAC1", "Kac123");
+
+            SitePage screen = browser.Get("Kit/AssembleKit/KAC-K1");
+            Send(browser, screen, "_AssembleKitCallback", "name=\"quantity\"", "quantity", "2");
+            Assert.Contains("\"message\":\"\"", Send(browser, screen, "ComputeTransfers", null).Html);
+            Assert.Contains("\"message\":\"\"", Send(browser, screen, "SaveAssembleKit", null).Html);
+            Assert.Contains("AssemblyAutoCompleteTransfer", Follow(browser, screen, "_AssemblyTransferNotifyPopup").Html);
+            object counter = site.Sql("SELECT Counter FROM TRANSFERS WHERE ItemNumber = 'KAC-C1' AND TransferType = 3");
+
+            // Among the assembly transfers only, the component transfer is chosen and completed: the kits are built.
+            SitePage transfers = browser.Get("CompleteTransfers/CompleteTransfers");
+            Assert.DoesNotContain(Row(counter), transfers.Html);
+            SitePage list = Send(browser, transfers, "_TransferListGrid", "value=\"ASSEMBLYTRANSFERS\"", "cmd", "ASSEMBLYTRANSFERS");
+            Send(browser, list, "_TransferListGrid", Row(counter));
+            Send(browser, list, "ToggleTransfer/" + counter, Row(counter));
+            Assert.Contains("1 of 1 transfers processed successfully", Send(browser, transfers, "CompleteOrInitiateTransfersClick", null, "cmd", "COMPLETE").Html);
+            Assert.Equal("4 2", site.Sql("SELECT CONCAT(c.BinQuantity, ' ', k.BinQuantity) FROM STATION c, STATION k WHERE c.CribBin = '1-KAC-C1' AND k.CribBin = '1-KAC-K1'"));
         }
 
         [Fact]
