@@ -387,7 +387,7 @@ namespace ValviVik.CribMaster.BOL.Managers
         {
             BinScheduler s = new BinScheduler { _cribNumber = crib };
             // The crib's own settings of a class, else the system-wide ones (crib 0).
-            foreach (CycleCountSettings settings in WORMapperBusinessBase<CycleCountSettings>.GetList("CRIB={0} OR CRIB=0", "CYCLECOUNTCLASSNO, CRIB DESC", crib))
+            foreach (CycleCountSettings settings in WORMapperBusinessBase<CycleCountSettings>.GetList("CRIB={0} OR CRIB=0", "CRIB DESC, CYCLECOUNTCLASSNO", crib))
                 if (!s._statisticsObjects.Any(o => o.Settings.CycleCountClassNo == settings.CycleCountClassNo))
                     s._statisticsObjects.Add(new CycleCountStatistics(settings));
             if (selectFirst && s._statisticsObjects.Count > 0)
