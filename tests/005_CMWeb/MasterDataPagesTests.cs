@@ -117,5 +117,91 @@ namespace ValviVik.Tests.Site
             Assert.Contains("\"success\":true", browser.SubmitForm(limits, Fields("key", "R28CC", "value", "5")).Html);
             Assert.Equal(5, Convert.ToInt32(site.Sql("SELECT ItemLimit FROM ITEMLIMIT WHERE ItemNumber = 'R28M58' AND CraftCode = 'R28CC'")));
         }
+    
+
+        /// <summary>The rendered tab of the item's page (opened first, so the tab works on it).</summary>
+        SitePage Tab(SiteClient browser, string item, string tab)
+        {
+            return browser.Get("Go/INVENTORY/" + tab + "/?pageId=INVENTORY_Properties_" + item);
+        }
+
+        [Fact]
+        public void ItemsBinIsUpdatedAndDeletedFromTheBinsTab()
+        {
+            site.Sql("INSERT INTO INVENTRY (ItemNumber, Description1) VALUES ('R28BIN', 'Bolt');" +
+                "INSERT INTO STATION (CribBin, Crib, Bin, Item, BinQuantity) VALUES ('01-R28U', 1, 'R28U', 'R28BIN', 0)");
+            SiteClient browser = LogIn("R28BIN");
+            SitePage item = browser.Get("INVENTORY/Properties/R28BIN");
+            browser.SubmitForm(Tab(browser, "R28BIN", "_PropertiesCribBin"), Fields("Maximum", "7"), "_UpdatePropertiesCribBin");
+            Assert.Contains("\"Success\":true", browser.SubmitForm(item, Fields()).Html);
+            Assert.Equal(7, Convert.ToInt32(site.Sql("SELECT Maximum FROM STATION WHERE CribBin = '01-R28U'")));
+
+            item = browser.Get("INVENTORY/Properties/R28BIN");
+            browser.SubmitForm(Tab(browser, "R28BIN", "_PropertiesCribBin"), Fields(), "_DeletePropertiesCribBin");
+            Assert.Contains("\"Success\":true", browser.SubmitForm(item, Fields()).Html);
+            Assert.Equal(0L, site.Sql("SELECT COUNT(*) FROM STATION WHERE CribBin = '01-R28U'"));
+        }
+
+        [Fact]
+        public void KitLineIsUpdatedAndDeletedFromTheKitTab()
+        {
+            site.Sql("INSERT INTO INVENTRY (ItemNumber, Description1) VALUES ('R28KIT', 'Kit'), ('R28PART', 'Part');" +
+                "INSERT INTO KIT (KitNumber, ItemNumber, Quantity, KitSequence) VALUES ('R28KIT', 'R28PART', 1, 1)");
+            SiteClient browser = LogIn("R28KIT");
+            SitePage item = browser.Get("INVENTORY/Properties/R28KIT");
+            browser.SubmitForm(Tab(browser, "R28KIT", "_PropertiesKitGrid"), Fields("kitQuantity", "4"), "_UpdatePropertiesKit");
+            Assert.Contains("\"Success\":true", browser.SubmitForm(item, Fields()).Html);
+            Assert.Equal(4, Convert.ToInt32(site.Sql("SELECT Quantity FROM KIT WHERE KitNumber = 'R28KIT'")));
+
+            item = browser.Get("INVENTORY/Properties/R28KIT");
+            browser.SubmitForm(Tab(browser, "R28KIT", "_PropertiesKitGrid"), Fields(), "_DeletePropertiesKit");
+            Assert.Contains("\"Success\":true", browser.SubmitForm(item, Fields()).Html);
+            Assert.Equal(0L, site.Sql("SELECT COUNT(*) FROM KIT WHERE KitNumber = 'R28KIT'"));
+        }
+
+        [Fact]
+        public void CrossReferenceIsUpdatedAndDeletedFromTheXrefTab()
+        {
+            site.Sql("INSERT INTO RelationshipType (RelationshipTypeId, RelationshipTypeDescription, UsageType, Predefined) SELECT 42, 'Also', 1, 0 FROM DUAL WHERE NOT EXISTS (SELECT * FROM RelationshipType WHERE RelationshipTypeId = 42);" +
+                "INSERT INTO INVENTRY (ItemNumber, Description1) VALUES ('R28XREF', 'Saw'), ('R28BLADE', 'Blade');" +
+                "INSERT INTO ITEMRELATIONSHIP (ItemNumber, RelatedItemNumber, RelatedQuantity, RelationshipTypeId, Precedence) VALUES ('R28XREF', 'R28BLADE', 1, 42, 1)");
+            SiteClient browser = LogIn("R28XREF");
+            SitePage item = browser.Get("INVENTORY/Properties/R28XREF");
+            browser.SubmitForm(Tab(browser, "R28XREF", "_PropertiesXREFItemsGrid"), Fields("RelatedQuantity", "3"), "_UpdatePropertiesXREFItemsGrid");
+            Assert.Contains("\"Success\":true", browser.SubmitForm(item, Fields()).Html);
+            Assert.Equal(3, Convert.ToInt32(site.Sql("SELECT RelatedQuantity FROM ITEMRELATIONSHIP WHERE ItemNumber = 'R28XREF'")));
+
+            item = browser.Get("INVENTORY/Properties/R28XREF");
+            browser.SubmitForm(Tab(browser, "R28XREF", "_PropertiesXREFItemsGrid"), Fields(), "_DeletePropertiesXREFItemsGrid");
+            Assert.Contains("\"Success\":true", browser.SubmitForm(item, Fields()).Html);
+            Assert.Equal(0L, site.Sql("SELECT COUNT(*) FROM ITEMRELATIONSHIP WHERE ItemNumber = 'R28XREF'"));
+        }
+
+        [Fact]
+        public void GaugeMeasurementIsAddedUpdatedAndDeletedFromTheMeasurementsTab()
+        {
+            site.Sql("INSERT IGNORE INTO ItemType (ItemType, ItemTypeDesc) VALUES (3, 'Gauge')");
+            SiteClient browser = LogIn("R28GAUGE");
+            browser.SubmitForm(browser.Get("Go/INVENTORY/Properties/-1"), Fields("ItemNumber", "R28GAUGE", "Description1", "Caliper", "ItemType", "3"));
+            SitePage item = browser.Get("INVENTORY/Properties/R28GAUGE");
+            browser.SubmitForm(Tab(browser, "R28GAUGE", "_PropertiesGauge"), Fields(), "AddNewReference");
+            Assert.Contains("\"Success\":true", browser.SubmitForm(item, Fields()).Html);
+            const string measurements = "SELECT COUNT(*) FROM GaugeMeasurement m JOIN InventryGauge g ON g.CalibrationReferenceID = m.CalibrationReferenceID WHERE g.ItemNumber = 'R28GAUGE'";
+
+            item = browser.Get("INVENTORY/Properties/R28GAUGE");
+            browser.SubmitForm(Tab(browser, "R28GAUGE", "_PropertiesGaugeMeasurementGrid"), Fields("Description", "Bore", "Standard", "1", "MinValue", "0.99", "MaxValue", "1.01"), "AddNewGaugeMeasurementGrid");
+            Assert.Contains("\"Success\":true", browser.SubmitForm(item, Fields()).Html);
+            Assert.Equal(1L, site.Sql(measurements));
+
+            item = browser.Get("INVENTORY/Properties/R28GAUGE");
+            browser.SubmitForm(Tab(browser, "R28GAUGE", "_PropertiesGaugeMeasurementGrid"), Fields("MaxValue", "1.05"), "UpdateGaugeMeasurementGrid");
+            Assert.Contains("\"Success\":true", browser.SubmitForm(item, Fields()).Html);
+            Assert.Equal(1.05m, site.Sql(measurements.Replace("COUNT(*)", "m.MaxValue")));
+
+            item = browser.Get("INVENTORY/Properties/R28GAUGE");
+            browser.SubmitForm(Tab(browser, "R28GAUGE", "_PropertiesGaugeMeasurementGrid"), Fields(), "DeleteGaugeMeasurementGrid");
+            Assert.Contains("\"Success\":true", browser.SubmitForm(item, Fields()).Html);
+            Assert.Equal(0L, site.Sql(measurements));
+        }
     }
 }
