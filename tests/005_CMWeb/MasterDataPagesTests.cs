@@ -203,5 +203,33 @@ namespace ValviVik.Tests.Site
             Assert.Contains("\"Success\":true", browser.SubmitForm(item, Fields()).Html);
             Assert.Equal(0L, site.Sql(measurements));
         }
+
+        [Fact]
+        public void ReworkBinsConfirmedStepCreatesTheReworkedItem()
+        {
+            site.Sql("INSERT INTO INVENTRY (ItemNumber, Description1, ItemType) VALUES ('R28RW', 'Drill', 1);" +
+                "INSERT INTO STATION (CribBin, Crib, Bin, Item, BinQuantity) VALUES ('01-R28RW', 1, 'R28RW', 'R28RW', 1)");
+            SiteClient browser = LogIn("R28RW");
+            SitePage bin = browser.Get("CribBin/Properties/01-R28RW");
+            Assert.Contains("\"Step\":3", browser.SubmitForm(bin, Fields(), "_CreateReworkBin").Html);
+            // The answer asks to confirm step 3; the page offers the steps after it.
+            Assert.Contains("<option>5</option>", bin.Html);
+            Assert.Contains("\"Success\":true", browser.SubmitForm(bin, Fields("Step", "5"), "_CreateReworkBin").Html);
+            Assert.Equal("R28RWR", site.Sql("SELECT ReworkedItemNumber FROM INVENTRY WHERE ItemNumber = 'R28RW'"));
+        }
+
+        [Fact]
+        public void BinIsPurgedWhenItsWarningIsConfirmed()
+        {
+            site.Sql("INSERT INTO INVENTRY (ItemNumber, Description1) VALUES ('R28PURGE', 'Tape');" +
+                "INSERT INTO STATION (CribBin, Crib, Bin, Item, BinQuantity) VALUES ('01-R28P', 1, 'R28P', 'R28PURGE', 2)");
+            SiteClient browser = LogIn("R28PURGE");
+            SitePage popup = browser.Get("CribBin/_PurgeBinPopup/01-R28P");
+            SitePage asked = browser.SubmitForm(popup, Fields());
+            Assert.Contains("\"Status\":\"1\"", asked.Html);
+            Assert.Contains("name=\"status\" value=\"2\"", popup.Html);
+            Assert.Contains("\"Success\":true", browser.SubmitForm(popup, Fields("status", "2", "binOption", "1")).Html);
+            Assert.Equal(0L, site.Sql("SELECT COUNT(*) FROM STATION WHERE CribBin = '01-R28P'"));
+        }
     }
 }
