@@ -231,5 +231,22 @@ namespace ValviVik.Tests.Site
             Assert.Contains("\"Success\":true", browser.SubmitForm(popup, Fields("status", "2", "binOption", "1")).Html);
             Assert.Equal(0L, site.Sql("SELECT COUNT(*) FROM STATION WHERE CribBin = '01-R28P'"));
         }
+
+        [Fact]
+        public void EmployeeIsLinkedToACraftCodeFromItsEmployeesGrid()
+        {
+            site.Sql("INSERT INTO INVENTRY (ItemNumber, Description1) VALUES ('R28EMP', 'Gloves');" +
+                "INSERT INTO STATION (CribBin, Crib, Bin, Item, BinQuantity) VALUES ('1-R28E', 1, 'R28E', 'R28EMP', 9);" +
+                "INSERT IGNORE INTO CRAFTCODE (CraftCode, CraftDescription) VALUES ('R28EC', 'Welders')");
+            SiteClient browser = LogIn("R28EMP");
+            SitePage limits = browser.Get("Go/ITEMLIMIT/_CraftCodesLimitsGrid/R28EMP");
+            browser.SubmitForm(limits, Fields("key", "R28EC", "value", "5"));
+            Match link = Regex.Match(limits.Html, "href=\"/([^\"]*_Employees[^\"]*craftcode=R28EC[^\"]*)\"");
+            Assert.True(link.Success, limits.Html);
+
+            SitePage employees = browser.Get(System.Web.HttpUtility.HtmlDecode(link.Groups[1].Value));
+            Assert.Contains("\"success\":true", browser.SubmitForm(employees, Fields("key", "R28EMP")).Html);
+            Assert.Equal(1L, site.Sql("SELECT COUNT(*) FROM EMPLOYEECRAFT WHERE CraftCode = 'R28EC' AND EmployeeID = 'R28EMP'"));
+        }
     }
 }
