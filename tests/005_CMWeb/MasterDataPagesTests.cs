@@ -61,6 +61,19 @@ namespace ValviVik.Tests.Site
         }
 
         [Fact]
+        public void SupplierIsDeletedFromTheSuppliersTab()
+        {
+            site.Sql("INSERT IGNORE INTO VENDOR (VendorNumber, VendorName) VALUES ('R28V1', 'R28V1');" +
+                "INSERT INTO INVENTRY (ItemNumber, Description1) VALUES ('R28SUP', 'Rag');" +
+                "INSERT INTO ALTVENDOR (ItemNumber, VendorNumber, VendorItemNumber, Cost) VALUES ('R28SUP', 'R28V1', 'VIN-3', 1)");
+            SiteClient browser = LogIn("R28SUP");
+            SitePage item = browser.Get("INVENTORY/Properties/R28SUP");
+            browser.SubmitForm(Tab(browser, "R28SUP", "_PropertiesSuppliersGrid"), Fields(), "_DeletePropertiesSuppliersGrid");
+            Assert.Contains("\"Success\":true", browser.SubmitForm(item, Fields()).Html);
+            Assert.Equal(0L, site.Sql("SELECT COUNT(*) FROM ALTVENDOR WHERE ItemNumber = 'R28SUP'"));
+        }
+
+        [Fact]
         public void ReworkedItemCreatedFromTheReworkTabStaysLinkedWhenTheItemIsSaved()
         {
             site.Sql("INSERT INTO INVENTRY (ItemNumber, Description1, ItemType) VALUES ('R28M44', 'Drill', 1)");
