@@ -258,6 +258,8 @@ namespace ValviVik.Tests.Site
             Assert.True(link.Success, limits.Html);
 
             SitePage employees = browser.Get(System.Web.HttpUtility.HtmlDecode(link.Groups[1].Value));
+            link = Regex.Match(employees.Html, "href=\"/([^\"]*_Employees[^\"]*empfilter=2[^\"]*)\"");
+            Assert.Contains("R28EMP", browser.Get(System.Web.HttpUtility.HtmlDecode(link.Groups[1].Value)).Html);
             Assert.Contains("\"success\":true", browser.SubmitForm(employees, Fields("key", "R28EMP")).Html);
             Assert.Equal(1L, site.Sql("SELECT COUNT(*) FROM EMPLOYEECRAFT WHERE CraftCode = 'R28EC' AND EmployeeID = 'R28EMP'"));
         }
