@@ -355,7 +355,7 @@ namespace ValviVik.Tests.Site
             SiteClient browser = site.LogIn("R14CFG", "Pass1234");
             SitePage options = browser.Get("Config/Properties");
             Assert.Equal("Configuration", options.Title);
-            Assert.Contains("Invalid_Crib_Number", browser.Submit(options, Options("999")).Html);
+            Assert.Contains("Invalid Crib Number", browser.Submit(options, Options("999")).Html);
             SitePage saved = browser.Submit(options, Options("1", "DeadStockNotIssuedOffset", "61"));
             Assert.Contains("\"siteid\":\"DEFAULT\",\"errmsg\":\"\"", saved.Html);
             Assert.Equal(61, site.Sql("SELECT `Int` FROM GLOBALSETTINGS WHERE KeyName = 'Dashboard_DeadStockNotIssuedOffset'"));
