@@ -67,6 +67,12 @@ namespace ValviVik.Tests.Site
                     using (var command = new MySqlCommand("DROP DATABASE IF EXISTS " + db, connection))
                         command.ExecuteNonQuery();
             }
+            // The site's data folder (Options_DataPath: its pages' reports in Reports, the designer's
+            // in Custom), set in the Base database before the site starts: the site reads it once.
+            string data = Path.Combine(run, "data"), mariadb = "mariadb -h127.0.0.1 -P" + dbPort + " -ucribmaster -pcribmaster ";
+            Bash("rm -rf data && mkdir -p data/Custom data/Reports && cp " + Quote(source) + "/Reports/* data/Reports/ && " + mariadb + "-e 'CREATE DATABASE " + Database + "' && " +
+                mariadb + Database + " <" + Quote(Path.Combine(root, "003_ValviVikCribMasterData", "sql", "Base.sql")));
+            Sql("INSERT INTO GLOBALSETTINGS (KeyName, String) VALUES ('Options_DataPath', @0)", data);
 
             if (!Script("site-start", "CM_SITE_DIR", site))
             {
