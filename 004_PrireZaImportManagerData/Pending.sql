@@ -439,6 +439,15 @@ INSERT INTO CoilType (CoilTypeNo, CoilTypeDescription) VALUES (0, 'Small'), (1, 
 INSERT INTO MachineType (MachineNo, MachineDescription) VALUES (1, 'ProStock'), (2, 'Toolbox');
 INSERT INTO SYSTEMVALUE VALUES (1, 0, 'UsageType', 'Usage Type'), (0, 1, 'Weekly', 'Weekly Usage'), (1, 1, 'Monthly', 'Monthly Usage'), (2, 1, 'Annual', 'Annual Usage');
 INSERT INTO SYSTEMVALUE VALUES (2, 0, 'Safety Stock', NULL), (0, 2, 'Two Weeks', NULL), (1, 2, 'Three Weeks', NULL), (2, 2, 'One Month', NULL);
+-- A staged row comes in New (0), the status the rule check and the import read for a row not yet checked.
+CREATE TRIGGER pEmployee_New BEFORE INSERT ON pEmployee FOR EACH ROW SET NEW.PendingRecStatusNo = IFNULL(NEW.PendingRecStatusNo, 0);
+CREATE TRIGGER pStation_New BEFORE INSERT ON pStation FOR EACH ROW SET NEW.PendingRecStatusNo = IFNULL(NEW.PendingRecStatusNo, 0);
+CREATE TRIGGER pUser1_New BEFORE INSERT ON pUser1 FOR EACH ROW SET NEW.PendingRecStatusNo = IFNULL(NEW.PendingRecStatusNo, 0);
+CREATE TRIGGER pUser2_New BEFORE INSERT ON pUser2 FOR EACH ROW SET NEW.PendingRecStatusNo = IFNULL(NEW.PendingRecStatusNo, 0);
+CREATE TRIGGER pUser3_New BEFORE INSERT ON pUser3 FOR EACH ROW SET NEW.PendingRecStatusNo = IFNULL(NEW.PendingRecStatusNo, 0);
+CREATE TRIGGER pUser4_New BEFORE INSERT ON pUser4 FOR EACH ROW SET NEW.PendingRecStatusNo = IFNULL(NEW.PendingRecStatusNo, 0);
+CREATE TRIGGER pUser5_New BEFORE INSERT ON pUser5 FOR EACH ROW SET NEW.PendingRecStatusNo = IFNULL(NEW.PendingRecStatusNo, 0);
+CREATE TRIGGER pUser6_New BEFORE INSERT ON pUser6 FOR EACH ROW SET NEW.PendingRecStatusNo = IFNULL(NEW.PendingRecStatusNo, 0);
 -- Schema revision (SchemaChangeMgr): the Pending list stays below the second-generation numbers, so
 -- its revision is kept in the legacy key, at the list's last change; the settings table is audited
 -- (as the revision check enables it: with the Pending schema's number, 3).

@@ -72,7 +72,7 @@ namespace ValviVik.Tests.ImportManagerData
 
             Assert.ThrowsAny<Exception>(() => Import(21, "user4"));
             Assert.Equal(0L, live.Scalar("SELECT COUNT(*) FROM USER4 WHERE Id = 'U4A'"));
-            Assert.Equal(DBNull.Value, pending.Scalar("SELECT PendingRecStatusNo FROM pUser4 WHERE User4ID = 'U4A'"));
+            Assert.Equal(0, Convert.ToInt32(pending.Scalar("SELECT PendingRecStatusNo FROM pUser4 WHERE User4ID = 'U4A'")));
         }
 
         [Fact]
@@ -85,7 +85,7 @@ namespace ValviVik.Tests.ImportManagerData
             Assert.ThrowsAny<Exception>(() => Import(31));
 
             Assert.Equal(0L, live.Scalar("SELECT COUNT(*) FROM USER1 WHERE Id = 'U1R'"));
-            Assert.Equal(DBNull.Value, pending.Scalar("SELECT PendingRecStatusNo FROM pUser1 WHERE User1ID = 'U1R'"));
+            Assert.Equal(0, Convert.ToInt32(pending.Scalar("SELECT PendingRecStatusNo FROM pUser1 WHERE User1ID = 'U1R'")));
         }
     }
 }

@@ -148,7 +148,6 @@ namespace ValviVik.Tests.Site
                 "findText", "a", "replaceText", "b", "matchField", "false", "firstOccurrence", "false", "matchWord", "false", "caseSensitive", "false")).Html);
 
             // The rule check reviews the new records: an employee that exists already is broken.
-            site.Sql("UPDATE " + pending + ".pEmployee SET PendingRecStatusNo = 0 WHERE JobID = @0", job);
             string check = browser.Get("DataManager/Job/ValidatePendingRecords/" + job + "?pageId=Job_Properties_" + job).Html;
             Assert.Contains("<strong>TotalRecordsReviewed:</strong> 2", check);
             Assert.Contains("<div class='area-4'>Employee</div><div class='area-2 area-offset-4 import-success text-center'><span>1</span></div><div class='area-2 import-error text-center'><span>1</span></div>", check);
