@@ -251,10 +251,17 @@ namespace PrireZa.ImportManager.Data
 		/// <summary>
 		/// Lays the items' bins out over the drawers, each bin whole in the first drawer with room,
 		/// in item order. Returns false, with the reason per item in results, when a bin has no
-		/// slot size or finds no drawer with room; true with the placed count otherwise.
+		/// slot size or finds no drawer with room; true with the placed count otherwise. A Toolbox
+		/// takes its items at their desired row and slot.
 		/// </summary>
 		public bool DoItemAssignments(out string results)
 		{
+			if (MachineType == 2)
+			{
+				GetExistingToolboxConfiguration();
+				results = string.Format("{0} bins assigned to {1} rows", Placements.Count, RowCount);
+				return true;
+			}
 			if (_drawerList == null)
 			{
 				_drawerList = new List<Drawer>();
@@ -344,6 +351,7 @@ namespace PrireZa.ImportManager.Data
 					s.Bin = string.Format("{0}-{1}", p.DrawerNo, p.Slot);
 					s.CribBin = string.Format("{0:00}-{1}", _arg.CribNumber, s.Bin);
 					s.Item = p.Item.ItemNumber;
+					s.BinType = "Normal";
 					s.BinCapacity = p.Item.QtyPerBin.ToString();
 					s.MinOrder = p.Item.MIN.ToString();
 					s.Maximum = p.Item.MAX.ToString();

@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
+using System.Web;
 using ClosedXML.Excel;
 using Xunit;
 
@@ -68,6 +70,37 @@ namespace ValviVik.Tests.Site
                 workbook.SaveAs(stream);
                 return stream.ToArray();
             }
+        }
+
+        /// <summary>The address of the page's first link whose address holds the text (without the leading slash).</summary>
+        static string Link(SitePage page, string part)
+        {
+            Match link = Regex.Match(page.Html, "href=\"/([^\"]*" + Regex.Escape(part) + "[^\"]*)\"");
+            Assert.True(link.Success, "No link to " + part + " on " + page.Address);
+            return HttpUtility.HtmlDecode(link.Groups[1].Value);
+        }
+
+        /// <summary>
+        /// Posts the page's form whose address holds the text as a browser does: its fields with the
+        /// page's values (boxes only when checked, a list's first option), those given typed in.
+        /// </summary>
+        static SitePage Submit(SiteClient browser, SitePage page, string part, params string[] typed)
+        {
+            Match form = Regex.Matches(page.Html, "<form[^>]*action=\"/([^\"]*)\"[^>]*>(.*?)</form>", RegexOptions.Singleline).Cast<Match>()
+                .FirstOrDefault(f => HttpUtility.HtmlDecode(f.Groups[1].Value).Contains(part));
+            Assert.True(form != null, "No form to " + part + " on " + page.Address);
+            var fields = new Dictionary<string, string>();
+            foreach (Match input in Regex.Matches(form.Groups[2].Value, "<input[^>]*>"))
+            {
+                string name = Regex.Match(input.Value, "name=\"([^\"]*)\"").Groups[1].Value, type = Regex.Match(input.Value, "type=\"([^\"]*)\"").Groups[1].Value;
+                if (name.Length > 0 && type != "file" && (type != "checkbox" || input.Value.Contains("checked")) && !fields.ContainsKey(name))
+                    fields[name] = HttpUtility.HtmlDecode(Regex.Match(input.Value, "value=\"([^\"]*)\"").Groups[1].Value);
+            }
+            foreach (Match select in Regex.Matches(form.Groups[2].Value, "<select[^>]*name=\"([^\"]*)\"[^>]*>\\s*<option( value=\"([^\"]*)\")?[^>]*>([^<]*)", RegexOptions.Singleline))
+                fields[select.Groups[1].Value] = select.Groups[2].Success ? select.Groups[3].Value : select.Groups[4].Value;
+            for (int i = 0; i < typed.Length; i += 2)
+                fields[typed[i]] = typed[i + 1];
+            return browser.Post(HttpUtility.HtmlDecode(form.Groups[1].Value), fields);
         }
 
         int NewJob(SiteClient browser, string employee)
@@ -408,6 +441,40 @@ namespace ValviVik.Tests.Site
 
             browser.Post("ItemAnalyzer/Opportunity/DeleteOpportunity", Form("OpportunityID", id.ToString()));
             Assert.Equal(0L, Convert.ToInt64(site.Sql("SELECT COUNT(*) FROM " + pending + ".Opportunity WHERE OpportunityID = @0", id)));
+        }
+
+        [Fact]
+        public void AToolboxsItemsAddedOnItsPageAreProcessedIntoBinsPrintedAndImported()
+        {
+            site.AddEmployee("DM26A", "Dm26pass", "Misc:Data Manager (CMWeb)");
+            SiteClient browser = site.LogIn("DM26A", "Dm26pass");
+            int job = NewJob(browser, "DM26A");
+            Submit(browser, browser.Get("DataManager/Job/Properties/" + job), "AddNewMachine", "MachineName", "PS26", "CribNumber", "1");
+            Submit(browser, browser.Get("DataManager/Job/Properties/" + job), "AddNewMachine", "MachineName", "Box26", "MachineType", "2", "CribNumber", "1");
+            object prostock = site.Sql("SELECT MachineID FROM " + pending + ".Machine WHERE JobID = @0 AND MachineName = 'PS26'", job);
+            object box = site.Sql("SELECT MachineID FROM " + pending + ".Machine WHERE JobID = @0 AND MachineName = 'Box26' AND MachineType = 2", job);
+
+            // The ProStock's layout printed first; the toolbox's Print then shows the toolbox.
+            SitePage layout = browser.Get("DataManager/MachineConfig/Properties/" + prostock);
+            Assert.Contains("ProStock drawer layout: PS26", browser.Get(Link(layout, "ReportViewerPartial")).Html);
+            layout = browser.Get("DataManager/MachineConfig/Properties/" + box);
+            Assert.Contains("Toolbox layout: Box26 (crib 1)", browser.Get(Link(layout, "ReportViewerPartial")).Html);
+
+            // An item at row 2, slot 3; a second one from the list the first add answers, its row and slot left as the page gives them.
+            SitePage items = Submit(browser, layout, "AddNewItem", "ItemNumber", "TB26-1", "QtyPerBin", "4", "TotalBins", "1", "SlotSize", "1", "DesiredRow", "2", "DesiredSlot", "3");
+            Assert.Contains("<td>TB26-1</td>", items.Html);
+            Assert.Contains("<td>TB26-2</td>", Submit(browser, items, "AddNewItem", "ItemNumber", "TB26-2", "QtyPerBin", "4", "TotalBins", "1", "SlotSize", "1").Html);
+            Assert.Equal(0, Convert.ToInt32(site.Sql("SELECT DesiredRow FROM " + pending + ".pItem WHERE MachineID = @0 AND ItemNumber = 'TB26-2'", box)));
+
+            // Process writes a bin for the placed item; the report shows it.
+            Assert.Contains("1 bins assigned to 6 rows", browser.Get(Link(layout, "ProcessConfiguration")).Html);
+            Assert.Equal("01-2-3", site.Sql("SELECT CribBin FROM " + pending + ".pStation WHERE MachineID = @0 AND Item = 'TB26-1'", box));
+            Assert.Contains("TB26-1", browser.Get(Link(layout, "ReportViewerPartial")).Html);
+
+            // The job's import takes the bin into the crib.
+            site.Sql("INSERT INTO INVENTRY (ItemNumber, Description1, TrackLotNumber) VALUES ('TB26-1', 'Toolbox 26', 0)");
+            Assert.Contains("importStarted", Submit(browser, browser.Get("DataManager/Job/Properties/" + job), "LoadingPartial").Html);
+            Assert.Equal("TB26-1", site.Sql("SELECT Item FROM STATION WHERE CribBin = '01-2-3'"));
         }
     }
 }

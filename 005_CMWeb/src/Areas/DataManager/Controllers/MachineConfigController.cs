@@ -180,8 +180,7 @@ namespace CMWeb.Areas.DataManager.Controllers
 
         public ActionResult ReportViewerPartial()
         {
-            if (ActiveObject == null)
-                ActiveObject = GetSelectedMachine();
+            ActiveObject = GetSelectedMachine();
 
             if(ActiveObject.MachineType==1)
                 ViewData["Report"] = new ProStockDrawerLayoutReport(ActiveObject);
@@ -316,6 +315,7 @@ namespace CMWeb.Areas.DataManager.Controllers
 
             ActiveObject = GetSelectedMachine();
             ViewData.Model = ActiveObject;
+            ViewData["MachineID"] = ActiveObject.MachineID;
                         
             CalcItemListTotals();
 
@@ -343,6 +343,7 @@ namespace CMWeb.Areas.DataManager.Controllers
 
             ActiveObject = GetSelectedMachine();
             ViewData.Model = ActiveObject;
+            ViewData["MachineID"] = ActiveObject.MachineID;
             CalcItemListTotals();
 
             return PartialView("_MachineItemList", ActiveObject.ItemAssignmentList);
@@ -365,6 +366,7 @@ namespace CMWeb.Areas.DataManager.Controllers
             }
             ActiveObject = GetSelectedMachine();
             ViewData.Model = ActiveObject;
+            ViewData["MachineID"] = ActiveObject.MachineID;
             
             CalcItemListTotals();
 
