@@ -476,5 +476,30 @@ namespace ValviVik.Tests.Site
             Assert.Contains("importStarted", Submit(browser, browser.Get("DataManager/Job/Properties/" + job), "LoadingPartial").Html);
             Assert.Equal("TB26-1", site.Sql("SELECT Item FROM STATION WHERE CribBin = '01-2-3'"));
         }
+
+        [Fact]
+        public void CsvFilesWithLfLineEndsAndQuotedHeadersAreStagedForTheJobAndItsMachines()
+        {
+            site.AddEmployee("DM26B", "Dm26pass", "Misc:Data Manager (CMWeb)");
+            SiteClient browser = site.LogIn("DM26B", "Dm26pass");
+            int job = NewJob(browser, "DM26B");
+            SitePage page = browser.Get("DataManager/Job/Properties/" + job);
+
+            // A machine's bin configuration: the file's rows become the items of a machine of the job named after it.
+            Submit(browser, page, "AddNewMachine", "MachineName", "PS26B", "CribNumber", "1");
+            object machine = site.Sql("SELECT MachineID FROM " + pending + ".Machine WHERE JobID = @0", job);
+            SitePage layout = browser.Get("DataManager/MachineConfig/Properties/" + machine);
+            string upload = Regex.Match(layout.Html, "action=\"/([^\"]*BinConfigImport[^\"]*)\"").Groups[1].Value;
+            Assert.Equal(200, Upload(browser, upload, "ucParseConfigFile", "Lathe26.csv",
+                "Description,Order Number,Quantity,Unit Price ($),Comments,Unit,Account number,Cost centre\nInsert 26,PO26,4,2.5,-,EA,A26,D26\n").Status);
+            Assert.Equal("4", Convert.ToString(site.Sql("SELECT i.OrderQty FROM " + pending + ".pItem i JOIN " + pending + ".Machine m ON m.MachineID = i.MachineID " +
+                "WHERE m.JobID = @0 AND m.MachineName = 'Lathe26' AND i.Description = 'Insert 26'", job)));
+
+            // Cost centers as a spreadsheet writes them.
+            upload = Regex.Match(page.Html, "action=\"/([^\"]*DataFileImport/pUser2[^\"]*)\"").Groups[1].Value;
+            Upload(browser, HttpUtility.HtmlDecode(upload), "pUser2ucDataFile", "cc.csv", "\"USER2VALUE\",\"DESCRIPTION\"\n\"D26-1\",\"Tool room\"\nD26-2,Stores\n");
+            Assert.Equal("Tool room", site.Sql("SELECT Name FROM " + pending + ".pUser2 WHERE JobID = @0 AND User2ID = 'D26-1'", job));
+            Assert.Equal("Stores", site.Sql("SELECT Name FROM " + pending + ".pUser2 WHERE JobID = @0 AND User2ID = 'D26-2'", job));
+        }
     }
 }

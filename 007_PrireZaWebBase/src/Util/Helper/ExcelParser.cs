@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Text;
 using System.Web;
@@ -14,7 +15,8 @@ namespace PrireZa.Web.Base.Util.Helper
     /// Reads an uploaded workbook (.xlsx) into one table per sheet, named as a sheet reads through
     /// OLE DB ("Lathe$"), and hands the tables to the imports. A sheet's column names are the cells
     /// of its header row: the first row holding the import's key column. A column whose cells are
-    /// all numbers reads as double, all dates as DateTime, otherwise as text.
+    /// all numbers reads as double, all dates as DateTime, otherwise as text. A .csv file reads as
+    /// one sheet named after it.
     /// </summary>
     public class ExcelParser
     {
@@ -95,7 +97,7 @@ namespace PrireZa.Web.Base.Util.Helper
         {
             List<DataTable> tables = new List<DataTable>();
 
-            using (XLWorkbook workbook = new XLWorkbook(_fileName))
+            using (XLWorkbook workbook = Path.GetExtension(_fileName).Equals(".csv", StringComparison.OrdinalIgnoreCase) ? ReadCsv(_fileName) : new XLWorkbook(_fileName))
             {
                 foreach (IXLWorksheet sheet in workbook.Worksheets)
                 {
@@ -113,6 +115,33 @@ namespace PrireZa.Web.Base.Util.Helper
             }
 
             return tables;
+        }
+
+        /// <summary>
+        /// A comma-separated file (CR LF or LF line ends, values in double quotes or not) as a
+        /// workbook of one sheet named after the file as the upload saved it ("Lathe-.csv": Lathe);
+        /// numbers as numbers, the rest text.
+        /// </summary>
+        private static XLWorkbook ReadCsv(string fileName)
+        {
+            XLWorkbook workbook = new XLWorkbook();
+            string name = Path.GetFileNameWithoutExtension(fileName).TrimEnd('-');
+            IXLWorksheet sheet = workbook.Worksheets.Add(name.Length > 31 ? name.Substring(0, 31) : name);
+            string[] lines = File.ReadAllLines(fileName);
+            for (int r = 0; r < lines.Length; r++)
+            {
+                string[] values = lines[r].Split(',');
+                for (int c = 0; c < values.Length; c++)
+                {
+                    double number;
+                    string value = values[c].Trim('"');
+                    if (double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out number))
+                        sheet.Cell(r + 1, c + 1).SetValue(number);
+                    else
+                        sheet.Cell(r + 1, c + 1).SetValue(value);
+                }
+            }
+            return workbook;
         }
 
         private static DataTable ToTable(string name, IXLRangeRow header, List<IXLRangeRow> rows)

@@ -22,7 +22,7 @@ namespace PrireZa.Web.Base.Util.Helper
         // The main function for converting the method
         public static XDocument ConvertCsvToXML(string ImportObject,string csvString, string[] separatorField)
         {
-            string[] stringSeparators = new string[] { "\r\n" };
+            string[] stringSeparators = new string[] { "\r\n", "\n" };
             string[] lines = csvString.Split(stringSeparators, StringSplitOptions.RemoveEmptyEntries);
             XDocument xmldocument = new XDocument(
                 new XDeclaration("1.0", "UTF-8", "yes"));
@@ -48,8 +48,8 @@ namespace PrireZa.Web.Base.Util.Helper
 
             for (int i = 0; i < firstRowValues.Length; i++)
             {
-                string TrimHeader = firstRowValues[i].Replace(" ", string.Empty);
-                XElement Elements = new XElement(TrimHeader, rowValues[i]);
+                string TrimHeader = firstRowValues[i].Replace(" ", string.Empty).Trim('"');
+                XElement Elements = new XElement(TrimHeader, rowValues[i].Trim('"'));
                 Item.Add(Elements);
             }
             return Item;

@@ -121,6 +121,7 @@ namespace CMWeb.Areas.DataManager.Controllers
 
         public ActionResult BinConfigImport()
         {
+            UploadControlHelper.JobId = GetSelectedMachine().JobID;
             UploadedFile[] uploadedFiles = UploadControlExtension.GetUploadedFiles(
                 "ucParseConfigFile", UploadControlHelper.CSVValidationSettings, UploadControlHelper.ucParseConfigFileImport_FileUploadComplete);
             
