@@ -501,5 +501,37 @@ namespace ValviVik.Tests.Site
             Assert.Equal("Tool room", site.Sql("SELECT Name FROM " + pending + ".pUser2 WHERE JobID = @0 AND User2ID = 'D26-1'", job));
             Assert.Equal("Stores", site.Sql("SELECT Name FROM " + pending + ".pUser2 WHERE JobID = @0 AND User2ID = 'D26-2'", job));
         }
+
+        int NewOpportunity(SiteClient browser, string name)
+        {
+            Submit(browser, browser.Get("ItemAnalyzer/Opportunity/Opportunities"), "AddNewOpportunity", "Name", name, "OpportunityDescription", name + " study", "UsageType", "0");
+            return Convert.ToInt32(site.Sql("SELECT OpportunityID FROM " + pending + ".Opportunity WHERE Name = @0", name));
+        }
+
+        [Fact]
+        public void AnOpportunitysItemsComeFromAWorkbookWithNumbersAndAreMatchedToTheRepository()
+        {
+            site.AddEmployee("IA26A", "Ia26pass");
+            SiteClient browser = site.LogIn("IA26A", "Ia26pass");
+            int id = NewOpportunity(browser, "Opp26A");
+            SitePage page = browser.Get("ItemAnalyzer/Opportunity/Properties/" + id);
+
+            // The header, its description row (the number columns left empty), then an item with numbers.
+            string[] columns = { "Manufacturer", "Mfr Part Number", "Item Description", "Customer's Item #", "End-User Number", "PS Bin Size  (S, M, W, L)", "TB Coil Size  (2, 3, 4, 6)",
+                "TB Coil Slot  (1, 2, 3, 4)", "PL Locker Size  (S, M, L)", "PL Max Locker Capacity", "Default Issue Type  (T, P, L)", "Default Issue Quantity", "Current Weekly Usage" };
+            string[] item = { "Mk26", "P26", "Cutter 26", "C26-1", "", "", "N/A", "N/A", "N/A", "1", "T", "2", "7" };
+            byte[] workbook = Workbook(Tuple.Create("Items", new[] { columns, columns.Select(c => c.StartsWith("PL Max") || c.StartsWith("Default Issue Q") ? "" : "(" + c + ")").ToArray(), item }));
+            string upload = Regex.Match(page.Html, "action=\"/([^\"]*FileImport[^\"]*)\"").Groups[1].Value;
+            Assert.Equal(200, Upload(browser, HttpUtility.HtmlDecode(upload), "ucParseConfigFile", "items.xlsx", workbook).Status);
+            int oppItem = Convert.ToInt32(site.Sql("SELECT OpportunityItemID FROM " + pending + ".OpportunityItem WHERE OpportunityID = @0 AND CustomerItemNumber = 'C26-1'", id));
+            Assert.Equal("2", site.Sql("SELECT DefaultIssueQty FROM " + pending + ".OpportunityItem WHERE OpportunityItemID = @0", oppItem));
+
+            // The item is not in the repository; one of its maker, part and issue type comes in and is offered for the match.
+            site.Sql("INSERT INTO " + pending + ".pSalesItem (ManufacturerName, MfrPartNumber, DefaultIssueType, CustomerItemNumber, ItemDescription, PSBinSize, PLMaxLockerCapacity) " +
+                "VALUES ('Mk26', 'P26', 'T', 'R26', 'Repository 26', 'M', 1)");
+            SitePage match = browser.Get(Link(browser.Get("ItemAnalyzer/Opportunity/Properties/" + id), "_GridSalesItemMatch/" + oppItem));
+            Assert.Contains("<td>R26</td>", match.Html);
+            Assert.Contains("name=\"OppItemId\" value=\"" + oppItem + "\"", match.Html);
+        }
     }
 }

@@ -14,9 +14,9 @@ namespace PrireZa.Web.Base.Util.Helper
     /// <summary>
     /// Reads an uploaded workbook (.xlsx) into one table per sheet, named as a sheet reads through
     /// OLE DB ("Lathe$"), and hands the tables to the imports. A sheet's column names are the cells
-    /// of its header row: the first row holding the import's key column. A column whose cells are
-    /// all numbers reads as double, all dates as DateTime, otherwise as text. A .csv file reads as
-    /// one sheet named after it.
+    /// of its header row: the first row holding the import's key column. In the machine
+    /// configuration a column whose cells are all numbers reads as double, all dates as DateTime,
+    /// otherwise as text; the item uploads read text. A .csv file reads as one sheet named after it.
     /// </summary>
     public class ExcelParser
     {
@@ -67,7 +67,7 @@ namespace PrireZa.Web.Base.Util.Helper
         /// </summary>
         public List<string> ParseExcelFile(ref int succeededRows, ref int failedRows, ref StringBuilder failedRowNumbers)
         {
-            DataTable dt = ReadSheets("Manufacturer Name").FirstOrDefault();
+            DataTable dt = ReadSheets("Manufacturer Name", false).FirstOrDefault();
             if (dt == null)
                 return new List<string>();
 
@@ -81,7 +81,7 @@ namespace PrireZa.Web.Base.Util.Helper
         /// </summary>
         public List<string> ParseExcelFile(int opportunityId, ref int failedRows, ref int overrideFlag, string status)
         {
-            DataTable dt = ReadSheets("Manufacturer").FirstOrDefault();
+            DataTable dt = ReadSheets("Manufacturer", false).FirstOrDefault();
             if (dt == null)
                 return new List<string>();
 
@@ -93,7 +93,7 @@ namespace PrireZa.Web.Base.Util.Helper
         /// One table per sheet that has a header row (a row holding keyColumn; else the first row
         /// with a value). Rows after it are the data, empty rows left out.
         /// </summary>
-        internal List<DataTable> ReadSheets(string keyColumn)
+        internal List<DataTable> ReadSheets(string keyColumn, bool typed = true)
         {
             List<DataTable> tables = new List<DataTable>();
 
@@ -110,7 +110,7 @@ namespace PrireZa.Web.Base.Util.Helper
                     if (header < 0)
                         header = rows.FindIndex(r => !r.IsEmpty());
 
-                    tables.Add(ToTable(sheet.Name + "$", rows[header], rows.Skip(header + 1).Where(r => !r.IsEmpty()).ToList()));
+                    tables.Add(ToTable(sheet.Name + "$", rows[header], rows.Skip(header + 1).Where(r => !r.IsEmpty()).ToList(), typed));
                 }
             }
 
@@ -144,7 +144,7 @@ namespace PrireZa.Web.Base.Util.Helper
             return workbook;
         }
 
-        private static DataTable ToTable(string name, IXLRangeRow header, List<IXLRangeRow> rows)
+        private static DataTable ToTable(string name, IXLRangeRow header, List<IXLRangeRow> rows, bool typed)
         {
             DataTable dt = new DataTable(name);
             int width = header.CellCount();
@@ -157,9 +157,9 @@ namespace PrireZa.Web.Base.Util.Helper
 
                 List<IXLCell> cells = rows.Select(r => r.Cell(i)).Where(c => !c.IsEmpty()).ToList();
                 Type type = typeof(string);
-                if (cells.Count > 0 && cells.All(c => c.DataType == XLDataType.Number))
+                if (typed && cells.Count > 0 && cells.All(c => c.DataType == XLDataType.Number))
                     type = typeof(double);
-                else if (cells.Count > 0 && cells.All(c => c.DataType == XLDataType.DateTime))
+                else if (typed && cells.Count > 0 && cells.All(c => c.DataType == XLDataType.DateTime))
                     type = typeof(DateTime);
 
                 dt.Columns.Add(columnName, type);

@@ -299,10 +299,9 @@ namespace CMWeb.Areas.ItemAnalyzer.Controllers
         public ActionResult _GridSalesItemMatch(String Id)
         {
             var oppItem = OpportunityItem.Get(Id);
-            var salesItem = pSalesItem.Get(oppItem.SalesItemID);
 
             var list = pSalesItem.GetList("ManufacturerName = {0} and MfrPartNumber = {1} and DefaultIssueType = {2}",
-                string.Empty, salesItem.ManufacturerName, salesItem.MfrPartNumber, salesItem.DefaultIssueType);
+                string.Empty, oppItem.ManufacturerName, oppItem.MfrPartNumber, oppItem.DefaultIssueType);
             
             return PartialView("_GridSalesItemMatch", list);
         }  
