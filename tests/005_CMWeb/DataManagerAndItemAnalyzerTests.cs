@@ -397,10 +397,10 @@ namespace ValviVik.Tests.Site
             Assert.Contains("without a size value", browser.Post("ItemAnalyzer/Opportunity/Export" + pageId, Form("rpttype", "0", "hideProLock", "false")).Html);
             string exports = Path.Combine(Path.GetTempPath(), "CribMasterExports");
             string[] before = Directory.Exists(exports) ? Directory.GetFiles(exports) : new string[0];
-            Assert.Contains("\"success\":true", browser.Post("ItemAnalyzer/Opportunity/Export" + pageId, Form("status", "1", "rpttype", "0", "hideProLock", "false")).Html);
-            string rendered = Directory.GetFiles(exports).Except(before).Single(f => File.ReadAllText(f).Contains("Configuration Analysis by Machine: " + id + " Crib 16 study"));
-            Assert.Contains("<Cell>Prostock(s)</Cell>", File.ReadAllText(rendered));
-            File.Delete(rendered);
+            string report = Submit(browser, browser.Get("ItemAnalyzer/Opportunity/Properties/" + id), "Opportunity/Export?", "status", "1").Html;
+            Assert.Contains("Configuration Analysis by Machine: " + id + " Crib 16 study", report);
+            Assert.Contains("<Cell>Prostock(s)</Cell>", report);
+            File.Delete(Directory.GetFiles(exports).Except(before).Single(f => File.ReadAllText(f).Contains("Configuration Analysis by Machine: " + id + " Crib 16 study")));
             site.Sql("DELETE FROM " + pending + ".OpportunityItem WHERE CustomerItemNumber = 'O16-2'");
 
             // Its weigh station sizing.

@@ -515,6 +515,7 @@ namespace CMWeb.Areas.ItemAnalyzer.Controllers
                 string _filePath = TransportManager.GetTempExportFileName(0, TransportScheme.Local);
                 report.SaveDocument(_filePath);
                 CMSession.Global["StiReportName"] = _filePath;
+                return File(_filePath, "application/octet-stream", "Opportunity-" + oppid + Path.GetExtension(_filePath));
             }
 
             return Json(new { success = sb.Length == 0,  project = sb.ToString() });
