@@ -533,5 +533,37 @@ namespace ValviVik.Tests.Site
             Assert.Contains("<td>R26</td>", match.Html);
             Assert.Contains("name=\"OppItemId\" value=\"" + oppItem + "\"", match.Html);
         }
+
+        [Fact]
+        public void AnOpportunityItemsSizingCriteriaAreAddedDeletedAndMarkedComplete()
+        {
+            site.AddEmployee("IA26B", "Ia26pass");
+            SiteClient browser = site.LogIn("IA26B", "Ia26pass");
+            int id = NewOpportunity(browser, "Opp26B");
+            browser.Get("ItemAnalyzer/Opportunity/Properties/" + id);
+            browser.Post("ItemAnalyzer/Opportunity/SaveOpportunityItem?pageId=Opportunity_Properties_" + id, Form("CMModelUpdate", "true", "ModelId", "null", "status", "undefined",
+                "CustomerItemNumber", "O26-1", "ItemDescription", "Reamer 26", "currentusage", "10", "DefaultIssueQty", "1", "PSBinSize", "N/A", "TBCoilSize", "N/A", "TBCoilSlot", "N/A",
+                "PLLockerSize", "N/A", "PLMaxLockerCapacity", "1"));
+            int item = Convert.ToInt32(site.Sql("SELECT OpportunityItemID FROM " + pending + ".OpportunityItem WHERE OpportunityID = @0", id));
+            SitePage page = browser.Get("ItemAnalyzer/Opportunity/Properties/" + id);
+
+            // A weigh station bin added and deleted on one visit of its grid.
+            SitePage weighStation = Submit(browser, browser.Get(Link(page, "OpportunityItemId=" + item + "&amp;filter=WeighStation")), "AddOpportunityItemDetail", "WSBinSize", "Small", "WSMaxBinCapacity", "4");
+            Assert.Contains("<td>Small</td><td>4</td>", weighStation.Html);
+            Assert.DoesNotContain("<td>Small</td>", Submit(browser, weighStation, "DeleteOpportunityItemDetail").Html);
+            Assert.Equal(0L, Convert.ToInt64(site.Sql("SELECT COUNT(*) FROM " + pending + ".OpportunityItemDetail WHERE OpportunityItemID = @0", item)));
+
+            // The weigh station's bins needed stay as its rows give them when a ProStock locker row is added.
+            Submit(browser, weighStation, "AddOpportunityItemDetail", "WSBinSize", "Medium", "WSMaxBinCapacity", "4");
+            object bins = site.Sql("SELECT WSWeeklyBinsNeeded FROM " + pending + ".OpportunityItem WHERE OpportunityItemID = @0", item);
+            SitePage locker = browser.Get(Link(page, "OpportunityItemId=" + item + "&amp;filter=ProStockLocker"));
+            Submit(browser, locker, "AddOpportunityItemDetail", "PSLockerSize", "S", "PSMaxLockerCapacity", "2");
+            Assert.Equal(1L, Convert.ToInt64(site.Sql("SELECT COUNT(*) FROM " + pending + ".OpportunityItemDetail WHERE OpportunityItemID = @0 AND PSLockerSize = 'S'", item)));
+            Assert.Equal(bins, site.Sql("SELECT WSWeeklyBinsNeeded FROM " + pending + ".OpportunityItem WHERE OpportunityItemID = @0", item));
+
+            // Sizing complete, from the grid.
+            Assert.Contains("\"success\":true", Submit(browser, locker, "SizingComplete", "sizingComplete", "true").Html);
+            Assert.True(Convert.ToBoolean(site.Sql("SELECT PSSizingComplete FROM " + pending + ".OpportunityItem WHERE OpportunityItemID = @0", item)));
+        }
     }
 }

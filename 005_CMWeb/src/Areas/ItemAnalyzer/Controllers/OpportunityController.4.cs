@@ -54,9 +54,9 @@ namespace CMWeb.Areas.ItemAnalyzer.Controllers
                     _oppItem = _oppItem.Save();
                 }
             }
-            CallWeeklyReplenishmentValues(viewmodel);
             if (filter == "WeighStation")
             {
+                CallWeeklyReplenishmentValues(viewmodel);
                 ViewData["_OpportunityItemDetailList"] = _oppItem.OpportunityItemDetailList.Where(x => x.WSBinSize != null);
                 return PartialView("_WeighStationCriteriaGrid");
             }
@@ -81,9 +81,9 @@ namespace CMWeb.Areas.ItemAnalyzer.Controllers
                 oppItemData.ApplyEdit();
             if (_oppItem.IsValid)
                 _oppItem = _oppItem.Save();
-            CallWeeklyReplenishmentValues(viewmodel);
             if (filter == "WeighStation")
             {
+                CallWeeklyReplenishmentValues(viewmodel);
                 ViewData["_OpportunityItemDetailList"] = _oppItem.OpportunityItemDetailList.Where(x => x.WSBinSize != null);
                 return PartialView("_WeighStationCriteriaGrid");
             }

@@ -176,7 +176,7 @@ namespace CMWeb.Areas.ItemAnalyzer.Controllers
 
                     //Create a new adopt item.
                     if (result == null)
-                        result = OpportunityItemDetail.Create();
+                        result = OpportunityItemDetail.CreateChild();
                 }
             }
             else
