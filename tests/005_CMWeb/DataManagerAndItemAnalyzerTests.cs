@@ -423,7 +423,9 @@ namespace ValviVik.Tests.Site
             Assert.Contains("<td>Total Space Consumed</td>", browser.Post("ItemAnalyzer/Opportunity/_OpportunityCalcList" + pageId, Form("freq", "1")).Html);
             Assert.Contains("\"Approved\":\"IA16B\"", browser.Post("ItemAnalyzer/Opportunity/ApprovedChecked" + pageId, Form("Approved", "true")).Html);
             Assert.Equal("1", Convert.ToString(site.Sql("SELECT Approved FROM " + pending + ".Opportunity WHERE OpportunityID = @0", id)));
-            Assert.Contains("\"success\":true", browser.Post("ItemAnalyzer/Opportunity/Submit" + pageId, Form("checkedItems", "{\"" + item + "\":true}")).Html);
+            string submitted = Submit(browser, browser.Get("ItemAnalyzer/Opportunity/Properties/" + id), "Opportunity/Submit?", "checkedItems", "{\"" + item + "\":true}").Html;
+            Assert.Contains("\"success\":true", submitted);
+            Assert.Contains("\"NoofOpportunityItems\":1", submitted);
             int repositoryItem = Convert.ToInt32(site.Sql("SELECT SalesItemID FROM " + pending + ".pSalesItem WHERE CustomerItemNumber = 'O16-1'"));
             Assert.Contains("\"NoofRepositoryItemAdded\":1", browser.Post("ItemAnalyzer/Opportunity/AddRepositoryItemsOk" + pageId, Form("items", repositoryItem.ToString())).Html);
             Assert.Equal(2L, Convert.ToInt64(site.Sql("SELECT COUNT(*) FROM " + pending + ".OpportunityItem WHERE OpportunityID = @0 AND CustomerItemNumber = 'O16-1'", id)));

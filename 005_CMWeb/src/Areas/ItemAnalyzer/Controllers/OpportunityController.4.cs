@@ -194,7 +194,6 @@ namespace CMWeb.Areas.ItemAnalyzer.Controllers
                     if (oppItemChecks.ContainsKey(oppItem.OpportunityItemID.ToString()))
                     {
                         PrireZa.Web.Base.Util.Utilities.CreatepSalesItemRecord(oppItem, ref cnt, overWriteAll);
-                        cnt++;
                     }
                 }
 
