@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
+using System.Web;
 using ClosedXML.Excel;
 using Xunit;
 
@@ -68,6 +70,37 @@ namespace ValviVik.Tests.Site
                 workbook.SaveAs(stream);
                 return stream.ToArray();
             }
+        }
+
+        /// <summary>The address of the page's first link whose address holds the text (without the leading slash).</summary>
+        static string Link(SitePage page, string part)
+        {
+            Match link = Regex.Match(page.Html, "href=\"/([^\"]*" + Regex.Escape(part) + "[^\"]*)\"");
+            Assert.True(link.Success, "No link to " + part + " on " + page.Address);
+            return HttpUtility.HtmlDecode(link.Groups[1].Value);
+        }
+
+        /// <summary>
+        /// Posts the page's form whose address holds the text as a browser does: its fields with the
+        /// page's values (boxes only when checked, a list's first option), those given typed in.
+        /// </summary>
+        static SitePage Submit(SiteClient browser, SitePage page, string part, params string[] typed)
+        {
+            Match form = Regex.Matches(page.Html, "<form[^>]*action=\"/([^\"]*)\"[^>]*>(.*?)</form>", RegexOptions.Singleline).Cast<Match>()
+                .FirstOrDefault(f => HttpUtility.HtmlDecode(f.Groups[1].Value).Contains(part));
+            Assert.True(form != null, "No form to " + part + " on " + page.Address);
+            var fields = new Dictionary<string, string>();
+            foreach (Match input in Regex.Matches(form.Groups[2].Value, "<input[^>]*>"))
+            {
+                string name = Regex.Match(input.Value, "name=\"([^\"]*)\"").Groups[1].Value, type = Regex.Match(input.Value, "type=\"([^\"]*)\"").Groups[1].Value;
+                if (name.Length > 0 && type != "file" && (type != "checkbox" || input.Value.Contains("checked")) && !fields.ContainsKey(name))
+                    fields[name] = HttpUtility.HtmlDecode(Regex.Match(input.Value, "value=\"([^\"]*)\"").Groups[1].Value);
+            }
+            foreach (Match select in Regex.Matches(form.Groups[2].Value, "<select[^>]*name=\"([^\"]*)\"[^>]*>\\s*<option( value=\"([^\"]*)\")?[^>]*>([^<]*)", RegexOptions.Singleline))
+                fields[select.Groups[1].Value] = select.Groups[2].Success ? select.Groups[3].Value : select.Groups[4].Value;
+            for (int i = 0; i < typed.Length; i += 2)
+                fields[typed[i]] = typed[i + 1];
+            return browser.Post(HttpUtility.HtmlDecode(form.Groups[1].Value), fields);
         }
 
         int NewJob(SiteClient browser, string employee)
@@ -148,7 +181,6 @@ namespace ValviVik.Tests.Site
                 "findText", "a", "replaceText", "b", "matchField", "false", "firstOccurrence", "false", "matchWord", "false", "caseSensitive", "false")).Html);
 
             // The rule check reviews the new records: an employee that exists already is broken.
-            site.Sql("UPDATE " + pending + ".pEmployee SET PendingRecStatusNo = 0 WHERE JobID = @0", job);
             string check = browser.Get("DataManager/Job/ValidatePendingRecords/" + job + "?pageId=Job_Properties_" + job).Html;
             Assert.Contains("<strong>TotalRecordsReviewed:</strong> 2", check);
             Assert.Contains("<div class='area-4'>Employee</div><div class='area-2 area-offset-4 import-success text-center'><span>1</span></div><div class='area-2 import-error text-center'><span>1</span></div>", check);
@@ -365,10 +397,10 @@ namespace ValviVik.Tests.Site
             Assert.Contains("without a size value", browser.Post("ItemAnalyzer/Opportunity/Export" + pageId, Form("rpttype", "0", "hideProLock", "false")).Html);
             string exports = Path.Combine(Path.GetTempPath(), "CribMasterExports");
             string[] before = Directory.Exists(exports) ? Directory.GetFiles(exports) : new string[0];
-            Assert.Contains("\"success\":true", browser.Post("ItemAnalyzer/Opportunity/Export" + pageId, Form("status", "1", "rpttype", "0", "hideProLock", "false")).Html);
-            string rendered = Directory.GetFiles(exports).Except(before).Single(f => File.ReadAllText(f).Contains("Configuration Analysis by Machine: " + id + " Crib 16 study"));
-            Assert.Contains("<Cell>Prostock(s)</Cell>", File.ReadAllText(rendered));
-            File.Delete(rendered);
+            string report = Submit(browser, browser.Get("ItemAnalyzer/Opportunity/Properties/" + id), "Opportunity/Export?", "status", "1").Html;
+            Assert.Contains("Configuration Analysis by Machine: " + id + " Crib 16 study", report);
+            Assert.Contains("<Cell>Prostock(s)</Cell>", report);
+            File.Delete(Directory.GetFiles(exports).Except(before).Single(f => File.ReadAllText(f).Contains("Configuration Analysis by Machine: " + id + " Crib 16 study")));
             site.Sql("DELETE FROM " + pending + ".OpportunityItem WHERE CustomerItemNumber = 'O16-2'");
 
             // Its weigh station sizing.
@@ -391,7 +423,9 @@ namespace ValviVik.Tests.Site
             Assert.Contains("<td>Total Space Consumed</td>", browser.Post("ItemAnalyzer/Opportunity/_OpportunityCalcList" + pageId, Form("freq", "1")).Html);
             Assert.Contains("\"Approved\":\"IA16B\"", browser.Post("ItemAnalyzer/Opportunity/ApprovedChecked" + pageId, Form("Approved", "true")).Html);
             Assert.Equal("1", Convert.ToString(site.Sql("SELECT Approved FROM " + pending + ".Opportunity WHERE OpportunityID = @0", id)));
-            Assert.Contains("\"success\":true", browser.Post("ItemAnalyzer/Opportunity/Submit" + pageId, Form("checkedItems", "{\"" + item + "\":true}")).Html);
+            string submitted = Submit(browser, browser.Get("ItemAnalyzer/Opportunity/Properties/" + id), "Opportunity/Submit?", "checkedItems", "{\"" + item + "\":true}").Html;
+            Assert.Contains("\"success\":true", submitted);
+            Assert.Contains("\"NoofOpportunityItems\":1", submitted);
             int repositoryItem = Convert.ToInt32(site.Sql("SELECT SalesItemID FROM " + pending + ".pSalesItem WHERE CustomerItemNumber = 'O16-1'"));
             Assert.Contains("\"NoofRepositoryItemAdded\":1", browser.Post("ItemAnalyzer/Opportunity/AddRepositoryItemsOk" + pageId, Form("items", repositoryItem.ToString())).Html);
             Assert.Equal(2L, Convert.ToInt64(site.Sql("SELECT COUNT(*) FROM " + pending + ".OpportunityItem WHERE OpportunityID = @0 AND CustomerItemNumber = 'O16-1'", id)));
@@ -409,6 +443,129 @@ namespace ValviVik.Tests.Site
 
             browser.Post("ItemAnalyzer/Opportunity/DeleteOpportunity", Form("OpportunityID", id.ToString()));
             Assert.Equal(0L, Convert.ToInt64(site.Sql("SELECT COUNT(*) FROM " + pending + ".Opportunity WHERE OpportunityID = @0", id)));
+        }
+
+        [Fact]
+        public void AToolboxsItemsAddedOnItsPageAreProcessedIntoBinsPrintedAndImported()
+        {
+            site.AddEmployee("DM26A", "Dm26pass", "Misc:Data Manager (CMWeb)");
+            SiteClient browser = site.LogIn("DM26A", "Dm26pass");
+            int job = NewJob(browser, "DM26A");
+            Submit(browser, browser.Get("DataManager/Job/Properties/" + job), "AddNewMachine", "MachineName", "PS26", "CribNumber", "1");
+            Submit(browser, browser.Get("DataManager/Job/Properties/" + job), "AddNewMachine", "MachineName", "Box26", "MachineType", "2", "CribNumber", "1");
+            object prostock = site.Sql("SELECT MachineID FROM " + pending + ".Machine WHERE JobID = @0 AND MachineName = 'PS26'", job);
+            object box = site.Sql("SELECT MachineID FROM " + pending + ".Machine WHERE JobID = @0 AND MachineName = 'Box26' AND MachineType = 2", job);
+
+            // The ProStock's layout printed first; the toolbox's Print then shows the toolbox.
+            SitePage layout = browser.Get("DataManager/MachineConfig/Properties/" + prostock);
+            Assert.Contains("ProStock drawer layout: PS26", browser.Get(Link(layout, "ReportViewerPartial")).Html);
+            layout = browser.Get("DataManager/MachineConfig/Properties/" + box);
+            Assert.Contains("Toolbox layout: Box26 (crib 1)", browser.Get(Link(layout, "ReportViewerPartial")).Html);
+
+            // An item at row 2, slot 3; a second one from the list the first add answers, its row and slot left as the page gives them.
+            SitePage items = Submit(browser, layout, "AddNewItem", "ItemNumber", "TB26-1", "QtyPerBin", "4", "TotalBins", "1", "SlotSize", "1", "DesiredRow", "2", "DesiredSlot", "3");
+            Assert.Contains("<td>TB26-1</td>", items.Html);
+            Assert.Contains("<td>TB26-2</td>", Submit(browser, items, "AddNewItem", "ItemNumber", "TB26-2", "QtyPerBin", "4", "TotalBins", "1", "SlotSize", "1").Html);
+            Assert.Equal(0, Convert.ToInt32(site.Sql("SELECT DesiredRow FROM " + pending + ".pItem WHERE MachineID = @0 AND ItemNumber = 'TB26-2'", box)));
+
+            // Process writes a bin for the placed item; the report shows it.
+            Assert.Contains("1 bins assigned to 6 rows", browser.Get(Link(layout, "ProcessConfiguration")).Html);
+            Assert.Equal("01-2-3", site.Sql("SELECT CribBin FROM " + pending + ".pStation WHERE MachineID = @0 AND Item = 'TB26-1'", box));
+            Assert.Contains("TB26-1", browser.Get(Link(layout, "ReportViewerPartial")).Html);
+
+            // The job's import takes the bin into the crib.
+            site.Sql("INSERT INTO INVENTRY (ItemNumber, Description1, TrackLotNumber) VALUES ('TB26-1', 'Toolbox 26', 0)");
+            Assert.Contains("importStarted", Submit(browser, browser.Get("DataManager/Job/Properties/" + job), "LoadingPartial").Html);
+            Assert.Equal("TB26-1", site.Sql("SELECT Item FROM STATION WHERE CribBin = '01-2-3'"));
+        }
+
+        [Fact]
+        public void CsvFilesWithLfLineEndsAndQuotedHeadersAreStagedForTheJobAndItsMachines()
+        {
+            site.AddEmployee("DM26B", "Dm26pass", "Misc:Data Manager (CMWeb)");
+            SiteClient browser = site.LogIn("DM26B", "Dm26pass");
+            int job = NewJob(browser, "DM26B");
+            SitePage page = browser.Get("DataManager/Job/Properties/" + job);
+
+            // A machine's bin configuration: the file's rows become the items of a machine of the job named after it.
+            Submit(browser, page, "AddNewMachine", "MachineName", "PS26B", "CribNumber", "1");
+            object machine = site.Sql("SELECT MachineID FROM " + pending + ".Machine WHERE JobID = @0", job);
+            SitePage layout = browser.Get("DataManager/MachineConfig/Properties/" + machine);
+            string upload = Regex.Match(layout.Html, "action=\"/([^\"]*BinConfigImport[^\"]*)\"").Groups[1].Value;
+            Assert.Equal(200, Upload(browser, upload, "ucParseConfigFile", "Lathe26.csv",
+                "Description,Order Number,Quantity,Unit Price ($),Comments,Unit,Account number,Cost centre\nInsert 26,PO26,4,2.5,-,EA,A26,D26\n").Status);
+            Assert.Equal("4", Convert.ToString(site.Sql("SELECT i.OrderQty FROM " + pending + ".pItem i JOIN " + pending + ".Machine m ON m.MachineID = i.MachineID " +
+                "WHERE m.JobID = @0 AND m.MachineName = 'Lathe26' AND i.Description = 'Insert 26'", job)));
+
+            // Cost centers as a spreadsheet writes them.
+            upload = Regex.Match(page.Html, "action=\"/([^\"]*DataFileImport/pUser2[^\"]*)\"").Groups[1].Value;
+            Upload(browser, HttpUtility.HtmlDecode(upload), "pUser2ucDataFile", "cc.csv", "\"USER2VALUE\",\"DESCRIPTION\"\n\"D26-1\",\"Tool room\"\nD26-2,Stores\n");
+            Assert.Equal("Tool room", site.Sql("SELECT Name FROM " + pending + ".pUser2 WHERE JobID = @0 AND User2ID = 'D26-1'", job));
+            Assert.Equal("Stores", site.Sql("SELECT Name FROM " + pending + ".pUser2 WHERE JobID = @0 AND User2ID = 'D26-2'", job));
+        }
+
+        int NewOpportunity(SiteClient browser, string name)
+        {
+            Submit(browser, browser.Get("ItemAnalyzer/Opportunity/Opportunities"), "AddNewOpportunity", "Name", name, "OpportunityDescription", name + " study", "UsageType", "0");
+            return Convert.ToInt32(site.Sql("SELECT OpportunityID FROM " + pending + ".Opportunity WHERE Name = @0", name));
+        }
+
+        [Fact]
+        public void AnOpportunitysItemsComeFromAWorkbookWithNumbersAndAreMatchedToTheRepository()
+        {
+            site.AddEmployee("IA26A", "Ia26pass");
+            SiteClient browser = site.LogIn("IA26A", "Ia26pass");
+            int id = NewOpportunity(browser, "Opp26A");
+            SitePage page = browser.Get("ItemAnalyzer/Opportunity/Properties/" + id);
+
+            // The header, its description row (the number columns left empty), then an item with numbers.
+            string[] columns = { "Manufacturer", "Mfr Part Number", "Item Description", "Customer's Item #", "End-User Number", "PS Bin Size  (S, M, W, L)", "TB Coil Size  (2, 3, 4, 6)",
+                "TB Coil Slot  (1, 2, 3, 4)", "PL Locker Size  (S, M, L)", "PL Max Locker Capacity", "Default Issue Type  (T, P, L)", "Default Issue Quantity", "Current Weekly Usage" };
+            string[] item = { "Mk26", "P26", "Cutter 26", "C26-1", "", "", "N/A", "N/A", "N/A", "1", "T", "2", "7" };
+            byte[] workbook = Workbook(Tuple.Create("Items", new[] { columns, columns.Select(c => c.StartsWith("PL Max") || c.StartsWith("Default Issue Q") ? "" : "(" + c + ")").ToArray(), item }));
+            string upload = Regex.Match(page.Html, "action=\"/([^\"]*FileImport[^\"]*)\"").Groups[1].Value;
+            Assert.Equal(200, Upload(browser, HttpUtility.HtmlDecode(upload), "ucParseConfigFile", "items.xlsx", workbook).Status);
+            int oppItem = Convert.ToInt32(site.Sql("SELECT OpportunityItemID FROM " + pending + ".OpportunityItem WHERE OpportunityID = @0 AND CustomerItemNumber = 'C26-1'", id));
+            Assert.Equal("2", site.Sql("SELECT DefaultIssueQty FROM " + pending + ".OpportunityItem WHERE OpportunityItemID = @0", oppItem));
+
+            // The item is not in the repository; one of its maker, part and issue type comes in and is offered for the match.
+            site.Sql("INSERT INTO " + pending + ".pSalesItem (ManufacturerName, MfrPartNumber, DefaultIssueType, CustomerItemNumber, ItemDescription, PSBinSize, PLMaxLockerCapacity) " +
+                "VALUES ('Mk26', 'P26', 'T', 'R26', 'Repository 26', 'M', 1)");
+            SitePage match = browser.Get(Link(browser.Get("ItemAnalyzer/Opportunity/Properties/" + id), "_GridSalesItemMatch/" + oppItem));
+            Assert.Contains("<td>R26</td>", match.Html);
+            Assert.Contains("name=\"OppItemId\" value=\"" + oppItem + "\"", match.Html);
+        }
+
+        [Fact]
+        public void AnOpportunityItemsSizingCriteriaAreAddedDeletedAndMarkedComplete()
+        {
+            site.AddEmployee("IA26B", "Ia26pass");
+            SiteClient browser = site.LogIn("IA26B", "Ia26pass");
+            int id = NewOpportunity(browser, "Opp26B");
+            browser.Get("ItemAnalyzer/Opportunity/Properties/" + id);
+            browser.Post("ItemAnalyzer/Opportunity/SaveOpportunityItem?pageId=Opportunity_Properties_" + id, Form("CMModelUpdate", "true", "ModelId", "null", "status", "undefined",
+                "CustomerItemNumber", "O26-1", "ItemDescription", "Reamer 26", "currentusage", "10", "DefaultIssueQty", "1", "PSBinSize", "N/A", "TBCoilSize", "N/A", "TBCoilSlot", "N/A",
+                "PLLockerSize", "N/A", "PLMaxLockerCapacity", "1"));
+            int item = Convert.ToInt32(site.Sql("SELECT OpportunityItemID FROM " + pending + ".OpportunityItem WHERE OpportunityID = @0", id));
+            SitePage page = browser.Get("ItemAnalyzer/Opportunity/Properties/" + id);
+
+            // A weigh station bin added and deleted on one visit of its grid.
+            SitePage weighStation = Submit(browser, browser.Get(Link(page, "OpportunityItemId=" + item + "&amp;filter=WeighStation")), "AddOpportunityItemDetail", "WSBinSize", "Small", "WSMaxBinCapacity", "4");
+            Assert.Contains("<td>Small</td><td>4</td>", weighStation.Html);
+            Assert.DoesNotContain("<td>Small</td>", Submit(browser, weighStation, "DeleteOpportunityItemDetail").Html);
+            Assert.Equal(0L, Convert.ToInt64(site.Sql("SELECT COUNT(*) FROM " + pending + ".OpportunityItemDetail WHERE OpportunityItemID = @0", item)));
+
+            // The weigh station's bins needed stay as its rows give them when a ProStock locker row is added.
+            Submit(browser, weighStation, "AddOpportunityItemDetail", "WSBinSize", "Medium", "WSMaxBinCapacity", "4");
+            object bins = site.Sql("SELECT WSWeeklyBinsNeeded FROM " + pending + ".OpportunityItem WHERE OpportunityItemID = @0", item);
+            SitePage locker = browser.Get(Link(page, "OpportunityItemId=" + item + "&amp;filter=ProStockLocker"));
+            Submit(browser, locker, "AddOpportunityItemDetail", "PSLockerSize", "S", "PSMaxLockerCapacity", "2");
+            Assert.Equal(1L, Convert.ToInt64(site.Sql("SELECT COUNT(*) FROM " + pending + ".OpportunityItemDetail WHERE OpportunityItemID = @0 AND PSLockerSize = 'S'", item)));
+            Assert.Equal(bins, site.Sql("SELECT WSWeeklyBinsNeeded FROM " + pending + ".OpportunityItem WHERE OpportunityItemID = @0", item));
+
+            // Sizing complete, from the grid.
+            Assert.Contains("\"success\":true", Submit(browser, locker, "SizingComplete", "sizingComplete", "true").Html);
+            Assert.True(Convert.ToBoolean(site.Sql("SELECT PSSizingComplete FROM " + pending + ".OpportunityItem WHERE OpportunityItemID = @0", item)));
         }
     }
 }

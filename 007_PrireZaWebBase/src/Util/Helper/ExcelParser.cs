@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Text;
 using System.Web;
@@ -13,8 +14,9 @@ namespace PrireZa.Web.Base.Util.Helper
     /// <summary>
     /// Reads an uploaded workbook (.xlsx) into one table per sheet, named as a sheet reads through
     /// OLE DB ("Lathe$"), and hands the tables to the imports. A sheet's column names are the cells
-    /// of its header row: the first row holding the import's key column. A column whose cells are
-    /// all numbers reads as double, all dates as DateTime, otherwise as text.
+    /// of its header row: the first row holding the import's key column. In the machine
+    /// configuration a column whose cells are all numbers reads as double, all dates as DateTime,
+    /// otherwise as text; the item uploads read text. A .csv file reads as one sheet named after it.
     /// </summary>
     public class ExcelParser
     {
@@ -65,7 +67,7 @@ namespace PrireZa.Web.Base.Util.Helper
         /// </summary>
         public List<string> ParseExcelFile(ref int succeededRows, ref int failedRows, ref StringBuilder failedRowNumbers)
         {
-            DataTable dt = ReadSheets("Manufacturer Name").FirstOrDefault();
+            DataTable dt = ReadSheets("Manufacturer Name", false).FirstOrDefault();
             if (dt == null)
                 return new List<string>();
 
@@ -79,7 +81,7 @@ namespace PrireZa.Web.Base.Util.Helper
         /// </summary>
         public List<string> ParseExcelFile(int opportunityId, ref int failedRows, ref int overrideFlag, string status)
         {
-            DataTable dt = ReadSheets("Manufacturer").FirstOrDefault();
+            DataTable dt = ReadSheets("Manufacturer", false).FirstOrDefault();
             if (dt == null)
                 return new List<string>();
 
@@ -91,11 +93,11 @@ namespace PrireZa.Web.Base.Util.Helper
         /// One table per sheet that has a header row (a row holding keyColumn; else the first row
         /// with a value). Rows after it are the data, empty rows left out.
         /// </summary>
-        internal List<DataTable> ReadSheets(string keyColumn)
+        internal List<DataTable> ReadSheets(string keyColumn, bool typed = true)
         {
             List<DataTable> tables = new List<DataTable>();
 
-            using (XLWorkbook workbook = new XLWorkbook(_fileName))
+            using (XLWorkbook workbook = Path.GetExtension(_fileName).Equals(".csv", StringComparison.OrdinalIgnoreCase) ? ReadCsv(_fileName) : new XLWorkbook(_fileName))
             {
                 foreach (IXLWorksheet sheet in workbook.Worksheets)
                 {
@@ -108,14 +110,41 @@ namespace PrireZa.Web.Base.Util.Helper
                     if (header < 0)
                         header = rows.FindIndex(r => !r.IsEmpty());
 
-                    tables.Add(ToTable(sheet.Name + "$", rows[header], rows.Skip(header + 1).Where(r => !r.IsEmpty()).ToList()));
+                    tables.Add(ToTable(sheet.Name + "$", rows[header], rows.Skip(header + 1).Where(r => !r.IsEmpty()).ToList(), typed));
                 }
             }
 
             return tables;
         }
 
-        private static DataTable ToTable(string name, IXLRangeRow header, List<IXLRangeRow> rows)
+        /// <summary>
+        /// A comma-separated file (CR LF or LF line ends, values in double quotes or not) as a
+        /// workbook of one sheet named after the file as the upload saved it ("Lathe-.csv": Lathe);
+        /// numbers as numbers, the rest text.
+        /// </summary>
+        private static XLWorkbook ReadCsv(string fileName)
+        {
+            XLWorkbook workbook = new XLWorkbook();
+            string name = Path.GetFileNameWithoutExtension(fileName).TrimEnd('-');
+            IXLWorksheet sheet = workbook.Worksheets.Add(name.Length > 31 ? name.Substring(0, 31) : name);
+            string[] lines = File.ReadAllLines(fileName);
+            for (int r = 0; r < lines.Length; r++)
+            {
+                string[] values = lines[r].Split(',');
+                for (int c = 0; c < values.Length; c++)
+                {
+                    double number;
+                    string value = values[c].Trim('"');
+                    if (double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out number))
+                        sheet.Cell(r + 1, c + 1).SetValue(number);
+                    else
+                        sheet.Cell(r + 1, c + 1).SetValue(value);
+                }
+            }
+            return workbook;
+        }
+
+        private static DataTable ToTable(string name, IXLRangeRow header, List<IXLRangeRow> rows, bool typed)
         {
             DataTable dt = new DataTable(name);
             int width = header.CellCount();
@@ -128,9 +157,9 @@ namespace PrireZa.Web.Base.Util.Helper
 
                 List<IXLCell> cells = rows.Select(r => r.Cell(i)).Where(c => !c.IsEmpty()).ToList();
                 Type type = typeof(string);
-                if (cells.Count > 0 && cells.All(c => c.DataType == XLDataType.Number))
+                if (typed && cells.Count > 0 && cells.All(c => c.DataType == XLDataType.Number))
                     type = typeof(double);
-                else if (cells.Count > 0 && cells.All(c => c.DataType == XLDataType.DateTime))
+                else if (typed && cells.Count > 0 && cells.All(c => c.DataType == XLDataType.DateTime))
                     type = typeof(DateTime);
 
                 dt.Columns.Add(columnName, type);

@@ -121,6 +121,7 @@ namespace CMWeb.Areas.DataManager.Controllers
 
         public ActionResult BinConfigImport()
         {
+            UploadControlHelper.JobId = GetSelectedMachine().JobID;
             UploadedFile[] uploadedFiles = UploadControlExtension.GetUploadedFiles(
                 "ucParseConfigFile", UploadControlHelper.CSVValidationSettings, UploadControlHelper.ucParseConfigFileImport_FileUploadComplete);
             
@@ -180,8 +181,7 @@ namespace CMWeb.Areas.DataManager.Controllers
 
         public ActionResult ReportViewerPartial()
         {
-            if (ActiveObject == null)
-                ActiveObject = GetSelectedMachine();
+            ActiveObject = GetSelectedMachine();
 
             if(ActiveObject.MachineType==1)
                 ViewData["Report"] = new ProStockDrawerLayoutReport(ActiveObject);
@@ -316,6 +316,7 @@ namespace CMWeb.Areas.DataManager.Controllers
 
             ActiveObject = GetSelectedMachine();
             ViewData.Model = ActiveObject;
+            ViewData["MachineID"] = ActiveObject.MachineID;
                         
             CalcItemListTotals();
 
@@ -343,6 +344,7 @@ namespace CMWeb.Areas.DataManager.Controllers
 
             ActiveObject = GetSelectedMachine();
             ViewData.Model = ActiveObject;
+            ViewData["MachineID"] = ActiveObject.MachineID;
             CalcItemListTotals();
 
             return PartialView("_MachineItemList", ActiveObject.ItemAssignmentList);
@@ -365,6 +367,7 @@ namespace CMWeb.Areas.DataManager.Controllers
             }
             ActiveObject = GetSelectedMachine();
             ViewData.Model = ActiveObject;
+            ViewData["MachineID"] = ActiveObject.MachineID;
             
             CalcItemListTotals();
 

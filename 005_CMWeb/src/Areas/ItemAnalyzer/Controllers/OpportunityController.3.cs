@@ -299,10 +299,9 @@ namespace CMWeb.Areas.ItemAnalyzer.Controllers
         public ActionResult _GridSalesItemMatch(String Id)
         {
             var oppItem = OpportunityItem.Get(Id);
-            var salesItem = pSalesItem.Get(oppItem.SalesItemID);
 
             var list = pSalesItem.GetList("ManufacturerName = {0} and MfrPartNumber = {1} and DefaultIssueType = {2}",
-                string.Empty, salesItem.ManufacturerName, salesItem.MfrPartNumber, salesItem.DefaultIssueType);
+                string.Empty, oppItem.ManufacturerName, oppItem.MfrPartNumber, oppItem.DefaultIssueType);
             
             return PartialView("_GridSalesItemMatch", list);
         }  
@@ -516,6 +515,7 @@ namespace CMWeb.Areas.ItemAnalyzer.Controllers
                 string _filePath = TransportManager.GetTempExportFileName(0, TransportScheme.Local);
                 report.SaveDocument(_filePath);
                 CMSession.Global["StiReportName"] = _filePath;
+                return File(_filePath, "application/octet-stream", "Opportunity-" + oppid + Path.GetExtension(_filePath));
             }
 
             return Json(new { success = sb.Length == 0,  project = sb.ToString() });
