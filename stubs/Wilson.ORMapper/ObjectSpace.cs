@@ -499,7 +499,7 @@ namespace Wilson.ORMapper.Internals
 
         private MySqlCommand CreateCommand(Transaction transaction, MySqlConnection connection, Type objectType, CommandInfo info, string sql, Parameter[] parameters)
         {
-            var command = new MySqlCommand(sql, connection, transaction?.DbTransaction) { CommandTimeout = CommandTimeout };
+            var command = new MySqlCommand(SqlServerDialect.ToMariaDb(sql), connection, transaction?.DbTransaction) { CommandTimeout = CommandTimeout };
             if (parameters != null)
             {
                 foreach (Parameter p in parameters.Where(p => p != null))
