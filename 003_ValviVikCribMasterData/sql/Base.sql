@@ -2824,6 +2824,42 @@ SELECT es.EmployeeID, c.SiteID, c.Crib, es.SiteAccessOption,
 FROM EMPLOYEESITE es JOIN CRIB c ON c.SiteID = es.SiteID
   LEFT JOIN EMPLOYEECRIB ec ON ec.EmployeeID = es.EmployeeID AND ec.Crib = c.Crib;
 
+-- The dashboards' summary tables (cDashboardSummaryTables.sql, filled by a procedure not in this
+-- code), as views over the transactions and bins: a row a transaction, at its day or month.
+CREATE VIEW XTRANSDAY AS
+SELECT c.SiteID, t.Crib, t.Item, t.Description1, t.ItemClass, i.ItemType, t.TypeDescription, t.Consignment,
+  t.IssuedTo AS EmployeeID, CAST(t.Transdate AS DATE) AS TransDate, t.Quantity * t.Cost AS CostSum,
+  t.Quantity AS QtySum, t.Quantity AS ItemCount, t.User1, t.User2, t.User3, t.User4, t.User5, t.User6
+FROM TRANS t JOIN CRIB c ON c.Crib = t.Crib LEFT JOIN INVENTRY i ON i.ItemNumber = t.Item;
+CREATE VIEW XEMPLOYEEDAY AS
+SELECT x.*, e.Name AS EmployeeName FROM XTRANSDAY x JOIN EMPLOYEE e ON e.ID = x.EmployeeID;
+CREATE VIEW XTRANSMONTH AS
+SELECT SiteID, Crib, Item, Description1, ItemClass, ItemType, TypeDescription, Consignment, EmployeeID,
+  CAST(DATE_FORMAT(TransDate, '%Y-%m-01') AS DATE) AS TransDate, CostSum, QtySum, ItemCount
+FROM XTRANSDAY;
+-- A bin's concerns (0 or 1 each), as the concerns' bin lists of the inventory-concerns API find them.
+CREATE VIEW XINVENTORYHEALTH AS
+SELECT c.SiteID, s.Crib, s.CribBin,
+  CASE WHEN s.Quantity > 0 AND s.Quantity + IFNULL(s.OnOrder, 0) > IFNULL(s.Maximum, 0) THEN 1 ELSE 0 END AS Overstock,
+  CASE WHEN s.BinQuantity > 0 AND IFNULL(GREATEST(IFNULL(s.DateLastIssue, s.DateLastReceipt), IFNULL(s.DateLastReceipt, s.DateLastIssue)), 0) <= NOW()
+    - INTERVAL IFNULL((SELECT `Int` FROM GLOBALSETTINGS WHERE KeyName = 'Dashboard_DeadStockNotIssuedOffset'), 150) DAY THEN 1 ELSE 0 END AS `Dead Stock`,
+  CASE WHEN s.StopOrdering <> 1 AND s.BinQuantity < IFNULL(s.OverrideOrderPoint, s.OrderPoint)
+    AND IFNULL(s.OverrideOrderPoint, s.OrderPoint) <> -1 THEN 1 ELSE 0 END AS `Below Min`,
+  CASE WHEN s.StopOrdering <> 1 AND s.BinQuantity < s.CriticalPoint AND IFNULL(s.OverrideOrderPoint, s.OrderPoint) <> -1 THEN 1 ELSE 0 END AS `Below Critical`,
+  CASE WHEN s.StopOrdering <> 1 AND s.BinQuantity = 0 AND IFNULL(s.OverrideOrderPoint, s.OrderPoint) <> -1 THEN 1 ELSE 0 END AS `Out Of Stock`
+FROM STATION s JOIN CRIB c ON c.Crib = s.Crib
+WHERE s.Item IS NOT NULL AND (s.BinType = 0 OR s.BinType IS NULL);
+-- Vending cribs (a NETSTATX row): online when synced within the hour; their logins by month.
+CREATE VIEW VXATRSTATUS AS
+SELECT c.Crib, c.SiteID, sp.Latitude, sp.Longitude, n.LogTime,
+  CASE WHEN n.LogTime >= NOW() - INTERVAL 1 HOUR THEN 'Online' ELSE 'Offline' END AS CribStatus
+FROM NETSTATX n JOIN CRIB c ON c.Crib = n.StationNumber LEFT JOIN SITEPROFILE sp ON sp.SiteID = c.SiteID;
+CREATE VIEW VXATRLOGINHISTORY AS
+SELECT c.SiteID, c.Crib, CAST(DATE_FORMAT(l.LoginHistoryDate, '%Y-%m-01') AS DATE) AS `Login Month`, COUNT(*) AS `# of Logins`
+FROM LOGINHISTORY l JOIN CRIB c ON c.DeviceComputerName = l.TerminalID
+WHERE l.Application = 'CMVEND'
+GROUP BY c.SiteID, c.Crib, CAST(DATE_FORMAT(l.LoginHistoryDate, '%Y-%m-01') AS DATE);
+
 -- SQL Server functions that the given SQL calls.
 CREATE FUNCTION DB_NAME() RETURNS VARCHAR(64) DETERMINISTIC RETURN DATABASE();
 CREATE FUNCTION GETDATE() RETURNS DATETIME NOT DETERMINISTIC RETURN NOW();
