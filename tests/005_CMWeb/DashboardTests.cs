@@ -230,8 +230,8 @@ namespace ValviVik.Tests.Site
             site.AddEmployee("D15VIS", "Dash123");
             SiteClient browser = site.LogIn("D15VIS", "Dash123");
             Assert.Contains("href=\"/Reports/XDashboard/XDashboard\"", browser.Get("Go/Home/Index/").Html);
-            Assert.Contains("href=\"/api/InvPerformance/GetTwoMonthTopItemsValue\"", browser.Get("Reports/XDashboard/XDashboard").Html);
-            Assert.Contains("href=\"/api/SiteOrderingData/GetPODetails\"", browser.Get("Reports/XDashboard/XDashboard?viewName=OpenOrders").Html);
+            Assert.Contains("href=\"/api/InvPerformance?twoMonthD=", browser.Get("Reports/XDashboard/XDashboard").Html);
+            Assert.Contains("href=\"/api/SiteOrderingData?siteID=", browser.Get("Reports/XDashboard/XDashboard?viewName=OpenOrders").Html);
             // A manager may see every site; a site's cribs are all its own (other tests add sites and cribs).
             Assert.Equal(Listed("SELECT GROUP_CONCAT('\"', SiteID, '\"' ORDER BY SiteID) FROM SITEPROFILE"), browser.Get("Reports/XDashboard/GetAllowedSites").Html);
             Assert.Equal(Listed(DefaultCribs), browser.Get("Reports/XDashboard/GetCribsForTheSite?siteID=DEFAULT").Html);

@@ -1,0 +1,188 @@
+using System;
+using System.Globalization;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Web;
+using Xunit;
+using static ValviVik.Tests.Site.SiteFixture;
+
+namespace ValviVik.Tests.Site
+{
+    /// <summary>
+    /// The drill-down dashboards' charts and pivots, system health's global charts and the visuals
+    /// dashboard's Web API answers, computed from a site's bins, transactions, logins and orders
+    /// (the product's SQL Server SQL, run on MariaDB).
+    /// </summary>
+    [Collection("Site")]
+    public class DashboardDataTests
+    {
+        readonly SiteFixture site;
+        readonly SiteClient browser;
+        static readonly string ThisMonth = DateTime.Today.ToString("MMM-yyyy", CultureInfo.InvariantCulture);
+        static readonly string LastMonth = DateTime.Today.AddMonths(-1).ToString("MMM-yyyy", CultureInfo.InvariantCulture);
+        static readonly DateTime MonthStart = new DateTime(DateTime.Today.Year, DateTime.Today.Month, 1);
+        static readonly string From = MonthStart.AddMonths(-1).ToString("yyyy-MM-dd");
+        static readonly string To = DateTime.Today.ToString("yyyy-MM-dd");
+
+        /// <summary>
+        /// Site D27, crib 2727 (a vending crib synced 5 hours ago, one login): a drill of 50 over its
+        /// maximum of 10, idle for 400 days (value 500), and an empty bin of bits; this month 3 drills
+        /// at 10, last month 2 bits at 4 issued to D27EMP; one late open order line.
+        /// </summary>
+        public DashboardDataTests(SiteFixture site)
+        {
+            this.site = site;
+            if (Convert.ToInt32(site.Sql("SELECT COUNT(*) FROM SITEPROFILE WHERE SiteID = 'D27'")) == 0)
+                site.Sql("INSERT INTO SITEPROFILE (SiteID, SiteName) VALUES ('D27', 'Site 27');" +
+                    "INSERT IGNORE INTO CRIBTYPE (CribType, Description) VALUES (27, 'Vending 27');" +
+                    "INSERT INTO CRIB (Crib, Name, SiteID, CribType, DeviceComputerName) VALUES (2727, 'Crib 27', 'D27', 27, 'D27VEND');" +
+                    "INSERT INTO EMPLOYEE (Id, Name, EmployeeSiteID) VALUES ('D27EMP', 'Worker 27', 'D27');" +
+                    "INSERT INTO ITEMCLASS (ItemClass, ItemClassDescription) VALUES ('D27TOOLS', 'Tools 27');" +
+                    "INSERT INTO INVENTRY (ItemNumber, Description1, ItemClass, ItemType) VALUES ('D27DRILL', 'Drill 27', 'D27TOOLS', 0), ('D27BIT', 'Bit 27', NULL, 0);" +
+                    "INSERT INTO STATION (CribBin, Crib, Item, BinQuantity, Quantity, Maximum, OrderPoint, CriticalPoint, TotalPrice, OnOrder, DateLastIssue) VALUES " +
+                    "('2727-A', 2727, 'D27DRILL', 50, 50, 10, 5, 2, 500, 0, NOW() - INTERVAL 400 DAY), ('2727-B', 2727, 'D27BIT', 0, 0, 10, 5, 2, 0, 0, NOW());" +
+                    "INSERT INTO TRANS (Crib, CribBin, Item, Description1, ItemClass, TypeDescription, Transdate, Quantity, Cost, IssuedTo) VALUES " +
+                    "(2727, '2727-A', 'D27DRILL', 'Drill 27', 'D27TOOLS', 'ISSUE', NOW(), 3, 10, 'D27EMP'), (2727, '2727-B', 'D27BIT', 'Bit 27', NULL, 'ISSUE', NOW() - INTERVAL 1 MONTH, 2, 4, 'D27EMP');" +
+                    "INSERT INTO NETSTATX (StationNumber, LogTime, Action) VALUES (2727, NOW() - INTERVAL 5 HOUR, 'SYNC');" +
+                    "INSERT INTO LOGINHISTORY (EmployeeID, LoginHistoryDate, TerminalID, Application) VALUES ('D27EMP', NOW(), 'D27VEND', 'CMVEND');" +
+                    "INSERT INTO PO (PONumber, POStatusNo) VALUES (2727, 0);" +
+                    "INSERT INTO PODETAIL (PONumber, Item, Crib, Type, DateOrdered, Quantity) VALUES (2727, 'D27DRILL', 2727, 0, NOW() - INTERVAL 5 DAY, 4)");
+            if (site.Sql("SELECT Id FROM EMPLOYEE WHERE Id = 'D27VIEW'") == null)
+                site.AddEmployee("D27VIEW", "Dash123");
+            browser = site.LogIn("D27VIEW", "Dash123");
+        }
+
+        /// <summary>The page's table rows, their cells' text joined by "|".</summary>
+        static string[] Rows(SitePage page)
+        {
+            return Regex.Matches(page.Html, "<tr>(.*?)</tr>", RegexOptions.Singleline).Cast<Match>()
+                .Select(r => string.Join("|", Regex.Matches(r.Groups[1].Value, "<td>(.*?)</td>", RegexOptions.Singleline).Cast<Match>()
+                    .Select(c => HttpUtility.HtmlDecode(Regex.Replace(c.Groups[1].Value, "<[^>]*>", string.Empty))))).ToArray();
+        }
+
+        /// <summary>Saves the dashboard's criteria; its page.</summary>
+        SitePage Dashboard(string controller, params string[] fields)
+        {
+            browser.Submit(browser.Get("Reports/" + controller + "/Properties"), Fields(fields));
+            return browser.Get("Reports/" + controller + "/" + controller);
+        }
+
+        /// <summary>The page the page links (its first link to the action).</summary>
+        SitePage Follow(SitePage page, string action)
+        {
+            Match link = Regex.Match(page.Html, "href=\"(/[^\"]*/" + action + "[^\"]*)\"");
+            Assert.True(link.Success, action + " is not linked from " + page.Address);
+            return browser.Get(HttpUtility.HtmlDecode(link.Groups[1].Value).TrimStart('/'));
+        }
+
+        [Fact]
+        public void DeadStockChartAndPivotValueTheSitesIdleBins()
+        {
+            SitePage chart = Follow(Dashboard("Deadstock", "NotIssuedSince", From, "Consignment", "0", "siteids", "D27"), "_DeadstockBar");
+            Assert.Contains("D27|500.00", Rows(chart));
+            Assert.Contains("D27|D27DRILL|Drill 27|2727|2727-A|500.0000|50", Rows(Follow(Follow(chart, "DeadstockBarDrill"), "_DeadstockPivot")));
+        }
+
+        [Fact]
+        public void EmployeeUsageChartAndPivotSumTheEmployeesIssuesByMonth()
+        {
+            string[] chart = Rows(Follow(Dashboard("EmployeeUsage", "FromDate", From, "ToDate", To, "employees", "D27EMP"), "_EmployeeUsageStackedBar"));
+            Assert.Contains("D27EMP|" + LastMonth + "|8.0000", chart);
+            Assert.Contains("D27EMP|" + ThisMonth + "|30.0000", chart);
+            browser.Get("Reports/EmployeeUsage/EmployeeUsageLineDrill?month=" + MonthStart.ToString("yyyy-MM-dd") + "&employeeID=D27EMP");
+            Assert.Contains("D27EMP|Worker 27|D27TOOLS|D27DRILL|30.0000|3|2727|Drill 27|(None)|(None)|(None)|(None)|(None)|(None)",
+                Rows(browser.Get("Reports/EmployeeUsage/_EmployeeUsagePivot")));
+        }
+
+        [Fact]
+        public void InventoryValueChartAndPivotSumTheSitesBins()
+        {
+            SitePage dashboard = Dashboard("InventoryValue", "NotIssuedSince", From, "Consignment", "0", "siteids", "D27");
+            Assert.Contains("D27|500.0000", Rows(Follow(dashboard, "_InventoryValueBar")));
+            string[] pivot = Rows(Follow(Follow(dashboard, "DrillDown"), "_InventoryValuePivot"));
+            Assert.Contains("D27|2727|Expendable|D27DRILL|500.0000", pivot);
+            Assert.Contains("D27|2727|Expendable|D27BIT|0.0000", pivot);
+        }
+
+        [Fact]
+        public void ItemAndGroupUsageChartsRankTheSitesIssuedItemsAndGroups()
+        {
+            SitePage dashboard = Dashboard("ItemAndClassUsage", "FromDate", From, "ToDate", To, "transTypes", "ISSUE", "siteids", "D27");
+            Assert.Equal(new[] { "", "D27DRILL|30.0000", "D27BIT|8.0000" }, Rows(Follow(dashboard, "_TopItemUsageBar")));
+            Assert.Equal(new[] { "", "D27BIT|8.0000", "D27DRILL|30.0000" }, Rows(Follow(dashboard, "_BottomItemUsageBar")));
+            Assert.Equal(new[] { "", "D27TOOLS|30.0000" }, Rows(Follow(dashboard, "_TopItemClassUsageBar")));
+        }
+
+        [Fact]
+        public void LowStockChartAndPivotCountTheSitesBinsBelowTheirOrderPoint()
+        {
+            SitePage chart = Follow(Dashboard("Lowstock", "Consignment", "0", "binQtyFlag", "2", "siteids", "D27"), "_LowstockBar");
+            Assert.Contains("D27|1", Rows(chart));
+            browser.Get("Reports/Lowstock/LowstockBarDrill?SiteID=D27");
+            Assert.Contains("D27|2727-B|D27BIT|Bit 27|0|2|0|5", Rows(browser.Get("Reports/Lowstock/_LowstockPivot")));
+        }
+
+        [Fact]
+        public void OverstockChartAndPivotValueTheSitesBinsOverTheirMaximum()
+        {
+            SitePage chart = Follow(Dashboard("Overstock", "PercentageOverMaximum", "25", "overstockBasis", "2", "ReplenishmentCycle", "1", "siteids", "D27"), "_OverstockBar");
+            Assert.Contains(Rows(chart), r => r.StartsWith("D27|500.0"));
+            browser.Get("Reports/Overstock/OverstockBarDrill?SiteID=D27");
+            Assert.Contains(Rows(browser.Get("Reports/Overstock/_OverstockPivot")), r => r.StartsWith("D27|2727-A|D27DRILL|Drill 27|50|0|0|10|50|500.0"));
+        }
+
+        [Fact]
+        public void SiteAndStockUsageSumTheSitesIssuesByMonth()
+        {
+            string[] chart = Rows(Follow(Dashboard("SiteUsage", "FromDate", From, "ToDate", To, "siteids", "D27"), "_SiteUsageStackedBar"));
+            Assert.Contains("D27|" + LastMonth + "|8.0000", chart);
+            Assert.Contains("D27|" + ThisMonth + "|30.0000", chart);
+            SitePage month = browser.Get("Reports/SiteUsage/SiteUsageStackedBarDrill?month=" + MonthStart.ToString("yyyy-MM-dd") + "&siteID=D27");
+            Assert.Contains("D27|D27DRILL|D27TOOLS|30.0000|3|(None)|(None)|(None)|(None)|(None)|(None)|2727|Drill 27", Rows(Follow(month, "_SiteUsagePivot")));
+
+            string[] pivot = Rows(Follow(Follow(Dashboard("StockUsage", "FromDate", From, "ToDate", To, "siteids", "D27"), "DrillDown"), "_StockUsagePivot"));
+            Assert.Contains(pivot, r => r.StartsWith("D27|2727|") && r.EndsWith("|8.0000|2"));
+            Assert.Contains(pivot, r => r.StartsWith("D27|2727|") && r.EndsWith("|30.0000|3"));
+        }
+
+        [Fact]
+        public void SystemHealthGlobalChartsGiveTheSitesDeadLowAndOverStock()
+        {
+            SitePage health = browser.Get("Reports/SystemHealth/SystemHealth");
+            Assert.Contains("D27|500.0000", Rows(browser.Submit(Follow(health, "DeadstockGlobal"), Fields("deaddate", DateTime.Today.AddDays(-30).ToString("MM-dd-yyyy"), "category", "0", "consignmentOption", "0"))));
+            Assert.Contains("D27|1", Rows(browser.Submit(Follow(health, "LowStockGlobal"), Fields("BinsAtZero", "true", "BinsCritical", "true", "BinsBelowMin", "true", "consignmentOption", "0", "drillcount", "1"))));
+            Assert.Contains(Rows(browser.Submit(Follow(health, "OverStockGlobal"), Fields("drillcount", "1", "consignmentOption", "0", "AvgUsage", "false", "HardMax", "true", "ReplCycle", "1"))), r => r.StartsWith("D27|400.0"));
+        }
+
+        [Fact]
+        public void VisualsDashboardLinksAnswerFromTheSitesBinsTransactionsLoginsAndOrders()
+        {
+            var answers = new System.Collections.Generic.List<string>();
+            foreach (string view in new[] { "InvPerformance", "ATRStatus", "TransValue", "InvValue", "OpenOrders" })
+            {
+                // The page's form (a GET) chooses the site and crib; the page then links the answers.
+                SitePage page = browser.Get("Reports/XDashboard/XDashboard?viewName=" + view);
+                Match form = Regex.Match(page.Html, "<form id=\"xdashboard\" method=\"get\" action=\"([^\"]*)\">(.*?)</form>", RegexOptions.Singleline);
+                Assert.Contains("name=\"viewName\" value=\"" + view + "\"", form.Groups[2].Value);
+                page = browser.Get(form.Groups[1].Value.TrimStart('/') + "?viewName=" + view + "&siteID=D27&crib=2727");
+                foreach (Match link in Regex.Matches(page.Html, "href=\"(/api/[^\"]*)\""))
+                    answers.Add(browser.Get(HttpUtility.HtmlDecode(link.Groups[1].Value).TrimStart('/')).Html);
+            }
+            Assert.Equal(13, answers.Count);
+            Assert.Equal("[{\"Item\":\"D27DRILL\",\"ThisMonth\":30.0,\"LastMonth\":0.0}]", answers[0]);
+            foreach (string concern in new[] { "Out of Stock", "Bin Qty Below Critical", "Bin Qty Below Min", "Dead Stock", "Overstock" })
+                Assert.Contains("{\"Concern\":\"" + concern + "\",\"val\":1}", answers[1]);
+            Assert.Equal("2", answers[2]);
+            Assert.Equal("[{\"Status\":\"Offline\",\"InvValue\":500.0,\"Crib\":2727,\"Name\":\"Crib 27\",\"Type\":\"Vending 27\"}]", answers[3]);
+            Assert.Contains("\"tooltip\":\"<b>D27</b>\\nOnline: ( 0 cribs )\\nError: ( 0 cribs )\\nOffline: ( 1 cribs )\"", answers[4]);
+            Assert.Equal("[{\"NumOfLogins\":1,\"Month\":\"" + ThisMonth + "\"}]", answers[5]);
+            Assert.Contains("\"defaultSiteID\":", answers[6]);
+            Assert.Contains("\"total\":1.0,\"id\":\"D27\"", answers[7]);
+            Assert.Contains("\"Sales\":30.0}", answers[8]);
+            Assert.Contains("\"tooltip\":\"<b>D27</b>\\nValue > $2000 : ( 0 cribs )\\n$500 < Value < $2000: ( 0 cribs )\\nValue < $500 : ( 1 cribs )\"", answers[9]);
+            Assert.Equal("[{\"InvValue\":500.0,\"Crib\":2727,\"Name\":\"Crib 27\",\"Type\":\"Vending 27\"}]", answers[10]);
+            Assert.Contains("\"tooltip\":\"<b>D27</b>\\nBelow LT  : ( 0 Order LI )\\nDue Today  : ( 0 Order LI )\\nLate  : ( 1 Order LI )\"", answers[11]);
+            Assert.Equal("[{\"LTStatus\":\"Late\",\"val\":1},{\"LTStatus\":\"Due Today\",\"val\":0},{\"LTStatus\":\"Below LT\",\"val\":0}]", answers[12]);
+        }
+    }
+}
