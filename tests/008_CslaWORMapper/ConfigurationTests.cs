@@ -29,6 +29,12 @@ namespace ValviVik.Tests.CslaWORMapper
         }
 
         [Fact]
+        public void DatabaseServerNameIsTheServersHostInCapitals()
+        {
+            Assert.Equal(System.Net.Dns.GetHostName().ToUpperInvariant(), Cfg.DatabaseServerName(WORMapperDatabase.Key));
+        }
+
+        [Fact]
         public void KeyWithoutConnectionOrMappingIsRefused()
         {
             Assert.Throws<ConfigurationErrorsException>(() => Cfg.GetObjectSpace("NoSuchKey"));
