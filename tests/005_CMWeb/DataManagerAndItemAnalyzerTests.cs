@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
+using System.Web;
 using ClosedXML.Excel;
 using Xunit;
 
@@ -409,6 +411,30 @@ namespace ValviVik.Tests.Site
 
             browser.Post("ItemAnalyzer/Opportunity/DeleteOpportunity", Form("OpportunityID", id.ToString()));
             Assert.Equal(0L, Convert.ToInt64(site.Sql("SELECT COUNT(*) FROM " + pending + ".Opportunity WHERE OpportunityID = @0", id)));
+        }
+
+        [Fact]
+        public void OpportunityItemIsMatchedToTheRepositoryItemOfItsManufacturersPartAndTakesItsSizes()
+        {
+            // The match form names the opportunity item's id as the local sales item's: here they are one number.
+            site.Sql("INSERT INTO " + pending + ".Opportunity (OpportunityID, Name, OpportunityDescription, UsageType) VALUES (2701, 'Opp27', 'Match 27', 0);" +
+                "INSERT INTO " + pending + ".pSalesItem (SalesItemID, CustomerItemNumber, ItemDescription, ManufacturerName, MfrPartNumber, DefaultIssueType, PSBinSize) VALUES " +
+                "(2701, 'M27-L', 'Local 27', 'Acme27', 'P27', 'T', NULL), (2702, 'M27-V', 'Vault 27', 'Acme27', 'P27', 'T', 'M');" +
+                "INSERT INTO " + pending + ".OpportunityItem (OpportunityItemID, OpportunityID, SalesItemID, CustomerItemNumber, ItemDescription) VALUES (2701, 2701, 2701, 'M27-L', 'Local 27')");
+            site.AddEmployee("IA27", "Ia27pass");
+            SiteClient browser = site.LogIn("IA27", "Ia27pass");
+
+            Match link = Regex.Match(browser.Get("ItemAnalyzer/Opportunity/Properties/2701").Html, "href=\"/(ItemAnalyzer/Opportunity/_GridSalesItemMatch[^\"]*)\"");
+            Assert.True(link.Success);
+            SitePage matches = browser.Get(HttpUtility.HtmlDecode(link.Groups[1].Value));
+            // The form's OppItemId is Request["Id"], left empty as the link gives the id in its path: the
+            // test posts the item's id there, as the form means to.
+            Match vault = Regex.Match(matches.Html, "<td>M27-V</td>.*?<form action=\"/([^\"]*)\"[^>]*>.*?name=\"SalesId\" value=\"(\\d+)\"", RegexOptions.Singleline);
+            Assert.True(vault.Success, matches.Html);
+            SitePage matched = browser.Post(HttpUtility.HtmlDecode(vault.Groups[1].Value), Form("SalesId", vault.Groups[2].Value, "OppItemId", "2701"));
+
+            Assert.Contains("\"success\":true", matched.Html);
+            Assert.Equal("M", site.Sql("SELECT PSBinSize FROM " + pending + ".pSalesItem WHERE SalesItemID = 2701"));
         }
     }
 }
