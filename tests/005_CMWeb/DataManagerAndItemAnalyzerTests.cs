@@ -182,7 +182,7 @@ namespace ValviVik.Tests.Site
 
             // The rule check reviews the new records: an employee that exists already is broken.
             string check = browser.Get("DataManager/Job/ValidatePendingRecords/" + job + "?pageId=Job_Properties_" + job).Html;
-            Assert.Contains("<strong>TotalRecordsReviewed:</strong> 2", check);
+            Assert.Contains("<strong>Total Records Reviewed:</strong> 2", check);
             Assert.Contains("<div class='area-4'>Employee</div><div class='area-2 area-offset-4 import-success text-center'><span>1</span></div><div class='area-2 import-error text-center'><span>1</span></div>", check);
 
             // Importing the employees writes the new one to the product and marks it imported.
@@ -224,7 +224,7 @@ namespace ValviVik.Tests.Site
             browser.Post("DataManager/MachineConfig/DeleteItem", Form("ItemID", item.ToString()));
             SitePage items = browser.Post("DataManager/MachineConfig/AddNewItem", Form("CMModelUpdate", "true", "MachineID", machine.ToString(), "ItemNumber", "IT16-1",
                 "QtyPerBin", "5", "TotalBins", "2", "SlotSize", "4"));
-            Assert.Contains("TotalItems: 1 TotalSlots: 8", items.Html);
+            Assert.Contains("Total Items: 1 Total Slots: 8", items.Html);
             Assert.DoesNotContain("IT16-0", items.Html);
 
             Assert.Contains("2 bins assigned to 1 drawers", browser.Get("DataManager/MachineConfig/ProcessConfiguration").Html);
@@ -296,7 +296,7 @@ namespace ValviVik.Tests.Site
             Assert.Contains("href=\"/ItemAnalyzer/Item/GridProperties\"", browser.Get("Go/Home/Index/").Html);
 
             SitePage screen = browser.Get("ItemAnalyzer/Item/GridProperties");
-            Assert.Equal("ItemRepository", screen.Title);
+            Assert.Equal("Item Repository", screen.Title);
             Assert.Contains("action=\"/ItemAnalyzer/Item/SaveOpportunityItem?pageId=Item_GridProperties_\"", screen.Html);
 
             SitePage saved = browser.Post("ItemAnalyzer/Item/SaveOpportunityItem?pageId=Item_GridProperties_", Form("CMModelUpdate", "true", "CustomerItemNumber", "C16-1",

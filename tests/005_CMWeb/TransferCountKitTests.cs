@@ -246,7 +246,7 @@ namespace ValviVik.Tests.Site
             AddItem("TRF-I1", "1-TRF1", 10, 50, "1-TRF2", 0, 50);
             SiteClient browser = site.LogIn("M2TRF1", "Trf123");
             Assert.Contains("href=\"/TransferItems/TransferItems\"", browser.Get("Go/Home/Index/").Html);
-            Assert.Equal("TransferItems", browser.Get("TransferItems/TransferItems").Title);
+            Assert.Equal("Transfer Items", browser.Get("TransferItems/TransferItems").Title);
 
             SitePage screen = EnterTransfer(browser, "TRF-I1", "1-TRF1", "1-TRF2", "3");
             Assert.Contains("<td>1-TRF1</td><td>TRF-I1</td><td>10</td>", browser.Get("Go/TransferItems/_FromLocationGrid/").Html);
@@ -350,7 +350,7 @@ namespace ValviVik.Tests.Site
             SitePage screen = ChooseTransfer(browser, fromHere);
             Assert.Contains("\"Status\":\"TrackPopupRequired\"", Send(browser, screen, "CompleteOrInitiateTransfersClick", null, "cmd", "TRACK").Html);
             SitePage popup = Send(browser, screen, "_TrackTransferPopup", null);
-            Assert.Contains("<p>TrackingCrib 1</p>", popup.Html);
+            Assert.Contains("<p>Tracking Crib 1</p>", popup.Html);
             Assert.Contains("The tracking crib is the source or destination crib.", Send(browser, popup, "TrackTransferYes", null).Html);
 
             // Yes queues the transfer to track, Save tracks it.
