@@ -314,7 +314,7 @@ namespace ValviVik.Tests.Site
             SitePage refused = browser.Post("ItemAnalyzer/Item/SaveOpportunityItem?pageId=Item_GridProperties_", Form("CMModelUpdate", "true", "CustomerItemNumber", "",
                 "ItemDescription", "Unknown 16", "PLMaxLockerCapacity", "1"));
             Assert.Contains("\"success\":false", refused.Html);
-            Assert.Contains("ItemCreationError", refused.Html);
+            Assert.Contains("Item Creation Error", refused.Html);
             Assert.Equal(0L, Convert.ToInt64(site.Sql("SELECT COUNT(*) FROM " + pending + ".pSalesItem WHERE ItemDescription = 'Unknown 16'")));
 
             // The item's page: weigh station sizing criteria added and edited.

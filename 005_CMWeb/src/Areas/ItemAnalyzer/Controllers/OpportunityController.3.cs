@@ -299,9 +299,12 @@ namespace CMWeb.Areas.ItemAnalyzer.Controllers
         public ActionResult _GridSalesItemMatch(String Id)
         {
             var oppItem = OpportunityItem.Get(Id);
+            var salesItem = pSalesItem.Get(oppItem.SalesItemID);
 
-            var list = pSalesItem.GetList("ManufacturerName = {0} and MfrPartNumber = {1} and DefaultIssueType = {2}",
-                string.Empty, oppItem.ManufacturerName, oppItem.MfrPartNumber, oppItem.DefaultIssueType);
+            // An item not yet in the repository is matched by its own maker, part and issue type.
+            var list = pSalesItem.GetList("ManufacturerName = {0} and MfrPartNumber = {1} and DefaultIssueType = {2}", string.Empty,
+                salesItem != null ? salesItem.ManufacturerName : oppItem.ManufacturerName, salesItem != null ? salesItem.MfrPartNumber : oppItem.MfrPartNumber,
+                salesItem != null ? salesItem.DefaultIssueType : oppItem.DefaultIssueType);
             
             return PartialView("_GridSalesItemMatch", list);
         }  
