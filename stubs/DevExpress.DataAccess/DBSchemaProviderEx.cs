@@ -45,13 +45,8 @@ namespace DevExpress.DataAccess.Sql {
             var parameters = connection.ConnectionParameters as CustomStringConnectionParameters;
             if(parameters == null)
                 throw new InvalidOperationException(string.Format("The connection \"{0}\" has no connection string.", connection.Name));
-            // The settings write SQL Server's "Data Source=host,port"; MySqlConnector takes the port apart.
-            var builder = new MySqlConnectionStringBuilder(parameters.ConnectionString);
-            string[] server = builder.Server.Split(',');
-            builder.Server = server[0];
-            if(server.Length > 1)
-                builder.Port = uint.Parse(server[1]);
-            var db = new MySqlConnection(builder.ConnectionString);
+            // The settings write SQL Server's "Data Source=host,port", read as the ORMapper stand-in reads it.
+            var db = new MySqlConnection(Wilson.ORMapper.Internals.Connection.ToMySqlConnectionString(parameters.ConnectionString));
             db.Open();
             return db;
         }

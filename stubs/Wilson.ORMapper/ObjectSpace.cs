@@ -12,6 +12,9 @@ using System.Runtime.CompilerServices;
 using MySqlConnector;
 using Wilson.ORMapper.Internals;
 
+// The data access stand-in reads connection strings as this one does (Connection.ToMySqlConnectionString).
+[assembly: InternalsVisibleTo("DevExpress.DataAccess")]
+
 namespace Wilson.ORMapper
 {
     /// <summary>The database the object space talks to and its SQL conventions.</summary>
