@@ -207,11 +207,11 @@ namespace ValviVik.Tests.Site
 
             // The status filter buttons: the closed order's line is closed, not deleted; the requested order's is not closed.
             Func<SitePage, string, SitePage> filter = (page, status) => browser.Get(HttpUtility.HtmlDecode(Regex.Match(page.Html, "href=\"/([^\"]*)\">" + status + "<").Groups[1].Value));
-            SitePage grid = filter(browser.Get(Menu(browser, "/PURCHASINGORDERDETAIL/GRIDPROPERTIES", "PurchasingOrderDetail/GridProperties")), "CLOSED");
+            SitePage grid = filter(browser.Get(Menu(browser, "/PURCHASINGORDERDETAIL/GRIDPROPERTIES", "PurchasingOrderDetail/GridProperties")), "Closed");
             Assert.Contains("/PurchasingOrderDetail/Properties/" + closed + "\"", grid.Html);
             Assert.DoesNotContain("/PurchasingOrderDetail/Properties/" + requested + "\"", grid.Html);
-            Assert.DoesNotContain("/PurchasingOrderDetail/Properties/" + closed + "\"", filter(grid, "DELETED").Html);
-            SitePage properties = browser.Get(Link(filter(grid, "OPEN"), "/PurchasingOrderDetail/Properties/" + line));
+            Assert.DoesNotContain("/PurchasingOrderDetail/Properties/" + closed + "\"", filter(grid, "Deleted").Html);
+            SitePage properties = browser.Get(Link(filter(grid, "Open"), "/PurchasingOrderDetail/Properties/" + line));
 
             SitePage refused = browser.Submit(properties, Fields("Item", "NOPE21"));
             Assert.Contains("Record of type INVENTRY does not exist for Item value", HttpUtility.HtmlDecode(Regex.Unescape(refused.Html)));

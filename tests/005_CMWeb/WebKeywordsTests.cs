@@ -66,6 +66,61 @@ namespace ValviVik.Tests.Site
         }
 
         /// <summary>
+        /// The keys the site localizes from a variable: the captions of the registered screens, the
+        /// captions and field names of the records their grids and properties pages bind (and of the
+        /// records in those records' lists), and the tabs the views give _Tabs.
+        /// </summary>
+        [Fact]
+        public void EveryScreenCaptionFieldNameAndTabTheSiteShowsHasAText()
+        {
+            ResourceManager keywords = WebKeywords.ResourceManager;
+            keywords.IgnoreCase = true;
+            var keys = new Dictionary<string, string>();
+            ValviVik.Tests.CribMasterData.CribMasterDatabase.EnsureBase(); // user tables' titles
+            var screens = new PrireZa.Web.Base.Managers.ViewManager();
+            var bound = new HashSet<System.Type>(typeof(ValviVik.CribMaster.Data.TRANS).Assembly.GetTypes()
+                .Where(t => typeof(ValviVik.CribMaster.Data.Util.IUserTableData).IsAssignableFrom(t) && t.IsClass && !t.IsAbstract));
+            foreach (var view in screens.Views.Values)
+            {
+                if (view.Title != null && view.Url.Contains("/")) keys[view.Title] = view.Url;
+                if (view.GetType().IsGenericType) bound.Add(view.GetType().GetGenericArguments()[0]);
+            }
+            // The records the site's controllers take in their base class (PropertyBasePageController<C, T>).
+            foreach (System.Type controller in typeof(CMWeb.MvcApplication).Assembly.GetTypes())
+                for (System.Type b = controller.BaseType; b != null; b = b.BaseType)
+                    if (b.IsGenericType) bound.UnionWith(b.GetGenericArguments().Where(t => typeof(Csla.Core.IBusinessObject).IsAssignableFrom(t)));
+            foreach (System.Type type in bound.ToList())
+                foreach (System.ComponentModel.PropertyDescriptor list in System.ComponentModel.TypeDescriptor.GetProperties(type))
+                {
+                    System.Type item = list.PropertyType.GetInterfaces().Concat(new[] { list.PropertyType })
+                        .Where(i => i.IsGenericType && i.GetGenericTypeDefinition() == typeof(IList<>))
+                        .Select(i => i.GetGenericArguments()[0]).FirstOrDefault();
+                    if (item != null && typeof(Csla.Core.IBusinessObject).IsAssignableFrom(item)) bound.Add(item);
+                }
+            foreach (System.Type type in bound)
+            {
+                foreach (var column in PrireZa.Web.Base.Util.Helper.GridViewManager.GetDefaultColumns(type))
+                    keys[column.Caption] = type.Name;
+                foreach (System.ComponentModel.PropertyDescriptor field in System.ComponentModel.TypeDescriptor.GetProperties(type))
+                {
+                    System.Type value = System.Nullable.GetUnderlyingType(field.PropertyType) ?? field.PropertyType;
+                    if (!field.IsReadOnly && (value == typeof(string) || value.IsValueType)) keys[field.DisplayName] = type.Name;
+                }
+            }
+            foreach (string status in System.Enum.GetNames(typeof(ValviVik.CribMaster.BOL.YourPurchasingOrders.Status)))
+                keys[status] = "PO line grid's status buttons";
+            string views = Path.Combine(SiteFixture.SiteFolder, "Views");
+            foreach (string file in Directory.EnumerateFiles(views, "*.cshtml", SearchOption.AllDirectories))
+                foreach (Match tabs in Regex.Matches(File.ReadAllText(file), @"""_Tabs"",\s*new\[\]\s*\{([^}]*)\}"))
+                    foreach (Match tab in Regex.Matches(tabs.Groups[1].Value, @"""_?(\w+)"""))
+                        keys[tab.Groups[1].Value] = file.Substring(views.Length + 1);
+            var faults = keys.Where(k => !string.IsNullOrEmpty(k.Key)
+                && string.IsNullOrEmpty(keywords.GetString(Regex.Replace(k.Key, "[^0-9a-zA-Z_]+", ""))))
+                .Select(k => k.Value + ": no text for " + k.Key).ToList();
+            Assert.True(faults.Count == 0, string.Join("\n", faults));
+        }
+
+        /// <summary>
         /// How many values a string.Format (or AppendFormat) call passes after the format text that
         /// the Localize call from start to end is (part of); 0 outside such a call. whole: the
         /// Localize call is the format text itself, not part of a longer expression.
