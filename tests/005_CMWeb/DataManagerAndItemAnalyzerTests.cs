@@ -480,6 +480,27 @@ namespace ValviVik.Tests.Site
         }
 
         [Fact]
+        public void AProStocksItemAndDrawerAreChangedOnItsPageBeforeProcess()
+        {
+            site.AddEmployee("DM40A", "Dm40pass", "Misc:Data Manager (CMWeb)");
+            SiteClient browser = site.LogIn("DM40A", "Dm40pass");
+            int job = NewJob(browser, "DM40A");
+            Submit(browser, browser.Get("DataManager/Job/Properties/" + job), "AddNewMachine", "MachineName", "PS40", "CribNumber", "1");
+            object machine = site.Sql("SELECT MachineID FROM " + pending + ".Machine WHERE JobID = @0", job);
+            SitePage items = Submit(browser, browser.Get("DataManager/MachineConfig/Properties/" + machine), "AddNewItem", "ItemNumber", "IT40-1", "QtyPerBin", "5", "TotalBins", "2", "SlotSize", "4");
+
+            // D9: the item's row takes its bins and slot size.
+            Assert.Contains("Total Slots: 60", browser.SubmitForm(items, SiteFixture.Fields("TotalBins", "3", "SlotSize", "20"), "UpdateItem").Html);
+            Assert.Equal(3, Convert.ToInt32(site.Sql("SELECT TotalBins FROM " + pending + ".pItem WHERE MachineID = @0 AND ItemNumber = 'IT40-1'", machine)));
+
+            // D10: the first of the two drawers cut to 10 slots; Process then finds no room for a bin.
+            SitePage layout = browser.Get("DataManager/MachineConfig/Properties/" + machine);
+            browser.SubmitForm(layout, SiteFixture.Fields("value", "10"), "UpdateDrawerNo");
+            Assert.Contains("<td>128</td><td>10</td>", browser.Get("DataManager/MachineConfig/ProStockDrawerList").Html);
+            Assert.Contains("Item IT40-1: 1 of 3 bins do not fit", browser.Get(Link(layout, "ProcessConfiguration")).Html);
+        }
+
+        [Fact]
         public void CsvFilesWithLfLineEndsAndQuotedHeadersAreStagedForTheJobAndItsMachines()
         {
             site.AddEmployee("DM26B", "Dm26pass", "Misc:Data Manager (CMWeb)");
@@ -502,6 +523,26 @@ namespace ValviVik.Tests.Site
             Upload(browser, HttpUtility.HtmlDecode(upload), "pUser2ucDataFile", "cc.csv", "\"USER2VALUE\",\"DESCRIPTION\"\n\"D26-1\",\"Tool room\"\nD26-2,Stores\n");
             Assert.Equal("Tool room", site.Sql("SELECT Name FROM " + pending + ".pUser2 WHERE JobID = @0 AND User2ID = 'D26-1'", job));
             Assert.Equal("Stores", site.Sql("SELECT Name FROM " + pending + ".pUser2 WHERE JobID = @0 AND User2ID = 'D26-2'", job));
+        }
+
+        [Fact]
+        public void TheRepositoryBuildersProgressAndAnItemsCoilSlotAreTakenFromTheirScreens()
+        {
+            site.AddEmployee("IA40A", "Ia40pass");
+            SiteClient browser = site.LogIn("IA40A", "Ia40pass");
+            SitePage screen = browser.Get("ItemAnalyzer/Item/GridProperties");
+
+            // I4: the builder's progress, crib x of y, once the analysis has run.
+            Assert.Contains("\"success\":true", browser.SubmitForm(screen, SiteFixture.Fields(), "StartSyncItemRepository").Html);
+            Assert.Matches("Analyzing Crib (\\d+) of \\1\",\"success\":false", browser.SubmitForm(screen, SiteFixture.Fields(), "GetRepositoryBuilderStatus").Html);
+
+            // The coil slot of an item of coil size 10 chosen from the slot types of that size.
+            browser.SubmitForm(screen, SiteFixture.Fields("CustomerItemNumber", "C40-1", "ItemDescription", "Coil 40", "TBCoilSize", "10", "PLMaxLockerCapacity", "1"), "SaveOpportunityItem");
+            object item = site.Sql("SELECT SalesItemID FROM " + pending + ".pSalesItem WHERE CustomerItemNumber = 'C40-1'");
+            SitePage page = browser.Get("ItemAnalyzer/Item/Properties/" + item);
+            Assert.Contains("<option>Mini V Channel</option>", page.Html);
+            Assert.Contains("\"success\":true", browser.SubmitForm(page, SiteFixture.Fields("TBCoilSlot", "Dual"), "SaveOpportunityItem").Html);
+            Assert.Equal("Dual", site.Sql("SELECT TBCoilSlot FROM " + pending + ".pSalesItem WHERE SalesItemID = @0", item));
         }
 
         int NewOpportunity(SiteClient browser, string name)

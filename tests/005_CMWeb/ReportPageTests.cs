@@ -251,6 +251,26 @@ namespace ValviVik.Tests.Site
             Assert.DoesNotContain(">Orders weekly</a>", browser.Get("Reports/ReportSchedule/ReportScheduleGridProperties").Html);
         }
 
+        [Fact]
+        public void AScheduleOfAReportPageTakesItsCriteriaOnItsScreen()
+        {
+            site.Sql("INSERT INTO REPORTSCHEDULEINTERVAL (ReportScheduleIntervalNo, IntervalDescription) SELECT 1, 'Daily' FROM DUAL WHERE NOT EXISTS (SELECT * FROM REPORTSCHEDULEINTERVAL WHERE ReportScheduleIntervalNo = 1)");
+            string report = AddReport(16, "Orders to schedule 40");
+            site.AddEmployee("RPSCH40", "Report123");
+            SiteClient browser = site.LogIn("RPSCH40", "Report123");
+            SitePage page = browser.Get("REPORTS/PendingOrderReport/PendingOrderReport");
+            browser.Submit(page, Fields("reportId", report, "selection", "Id LIKE 'RPSCH40%'"));
+
+            // R34: the schedule shows the report's selection with the criteria lookups; the one saved is the one typed there.
+            SitePage schedule = browser.Get("Reports/ReportSchedule/ScheduleReport");
+            Assert.Contains("value=\"Id LIKE &#39;RPSCH40%&#39;\"", schedule.Html);
+            Assert.Contains("<select name=\"TransType\">", schedule.Html);
+            Assert.Contains("\"Success\":true", browser.SubmitForm(schedule, Fields("ReportDescription", "Orders 40", "ExecuteInterval", "1", "ExecuteTime", "08:00",
+                "EmailAddress", "ops40@example.com", "SomeSelectionFormula", "Id = 'RPSCH40'"), "Save").Html);
+            Assert.Contains("#selection=Id = 'RPSCH40'", Convert.ToString(site.Sql("SELECT CONVERT(b.ImageData USING utf8) FROM REPORTSCHEDULE s JOIN BINARYIMAGE b ON b.BinaryImageNo = s.BinaryImageNo " +
+                "WHERE s.ReportDescription = 'Orders 40' AND s.EmployeeID = 'RPSCH40'")));
+        }
+
         /// <summary>
         /// The data folder (reports in its Custom folder), unless the site has one already; it holds
         /// the site's shipped reports too, as the pages of the other tests read them from it then.
