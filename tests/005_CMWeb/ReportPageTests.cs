@@ -267,8 +267,16 @@ namespace ValviVik.Tests.Site
             Assert.Contains("<select name=\"TransType\">", schedule.Html);
             Assert.Contains("\"Success\":true", browser.SubmitForm(schedule, Fields("ReportDescription", "Orders 40", "ExecuteInterval", "1", "ExecuteTime", "08:00",
                 "EmailAddress", "ops40@example.com", "SomeSelectionFormula", "Id = 'RPSCH40'"), "Save").Html);
-            Assert.Contains("#selection=Id = 'RPSCH40'", Convert.ToString(site.Sql("SELECT CONVERT(b.ImageData USING utf8) FROM REPORTSCHEDULE s JOIN BINARYIMAGE b ON b.BinaryImageNo = s.BinaryImageNo " +
-                "WHERE s.ReportDescription = 'Orders 40' AND s.EmployeeID = 'RPSCH40'")));
+            const string Image = "SELECT CONVERT(b.ImageData USING utf8) FROM REPORTSCHEDULE s JOIN BINARYIMAGE b ON b.BinaryImageNo = s.BinaryImageNo WHERE s.ReportDescription = 'Orders 40' AND s.EmployeeID = 'RPSCH40'";
+            Assert.Contains("#selection=Id = 'RPSCH40'", Convert.ToString(site.Sql(Image)));
+
+            // The schedule opened from the grid shows its selection with the lookups and saves the one changed there.
+            Match edit = Regex.Match(browser.Get("Reports/ReportSchedule/ReportScheduleGridProperties").Html, "href=\"/([^\"]*)\">Orders 40</a>");
+            SitePage properties = browser.Get(System.Web.HttpUtility.HtmlDecode(edit.Groups[1].Value));
+            Assert.Contains("value=\"Id = &#39;RPSCH40&#39;\"", properties.Html);
+            Assert.Contains("<select name=\"ItemClass\">", properties.Html);
+            Assert.Contains("\"Success\":true", browser.SubmitForm(properties, Fields("SomeSelectionFormula", "Id LIKE 'RPSCH4%'"), "Save").Html);
+            Assert.Contains("#selection=Id LIKE 'RPSCH4%'", Convert.ToString(site.Sql(Image)));
         }
 
         /// <summary>

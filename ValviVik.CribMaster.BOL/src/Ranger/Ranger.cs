@@ -111,7 +111,8 @@ namespace ValviVik.CribMaster.BOL.Ranger
 
         #region Report runner
 
-        public string SomeSelectionFormula { get; set; }
+        string _someSelectionFormula;
+        public string SomeSelectionFormula { get { return _someSelectionFormula; } set { _someSelectionFormula = value; MarkDirty(); } }
         public int PONumber { get; set; }
         public string Printer { get; set; }
         public string OutputFileName { get; set; }
