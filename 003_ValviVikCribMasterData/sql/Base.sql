@@ -2826,10 +2826,11 @@ FROM EMPLOYEESITE es JOIN CRIB c ON c.SiteID = es.SiteID
   LEFT JOIN EMPLOYEECRIB ec ON ec.EmployeeID = es.EmployeeID AND ec.Crib = c.Crib;
 
 -- The dashboards' summary tables (cDashboardSummaryTables.sql, filled by a procedure not in this
--- code), as views over the transactions and bins: a row a transaction, at its day or month.
+-- code), as views over the transactions and bins: a row a transaction, at its day or month (its Cost
+-- is already quantity x price; item name and group from the item).
 CREATE VIEW XTRANSDAY AS
-SELECT c.SiteID, t.Crib, t.Item, t.Description1, t.ItemClass, i.ItemType, t.TypeDescription, t.Consignment,
-  t.IssuedTo AS EmployeeID, CAST(t.Transdate AS DATE) AS TransDate, t.Quantity * t.Cost AS CostSum,
+SELECT c.SiteID, t.Crib, t.Item, i.Description1, i.ItemClass, i.ItemType, t.TypeDescription, t.Consignment,
+  t.IssuedTo AS EmployeeID, CAST(t.Transdate AS DATE) AS TransDate, t.Cost AS CostSum,
   t.Quantity AS QtySum, t.Quantity AS ItemCount, t.User1, t.User2, t.User3, t.User4, t.User5, t.User6
 FROM TRANS t JOIN CRIB c ON c.Crib = t.Crib LEFT JOIN INVENTRY i ON i.ItemNumber = t.Item;
 CREATE VIEW XEMPLOYEEDAY AS

@@ -110,6 +110,8 @@ namespace CMWeb.Controllers.ApiControllers
                 {
                     Item = dr["Item"].ToString(),
                     Value = Convert.ToDouble(dr["Value"]),
+                    // The item's bin quantity, as its bins' list (GetBinsByItem) gives it.
+                    Qty = GetBinsByItem(siteID, crib, dr["Item"].ToString()).Sum(b => b.BinQty),
                     Name = dr["Name"].ToString()
                 });
             }
