@@ -68,7 +68,9 @@ namespace Stimulsoft.Report.Dictionary
             using (MySqlConnection connection = new MySqlConnection(cs.ConnectionString))
             using (MySqlCommand command = connection.CreateCommand())
             {
-                command.CommandText = report.Fill(source.SqlCommand, null, null);
+                // A template's query is SQL Server's (its variables are the product's SQL): it is
+                // rewritten into MariaDB's as the ORMapper stand-in rewrites the product's statements.
+                command.CommandText = Wilson.ORMapper.Internals.SqlServerDialect.ToMariaDb(report.Fill(source.SqlCommand, null, null));
                 foreach (StiDataParameter p in source.Parameters)
                     command.Parameters.AddWithValue("@" + p.Name, report.Evaluate(p.Value ?? "", null, null) ?? DBNull.Value);
                 DataTable table = new DataTable(source.Name);

@@ -27,7 +27,8 @@ namespace ValviVik.Tests.Site
         /// <summary>
         /// Site D27, crib 2727 (a vending crib synced 5 hours ago, one login): a drill of 50 over its
         /// maximum of 10, idle for 400 days (value 500), and an empty bin of bits; this month 3 drills
-        /// at 10, last month 2 bits at 4 issued to D27EMP; one late open order line.
+        /// at 10 (cost 30), last month 2 bits at 4 (cost 8) issued to D27EMP, as an issue writes them
+        /// (its cost the quantity times the price, no item name or group); one late open order line.
         /// </summary>
         public DashboardDataTests(SiteFixture site)
         {
@@ -41,8 +42,8 @@ namespace ValviVik.Tests.Site
                     "INSERT INTO INVENTRY (ItemNumber, Description1, ItemClass, ItemType) VALUES ('D27DRILL', 'Drill 27', 'D27TOOLS', 0), ('D27BIT', 'Bit 27', NULL, 0);" +
                     "INSERT INTO STATION (CribBin, Crib, Item, BinQuantity, Quantity, Maximum, OrderPoint, CriticalPoint, TotalPrice, OnOrder, DateLastIssue) VALUES " +
                     "('2727-A', 2727, 'D27DRILL', 50, 50, 10, 5, 2, 500, 0, NOW() - INTERVAL 400 DAY), ('2727-B', 2727, 'D27BIT', 0, 0, 10, 5, 2, 0, 0, NOW());" +
-                    "INSERT INTO TRANS (Crib, CribBin, Item, Description1, ItemClass, TypeDescription, Transdate, Quantity, Cost, IssuedTo) VALUES " +
-                    "(2727, '2727-A', 'D27DRILL', 'Drill 27', 'D27TOOLS', 'ISSUE', NOW(), 3, 10, 'D27EMP'), (2727, '2727-B', 'D27BIT', 'Bit 27', NULL, 'ISSUE', NOW() - INTERVAL 1 MONTH, 2, 4, 'D27EMP');" +
+                    "INSERT INTO TRANS (Crib, CribBin, Item, TypeDescription, Transdate, Quantity, Cost, IssuedTo) VALUES " +
+                    "(2727, '2727-A', 'D27DRILL', 'ISSUE', NOW(), 3, 30, 'D27EMP'), (2727, '2727-B', 'D27BIT', 'ISSUE', NOW() - INTERVAL 1 MONTH, 2, 8, 'D27EMP');" +
                     "INSERT INTO NETSTATX (StationNumber, LogTime, Action) VALUES (2727, NOW() - INTERVAL 5 HOUR, 'SYNC');" +
                     "INSERT INTO LOGINHISTORY (EmployeeID, LoginHistoryDate, TerminalID, Application) VALUES ('D27EMP', NOW(), 'D27VEND', 'CMVEND');" +
                     "INSERT INTO PO (PONumber, POStatusNo) VALUES (2727, 0);" +
@@ -75,21 +76,65 @@ namespace ValviVik.Tests.Site
             return browser.Get(HttpUtility.HtmlDecode(link.Groups[1].Value).TrimStart('/'));
         }
 
+        /// <summary>Issues units of the bin through Issue Items to the employee: the employee, the pick list's line, its quantity, the issue.</summary>
+        static void Issue(SiteClient browser, string pageId, string employee, string cribBin, int quantity)
+        {
+            browser.Post("Go/IssueItems/_IssueEmployeeCallback/", Fields("pageId", pageId, "refreshPanel", "false", "EmployeeID", employee, "WOID", ""));
+            browser.Post("Go/IssueItems/_IssuePickList/", Fields("pageId", pageId, "cmd", "add", "key", cribBin, "issueRemaining", "false"));
+            Assert.Contains("\"isvalid\":true", browser.Post("Go/IssueItems/UpdateQty/", Fields("pageId", pageId, "field", "Quantity_" + cribBin + "__", "value", quantity.ToString())).Html);
+            Assert.Contains("\"status\":true", browser.Post("Go/IssueItems/ItemIssueClick/", Fields("pageId", pageId, "cmd", "issue", "status", "0")).Html);
+        }
+
+        [Fact]
+        public void UsageDashboardsValueIssuesMadeThroughIssueItemsAtTheirCost()
+        {
+            // 2 drills at 10 and 3 bits at 5 (of two groups) issued in crib 1 to G38EMP: 20 and 15.
+            site.Sql("INSERT INTO ITEMCLASS (ItemClass, ItemClassDescription) VALUES ('G38TOOLS', 'Tools 38'), ('G38BITS', 'Bits 38');" +
+                "INSERT INTO INVENTRY (ItemNumber, Description1, ItemClass, ItemType, TrackLotNumber) VALUES ('G38DRILL', 'Drill 38', 'G38TOOLS', 0, 0), ('G38BIT', 'Bit 38', 'G38BITS', 0, 0);" +
+                "INSERT INTO STATION (CribBin, Crib, Bin, Item, BinQuantity, Quantity, DefaultQty, ItemType, Serialized, OverrideIssuePrice, PriceType) VALUES " +
+                "('1-G38A', 1, 'G38A', 'G38DRILL', 9, 9, 1, 0, 0, 10, 0), ('1-G38B', 1, 'G38B', 'G38BIT', 9, 9, 1, 0, 0, 5, 0)");
+            site.AddEmployee("G38ISS", "Dash123");
+            site.AddEmployee("G38EMP", "x");
+            SiteClient issuer = site.LogIn("G38ISS", "Dash123");
+            string pageId = Regex.Match(issuer.Get("IssueItems/IssueItems").Html, "name=\"pageId\" type=\"hidden\" value=\"([^\"]*)\"").Groups[1].Value;
+            Issue(issuer, pageId, "G38EMP", "1-G38A", 2);
+            Issue(issuer, pageId, "G38EMP", "1-G38B", 3);
+
+            Assert.Contains("G38EMP|" + ThisMonth + "|35.0000", Rows(Follow(Dashboard("EmployeeUsage", "FromDate", From, "ToDate", To, "employees", "G38EMP"), "_EmployeeUsageStackedBar")));
+            SitePage dashboard = Dashboard("ItemAndClassUsage", "FromDate", From, "ToDate", To, "transTypes", "ISSUE", "siteids", "DEFAULT", "itemclasses", "G38TOOLS,G38BITS", "itemtypes", "0");
+            SitePage items = Follow(dashboard, "_TopItemUsageBar");
+            Assert.Equal(new[] { "", "G38DRILL|20.0000", "G38BIT|15.0000" }, Rows(items));
+            SitePage groups = Follow(dashboard, "_TopItemClassUsageBar");
+            Assert.Equal(new[] { "", "G38TOOLS|20.0000", "G38BITS|15.0000" }, Rows(groups));
+            // An item's and a group's bar open their drill, and the drill its report of the issues.
+            Assert.Contains(Rows(Follow(Follow(items, "ItemDrill[^\"]*G38DRILL"), "GetReportSnapshot")), r => r.EndsWith("|G38DRILL|Drill 38|ISSUE|20.0000|2|10.00000000"));
+            Assert.Contains(Rows(Follow(Follow(groups, "ItemClassDrill[^\"]*G38BITS"), "GetReportSnapshot")), r => r.EndsWith("|G38BIT|Bit 38|ISSUE|15.0000|3|5.00000000"));
+        }
+
+        [Fact]
+        public void StockUsageAboveBelowAverageSitesOpenTheirBinsReport()
+        {
+            SitePage drill = Follow(Dashboard("StockUsageAboveBelowAverage", "NotIssuedSince", From, "Consignment", "0", "siteids", "D27"), "StockUsageAboveBelowAverageBarDrill");
+            Assert.Contains("D27|2727|2727-A|D27DRILL|Drill 27|50|0|50", Rows(Follow(drill, "GetReportSnapshot")));
+        }
+
         [Fact]
         public void DeadStockChartAndPivotValueTheSitesIdleBins()
         {
             SitePage chart = Follow(Dashboard("Deadstock", "NotIssuedSince", From, "Consignment", "0", "siteids", "D27"), "_DeadstockBar");
             Assert.Contains("D27|500.00", Rows(chart));
-            Assert.Contains("D27|D27DRILL|Drill 27|2727|2727-A|500.0000|50", Rows(Follow(Follow(chart, "DeadstockBarDrill"), "_DeadstockPivot")));
+            SitePage drill = Follow(chart, "DeadstockBarDrill");
+            Assert.Contains("D27|D27DRILL|Drill 27|2727|2727-A|500.0000|50", Rows(Follow(drill, "_DeadstockPivot")));
+            Assert.Contains(Rows(Follow(drill, "GetReportSnapshot")), r => r.StartsWith("2727-A|D27DRILL|Drill 27|") && r.Contains("|0|500.0000|50|10.0"));
         }
 
         [Fact]
         public void EmployeeUsageChartAndPivotSumTheEmployeesIssuesByMonth()
         {
-            string[] chart = Rows(Follow(Dashboard("EmployeeUsage", "FromDate", From, "ToDate", To, "employees", "D27EMP"), "_EmployeeUsageStackedBar"));
-            Assert.Contains("D27EMP|" + LastMonth + "|8.0000", chart);
-            Assert.Contains("D27EMP|" + ThisMonth + "|30.0000", chart);
-            browser.Get("Reports/EmployeeUsage/EmployeeUsageLineDrill?month=" + MonthStart.ToString("yyyy-MM-dd") + "&employeeID=D27EMP");
+            SitePage chart = Follow(Dashboard("EmployeeUsage", "FromDate", From, "ToDate", To, "employees", "D27EMP"), "_EmployeeUsageStackedBar");
+            Assert.Contains("D27EMP|" + LastMonth + "|8.0000", Rows(chart));
+            Assert.Contains("D27EMP|" + ThisMonth + "|30.0000", Rows(chart));
+            Follow(chart, "EmployeeUsageLineDrill\\?month=" + ThisMonth);
             Assert.Contains("D27EMP|Worker 27|D27TOOLS|D27DRILL|30.0000|3|2727|Drill 27|(None)|(None)|(None)|(None)|(None)|(None)",
                 Rows(browser.Get("Reports/EmployeeUsage/_EmployeeUsagePivot")));
         }
@@ -98,7 +143,9 @@ namespace ValviVik.Tests.Site
         public void InventoryValueChartAndPivotSumTheSitesBins()
         {
             SitePage dashboard = Dashboard("InventoryValue", "NotIssuedSince", From, "Consignment", "0", "siteids", "D27");
-            Assert.Contains("D27|500.0000", Rows(Follow(dashboard, "_InventoryValueBar")));
+            SitePage chart = Follow(dashboard, "_InventoryValueBar");
+            Assert.Contains("D27|500.0000", Rows(chart));
+            Assert.Contains("D27|2727|2727-A|D27DRILL|Drill 27|Expendable|50|500.0000", Rows(Follow(Follow(chart, "InventoryValueBarDrill"), "GetReportSnapshot")));
             string[] pivot = Rows(Follow(Follow(dashboard, "DrillDown"), "_InventoryValuePivot"));
             Assert.Contains("D27|2727|Expendable|D27DRILL|500.0000", pivot);
             Assert.Contains("D27|2727|Expendable|D27BIT|0.0000", pivot);
@@ -118,8 +165,9 @@ namespace ValviVik.Tests.Site
         {
             SitePage chart = Follow(Dashboard("Lowstock", "Consignment", "0", "binQtyFlag", "2", "siteids", "D27"), "_LowstockBar");
             Assert.Contains("D27|1", Rows(chart));
-            browser.Get("Reports/Lowstock/LowstockBarDrill?SiteID=D27");
-            Assert.Contains("D27|2727-B|D27BIT|Bit 27|0|2|0|5", Rows(browser.Get("Reports/Lowstock/_LowstockPivot")));
+            SitePage drill = Follow(chart, "LowstockBarDrill");
+            Assert.Contains("D27|2727-B|D27BIT|Bit 27|0|2|0|5", Rows(Follow(drill, "_LowstockPivot")));
+            Assert.Contains("2727-B|D27BIT|Bit 27|0|5|2|", Rows(Follow(drill, "GetReportSnapshot")));
         }
 
         [Fact]
@@ -127,17 +175,19 @@ namespace ValviVik.Tests.Site
         {
             SitePage chart = Follow(Dashboard("Overstock", "PercentageOverMaximum", "25", "overstockBasis", "2", "ReplenishmentCycle", "1", "siteids", "D27"), "_OverstockBar");
             Assert.Contains(Rows(chart), r => r.StartsWith("D27|500.0"));
-            browser.Get("Reports/Overstock/OverstockBarDrill?SiteID=D27");
-            Assert.Contains(Rows(browser.Get("Reports/Overstock/_OverstockPivot")), r => r.StartsWith("D27|2727-A|D27DRILL|Drill 27|50|0|0|10|50|500.0"));
+            SitePage pivot = Follow(Follow(chart, "OverstockBarDrill"), "_OverstockPivot");
+            Assert.Contains(Rows(pivot), r => r.StartsWith("D27|2727-A|D27DRILL|Drill 27|50|0|0|10|50|500.0"));
+            // The pivot's site opens its drill, and the drill its report.
+            Assert.Contains(Rows(Follow(Follow(pivot, "OverstockPivotDrill"), "GetReportSnapshot")), r => r.StartsWith("2727-A|D27DRILL|Drill 27|50|0|") && r.Contains("|500.0"));
         }
 
         [Fact]
         public void SiteAndStockUsageSumTheSitesIssuesByMonth()
         {
-            string[] chart = Rows(Follow(Dashboard("SiteUsage", "FromDate", From, "ToDate", To, "siteids", "D27"), "_SiteUsageStackedBar"));
-            Assert.Contains("D27|" + LastMonth + "|8.0000", chart);
-            Assert.Contains("D27|" + ThisMonth + "|30.0000", chart);
-            SitePage month = browser.Get("Reports/SiteUsage/SiteUsageStackedBarDrill?month=" + MonthStart.ToString("yyyy-MM-dd") + "&siteID=D27");
+            SitePage chart = Follow(Dashboard("SiteUsage", "FromDate", From, "ToDate", To, "siteids", "D27"), "_SiteUsageStackedBar");
+            Assert.Contains("D27|" + LastMonth + "|8.0000", Rows(chart));
+            Assert.Contains("D27|" + ThisMonth + "|30.0000", Rows(chart));
+            SitePage month = Follow(chart, "SiteUsageStackedBarDrill\\?month=" + ThisMonth);
             Assert.Contains("D27|D27DRILL|D27TOOLS|30.0000|3|(None)|(None)|(None)|(None)|(None)|(None)|2727|Drill 27", Rows(Follow(month, "_SiteUsagePivot")));
 
             string[] pivot = Rows(Follow(Follow(Dashboard("StockUsage", "FromDate", From, "ToDate", To, "siteids", "D27"), "DrillDown"), "_StockUsagePivot"));
@@ -149,9 +199,16 @@ namespace ValviVik.Tests.Site
         public void SystemHealthGlobalChartsGiveTheSitesDeadLowAndOverStock()
         {
             SitePage health = browser.Get("Reports/SystemHealth/SystemHealth");
-            Assert.Contains("D27|500.0000", Rows(browser.Submit(Follow(health, "DeadstockGlobal"), Fields("deaddate", DateTime.Today.AddDays(-30).ToString("MM-dd-yyyy"), "category", "0", "consignmentOption", "0"))));
-            Assert.Contains("D27|1", Rows(browser.Submit(Follow(health, "LowStockGlobal"), Fields("BinsAtZero", "true", "BinsCritical", "true", "BinsBelowMin", "true", "consignmentOption", "0", "drillcount", "1"))));
-            Assert.Contains(Rows(browser.Submit(Follow(health, "OverStockGlobal"), Fields("drillcount", "1", "consignmentOption", "0", "AvgUsage", "false", "HardMax", "true", "ReplCycle", "1"))), r => r.StartsWith("D27|400.0"));
+            SitePage dead = browser.Submit(Follow(health, "DeadstockGlobal"), Fields("deaddate", DateTime.Today.AddDays(-30).ToString("MM-dd-yyyy"), "category", "0", "consignmentOption", "0"));
+            Assert.Contains("D27|500.0000", Rows(dead));
+            SitePage low = browser.Submit(Follow(health, "LowStockGlobal"), Fields("BinsAtZero", "true", "BinsCritical", "true", "BinsBelowMin", "true", "consignmentOption", "0", "drillcount", "1"));
+            Assert.Contains("D27|1", Rows(low));
+            SitePage over = browser.Submit(Follow(health, "OverStockGlobal"), Fields("drillcount", "1", "consignmentOption", "0", "AvgUsage", "false", "HardMax", "true", "ReplCycle", "1"));
+            Assert.Contains(Rows(over), r => r.StartsWith("D27|400.0"));
+            // A site of each chart opens that site's dashboard.
+            Assert.Contains("D27|500.00", Rows(Follow(Follow(dead, "DeadstockFromDrill[^\"]*siteid=D27"), "_DeadstockBar")));
+            Assert.Contains("D27|1", Rows(Follow(Follow(low, "LowstockFromDrill[^\"]*siteid=D27"), "_LowstockBar")));
+            Assert.Contains(Rows(Follow(Follow(over, "OverStockFromDrill[^\"]*siteid=D27"), "_OverstockBar")), r => r.StartsWith("D27|400.0"));
         }
 
         [Fact]
@@ -183,6 +240,8 @@ namespace ValviVik.Tests.Site
             Assert.Equal("[{\"InvValue\":500.0,\"Crib\":2727,\"Name\":\"Crib 27\",\"Type\":\"Vending 27\"}]", answers[10]);
             Assert.Contains("\"tooltip\":\"<b>D27</b>\\nBelow LT  : ( 0 Order LI )\\nDue Today  : ( 0 Order LI )\\nLate  : ( 1 Order LI )\"", answers[11]);
             Assert.Equal("[{\"LTStatus\":\"Late\",\"val\":1},{\"LTStatus\":\"Due Today\",\"val\":0},{\"LTStatus\":\"Below LT\",\"val\":0}]", answers[12]);
+            // The crib's top items by value carry their bins' quantity.
+            Assert.Contains("\"Item\":\"D27DRILL\",\"Value\":500.0,\"Qty\":50,", browser.Get("api/SiteInvValueData?siteID=D27&crib=2727&bTop=true").Html);
         }
     }
 }

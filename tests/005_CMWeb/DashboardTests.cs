@@ -234,7 +234,9 @@ namespace ValviVik.Tests.Site
             Assert.Contains("href=\"/api/SiteOrderingData?siteID=", browser.Get("Reports/XDashboard/XDashboard?viewName=OpenOrders").Html);
             // A manager may see every site; a site's cribs are all its own (other tests add sites and cribs).
             Assert.Equal(Listed("SELECT GROUP_CONCAT('\"', SiteID, '\"' ORDER BY SiteID) FROM SITEPROFILE"), browser.Get("Reports/XDashboard/GetAllowedSites").Html);
-            Assert.Equal(Listed(DefaultCribs), browser.Get("Reports/XDashboard/GetCribsForTheSite?siteID=DEFAULT").Html);
+            // The page's Cribs link carries the page's site.
+            string cribs = System.Text.RegularExpressions.Regex.Match(browser.Get("Reports/XDashboard/XDashboard?siteID=DEFAULT").Html, "href=\"/([^\"]*GetCribsForTheSite[^\"]*)\"").Groups[1].Value;
+            Assert.Equal(Listed(DefaultCribs), browser.Get(System.Web.HttpUtility.HtmlDecode(cribs)).Html);
             Assert.Equal("[]", browser.Get("Reports/XDashboard/GetCribsForTheSite?siteID=NOSITE").Html);
         }
 
