@@ -24,7 +24,8 @@
 // An element is a component's class name without "Sti"; each has the attributes Name, Left, Top,
 // Width, Height and Enabled. In texts, queries and parameter values, {Source.Column} is the current
 // row's value, {Variable} or {Variable.Member} a variable's value, {"text"} the text; any other
-// expression stays as written. In a query they are put in as text; parameters are bound as values.
+// expression stays as written. In a query they are put in as text; parameters are bound as values;
+// the query (SQL Server's) is rewritten for MariaDB by the ORMapper stand-in's SqlServerDialect.
 // Rendering: the bands print in page order; a data band prints once per row of its data source (its
 // texts, or all the row's values where it has none); the group header bands just before it print
 // where their condition's value changes, the group footer bands just after it where a group ends.
