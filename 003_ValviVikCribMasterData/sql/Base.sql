@@ -2920,6 +2920,12 @@ INSERT INTO REPORTSECTION (ReportSectionId, ReportSectionName) VALUES
   (11, 'Inventory Master'), (12, 'Kits'), (16, 'Pending Orders'), (17, 'PO Detail'), (18, 'Receiving'), (19, 'Red Flag'),
   (23, 'Serial-ID Labels'), (25, 'Transactions'), (27, 'Supplier Master'), (32, 'Transfers'), (35, 'User1'), (36, 'User2'),
   (37, 'User3'), (38, 'User4'), (39, 'User5'), (40, 'User6'), (42, 'Print Purchase Orders');
+-- The sections the report designer's templates put a new report in that the pages have not: Bins and Purchasing.
+INSERT INTO REPORTSECTION (ReportSectionId, ReportSectionName) VALUES (1, 'Bins'), (29, 'Purchasing');
+-- The report schedules' run intervals (ReportSchedule.GetNextScheduledReportDate): a schedule names one.
+INSERT INTO REPORTSCHEDULEINTERVAL (ReportScheduleIntervalNo, IntervalDescription) VALUES
+  (1, 'Once'), (2, 'Custom'), (3, 'Daily'), (5, 'Monthly'), (6, 'Annual'), (14, 'Semimonthly'), (15, 'Hourly'),
+  (16, 'Plus 5 Mins'), (17, 'Plus 10 Mins');
 INSERT INTO REPORTS (ReportSectionId, ReportName, ReportFilename) VALUES
   (3, 'Bins to count', 'CycleCount.mrt'), (4, 'Bin labels', 'BinLabels.mrt'), (5, 'Bin list', 'BinMaster.mrt'),
   (6, 'Items checked out', 'ItemsCheckedOut.mrt'), (8, 'Employee list', 'EmployeeMaster.mrt'), (11, 'Item list', 'InventoryMaster.mrt'),

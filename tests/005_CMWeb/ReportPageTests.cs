@@ -207,8 +207,6 @@ namespace ValviVik.Tests.Site
         [Fact]
         public void ReportOfAPageIsScheduledWithItsReportAndSelectionRunsNowGivesItsNextRunAndIsDeletedFromTheGrid()
         {
-            site.Sql("INSERT INTO REPORTSCHEDULEINTERVAL (ReportScheduleIntervalNo, IntervalDescription) SELECT 1, 'Daily' FROM DUAL WHERE NOT EXISTS (SELECT * FROM REPORTSCHEDULEINTERVAL WHERE ReportScheduleIntervalNo = 1);" +
-                "INSERT INTO REPORTSCHEDULEINTERVAL (ReportScheduleIntervalNo, IntervalDescription) SELECT 3, 'Daily' FROM DUAL WHERE NOT EXISTS (SELECT * FROM REPORTSCHEDULEINTERVAL WHERE ReportScheduleIntervalNo = 3)");
             string report = AddReport(16, "Orders to schedule");
             site.AddEmployee("RPSCHED", "Report123");
             SiteClient browser = site.LogIn("RPSCHED", "Report123");
@@ -220,13 +218,16 @@ namespace ValviVik.Tests.Site
             SitePage schedule = browser.Get("Reports/ReportSchedule/ScheduleReport");
             Assert.Equal("Schedule Report", schedule.Title);
             Assert.Contains("<p>Orders to schedule</p>", schedule.Html);
+            // The Run Interval offers the intervals by name; a daily one runs next on the next day at the time given.
+            string daily = Regex.Match(schedule.Html, "<option value=\"(\\d+)\">Daily</option>").Groups[1].Value;
 
-            SitePage refused = browser.Submit(schedule, Fields("ReportDescription", "", "ExecuteInterval", "1", "ExecuteTime", "08:00", "EmailAddress", "ops@example.com"));
+            SitePage refused = browser.Submit(schedule, Fields("ReportDescription", "", "ExecuteInterval", daily, "ExecuteTime", "08:00", "EmailAddress", "ops@example.com"));
             Assert.Contains("\"Success\":false", refused.Html);
             Assert.Contains("Description required", refused.Html);
-            Assert.Contains("\"Success\":true", browser.Submit(schedule, Fields("ReportDescription", "Orders weekly", "ExecuteInterval", "1", "ExecuteTime", "08:00", "EmailAddress", "ops@example.com")).Html);
+            Assert.Contains("\"Success\":true", browser.Submit(schedule, Fields("ReportDescription", "Orders weekly", "ExecuteInterval", daily, "ExecuteTime", "08:00", "EmailAddress", "ops@example.com")).Html);
 
             string no = Convert.ToString(site.Sql("SELECT ReportScheduleNo FROM REPORTSCHEDULE WHERE ReportDescription = 'Orders weekly' AND EmployeeID = 'RPSCHED' AND EmailAddress = 'ops@example.com'"));
+            Assert.Equal(1L, Convert.ToInt64(site.Sql("SELECT DATEDIFF(NextExecuteDate, CreationDate) FROM REPORTSCHEDULE WHERE ReportScheduleNo = @0 AND TIME(NextExecuteDate) = '08:00:00'", no)));
             const string Image = "SELECT CONVERT(b.ImageData USING utf8) FROM REPORTSCHEDULE s JOIN BINARYIMAGE b ON b.BinaryImageNo = s.BinaryImageNo WHERE s.ReportScheduleNo = @0";
             Assert.Contains("Orders to schedule", Convert.ToString(site.Sql(Image, no)));
             Assert.Contains("Id LIKE 'RPSCHED%'", Convert.ToString(site.Sql(Image, no)));
@@ -235,7 +236,7 @@ namespace ValviVik.Tests.Site
             SitePage grid = browser.Get("Reports/ReportSchedule/ReportScheduleGridProperties");
             Match edit = Regex.Match(grid.Html, "href=\"/([^\"]*)\">Orders weekly</a>");
             SitePage properties = browser.Get(System.Web.HttpUtility.HtmlDecode(edit.Groups[1].Value));
-            Assert.Contains("\"Success\":true", browser.Submit(properties, Fields("ReportDescription", "Orders weekly", "ExecuteInterval", "3", "ExecuteTime", "08:00:00", "EmailAddress", "ops@example.com")).Html);
+            Assert.Contains("\"Success\":true", browser.Submit(properties, Fields("ReportDescription", "Orders weekly", "ExecuteInterval", daily, "ExecuteTime", "08:00:00", "EmailAddress", "ops@example.com")).Html);
             Assert.Contains("Id LIKE 'RPSCHED%'", Convert.ToString(site.Sql(Image, no)));
 
             string address;
@@ -270,8 +271,7 @@ namespace ValviVik.Tests.Site
         public void NewDesignerReportOfATemplateIsSavedToTheCustomFolderListedReopenedAndRunsItsQuery()
         {
             string data = DataFolder();
-            site.Sql("INSERT INTO REPORTSECTION (ReportSectionId, ReportSectionName) SELECT 1, 'Bins' FROM DUAL WHERE NOT EXISTS (SELECT * FROM REPORTSECTION WHERE ReportSectionId = 1);" +
-                "INSERT INTO STATION (CribBin, Crib, Bin, Item) VALUES ('1-RPD1', 1, 'RPD1', 'RPDITEM1')");
+            site.Sql("INSERT INTO STATION (CribBin, Crib, Bin, Item) VALUES ('1-RPD1', 1, 'RPD1', 'RPDITEM1')");
             site.AddEmployee("RPDESIGN", "Report123");
             SiteClient browser = site.LogIn("RPDESIGN", "Report123");
 
@@ -297,10 +297,16 @@ namespace ValviVik.Tests.Site
             site.AddEmployee("RDTRANS", "Report123");
             SiteClient browser = site.LogIn("RDTRANS", "Report123");
 
-            // R33: each template the page offers gives its table's query, with the selection's place.
-            foreach (string[] template in new[] { new[] { "Employee", "EMPLOYEE" }, new[] { "Purchasing", "PODETAIL" }, new[] { "BinLabels", "STATION" } })
-                Assert.Contains(" FROM " + template[1] + " WHERE {SelectionFormula}</Sql>",
-                    browser.Submit(browser.Get("Reports/ReportDesigner/NewReport"), Fields("ReportName", "RDT " + template[0], "TemplateValue", template[0])).Html);
+            // R33: each template the page offers gives its table's query, with the selection's place; its report is saved in the template's section and reopened.
+            foreach (string[] template in new[] { new[] { "Employee", "EMPLOYEE", "37" }, new[] { "Purchasing", "PODETAIL", "29" }, new[] { "BinLabels", "STATION", "18" } })
+            {
+                SitePage made = browser.Submit(browser.Get("Reports/ReportDesigner/NewReport"), Fields("ReportName", "RDT " + template[0], "TemplateValue", template[0]));
+                Assert.Contains(" FROM " + template[1] + " WHERE {SelectionFormula}</Sql>", made.Html);
+                Assert.Equal("{\"success\":true}", browser.Submit(made, Fields()).Html);
+                string id = Convert.ToString(site.Sql("SELECT ReportId FROM REPORTS WHERE ReportName = @0 AND ReportSectionId = @1", "RDT " + template[0], template[2]));
+                Assert.Contains("EditReportGrid?ReportID=" + id + "\">RDT " + template[0] + "</a>", browser.Get("Reports/ReportDesigner/EditReportGrid").Html);
+                Assert.Contains(" FROM " + template[1] + " WHERE {SelectionFormula}</Sql>", browser.Get("Reports/ReportDesigner/EditReportGrid?ReportID=" + id).Html);
+            }
 
             SitePage designer = browser.Submit(browser.Get("Reports/ReportDesigner/NewReport"), Fields("ReportName", "RDT moves", "TemplateValue", "Transactions"));
             Assert.Equal("{\"success\":true}", browser.Submit(designer, Fields()).Html);
