@@ -91,6 +91,8 @@ namespace ValviVik.CribMaster.Data
                     this.OnPropertyChanging("ExecuteTime", this._executeTime, "_executeTime");
                     this._executeTime = value;
                     this.OnPropertyChanged("ExecuteTime");
+                    // After its rule has put the time in hh:mm:ss, which the next run is computed from.
+                    OnExecuteTimeChanged();
                 }
             }
         }
@@ -389,6 +391,11 @@ namespace ValviVik.CribMaster.Data
         }
 
         void OnExecuteIntervalChanged()
+        {
+            RecomputeNextExecuteDate();
+        }
+
+        void OnExecuteTimeChanged()
         {
             RecomputeNextExecuteDate();
         }

@@ -153,9 +153,6 @@ namespace CMWeb.Areas.Reports.Controllers
             if (report != null)
                 viewmodel.RangerBO.AddReport(report);
 
-            // The next run of the interval at the time posted (bound after the interval), as GetNextRunDate gives it.
-            viewmodel.RecomputeNextExecuteDate();
-
             if (!viewmodel.IsValid)
                 viewmodel.RecheckRules();
 
