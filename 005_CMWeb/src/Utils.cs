@@ -40,9 +40,8 @@ public static class Utils
     {
         StiReport report = new StiReport();
 
-        string drive = GlobalSettingsCache.DataPath;
-        if (string.IsNullOrEmpty(drive))
-            throw new Exception("Data Directory/Path is null, you must set up a data location!");
+        // Unset, the data location is the site's folder, where the report pages (Ranger) read and the designer saves.
+        string drive = GlobalSettingsCache.DataPath ?? string.Empty;
 
         Reports report_ent = Reports.Get(ReportID);
 
