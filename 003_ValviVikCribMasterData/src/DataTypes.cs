@@ -222,10 +222,10 @@ namespace ValviVik.CribMaster.Data
 		Gauge = 3,
 		Kit = 4,
 		/// <summary>
-		/// Serialized item types the web site's serial ID list filters on besides gauges.
+		/// The names the web site's serial ID list reads for its Durable and Kit toggles.
 		/// </summary>
-		WeldTorch = 5,
-		InspectionTool = 6
+		WeldTorch = Durable,
+		InspectionTool = Kit
 	}
 	#endregion
 

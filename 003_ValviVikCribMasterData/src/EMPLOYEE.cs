@@ -236,13 +236,16 @@ namespace ValviVik.CribMaster.Data
 		}
 
 		/// <summary>
-		/// True when the employee holds some right in the crib; with site security on, none where the
-		/// crib's access is denied.
+		/// True when the employee holds some right in the crib (as HasPermission, a function the table
+		/// does not list is granted: with none listed, every one is); with site security on, none where
+		/// the crib's access is denied.
 		/// </summary>
 		public bool HasAnyPermission(int crib)
 		{
 			if (GlobalSettingsCache.CribSecurity && GetSiteCribAccessType(crib) == EmployeeSite.ACCESS_DENY)
 				return false;
+			if (FunctionNames.GetCache.Count == 0)
+				return true;
 			foreach (bool granted in GetPermissions(crib))
 				if (granted)
 					return true;

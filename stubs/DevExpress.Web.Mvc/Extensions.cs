@@ -1,6 +1,7 @@
 // Stand-in for DevExpress.Web.Mvc's extensions: the helper entry point, the editors' model
-// binder, values and uploads read from the request, the pivot drill-down, and plain HTML output
-// (a table of the bound rows) where a view renders a grid or a pivot grid.
+// binder, values and uploads read from the request, the pivot drill-down, plain HTML output
+// (a table of the bound rows) where a view renders a grid or a pivot grid, and the grid's export
+// of those rows as a CSV file, an XLSX workbook (ClosedXML) or a text-only PDF (stubs/Shared).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -101,6 +102,14 @@ namespace DevExpress.Web.Mvc {
             table.InnerHtml = html.Append("</tbody>").ToString();
             return MvcHtmlString.Create(table.ToString());
         }
+        /// <summary>The column captions, then each bound row's texts, as GetHtml writes them.</summary>
+        internal List<string[]> GetTexts() {
+            var rows = (Model as IEnumerable ?? new object[0]).Cast<object>().ToList();
+            var columns = GetColumns(rows.FirstOrDefault());
+            var texts = new List<string[]> { columns.Select(c => c.Value).ToArray() };
+            texts.AddRange(rows.Select(row => columns.Select(c => Convert.ToString(DataItemType.GetValue(row, c.Key), CultureInfo.CurrentCulture)).ToArray()));
+            return texts;
+        }
         protected static IList<KeyValuePair<string, string>> AllProperties(object row) {
             return row == null ? new List<KeyValuePair<string, string>>()
                 : DataItemType.GetProperties(new[] { row }).Cast<PropertyDescriptor>().Select(p => new KeyValuePair<string, string>(p.Name, p.DisplayName)).ToList();
@@ -115,6 +124,36 @@ namespace DevExpress.Web.Mvc {
             var columns = settings.Columns.OfType<GridViewDataColumn>().Where(c => c.Visible).ToList();
             return columns.Count == 0 ? AllProperties(firstRow)
                 : columns.Select(c => new KeyValuePair<string, string>(c.FieldName, c.Caption ?? c.FieldName)).ToList();
+        }
+        /// <summary>The grid's rows as a CSV file (settings.Name.csv): a header line of the captions, a line a row.</summary>
+        public static ActionResult ExportToCsv(GridViewSettings settings, object dataObject) {
+            var lines = new GridViewExtension(settings).Bind(dataObject).GetTexts()
+                .Select(r => string.Join(",", r.Select(t => t.IndexOfAny(new[] { ',', '"', '\r', '\n' }) < 0 ? t : "\"" + t.Replace("\"", "\"\"") + "\"")));
+            return File(settings, System.Text.Encoding.UTF8.GetBytes(string.Join("\r\n", lines) + "\r\n"), "text/csv", "csv");
+        }
+        /// <summary>The grid's rows as an XLSX workbook (settings.Name.xlsx): one sheet, the captions in its first row.</summary>
+        public static ActionResult ExportToXlsx(GridViewSettings settings, object dataObject) {
+            var texts = new GridViewExtension(settings).Bind(dataObject).GetTexts();
+            using(var workbook = new ClosedXML.Excel.XLWorkbook())
+            using(var stream = new System.IO.MemoryStream()) {
+                var sheet = workbook.Worksheets.Add(string.IsNullOrEmpty(settings.Name) ? "Sheet1" : settings.Name);
+                for(int r = 0; r < texts.Count; r++)
+                    for(int c = 0; c < texts[r].Length; c++)
+                        sheet.Cell(r + 1, c + 1).SetValue(texts[r][c]);
+                workbook.SaveAs(stream);
+                return File(settings, stream.ToArray(), "application/vnd.openxmlformats-officedocument.spreadsheetml.sheet", "xlsx");
+            }
+        }
+        /// <summary>The grid's rows as a text-only PDF (settings.Name.pdf): the captions, then a line a row, cells apart by " | ".</summary>
+        public static ActionResult ExportToPdf(GridViewSettings settings, object dataObject) {
+            var lines = new GridViewExtension(settings).Bind(dataObject).GetTexts().Select(r => string.Join(" | ", r)).ToList();
+            using(var stream = new System.IO.MemoryStream()) {
+                StandIns.TextPdf.Write(lines, stream);
+                return File(settings, stream.ToArray(), "application/pdf", "pdf");
+            }
+        }
+        static ActionResult File(GridViewSettings settings, byte[] content, string contentType, string extension) {
+            return new FileContentResult(content, contentType) { FileDownloadName = (string.IsNullOrEmpty(settings.Name) ? "GridView" : settings.Name) + "." + extension };
         }
     }
     public class PivotGridExtensionView : TableExtensionBase {

@@ -1,5 +1,6 @@
-// Shared by the report-engine stand-ins (Crystal Reports, Stimulsoft Reports), compiled into each:
-// writes text lines as a plain PDF, with no layout beyond one line under the other.
+// Shared by the report-engine stand-ins (Crystal Reports, Stimulsoft Reports) and the DevExpress
+// grid export, compiled into each: writes text lines as a plain PDF, with no layout beyond one line
+// under the other.
 using System;
 using System.Collections.Generic;
 using System.IO;

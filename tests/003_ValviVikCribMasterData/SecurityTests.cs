@@ -53,6 +53,23 @@ namespace ValviVik.Tests.CribMasterData
         }
 
         [Fact]
+        public void AnEmployeeHoldsSomeRightWhereNoFunctionIsListed()
+        {
+            EMPLOYEE employee = NewEmployee("SEC35");
+            CribMasterDatabase.Scalar("CREATE TABLE FUNCTIONNAMES35 AS SELECT * FROM FUNCTIONNAMES; DELETE FROM FUNCTIONNAMES");
+            try
+            {
+                FunctionNames.OnDatabaseReset("Base");
+                Assert.True(employee.HasAnyPermission(10));
+            }
+            finally
+            {
+                CribMasterDatabase.Scalar("INSERT INTO FUNCTIONNAMES SELECT * FROM FUNCTIONNAMES35; DROP TABLE FUNCTIONNAMES35");
+                FunctionNames.OnDatabaseReset("Base");
+            }
+        }
+
+        [Fact]
         public void APurchaseOrderIsOpenedWithThePurchasingRightsOnly()
         {
             CribMasterDatabase.Scalar(

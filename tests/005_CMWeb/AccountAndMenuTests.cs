@@ -128,5 +128,21 @@ namespace ValviVik.Tests.Site
             Assert.All(MenuManager.Global.GetSubMenu(), m => Assert.True(m.IsEnabled(null, null)));
             Assert.Equal("SITE2", PrireZa.Web.Base.SessionVariables.SiteId);
         }
+
+        [Fact]
+        public void MainMenuHoldsTheItemAnalyzerAdminMenuWithTheScreensTheUserMayOpen()
+        {
+            var web = new WebRequest("Home", "Index", "GET", null);
+            Assert.True(new AccountMembershipService().ValidateUser("WEB1", "Secret1"));
+            SecurityMgrProxy.SecurityMgr = new UserRights("Reports:Kits");
+            Assert.NotNull(PrireZa.Web.Base.Managers.ViewManager.Global);
+            AtSiteRoot(web);
+
+            var menu = (MenuCollection)Assert.IsType<ViewResult>(web.Attach(new HomeController()).Index("SITE2")).Model;
+            Menu general = menu.SelectMany(m => m.GetChildren().Cast<Menu>()).Single(g => g.Text == "General");
+            var screens = general.GetChildren().Cast<Menu>().Select(s => s.NavigateUrl).ToList();
+            Assert.Contains("/CRIBBIN/CRIBBINGRIDPROPERTIES", screens);
+            Assert.DoesNotContain("/SerialInformation/GRIDPROPERTIES", screens);
+        }
     }
 }

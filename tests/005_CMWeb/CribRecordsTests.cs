@@ -457,6 +457,68 @@ namespace ValviVik.Tests.Site
         }
 
         [Fact]
+        public void SerialToolbarDurableAndKitFiltersListTheirItemTypes()
+        {
+            site.Sql("INSERT INTO INVENTRY (ItemNumber, Description1, Serialized, ItemType) VALUES ('R35SFD', 'Drill', 1, 2), ('R35SFK', 'Kit', 1, 4)");
+            site.Sql("INSERT INTO ITEMSERIAL (SerialID, ItemNumber, Status, ItemType) VALUES ('R35SFDS', 'R35SFD', 1, 2), ('R35SFKS', 'R35SFK', 1, 4)");
+            SiteClient browser = LogIn("R35SFL");
+            SitePage durable = browser.Get(ToolbarLink(browser.Get("SerialInformation/GRIDPROPERTIES"), "Durable"));
+            Assert.Contains("/SerialInformation/Properties/R35SFDS\"", durable.Html);
+            Assert.DoesNotContain("/SerialInformation/Properties/R35SFKS\"", durable.Html);
+            SitePage kits = browser.Get(ToolbarLink(browser.Get("SerialInformation/GRIDPROPERTIES"), "Kit"));
+            Assert.Contains("/SerialInformation/Properties/R35SFKS\"", kits.Html);
+            Assert.DoesNotContain("/SerialInformation/Properties/R35SFDS\"", kits.Html);
+        }
+
+        [Fact]
+        public void RfidBatchLogEditsAndADeleteAreAllKeptBySave()
+        {
+            AddItem("R35RFITEM");
+            site.Sql("INSERT INTO RFID (RFID, ItemNumber) VALUES ('R35TAG', 'R35RFITEM')");
+            object tag = site.Sql("SELECT RFIDNo FROM RFID WHERE RFID = 'R35TAG'");
+            site.Sql("INSERT INTO BATCHLOG (BatchRFIDNo, BatchSequenceNo, BatchCrib, BatchQuantity) VALUES (@0, 1, 1, 3), (@0, 2, 1, 4), (@0, 3, 1, 5)", tag);
+            object[] log = { site.Sql("SELECT BatchLogNo FROM BATCHLOG WHERE BatchRFIDNo = @0 AND BatchSequenceNo = 1", tag),
+                site.Sql("SELECT BatchLogNo FROM BATCHLOG WHERE BatchRFIDNo = @0 AND BatchSequenceNo = 2", tag),
+                site.Sql("SELECT BatchLogNo FROM BATCHLOG WHERE BatchRFIDNo = @0 AND BatchSequenceNo = 3", tag) };
+            SiteClient browser = LogIn("R35RFB", "Database Utilities:RFID Definitions");
+            SitePage page = browser.Get("RFID/Properties/" + tag);
+            SitePage first = FormAt(page, "name=\"origBatchLogNo\" value=\"" + log[0] + "\"");
+            browser.Submit(first, TextFields(first, "BatchQuantity", "7"));
+            SitePage second = FormAt(page, "name=\"origBatchLogNo\" value=\"" + log[1] + "\"");
+            browser.Submit(second, TextFields(second, "BatchQuantity", "8"));
+            browser.Submit(FormAt(page, "name=\"childid\" value=\"" + log[2] + "\""), Fields());
+            Assert.Contains("\"Success\":true", browser.Submit(page, Fields()).Html);
+            Assert.Equal("7,8", site.Sql("SELECT GROUP_CONCAT(BatchQuantity ORDER BY BatchSequenceNo) FROM BATCHLOG WHERE BatchRFIDNo = @0", tag));
+        }
+
+        [Fact]
+        public void ToolbarCancelActsOnTheTransactionChosen()
+        {
+            site.Sql("INSERT INTO TRANS (Crib, CribBin, Item, Quantity, TypeDescription, Employee, Transdate) VALUES (1, '1-R35CA', 'R35CAITEM', 2, 'ISSUE', 'R35CAN', NOW()), (1, '1-R35CB', 'R35CAITEM', 2, 'ISSUE', 'R35CAN', NOW())");
+            object a = site.Sql("SELECT Transnumber FROM TRANS WHERE CribBin = '1-R35CA'"), b = site.Sql("SELECT Transnumber FROM TRANS WHERE CribBin = '1-R35CB'");
+            SiteClient browser = LogIn("R35CAN");
+            SitePage cancel = FormAt(browser.Get("TRANSACTIONS/GRIDPROPERTIES"), "CancelTransactionCommand");
+            Assert.Contains("1-R35CA", browser.Submit(cancel, Fields("id", a.ToString())).Html);
+            Assert.Contains("1-R35CB", browser.Submit(cancel, Fields("id", b.ToString())).Html);
+        }
+
+        [Fact]
+        public void ColumnMenuExportsTheGridsRowsWithItsFilterAsCsvXlsxAndPdf()
+        {
+            site.Sql("INSERT INTO INVENTRY (ItemNumber, Description1, Serialized, ItemType) VALUES ('R35EXG', 'Caliper', 1, 3), ('R35EXD', 'Drill', 1, 2)");
+            site.Sql("INSERT INTO ITEMSERIAL (SerialID, ItemNumber, Status, ItemType) VALUES ('R35EXGS', 'R35EXG', 1, 3), ('R35EXDS', 'R35EXD', 1, 2)");
+            SiteClient browser = LogIn("R35EXP");
+            SitePage gauges = browser.Get(ToolbarLink(browser.Get("SerialInformation/GRIDPROPERTIES"), "Gauge"));
+            SitePage csv = browser.Submit(FormAt(gauges, "name=\"format\" value=\"CSV\""), Fields());
+            Assert.Contains("R35EXGS", csv.Html);
+            Assert.DoesNotContain("R35EXDS", csv.Html);
+            Assert.StartsWith("PK", browser.Submit(FormAt(gauges, "name=\"format\" value=\"XLSX\""), Fields()).Html);
+            SitePage pdf = browser.Submit(FormAt(gauges, "name=\"format\" value=\"PDF\""), Fields());
+            Assert.StartsWith("%PDF", pdf.Html);
+            Assert.Contains("R35EXGS", pdf.Html);
+        }
+
+        [Fact]
         public void GridRowMenuOffersTheCommandsOfTheRowAndRemembersTheFilter()
         {
             AddItem("R14MENUITEM", trackLots: 1);

@@ -100,7 +100,7 @@ namespace CMWeb.Controllers
         [HttpPost]
         public ActionResult CancelTransactionCommand(string id)
         {
-            if (this.ActiveObject == null && !String.IsNullOrEmpty(id))
+            if (!String.IsNullOrEmpty(id))
                 this.ActiveObject = GetObject(id, false);
 
             StringBuilder sbError = new StringBuilder();

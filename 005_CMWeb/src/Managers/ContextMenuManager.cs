@@ -410,10 +410,10 @@ namespace CMWeb.Managers
                 // Children are numbered with a pre-increment starting from the group ID, so
                 // inserting a line shifts the IDs of all items after it.
                 childItemId = parentItemId;
-                subMenu.Add(new CMWeb.Models.Menu(++childItemId, parentItemId, ViewManager.Global.GetView("/CribBin/CribBinGridProperties")));
-                subMenu.Add(new CMWeb.Models.Menu(++childItemId, parentItemId, ViewManager.Global.GetView("/Employee/GridProperties")));
+                AddScreen(subMenu, ++childItemId, parentItemId, ViewManager.Global.GetView("/CribBin/CribBinGridProperties"));
+                AddScreen(subMenu, ++childItemId, parentItemId, ViewManager.Global.GetView("/Employee/GridProperties"));
 
-                subMenu.Add(new CMWeb.Models.Menu(++childItemId, parentItemId, ViewManager.Global.GetView("/ITEMLIMIT/ItemLimits")));
+                AddScreen(subMenu, ++childItemId, parentItemId, ViewManager.Global.GetView("/ITEMLIMIT/ItemLimits"));
             }
             else
             {
@@ -424,13 +424,23 @@ namespace CMWeb.Managers
                 parentItemId = 200100;
 
                 childItemId = parentItemId;
-                subMenu.Add(new CMWeb.Models.Menu(++childItemId, parentItemId, ViewManager.Global.GetView("/DataManager/Items/Properties")));
-                subMenu.Add(new CMWeb.Models.Menu(++childItemId, parentItemId, ViewManager.Global.GetView("/CribBin/CribBinGridProperties")));
-                subMenu.Add(new CMWeb.Models.Menu(++childItemId, parentItemId, ViewManager.Global.GetView("/SerialInformation/GridProperties")));
-                subMenu.Add(new CMWeb.Models.Menu(++childItemId, parentItemId, ViewManager.Global.GetView("/Employee/GridProperties")));
+                AddScreen(subMenu, ++childItemId, parentItemId, ViewManager.Global.GetView("/DataManager/Items/Properties"));
+                AddScreen(subMenu, ++childItemId, parentItemId, ViewManager.Global.GetView("/CribBin/CribBinGridProperties"));
+                AddScreen(subMenu, ++childItemId, parentItemId, ViewManager.Global.GetView("/SerialInformation/GridProperties"));
+                AddScreen(subMenu, ++childItemId, parentItemId, ViewManager.Global.GetView("/Employee/GridProperties"));
 
-                subMenu.Add(new CMWeb.Models.Menu(++childItemId, parentItemId, ViewManager.Global.GetView("/ITEMLIMIT/ItemLimits")));
+                AddScreen(subMenu, ++childItemId, parentItemId, ViewManager.Global.GetView("/ITEMLIMIT/ItemLimits"));
             }
+        }
+
+        /// <summary>
+        /// A screen of the menu; one whose view is not registered is left out, as the main menu
+        /// leaves it out.
+        /// </summary>
+        private static void AddScreen(CMWeb.Models.MenuCollection menus, int menuId, int parentId, CMView view)
+        {
+            if (view != null)
+                menus.Add(new CMWeb.Models.Menu(menuId, parentId, view));
         }
 
         /// <summary>

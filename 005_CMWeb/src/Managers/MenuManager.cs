@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using CMWeb.Managers;
 using CMWeb.Models;
 using PrireZa.Web.Base.Document;
 using PrireZa.Web.Base.Managers;
@@ -12,8 +13,9 @@ namespace CMWeb
     /// The main menu of the site: main entries, their groups and the screens of each group, taken
     /// from the screens ViewManager registers. One instance per session (the menus hold only the
     /// screens the logged-on user may open); Reset drops them, for instance when a user logs on.
-    /// Ids are nested as in ItemAnalyzerMenuManager: main 100, its groups 100100, 100200, and the
-    /// screens of a group numbered upward from the group id (100101, 100102, ...).
+    /// Ids are nested as in ItemAnalyzerMenuManager, whose entries it takes in: main 100 (each
+    /// entry the next free hundred), its groups 100100, 100200, and the screens of a group numbered
+    /// upward from the group id (100101, 100102, ...).
     /// </summary>
     public class MenuManager
     {
@@ -76,6 +78,15 @@ namespace CMWeb
 
             IEnumerable<CMView> views = ViewManager.Global.Views.Values;
 
+            // The Item Analyzer's admin menu (main 200, its group 200100 and the group's screens),
+            // beside the entries below: the screens the user may open, their groups and entries.
+            ItemAnalyzerMenuManager itemAnalyzer = ItemAnalyzerMenuManager.Global;
+            var analyzerScreens = itemAnalyzer.GetSubMenu().Where(s => s.IsEnabled(this, null)).ToList();
+            var analyzerGroups = itemAnalyzer.GetSubMenuGroup().Where(g => analyzerScreens.Any(s => s.ParentId == g.MenuId)).ToList();
+            main.AddRange(itemAnalyzer.GetMainMenu().Where(m => analyzerGroups.Any(g => g.ParentId == m.MenuId)));
+            groups.AddRange(analyzerGroups);
+            screens.AddRange(analyzerGroups.Concat(analyzerScreens));
+
             AddMain(main, groups, screens, "Cribs", "issue", new Dictionary<string, IEnumerable<string>>
             {
                 { "Cribs", new[] { "/IssueItems/IssueItems", "/RETURNITEMS/RETURNITEMS", "/FindItem/FindItem", "/TransferItems/TransferItems",
@@ -119,7 +130,9 @@ namespace CMWeb
         /// </summary>
         private void AddMain(MenuCollection mainMenu, MenuCollection subMenuGroup, MenuCollection subMenu, string text, string icon, Dictionary<string, IEnumerable<string>> groups)
         {
-            int mainId = (mainMenu.Count + 1) * 100;
+            int mainId = 100;
+            while (mainMenu.Any(m => m.MenuId == mainId))
+                mainId += 100;
             int groupId = mainId * 1000;
             var added = new List<Menu>();
 

@@ -10,9 +10,11 @@ using Csla.WORMapper;
 using Csla.WORMapper.Util;
 using Csla.WORMapper.Validation;
 using DevExpress.Data.Filtering;
+using DevExpress.Web.Mvc;
 using PrireZa.Web.Base.Extensions;
 using PrireZa.Web.Base.Session;
 using PrireZa.Web.Base.UI.Attributes;
+using PrireZa.Web.Base.Util.Helper;
 using ValviVik.CribMaster.BOL;
 using ValviVik.CribMaster.BOL.Managers;
 using ValviVik.CribMaster.Data;
@@ -105,8 +107,9 @@ namespace PrireZa.Web.Base.UI.Controllers
         }
 
         /// <summary>
-        /// The record of that key; no key or a negative one gives a new record when allowNew
-        /// (and the user may add), else null. A key that is not found gives null.
+        /// The record of that key (on a post, the page's current record when the key names it); no
+        /// key or a negative one gives a new record when allowNew (and the user may add), else null.
+        /// A key that is not found gives null.
         /// </summary>
         protected T GetObject(object key, bool allowNew = true)
         {
@@ -121,6 +124,9 @@ namespace PrireZa.Web.Base.UI.Controllers
                 return WORMapperBusinessBase<T>.Create();
             }
 
+            T active = ActiveObject;
+            if (Request.HttpMethod == "POST" && active != null && key.ToString().Equals(Convert.ToString(active.GetOriginalPrimaryKeyValue()), StringComparison.OrdinalIgnoreCase))
+                return active;
             return WORMapperBusinessBase<T>.Get(key);
         }
 
@@ -424,6 +430,28 @@ namespace PrireZa.Web.Base.UI.Controllers
             ViewBag.ModelType = typeof(T);
             ViewData["GridList"] = GetCachedGrid();
             return PartialView("_GridProperties");
+        }
+
+        /// <summary>
+        /// The column menu's export: the grid's rows (loaded with its filter, as GridProperties) in
+        /// its columns, as a CSV, XLSX or PDF file.
+        /// </summary>
+        [HttpPost]
+        public virtual ActionResult ExportGrid(string format)
+        {
+            ClearGridSession();
+            GridViewSettings settings = new GridViewSettings { Name = typeof(T).Name };
+            foreach (var column in GridViewManager.GetDefaultColumns(typeof(T)).Where(c => c.Sequence >= 0).OrderBy(c => c.Sequence))
+                settings.Columns.Add(column.FieldName, ValviVik.CribMaster.Localization.MultiLanguageHelper.Localize(column.Caption));
+            switch ((format ?? string.Empty).ToUpperInvariant())
+            {
+                case "XLSX":
+                    return GridViewExtension.ExportToXlsx(settings, GetCachedGrid());
+                case "PDF":
+                    return GridViewExtension.ExportToPdf(settings, GetCachedGrid());
+                default:
+                    return GridViewExtension.ExportToCsv(settings, GetCachedGrid());
+            }
         }
 
         /// <summary>
