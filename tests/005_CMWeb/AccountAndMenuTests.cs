@@ -141,7 +141,7 @@ namespace ValviVik.Tests.Site
             var menu = (MenuCollection)Assert.IsType<ViewResult>(web.Attach(new HomeController()).Index("SITE2")).Model;
             Menu general = menu.SelectMany(m => m.GetChildren().Cast<Menu>()).Single(g => g.Text == "General");
             var screens = general.GetChildren().Cast<Menu>().Select(s => s.NavigateUrl).ToList();
-            Assert.Contains("/CRIBBIN/CRIBBINGRIDPROPERTIES", screens);
+            Assert.Contains("/EMPLOYEE/GridProperties", screens);
             Assert.DoesNotContain("/SerialInformation/GRIDPROPERTIES", screens);
         }
     }
