@@ -347,6 +347,55 @@ namespace ValviVik.Tests.Site
             Assert.Equal("recount", site.Sql("SELECT d.TransComment FROM TRANS t JOIN TRANSDETAIL d ON d.TransNo = t.TransNumber WHERE t.CribBin = '1-ADJ1' AND t.TypeDescription = 'ADJUS'"));
         }
 
+        /// <summary>A lot-tracked item with a bin of it in crib 1 and a lot; the lot's LotNo.</summary>
+        string LotStock(string item, string cribBin, int quantity, string lotNumber)
+        {
+            site.Sql("INSERT INTO INVENTRY (ItemNumber, Description1, ItemType, TrackLotNumber) VALUES (@0, @0, 2, 1);" +
+                "INSERT INTO STATION (CribBin, Crib, Bin, Item, BinQuantity, Quantity, DefaultQty, ItemType, Serialized) VALUES (@1, 1, @1, @0, @2, @2, 1, 2, 0);" +
+                "INSERT INTO LOTNUMBER (LotItemNumber, LotNumber, LotTotalQuantity, LotInactive) VALUES (@0, @3, @2, 0)", item, cribBin, quantity, lotNumber);
+            return site.Sql("SELECT LotNo FROM LOTNUMBER WHERE LotNumber = @0", lotNumber).ToString();
+        }
+
+        [Fact]
+        public void ReceiveALotTrackedItemIntoItsLot()
+        {
+            string lot = LotStock("RLT1-IT", "1-RLT1", 0, "RLT1-A");
+            string line = Order(91039, "RLT1-IT", "1-RLT1", 4).ToString();
+            SiteClient browser;
+            SitePage screen = OpenFromMenu("RLT1", "/RECEIVEITEMS/RECEIVEITEMS", out browser);
+            browser.Post("Go/ReceiveItems/ReceiveUpdateValue/", Form("pageId", PageId(screen), "key", line, "field", "RecdQuantity", "value", "4"));
+
+            // The receive asks the line's lot and offers the item's lots.
+            SitePage asked = SendForm(browser, screen, "ReceiveItemsClick", null, "cmd", "RECEIVE");
+            Assert.Contains(">RLT1-A</option>", asked.Html);
+            Assert.Equal(0, BinQuantity("1-RLT1"));
+            SendForm(browser, asked, "LotNumberOkay", null, "lotNo", lot);
+            Assert.Contains("1 items received successfully", SendForm(browser, screen, "ReceiveItemsClick", null, "cmd", "RECEIVE").Html);
+            Assert.Equal(4, BinQuantity("1-RLT1"));
+            Assert.Equal(lot, site.Sql("SELECT LotNo FROM TRANS WHERE CribBin = '1-RLT1' AND TypeDescription = 'RECVE'").ToString());
+        }
+
+        [Fact]
+        public void ReturnALotTrackedItemWithItsLot()
+        {
+            string lot = LotStock("RLR1-IT", "1-RLR1", 1, "RLR1-A");
+            site.AddEmployee("RLR1-BY", "x");
+            site.Sql("INSERT INTO CHECKOUT (Employee, Item, CribBin, Quantity, DateIssued) VALUES ('RLR1-BY', 'RLR1-IT', '1-RLR1', 1, NOW())");
+            string checkout = site.Sql("SELECT Id FROM CHECKOUT WHERE Employee = 'RLR1-BY'").ToString();
+            SiteClient browser;
+            string pageId = PageId(OpenFromMenu("RLR1", "/RETURNITEMS/RETURNITEMS", out browser));
+            browser.Post("Go/ReturnItems/_ReturnEmployeeCallback/", Form("pageId", pageId, "EmployeeID", "RLR1-BY", "AllCribs", "false"));
+            Assert.Contains("\"item\":\"RLR1-IT\"", browser.Post("Go/ReturnItems/AddItem/", Form("pageId", pageId, "cmd", "add", "gridkey", checkout, "returncode", "0")).Html);
+
+            // The return list offers the line's lots.
+            SitePage list = browser.Get("Go/ReturnItems/_ReturnBinGrid/?pageId=" + pageId);
+            Assert.Contains(">RLR1-A</option>", list.Html);
+            SendForm(browser, list, "LotNumberDone", null, "lotNo", lot, "cmd", "OK");
+            Assert.Contains("Returned 1 of 1 items successfully", browser.Post("Go/ReturnItems/ReturnItemsClick/", Form("pageId", pageId, "cmd", "return", "status", "1")).Html);
+            Assert.Equal(2, BinQuantity("1-RLR1"));
+            Assert.Equal(lot, site.Sql("SELECT LotNo FROM TRANS WHERE CribBin = '1-RLR1' AND TypeDescription = 'RETN'").ToString());
+        }
+
         [Fact]
         public void ReturnCheckedOutItemsAndNewStock()
         {

@@ -264,6 +264,36 @@ namespace ValviVik.Tests.Site
             Assert.Equal(1L, site.Sql("SELECT COUNT(*) FROM TRANSFERS WHERE ItemNumber = 'TRF-I1' AND Quantity = 2 AND TransferStatus = 0 AND TransferType = 1"));
         }
 
+        [Fact]
+        public void ALotTrackedItemIsTransferredAndCompletedFromItsLot()
+        {
+            site.AddEmployee("M2TLT1", "Tlt123");
+            AddTransTypes("TROUT", "TRIN");
+            AddItem("TLT-I1", "1-TLT1", 10, 50, "1-TLT2", 0, 50);
+            site.Sql("UPDATE INVENTRY SET TrackLotNumber = 1 WHERE ItemNumber = 'TLT-I1';" +
+                "INSERT INTO LOTNUMBER (LotItemNumber, LotNumber, LotTotalQuantity, LotInactive) VALUES ('TLT-I1', 'TLT-A', 10, 0)");
+            string lot = site.Sql("SELECT LotNo FROM LOTNUMBER WHERE LotNumber = 'TLT-A'").ToString();
+            SiteClient browser = site.LogIn("M2TLT1", "Tlt123");
+
+            // Transfer now refuses it without its lot, then asks it; the source bins offer the item's lots.
+            SitePage screen = EnterTransfer(browser, "TLT-I1", "1-TLT1", "1-TLT2", "3");
+            Assert.Contains("A lot number is required for item", Send(browser, screen, "OnTransferNow", null, "status", "1").Html);
+            Assert.Contains("\"LNValid\":\"true\"", Send(browser, screen, "OnTransferNow", null, "status", "1").Html);
+            SitePage from = browser.Get("Go/TransferItems/_FromLocationGrid/");
+            Assert.Contains(">TLT-A</option>", from.Html);
+            Send(browser, from, "LotNumberOkay", null, "lotNo", lot);
+            Assert.Contains("completed.", Send(browser, screen, "OnTransferNow", null, "status", "1").Html);
+            Assert.Equal("7 3", site.Sql("SELECT GROUP_CONCAT(BinQuantity ORDER BY CribBin SEPARATOR ' ') FROM STATION WHERE Item = 'TLT-I1'"));
+
+            // Completing a scheduled one asks it too, on the complete transfers screen.
+            object counter = ScheduleTransfer(browser, "TLT-I1", "1-TLT1", "1-TLT2", "2");
+            screen = ChooseTransfer(browser, counter);
+            Assert.Contains("\"Status\":\"LotNumberRequired\"", Send(browser, screen, "CompleteOrInitiateTransfersClick", null, "cmd", "COMPLETE").Html);
+            Send(browser, screen, "LotNumberOkay", null, "lotNo", lot);
+            Assert.Contains("1 of 1 transfers processed successfully", Send(browser, screen, "CompleteOrInitiateTransfersClick", null, "cmd", "COMPLETE").Html);
+            Assert.Equal("5 5", site.Sql("SELECT GROUP_CONCAT(BinQuantity ORDER BY CribBin SEPARATOR ' ') FROM STATION WHERE Item = 'TLT-I1'"));
+        }
+
         /// <summary>A transfer scheduled on the transfer screen; its counter.</summary>
         object ScheduleTransfer(SiteClient browser, string item, string from, string to, string quantity)
         {

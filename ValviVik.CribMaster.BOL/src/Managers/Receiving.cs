@@ -187,6 +187,19 @@ namespace ValviVik.CribMaster.BOL.Managers.Receiving
         {
             ValidationRules.AddRule(QuantityValid, "RecdQuantity");
             ValidationRules.AddRule(BinValid, "CribBin");
+            ValidationRules.AddRule(lotnumberrequired, "LotNo");
+        }
+
+        /// <summary>
+        /// A lot-tracked bin needs the lot the quantity goes into.
+        /// </summary>
+        static bool lotnumberrequired(object target, RuleArgs e)
+        {
+            ReceiveOneItem i = (ReceiveOneItem)target;
+            STATION st = string.IsNullOrEmpty(i.CribBin) ? null : WORMapperBusinessBase<STATION>.Get(i.CribBin);
+            if (st != null && st.IsTrackLotNumber && i.LotNo == 0)
+                return StockHelper.RuleFails(e, string.Format("A lot number is required for item '{0}'.", i.Item));
+            return true;
         }
 
         static bool QuantityValid(object target, RuleArgs e)

@@ -241,6 +241,19 @@ namespace ValviVik.CribMaster.BOL.Managers.IssueManager
             ValidationRules.AddRule(QuantityValid, "Quantity");
             ValidationRules.AddRule(CribBinValid, "CribBin");
             ValidationRules.AddRule(ReasonRequired, "TransReasonCode");
+            ValidationRules.AddRule(lotnumberrequired, "LotNo");
+        }
+
+        /// <summary>
+        /// A lot-tracked bin needs the lot the quantity goes back to.
+        /// </summary>
+        static bool lotnumberrequired(object target, RuleArgs e)
+        {
+            ReturnBin bin = (ReturnBin)target;
+            STATION station = string.IsNullOrEmpty(bin.CribBin) ? null : WORMapperBusinessBase<STATION>.Get(bin.CribBin);
+            if (station != null && station.IsTrackLotNumber && bin.LotNo.GetValueOrDefault() == 0)
+                return StockHelper.RuleFails(e, string.Format("A lot number is required for item '{0}'.", bin.ItemNumber));
+            return true;
         }
 
         static bool QuantityValid(object target, RuleArgs e)
