@@ -289,6 +289,24 @@ namespace ValviVik.Tests.Site
         }
 
         [Fact]
+        public void BinQuantityIsChangedFromTheCribBinsGridAndPage()
+        {
+            site.AddEmployee("PPBINQTY", "Qty123");
+            site.Sql("INSERT INTO EmployeeSite (EmployeeID, SiteID, SiteAccessOption, CribAccessOption) VALUES ('PPBINQTY', 'DEFAULT', 1, 1)");
+            site.Sql("INSERT INTO Crib (Crib, Name, SiteID) VALUES (48, 'Crib 48', 'DEFAULT')");
+            SiteClient browser = site.LogIn("PPBINQTY", "Qty123");
+            browser.Submit(browser.Get("Go/INVENTORY/Properties/-1"), Fields("ItemNumber", "PPNUT", "Description1", "Nut"));
+            AddBin(browser, "PPNUT", "48-D1");
+
+            SitePage changer = browser.SubmitForm(browser.Get("CRIBBIN/CRIBBINGRIDPROPERTIES"), Fields("Id", "48-D1"), "BinQtyChanger");
+            Assert.Contains("\"Success\":true", browser.SubmitForm(changer, Fields("NewBinQuantity", "7", "Comment", "recount", "cmd", "commit"), "YesBinQtyChngr").Html);
+            Assert.Equal(7, System.Convert.ToInt32(site.Sql("SELECT BinQuantity FROM STATION WHERE CribBin = '48-D1'")));
+            // The bin's page opens the change of its own quantity.
+            Match adjust = Regex.Match(browser.Get("Go/CRIBBIN/Properties/48-D1").Html, "href=\"/(Go/CRIBBIN/BinQtyChanger/48-D1[^\"]*)\"");
+            Assert.Contains("Bin Quantity: 7", browser.Get(adjust.Groups[1].Value.Replace("&amp;", "&")).Html);
+        }
+
+        [Fact]
         public void ReworkBinIsMadeForTheReworkedItemOfAReworkableBinsItemOnlyOnce()
         {
             site.AddEmployee("PPRWBIN", "Rework123");

@@ -489,7 +489,7 @@ namespace ValviVik.Tests.Site
             Assert.Contains("\"Success\":true", browser.Submit(popup, Form("CribBin", "01-RCV1B", "Bin", "RCV1B")).Html);
             Assert.Equal("RCV1-IT", site.Sql("SELECT Item FROM STATION WHERE CribBin = '01-RCV1B'"));
             // Its quantity (the changer reads the bin the popup left as the page's bin; here it only validates): a negative one is refused.
-            SitePage qty = browser.Get("Go/ReceiveItems/BinQtyChanger/01-RCV1B?pageId=" + pageId);
+            SitePage qty = browser.Get(Regex.Match(popup.Html, "href=\"/(Go/ReceiveItems/BinQtyChanger/[^\"]*)\"").Groups[1].Value.Replace("&amp;", "&"));
             Assert.Contains("\"Success\":false", browser.Submit(qty, Form("NewBinQuantity", "-1")).Html);
             Assert.Contains("\"Success\":true", browser.Submit(qty, Form("NewBinQuantity", "6")).Html);
             Assert.Equal(0, BinQuantity("01-RCV1B"));

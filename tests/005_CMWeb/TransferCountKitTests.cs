@@ -444,7 +444,13 @@ namespace ValviVik.Tests.Site
             Assert.Contains("<td>1-CTU9</td>", popup.Html);
             Assert.DoesNotContain("<td>1-CTU2</td>", popup.Html);
             // A new bin is added in the transfer's crib, for its item.
-            Assert.Contains("value=\"CTU-I1\"", Follow(browser, popup, "_AddCribBinPopUp").Html);
+            SitePage add = Follow(browser, popup, "_AddCribBinPopUp");
+            Assert.Contains("value=\"CTU-I1\"", add.Html);
+            // Its quantity from the popup (the changer validates it for the bin added: a negative one is refused).
+            Assert.Contains("\"Success\":true", browser.Submit(add, Form("CribBin", "01-CTU8", "Bin", "CTU8")).Html);
+            SitePage qty = Follow(browser, add, "BinQtyChanger");
+            Assert.Contains("\"Success\":false", Send(browser, qty, "YesBinQtyChngr", null, "NewBinQuantity", "-1").Html);
+            Assert.Contains("\"Success\":true", Send(browser, qty, "YesBinQtyChngr", null, "NewBinQuantity", "3").Html);
             // The bin the transfer is for already, and a bin of another crib, are no other location for it.
             Assert.DoesNotContain("\"CribBin\"", Send(browser, popup, "UnAssignedBinLocationPopupOk", null, "CribBin", "1-CTU2", "status", "1").Html);
             Assert.DoesNotContain("\"CribBin\"", Send(browser, popup, "UnAssignedBinLocationPopupOk", null, "CribBin", "812-CTU9", "status", "1").Html);
