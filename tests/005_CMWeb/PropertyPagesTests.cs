@@ -301,9 +301,38 @@ namespace ValviVik.Tests.Site
             SitePage changer = browser.SubmitForm(browser.Get("CRIBBIN/CRIBBINGRIDPROPERTIES"), Fields("Id", "48-D1"), "BinQtyChanger");
             Assert.Contains("\"Success\":true", browser.SubmitForm(changer, Fields("NewBinQuantity", "7", "Comment", "recount", "cmd", "commit"), "YesBinQtyChngr").Html);
             Assert.Equal(7, System.Convert.ToInt32(site.Sql("SELECT BinQuantity FROM STATION WHERE CribBin = '48-D1'")));
-            // The bin's page opens the change of its own quantity.
-            Match adjust = Regex.Match(browser.Get("Go/CRIBBIN/Properties/48-D1").Html, "href=\"/(Go/CRIBBIN/BinQtyChanger/48-D1[^\"]*)\"");
-            Assert.Contains("Bin Quantity: 7", browser.Get(adjust.Groups[1].Value.Replace("&amp;", "&")).Html);
+            // The bin's page opens the change of its own quantity; its history tab lists the change.
+            SitePage page = browser.Get("Go/CRIBBIN/Properties/48-D1");
+            Assert.Contains("Bin Quantity: 7", Follow(browser, page, "BinQtyChanger").Html);
+            Assert.Contains("<td>COUNT</td>", Follow(browser, page, "_HistoryGrid").Html);
+        }
+
+        [Fact]
+        public void CribBinPageResetsItsPlantQuantityAndTheItemPageShowsItsHistory()
+        {
+            site.AddEmployee("PPHIST", "Hist123");
+            site.Sql("INSERT INTO EmployeeSite (EmployeeID, SiteID, SiteAccessOption, CribAccessOption) VALUES ('PPHIST', 'DEFAULT', 1, 1)");
+            site.Sql("INSERT INTO Crib (Crib, Name, SiteID) VALUES (49, 'Crib 49', 'DEFAULT')");
+            SiteClient browser = site.LogIn("PPHIST", "Hist123");
+            browser.Submit(browser.Get("Go/INVENTORY/Properties/-1"), Fields("ItemNumber", "PPBOLT", "Description1", "Bolt"));
+            AddBin(browser, "PPBOLT", "49-F1");
+            site.Sql("INSERT INTO VENDOR (VendorNumber, VendorName) SELECT 'PPH-V', 'Supplier' FROM DUAL WHERE NOT EXISTS (SELECT * FROM VENDOR WHERE VendorNumber = 'PPH-V');" +
+                "INSERT INTO PO (PONumber, POStatusNo, PODate, Vendor) VALUES (93901, 1, NOW(), 'PPH-V');" +
+                "INSERT INTO PODETAIL (PONumber, Item, CribBin, Crib, Quantity, Cost, DateOrdered, VendorNumber) VALUES (93901, 'PPBOLT', '49-F1', 49, 3, 1.5, NOW(), 'PPH-V')");
+
+            // The bin counted meanwhile: the page's bin takes the quantities the database holds.
+            SitePage page = browser.Get("Go/CRIBBIN/Properties/49-F1");
+            site.Sql("UPDATE STATION SET BinQuantity = 4, Quantity = 4 WHERE CribBin = '49-F1'");
+            Assert.Contains("\"Success\":true", browser.SubmitForm(page, Fields(), "ResetPlantQuantity").Html);
+            Assert.Contains("value=\"4\"", browser.Get("Go/CRIBBIN/_PropertiesCribBinCallback/?pageId=CRIBBIN_Properties_49_F1").Html);
+            Assert.Contains("<td>93901</td>", Follow(browser, browser.Get("Go/INVENTORY/Properties/PPBOLT"), "_HistoryGrid").Html);
+        }
+
+        static SitePage Follow(SiteClient browser, SitePage page, string action)
+        {
+            Match link = Regex.Match(page.Html, "href=\"/([^\"]*/" + action + "/[^\"]*)\"");
+            Assert.True(link.Success, "No link to " + action + " on " + page.Address);
+            return browser.Get(link.Groups[1].Value.Replace("&amp;", "&"));
         }
 
         [Fact]
@@ -383,19 +412,24 @@ namespace ValviVik.Tests.Site
             browser.Submit(browser.Get("Go/INVENTORY/Properties/-1"), Fields("ItemNumber", "PPTAPE", "Description1", "Tape"));
             AddBin(browser, "PPMETER", "47-E1");
 
+            // The serialized item's page links its serial IDs' creation; another item's does not.
+            Assert.DoesNotContain("CreateSerialID", browser.Get("Go/INVENTORY/Properties/PPTAPE").Html);
             SitePage plain = browser.Get("Go/Inventory/CreateSerialID/PPTAPE");
             Assert.Contains("Item &#39;PPTAPE&#39; is not serialized.", plain.Html);
 
-            SitePage page = browser.Get("Go/Inventory/CreateSerialID/PPMETER");
+            SitePage page = Follow(browser, browser.Get("Go/INVENTORY/Properties/PPMETER"), "CreateSerialID");
             Assert.Equal("Create Serial ID", page.Title);
             var serial = Fields("pageId", "Inventory_CreateSerialID_PPMETER");
             browser.Post("Go/Inventory/UpdateCreateSerialID/", Add(serial, "propertyname", "TargetCrib", "value", "47"));
             Assert.Contains("47-E1", browser.Get("Go/Inventory/_AvailableBinLocationsGrid/?pageId=Inventory_CreateSerialID_PPMETER").Html);
             browser.Post("Go/Inventory/UpdateCreateSerialID/", Add(serial, "propertyname", "IsItemNumberUsedForSerialIdPrefix", "value", "true"));
             Assert.Contains("\"success\":true", browser.Post("Go/Inventory/AddToSerialIDListClick/", Add(serial, "cribbin", "47-E1", "quantity", "2")).Html);
-            Assert.Contains("PPMETER-0002", browser.Get("Go/Inventory/_SerialIdsToCreateGrid/?pageId=Inventory_CreateSerialID_PPMETER").Html);
+            SitePage list = browser.Get("Go/Inventory/_SerialIdsToCreateGrid/?pageId=Inventory_CreateSerialID_PPMETER");
+            Assert.Contains("PPMETER-0002", list.Html);
+            // The first taken off the list again is not created.
+            Assert.Contains("\"success\":true", browser.SubmitForm(list, Fields(), "RemoveFromSerialIDListClick").Html);
             Assert.Contains("\"success\":true", browser.Post("Go/Inventory/CreateSerialIDClick/", serial).Html);
-            Assert.Equal(2L, site.Sql("SELECT COUNT(*) FROM ItemSerial WHERE ItemNumber = 'PPMETER' AND CribBin = '47-E1'"));
+            Assert.Equal("PPMETER-0002", site.Sql("SELECT GROUP_CONCAT(SerialID) FROM ItemSerial WHERE ItemNumber = 'PPMETER'"));
         }
 
         [Fact]
