@@ -161,10 +161,13 @@ namespace ValviVik.Tests.Site
             SiteClient browser;
             string pageId;
             OpenIssue("SER1", "SER1-TO", out browser, out pageId);
-            // The line takes a serial ID of the bin by itself; a serial ID goes out one at a time.
+            // The line takes a serial ID of the bin by itself; the user chooses the other from the bin's; a serial ID goes out one at a time.
             SitePage list = browser.Post("Go/IssueItems/_IssuePickList/", Form("pageId", pageId, "cmd", "add", "key", "1-SER1", "issueRemaining", "false"));
-            string serial = Regex.Match(list.Html, "<td>(SER1-[AB])</td>").Groups[1].Value;
-            Assert.NotEqual("", serial);
+            string taken = Regex.Match(list.Html, "<td>(SER1-[AB])").Groups[1].Value;
+            Assert.NotEqual("", taken);
+            string serial = taken == "SER1-A" ? "SER1-B" : "SER1-A";
+            SitePage serials = browser.Get(Regex.Match(list.Html, "href=\"/(Go/IssueItems/_SerialIdGrid/[^\"]*)\"").Groups[1].Value.Replace("&amp;", "&"));
+            Assert.Contains("\"isvalid\":true", SendForm(browser, serials, "SelectSerialID", "value=\"" + serial + "\"").Html);
             Assert.Contains("A serialized item is issued one at a time.",
                 browser.Post("Go/IssueItems/UpdateQty/", Form("pageId", pageId, "field", "Quantity_1-SER1_" + serial + "_", "value", "2")).Html);
             browser.Post("Go/IssueItems/UpdateQty/", Form("pageId", pageId, "field", "Quantity_1-SER1_" + serial + "_", "value", "1"));
