@@ -184,6 +184,10 @@ namespace ValviVik.Tests.Site
             Assert.Contains("\"success\":true", browser.Post("Go/SerialInformation/YesStatusChange/", Fields("pageId", pageId, "Id", "R14STS")).Html);
             Assert.Contains("\"Success\":true", browser.Submit(serial, Fields()).Html);
             Assert.Equal("1-R14STS", site.Sql("SELECT CribBin FROM ITEMSERIAL WHERE SerialID = 'R14STS' AND Status = 1"));
+            // The status change offers a new bin for the item, and clears the bin: checked in without one goes back to unassigned.
+            change = browser.Get("Go/SerialInformation/_StatusChange/?pageId=" + pageId + "&Id=R14STS");
+            Assert.Contains("R14STSITEM", browser.Get(HttpUtility.HtmlDecode(Regex.Match(change.Html, "href=\"/([^\"]*/_AddCribBinPopUp[^\"]*)\"").Groups[1].Value)).Html);
+            Assert.Contains("\"transactionID\":\"0\"", browser.Submit(FormAt(change, "/ClearCribBin"), Fields()).Html);
 
             SitePage history = browser.Get("Go/SerialInformation/_PropertiesStatusHistoryGrid/?pageId=" + pageId + "&Id=R14STS");
             object entry = site.Sql("SELECT SerialStatusHistoryNo FROM SERIALSTATUSHISTORY WHERE SerialId = 'R14STS' AND Status = 1");
@@ -204,6 +208,10 @@ namespace ValviVik.Tests.Site
             SitePage gauge = browser.Get("SerialInformation/Properties/R14GAUGE");
             Assert.Contains("\"nextCertifyDate\":\"7/15/2026\"", browser.Submit(FormAt(gauge, "/NextCertifyDateCalc"), Fields()).Html);
             Assert.Contains("value=\"6\"", FormAt(gauge, "Gauge_OvrCertifyInterval").Html);
+            Assert.Contains("\"inactiveDays\":", browser.Submit(FormAt(gauge, "/RecalcInactiveDays"), Fields()).Html);
+            Assert.Contains("\"success\":true,\"count\":", browser.Submit(FormAt(gauge, "/RepairCalcCycleCount"), Fields()).Html);
+            foreach (string tab in new[] { "_CurrentUsage", "_RFIDHistoryGrid" })
+                Assert.Contains("<table class=\"cm-grid\"", browser.Get(HttpUtility.HtmlDecode(Regex.Match(gauge.Html, "href=\"/([^\"]*/" + tab + "[^\"]*)\"").Groups[1].Value)).Html);
 
             SitePage special = FormAt(gauge, "Gauge_SpecialCertifyDate");
             Assert.Contains("\"success\":false", browser.Submit(special, Fields("value", "not a date")).Html);
