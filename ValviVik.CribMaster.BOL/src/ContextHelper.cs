@@ -342,8 +342,10 @@ namespace ValviVik.CribMaster.BOL
     }
 
     /// <summary>
-    /// Geographic position of an address. Geocoding is an outside web service that this program
-    /// does not reach: an address comes back unresolved (no coordinates), formatted as given.
+    /// Geographic position of an address, asked of the outside geocoding web service that the
+    /// "GeoCodeServiceUrl" setting names: the address goes as its "address" parameter, the answer
+    /// is an XML GeocodeResponse (status, and a result's formatted_address and geometry/location
+    /// lat and lng).
     /// </summary>
     [Serializable]
     public class GeoCode
@@ -354,7 +356,22 @@ namespace ValviVik.CribMaster.BOL
 
         public static GeoCode GetCoordenates(string address)
         {
-            return new GeoCode { FormattedAddress = address == null ? null : address.Trim() };
+            string service = System.Configuration.ConfigurationManager.AppSettings["GeoCodeServiceUrl"];
+            if (string.IsNullOrEmpty(service))
+                throw new InvalidOperationException("No geocoding service is set (GeoCodeServiceUrl).");
+            var answer = new System.Xml.XmlDocument();
+            using (var client = new System.Net.WebClient { Encoding = System.Text.Encoding.UTF8 })
+                answer.LoadXml(client.DownloadString(service + (service.Contains("?") ? "&" : "?") + "address=" + Uri.EscapeDataString(address ?? string.Empty)));
+            System.Xml.XmlNode status = answer.SelectSingleNode("/GeocodeResponse/status");
+            System.Xml.XmlNode result = answer.SelectSingleNode("/GeocodeResponse/result");
+            if (status == null || status.InnerText != "OK" || result == null)
+                throw new InvalidOperationException(string.Format("The address '{0}' was not found ({1}).", address, status == null ? string.Empty : status.InnerText));
+            return new GeoCode
+            {
+                Latitude = double.Parse(result.SelectSingleNode("geometry/location/lat").InnerText, System.Globalization.CultureInfo.InvariantCulture),
+                Longitude = double.Parse(result.SelectSingleNode("geometry/location/lng").InnerText, System.Globalization.CultureInfo.InvariantCulture),
+                FormattedAddress = result.SelectSingleNode("formatted_address").InnerText
+            };
         }
     }
 

@@ -86,6 +86,27 @@ namespace ValviVik.Tests.Site
         }
 
         [Fact]
+        public void SiteProfileTakesTheGeoCodeOfItsAddressFromTheGeocodingService()
+        {
+            using (var service = new GeoCodeServer.GeoCodeServer(SiteFixture.GeoCodePort))
+            {
+                service.Add("1 Main Street, Springfield", 39.7817, -89.6501);
+                site.AddEmployee("PPGEO", "Geo123");
+                SiteClient browser = site.LogIn("PPGEO", "Geo123");
+                browser.Submit(browser.Get("Go/SiteProfile/Properties/-1"), Fields("SiteID", "PPGEO", "SiteDescription", "Geo plant", "SiteShipTo1", "1 Main Street", "SiteShipTo2", "Springfield"));
+                SitePage page = browser.Get("Go/SiteProfile/Properties/PPGEO");
+
+                Assert.Contains("\"success\":false", browser.SubmitForm(page, Fields("address", "Nowhere 9"), "GetGeoCode").Html);
+                SitePage geo = browser.SubmitForm(page, Fields(), "GetGeoCode");
+                Assert.Contains("\"formattedAddress\":\"1 Main Street, Springfield\"", geo.Html);
+                // The answer fills the page's latitude and longitude, saved with the site.
+                Assert.Contains("\"Success\":true", browser.Submit(page, Fields("Latitude", Regex.Match(geo.Html, "\"latitude\":([-0-9.]+)").Groups[1].Value,
+                    "Longitude", Regex.Match(geo.Html, "\"longitude\":([-0-9.]+)").Groups[1].Value)).Html);
+                Assert.Equal("39.7817 -89.6501", site.Sql("SELECT CONCAT(0 + Latitude, ' ', 0 + Longitude) FROM SiteProfile WHERE SiteID = 'PPGEO'"));
+            }
+        }
+
+        [Fact]
         public void CribIsAddedBySomeoneWithSiteAccessAndAnEmployeeGivenAccessToIt()
         {
             // Without access to the crib's site the crib is refused.

@@ -102,6 +102,12 @@ namespace ValviVik.Tests.Site
             get { return Path.Combine(RepositoryRoot(), "005_CMWeb"); }
         }
 
+        /// <summary>The port of the geocoding stand-in the site asks ($CM_GEOCODE_PORT, default 18750).</summary>
+        public static int GeoCodePort
+        {
+            get { return int.Parse(Environment.GetEnvironmentVariable("CM_GEOCODE_PORT") ?? "18750"); }
+        }
+
         /// <summary>The site's address (http://127.0.0.1:PORT/).</summary>
         public Uri Address { get; private set; }
 
@@ -179,6 +185,9 @@ namespace ValviVik.Tests.Site
                 string db = key == "Base" ? Database : Database + "_" + key.ToLowerInvariant();
                 add.SetAttributeValue("connectionString", "Data Source=127.0.0.1," + dbPort + ";Initial Catalog=" + db + ";User ID=cribmaster;Password=cribmaster");
             }
+            foreach (XElement add in config.Root.Element("appSettings").Elements("add"))
+                if ((string)add.Attribute("key") == "GeoCodeServiceUrl")
+                    add.SetAttributeValue("value", "http://127.0.0.1:" + GeoCodePort + "/maps/api/geocode/xml");
             config.Save(to);
         }
 
