@@ -70,6 +70,7 @@ namespace ValviVik.Tests.BOL
             Assert.Equal(2, BolStock.Quantity("30-BK"));
             Assert.Equal(1, BolStock.Quantity("30-BKC1"));
             Assert.Equal(1, BolStock.Quantity("30-BKC2"));
+            Assert.Equal(-2, Convert.ToInt32(BolStock.Value("SELECT Quantity FROM TRANS WHERE TypeDescription = 'TRIN' AND CribBin = '30-BK' AND Item = 'BK'")));
 
             KitDisassembler disassembler = TransactionableObject<KitDisassembler>.Create();
             disassembler.CribBin = "30-BK";

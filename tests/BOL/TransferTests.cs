@@ -98,10 +98,17 @@ namespace ValviVik.Tests.BOL
             manager.AddTransfer(request);
             manager.Save(true);
             Assert.Equal(10, BolStock.Quantity("31-BT3"));
+            Assert.Equal("-4 30-BT3", BolStock.Value("SELECT CONCAT(Quantity, ' ', OtherCribBin) FROM TRANS WHERE TypeDescription = 'TRIN' AND CribBin = '31-BT3'"));
             request = Pending("BT3");
             Assert.True(request.CanDelete());
+            request.Flags = TransferFlags.Initiate;
+            manager = TransferManager.Create();
+            manager.AddTransfer(request, true);
+            manager.Save();
 
-            TransferDeleter.Create(request, false, null).Save();
+            TransferDeleter.Create(Pending("BT3"), true, null).Save();
+            Assert.Equal(10, BolStock.Quantity("31-BT3"));
+            Assert.Equal(-8L, Convert.ToInt64(BolStock.Value("SELECT SUM(Quantity) FROM TRANS WHERE TypeDescription = 'TRIN' AND CribBin = '31-BT3'")));
             Assert.DoesNotContain(new Assistant().GetTransferList(), t => t.ItemNumber == "BT3");
         }
 

@@ -447,7 +447,7 @@ namespace ValviVik.CribMaster.BOL.Managers
             int qty = Math.Abs(delta == 0 ? tr.TsfQuantity : delta);
             TRANS trans = StockHelper.NewTrans(station, type, type == "TRIN" ? -qty : qty);
             trans.Item = transfer.ItemNumber;
-            trans.OtherCribBin = type == "TROUT" ? transfer.CribBinTo : transfer.CribBinFrom;
+            trans.OtherCribBin = type == "TROUT" || string.Equals(station.CribBin, transfer.CribBinFrom, StringComparison.OrdinalIgnoreCase) ? transfer.CribBinTo : transfer.CribBinFrom;
             trans.SerialID = transfer.SerialId;
             trans.LotNo = transfer.LotNo;
             if (!string.IsNullOrEmpty(tr.TransReasonCode))
@@ -480,7 +480,7 @@ namespace ValviVik.CribMaster.BOL.Managers
                     kits = _transferList.First(t => t.Counter == first.Counter).TsfQuantity / Math.Max(bomQty, 1);
                 if (kits <= 0)
                     continue;
-                TRANS trans = StockHelper.NewTrans(kitBin, "TRIN", kits);
+                TRANS trans = StockHelper.NewTrans(kitBin, "TRIN", -kits);
                 trans.SerialID = first.KitSerialId;
                 StockHelper.Post(transaction, kitBin, trans, kits, null);
             }
@@ -885,7 +885,7 @@ namespace ValviVik.CribMaster.BOL.Managers
             if (t.TransferStatus.GetValueOrDefault() == (byte)TransferRequest.TransferStatuses.Initiated)
             {
                 STATION from = StockHelper.GetStation(t.CribBinFrom);
-                TRANS back = StockHelper.NewTrans(from, "TRIN", t.Quantity.GetValueOrDefault());
+                TRANS back = StockHelper.NewTrans(from, "TRIN", -t.Quantity.GetValueOrDefault());
                 back.OtherCribBin = t.CribBinTo;
                 if (!string.IsNullOrEmpty(_reasonCode))
                     back.NewOrMostRecentDetail.TransReasonCode = _reasonCode;
