@@ -534,6 +534,10 @@ namespace ValviVik.Tests.Site
             Assert.Equal(0, BinQuantity("1-INS1"));
             // The queue is done: another fail finds nothing to fail.
             Assert.Contains("\"success\":false", SendForm(browser, popup, "UpdateFailReceiptsPopUp", null, "FailQuantity", "1", "command", "Yes").Html);
+            // The returned line leaves the inspection list; the rest stays on it.
+            SitePage again = browser.Get("RECEIVEITEMS/INSPECTRECEIPTS");
+            Assert.DoesNotContain("<td>91003</td><td>" + line + "</td>", again.Html);
+            Assert.Contains("<td>91003</td>", again.Html);
         }
 
         [Fact]

@@ -91,7 +91,7 @@ namespace ValviVik.CribMaster.BOL.Managers.Receiving
 
         public string GetInspectFilter()
         {
-            string filter = "RECEIVED IS NULL AND TOINSPECTIONDATE IS NOT NULL";
+            string filter = "RECEIVED IS NULL AND TOINSPECTIONDATE IS NOT NULL AND RETURNEDDATE IS NULL";
             if (!AllCribs)
                 filter += string.Format(" AND CRIB={0}", Crib ?? ContextHelper.CurrentCrib);
             return filter;
@@ -192,6 +192,8 @@ namespace ValviVik.CribMaster.BOL.Managers.Receiving
         static bool QuantityValid(object target, RuleArgs e)
         {
             ReceiveOneItem i = (ReceiveOneItem)target;
+            if (i._detail.ReturnedDate.HasValue)
+                return StockHelper.RuleFails(e, string.Format("Purchase order line {0} is returned.", i.PODetailID));
             if (i.RecdQuantity < 0)
                 return StockHelper.RuleFails(e, "The received quantity cannot be negative.");
             if (i.RecdQuantity > i.Quantity)
@@ -360,7 +362,7 @@ namespace ValviVik.CribMaster.BOL.Managers.Receiving
         static bool AtInspection(object target, RuleArgs e)
         {
             FailOneItem f = (FailOneItem)target;
-            if (!f._item.ToInspectionDate.HasValue || f._item.Received.HasValue)
+            if (!f._item.ToInspectionDate.HasValue || f._item.Received.HasValue || f._item.GetPODetail().ReturnedDate.HasValue)
                 return StockHelper.RuleFails(e, string.Format("Purchase order line {0} is not at inspection.", f._item.PODetailID));
             return true;
         }
