@@ -148,6 +148,9 @@ namespace ValviVik.Tests.Site
             Assert.Equal(DBNull.Value, site.Sql("SELECT Received FROM PODETAIL WHERE Id = @0", done[1]));
             Assert.Equal(6, site.Sql("SELECT BinQuantity FROM STATION WHERE CribBin = '1-P19'"));
             Assert.Equal(-4, site.Sql("SELECT Quantity FROM TRANS WHERE CribBin = '1-P19' AND RelatedKey = @0", done[0].ToString()));
+            // A second un-receive of the line is refused and takes nothing more.
+            Assert.Contains("Line " + done[1] + " is not received.", browser.Post("Go/Purchasing/UnReceiveData/", Fields("PODetailId", done[1].ToString())).Html);
+            Assert.Equal(6, site.Sql("SELECT BinQuantity FROM STATION WHERE CribBin = '1-P19'"));
             // The closed order is partly received again.
             Assert.Equal((short)2, site.Sql("SELECT POStatusNo FROM PO WHERE PONumber = @0", done[0]));
         }

@@ -312,7 +312,8 @@ namespace CMWeb.Controllers
             if (!string.IsNullOrEmpty(PODetailId) && (ActiveUnReceiveOneItem == null || !ActiveUnReceiveOneItem.PODetailID.ToString().Equals(PODetailId)))
                 ActiveUnReceiveOneItem = UnReceiveOneItem.Create(selectedPODETAIL);
 
-
+            // The rules are checked again: a line un-received since is refused.
+            ActiveUnReceiveOneItem.MarkSerialIDCountChanged();
             if (ActiveUnReceiveOneItem.IsValid)
             {
                 ActiveUnReceiveOneItem.Save();

@@ -328,7 +328,8 @@ namespace ValviVik.CribMaster.BOL.Managers
         static bool CanUnreceive(object target, RuleArgs e)
         {
             UnReceiveOneItem u = (UnReceiveOneItem)target;
-            if (!u._detail.Received.HasValue)
+            PODETAIL current = WORMapperBusinessBase<PODETAIL>.Get(u._detail.Id);
+            if (current == null || !current.Received.HasValue)
                 return StockHelper.RuleFails(e, string.Format("Line {0} is not received.", u._detail.Id));
             int qty = u._detail.Quantity.GetValueOrDefault();
             if (u.Serialized && u.SelectedSerialIDCount != qty)
