@@ -447,6 +447,20 @@ namespace ValviVik.Tests.Site
         }
 
         [Fact]
+        public void ReceiveALineFromTheListOfAllCribs()
+        {
+            Stock("RAC1-IT", 0, "1-RAC1", 0);
+            string line = Order(91010, "RAC1-IT", "1-RAC1", 2).ToString();
+            SiteClient browser;
+            SitePage screen = OpenFromMenu("RAC1", "/RECEIVEITEMS/RECEIVEITEMS", out browser);
+            SitePage all = SendForm(browser, screen, "_ReceiveItemsGrid", "value=\"ALLCRIBS\"", "cmd", "ALLCRIBS");
+            // Each row of the list switched to carries its own line.
+            SendForm(browser, all, "ReceiveUpdateValue", "name=\"key\" value=\"" + line + "\"", "value", "2");
+            Assert.Contains("1 items received successfully", SendForm(browser, screen, "ReceiveItemsClick", null, "cmd", "RECEIVE").Html);
+            Assert.Equal(2, BinQuantity("1-RAC1"));
+        }
+
+        [Fact]
         public void LinesSentToInspectionStayOutOfTheBinUntilTheyPass()
         {
             Stock("RIN1-IT", 0, "1-RIN1", 1);
