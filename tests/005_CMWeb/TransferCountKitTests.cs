@@ -364,6 +364,22 @@ namespace ValviVik.Tests.Site
             Assert.Equal("1 1 8", site.Sql("SELECT CONCAT(t.TrackingCrib, ' ', t.TransferStatus, ' ', s.BinQuantity) FROM TRANSFERS t, STATION s WHERE t.Counter = @0 AND s.CribBin = '812-CTT1'", between));
         }
 
+        [Fact]
+        public void ChooseAllChoosesTheTransfersAllCribsBringsIn()
+        {
+            site.AddEmployee("M2CTA1", "Cta123");
+            site.Sql("INSERT IGNORE INTO CRIB (Crib, Name, SiteID) VALUES (814, 'Crib 814', 'DEFAULT'), (815, 'Crib 815', 'DEFAULT')");
+            AddItem("CTA-I1");
+            site.Sql("INSERT INTO STATION (CribBin, Crib, Bin, Item, BinQuantity) VALUES ('814-CTA1', 814, 'CTA1', 'CTA-I1', 10), ('815-CTA1', 815, 'CTA1', 'CTA-I1', 0)");
+            SiteClient browser = site.LogIn("M2CTA1", "Cta123");
+            object counter = ScheduleTransfer(browser, "CTA-I1", "814-CTA1", "815-CTA1", "3");
+
+            SitePage all = Send(browser, browser.Get("CompleteTransfers/CompleteTransfers"), "_TransferListGrid", "value=\"ALLCRIBS\"", "cmd", "ALLCRIBS");
+            Assert.Contains(Row(counter), all.Html);
+            SitePage chosen = Send(browser, all, "_TransferListGrid", "value=\"CHOOSEALL\"", "cmd", "CHOOSEALL");
+            Assert.Contains("<td>" + counter + "</td><td>CTA-I1</td><td>3</td><td>3</td>", chosen.Html);
+        }
+
         /// <summary>A kit item with its bin in crib 1 and a bill of materials of one component, QTY a kit.</summary>
         void AddKit(string kit, string component, int componentStock, int perKit)
         {
