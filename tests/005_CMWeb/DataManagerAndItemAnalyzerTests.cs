@@ -571,22 +571,19 @@ namespace ValviVik.Tests.Site
         [Fact]
         public void OpportunityItemIsMatchedToTheRepositoryItemOfItsManufacturersPartAndTakesItsSizes()
         {
-            // The match form names the opportunity item's id as the local sales item's: here they are one number.
             site.Sql("INSERT INTO " + pending + ".Opportunity (OpportunityID, Name, OpportunityDescription, UsageType) VALUES (2701, 'Opp27', 'Match 27', 0);" +
                 "INSERT INTO " + pending + ".pSalesItem (SalesItemID, CustomerItemNumber, ItemDescription, ManufacturerName, MfrPartNumber, DefaultIssueType, PSBinSize) VALUES " +
                 "(2701, 'M27-L', 'Local 27', 'Acme27', 'P27', 'T', NULL), (2702, 'M27-V', 'Vault 27', 'Acme27', 'P27', 'T', 'M');" +
-                "INSERT INTO " + pending + ".OpportunityItem (OpportunityItemID, OpportunityID, SalesItemID, CustomerItemNumber, ItemDescription) VALUES (2701, 2701, 2701, 'M27-L', 'Local 27')");
+                "INSERT INTO " + pending + ".OpportunityItem (OpportunityItemID, OpportunityID, SalesItemID, CustomerItemNumber, ItemDescription) VALUES (2703, 2701, 2701, 'M27-L', 'Local 27')");
             site.AddEmployee("IA27", "Ia27pass");
             SiteClient browser = site.LogIn("IA27", "Ia27pass");
 
             Match link = Regex.Match(browser.Get("ItemAnalyzer/Opportunity/Properties/2701").Html, "href=\"/(ItemAnalyzer/Opportunity/_GridSalesItemMatch[^\"]*)\"");
             Assert.True(link.Success);
             SitePage matches = browser.Get(HttpUtility.HtmlDecode(link.Groups[1].Value));
-            // The form's OppItemId is Request["Id"], left empty as the link gives the id in its path: the
-            // test posts the item's id there, as the form means to.
-            Match vault = Regex.Match(matches.Html, "<td>M27-V</td>.*?<form action=\"/([^\"]*)\"[^>]*>.*?name=\"SalesId\" value=\"(\\d+)\"", RegexOptions.Singleline);
+            Match vault = Regex.Match(matches.Html, "<td>M27-V</td>.*?<form action=\"/([^\"]*)\"[^>]*>.*?name=\"SalesId\" value=\"(\\d+)\".*?name=\"OppItemId\" value=\"(\\d*)\"", RegexOptions.Singleline);
             Assert.True(vault.Success, matches.Html);
-            SitePage matched = browser.Post(HttpUtility.HtmlDecode(vault.Groups[1].Value), Form("SalesId", vault.Groups[2].Value, "OppItemId", "2701"));
+            SitePage matched = browser.Post(HttpUtility.HtmlDecode(vault.Groups[1].Value), Form("SalesId", vault.Groups[2].Value, "OppItemId", vault.Groups[3].Value));
 
             Assert.Contains("\"success\":true", matched.Html);
             Assert.Equal("M", site.Sql("SELECT PSBinSize FROM " + pending + ".pSalesItem WHERE SalesItemID = 2701"));

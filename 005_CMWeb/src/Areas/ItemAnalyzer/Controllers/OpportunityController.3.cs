@@ -305,6 +305,7 @@ namespace CMWeb.Areas.ItemAnalyzer.Controllers
             var list = pSalesItem.GetList("ManufacturerName = {0} and MfrPartNumber = {1} and DefaultIssueType = {2}", string.Empty,
                 salesItem != null ? salesItem.ManufacturerName : oppItem.ManufacturerName, salesItem != null ? salesItem.MfrPartNumber : oppItem.MfrPartNumber,
                 salesItem != null ? salesItem.DefaultIssueType : oppItem.DefaultIssueType);
+            ViewData["SalesItemID"] = oppItem.SalesItemID;
             
             return PartialView("_GridSalesItemMatch", list);
         }  
