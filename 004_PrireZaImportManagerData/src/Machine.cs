@@ -201,6 +201,7 @@ namespace PrireZa.ImportManager.Data
 		private List<Placement> _placements;
 
 		/// <summary>The items staged for this machine, in ItemID order; read once per instance.</summary>
+		[System.Web.Script.Serialization.ScriptIgnore]
 		public List<pItem> ItemAssignmentList
 		{
 			get
@@ -219,6 +220,7 @@ namespace PrireZa.ImportManager.Data
 		}
 
 		/// <summary>Bins placed by the last DoTotals, DoItemAssignments or GetExistingToolboxConfiguration.</summary>
+		[System.Web.Script.Serialization.ScriptIgnore]
 		public List<Placement> Placements
 		{
 			get { return _placements ?? (_placements = new List<Placement>()); }

@@ -762,6 +762,7 @@ namespace Csla.WORMapper
         /// Returns the business object type
         /// </summary>
         [Browsable(false)]
+        [System.Web.Script.Serialization.ScriptIgnore]
         public Type ObjectType
         {
             get { return typeof(T); }
@@ -2720,6 +2721,7 @@ namespace Csla.WORMapper
         /// </summary>
         /// <returns></returns>
         [Browsable(false)]
+        [System.Web.Script.Serialization.ScriptIgnore]
         public List<ReferentialIntegrityRule> ReferentialIntegrityRules
         {
             get

@@ -273,8 +273,8 @@ namespace ValviVik.Tests.Site
             SitePage toolbox = browser.Get("DataManager/MachineConfig/Properties/" + box);
             Assert.Equal("Toolbox Box16", toolbox.Title);
             Assert.Contains("name=\"RowCount\" value=\"6\"", toolbox.Html);
-            // (The answer, the machine in JSON, fails on its ObjectType; the change is saved first.)
-            browser.Post("DataManager/MachineConfig/UpdateToolbox", Form("key", box.ToString(), "field", "RowCount", "value", "8"));
+            // The answer is the saved machine in JSON.
+            Assert.Contains("\"RowCount\":8", browser.Post("DataManager/MachineConfig/UpdateToolbox", Form("key", box.ToString(), "field", "RowCount", "value", "8")).Html);
             Assert.Equal(8, Convert.ToInt32(site.Sql("SELECT RowCount FROM " + pending + ".Machine WHERE MachineID = @0", box)));
 
             // An item at row 2, slot 3 is placed there; one past the last slot is not placed.
