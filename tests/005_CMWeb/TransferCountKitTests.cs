@@ -175,6 +175,23 @@ namespace ValviVik.Tests.Site
         }
 
         [Fact]
+        public void ScheduleAllAfterARefusedOkSchedulesEveryBinOfTheCrib()
+        {
+            site.AddEmployee("M2CSA1", "Csa123");
+            site.Sql("INSERT IGNORE INTO CRIB (Crib, Name, SiteID) VALUES (816, 'Crib 816', 'DEFAULT')");
+            object classNo = AddCycleCountClass("CSA-A", 816);
+            AddItem("CSA-I1");
+            site.Sql("UPDATE INVENTRY SET CycleCountClassNo = @0 WHERE ItemNumber = 'CSA-I1'", classNo);
+            site.Sql("INSERT INTO STATION (CribBin, Crib, Bin, Item, BinQuantity) VALUES ('816-CSA1', 816, 'CSA1', 'CSA-I1', 3), ('816-CSA2', 816, 'CSA2', 'CSA-I1', 4)");
+            SiteClient browser = site.LogIn("M2CSA1", "Csa123");
+
+            SitePage scheduler = Follow(browser, browser.Get("CycleCounting/CycleCounting"), "BinScheduler/816");
+            Assert.Contains("Only 2 bin(s) can still be scheduled.", Send(browser, scheduler, "BinSchedulerClick", null, "cmd", "Ok", "BinsToSched", "9").Html);
+            Assert.Contains("\"success\":\"true\"", Send(browser, scheduler, "BinSchedulerClick", null, "cmd", "ScheduleAll", "confirmcmd", "yes").Html);
+            Assert.Equal(2L, site.Sql("SELECT COUNT(*) FROM ITEMINVENTORY WHERE CribBin LIKE '816-CSA%' AND DateReconciled IS NULL"));
+        }
+
+        [Fact]
         public void SerialsOfTheCribAreCountedByScanAndTheCountStampsThemButAnUnknownSerialIsNotCounted()
         {
             site.AddEmployee("M2SIC1", "Sic123");

@@ -545,6 +545,8 @@ namespace CMWeb.Controllers
                 {
                     if (confirmcmd != null)
                     {
+                        // Schedule All schedules the crib's bins whatever count was typed for Ok.
+                        bs = ValviVik.CribMaster.BOL.Managers.BinScheduler.Create(bs.CribNumber, false);
                         if (confirmcmd.Equals("yes", StringComparison.CurrentCultureIgnoreCase))
                         {
                             BinScheduler.CountBins Cnt = ValviVik.CribMaster.BOL.Managers.BinScheduler.CountBins.All;
