@@ -425,8 +425,8 @@ namespace ValviVik.Tests.Site
             browser.Post("Go/CompleteTransfers/UpdateSelectedSerialIDList/CTS-S1", Form("pageId", Transfers));
             Assert.Contains("Select 2 serial ID(s); 1 selected.", browser.Post("Go/CompleteTransfers/SaveSerialID/", Form("pageId", Transfers, "flag", "COMPLETE")).Html);
             browser.Post("Go/CompleteTransfers/UpdateSelectedSerialIDList/CTS-S3", Form("pageId", Transfers));
-            Assert.Contains("\"Success\":true", browser.Post("Go/CompleteTransfers/SaveSerialID/", Form("pageId", Transfers, "flag", "COMPLETE")).Html);
-            Assert.Contains("2 of 2 transfers processed successfully", browser.Post("Go/CompleteTransfers/CompleteOrInitiateTransfersClick/", Form("pageId", Transfers, "cmd", "COMPLETE", "trfKey", counter.ToString(), "repeatSerialID", "1")).Html);
+            // The popup's Complete goes on into the page's Complete.
+            Assert.Contains("2 of 2 transfers processed successfully", browser.Post("Go/CompleteTransfers/SaveSerialID/", Form("pageId", Transfers, "flag", "COMPLETE")).Html);
             Assert.Equal("CTS-S1 1-CTS2,CTS-S2 1-CTS1,CTS-S3 1-CTS2", site.Sql("SELECT GROUP_CONCAT(CONCAT(SerialID, ' ', CribBin) ORDER BY SerialID) FROM ITEMSERIAL WHERE ItemNumber = 'CTS-I1'"));
             Assert.Equal("1 2", site.Sql("SELECT GROUP_CONCAT(BinQuantity ORDER BY CribBin SEPARATOR ' ') FROM STATION WHERE Item = 'CTS-I1'"));
         }

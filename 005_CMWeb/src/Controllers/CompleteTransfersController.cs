@@ -1062,7 +1062,10 @@ public ActionResult _ItemSerialCheckGrid()
                 msg = ex.Message;
             }
             // Success also requires the selector to be valid, for example holding as many serial
-            // IDs as its target quantity.
+            // IDs as its target quantity. Complete and Initiate then go on into the page's command
+            // from this transfer, its serials queued.
+            if (_selector.IsValid && success && (flag == "COMPLETE" || flag == "INITIATE"))
+                return CompleteOrInitiateTransfersClick(flag, CurrentRequest.Counter.ToString(), null, "true");
             return Json(new { Success = _selector.IsValid & success, Error = msg, BrokenRules = _selector.BrokenRulesCollection, TransferRequestCount = CurrentRequest.Counter });
         }
 
