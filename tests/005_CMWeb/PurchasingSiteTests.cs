@@ -194,6 +194,8 @@ namespace ValviVik.Tests.Site
             Assert.Contains("The return quantity must be between 1 and 3.", refused.Html);
             SitePage returned = browser.Submit(popup, Fields("PODetailId", bought[1].ToString(), "CribBin", "1-P20", "ReturnQuantity", "2"));
             Assert.Contains("\"success\":true", returned.Html);
+            // A second return is limited to what the first left of the line.
+            Assert.Contains("The return quantity must be between 1 and 1.", browser.Submit(popup, Fields("PODetailId", bought[1].ToString(), "CribBin", "1-P20", "ReturnQuantity", "2")).Html);
 
             Assert.Equal(-2, site.Sql("SELECT Quantity FROM PODETAIL WHERE PONumber = @0 AND Item = 'I20' AND Quantity < 0", returns));
             Assert.Equal(8, site.Sql("SELECT BinQuantity FROM STATION WHERE CribBin = '1-P20'"));

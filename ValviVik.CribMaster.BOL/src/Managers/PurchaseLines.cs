@@ -198,8 +198,10 @@ namespace ValviVik.CribMaster.BOL.Managers
                 return StockHelper.RuleFails(e, "The purchase order line does not exist.");
             if (!d.Received.HasValue)
                 return StockHelper.RuleFails(e, string.Format("Line {0} is not received.", d.Id));
-            if (r.ReturnQuantity <= 0 || r.ReturnQuantity > d.Quantity.GetValueOrDefault())
-                return StockHelper.RuleFails(e, string.Format("The return quantity must be between 1 and {0}.", d.Quantity.GetValueOrDefault()));
+            // What is left of the line after its earlier returns (a line returned whole has none).
+            int left = d.ReturnedDate.HasValue ? 0 : d.Quantity.GetValueOrDefault();
+            if (r.ReturnQuantity <= 0 || r.ReturnQuantity > left)
+                return StockHelper.RuleFails(e, string.Format("The return quantity must be between 1 and {0}.", left));
             if (r.ReturnQuantity > r.BinQuantity)
                 return StockHelper.RuleFails(e, string.Format("Bin '{0}' holds only {1}.", r.CribBin, r.BinQuantity));
             return true;
@@ -235,6 +237,19 @@ namespace ValviVik.CribMaster.BOL.Managers
             ret.Type = (int)PoType.Types.Return;
             ret.Received = StockHelper.Now;
             ret.Update(transaction);
+
+            if (_returnQuantity < d.Quantity.GetValueOrDefault())
+            {
+                // The part returned goes on its own line, marked returned; the rest can still be returned.
+                PODETAIL part = d.CloneForCreate();
+                part.Quantity = _returnQuantity;
+                part.ReturnedDate = StockHelper.Now;
+                part.Update(transaction);
+                d.Quantity = d.Quantity - _returnQuantity;
+            }
+            else
+                d.ReturnedDate = StockHelper.Now;
+            d.Update(transaction);
 
             STATION station = StockHelper.GetStation(_cribBin);
             TRANS trans = StockHelper.NewTrans(station, "RECVE", -_returnQuantity);
