@@ -533,7 +533,7 @@ namespace ValviVik.Tests.Site
                 "VALUES ('Mk26', 'P26', 'T', 'R26', 'Repository 26', 'M', 1)");
             SitePage match = browser.Get(Link(browser.Get("ItemAnalyzer/Opportunity/Properties/" + id), "_GridSalesItemMatch/" + oppItem));
             Assert.Contains("<td>R26</td>", match.Html);
-            Assert.Contains("name=\"OppItemId\" value=\"" + oppItem + "\"", match.Html);
+            Assert.Contains("name=\"OppItemId\" value=\"" + site.Sql("SELECT SalesItemID FROM " + pending + ".OpportunityItem WHERE OpportunityItemID = @0", oppItem) + "\"", match.Html);
         }
 
         [Fact]

@@ -450,7 +450,7 @@ namespace ValviVik.Tests.Site
         public void ReceiveALineFromTheListOfAllCribs()
         {
             Stock("RAC1-IT", 0, "1-RAC1", 0);
-            string line = Order(91010, "RAC1-IT", "1-RAC1", 2).ToString();
+            string line = Order(90990, "RAC1-IT", "1-RAC1", 2).ToString();
             SiteClient browser;
             SitePage screen = OpenFromMenu("RAC1", "/RECEIVEITEMS/RECEIVEITEMS", out browser);
             SitePage all = SendForm(browser, screen, "_ReceiveItemsGrid", "value=\"ALLCRIBS\"", "cmd", "ALLCRIBS");
