@@ -175,6 +175,23 @@ namespace ValviVik.Tests.Site
         }
 
         [Fact]
+        public void ScheduleAllAfterARefusedOkSchedulesEveryBinOfTheCrib()
+        {
+            site.AddEmployee("M2CSA1", "Csa123");
+            site.Sql("INSERT IGNORE INTO CRIB (Crib, Name, SiteID) VALUES (816, 'Crib 816', 'DEFAULT')");
+            object classNo = AddCycleCountClass("CSA-A", 816);
+            AddItem("CSA-I1");
+            site.Sql("UPDATE INVENTRY SET CycleCountClassNo = @0 WHERE ItemNumber = 'CSA-I1'", classNo);
+            site.Sql("INSERT INTO STATION (CribBin, Crib, Bin, Item, BinQuantity) VALUES ('816-CSA1', 816, 'CSA1', 'CSA-I1', 3), ('816-CSA2', 816, 'CSA2', 'CSA-I1', 4)");
+            SiteClient browser = site.LogIn("M2CSA1", "Csa123");
+
+            SitePage scheduler = Follow(browser, browser.Get("CycleCounting/CycleCounting"), "BinScheduler/816");
+            Assert.Contains("Only 2 bin(s) can still be scheduled.", Send(browser, scheduler, "BinSchedulerClick", null, "cmd", "Ok", "BinsToSched", "9").Html);
+            Assert.Contains("\"success\":\"true\"", Send(browser, scheduler, "BinSchedulerClick", null, "cmd", "ScheduleAll", "confirmcmd", "yes").Html);
+            Assert.Equal(2L, site.Sql("SELECT COUNT(*) FROM ITEMINVENTORY WHERE CribBin LIKE '816-CSA%' AND DateReconciled IS NULL"));
+        }
+
+        [Fact]
         public void SerialsOfTheCribAreCountedByScanAndTheCountStampsThemButAnUnknownSerialIsNotCounted()
         {
             site.AddEmployee("M2SIC1", "Sic123");
@@ -394,6 +411,22 @@ namespace ValviVik.Tests.Site
             Assert.Equal("1 1 8", site.Sql("SELECT CONCAT(t.TrackingCrib, ' ', t.TransferStatus, ' ', s.BinQuantity) FROM TRANSFERS t, STATION s WHERE t.Counter = @0 AND s.CribBin = '812-CTT1'", between));
         }
 
+        [Fact]
+        public void ChooseAllChoosesTheTransfersAllCribsBringsIn()
+        {
+            site.AddEmployee("M2CTA1", "Cta123");
+            site.Sql("INSERT IGNORE INTO CRIB (Crib, Name, SiteID) VALUES (814, 'Crib 814', 'DEFAULT'), (815, 'Crib 815', 'DEFAULT')");
+            AddItem("CTA-I1");
+            site.Sql("INSERT INTO STATION (CribBin, Crib, Bin, Item, BinQuantity) VALUES ('814-CTA1', 814, 'CTA1', 'CTA-I1', 10), ('815-CTA1', 815, 'CTA1', 'CTA-I1', 0)");
+            SiteClient browser = site.LogIn("M2CTA1", "Cta123");
+            object counter = ScheduleTransfer(browser, "CTA-I1", "814-CTA1", "815-CTA1", "3");
+
+            SitePage all = Send(browser, browser.Get("CompleteTransfers/CompleteTransfers"), "_TransferListGrid", "value=\"ALLCRIBS\"", "cmd", "ALLCRIBS");
+            Assert.Contains(Row(counter), all.Html);
+            SitePage chosen = Send(browser, all, "_TransferListGrid", "value=\"CHOOSEALL\"", "cmd", "CHOOSEALL");
+            Assert.Contains("<td>" + counter + "</td><td>CTA-I1</td><td>3</td><td>3</td>", chosen.Html);
+        }
+
         /// <summary>A kit item with its bin in crib 1 and a bill of materials of one component, QTY a kit.</summary>
         void AddKit(string kit, string component, int componentStock, int perKit)
         {
@@ -422,8 +455,8 @@ namespace ValviVik.Tests.Site
             browser.Post("Go/CompleteTransfers/UpdateSelectedSerialIDList/CTS-S1", Form("pageId", Transfers));
             Assert.Contains("Select 2 serial ID(s); 1 selected.", browser.Post("Go/CompleteTransfers/SaveSerialID/", Form("pageId", Transfers, "flag", "COMPLETE")).Html);
             browser.Post("Go/CompleteTransfers/UpdateSelectedSerialIDList/CTS-S3", Form("pageId", Transfers));
-            Assert.Contains("\"Success\":true", browser.Post("Go/CompleteTransfers/SaveSerialID/", Form("pageId", Transfers, "flag", "COMPLETE")).Html);
-            Assert.Contains("2 of 2 transfers processed successfully", browser.Post("Go/CompleteTransfers/CompleteOrInitiateTransfersClick/", Form("pageId", Transfers, "cmd", "COMPLETE", "trfKey", counter.ToString(), "repeatSerialID", "1")).Html);
+            // The popup's Complete goes on into the page's Complete.
+            Assert.Contains("2 of 2 transfers processed successfully", browser.Post("Go/CompleteTransfers/SaveSerialID/", Form("pageId", Transfers, "flag", "COMPLETE")).Html);
             Assert.Equal("CTS-S1 1-CTS2,CTS-S2 1-CTS1,CTS-S3 1-CTS2", site.Sql("SELECT GROUP_CONCAT(CONCAT(SerialID, ' ', CribBin) ORDER BY SerialID) FROM ITEMSERIAL WHERE ItemNumber = 'CTS-I1'"));
             Assert.Equal("1 2", site.Sql("SELECT GROUP_CONCAT(BinQuantity ORDER BY CribBin SEPARATOR ' ') FROM STATION WHERE Item = 'CTS-I1'"));
         }
