@@ -100,7 +100,14 @@ namespace ValviVik.Tests.Site
             Issue(issuer, pageId, "G38EMP", "1-G38A", 2);
             Issue(issuer, pageId, "G38EMP", "1-G38B", 3);
 
-            Assert.Contains("G38EMP|" + ThisMonth + "|35.0000", Rows(Follow(Dashboard("EmployeeUsage", "FromDate", From, "ToDate", To, "employees", "G38EMP"), "_EmployeeUsageStackedBar")));
+            SitePage employees = Follow(Dashboard("EmployeeUsage", "FromDate", From, "ToDate", To, "employees", "G38EMP", "itemtypes", "0", "itemclasses", "G38TOOLS,G38BITS", "transtypes", "ISSUE"), "_EmployeeUsageStackedBar");
+            Assert.Contains("G38EMP|" + ThisMonth + "|35.0000", Rows(employees));
+            // The month's pivot: the drill's item cell opens the report of its issues.
+            SitePage month = Follow(employees, "EmployeeUsageLineDrill\\?month=" + ThisMonth);
+            browser.Get(HttpUtility.HtmlDecode(Regex.Match(Follow(month, "_EmployeeUsagePivot").Html, "href=\"/([^\"]*)\">G38DRILL<").Groups[1].Value));
+            string[] report = Rows(Follow(month, "GetReportSnapshot"));
+            Assert.Contains(report, r => r.EndsWith("|G38DRILL|Drill 38|ISSUE|20.0000|2|10.00000000"));
+            Assert.DoesNotContain(report, r => r.Contains("G38BIT"));
             SitePage dashboard = Dashboard("ItemAndClassUsage", "FromDate", From, "ToDate", To, "transTypes", "ISSUE", "siteids", "DEFAULT", "itemclasses", "G38TOOLS,G38BITS", "itemtypes", "0");
             SitePage items = Follow(dashboard, "_TopItemUsageBar");
             Assert.Equal(new[] { "", "G38DRILL|20.0000", "G38BIT|15.0000" }, Rows(items));
@@ -209,6 +216,8 @@ namespace ValviVik.Tests.Site
             Assert.Contains("D27|500.00", Rows(Follow(Follow(dead, "DeadstockFromDrill[^\"]*siteid=D27"), "_DeadstockBar")));
             Assert.Contains("D27|1", Rows(Follow(Follow(low, "LowstockFromDrill[^\"]*siteid=D27"), "_LowstockBar")));
             Assert.Contains(Rows(Follow(Follow(over, "OverStockFromDrill[^\"]*siteid=D27"), "_OverstockBar")), r => r.StartsWith("D27|400.0"));
+            // The vending cribs' sync report.
+            Assert.Contains(Rows(Follow(Follow(health, "ATRStatusDrillDown"), "StiViewerSnapshot")), r => r.StartsWith("D27|2727|Crib 27|") && r.EndsWith("|5"));
         }
 
         [Fact]

@@ -132,6 +132,8 @@ namespace CMWeb.Areas.Reports.Controllers
                 if (FieldName != null && FieldName.Contains("ItemDesc"))
                     FieldName = "fieldItem";
                 Session["FieldName_EmployeeUsage"] = FieldName;
+                // The drill path of the pivot the cell is drilled on: its row fields, as a pivot's callback keeps them.
+                CMSession.Controller["EmployeeUsageDrillDownPath"] = string.Join("|", DeadstockPivot.DrillDownPivotGridSettings.Fields.Where(f => f.Visible && f.Area == PivotArea.RowArea).OrderBy(f => f.AreaIndex).Select(f => f.FieldName));
             }
 
             return PartialView("_EmployeeUsagePivot", data);

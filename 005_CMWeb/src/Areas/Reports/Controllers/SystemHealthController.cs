@@ -696,7 +696,7 @@ namespace CMWeb.Areas.Reports.Controllers
         {
             // The report is loaded on every snapshot request, so the site restriction below is
             // applied to each fresh copy.
-            StiReport stiReport = Utils.LoadReport("~/Content/Reports/ATRHoursSinceLastSync.mrt");
+            StiReport stiReport = Utils.LoadReport("~/Content/Reports/ATRHoursSinceLastSync.mrt", null);
 
             // Adding in site restriction
             if (SiteFilterManager.IsSiteFilteringActive)
