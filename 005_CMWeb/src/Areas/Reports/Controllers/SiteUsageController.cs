@@ -127,6 +127,8 @@ namespace CMWeb.Areas.Reports.Controllers
                 FieldName = FieldName != null && FieldName == "fieldItemDesc" ? "fieldItem" : FieldName;
 
                 Session["FieldName_SiteUsage"] = FieldName;
+                // The drill path of the pivot the cell is drilled on: its row fields, as a pivot's callback keeps them.
+                PrireZa.Web.Base.Session.CMSession.Controller["SiteUsageDrillDownPath"] = string.Join("|", DeadstockPivot.DrillDownPivotGridSettings.Fields.Where(f => f.Visible && f.Area == PivotArea.RowArea).OrderBy(f => f.AreaIndex).Select(f => f.FieldName));
             }
 
             return PartialView("_SiteUsagePivot", siteusageList);
