@@ -1,5 +1,5 @@
 // Stand-in for DevExpress.Web.Mvc's extensions: the helper entry point, the editors' model
-// binder, values and uploads read from the request, the pivot drill-down, and plain HTML output
+// binder, values and uploads read from the request, the pivot drill-down and callback (a pivot's render runs its BeforeGetCallbackResult), and plain HTML output
 // (a table of the bound rows) where a view renders a grid or a pivot grid.
 using System;
 using System.Collections;
@@ -121,7 +121,16 @@ namespace DevExpress.Web.Mvc {
         readonly PivotGridSettings settings;
         public PivotGridExtensionView(PivotGridSettings settings) { this.settings = settings; }
         protected override string Name { get { return settings.Name; } }
-        public new PivotGridExtensionView Bind(object dataObject) { base.Bind(dataObject); return this; }
+        /// <summary>Binds the rows; a pivot's render answers its callback, so its BeforeGetCallbackResult runs on the bound pivot.</summary>
+        public new PivotGridExtensionView Bind(object dataObject) {
+            base.Bind(dataObject);
+            if(settings.BeforeGetCallbackResult != null) {
+                var pivot = new MVCxPivotGrid { DataSource = dataObject };
+                foreach(var field in settings.Fields) pivot.Fields.Add(field);
+                settings.BeforeGetCallbackResult(pivot, EventArgs.Empty);
+            }
+            return this;
+        }
         protected override IList<KeyValuePair<string, string>> GetColumns(object firstRow) {
             return settings.Fields.Where(f => f.Visible).OrderBy(f => f.Area).ThenBy(f => f.AreaIndex)
                 .Select(f => new KeyValuePair<string, string>(f.FieldName, f.Caption ?? f.FieldName)).ToList();
