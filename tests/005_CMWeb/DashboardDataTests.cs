@@ -100,7 +100,7 @@ namespace ValviVik.Tests.Site
             Issue(issuer, pageId, "G38EMP", "1-G38A", 2);
             Issue(issuer, pageId, "G38EMP", "1-G38B", 3);
 
-            SitePage employees = Follow(Dashboard("EmployeeUsage", "FromDate", From, "ToDate", To, "employees", "G38EMP", "itemtypes", "0", "itemclasses", "G38TOOLS,G38BITS", "transtypes", "ISSUE"), "_EmployeeUsageStackedBar");
+            SitePage employees = Follow(Dashboard("EmployeeUsage", "FromDate", From, "ToDate", To, "employees", "G38EMP"), "_EmployeeUsageStackedBar");
             Assert.Contains("G38EMP|" + ThisMonth + "|35.0000", Rows(employees));
             // The month's pivot: the drill's item cell opens the report of its issues.
             SitePage month = Follow(employees, "EmployeeUsageLineDrill\\?month=" + ThisMonth);

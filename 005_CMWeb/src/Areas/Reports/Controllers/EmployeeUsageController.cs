@@ -438,11 +438,11 @@ namespace CMWeb.Areas.Reports.Controllers
 
             if (drillDownPath.Contains("ItemClass") && Utils.GetDrillDownlevel("ItemClass", DDPath) < dlevel && !fieldName.Contains("ItemClass"))
                 stimi2 += " | " +  MultiLanguageHelper.Localize("ItemGroup") + ": " + data[0]["ItemClass"].ToString() ;
-            else if (re.ItemClass.Length > 0 && !fieldName.Contains("ItemClass"))
+            else if (!string.IsNullOrEmpty(re.ItemClass) && !fieldName.Contains("ItemClass"))
                 stimi2 += " | " + MultiLanguageHelper.Localize("ItemGroup") + ": " + re.ItemClass;
-            if (re.ItemType.Length > 0)
+            if (!string.IsNullOrEmpty(re.ItemType))
                 stimi2 += " | " + MultiLanguageHelper.Localize("ItemType") + ": " + Utils.GetReportHeaderClause(ItemTypeList.GetList(),re.ItemType);
-            if (re.TransType.Length > 0)
+            if (!string.IsNullOrEmpty(re.TransType))
                 stimi2 += " | " + MultiLanguageHelper.Localize("TransType") + ": " + re.TransType;
 
             switch (re.Consignment)

@@ -448,12 +448,12 @@ namespace CMWeb.Areas.Reports.Controllers
                 ttext += " | " + MultiLanguageHelper.Localize("Item") + ": " + data[0]["Item"];
             if (DrillDownSearchPath.Contains("ItemClass") && Utils.GetDrillDownlevel("ItemClass", DrillDownpath) < Level && !field.Contains("ItemClass"))
                 ttext += " | " + MultiLanguageHelper.Localize("ItemGroup") + ": " + data[0]["ItemClass"].ToString();
-            else if (rc.ItemClass.Length > 0 && !field.Contains("ItemClass"))
+            else if (!string.IsNullOrEmpty(rc.ItemClass) && !field.Contains("ItemClass"))
                 ttext += " | " + MultiLanguageHelper.Localize("ItemGroup") + ": " + rc.ItemClass;
 
-            if (rc.ItemType.Length > 0) ttext += " | " + MultiLanguageHelper.Localize("ItemType") + ": " + Utils.GetReportHeaderClause(ValviVik.CribMaster.Data.NameValueLists.ItemTypeList.GetList(), rc.ItemType);
+            if (!string.IsNullOrEmpty(rc.ItemType)) ttext += " | " + MultiLanguageHelper.Localize("ItemType") + ": " + Utils.GetReportHeaderClause(ValviVik.CribMaster.Data.NameValueLists.ItemTypeList.GetList(), rc.ItemType);
 
-            if (rc.TransType.Length > 0) ttext += " | " + MultiLanguageHelper.Localize("TransType") + ": " + rc.TransType;
+            if (!string.IsNullOrEmpty(rc.TransType)) ttext += " | " + MultiLanguageHelper.Localize("TransType") + ": " + rc.TransType;
 
             switch (rc.Consignment)
             {

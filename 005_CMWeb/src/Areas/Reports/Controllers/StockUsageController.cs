@@ -454,7 +454,7 @@ namespace CMWeb.Areas.Reports.Controllers
             if (drillDownStr.Contains("SiteID") && Utils.GetDrillDownlevel("SiteID", splitDrilldown) < siteLevel && (!fieldName.Contains("SiteID")))
                 Filter = Filter + " | " + MultiLanguageHelper.Localize("Site") + ": " + ds[0]["SiteID"];
             else
-                if (model.SiteID.Length > 0 && (!fieldName.Contains("Site")))
+                if (!string.IsNullOrEmpty(model.SiteID) && (!fieldName.Contains("Site")))
                 Filter = Filter + " | " + MultiLanguageHelper.Localize("Sites") + ": " + model.SiteID;
 
             if (drillDownStr.Contains("Crib") && (Utils.GetDrillDownlevel("Crib", splitDrilldown) < siteLevel) && (!fieldName.Contains("Crib")))
@@ -463,13 +463,13 @@ namespace CMWeb.Areas.Reports.Controllers
             if (drillDownStr.Contains("ItemClass") && (Utils.GetDrillDownlevel("ItemClass", splitDrilldown) < siteLevel) && (!fieldName.Contains("ItemClass")))
                 Filter = Filter + " | " + MultiLanguageHelper.Localize("ItemGroup") + ": " + ds[0]["ItemClass"];
             else
-                if (model.ItemClass.Length > 0 && (!fieldName.Contains("ItemClass")))
+                if (!string.IsNullOrEmpty(model.ItemClass) && (!fieldName.Contains("ItemClass")))
                 Filter = Filter + " | " + MultiLanguageHelper.Localize("ItemGroup") + ": " + model.ItemClass;
 
-            if (model.ItemType.Length > 0)
+            if (!string.IsNullOrEmpty(model.ItemType))
                 Filter = Filter + " | " + MultiLanguageHelper.Localize("ItemType") + ": " + Utils.GetReportHeaderClause(ItemTypeList.GetList(), model.ItemType);
 
-            if (model.TransType.Length > 0)
+            if (!string.IsNullOrEmpty(model.TransType))
                 Filter = Filter + " | " + MultiLanguageHelper.Localize("TransType") + ": " + model.TransType;
             // Consignment 1 means consignment only, 2 means non-consignment only, and 0 adds
             // nothing.
