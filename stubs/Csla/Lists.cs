@@ -110,6 +110,10 @@ namespace Csla
 
         protected override void InsertItem(int index, C item)
         {
+            // A list of a parent makes what joins it its child (a row bound from a form and added),
+            // so after the parent's save it is removed through the list like the rows fetched into it.
+            if (_parent != null && item is Core.BusinessBase child && !child.IsChild)
+                ((IDataPortalTarget)child).MarkAsChild();
             item.EditLevelAdded = EditLevel;
             item.SetParent(this);
             while (item.EditLevel < EditLevel)

@@ -46,6 +46,23 @@ namespace ValviVik.Tests.Site
         }
 
         [Fact]
+        public void PrimarySupplierChosenInItsTabIsSavedWithItsFieldsAndKeptByTheItemsSave()
+        {
+            site.Sql("INSERT IGNORE INTO VENDOR (VendorNumber, VendorName) VALUES ('I34V', 'I34V');" +
+                "INSERT INTO INVENTRY (ItemNumber, Description1) VALUES ('I34PRIM', 'Tape');" +
+                "INSERT INTO ALTVENDOR (ItemNumber, VendorNumber, VendorItemNumber, Cost) VALUES ('I34PRIM', 'I34V', 'VIN-4', 2.5)");
+            SiteClient browser = LogIn("I34PRIM");
+            SitePage item = browser.Get("INVENTORY/Properties/I34PRIM");
+            SitePage chosen = browser.SubmitForm(Tab(browser, "I34PRIM", "_PropertiesPrimarySupplier"), Fields("vendornumber", "I34V"));
+            Assert.Contains("\"Success\":true", browser.SubmitForm(chosen, Fields(), "Save").Html);
+            const string primary = "SELECT CONCAT(a.VendorItemNumber, ' ', a.Cost) FROM INVENTRY i JOIN ALTVENDOR a ON a.RecNumber = i.AltVendorNo WHERE i.ItemNumber = 'I34PRIM'";
+            Assert.Equal("VIN-4 2.5000", site.Sql(primary));
+
+            Assert.Contains("\"Success\":true", browser.SubmitForm(item, Fields("Description1", "Duct tape")).Html);
+            Assert.Equal("I34V", site.Sql("SELECT a.VendorNumber FROM INVENTRY i JOIN ALTVENDOR a ON a.RecNumber = i.AltVendorNo WHERE i.ItemNumber = 'I34PRIM'"));
+        }
+
+        [Fact]
         public void SupplierAddedFromTheSuppliersTabKeepsItsCost()
         {
             AddItemWithPrimarySupplier("R28M41", "R28V1");
@@ -153,6 +170,23 @@ namespace ValviVik.Tests.Site
             browser.SubmitForm(Tab(browser, "R28BIN", "_PropertiesCribBin"), Fields(), "_DeletePropertiesCribBin");
             Assert.Contains("\"Success\":true", browser.SubmitForm(item, Fields()).Html);
             Assert.Equal(0L, site.Sql("SELECT COUNT(*) FROM STATION WHERE CribBin = '01-R28U'"));
+        }
+
+        [Fact]
+        public void BinAddedFromTheBinsTabIsSavedAndDeletedOnTheSameVisit()
+        {
+            site.Sql("INSERT INTO INVENTRY (ItemNumber, Description1) VALUES ('I34BIN', 'Nut')");
+            SiteClient browser = LogIn("I34BIN");
+            SitePage item = browser.Get("INVENTORY/Properties/I34BIN");
+            SitePage added = browser.SubmitForm(Tab(browser, "I34BIN", "_PropertiesCribBin"), Fields("CribBin", "01-I34A"), "_AddNew");
+            Assert.DoesNotContain("is required", added.Html);
+            Assert.Contains("\"Success\":true", browser.SubmitForm(item, Fields()).Html);
+            Assert.Equal(1L, site.Sql("SELECT COUNT(*) FROM STATION WHERE CribBin = '01-I34A'"));
+
+            SitePage deleted = browser.SubmitForm(Tab(browser, "I34BIN", "_PropertiesCribBin"), Fields(), "_DeletePropertiesCribBin");
+            Assert.DoesNotContain("cm-error", deleted.Html);
+            Assert.Contains("\"Success\":true", browser.SubmitForm(item, Fields()).Html);
+            Assert.Equal(0L, site.Sql("SELECT COUNT(*) FROM STATION WHERE CribBin = '01-I34A'"));
         }
 
         [Fact]
