@@ -640,12 +640,12 @@ namespace ValviVik.CribMaster.Data
 
 				object parent = GetBaseObject();
 		 		// The setter works only under an item and throws otherwise. Setting false clears
-		 		// the item's primary vendor, even when another vendor holds it.
+		 		// the item's primary vendor when this vendor holds it.
 		 		if (parent is INVENTRY)
 		 		{
 		 			if (value)
 		 				((INVENTRY)parent).PrimaryVendor = this;
-		 			else
+		 			else if (IsPrimaryVendor)
 		 				((INVENTRY)parent).PrimaryVendor = null;
 		 		}
 		 		else

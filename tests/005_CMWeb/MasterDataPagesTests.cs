@@ -147,6 +147,33 @@ namespace ValviVik.Tests.Site
             Assert.Contains("\"success\":true", browser.SubmitForm(limits, Fields("key", "R28CC", "value", "5")).Html);
             Assert.Equal(5, Convert.ToInt32(site.Sql("SELECT ItemLimit FROM ITEMLIMIT WHERE ItemNumber = 'R28M58' AND CraftCode = 'R28CC'")));
         }
+
+        [Fact]
+        public void ItemLimitIsSetOnTheFirstItemWhenTheItemLimitsScreenOpensWithNoItemChosen()
+        {
+            site.Sql("INSERT IGNORE INTO CRAFTCODE (CraftCode, CraftDescription) VALUES ('I34FC', 'Firsts')");
+            SiteClient browser = LogIn("I34FIRST");
+            SitePage limits = browser.Get("Go/ITEMLIMIT/_CraftCodesLimitsGrid/?pageId=ITEMLIMIT_ItemLimits_");
+            Assert.Contains("\"success\":true", browser.SubmitForm(limits, Fields("key", "I34FC", "value", "6")).Html);
+            Assert.Equal(6, Convert.ToInt32(site.Sql("SELECT ItemLimit FROM ITEMLIMIT WHERE CraftCode = 'I34FC'")));
+        }
+
+        [Fact]
+        public void EmployeeIsLinkedFromTheAllEmployeesListOfAnItemsCraftCode()
+        {
+            site.Sql("INSERT INTO INVENTRY (ItemNumber, Description1) VALUES ('I34EMP', 'Gloves');" +
+                "INSERT IGNORE INTO CRAFTCODE (CraftCode, CraftDescription) VALUES ('I34EC', 'Riggers')");
+            SiteClient browser = LogIn("I34EMP");
+            SitePage limits = browser.Get("Go/ITEMLIMIT/_CraftCodesLimitsGrid/I34EMP");
+            browser.SubmitForm(limits, Fields("key", "I34EC", "value", "2"));
+            Match link = Regex.Match(limits.Html, "href=\"/([^\"]*_Employees[^\"]*craftcode=I34EC[^\"]*)\"");
+            SitePage employees = browser.Get(System.Web.HttpUtility.HtmlDecode(link.Groups[1].Value));
+            link = Regex.Match(employees.Html, "href=\"/([^\"]*_Employees[^\"]*empfilter=2[^\"]*)\"");
+
+            SitePage all = browser.Get(System.Web.HttpUtility.HtmlDecode(link.Groups[1].Value));
+            Assert.Contains("\"success\":true", browser.SubmitForm(all, Fields("key", "I34EMP")).Html);
+            Assert.Equal(1L, site.Sql("SELECT COUNT(*) FROM EMPLOYEECRAFT WHERE CraftCode = 'I34EC' AND EmployeeID = 'I34EMP'"));
+        }
     
 
         /// <summary>The rendered tab of the item's page (opened first, so the tab works on it).</summary>

@@ -391,8 +391,9 @@ namespace CMWeb.Controllers {
                         CraftCodeIntermediate.DefaultInterval = 0;
                     }
 
-                    // With no Id, the first item in the table becomes active.
-                    ActiveObject = !string.IsNullOrEmpty(Id) ? INVENTRY.Get(Id) : INVENTRY.GetAll().FirstOrDefault();
+                    // With no Id, the first item in the table becomes active: from an editable root
+                    // list, as the items grid's (GetList), so it is saved on its own.
+                    ActiveObject = !string.IsNullOrEmpty(Id) ? INVENTRY.Get(Id) : INVENTRY.GetEditableRootList(string.Empty).FirstOrDefault();
 
                     if (ActiveObject != null) {
                         CraftCodeIntermediateList = CraftCodeIntermediate.GetList(ActiveObject, CMSession.Controller["CraftCodeList"] as IList<CraftCode>, ContextHelper.SelectedSiteID);
