@@ -151,7 +151,8 @@ namespace ValviVik.Tests.Site
         [Fact]
         public void ItemLimitIsSetOnTheFirstItemWhenTheItemLimitsScreenOpensWithNoItemChosen()
         {
-            site.Sql("INSERT IGNORE INTO CRAFTCODE (CraftCode, CraftDescription) VALUES ('I34FC', 'Firsts')");
+            site.Sql("INSERT INTO INVENTRY (ItemNumber, Description1) VALUES ('I34FIRST', 'Gloves');" +
+                "INSERT IGNORE INTO CRAFTCODE (CraftCode, CraftDescription) VALUES ('I34FC', 'Firsts')");
             SiteClient browser = LogIn("I34FIRST");
             SitePage limits = browser.Get("Go/ITEMLIMIT/_CraftCodesLimitsGrid/?pageId=ITEMLIMIT_ItemLimits_");
             Assert.Contains("\"success\":true", browser.SubmitForm(limits, Fields("key", "I34FC", "value", "6")).Html);
