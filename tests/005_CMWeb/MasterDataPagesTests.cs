@@ -46,15 +46,15 @@ namespace ValviVik.Tests.Site
         }
 
         [Fact]
-        public void PrimarySupplierChosenInItsTabIsSavedWithItsFieldsAndKeptByTheItemsSave()
+        public void PrimarySupplierTickedOnItsRowIsSavedWithItsFieldsAndKeptByTheItemsSave()
         {
             site.Sql("INSERT IGNORE INTO VENDOR (VendorNumber, VendorName) VALUES ('I34V', 'I34V');" +
                 "INSERT INTO INVENTRY (ItemNumber, Description1) VALUES ('I34PRIM', 'Tape');" +
                 "INSERT INTO ALTVENDOR (ItemNumber, VendorNumber, VendorItemNumber, Cost) VALUES ('I34PRIM', 'I34V', 'VIN-4', 2.5)");
             SiteClient browser = LogIn("I34PRIM");
             SitePage item = browser.Get("INVENTORY/Properties/I34PRIM");
-            SitePage chosen = browser.SubmitForm(Tab(browser, "I34PRIM", "_PropertiesPrimarySupplier"), Fields("vendornumber", "I34V"));
-            Assert.Contains("\"Success\":true", browser.SubmitForm(chosen, Fields(), "Save").Html);
+            browser.SubmitForm(Tab(browser, "I34PRIM", "_PropertiesSuppliersGrid"), Fields("chkIsPrimaryVendor", "C"), "_Update");
+            Assert.Contains("\"Success\":true", browser.SubmitForm(Tab(browser, "I34PRIM", "_PropertiesPrimarySupplier"), Fields(), "Save").Html);
             const string primary = "SELECT CONCAT(a.VendorItemNumber, ' ', a.Cost) FROM INVENTRY i JOIN ALTVENDOR a ON a.RecNumber = i.AltVendorNo WHERE i.ItemNumber = 'I34PRIM'";
             Assert.Equal("VIN-4 2.5000", site.Sql(primary));
 
