@@ -46,6 +46,23 @@ namespace ValviVik.Tests.Site
         }
 
         [Fact]
+        public void PrimarySupplierTickedOnItsRowIsSavedWithItsFieldsAndKeptByTheItemsSave()
+        {
+            site.Sql("INSERT IGNORE INTO VENDOR (VendorNumber, VendorName) VALUES ('I34V', 'I34V');" +
+                "INSERT INTO INVENTRY (ItemNumber, Description1) VALUES ('I34PRIM', 'Tape');" +
+                "INSERT INTO ALTVENDOR (ItemNumber, VendorNumber, VendorItemNumber, Cost) VALUES ('I34PRIM', 'I34V', 'VIN-4', 2.5)");
+            SiteClient browser = LogIn("I34PRIM");
+            SitePage item = browser.Get("INVENTORY/Properties/I34PRIM");
+            browser.SubmitForm(Tab(browser, "I34PRIM", "_PropertiesSuppliersGrid"), Fields("chkIsPrimaryVendor", "C"), "_Update");
+            Assert.Contains("\"Success\":true", browser.SubmitForm(Tab(browser, "I34PRIM", "_PropertiesPrimarySupplier"), Fields(), "Save").Html);
+            const string primary = "SELECT CONCAT(a.VendorItemNumber, ' ', a.Cost) FROM INVENTRY i JOIN ALTVENDOR a ON a.RecNumber = i.AltVendorNo WHERE i.ItemNumber = 'I34PRIM'";
+            Assert.Equal("VIN-4 2.5000", site.Sql(primary));
+
+            Assert.Contains("\"Success\":true", browser.SubmitForm(item, Fields("Description1", "Duct tape")).Html);
+            Assert.Equal("I34V", site.Sql("SELECT a.VendorNumber FROM INVENTRY i JOIN ALTVENDOR a ON a.RecNumber = i.AltVendorNo WHERE i.ItemNumber = 'I34PRIM'"));
+        }
+
+        [Fact]
         public void SupplierAddedFromTheSuppliersTabKeepsItsCost()
         {
             AddItemWithPrimarySupplier("R28M41", "R28V1");
@@ -130,6 +147,34 @@ namespace ValviVik.Tests.Site
             Assert.Contains("\"success\":true", browser.SubmitForm(limits, Fields("key", "R28CC", "value", "5")).Html);
             Assert.Equal(5, Convert.ToInt32(site.Sql("SELECT ItemLimit FROM ITEMLIMIT WHERE ItemNumber = 'R28M58' AND CraftCode = 'R28CC'")));
         }
+
+        [Fact]
+        public void ItemLimitIsSetOnTheFirstItemWhenTheItemLimitsScreenOpensWithNoItemChosen()
+        {
+            site.Sql("INSERT INTO INVENTRY (ItemNumber, Description1) VALUES ('I34FIRST', 'Gloves');" +
+                "INSERT IGNORE INTO CRAFTCODE (CraftCode, CraftDescription) VALUES ('I34FC', 'Firsts')");
+            SiteClient browser = LogIn("I34FIRST");
+            SitePage limits = browser.Get("Go/ITEMLIMIT/_CraftCodesLimitsGrid/?pageId=ITEMLIMIT_ItemLimits_");
+            Assert.Contains("\"success\":true", browser.SubmitForm(limits, Fields("key", "I34FC", "value", "6")).Html);
+            Assert.Equal(6, Convert.ToInt32(site.Sql("SELECT ItemLimit FROM ITEMLIMIT WHERE CraftCode = 'I34FC'")));
+        }
+
+        [Fact]
+        public void EmployeeIsLinkedFromTheAllEmployeesListOfAnItemsCraftCode()
+        {
+            site.Sql("INSERT INTO INVENTRY (ItemNumber, Description1) VALUES ('I34EMP', 'Gloves');" +
+                "INSERT IGNORE INTO CRAFTCODE (CraftCode, CraftDescription) VALUES ('I34EC', 'Riggers')");
+            SiteClient browser = LogIn("I34EMP");
+            SitePage limits = browser.Get("Go/ITEMLIMIT/_CraftCodesLimitsGrid/I34EMP");
+            browser.SubmitForm(limits, Fields("key", "I34EC", "value", "2"));
+            Match link = Regex.Match(limits.Html, "href=\"/([^\"]*_Employees[^\"]*craftcode=I34EC[^\"]*)\"");
+            SitePage employees = browser.Get(System.Web.HttpUtility.HtmlDecode(link.Groups[1].Value));
+            link = Regex.Match(employees.Html, "href=\"/([^\"]*_Employees[^\"]*empfilter=2[^\"]*)\"");
+
+            SitePage all = browser.Get(System.Web.HttpUtility.HtmlDecode(link.Groups[1].Value));
+            Assert.Contains("\"success\":true", browser.SubmitForm(all, Fields("key", "I34EMP")).Html);
+            Assert.Equal(1L, site.Sql("SELECT COUNT(*) FROM EMPLOYEECRAFT WHERE CraftCode = 'I34EC' AND EmployeeID = 'I34EMP'"));
+        }
     
 
         /// <summary>The rendered tab of the item's page (opened first, so the tab works on it).</summary>
@@ -153,6 +198,23 @@ namespace ValviVik.Tests.Site
             browser.SubmitForm(Tab(browser, "R28BIN", "_PropertiesCribBin"), Fields(), "_DeletePropertiesCribBin");
             Assert.Contains("\"Success\":true", browser.SubmitForm(item, Fields()).Html);
             Assert.Equal(0L, site.Sql("SELECT COUNT(*) FROM STATION WHERE CribBin = '01-R28U'"));
+        }
+
+        [Fact]
+        public void BinAddedFromTheBinsTabIsSavedAndDeletedOnTheSameVisit()
+        {
+            site.Sql("INSERT INTO INVENTRY (ItemNumber, Description1) VALUES ('I34BIN', 'Nut')");
+            SiteClient browser = LogIn("I34BIN");
+            SitePage item = browser.Get("INVENTORY/Properties/I34BIN");
+            SitePage added = browser.SubmitForm(Tab(browser, "I34BIN", "_PropertiesCribBin"), Fields("CribBin", "01-I34A"), "_AddNew");
+            Assert.DoesNotContain("is required", added.Html);
+            Assert.Contains("\"Success\":true", browser.SubmitForm(item, Fields()).Html);
+            Assert.Equal(1L, site.Sql("SELECT COUNT(*) FROM STATION WHERE CribBin = '01-I34A'"));
+
+            SitePage deleted = browser.SubmitForm(Tab(browser, "I34BIN", "_PropertiesCribBin"), Fields(), "_DeletePropertiesCribBin");
+            Assert.DoesNotContain("cm-error", deleted.Html);
+            Assert.Contains("\"Success\":true", browser.SubmitForm(item, Fields()).Html);
+            Assert.Equal(0L, site.Sql("SELECT COUNT(*) FROM STATION WHERE CribBin = '01-I34A'"));
         }
 
         [Fact]
