@@ -139,6 +139,17 @@ namespace ValviVik.CribMaster.Data
 			get { return GetRelatedChildList<EmployeeSecurityExt>(EmployeeSecurityExtListProperty); }
 		}
 
+		private static PropertyInfo<WORMapperBusinessListBase<TableAuditHistory>> AuditHistoryProperty = RegisterProperty<WORMapperBusinessListBase<TableAuditHistory>>(new PropertyInfo<WORMapperBusinessListBase<TableAuditHistory>>("AuditHistory"));
+		/// <summary>
+		/// The audit history of the employee (audited tables only).
+		/// </summary>
+		[ReadOnly(true)]
+		[Browsable(false)]
+		public WORMapperBusinessListBase<TableAuditHistory> AuditHistory
+		{
+			get { return GetRelatedChildList<TableAuditHistory>(AuditHistoryProperty); }
+		}
+
 		/// <summary>
 		/// The security groups the employee holds for the given scope (EMPLOYEESECURITY.SCOPETYPE; a
 		/// missing scope counts as primary).

@@ -22,40 +22,6 @@ namespace CMWeb.Controllers
     [LicenseSecurity]
     public class EmployeeController : PropertyBasePageController<EmployeeController, ValviVik.CribMaster.Data.EMPLOYEE>
     {
-        public ActionResult _CostCenters()
-        {
-            return PartialView(GetSelectedObject());
-        }
-
-        public ActionResult _Access()
-        {
-            return PartialView(GetSelectedObject());
-        }
-
-        public ActionResult _Transactions()
-        {
-            ViewData["Transactions"] = TRANS.GetList("Employee={0}", "Transdate desc", GetSelectedObject().Id);
-            return PartialView(ActiveObject);
-        }
-
-        public ActionResult _CraftCodes()
-        {
-            ViewData["CraftCodes"] = CraftCode.GetList(string.Empty, "CraftCode");
-            return PartialView(GetSelectedObject());
-        }
-
-        public ActionResult _CribAccess()
-        {
-            ViewData["Cribs"] = Crib.GetAllCachedCribs(true);
-            return PartialView(GetSelectedObject());
-        }
-
-        public ActionResult _SiteAccess()
-        {
-            ViewData["Sites"] = SiteProfile.GetList(string.Empty, "SiteID");
-            return PartialView(GetSelectedObject());
-        }
-
         /// <summary>
         /// Saves the employee; a new password given (the page never shows the stored one) replaces it.
         /// </summary>
@@ -67,78 +33,113 @@ namespace CMWeb.Controllers
             return SaveAndReturn(viewmodel);
         }
 
+        public ActionResult tabCostCenters()
+        {
+            return PartialView(GetSelectedObject());
+        }
+
+        public ActionResult tabHistory(string Id)
+        {
+            GetSelectedObject();
+            return _AuditHistory(Id);
+        }
+
+        public ActionResult tabAccess()
+        {
+            return PartialView(GetSelectedObject());
+        }
+
+        public ActionResult tabTransactions()
+        {
+            ViewData["Transactions"] = TRANS.GetList("Employee={0}", "Transdate desc", GetSelectedObject().Id);
+            return PartialView(ActiveObject);
+        }
+
+        public ActionResult tabCraftCodes()
+        {
+            ViewData["CraftCodes"] = CraftCode.GetList(string.Empty, "CraftCode");
+            return PartialView("tabCraftCodes", GetSelectedObject());
+        }
+
         /// <summary>
-        /// Adds the craft code to the employee, or (cmd "remove") takes it off.
+        /// Adds the craft code to the employee, or (cmd "remove") takes it off; kept with the
+        /// employee until it is saved.
         /// </summary>
         [HttpPost]
-        public JsonResult UpdateEmployeeCraft(string cmd, string craftCode)
+        public ActionResult tabCraftCodes(string cmd, string craftCode)
         {
+            bool remove = "remove".Equals(cmd, StringComparison.OrdinalIgnoreCase);
             EmployeeCraft craft = ActiveObject.EmployeeCraftList.FirstOrDefault(q => q.CraftCode == craftCode);
-            if ("remove".Equals(cmd, StringComparison.OrdinalIgnoreCase))
-            {
-                if (craft != null)
-                    craft.DeferredDelete = true;
-            }
-            else if (craft == null)
+            if (craft == null && !remove)
             {
                 craft = Csla.WORMapper.WORMapperBusinessBase<EmployeeCraft>.CreateChild();
-                ActiveObject.EmployeeCraftList.Add(craft);
                 craft.EmployeeID = ActiveObject.Id;
                 craft.CraftCode = craftCode;
+                ActiveObject.EmployeeCraftList.Add(craft);
             }
-            else
-                craft.DeferredDelete = false;
-            return Json(new { success = true });
+            if (craft != null)
+                craft.DeferredDelete = remove;
+            return tabCraftCodes();
+        }
+
+        public ActionResult tabCribAccess()
+        {
+            ViewData["Cribs"] = Crib.GetAllCachedCribs(true);
+            return PartialView("tabCribAccess", GetSelectedObject());
         }
 
         /// <summary>
-        /// Sets the employee's access to the crib (EmployeeCribAccess), or (cmd "remove") leaves it to the site's.
+        /// Sets the employee's access to the crib (EmployeeCribAccess), or (cmd "remove") leaves it
+        /// to the site's; kept with the employee until it is saved.
         /// </summary>
         [HttpPost]
-        public JsonResult UpdateEmployeeCrib(string cmd, short crib, byte cribAccessOption)
+        public ActionResult tabCribAccess(string cmd, short crib, byte cribAccessOption)
         {
+            bool remove = "remove".Equals(cmd, StringComparison.OrdinalIgnoreCase);
             EmployeeCrib empCrib = ActiveObject.EmployeeCribList.FirstOrDefault(q => q.Crib == crib);
-            if ("remove".Equals(cmd, StringComparison.OrdinalIgnoreCase))
-            {
-                if (empCrib != null)
-                    empCrib.DeferredDelete = true;
-                return Json(new { success = true });
-            }
-            if (empCrib == null)
+            if (empCrib == null && !remove)
             {
                 empCrib = Csla.WORMapper.WORMapperBusinessBase<EmployeeCrib>.CreateChild();
-                ActiveObject.EmployeeCribList.Add(empCrib);
                 empCrib.EmployeeID = ActiveObject.Id;
                 empCrib.Crib = crib;
+                ActiveObject.EmployeeCribList.Add(empCrib);
             }
-            empCrib.DeferredDelete = false;
-            empCrib.CribAccessOption = cribAccessOption;
-            return Json(new { success = true });
+            if (empCrib != null)
+            {
+                empCrib.CribAccessOption = cribAccessOption;
+                empCrib.DeferredDelete = remove;
+            }
+            return tabCribAccess();
+        }
+
+        public ActionResult tabSiteAccess()
+        {
+            ViewData["Sites"] = SiteProfile.GetList(string.Empty, "SiteID");
+            return PartialView("tabSiteAccess", GetSelectedObject());
         }
 
         /// <summary>
-        /// Sets the employee's access to the site (EmployeeSite.ACCESS_*), or (cmd "remove") takes it off.
+        /// Sets the employee's access to the site (EmployeeSite.ACCESS_*), or (cmd "remove") takes
+        /// it off; kept with the employee until it is saved.
         /// </summary>
         [HttpPost]
-        public JsonResult UpdateEmployeeSite(string cmd, string siteID, byte siteAccessOption)
+        public ActionResult tabSiteAccess(string cmd, string siteID, byte siteAccessOption)
         {
+            bool remove = "remove".Equals(cmd, StringComparison.OrdinalIgnoreCase);
             EmployeeSite empSite = ActiveObject.EmployeeSiteList.FirstOrDefault(q => q.SiteID == siteID);
-            if ("remove".Equals(cmd, StringComparison.OrdinalIgnoreCase))
-            {
-                if (empSite != null)
-                    empSite.DeferredDelete = true;
-                return Json(new { success = true });
-            }
-            if (empSite == null)
+            if (empSite == null && !remove)
             {
                 empSite = Csla.WORMapper.WORMapperBusinessBase<EmployeeSite>.CreateChild();
-                ActiveObject.EmployeeSiteList.Add(empSite);
                 empSite.EmployeeID = ActiveObject.Id;
                 empSite.SiteID = siteID;
+                ActiveObject.EmployeeSiteList.Add(empSite);
             }
-            empSite.DeferredDelete = false;
-            empSite.SiteAccessOption = siteAccessOption;
-            return Json(new { success = true });
+            if (empSite != null)
+            {
+                empSite.SiteAccessOption = siteAccessOption;
+                empSite.DeferredDelete = remove;
+            }
+            return tabSiteAccess();
         }
     }
 }

@@ -166,6 +166,9 @@ namespace PrireZa.Web.Base.Managers
             // are guarded as a whole ([CheckPermission] on the class).
             AddView(new CMView("_Properties"));
             AddView(new CMView("Save"));
+            // The tabs of the employee's page (PropertiesTabs), actions of its controller guarded as a whole.
+            foreach (string tab in new[] { "tabCostCenters", "tabHistory", "tabAccess", "tabTransactions", "tabCraftCodes", "tabCribAccess", "tabSiteAccess" })
+                AddView(new CMView(tab) { ApplicationRole = ContextHelper.ApplicationRoleType.Controller });
 
             // Base toolbar for grid-with-properties screens. Other views copy it by name through
             // GetCommands, so renaming it breaks them. Save stays hidden and is presumably
