@@ -90,8 +90,10 @@ namespace ValviVik.CribMaster.Data
 				Type type = string.IsNullOrEmpty(table.TableName) ? null : Csla.WORMapper.DataHelper.Global.GetEntityType(table.TableName);
 				if (type == null || string.IsNullOrEmpty(Csla.WORMapper.DatabaseHelper.GetColumnInfoCollection(type).ResolveProperty(type, table.TableName + "Adduid")))
 					continue;
-				IMPLEMENT_RELATEDTABLEEX(table.TableName, table.TableName + "Adduid", IntegrityRule.DRT_REFISCHAR);
-				IMPLEMENT_RELATEDTABLEEX(table.TableName, table.TableName + "Updateuid", IntegrityRule.DRT_REFISCHAR);
+				// The stamps' columns as the table names them (ALTVENDOR_AddUID for ALTVENDORAdduid).
+				var columns = Csla.WORMapper.DatabaseHelper.GetColumnInfoCollection(type);
+				IMPLEMENT_RELATEDTABLEEX(table.TableName, columns.GetColumnName(columns.ResolveProperty(type, table.TableName + "Adduid")), IntegrityRule.DRT_REFISCHAR);
+				IMPLEMENT_RELATEDTABLEEX(table.TableName, columns.GetColumnName(columns.ResolveProperty(type, table.TableName + "Updateuid")), IntegrityRule.DRT_REFISCHAR);
 			}
 		}
 

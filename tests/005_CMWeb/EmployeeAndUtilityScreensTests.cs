@@ -67,7 +67,9 @@ namespace ValviVik.Tests.Site
 
             site.LogIn("E37NEW", "Hand1234");
 
+            // An employee can't delete its own record.
             grid = browser.Get("EMPLOYEE/GridProperties");
+            Assert.Contains("\"success\":false", browser.SubmitForm(FormAt(grid, "name=\"Id\" value=\"E37ADM\""), Fields(), "_Properties").Html);
             Assert.Contains("\"success\":true", browser.SubmitForm(FormAt(grid, "name=\"Id\" value=\"E37NEW\""), Fields(), "_Properties").Html);
             Assert.Equal(0L, site.Sql("SELECT COUNT(*) FROM EMPLOYEE WHERE Id = 'E37NEW'"));
         }

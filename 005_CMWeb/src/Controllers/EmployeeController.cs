@@ -6,9 +6,11 @@ namespace CMWeb.Controllers
     using System.Linq;
     using System.Web.Mvc;
 
+    using PrireZa.Web.Base.Managers;
     using PrireZa.Web.Base.UI.Controllers;
     using PrireZa.Web.Base.UI.Attributes;
     using ValviVik.CribMaster.Data;
+    using ValviVik.CribMaster.Localization;
 
     #endregion
 
@@ -31,6 +33,19 @@ namespace CMWeb.Controllers
             if (!string.IsNullOrEmpty(newPassword))
                 viewmodel.EmployeePassword = newPassword;
             return SaveAndReturn(viewmodel);
+        }
+
+        /// <summary>
+        /// A delete goes ahead only where the Delete view's Okay is enabled: no required reference
+        /// to the employee, and not the user's own record.
+        /// </summary>
+        [HttpPost]
+        public override ActionResult _Properties(string cmd, string Id)
+        {
+            if ("delete".Equals(cmd, StringComparison.OrdinalIgnoreCase)
+                && !ViewManager.Global.GetCommands("Delete").First(c => c.CommandName == "Okay").IsEnabled(this, GetObject(Id, false), null))
+                return Json(new { success = false, responseText = MultiLanguageHelper.Localize("AuthorizationDenied") });
+            return base._Properties(cmd, Id);
         }
 
         public ActionResult tabCostCenters()
