@@ -47,14 +47,17 @@ namespace ValviVik.Tests.Site
         [Fact]
         public void EmployeeIsAddedEditedOnItsTabsLogsOnAndIsDeleted()
         {
-            site.Sql("INSERT INTO CRAFTCODE (CraftCode, CraftDescription) VALUES ('E37CR', 'Welder'); INSERT INTO ACCESSCODE (AccessCode) VALUES ('E37AC')");
+            site.Sql("INSERT INTO CRAFTCODE (CraftCode, CraftDescription) VALUES ('E37CR', 'Welder'); INSERT INTO ACCESSCODE (AccessCode) VALUES ('E37AC');" +
+                "INSERT INTO USERXREF (FromID, FromIDType, ToID, ToIDType) VALUES ('E37NEW', 7, 'E37XR', 1)");
             SiteClient browser = LogIn("E37ADM");
             SitePage grid = Menu(browser, "/EMPLOYEE/GridProperties");
             SitePage added = browser.Get(HttpUtility.HtmlDecode(Regex.Match(grid.Html, "href=\"/(Employee/Properties/-1)\"").Groups[1].Value));
             Assert.Contains("\"Success\":true", browser.SubmitForm(added, Fields("Id", "E37NEW", "Name", "New hand", "newPassword", "Hand1234"), "Save").Html);
 
             SitePage page = browser.Get("EMPLOYEE/Properties/E37NEW");
-            Assert.Contains("\"Success\":true", browser.SubmitForm(Tab(browser, page, "tabCostCenters"), Fields("User1", "E37CC"), "Save").Html);
+            SitePage costCenters = Tab(browser, page, "tabCostCenters");
+            Assert.Contains("<td>E37XR</td>", costCenters.Html);
+            Assert.Contains("\"Success\":true", browser.SubmitForm(costCenters, Fields("User1", "E37CC"), "Save").Html);
             Assert.Contains("\"Success\":true", browser.SubmitForm(Tab(browser, page, "tabAccess"), Fields("EmployeeAccessLevel", "3", "AccessCode", "E37AC"), "Save").Html);
             Assert.Contains("<td>E37CR</td>", browser.SubmitForm(Tab(browser, page, "tabCraftCodes"), Fields("craftCode", "E37CR"), "tabCraftCodes").Html);
             Assert.Contains("<td>Secondary</td>", browser.SubmitForm(Tab(browser, page, "tabCribAccess"), Fields("crib", "1", "cribAccessOption", "2"), "tabCribAccess").Html);

@@ -48,9 +48,13 @@ namespace CMWeb.Controllers
             return base._Properties(cmd, Id);
         }
 
+        /// <summary>
+        /// The employee's cost centers and the cost centers cross-referenced to it (kept on their pages).
+        /// </summary>
         public ActionResult tabCostCenters()
         {
-            return PartialView(GetSelectedObject());
+            ViewData["XRefs"] = UserXRef.GetList("FromID={0} and FromIDType={1}", "ToIDType, ToID", GetSelectedObject().Id, (byte)ValviVik.CribMaster.Data.Util.UserTableInfo.XREF_FromIDTYPE.Employees);
+            return PartialView(ActiveObject);
         }
 
         public ActionResult tabHistory(string Id)
