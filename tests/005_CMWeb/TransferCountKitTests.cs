@@ -415,11 +415,11 @@ namespace ValviVik.Tests.Site
         public void ChooseAllChoosesTheTransfersAllCribsBringsIn()
         {
             site.AddEmployee("M2CTA1", "Cta123");
-            site.Sql("INSERT IGNORE INTO CRIB (Crib, Name, SiteID) VALUES (814, 'Crib 814', 'DEFAULT'), (815, 'Crib 815', 'DEFAULT')");
+            site.Sql("INSERT IGNORE INTO CRIB (Crib, Name, SiteID) VALUES (836, 'Crib 836', 'DEFAULT'), (837, 'Crib 837', 'DEFAULT')");
             AddItem("CTA-I1");
-            site.Sql("INSERT INTO STATION (CribBin, Crib, Bin, Item, BinQuantity) VALUES ('814-CTA1', 814, 'CTA1', 'CTA-I1', 10), ('815-CTA1', 815, 'CTA1', 'CTA-I1', 0)");
+            site.Sql("INSERT INTO STATION (CribBin, Crib, Bin, Item, BinQuantity) VALUES ('836-CTA1', 836, 'CTA1', 'CTA-I1', 10), ('837-CTA1', 837, 'CTA1', 'CTA-I1', 0)");
             SiteClient browser = site.LogIn("M2CTA1", "Cta123");
-            object counter = ScheduleTransfer(browser, "CTA-I1", "814-CTA1", "815-CTA1", "3");
+            object counter = ScheduleTransfer(browser, "CTA-I1", "836-CTA1", "837-CTA1", "3");
 
             SitePage all = Send(browser, browser.Get("CompleteTransfers/CompleteTransfers"), "_TransferListGrid", "value=\"ALLCRIBS\"", "cmd", "ALLCRIBS");
             Assert.Contains(Row(counter), all.Html);
