@@ -118,6 +118,8 @@ namespace CMWeb
                 { "Configuration", new[] { "/Config/Properties", "/Preferences/Preferences" } }
             });
 
+            // The entries in the order of their ids (the Item Analyzer's 200 after Cribs).
+            main.Sort((a, b) => a.MenuId.CompareTo(b.MenuId));
             mainMenu = main;
             subMenuGroup = groups;
             subMenu = screens;
