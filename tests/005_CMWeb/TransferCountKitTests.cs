@@ -479,11 +479,12 @@ namespace ValviVik.Tests.Site
             // A new bin is added in the transfer's crib, for its item.
             SitePage add = Follow(browser, popup, "_AddCribBinPopUp");
             Assert.Contains("value=\"CTU-I1\"", add.Html);
-            // Its quantity from the popup (the changer validates it for the bin added: a negative one is refused).
-            Assert.Contains("\"Success\":true", browser.Submit(add, Form("CribBin", "01-CTU8", "Bin", "CTU8")).Html);
+            // Its quantity from the popup before it is saved (a negative one is refused), saved with the bin.
             SitePage qty = Follow(browser, add, "BinQtyChanger");
             Assert.Contains("\"Success\":false", Send(browser, qty, "YesBinQtyChngr", null, "NewBinQuantity", "-1").Html);
             Assert.Contains("\"Success\":true", Send(browser, qty, "YesBinQtyChngr", null, "NewBinQuantity", "3").Html);
+            Assert.Contains("\"Success\":true", browser.Submit(add, Form("CribBin", "01-CTU8", "Bin", "CTU8")).Html);
+            Assert.Equal(3, System.Convert.ToInt32(site.Sql("SELECT BinQuantity FROM STATION WHERE CribBin = '01-CTU8'")));
             // The bin the transfer is for already, and a bin of another crib, are no other location for it.
             Assert.DoesNotContain("\"CribBin\"", Send(browser, popup, "UnAssignedBinLocationPopupOk", null, "CribBin", "1-CTU2", "status", "1").Html);
             Assert.DoesNotContain("\"CribBin\"", Send(browser, popup, "UnAssignedBinLocationPopupOk", null, "CribBin", "812-CTU9", "status", "1").Html);
