@@ -87,23 +87,22 @@ namespace DevExpress.Web.Mvc {
         protected abstract IList<KeyValuePair<string, string>> GetColumns(object firstRow);
         public TableExtensionBase Bind(object dataObject) { Model = dataObject; return this; }
         public MvcHtmlString GetHtml() {
-            var rows = (Model as IEnumerable ?? new object[0]).Cast<object>().ToList();
-            var columns = GetColumns(rows.FirstOrDefault());
+            var texts = GetTexts();
             var table = new TagBuilder("table");
             table.MergeAttribute("id", Name ?? string.Empty);
             var html = new System.Text.StringBuilder("<thead><tr>");
-            foreach(var c in columns) html.Append("<th>" + HttpUtility.HtmlEncode(c.Value) + "</th>");
+            foreach(string caption in texts[0]) html.Append("<th>" + HttpUtility.HtmlEncode(caption) + "</th>");
             html.Append("</tr></thead><tbody>");
-            foreach(object row in rows) {
+            foreach(string[] row in texts.Skip(1)) {
                 html.Append("<tr>");
-                foreach(var c in columns)
-                    html.Append("<td>" + HttpUtility.HtmlEncode(Convert.ToString(DataItemType.GetValue(row, c.Key), CultureInfo.CurrentCulture)) + "</td>");
+                foreach(string text in row)
+                    html.Append("<td>" + HttpUtility.HtmlEncode(text) + "</td>");
                 html.Append("</tr>");
             }
             table.InnerHtml = html.Append("</tbody>").ToString();
             return MvcHtmlString.Create(table.ToString());
         }
-        /// <summary>The column captions, then each bound row's texts, as GetHtml writes them.</summary>
+        /// <summary>The column captions, then each bound row's texts (GetHtml's table, the grid's exports).</summary>
         internal List<string[]> GetTexts() {
             var rows = (Model as IEnumerable ?? new object[0]).Cast<object>().ToList();
             var columns = GetColumns(rows.FirstOrDefault());

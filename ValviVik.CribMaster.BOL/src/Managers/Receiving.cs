@@ -197,9 +197,7 @@ namespace ValviVik.CribMaster.BOL.Managers.Receiving
         {
             ReceiveOneItem i = (ReceiveOneItem)target;
             STATION st = string.IsNullOrEmpty(i.CribBin) ? null : WORMapperBusinessBase<STATION>.Get(i.CribBin);
-            if (st != null && st.IsTrackLotNumber && i.LotNo == 0)
-                return StockHelper.RuleFails(e, string.Format("A lot number is required for item '{0}'.", i.Item));
-            return true;
+            return StockHelper.LotNumberGiven(e, st != null && st.IsTrackLotNumber, i.LotNo, i.Item);
         }
 
         static bool QuantityValid(object target, RuleArgs e)

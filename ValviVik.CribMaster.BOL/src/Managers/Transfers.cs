@@ -234,9 +234,7 @@ namespace ValviVik.CribMaster.BOL.Managers
         static bool lotnumberrequiredforlottrackeditem(object target, RuleArgs e)
         {
             TransferRequest tr = (TransferRequest)target;
-            if (tr.LotNo == 0 && tr._transfer.TrackLotNumber && tr.IsFlagSet(TransferFlags.Complete | TransferFlags.Initiate))
-                return StockHelper.RuleFails(e, string.Format("A lot number is required for item '{0}'.", tr.ItemNumber));
-            return true;
+            return StockHelper.LotNumberGiven(e, tr._transfer.TrackLotNumber && tr.IsFlagSet(TransferFlags.Complete | TransferFlags.Initiate), tr.LotNo, tr.ItemNumber);
         }
     }
 

@@ -110,5 +110,15 @@ namespace ValviVik.CribMaster.BOL.Util
             e.Description = message;
             return false;
         }
+
+        /// <summary>
+        /// The rule of a line of a lot-tracked bin (or transfer): it needs its lot.
+        /// </summary>
+        internal static bool LotNumberGiven(Csla.Validation.RuleArgs e, bool trackLotNumber, int? lotNo, string item)
+        {
+            if (trackLotNumber && lotNo.GetValueOrDefault() == 0)
+                return RuleFails(e, string.Format("A lot number is required for item '{0}'.", item));
+            return true;
+        }
     }
 }

@@ -614,9 +614,7 @@ namespace ValviVik.CribMaster.BOL.Managers.IssueManager
         static bool lotnumberrequired(object target, RuleArgs e)
         {
             IssueBin bin = (IssueBin)target;
-            if (bin._station.IsTrackLotNumber && bin.LotNo == 0)
-                return StockHelper.RuleFails(e, string.Format("A lot number is required for item '{0}'.", bin.ItemNumber));
-            return true;
+            return StockHelper.LotNumberGiven(e, bin._station.IsTrackLotNumber, bin.LotNo, bin.ItemNumber);
         }
 
         /// <summary>

@@ -251,9 +251,7 @@ namespace ValviVik.CribMaster.BOL.Managers.IssueManager
         {
             ReturnBin bin = (ReturnBin)target;
             STATION station = string.IsNullOrEmpty(bin.CribBin) ? null : WORMapperBusinessBase<STATION>.Get(bin.CribBin);
-            if (station != null && station.IsTrackLotNumber && bin.LotNo.GetValueOrDefault() == 0)
-                return StockHelper.RuleFails(e, string.Format("A lot number is required for item '{0}'.", bin.ItemNumber));
-            return true;
+            return StockHelper.LotNumberGiven(e, station != null && station.IsTrackLotNumber, bin.LotNo, bin.ItemNumber);
         }
 
         static bool QuantityValid(object target, RuleArgs e)
