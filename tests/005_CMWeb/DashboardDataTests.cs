@@ -131,8 +131,12 @@ namespace ValviVik.Tests.Site
             SitePage chart = Follow(Dashboard("Deadstock", "NotIssuedSince", From, "Consignment", "0", "siteids", "D27"), "_DeadstockBar");
             Assert.Contains("D27|500.00", Rows(chart));
             SitePage drill = Follow(chart, "DeadstockBarDrill");
-            Assert.Contains("D27|D27DRILL|Drill 27|2727|2727-A|500.0000|50", Rows(Follow(drill, "_DeadstockPivot")));
+            SitePage pivot = Follow(drill, "_DeadstockPivot");
+            Assert.Contains("D27|D27DRILL|Drill 27|2727|2727-A|500.0000|50", Rows(pivot));
             Assert.Contains(Rows(Follow(drill, "GetReportSnapshot")), r => r.StartsWith("2727-A|D27DRILL|Drill 27|") && r.Contains("|0|500.0000|50|10.0"));
+            // The pivot's item cell opens the report of its item.
+            Follow(pivot, "_DeadstockPivot\\?rowIndex");
+            Assert.Contains("Deadstock By Item: D27DRILL", Follow(drill, "GetReportSnapshot").Html);
         }
 
         [Fact]
@@ -173,8 +177,11 @@ namespace ValviVik.Tests.Site
             SitePage chart = Follow(Dashboard("Lowstock", "Consignment", "0", "binQtyFlag", "2", "siteids", "D27"), "_LowstockBar");
             Assert.Contains("D27|1", Rows(chart));
             SitePage drill = Follow(chart, "LowstockBarDrill");
-            Assert.Contains("D27|2727-B|D27BIT|Bit 27|0|2|0|5", Rows(Follow(drill, "_LowstockPivot")));
+            SitePage pivot = Follow(drill, "_LowstockPivot");
+            Assert.Contains("D27|2727-B|D27BIT|Bit 27|0|2|0|5", Rows(pivot));
             Assert.Contains("2727-B|D27BIT|Bit 27|0|5|2|", Rows(Follow(drill, "GetReportSnapshot")));
+            Follow(pivot, "_LowstockPivot\\?rowIndex");
+            Assert.Contains("Lowstock By Item: D27BIT", Follow(drill, "GetReportSnapshot").Html);
         }
 
         [Fact]
@@ -182,10 +189,12 @@ namespace ValviVik.Tests.Site
         {
             SitePage chart = Follow(Dashboard("Overstock", "PercentageOverMaximum", "25", "overstockBasis", "2", "ReplenishmentCycle", "1", "siteids", "D27"), "_OverstockBar");
             Assert.Contains(Rows(chart), r => r.StartsWith("D27|500.0"));
-            SitePage pivot = Follow(Follow(chart, "OverstockBarDrill"), "_OverstockPivot");
+            SitePage drill = Follow(chart, "OverstockBarDrill"), pivot = Follow(drill, "_OverstockPivot");
             Assert.Contains(Rows(pivot), r => r.StartsWith("D27|2727-A|D27DRILL|Drill 27|50|0|0|10|50|500.0"));
             // The pivot's site opens its drill, and the drill its report.
             Assert.Contains(Rows(Follow(Follow(pivot, "OverstockPivotDrill"), "GetReportSnapshot")), r => r.StartsWith("2727-A|D27DRILL|Drill 27|50|0|") && r.Contains("|500.0"));
+            Follow(pivot, "_OverstockPivot\\?rowIndex");
+            Assert.Contains("Overstock By Item: D27DRILL", Follow(drill, "GetReportSnapshot").Html);
         }
 
         [Fact]
