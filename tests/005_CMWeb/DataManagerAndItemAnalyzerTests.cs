@@ -574,7 +574,9 @@ namespace ValviVik.Tests.Site
                 "VALUES ('Mk26', 'P26', 'T', 'R26', 'Repository 26', 'M', 1)");
             SitePage match = browser.Get(Link(browser.Get("ItemAnalyzer/Opportunity/Properties/" + id), "_GridSalesItemMatch/" + oppItem));
             Assert.Contains("<td>R26</td>", match.Html);
-            Assert.Contains("name=\"OppItemId\" value=\"" + site.Sql("SELECT SalesItemID FROM " + pending + ".OpportunityItem WHERE OpportunityItemID = @0", oppItem) + "\"", match.Html);
+            // Its Match button gives the item the repository item's sizing.
+            Assert.Contains("\"success\":true", Submit(browser, match, "UpdateOpportunityItem").Html);
+            Assert.Equal("M", site.Sql("SELECT PSBinSize FROM " + pending + ".OpportunityItem WHERE OpportunityItemID = @0", oppItem));
         }
 
         [Fact]

@@ -305,7 +305,6 @@ namespace CMWeb.Areas.ItemAnalyzer.Controllers
             var list = pSalesItem.GetList("ManufacturerName = {0} and MfrPartNumber = {1} and DefaultIssueType = {2}", string.Empty,
                 salesItem != null ? salesItem.ManufacturerName : oppItem.ManufacturerName, salesItem != null ? salesItem.MfrPartNumber : oppItem.MfrPartNumber,
                 salesItem != null ? salesItem.DefaultIssueType : oppItem.DefaultIssueType);
-            ViewData["SalesItemID"] = oppItem.SalesItemID;
             
             return PartialView("_GridSalesItemMatch", list);
         }  
@@ -317,7 +316,17 @@ namespace CMWeb.Areas.ItemAnalyzer.Controllers
         public ActionResult UpdateOpportunityItem(string SalesId, string OppItemId)
         {
             var vaultItem  = pSalesItem.Get(SalesId);
-            var localItem  = pSalesItem.Get(OppItemId);
+            var oppItem    = OpportunityItem.Get(OppItemId);
+            var localItem  = pSalesItem.Get(oppItem.SalesItemID);
+
+            // An item not yet in the repository takes the chosen repository item's sizing itself.
+            if (localItem == null)
+            {
+                oppItem.UpdateSizingWithSalesItem(vaultItem);
+                if (oppItem.IsValid)
+                    oppItem = oppItem.Save();
+                return Json(new { success = oppItem.IsValid, msg = oppItem.BrokenRulesCollection.ToList() });
+            }
 
             localItem.PSBinSize = vaultItem.PSBinSize;
             localItem.TBCoilSize = vaultItem.TBCoilSize;
@@ -328,7 +337,7 @@ namespace CMWeb.Areas.ItemAnalyzer.Controllers
             if (localItem.IsValid)
                 localItem = localItem.Save();
 
-            var oppItem = OpportunityItem.GetFirst("[OpportunityItem].[SalesItemID] = {0}", string.Empty, localItem.SalesItemID); 
+            oppItem = OpportunityItem.GetFirst("[OpportunityItem].[SalesItemID] = {0}", string.Empty, localItem.SalesItemID); 
 
             if (oppItem.IsValid)
                 oppItem = oppItem.Save();
