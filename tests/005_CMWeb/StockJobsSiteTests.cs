@@ -186,6 +186,29 @@ namespace ValviVik.Tests.Site
         }
 
         [Fact]
+        public void EachPickListLineOfASerializedBinChoosesItsOwnSerialID()
+        {
+            site.Sql("INSERT INTO INVENTRY (ItemNumber, Description1, ItemType, TrackLotNumber, Serialized) VALUES ('SER2-IT', 'Caliper', 3, 0, 1);" +
+                "INSERT INTO STATION (CribBin, Crib, Bin, Item, BinQuantity, Quantity, DefaultQty, ItemType, Serialized) VALUES ('1-SER2', 1, 'A', 'SER2-IT', 3, 3, 1, 3, 1);" +
+                "INSERT INTO ITEMSERIAL (SerialID, ItemNumber, CribBin, Status) VALUES ('SER2-A', 'SER2-IT', '1-SER2', 1), ('SER2-B', 'SER2-IT', '1-SER2', 1), ('SER2-C', 'SER2-IT', '1-SER2', 1)");
+            SiteClient browser;
+            string pageId;
+            OpenIssue("SER2", "SER2-TO", out browser, out pageId);
+            browser.Post("Go/IssueItems/_IssuePickList/", Form("pageId", pageId, "cmd", "add", "key", "1-SER2", "issueRemaining", "false"));
+            SitePage list = browser.Post("Go/IssueItems/_IssuePickList/", Form("pageId", pageId, "cmd", "add", "key", "1-SER2", "issueRemaining", "false"));
+            MatchCollection lines = Regex.Matches(list.Html, "<td>(SER2-[ABC])\\s*<a href=\"/([^\"]*_SerialIdGrid[^\"]*)\"");
+            Assert.Equal(2, lines.Count);
+            string first = lines[0].Groups[1].Value, free = new[] { "SER2-A", "SER2-B", "SER2-C" }.Single(x => x != first && x != lines[1].Groups[1].Value);
+
+            // The second line's list chooses for the second line; the serial ID the first line holds is refused.
+            SitePage serials = browser.Get(HttpUtility.HtmlDecode(lines[1].Groups[2].Value));
+            Assert.Contains("The item with serial ID " + first + " is already on the list.", SendForm(browser, serials, "SelectSerialID", "value=\"" + first + "\"").Html);
+            Assert.Contains("\"isvalid\":true", SendForm(browser, serials, "SelectSerialID", "value=\"" + free + "\"").Html);
+            Assert.Contains("\"status\":true", browser.Post("Go/IssueItems/ItemIssueClick/", Form("pageId", pageId, "cmd", "issue", "status", "0")).Html);
+            Assert.Equal(string.Join(",", new[] { first, free }.OrderBy(x => x)), site.Sql("SELECT GROUP_CONCAT(SerialID ORDER BY SerialID) FROM CHECKOUT WHERE Employee = 'SER2-TO'"));
+        }
+
+        [Fact]
         public void AnItemLimitStopsTheIssueUntilAnEmployeeWithThePasswordOverridesIt()
         {
             Stock("LIM1-IT", 2, "1-LIM1", 5);

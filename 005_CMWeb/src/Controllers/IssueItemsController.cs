@@ -569,7 +569,7 @@ namespace CMWeb.Controllers
 		}
 
 		//------------------------------------
-		public ActionResult _SerialIdGrid(string tablename, string param)
+		public ActionResult _SerialIdGrid(string tablename, string param, string key)
 		{
 			IssueBin bin = PickList.FindCribBin(param);
 			if (bin != null)
@@ -578,6 +578,7 @@ namespace CMWeb.Controllers
 			ViewData["Action"] = "_SerialIdGrid";
 			ViewData["itemtablename"] = tablename;
 			ViewData["param"] = param;
+			ViewData["key"] = key;
 
 			return PartialView("_GenericGrid");
 		}
@@ -612,9 +613,14 @@ namespace CMWeb.Controllers
 			var bin = field.Substring(pos1, pos2 - pos1);
 			var serialid = field.Substring(pos2 + 1, pos3 - (pos2 + 1));
 
-			IssueBin r = PickList.Find(x => x.CribBin == bin && x.SerialID == serialid);
+			// The line the key names (its own serial ID list's), else the one its field names.
+			IssueBin r = PickList.Find(x => Convert.ToString(x.GetUniqueId()) == key) ?? PickList.Find(x => x.CribBin == bin && x.SerialID == serialid);
 			if (r == null) // its not a serial id then just process with bin
 				r = PickList.FindCribBin(bin);
+
+			IssueBin holder = PickList.FindSerialId(value);
+			if (holder != null && holder != r)
+				return Json(new { isvalid = false, ErrorMessage = String.Format(ValviVik.CribMaster.BOL.Properties.Resources.IDS_ITEMWITHSERIALIDALREADY, value) });
 
 			r.SerialID = (value);
 
