@@ -483,8 +483,12 @@ namespace ValviVik.Tests.Site
             SitePage qty = Follow(browser, add, "BinQtyChanger");
             Assert.Contains("\"Success\":false", Send(browser, qty, "YesBinQtyChngr", null, "NewBinQuantity", "-1").Html);
             Assert.Contains("\"Success\":true", Send(browser, qty, "YesBinQtyChngr", null, "NewBinQuantity", "3").Html);
-            Assert.Contains("\"Success\":true", browser.Submit(add, Form("CribBin", "01-CTU8", "Bin", "CTU8")).Html);
+            Assert.Contains("\"Success\":true", browser.SubmitForm(add, Form("CribBin", "01-CTU8", "Bin", "CTU8"), "AddCribBin").Html);
             Assert.Equal(3, System.Convert.ToInt32(site.Sql("SELECT BinQuantity FROM STATION WHERE CribBin = '01-CTU8'")));
+            // The bin saved, the changer's Yes (its button's cmd) saves the change at once.
+            qty = Follow(browser, add, "BinQtyChanger");
+            Send(browser, qty, "YesBinQtyChngr", null, "NewBinQuantity", "5", "cmd", Regex.Match(qty.Html, "name=\"cmd\" value=\"([^\"]*)\"").Groups[1].Value);
+            Assert.Equal(5, System.Convert.ToInt32(site.Sql("SELECT BinQuantity FROM STATION WHERE CribBin = '01-CTU8'")));
             // The bin the transfer is for already, and a bin of another crib, are no other location for it.
             Assert.DoesNotContain("\"CribBin\"", Send(browser, popup, "UnAssignedBinLocationPopupOk", null, "CribBin", "1-CTU2", "status", "1").Html);
             Assert.DoesNotContain("\"CribBin\"", Send(browser, popup, "UnAssignedBinLocationPopupOk", null, "CribBin", "812-CTU9", "status", "1").Html);
