@@ -320,7 +320,9 @@ namespace ValviVik.Tests.Site
             AddBin(browser, "PPNUT", "48-D1");
 
             SitePage changer = browser.SubmitForm(browser.Get("CRIBBIN/CRIBBINGRIDPROPERTIES"), Fields("Id", "48-D1"), "BinQtyChanger");
-            Assert.Contains("\"Success\":true", browser.SubmitForm(changer, Fields("NewBinQuantity", "7", "Comment", "recount", "cmd", "commit"), "YesBinQtyChngr").Html);
+            // An Adjustment Amount: the form's script sets New Bin Quantity to the old quantity plus it.
+            int old = int.Parse(Regex.Match(changer.Html, "name=\"AdjustmentAmount\" oninput=\"this.form.NewBinQuantity.value = \\+this.value \\+ (-?\\d+)\"").Groups[1].Value);
+            Assert.Contains("\"Success\":true", browser.SubmitForm(changer, Fields("AdjustmentAmount", "7", "NewBinQuantity", (old + 7).ToString(), "Comment", "recount", "cmd", "commit"), "YesBinQtyChngr").Html);
             Assert.Equal(7, System.Convert.ToInt32(site.Sql("SELECT BinQuantity FROM STATION WHERE CribBin = '48-D1'")));
             // The bin's page opens the change of its own quantity; its history tab lists the change.
             SitePage page = browser.Get("Go/CRIBBIN/Properties/48-D1");
@@ -345,7 +347,9 @@ namespace ValviVik.Tests.Site
             SitePage page = browser.Get("Go/CRIBBIN/Properties/49-F1");
             site.Sql("UPDATE STATION SET BinQuantity = 4, Quantity = 4 WHERE CribBin = '49-F1'");
             Assert.Contains("\"Success\":true", browser.SubmitForm(page, Fields(), "ResetPlantQuantity").Html);
-            Assert.Contains("value=\"4\"", browser.Get("Go/CRIBBIN/_PropertiesCribBinCallback/?pageId=CRIBBIN_Properties_49_F1").Html);
+            // The page's form read again (its link) saves without undoing the recount.
+            Assert.Contains("\"Success\":true", browser.SubmitForm(Follow(browser, page, "_PropertiesCribBinCallback"), Fields(), "Save").Html);
+            Assert.Equal("4 0", site.Sql("SELECT CONCAT(BinQuantity, ' ', (SELECT COUNT(*) FROM TRANS WHERE CribBin = '49-F1' AND TypeDescription = 'ADJUS')) FROM STATION WHERE CribBin = '49-F1'"));
             Assert.Contains("<td>93901</td>", Follow(browser, browser.Get("Go/INVENTORY/Properties/PPBOLT"), "_HistoryGrid").Html);
         }
 
