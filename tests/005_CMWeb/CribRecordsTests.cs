@@ -186,7 +186,12 @@ namespace ValviVik.Tests.Site
             Assert.Equal("1-R14STS", site.Sql("SELECT CribBin FROM ITEMSERIAL WHERE SerialID = 'R14STS' AND Status = 1"));
             // The status change offers a new bin for the item, and clears the bin: checked in without one goes back to unassigned.
             change = browser.Get("Go/SerialInformation/_StatusChange/?pageId=" + pageId + "&Id=R14STS");
-            Assert.Contains("R14STSITEM", browser.Get(HttpUtility.HtmlDecode(Regex.Match(change.Html, "href=\"/([^\"]*/_AddCribBinPopUp[^\"]*)\"").Groups[1].Value)).Html);
+            SitePage popup = browser.Get(HttpUtility.HtmlDecode(Regex.Match(change.Html, "href=\"/([^\"]*/_AddCribBinPopUp[^\"]*)\"").Groups[1].Value));
+            Assert.Contains("R14STSITEM", popup.Html);
+            // Its Add Crib Bin opens the bin's form for that item and crib, which adds the bin.
+            SitePage add = browser.Get(HttpUtility.HtmlDecode(Regex.Match(popup.Html, "href=\"/([^\"]*/_AddCribBinProperties[^\"]*)\"").Groups[1].Value));
+            Assert.Contains("\"Success\":true", browser.SubmitForm(add, Fields("CribBin", "01-R14NEW", "Bin", "R14NEW"), "AddCribBin").Html);
+            Assert.Equal("R14STSITEM", site.Sql("SELECT Item FROM STATION WHERE CribBin = '01-R14NEW' AND Crib = 1"));
             Assert.Contains("\"transactionID\":\"0\"", browser.Submit(FormAt(change, "/ClearCribBin"), Fields()).Html);
 
             SitePage history = browser.Get("Go/SerialInformation/_PropertiesStatusHistoryGrid/?pageId=" + pageId + "&Id=R14STS");
