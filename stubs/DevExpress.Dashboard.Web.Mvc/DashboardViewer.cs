@@ -1,7 +1,9 @@
 // Stand-in for DevExpress.DashboardWeb.Mvc: the dashboard viewer's source model and its export.
 // The stand-in has no dashboard renderer: a grid item's data is the rows of its data source's query
 // run on the data source's connection (a connection string of the application's settings, or the
-// data source's own), its columns those of the grid; the export writes those rows as CSV.
+// data source's own), its columns those of the grid, captioned by their data items' names (a data
+// item without one by its data member split into words, as DevExpress does); the export writes
+// those captions and rows as CSV.
 using System.Configuration;
 using System.Data;
 using System.Data.Common;
@@ -37,9 +39,13 @@ namespace DevExpress.DashboardWeb.Mvc {
                 command.CommandText = query.Sql;
                 using(DbDataReader reader = command.ExecuteReader()) rows.Load(reader);
             }
-            var members = grid.Element("DataItems").Elements().ToDictionary(i => (string)i.Attribute("DefaultId"), i => (string)i.Attribute("DataMember"));
-            string[] columns = grid.Element("GridColumns").Elements().Select(c => members[(string)c.Elements().First().Attribute("DefaultId")]).ToArray();
-            return rows.DefaultView.ToTable(rows.TableName, false, columns);
+            var items = grid.Element("DataItems").Elements().ToDictionary(i => (string)i.Attribute("DefaultId"));
+            XElement[] columns = grid.Element("GridColumns").Elements().Select(c => items[(string)c.Elements().First().Attribute("DefaultId")]).ToArray();
+            DataTable table = rows.DefaultView.ToTable(rows.TableName, false, columns.Select(i => (string)i.Attribute("DataMember")).ToArray());
+            for(int c = 0; c < columns.Length; c++)
+                table.Columns[c].Caption = (string)columns[c].Attribute("Name")
+                    ?? System.Text.RegularExpressions.Regex.Replace(table.Columns[c].ColumnName, "(?<=[a-z0-9])(?=[A-Z])|(?<=[A-Z])(?=[A-Z][a-z])|(?<=[A-Za-z])(?=[0-9])", " ");
+            return table;
         }
     }
 
@@ -49,7 +55,7 @@ namespace DevExpress.DashboardWeb.Mvc {
     }
 
     public static class DashboardViewerExtension {
-        /// <summary>The rows of the dashboard's grid items as CSV: each item's name, its column names, its rows.</summary>
+        /// <summary>The rows of the dashboard's grid items as CSV: each item's name, its column captions, its rows.</summary>
         public static FileStreamResult Export(string name, DashboardSourceModel model) {
             string xml = model.LoadDashboardXml();
             if(xml == null) throw new FileNotFoundException(string.Format("The dashboard \"{0}\" is not found.", model.DashboardId));
@@ -58,7 +64,7 @@ namespace DevExpress.DashboardWeb.Mvc {
             foreach(XElement grid in dashboard.Root.Element("Items").Elements("Grid")) {
                 DataTable rows = model.GetGridData(dashboard, grid);
                 csv.AppendLine(Csv(new[] { rows.TableName }));
-                csv.AppendLine(Csv(rows.Columns.Cast<DataColumn>().Select(c => c.ColumnName)));
+                csv.AppendLine(Csv(rows.Columns.Cast<DataColumn>().Select(c => c.Caption)));
                 foreach(DataRow row in rows.Rows) csv.AppendLine(Csv(row.ItemArray.Select(v => System.Convert.ToString(v))));
             }
             return new FileStreamResult(new MemoryStream(Encoding.UTF8.GetBytes(csv.ToString())), "text/csv") { FileDownloadName = name + ".csv" };

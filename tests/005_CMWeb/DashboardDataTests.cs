@@ -142,8 +142,9 @@ namespace ValviVik.Tests.Site
             Assert.Contains("D27EMP|" + LastMonth + "|8.0000", Rows(chart));
             Assert.Contains("D27EMP|" + ThisMonth + "|30.0000", Rows(chart));
             Follow(chart, "EmployeeUsageLineDrill\\?month=" + ThisMonth);
-            Assert.Contains("D27EMP|Worker 27|D27TOOLS|D27DRILL|30.0000|3|2727|Drill 27|(None)|(None)|(None)|(None)|(None)|(None)",
-                Rows(browser.Get("Reports/EmployeeUsage/_EmployeeUsagePivot")));
+            SitePage pivot = browser.Get("Reports/EmployeeUsage/_EmployeeUsagePivot");
+            Assert.Contains("D27EMP|Worker 27|D27TOOLS|D27DRILL|30.0000|3|2727|Drill 27|(None)|(None)|(None)|(None)|(None)|(None)", Rows(pivot));
+            Assert.Contains("<th>Employee ID</th><th>Employee Name</th><th>Item Class</th>", pivot.Html);
         }
 
         [Fact]

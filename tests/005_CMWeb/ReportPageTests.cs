@@ -412,7 +412,8 @@ namespace ValviVik.Tests.Site
             // M75: the grid shows the rows of its data source's query; Export (the page's link) writes them.
             Assert.Contains("<td>1-DV1</td><td>DVITEM1</td><td>7</td>", viewer.Html);
             string export = browser.Get(Regex.Match(viewer.Html, "href=\"/([^\"]*DashboardViewerPartialExport[^\"]*)\"").Groups[1].Value).Html;
-            Assert.Contains("CribBin,Item,BinQuantity", export);
+            Assert.Contains("<th>Crib Bin</th><th>Item</th><th>Bin Quantity</th>", viewer.Html);
+            Assert.Contains("Crib Bin,Item,Bin Quantity", export);
             Assert.Contains("1-DV1,DVITEM1,7", export);
 
             browser.Get("XYDashboardDesigner/XYDashboardDesigner");
