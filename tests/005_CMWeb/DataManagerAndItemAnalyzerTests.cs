@@ -333,7 +333,7 @@ namespace ValviVik.Tests.Site
             Func<string, string, string[]> row = (number, description) => columns.Select(c => c == "Primary Item Number" ? number : c == "Description" ? description
                 : c == "Max ProLock Locker Capacity (Put 1 for High Security)" ? "1" : "").ToArray();
             byte[] workbook = Workbook(Tuple.Create("Items", new[] { columns, columns.Select(c => "(" + c + ")").ToArray(), row("U16-1", "Uploaded 16"), row("", "Nameless 16") }));
-            Assert.NotEmpty(Upload(browser, "ItemAnalyzer/Item/FileImport", "ucParseConfigFile", "items.xlsx", workbook).Html);
+            Assert.Contains("Rows failed: 1. Failed row numbers: 13", Upload(browser, "ItemAnalyzer/Item/FileImport", "ucParseConfigFile", "items.xlsx", workbook).Html);
             Assert.Equal("Uploaded 16", site.Sql("SELECT ItemDescription FROM " + pending + ".pSalesItem WHERE CustomerItemNumber = 'U16-1'"));
             Assert.Equal(0L, Convert.ToInt64(site.Sql("SELECT COUNT(*) FROM " + pending + ".pSalesItem WHERE ItemDescription = 'Nameless 16'")));
 

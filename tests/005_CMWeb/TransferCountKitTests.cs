@@ -234,8 +234,8 @@ namespace ValviVik.Tests.Site
 
             const string page = "CycleCounting_CycleCountingConfig_";
             Assert.Contains("<p>CCF-A CCF-A</p>", browser.Get("Go/CycleCounting/_ScheduleCriteria/?pageId=" + page + "&CycleCountClassNo=" + classNo).Html);
-            Assert.Contains("CycleDuration must be less than or equal to 24.", browser.Post("Go/CycleCounting/UpdateField/", Form("pageId", page, "propertyname", "CycleDuration", "value", "60")).Html);
-            Assert.Contains("CycleDuration must be less than or equal to 24.", browser.Post("Go/CycleCounting/Save/", Form("pageId", page)).Html);
+            Assert.Contains("Cycle Duration must be less than or equal to 24.", browser.Post("Go/CycleCounting/UpdateField/", Form("pageId", page, "propertyname", "CycleDuration", "value", "60")).Html);
+            Assert.Contains("Cycle Duration must be less than or equal to 24.", browser.Post("Go/CycleCounting/Save/", Form("pageId", page)).Html);
             browser.Post("Go/CycleCounting/UpdateField/", Form("pageId", page, "propertyname", "CycleDuration", "value", "6"));
 
             // A new class takes the settings of the class chosen.

@@ -47,7 +47,7 @@ namespace Csla.Validation
 
         public bool StopProcessing { get; set; }
 
-        /// <summary>The display name of the rule's property: NameHandler's answer, else the friendly name, else the name.</summary>
+        /// <summary>The display name of the rule's property: NameHandler's answer, else the friendly name, else the name split into words ("CycleDuration": "Cycle Duration").</summary>
         public static string GetPropertyName(object target, RuleArgs e)
         {
             string result = null;
@@ -55,7 +55,8 @@ namespace Csla.Validation
             if (target != null && NameHandler != null && !NameHandler(target, e.PropertyName, out result))
                 result = null;
             if (string.IsNullOrEmpty(result))
-                result = string.IsNullOrEmpty(e.PropertyFriendlyName) ? e.PropertyName : e.PropertyFriendlyName;
+                result = !string.IsNullOrEmpty(e.PropertyFriendlyName) ? e.PropertyFriendlyName
+                    : e.PropertyName == null ? null : Regex.Replace(e.PropertyName.Replace('_', ' '), "(?<=[a-z0-9])(?=[A-Z])|(?<=[A-Z])(?=[A-Z][a-z])|(?<=[A-Za-z])(?=[0-9])", " ").Trim();
             return result;
         }
 
