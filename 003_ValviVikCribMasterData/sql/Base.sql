@@ -2868,6 +2868,15 @@ CREATE FUNCTION GETDATE() RETURNS DATETIME NOT DETERMINISTIC RETURN NOW();
 CREATE FUNCTION SERVERPROPERTY(property VARCHAR(128)) RETURNS VARCHAR(128) DETERMINISTIC RETURN VERSION();
 CREATE FUNCTION CHARINDEX(expressionToFind VARCHAR(4000), expressionToSearch VARCHAR(8000)) RETURNS INT DETERMINISTIC RETURN LOCATE(expressionToFind, expressionToSearch);
 
+-- A bin's Quantity ("Bin Qty + Ckd Out", STATION.Quantity) is kept by the database: the bin's
+-- stock plus what is checked out of it (CHECKOUT), written on each write of the bin; a change of
+-- its checkouts writes the bin again, so every stock job keeps it whatever order it writes in.
+CREATE TRIGGER STATION_Quantity_New BEFORE INSERT ON STATION FOR EACH ROW SET NEW.Quantity = IFNULL(NEW.BinQuantity, 0) + (SELECT IFNULL(SUM(Quantity), 0) FROM CHECKOUT WHERE CribBin = NEW.CribBin);
+CREATE TRIGGER STATION_Quantity BEFORE UPDATE ON STATION FOR EACH ROW SET NEW.Quantity = IFNULL(NEW.BinQuantity, 0) + (SELECT IFNULL(SUM(Quantity), 0) FROM CHECKOUT WHERE CribBin = NEW.CribBin);
+CREATE TRIGGER CHECKOUT_New AFTER INSERT ON CHECKOUT FOR EACH ROW UPDATE STATION SET Quantity = NULL WHERE CribBin = NEW.CribBin;
+CREATE TRIGGER CHECKOUT_Changed AFTER UPDATE ON CHECKOUT FOR EACH ROW UPDATE STATION SET Quantity = NULL WHERE CribBin IN (NEW.CribBin, OLD.CribBin);
+CREATE TRIGGER CHECKOUT_Gone AFTER DELETE ON CHECKOUT FOR EACH ROW UPDATE STATION SET Quantity = NULL WHERE CribBin = OLD.CribBin;
+
 -- Schema revisions (SchemaChangeMgr): Base is at the last change of its list; CNS keeps its
 -- revision in the legacy key (its list stays below the second-generation numbers).
 INSERT INTO GLOBALSETTINGS (KeyName, `Int`) VALUES

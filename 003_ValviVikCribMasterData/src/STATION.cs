@@ -202,6 +202,9 @@ namespace ValviVik.CribMaster.Data
         protected override void OnSave(TransactionContext transaction)
         {
             base.OnSave(transaction);
+            // The stock in the bin at the bin's issue price, written with every write of the bin
+            // (Quantity, with what is checked out, the database keeps).
+            TotalPrice = BinQuantity.GetValueOrDefault() * IssuePrice;
             #region NextSeqBin
             // Temporary bins do not advance the crib's bin sequence. A new normal bin moves
             // NextSeqBin to the value that follows its own Bin.

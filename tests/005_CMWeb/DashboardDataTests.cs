@@ -159,6 +159,29 @@ namespace ValviVik.Tests.Site
         }
 
         [Fact]
+        public void InventoryValueCountsWhatTheSiteReceivedAndIssued()
+        {
+            // 5 wrenches (durable, priced 10.00) ordered at 10.00 into a new bin; received on the site, 2 issued to G44EMP.
+            site.Sql("INSERT INTO INVENTRY (ItemNumber, Description1, ItemType, TrackLotNumber, Price, PriceType) VALUES ('G44IT', 'Wrench 44', 2, 0, 10, 0);" +
+                "INSERT INTO STATION (CribBin, Crib, Bin, Item, BinQuantity, DefaultQty, ItemType, Serialized) VALUES ('1-G44', 1, 'G44', 'G44IT', 0, 1, 2, 0);" +
+                "INSERT INTO PO (PONumber, POStatusNo, PODate) VALUES (4401, 1, NOW());" +
+                "INSERT INTO PODETAIL (PONumber, Item, CribBin, Crib, Quantity, Cost, DateOrdered) VALUES (4401, 'G44IT', '1-G44', 1, 5, 10, NOW())");
+            site.AddEmployee("G44USER", "Dash123");
+            site.AddEmployee("G44EMP", "x");
+            SiteClient user = site.LogIn("G44USER", "Dash123");
+            string pageId = Regex.Match(user.Get("RECEIVEITEMS/RECEIVEITEMS").Html, "name=\"pageId\" type=\"hidden\" value=\"([^\"]*)\"").Groups[1].Value;
+            user.Post("Go/ReceiveItems/ReceiveUpdateValue/", Fields("pageId", pageId, "key", site.Sql("SELECT Id FROM PODETAIL WHERE PONumber = 4401").ToString(), "field", "RecdQuantity", "value", "5"));
+            Assert.Contains("1 items received successfully", user.Post("Go/ReceiveItems/ReceiveItemsClick/", Fields("pageId", pageId, "cmd", "RECEIVE")).Html);
+            Issue(user, Regex.Match(user.Get("IssueItems/IssueItems").Html, "name=\"pageId\" type=\"hidden\" value=\"([^\"]*)\"").Groups[1].Value, "G44EMP", "1-G44", 2);
+
+            // Quantity: the 3 in the bin and the 2 checked out; value: the 3 at the bin's price.
+            Assert.Equal(2, Convert.ToInt32(site.Sql("SELECT SUM(Quantity) FROM CHECKOUT WHERE CribBin = '1-G44'")));
+            Assert.Equal("3|5|30.0000", site.Sql("SELECT CONCAT(BinQuantity, '|', Quantity, '|', TotalPrice) FROM STATION WHERE CribBin = '1-G44'"));
+            string[] pivot = Rows(Follow(Follow(Dashboard("InventoryValue", "NotIssuedSince", To, "Consignment", "0", "siteids", "DEFAULT"), "DrillDown"), "_InventoryValuePivot"));
+            Assert.Contains("DEFAULT|1|Durable|G44IT|30.0000", pivot);
+        }
+
+        [Fact]
         public void ItemAndGroupUsageChartsRankTheSitesIssuedItemsAndGroups()
         {
             SitePage dashboard = Dashboard("ItemAndClassUsage", "FromDate", From, "ToDate", To, "transTypes", "ISSUE", "siteids", "D27");
