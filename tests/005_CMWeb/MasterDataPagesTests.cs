@@ -58,8 +58,9 @@ namespace ValviVik.Tests.Site
             const string primary = "SELECT CONCAT(a.VendorItemNumber, ' ', a.Cost) FROM INVENTRY i JOIN ALTVENDOR a ON a.RecNumber = i.AltVendorNo WHERE i.ItemNumber = 'I34PRIM'";
             Assert.Equal("VIN-4 2.5000", site.Sql(primary));
 
+            // The item's page, drawn before the item had a primary, keeps the primary's part and cost.
             Assert.Contains("\"Success\":true", browser.SubmitForm(item, Fields("Description1", "Duct tape")).Html);
-            Assert.Equal("I34V", site.Sql("SELECT a.VendorNumber FROM INVENTRY i JOIN ALTVENDOR a ON a.RecNumber = i.AltVendorNo WHERE i.ItemNumber = 'I34PRIM'"));
+            Assert.Equal("VIN-4 2.5000", site.Sql(primary));
         }
 
         [Fact]

@@ -87,7 +87,9 @@ namespace CMWeb.Controllers
 		private void GetPrimaryVendorValues(INVENTRY viewmodel)
 		{
 			string[] list = { "VendorName", "VendorItemNumber", "Cost", "UpdateOpenPOCost" };
-			if (viewmodel.PrimaryVendor != null)
+			// A form drawn before the item had its primary (chosen on a tab since) carries none of
+			// its fields: the primary keeps its own.
+			if (viewmodel.PrimaryVendor != null && Request.Form["VendorName"] != null)
 			{
 				foreach (string s in list)
 				{
