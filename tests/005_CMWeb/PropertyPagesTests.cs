@@ -449,8 +449,11 @@ namespace ValviVik.Tests.Site
             Assert.Contains("PPMETER-0002", list.Html);
             // The first taken off the list again is not created.
             Assert.Contains("\"success\":true", browser.SubmitForm(list, Fields(), "RemoveFromSerialIDListClick").Html);
+            // The one left is renamed in its row's box.
+            list = browser.Get("Go/Inventory/_SerialIdsToCreateGrid/?pageId=Inventory_CreateSerialID_PPMETER");
+            Assert.Contains("\"success\":true", browser.SubmitForm(list, Fields("value", "PPMETER-R2"), "UpdateCreateSerialID").Html);
             Assert.Contains("\"success\":true", browser.Post("Go/Inventory/CreateSerialIDClick/", serial).Html);
-            Assert.Equal("PPMETER-0002", site.Sql("SELECT GROUP_CONCAT(SerialID) FROM ItemSerial WHERE ItemNumber = 'PPMETER'"));
+            Assert.Equal("PPMETER-R2", site.Sql("SELECT GROUP_CONCAT(SerialID) FROM ItemSerial WHERE ItemNumber = 'PPMETER'"));
         }
 
         [Fact]
