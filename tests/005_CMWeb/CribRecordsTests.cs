@@ -198,6 +198,23 @@ namespace ValviVik.Tests.Site
         }
 
         [Fact]
+        public void SerialUsageAndRfidHistoryRowsOpenTheirTransactionAndSighting()
+        {
+            AddItem("R44USEITEM", serialized: 1);
+            site.Sql("INSERT INTO ITEMSERIAL (SerialID, ItemNumber, Status) VALUES ('R44USE', 'R44USEITEM', 2);" +
+                "INSERT INTO TRANS (Crib, Item, TypeDescription, Transdate, Quantity, IssuedTo, SerialID) VALUES (1, 'R44USEITEM', 'ISSUE', NOW(), 1, 'R44WHO', 'R44USE');" +
+                "INSERT INTO RFID (RFID, SerialID) VALUES ('R44TAG', 'R44USE');" +
+                "INSERT INTO RFIDLASTSEENHISTORY (RFIDNo, RFIDDateLastSeen, RFIDReaderName) VALUES (LAST_INSERT_ID(), NOW(), 'R44DOOR')");
+            SiteClient browser = LogIn("R44USE");
+            SitePage serial = browser.Get("SerialInformation/Properties/R44USE");
+            foreach (string[] tab in new[] { new[] { "_CurrentUsage", "<dd>R44WHO</dd>" }, new[] { "_RFIDHistoryGrid", "value=\"R44DOOR\"" } })
+            {
+                SitePage grid = browser.Get(HttpUtility.HtmlDecode(Regex.Match(serial.Html, "href=\"/([^\"]*/" + tab[0] + "[^\"]*)\"").Groups[1].Value));
+                Assert.Contains(tab[1], browser.Get(Regex.Match(grid.Html, "<tbody>.*?href=\"/([^\"]*)\"", RegexOptions.Singleline).Groups[1].Value).Html);
+            }
+        }
+
+        [Fact]
         public void GaugeNextCertificationFollowsItsIntervalUnlessAnEarlierSpecialDateIsSet()
         {
             site.Sql("INSERT INTO INVENTRY (ItemNumber, Description1, Serialized, TrackLotNumber, ItemType) VALUES ('R14GAUGEITEM', 'Caliper', 1, 0, 3)");
