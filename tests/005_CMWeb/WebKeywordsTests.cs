@@ -68,7 +68,8 @@ namespace ValviVik.Tests.Site
         /// <summary>
         /// The keys the site localizes from a variable: the captions of the registered screens, the
         /// captions and field names of the records their grids and properties pages bind (and of the
-        /// records in those records' lists), and the tabs the views give _Tabs.
+        /// records in those records' lists), the screens' tooltips, and the tabs and row links the views give
+        /// _Tabs and _List.
         /// </summary>
         [Fact]
         public void EveryScreenCaptionFieldNameAndTabTheSiteShowsHasAText()
@@ -83,6 +84,7 @@ namespace ValviVik.Tests.Site
             foreach (var view in screens.Views.Values)
             {
                 if (view.Title != null && view.Url.Contains("/")) keys[view.Title] = view.Url;
+                if (view.ToolTip != null) keys[view.ToolTip] = view.Url + "'s tooltip";
                 if (view.GetType().IsGenericType) bound.Add(view.GetType().GetGenericArguments()[0]);
             }
             // The records the site's controllers take in their base class (PropertyBasePageController<C, T>).
@@ -111,12 +113,40 @@ namespace ValviVik.Tests.Site
                 keys[status] = "PO line grid's status buttons";
             string views = Path.Combine(SiteFixture.SiteFolder, "Views");
             foreach (string file in Directory.EnumerateFiles(views, "*.cshtml", SearchOption.AllDirectories))
-                foreach (Match tabs in Regex.Matches(File.ReadAllText(file), @"""_Tabs"",\s*new\[\]\s*\{([^}]*)\}"))
+                foreach (Match tabs in Regex.Matches(File.ReadAllText(file), @"(?:""_Tabs"",|\[""RowActions""\]\s*=)\s*new\[\]\s*\{([^}]*)\}"))
                     foreach (Match tab in Regex.Matches(tabs.Groups[1].Value, @"""_?(\w+)"""))
                         keys[tab.Groups[1].Value] = file.Substring(views.Length + 1);
             var faults = keys.Where(k => !string.IsNullOrEmpty(k.Key)
                 && string.IsNullOrEmpty(keywords.GetString(Regex.Replace(k.Key, "[^0-9a-zA-Z_]+", ""))))
                 .Select(k => k.Value + ": no text for " + k.Key).ToList();
+            Assert.True(faults.Count == 0, string.Join("\n", faults));
+        }
+
+        // A heading, column caption, label, button or option whose text the view writes itself
+        // (after the label's own box, if any): a field or type name where words belong.
+        static readonly Regex Written = new Regex(@"<(h[1-6]|th|label|button|option)\b[^>]*>(?:<input[^>]*>)?\s*([A-Za-z_][\w ]*?)\s*(?=[<@])");
+        // The keys a view goes through one by one: foreach (string x in new[] { "A", "B" }).
+        static readonly Regex Listed = new Regex(@"foreach\s*\(\s*(?:string|var)\s+(\w+)\s+in\s+new\s*(?:string\s*)?\[\]\s*\{([^}]*)\}");
+
+        [Fact]
+        public void EveryViewShowsWordsWhereItShowsAText()
+        {
+            ResourceManager keywords = WebKeywords.ResourceManager;
+            keywords.IgnoreCase = true;
+            var faults = new List<string>();
+            foreach (string file in Directory.EnumerateFiles(SiteFixture.SiteFolder, "*.cshtml", SearchOption.AllDirectories))
+            {
+                string view = File.ReadAllText(file), where = file.Substring(SiteFixture.SiteFolder.Length + 1) + ": ";
+                faults.AddRange(Written.Matches(view).Cast<Match>().Select(m => where + m.Groups[2].Value));
+                foreach (Match list in Listed.Matches(view))
+                {
+                    // Each key is shown as it is, or localized: then it needs a text.
+                    bool shown = Regex.IsMatch(view, ">@" + list.Groups[1].Value + @"\s*<");
+                    bool localized = Regex.IsMatch(view, @"Localize\(\s*" + list.Groups[1].Value + @"\s*\)");
+                    faults.AddRange(Regex.Matches(list.Groups[2].Value, "\"(\\w+)\"").Cast<Match>().Select(k => k.Groups[1].Value)
+                        .Where(k => shown || localized && string.IsNullOrEmpty(keywords.GetString(k))).Select(k => where + k));
+                }
+            }
             Assert.True(faults.Count == 0, string.Join("\n", faults));
         }
 
