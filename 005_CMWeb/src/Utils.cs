@@ -40,12 +40,10 @@ public static class Utils
     {
         StiReport report = new StiReport();
 
-        // Unset, the data location is the site's folder, where the report pages (Ranger) read and the designer saves.
-        string drive = GlobalSettingsCache.DataPath ?? string.Empty;
-
         Reports report_ent = Reports.Get(ReportID);
 
-        report.Load(Path.Combine(drive, report_ent.ReportFilename));
+        // The report's file where the report pages find it: the custom folder's copy, else the reports folder's.
+        report.Load(ValviVik.CribMaster.BOL.Ranger.RangerBO.MakeFullReportName(report_ent.ReportFilename));
 
         report.Dictionary.Databases.Clear();
 

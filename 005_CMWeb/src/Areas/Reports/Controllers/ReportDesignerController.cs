@@ -237,7 +237,7 @@ namespace CMWeb.Areas.Reports.Controllers
           var newReport = ValviVik.CribMaster.Data.Reports.Create();
           newReport.ReportName = report.Dictionary.Variables["ReportName"].Value;
           newReport.ReportSectionId = report.Dictionary.Variables["ReportSectionID"] != null ? Convert.ToInt32(report.Dictionary.Variables["ReportSectionID"].Value) : 0;
-          newReport.ReportFilename = Path.Combine(customPath, Path.GetFileName(report.ReportFile));
+          newReport.ReportFilename = Path.GetFileName(report.ReportFile); // the report pages look it up in the custom folder
           newReport.Save();
         }
 
