@@ -2927,6 +2927,16 @@ INSERT INTO REPORTSECTION (ReportSectionId, ReportSectionName) VALUES (1, 'Bins'
 INSERT INTO REPORTSCHEDULEINTERVAL (ReportScheduleIntervalNo, IntervalDescription) VALUES
   (1, 'Once'), (2, 'Custom'), (3, 'Daily'), (5, 'Monthly'), (6, 'Annual'), (14, 'Semimonthly'), (15, 'Hourly'),
   (16, 'Plus 5 Mins'), (17, 'Plus 10 Mins');
+-- The custom date type a "Custom" schedule chooses (ReportSchedule runs it the day after the range of
+-- the type that holds the present, GetNextScheduledReportDate of the type + 20; type 0 is the one whose
+-- present and next ranges that code both finds) and its ranges: the calendar months of ten years from
+-- the database's creation. Its number 0 is no auto value here.
+SET @mode = @@SESSION.sql_mode; SET SESSION sql_mode = CONCAT(@mode, ',NO_AUTO_VALUE_ON_ZERO');
+INSERT INTO CUSTOMDATETYPE (CustomDateTypeNo, TypeDescription, AllowRptScheduling) VALUES (0, 'Budget Month', 1);
+SET SESSION sql_mode = @mode;
+INSERT INTO CUSTOMDATERANGE (RangeType, RangeName, BeginDate, EndDate)
+  WITH RECURSIVE m (b) AS (SELECT CAST(DATE_FORMAT(CURDATE(), '%Y-%m-01') AS DATETIME) UNION ALL SELECT b + INTERVAL 1 MONTH FROM m WHERE b < CURDATE() + INTERVAL 10 YEAR)
+  SELECT 0, DATE_FORMAT(b, '%Y-%m'), b, b + INTERVAL 1 MONTH - INTERVAL 1 SECOND FROM m;
 INSERT INTO REPORTS (ReportSectionId, ReportName, ReportFilename) VALUES
   (3, 'Bins to count', 'CycleCount.mrt'), (4, 'Bin labels', 'BinLabels.mrt'), (5, 'Bin list', 'BinMaster.mrt'),
   (6, 'Items checked out', 'ItemsCheckedOut.mrt'), (8, 'Employee list', 'EmployeeMaster.mrt'), (11, 'Item list', 'InventoryMaster.mrt'),

@@ -407,7 +407,7 @@ namespace ValviVik.CribMaster.Data
 
         public void RecomputeNextExecuteDate()
         {
-            this.NextExecuteDate = GetNextScheduledReportDate((this.ExecuteInterval == 2)?(CustomDateType.Value):this.ExecuteInterval, Csla.WORMapper.Util.DateTimeHelper.CurrentTime, this.ExecuteTime);
+            this.NextExecuteDate = GetNextScheduledReportDate((this.ExecuteInterval == 2)?(CustomDateType.Value + 20):this.ExecuteInterval, Csla.WORMapper.Util.DateTimeHelper.CurrentTime, this.ExecuteTime);
         }
 
         // Create-time defaults.

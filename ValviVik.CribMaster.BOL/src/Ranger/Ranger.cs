@@ -38,7 +38,7 @@ namespace ValviVik.CribMaster.BOL.Ranger
 
         /// <summary>
         /// The chooser saved in a binary image (the chosen reports, one "file|name" a line, and
-        /// its section and selection).
+        /// its section, selection and the criteria lookups' choices).
         /// </summary>
         public static RangerBO Create(int? binaryImageNo)
         {
@@ -56,6 +56,12 @@ namespace ValviVik.CribMaster.BOL.Ranger
                             int.TryParse(parts[0].Substring(9), out r._sectionId);
                         else if (parts[0].StartsWith("#selection=", StringComparison.Ordinal))
                             r.SomeSelectionFormula = line.TrimEnd('\r').Substring(11);
+                        else if (parts[0].StartsWith("#transtype=", StringComparison.Ordinal))
+                            r.TransType = parts[0].Substring(11);
+                        else if (parts[0].StartsWith("#itemtype=", StringComparison.Ordinal))
+                            r.ItemType = parts[0].Substring(10);
+                        else if (parts[0].StartsWith("#itemclass=", StringComparison.Ordinal))
+                            r.ItemClass = parts[0].Substring(11);
                         else
                             r._reportsChoosen.Add(ChosenReport.Create(parts[0], parts.Length > 1 ? parts[1] : parts[0]));
                     }
@@ -88,7 +94,7 @@ namespace ValviVik.CribMaster.BOL.Ranger
         }
 
         /// <summary>
-        /// Saves the chosen reports, section and selection into the chooser's binary image.
+        /// Saves the chosen reports, section, selection and lookups into the chooser's binary image.
         /// </summary>
         public override void Update(TransactionContext transaction)
         {
@@ -102,6 +108,9 @@ namespace ValviVik.CribMaster.BOL.Ranger
             StringBuilder sb = new StringBuilder();
             sb.AppendLine("#section=" + _sectionId);
             sb.AppendLine("#selection=" + SomeSelectionFormula);
+            sb.AppendLine("#transtype=" + TransType);
+            sb.AppendLine("#itemtype=" + ItemType);
+            sb.AppendLine("#itemclass=" + ItemClass);
             foreach (ChosenReport c in _reportsChoosen)
                 sb.AppendLine(c.ReportFilename + "|" + c.ReportFriendlyName);
             _binaryImage.ImageData = Encoding.UTF8.GetBytes(sb.ToString());
@@ -113,6 +122,12 @@ namespace ValviVik.CribMaster.BOL.Ranger
 
         string _someSelectionFormula;
         public string SomeSelectionFormula { get { return _someSelectionFormula; } set { _someSelectionFormula = value; MarkDirty(); } }
+
+        /// <summary>The criteria lookups' choices (transaction type, item type, item class), kept with the selection.</summary>
+        string _transType, _itemType, _itemClass;
+        public string TransType { get { return _transType; } set { _transType = value; MarkDirty(); } }
+        public string ItemType { get { return _itemType; } set { _itemType = value; MarkDirty(); } }
+        public string ItemClass { get { return _itemClass; } set { _itemClass = value; MarkDirty(); } }
         public int PONumber { get; set; }
         public string Printer { get; set; }
         public string OutputFileName { get; set; }

@@ -34,9 +34,10 @@ namespace CMWeb.Areas.Reports.Controllers
         private RangerBO _activeReportSchedule;
         private const string RS_SESSION_KEY = "ReportSchedule_obj_ReportSchedule_ReportScheduleGridProperties_";
 
-        public ActionResult TransType()
+        public ActionResult TransType(string selected)
         {
             var value = TransTypeList.GetList();
+            ViewBag.Selected = selected;
             return PartialView("_TransType", value);
         }
 
@@ -44,18 +45,20 @@ namespace CMWeb.Areas.Reports.Controllers
         /// <summary>
         /// Provides dropdown for ItemTypeID property.
         /// </summary>
-        public ActionResult ItemType()
+        public ActionResult ItemType(string selected)
         {
             var value = ItemTypeList.GetList();
+            ViewBag.Selected = selected;
             return PartialView("_ItemType", value);
         }
 
         /// <summary>
         /// Provides dropdown for ItemClassID property.
         /// </summary>
-        public ActionResult ItemClass()
+        public ActionResult ItemClass(string selected)
         {
             var value = ItemClassList.GetList();
+            ViewBag.Selected = selected;
             return PartialView("_ItemClass", value);
         }
 
@@ -297,6 +300,7 @@ namespace CMWeb.Areas.Reports.Controllers
         public ActionResult ReportScheduleGridProperties()
         {
             ViewBag.ModelType = typeof(ReportSchedule);
+            ClearGridSession(); // opened from the menu, the grid lists the schedules as saved (GridProperties does the same)
             ViewData["GridList"] = GetCachedGrid();
             return View();
         }
