@@ -259,23 +259,29 @@ namespace ValviVik.Tests.Site
             string report = AddReport(16, "Orders to schedule 40");
             site.AddEmployee("RPSCH40", "Report123");
             SiteClient browser = site.LogIn("RPSCH40", "Report123");
+            browser.Get("Reports/ReportSchedule/ReportScheduleGridProperties");
             SitePage page = browser.Get("REPORTS/PendingOrderReport/PendingOrderReport");
             browser.Submit(page, Fields("reportId", report, "selection", "Id LIKE 'RPSCH40%'"));
 
-            // R34: the schedule shows the report's selection with the criteria lookups; the one saved is the one typed there.
+            // R34: the schedule shows the report's selection with the criteria lookups; the one saved is the one typed and chosen there.
+            // A Custom one of the custom date type chosen runs next the day after the type's present range (this month).
             SitePage schedule = browser.Get("Reports/ReportSchedule/ScheduleReport");
             Assert.Contains("value=\"Id LIKE &#39;RPSCH40%&#39;\"", schedule.Html);
             Assert.Contains("<select name=\"TransType\">", schedule.Html);
-            Assert.Contains("\"Success\":true", browser.SubmitForm(schedule, Fields("ReportDescription", "Orders 40", "ExecuteInterval", "1", "ExecuteTime", "08:00",
-                "EmailAddress", "ops40@example.com", "SomeSelectionFormula", "Id = 'RPSCH40'"), "Save").Html);
+            Assert.Contains("\"Success\":true", browser.SubmitForm(schedule, Fields("ReportDescription", "Orders 40", "ExecuteInterval", Regex.Match(schedule.Html, "<option value=\"(\\d+)\">Custom</option>").Groups[1].Value,
+                "CustomDateType", Regex.Match(schedule.Html, "<option value=\"(\\d+)\">Budget Month</option>").Groups[1].Value, "ExecuteTime", "08:00",
+                "EmailAddress", "ops40@example.com", "SomeSelectionFormula", "Id = 'RPSCH40'", "TransType", "RECVE", "ItemType", "2"), "Save").Html);
+            Assert.Equal(1L, Convert.ToInt64(site.Sql("SELECT NextExecuteDate = DATE_FORMAT(NOW() + INTERVAL 1 MONTH, '%Y-%m-01 08:00:00') FROM REPORTSCHEDULE WHERE ReportDescription = 'Orders 40'")));
             const string Image = "SELECT CONVERT(b.ImageData USING utf8) FROM REPORTSCHEDULE s JOIN BINARYIMAGE b ON b.BinaryImageNo = s.BinaryImageNo WHERE s.ReportDescription = 'Orders 40' AND s.EmployeeID = 'RPSCH40'";
             Assert.Contains("#selection=Id = 'RPSCH40'", Convert.ToString(site.Sql(Image)));
 
-            // The schedule opened from the grid shows its selection with the lookups and saves the one changed there.
+            // The schedule opened from the menu's grid (first opened before the save) shows its selection with the lookups chosen and saves the one changed there.
             Match edit = Regex.Match(browser.Get("Reports/ReportSchedule/ReportScheduleGridProperties").Html, "href=\"/([^\"]*)\">Orders 40</a>");
             SitePage properties = browser.Get(System.Web.HttpUtility.HtmlDecode(edit.Groups[1].Value));
             Assert.Contains("value=\"Id = &#39;RPSCH40&#39;\"", properties.Html);
             Assert.Contains("<select name=\"ItemClass\">", properties.Html);
+            Assert.Contains("<option value=\"RECVE\" selected=\"selected\">", properties.Html);
+            Assert.Contains("<option value=\"2\" selected=\"selected\">Durable</option>", properties.Html);
             Assert.Contains("\"Success\":true", browser.SubmitForm(properties, Fields("SomeSelectionFormula", "Id LIKE 'RPSCH4%'"), "Save").Html);
             Assert.Contains("#selection=Id LIKE 'RPSCH4%'", Convert.ToString(site.Sql(Image)));
         }
@@ -338,10 +344,15 @@ namespace ValviVik.Tests.Site
 
             SitePage designer = browser.Submit(browser.Get("Reports/ReportDesigner/NewReport"), Fields("ReportName", "RDT moves", "TemplateValue", "Transactions"));
             Assert.Equal("{\"success\":true}", browser.Submit(designer, Fields()).Html);
+            // Its row names the file as the pages look it up in the custom folder, wherever that is (with no data location, the relative Custom).
+            Assert.Equal("RDT moves.mrt", site.Sql("SELECT ReportFilename FROM REPORTS WHERE ReportName = 'RDT moves'"));
             SitePage page = browser.Get("REPORTS/TRANSACTION/TRANSACTION");
             string pdf = browser.Submit(page, Fields("reportId", ShippedReport(page, "RDT moves"), "selection", "Item = 'RDTITEM1'")).Html;
             Assert.Contains("RDTITEM1", pdf);
             Assert.DoesNotContain("RDTITEM2", pdf);
+            // The Edit Report list opens a shipped report from the reports folder its page runs it from.
+            Match shipped = Regex.Match(browser.Get("Reports/ReportDesigner/EditReportGrid").Html, "href=\"/([^\"]*)\">Transaction list</a>");
+            Assert.Contains(" FROM TRANS WHERE {SelectionFormula} ORDER BY Transdate</Sql>", browser.Get(shipped.Groups[1].Value).Html);
 
             SitePage menu = browser.Get(Regex.Match(designer.Html, "href=\"/([^\"]*ExitDesigner)\"").Groups[1].Value);
             Assert.DoesNotContain("Authorization Denied", menu.Html);
