@@ -2930,10 +2930,9 @@ INSERT INTO REPORTSCHEDULEINTERVAL (ReportScheduleIntervalNo, IntervalDescriptio
 -- The custom date type a "Custom" schedule chooses (ReportSchedule runs it the day after the range of
 -- the type that holds the present, GetNextScheduledReportDate of the type + 20; type 0 is the one whose
 -- present and next ranges that code both finds) and its ranges: the calendar months of ten years from
--- the database's creation. Its number 0 is no auto value here.
-SET @mode = @@SESSION.sql_mode; SET SESSION sql_mode = CONCAT(@mode, ',NO_AUTO_VALUE_ON_ZERO');
-INSERT INTO CUSTOMDATETYPE (CustomDateTypeNo, TypeDescription, AllowRptScheduling) VALUES (0, 'Budget Month', 1);
-SET SESSION sql_mode = @mode;
+-- the database's creation. Its number 0 is set after the insert (an insert takes 0 for a new auto value).
+INSERT INTO CUSTOMDATETYPE (CustomDateTypeNo, TypeDescription, AllowRptScheduling) VALUES (1, 'Budget Month', 1);
+UPDATE CUSTOMDATETYPE SET CustomDateTypeNo = 0 WHERE CustomDateTypeNo = 1;
 INSERT INTO CUSTOMDATERANGE (RangeType, RangeName, BeginDate, EndDate)
   WITH RECURSIVE m (b) AS (SELECT CAST(DATE_FORMAT(CURDATE(), '%Y-%m-01') AS DATETIME) UNION ALL SELECT b + INTERVAL 1 MONTH FROM m WHERE b < CURDATE() + INTERVAL 10 YEAR)
   SELECT 0, DATE_FORMAT(b, '%Y-%m'), b, b + INTERVAL 1 MONTH - INTERVAL 1 SECOND FROM m;
