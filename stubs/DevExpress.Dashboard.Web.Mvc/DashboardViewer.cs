@@ -44,7 +44,7 @@ namespace DevExpress.DashboardWeb.Mvc {
             DataTable table = rows.DefaultView.ToTable(rows.TableName, false, columns.Select(i => (string)i.Attribute("DataMember")).ToArray());
             for(int c = 0; c < columns.Length; c++)
                 table.Columns[c].Caption = (string)columns[c].Attribute("Name")
-                    ?? System.Text.RegularExpressions.Regex.Replace(table.Columns[c].ColumnName, "(?<=[a-z0-9])(?=[A-Z])|(?<=[A-Z])(?=[A-Z][a-z])|(?<=[A-Za-z])(?=[0-9])", " ");
+                    ?? StandIns.FieldCaption.Of(table.Columns[c].ColumnName);
             return table;
         }
     }

@@ -113,11 +113,7 @@ namespace DevExpress.Web.Mvc {
         }
         protected static IList<KeyValuePair<string, string>> AllProperties(object row) {
             return row == null ? new List<KeyValuePair<string, string>>()
-                : DataItemType.GetProperties(new[] { row }).Cast<PropertyDescriptor>().Select(p => new KeyValuePair<string, string>(p.Name, p.DisplayName == p.Name ? Words(p.Name) : p.DisplayName)).ToList();
-        }
-        /// <summary>The caption of a field without one: its name split into words ("UnitPrice": "Unit Price", "User1": "User 1").</summary>
-        protected static string Words(string fieldName) {
-            return fieldName == null ? null : System.Text.RegularExpressions.Regex.Replace(fieldName.Replace('_', ' '), "(?<=[a-z0-9])(?=[A-Z])|(?<=[A-Z])(?=[A-Z][a-z])|(?<=[A-Za-z])(?=[0-9])", " ").Trim();
+                : DataItemType.GetProperties(new[] { row }).Cast<PropertyDescriptor>().Select(p => new KeyValuePair<string, string>(p.Name, p.DisplayName == p.Name ? StandIns.FieldCaption.Of(p.Name) : p.DisplayName)).ToList();
         }
     }
     public class GridViewExtension : TableExtensionBase {
@@ -128,7 +124,7 @@ namespace DevExpress.Web.Mvc {
         protected override IList<KeyValuePair<string, string>> GetColumns(object firstRow) {
             var columns = settings.Columns.OfType<GridViewDataColumn>().Where(c => c.Visible).ToList();
             return columns.Count == 0 ? AllProperties(firstRow)
-                : columns.Select(c => new KeyValuePair<string, string>(c.FieldName, c.Caption ?? Words(c.FieldName))).ToList();
+                : columns.Select(c => new KeyValuePair<string, string>(c.FieldName, c.Caption ?? StandIns.FieldCaption.Of(c.FieldName))).ToList();
         }
         /// <summary>The grid's rows as a CSV file (settings.Name.csv): a header line of the captions, a line a row.</summary>
         public static ActionResult ExportToCsv(GridViewSettings settings, object dataObject) {
@@ -177,7 +173,7 @@ namespace DevExpress.Web.Mvc {
         }
         protected override IList<KeyValuePair<string, string>> GetColumns(object firstRow) {
             return settings.Fields.Where(f => f.Visible).OrderBy(f => f.Area).ThenBy(f => f.AreaIndex)
-                .Select(f => new KeyValuePair<string, string>(f.FieldName, f.Caption ?? Words(f.FieldName))).ToList();
+                .Select(f => new KeyValuePair<string, string>(f.FieldName, f.Caption ?? StandIns.FieldCaption.Of(f.FieldName))).ToList();
         }
     }
 }

@@ -56,7 +56,7 @@ namespace Csla.Validation
                 result = null;
             if (string.IsNullOrEmpty(result))
                 result = !string.IsNullOrEmpty(e.PropertyFriendlyName) ? e.PropertyFriendlyName
-                    : e.PropertyName == null ? null : Regex.Replace(e.PropertyName.Replace('_', ' '), "(?<=[a-z0-9])(?=[A-Z])|(?<=[A-Z])(?=[A-Z][a-z])|(?<=[A-Za-z])(?=[0-9])", " ").Trim();
+                    : StandIns.FieldCaption.Of(e.PropertyName);
             return result;
         }
 
