@@ -96,7 +96,7 @@ namespace ValviVik.Tests.Site
             site.AddEmployee("G38ISS", "Dash123");
             site.AddEmployee("G38EMP", "x");
             SiteClient issuer = site.LogIn("G38ISS", "Dash123");
-            string pageId = Regex.Match(issuer.Get("IssueItems/IssueItems").Html, "name=\"pageId\" type=\"hidden\" value=\"([^\"]*)\"").Groups[1].Value;
+            string pageId = StockJobsSiteTests.PageId(issuer.Get("IssueItems/IssueItems"));
             Issue(issuer, pageId, "G38EMP", "1-G38A", 2);
             Issue(issuer, pageId, "G38EMP", "1-G38B", 3);
 
@@ -174,10 +174,10 @@ namespace ValviVik.Tests.Site
             site.AddEmployee("G44USER", "Dash123");
             site.AddEmployee("G44EMP", "x");
             SiteClient user = site.LogIn("G44USER", "Dash123");
-            string pageId = Regex.Match(user.Get("RECEIVEITEMS/RECEIVEITEMS").Html, "name=\"pageId\" type=\"hidden\" value=\"([^\"]*)\"").Groups[1].Value;
+            string pageId = StockJobsSiteTests.PageId(user.Get("RECEIVEITEMS/RECEIVEITEMS"));
             user.Post("Go/ReceiveItems/ReceiveUpdateValue/", Fields("pageId", pageId, "key", site.Sql("SELECT Id FROM PODETAIL WHERE PONumber = 4401").ToString(), "field", "RecdQuantity", "value", "5"));
             Assert.Contains("1 items received successfully", user.Post("Go/ReceiveItems/ReceiveItemsClick/", Fields("pageId", pageId, "cmd", "RECEIVE")).Html);
-            Issue(user, Regex.Match(user.Get("IssueItems/IssueItems").Html, "name=\"pageId\" type=\"hidden\" value=\"([^\"]*)\"").Groups[1].Value, "G44EMP", "1-G44", 2);
+            Issue(user, StockJobsSiteTests.PageId(user.Get("IssueItems/IssueItems")), "G44EMP", "1-G44", 2);
 
             // Quantity: the 3 in the bin and the 2 checked out; value: the 3 at the bin's price.
             Assert.Equal(2, Convert.ToInt32(site.Sql("SELECT SUM(Quantity) FROM CHECKOUT WHERE CribBin = '1-G44'")));

@@ -467,7 +467,7 @@ namespace ValviVik.Tests.Site
             site.AddEmployee("PLSUP", "Sup12345", "Supplier:View Supplier");
             SiteClient browser = site.LogIn("PLSUP", "Sup12345");
             SitePage page = browser.Get("Go/INVENTORY/Properties/-1");
-            var tab = Fields("pageId", Regex.Match(page.Html, "name=\"pageId\" type=\"hidden\" value=\"([^\"]*)\"").Groups[1].Value, "CMModelUpdate", "true");
+            var tab = Fields("pageId", StockJobsSiteTests.PageId(page), "CMModelUpdate", "true");
             Assert.Contains("First supplier", browser.Post("Go/INVENTORY/_AddNewPropertiesSuppliersGrid/", Add(tab, "VendorNumber", "PLVENDA", "VendorItemNumber", "A-1", "Cost0", "1")).Html);
             Assert.Contains("\"Success\":true", browser.Submit(page, Fields("ItemNumber", "PLSUPITEM", "Description1", "Supplied")).Html);
             Assert.Contains("Second supplier", browser.Post("Go/INVENTORY/_AddNewPropertiesSuppliersGrid/", Add(tab, "VendorNumber", "PLVENDB", "VendorItemNumber", "B-1", "Cost0", "2")).Html);

@@ -32,7 +32,7 @@ namespace ValviVik.Tests.Site
         }
 
         /// <summary>The page id the screen keeps its session objects under (its forms post it).</summary>
-        static string PageId(SitePage page)
+        internal static string PageId(SitePage page)
         {
             Match id = Regex.Match(page.Html, "name=\"pageId\" type=\"hidden\" value=\"([^\"]*)\"");
             Assert.True(id.Success, "no page id on " + page.Address);
