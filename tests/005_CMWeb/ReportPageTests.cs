@@ -352,7 +352,12 @@ namespace ValviVik.Tests.Site
             Assert.DoesNotContain("RDTITEM2", pdf);
             // The Edit Report list opens a shipped report from the reports folder its page runs it from.
             Match shipped = Regex.Match(browser.Get("Reports/ReportDesigner/EditReportGrid").Html, "href=\"/([^\"]*)\">Transaction list</a>");
-            Assert.Contains(" FROM TRANS WHERE {SelectionFormula} ORDER BY Transdate</Sql>", browser.Get(shipped.Groups[1].Value).Html);
+            SitePage opened = browser.Get(shipped.Groups[1].Value);
+            Assert.Contains(" FROM TRANS WHERE {SelectionFormula} ORDER BY Transdate</Sql>", opened.Html);
+            // Its Preview lists every row of its table.
+            string preview = browser.Get(Regex.Match(opened.Html, "href=\"/([^\"]*GetReportSnapshot)\"").Groups[1].Value).Html;
+            Assert.Contains("RDTITEM1", preview);
+            Assert.Contains("RDTITEM2", preview);
 
             SitePage menu = browser.Get(Regex.Match(designer.Html, "href=\"/([^\"]*ExitDesigner)\"").Groups[1].Value);
             Assert.DoesNotContain("Authorization Denied", menu.Html);
