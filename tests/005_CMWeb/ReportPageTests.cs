@@ -354,8 +354,9 @@ namespace ValviVik.Tests.Site
             Match shipped = Regex.Match(browser.Get("Reports/ReportDesigner/EditReportGrid").Html, "href=\"/([^\"]*)\">Transaction list</a>");
             SitePage opened = browser.Get(shipped.Groups[1].Value);
             Assert.Contains(" FROM TRANS WHERE {SelectionFormula} ORDER BY Transdate</Sql>", opened.Html);
-            // Its Preview lists every row of its table.
+            // Its Preview, headed by its name, lists every row of its table.
             string preview = browser.Get(Regex.Match(opened.Html, "href=\"/([^\"]*GetReportSnapshot)\"").Groups[1].Value).Html;
+            Assert.Contains(">Transaction list</th>", preview);
             Assert.Contains("RDTITEM1", preview);
             Assert.Contains("RDTITEM2", preview);
 
