@@ -409,7 +409,7 @@ namespace ValviVik.CribMaster.Crystal
             }
             else
             {
-                if (!string.IsNullOrEmpty(trackingFieldName))
+                if (!string.IsNullOrEmpty(trackingFieldName) && string.IsNullOrEmpty(cRpt.GetFormula("ExportTrackingField")))
                 {
                     string qualifyingSchema = string.Empty;
                     trackingFieldName = RangerBO.ParseFormulaField(formulaFieldName, ref tableName, ref formulaFieldName, ref qualifyingSchema);
@@ -423,7 +423,7 @@ namespace ValviVik.CribMaster.Crystal
                 {
 
                     string qualifyingSchema = string.Empty;
-                    trackingFieldName = RangerBO.ParseFormulaField(formulaFieldName, ref tableName, ref formulaFieldName, ref qualifyingSchema);
+                    trackingFieldName = RangerBO.ParseFormulaField(cRpt.GetFormula("ExportTrackingField"), ref tableName, ref formulaFieldName, ref qualifyingSchema);
                     if (!string.IsNullOrEmpty(trackingFieldName))
                     {
                         replaceSql = string.Format("Update {0} SET {1} = 1 WHERE {1} = 2", tableName, formulaFieldName);
@@ -711,8 +711,8 @@ namespace ValviVik.CribMaster.Crystal
                     string discard = string.Empty;
 
                     crr.IsForExport = true;
-                    foreach (int po in crr.PONumbers)
-                        POManager.IncrementPrintCount(po);
+                    if (crr.PONumbers.Count > 0)
+                        POManager.IncrementPrintCount(crr.PONumbers[i]);
 
                     ExportReturnInfo i2 = CommandWithArg<ExportReturnInfo, RptFileWithData, CmReportRequest>.Execute(crr);
 
@@ -1009,7 +1009,7 @@ namespace ValviVik.CribMaster.Crystal
             {
                 FetchManager.Fetch(RangerBO.MakeFullReportName(crr.RptName));
             }
-            else if (RangerBO.PrintLocally())
+            else if (RangerBO.PrintLocally() && extension != ".MRT")
             {
                 ViewReportRequestLocal(crr);
             }
@@ -1204,7 +1204,11 @@ namespace ValviVik.CribMaster.Crystal
 
             List<TransportManager.AddedFileInfo> addedFiles = new List<TransportManager.AddedFileInfo>();
             for (CmReportRequest r = crr.GetFirstCrrSingle(); r != null; r = r.GetNextCrrSingle())
-                addedFiles.AddRange(RenderReportRequest(r));
+            {
+                List<TransportManager.AddedFileInfo> rendered = RenderReportRequest(r);
+                if (rendered != null)
+                    addedFiles.AddRange(rendered);
+            }
 
             return addedFiles;
         }
@@ -1233,7 +1237,11 @@ namespace ValviVik.CribMaster.Crystal
         {
             List<TransportManager.AddedFileInfo> addedFiles = new List<TransportManager.AddedFileInfo>();
             foreach (CmReportRequest r in cmCrystalList)
-                addedFiles.AddRange(RenderReportsChosen(r));
+            {
+                List<TransportManager.AddedFileInfo> rendered = RenderReportsChosen(r);
+                if (rendered != null)
+                    addedFiles.AddRange(rendered);
+            }
             return addedFiles;
         }
 
