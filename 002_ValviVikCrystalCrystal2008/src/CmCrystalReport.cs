@@ -1031,17 +1031,17 @@ namespace ValviVik.Crystal.Crystal2008
 
                     ISCRFilterController cont = ReportClientDocument.DataDefController.RecordFilterController;
 
-                    // If the combined formula is rejected, the exception is swallowed, so the
-                    // report keeps its previous filter.
+                    // If the combined formula is rejected, the exception is passed on to the
+                    // caller.
                     cont.SetFormulaText(newFormula);
 
                 }
 
-                catch (Exception)
+                catch (Exception ex)
 
                 {
 
-
+                    throw new Exception("Can't set selection formula -> " + newFormula, ex);
 
                 }
 
