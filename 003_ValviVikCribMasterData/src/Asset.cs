@@ -148,9 +148,8 @@ namespace ValviVik.CribMaster.Data
 
 		protected override void OnSelfSaved(TransactionContext transaction)
 		{
-			// This runs the OnSave override in this class, not the base OnSelfSaved, so the
-			// key-generator step below in OnSave runs again after the save.
-			base.OnSave(transaction);
+			// Runs the base post-save processing before the run units history is recorded.
+			base.OnSelfSaved(transaction);
 
 			//If the rununits have changed record a new history in the
 			//RunUnitsHistory table
