@@ -49,8 +49,8 @@ namespace ValviVik.CribMaster.Data
         {
             // Unreconciled means status 0 or 2. This filter is repeated in the other three queries
             // and must stay in step with IsActiveRecord. Rows whose status is null in the database
-            // do not match this SQL, although IsActiveRecord treats a null status as 0.
-            return Count("BATCHSTATUSCODE = 0 OR BATCHSTATUSCODE = 2");
+            // match this SQL too, as IsActiveRecord treats a null status as 0.
+            return Count("BATCHSTATUSCODE IS NULL OR BATCHSTATUSCODE = 0 OR BATCHSTATUSCODE = 2");
         }
         /// <summary>
         /// Returns a count of the Unreconciled Transaction
@@ -61,7 +61,7 @@ namespace ValviVik.CribMaster.Data
         {
             // The crib number is formatted straight into the filter text; it is an int, so only
             // digits reach the SQL.
-            return Count(String.Format("(BATCHSTATUSCODE = 0 OR BATCHSTATUSCODE = 2) AND BATCHHOMECRIB = {0}", crib));
+            return Count(String.Format("(BATCHSTATUSCODE IS NULL OR BATCHSTATUSCODE = 0 OR BATCHSTATUSCODE = 2) AND BATCHHOMECRIB = {0}", crib));
         }
         /// <summary>
         /// Returns the Unreconciled Transactions
@@ -70,7 +70,7 @@ namespace ValviVik.CribMaster.Data
         /// <returns></returns>
         public static WORMapperBusinessListBase<BatchLog> GetUnreconciledBatchTransactions()
         {
-            return GetList("BATCHSTATUSCODE = 0 OR BATCHSTATUSCODE = 2");
+            return GetList("BATCHSTATUSCODE IS NULL OR BATCHSTATUSCODE = 0 OR BATCHSTATUSCODE = 2");
         }
         /// <summary>
         /// Returns the Unreconciled Transactions
@@ -81,7 +81,7 @@ namespace ValviVik.CribMaster.Data
         {
             // The crib is passed as a format argument with an empty sort string, unlike the
             // overload above, which formats the filter itself.
-            return GetList("(BATCHSTATUSCODE = 0 OR BATCHSTATUSCODE = 2) AND BATCHHOMECRIB = {0}", string.Empty, crib);
+            return GetList("(BATCHSTATUSCODE IS NULL OR BATCHSTATUSCODE = 0 OR BATCHSTATUSCODE = 2) AND BATCHHOMECRIB = {0}", string.Empty, crib);
         }
 
         public bool IsStatus(BatchStatusCode status)
