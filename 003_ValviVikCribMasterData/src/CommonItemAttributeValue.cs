@@ -177,7 +177,7 @@ namespace ValviVik.CribMaster.Data
 			if (string.IsNullOrEmpty(Value) && !base.IsNew)
 			{
 				AttributeValueObject.Delete(transaction);
-				LoadProperty(AttributeValueObjectProperty, AttributeValue.CreateChild());
+				LoadProperty(AttributeValueObjectProperty, AttributeValue.CreateChild(AttributeCINo, AttributeDefNo));
 			}
 			else
 			{
@@ -236,9 +236,8 @@ namespace ValviVik.CribMaster.Data
 						{
 							if (nLen > 0)
 							{
-								// The argument is a start index, so this returns the characters
-								// after the first nLen decimals, not the first nLen.
-								strLocalValue = Value.Substring(nIndex + 1 + nLen);
+								// Keeps the text up to and including the first nLen decimals.
+								strLocalValue = Value.Substring(0, Math.Min(Value.Length, nIndex + 1 + nLen));
 							}
 							else
 							{
@@ -315,7 +314,7 @@ namespace ValviVik.CribMaster.Data
 				// string.
 				case AttributeFormat.Part:
 					int nPartLen = attrDef.ValueDesc1Len.GetValueOrDefault(0);
-					szFormattedValue = Value.Length > nPartLen ? Value.Substring(0, nPartLen) : Value;
+					szFormattedValue = Value != null && Value.Length > nPartLen ? Value.Substring(0, nPartLen) : Value;
 					break;
 				case AttributeFormat.Full:
 					szFormattedValue = Value;
@@ -366,9 +365,9 @@ namespace ValviVik.CribMaster.Data
 				int nGuessType;
 				string szValue;
 
-				// With the override flag set, the type is guessed from the text. Without it, the
+				// Without the override flag set, the type is guessed from the text. With it, the
 				// declared type is assumed and FValue is kept as stored.
-				if (target.OvrFValue.GetValueOrDefault(false))
+				if (!target.OvrFValue.GetValueOrDefault(false))
 				{
 					pObj.ParseValue(target.Value);
 
@@ -389,8 +388,8 @@ namespace ValviVik.CribMaster.Data
 				}
 				else if (pObj._nGuessType != 0)
 				{
-					// This is reached only when the parser ran, which needs the override flag, so
-					// the inner test is always false here and FValue is never recomputed.
+					// This is reached only when the parser ran, which happens without the override
+					// flag, so FValue is recomputed from the text.
 					if (!target.OvrFValue.GetValueOrDefault(false)) target.FValue = pObj.GetDecimalEquivalent();
 				}
 
