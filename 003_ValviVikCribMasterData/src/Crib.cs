@@ -626,7 +626,7 @@ namespace ValviVik.CribMaster.Data
         {
             Crib crib = Crib.GetCachedCrib(nCrib);
             if (crib == null)
-                return string.Format("{0}={1}", strFieldName, CurrentCribNo);
+                return string.Format("{0}={1}", strFieldName, nCrib);
             else
                 return crib.GetAreaFilter(strFieldName);
         }
@@ -973,7 +973,7 @@ namespace ValviVik.CribMaster.Data
             ValidationRules.AddRule(CommonRules.StringRequired, "SiteID");
             ValidationRules.AddRule(CustomRules.HasSiteAccess, "SiteID");
             ValidationRules.AddRule(CustomRules.ValidateEMailAddress, "AlertEMailAddress");
-            ValidationRules.AddRule(CustomRules.ValidateEMailAddress, "ATRAlertEMailAddress");
+            ValidationRules.AddRule(CustomRules.ValidateEMailAddress, "ATRAlertEmailAddress");
         }
 
         //----------------------------------------------------------------------------
