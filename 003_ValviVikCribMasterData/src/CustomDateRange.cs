@@ -277,7 +277,7 @@ namespace ValviVik.CribMaster.Data
       if (args.RangeType >= 20)
         rangeType = (args.RangeType - 20);
       WORMapperReadOnlyListBase<CustomDateRange> rangeList =
-        CustomDateRange.GetReadOnlyList("RangeType = {0} AND BeginDate <= {1}", "BeginDate ASC", 2, 1, rangeType, args.Now);
+        CustomDateRange.GetReadOnlyList("RangeType = {0} AND BeginDate <= {1}", "BeginDate DESC", 2, 1, rangeType, args.Now);
 
       CustomDateRange range = null;
       if (rangeList.Count > 0)
