@@ -132,13 +132,15 @@ namespace ValviVik.CribMaster.Data.DW
                         m.AddLookup(lm.PropertyName, lm.Field, (string)null, lm.PropertyName, lm.Parameter, lm.Table, prependedSource, prependedDest, lm.TableHint, session.Context.Provider, true);
                     }
                     else
+                    {
                         StaticLogger<ValviVik.CribMaster.Data.Util.Utilities.Logger>.LogWarn("Skipping possibly duplicate field {0} aliased to property {1}", original.Field, original.PropertyName);
+                        continue;
+                    }
                 }
                 else
                     continue;
-                // This relies on the add call appending at the end of Fields; after a logged
-                // duplicate, nothing was added, so this step lands on the last field already
-                // present.
+                // This relies on the add call appending at the end of Fields; a logged
+                // duplicate adds nothing and skips this step.
                 FieldMap field2 = m[m.FieldCount - 1];
                 field2.SetCustomMemberType(field.MemberType);
             }
