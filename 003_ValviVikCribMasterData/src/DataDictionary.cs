@@ -483,9 +483,9 @@ namespace ValviVik.CribMaster.Data
 		{
 			// Comparison ignores case, which agrees with the OrdinalIgnoreCase comparison in
 			// SchemaStatusComputer.Compare.
-			int cmp = string.Compare(x.BaseTable, y.BaseTable, true);
+			int cmp = string.Compare(x.BaseTable, y.BaseTable, StringComparison.OrdinalIgnoreCase);
 			if (cmp == 0)
-				cmp = string.Compare(x.ColumnName, y.ColumnName, true);
+				cmp = string.Compare(x.ColumnName, y.ColumnName, StringComparison.OrdinalIgnoreCase);
 
 			return cmp;
 		}
