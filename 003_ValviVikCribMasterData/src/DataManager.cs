@@ -82,11 +82,12 @@ namespace ValviVik.CribMaster.Data
                         {
                             // The old objectspace is disposed before the reference is cleared, so
                             // the next ObjectSpace read builds a new one against the new string.
-                            // InitialCatalog is cached separately and is not cleared here.
+                            // The cached InitialCatalog is cleared as well.
                             if (_objectSpace != null)
                                 _objectSpace.Dispose();
                                 
                             _objectSpace = null;
+                            _initialCatalog = null;
                         }
                     }
                 }
@@ -105,6 +106,7 @@ namespace ValviVik.CribMaster.Data
                 // string unless ConnectionString is assigned again.
                 if (_objectSpace == null)
                 {
+                    lock (_connectionLock)
                     lock (_objectLock)
                     {
                         if (_objectSpace == null)
@@ -171,12 +173,9 @@ namespace ValviVik.CribMaster.Data
 
                 Wilson.ORMapper.Provider provider = Wilson.ORMapper.Provider.MsSql;
 
-                // This reads the field rather than the property, so provider detection runs only
-                // once the connection string has been loaded or assigned. If the objectspace is
-                // requested before anything has read ConnectionString, the field is still null and
-                // the provider stays MsSql. ConnectionString is then loaded from configuration in
-                // the constructor call below.
-                if (_connectionString != null)
+                // This reads the property, so a connection string from configuration is loaded
+                // before provider detection runs.
+                if (this.ConnectionString != null)
                 {
                     DbConnectionStringBuilder builder = new DbConnectionStringBuilder();
                     builder.ConnectionString = this.ConnectionString;
@@ -197,7 +196,7 @@ namespace ValviVik.CribMaster.Data
                         else
                             provider = Wilson.ORMapper.Provider.Oracle;
                     }
-                    else if (!builder.ContainsKey("initial catalog") && builder.ContainsKey("data source"))
+                    else if (!builder.ContainsKey("initial catalog") && !builder.ContainsKey("database") && builder.ContainsKey("data source"))
                         provider = Wilson.ORMapper.Provider.Oracle;
                 }
 
