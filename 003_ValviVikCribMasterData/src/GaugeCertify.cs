@@ -174,11 +174,11 @@ namespace ValviVik.CribMaster.Data
         {
             get
             {
-                return GetDependencyProperty(MasterGaugeObjectProperty, SerialID);
+                return GetDependencyProperty(ItemSerialObjectProperty, SerialID);
             }
             internal set
             {
-                SetDependencyProperty(MasterGaugeObjectProperty, value, out _serialID);
+                SetDependencyProperty(ItemSerialObjectProperty, value, out _serialID);
             }
         }
 
