@@ -264,8 +264,7 @@ namespace ValviVik.CribMaster.Data {
 					}
 					else
 					{
-						CribBin = null;
-						Status = 0;
+						Status = 1;
 					}
 				}
 			}
