@@ -109,7 +109,9 @@ namespace ValviVik.CribMaster.Data
 		{
 			// Resolves the item by number first; the overload below reads item.ItemNumber, so an
 			// unknown number must not reach it as null without a guard.
-			return GetSingletonLotNo(INVENTRY.Get(itemNumber));
+			INVENTRY item = INVENTRY.Get(itemNumber);
+			if (item == null) return null;
+			return GetSingletonLotNo(item);
 		}
 		
 		public static LotNumber GetSingletonLotNo(INVENTRY item)
@@ -337,11 +339,11 @@ namespace ValviVik.CribMaster.Data
 		public static bool LotNumberMustBeUnique(LotNumber target, RuleArgs e)
 		{
 			bool ok = true;
-			// Queries the database only for new lots or when the lot number itself changed, so
+			// Queries the database only for new lots or when the lot number or its item changed, so
 			// saving an unchanged lot does not count itself as a duplicate.
 			if (!String.IsNullOrEmpty(target.LotItemNumber) &&
 				!String.IsNullOrEmpty(target.LotNumberMember) &&
-				(target.IsNew || target.IsDirtyField("_lotNumberMember")))
+				(target.IsNew || target.IsDirtyField("_lotNumberMember") || target.IsDirtyField("_lotItemNumber")))
 			{
 				int count = LotNumber.Count("LOTITEMNUMBER={0} AND LOTNUMBER={1}",target.LotItemNumber,target.LotNumberMember);
 				if (count > 0)
