@@ -340,7 +340,7 @@ namespace ValviVik.CribMaster.Data.Options
             if (string.Equals(target.MetaData.Type, "System.Int32"))
             {
                 int nValue;
-                if (!int.TryParse(target.CurrentValue.ToString(), out nValue))
+                if (!int.TryParse(System.Convert.ToString(target.CurrentValue), out nValue))
                 {
                     e.Description = string.Format("Value of option '{0}' must be an integer", target.Name);
                     bSucceed = false;
