@@ -255,7 +255,9 @@ namespace ValviVik.CribMaster.Data
         {
             get
             {
-                // Tax is charged on the whole priced quantity, whether or not the line is taxable.
+                // Tax is charged on the whole priced quantity unless the supplier record marks the line as not taxable.
+                if (AltVendor != null && AltVendor.SalesTaxable == 0)
+                    return 0m;
                 return TotalCostForQuantity * GlobalSettingsCache.SalesTax;
             }
         }
