@@ -470,6 +470,7 @@ namespace ValviVik.CribMaster.Data
                 if (!GlobalSettingsCache.IsFIFOEnabled)
                 {
                     e.Description = ValviVik.CribMaster.Data.Properties.Resource.IDS_FICOCOSTACCOUNTINGISNOTENABLEDINTHISDATABASE;
+                    isValid = false;
                 }
                 else if (target.IsSerialized)
                 {
