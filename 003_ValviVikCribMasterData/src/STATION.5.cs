@@ -168,10 +168,9 @@ namespace ValviVik.CribMaster.Data
 
             // For a Primary bin, the quantity is its own BinQuantity plus the sum of BINQUANTITY
             // over all bins whose PRIMARYCRIBBIN matches. For example, a primary with 10 and two
-            // secondaries with 4 and 6 gives 20. The filter uses this object's PrimaryCribBin, not
-            // primaryBin.CribBin.
+            // secondaries with 4 and 6 gives 20. The filter uses primaryBin.CribBin.
             if (primaryBin.IsBinType(BinTypes.Primary))
-                qty = (primaryBin.BinQuantity ?? 0) + STATION.Sum<int>("BINQUANTITY", "PRIMARYCRIBBIN={0}", PrimaryCribBin);
+                qty = (primaryBin.BinQuantity ?? 0) + STATION.Sum<int>("BINQUANTITY", "PRIMARYCRIBBIN={0}", primaryBin.CribBin);
             else
                 qty = (primaryBin.BinQuantity ?? 0);
 
