@@ -446,7 +446,7 @@ namespace ValviVik.CribMaster.Data.Schema
             if (nPos >= 0)
             {
                 nPos += "CREATE VIEW".Length;
-                int nLen = strSQL.IndexOf("AS", nPos)- nPos;
+                int nLen = new System.Text.RegularExpressions.Regex(@"\bAS\b").Match(strSQL, nPos).Index - nPos;
                 string strView = strSQL.Substring(nPos, nLen).Trim();
                 nPos = strView.IndexOf('(');
                 if (nPos > 0)
