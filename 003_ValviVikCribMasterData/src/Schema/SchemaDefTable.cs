@@ -121,9 +121,9 @@ namespace ValviVik.CribMaster.Data.Schema
 		DCM_ADDNUMERICVALUE = DCM_ADDSTATUS,
 		DCM_ADDTABLE	= DCM_ADDSYSTEMVALUE,
 		/// <summary>
-		/// Clearing these bits leaves the change code: 0x02000001 &amp; ~0x4FFF0000 = 0x00000001.
+		/// Clearing these bits leaves the change code: 0x02000001 &amp; ~0x7FFF0000 = 0x00000001.
 		/// </summary>
-		DCF_FLAGMASK		= 0x4FFF0000
+		DCF_FLAGMASK		= 0x7FFF0000
 	}
 
 
