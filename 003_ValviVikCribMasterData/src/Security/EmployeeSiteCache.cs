@@ -247,6 +247,7 @@ namespace ValviVik.CribMaster.Data.Security
             EmployeeSite site = GetSiteAccess(siteID);
             if (site != null)
             {
+                site.SiteAccessOption = 0;
                 site.DeferredDelete = true;
                 return true;
             }
