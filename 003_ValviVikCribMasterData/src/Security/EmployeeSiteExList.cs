@@ -154,9 +154,9 @@ namespace ValviVik.CribMaster.Data.Security
       // site by comparing against the previous row's SiteID.
       ObjectQueryCriteria criteria = new ObjectQueryCriteria(filter.GetFilterString(), "SITEPROFILE.SITEID, CRIB");
       criteria.Parameters = filter.Parameters;
-      // The LEFT JOIN still returns one row for a site with no cribs, with a null Crib.
-      IDataReader reader = FieldSetHelper.GetDataReader(typeof(EmployeeSiteEx), "SITEPROFILE LEFT JOIN CRIB ON SITEPROFILE.SITEID=CRIB.SITEID", "Base", criteria);
       string lastSiteID = string.Empty;
+      // The LEFT JOIN still returns one row for a site with no cribs, with a null Crib.
+      using (IDataReader reader = FieldSetHelper.GetDataReader(typeof(EmployeeSiteEx), "SITEPROFILE LEFT JOIN CRIB ON SITEPROFILE.SITEID=CRIB.SITEID", "Base", criteria))
       while (reader.Read())
       {
         EmployeeSiteEx node = Util.TransactionableObject<EmployeeSiteEx>.CreateChild();
