@@ -412,9 +412,11 @@ namespace ValviVik.CribMaster.Data
             set
             {
                 // An override is stored only when the class differs from the item's own class.
-                // Assigning the item's class does not clear an existing override.
+                // Assigning the item's class clears an existing override.
                 if (InventoryItem != null && InventoryItem.CycleCountClassNo.GetValueOrDefault(0) != value.CycleCountClassNo)
                     OvrCycleCountClassNo = value.CycleCountClassNo;
+                else if (InventoryItem != null)
+                    OvrCycleCountClassNo = null;
             }
         }
 
