@@ -38,12 +38,11 @@ public class SystemValue : PersistBase<SystemValue>, INameValueBase<Int32, Strin
       ValidationRules.AddDependentProperty("SVType","SVNumber", true);
       }
     /// <summary>
-    /// e.PropertyName is whichever of the two properties triggered the rule, so a change to either
-    /// one counts as dirty.
+    /// Both properties are checked for changes, so a change to either one counts as dirty.
     /// </summary>
     protected static bool UniqueSystemValue(SystemValue target, RuleArgs e)
       {
-      if (target.IsNew || target.IsDirtyProperty(e.PropertyName))
+      if (target.IsNew || target.IsDirtyProperty("SVType") || target.IsDirtyProperty("SVNumber"))
         {
         // Counts rows with the same type and number; any match other than this unchanged record
         // fails the rule.
