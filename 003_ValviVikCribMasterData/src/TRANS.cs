@@ -231,7 +231,8 @@ namespace ValviVik.CribMaster.Data
                     decCost = (decimal?)cost;
                 else
                     decCost = Cost;
-                int quantity = (Quantity.HasValue && Quantity.Value != 0 ? Quantity.Value : 1);
+                int? originalQuantity = OriginalQuantity;
+                int quantity = (originalQuantity.HasValue && originalQuantity.Value != 0 ? originalQuantity.Value : 1);
                 return decCost / new Decimal(quantity);
             }
         }
