@@ -119,7 +119,7 @@ namespace ValviVik.CribMaster.Data
                                              t.[IssuedTo] = '{0}'  
                                               AND (t.[Transdate] > '{1}')
                                               AND ((t.[TypeDescription] = 'ISSUE') OR (t.[TypeDescription] = 'ISSRT')) 
-                                              AND (DATEPART(Hour, t.[Transdate]) >= {2}) AND (DATEPART(Hour, t.[Transdate]) <= {3}) 
+                                              AND ((DATEPART(Hour, t.[Transdate]) >= {2}) {4} (DATEPART(Hour, t.[Transdate]) <= {3})) 
                                             GROUP BY t.[Item]
                                             HAVING COUNT(*)>=10
                                             order by [count] desc";
@@ -128,7 +128,9 @@ namespace ValviVik.CribMaster.Data
             string safeEmployeeID = EmployeeID == null ? null : EmployeeID.Replace("'", "''");
             // The hour bounds come from the clock: at 14:00 they are 11 and 17, so issues from
             // hours 11 through 17 count.
-            sql = string.Format(sql, safeEmployeeID, DateTime.Now.Subtract(TimeSpan.FromDays(60)), DateTime.Now.AddHours(-3).Hour, DateTime.Now.AddHours(3).Hour);
+            int fromHour = DateTime.Now.AddHours(-3).Hour;
+            int toHour = DateTime.Now.AddHours(3).Hour;
+            sql = string.Format(sql, safeEmployeeID, DateTime.Now.Subtract(TimeSpan.FromDays(60)).ToString("yyyy-MM-ddTHH:mm:ss", System.Globalization.CultureInfo.InvariantCulture), fromHour, toHour, fromHour <= toHour ? "AND" : "OR");
             var dt = SQLCommandDataTableParams.Execute(sql, "Base");
             ToolBag tool = null;
             // With no qualifying rows the result is null, not an empty bag.
