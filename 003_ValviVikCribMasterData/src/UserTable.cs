@@ -276,7 +276,7 @@ namespace ValviVik.CribMaster.Data
         public WORMapperBusinessListBase<WODefSchedule> WODefScheduleList { get { if (AssetObject != null) return AssetObject.WODefScheduleList; else return new WORMapperBusinessListBase<WODefSchedule>(); } }
 
         [Browsable(false)]
-        public WORMapperBusinessListBase<TableAuditHistory> AuditHistory { get { if (_auditHistory == null) _auditHistory = _auditHistory = GetList<TableAuditHistory>("TableName={0} AND KeyValue={1}", string.Empty, "ItemSerial", _id); return _auditHistory; } }
+        public WORMapperBusinessListBase<TableAuditHistory> AuditHistory { get { if (_auditHistory == null) _auditHistory = _auditHistory = GetList<TableAuditHistory>("TableName={0} AND KeyValue={1}", string.Empty, AuditTableName.ToUpperInvariant(), _id); return _auditHistory; } }
 
         #region Synchronous Update of Totals 
         
