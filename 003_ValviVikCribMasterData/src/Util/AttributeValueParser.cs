@@ -85,7 +85,9 @@ namespace ValviVik.CribMaster.Data.Util
 					int.TryParse(_strDenominator, out nDenominator);
 
 					if (nDenominator != 0)
-						vFValue = nWholeNumber + ((decimal)nNumerator / (decimal)nDenominator);
+						vFValue = _strWholeNumber.StartsWith("-")
+							? nWholeNumber - ((decimal)nNumerator / (decimal)nDenominator)
+							: nWholeNumber + ((decimal)nNumerator / (decimal)nDenominator);
 					else
 						vFValue = 0.0m;
 
@@ -345,6 +347,10 @@ namespace ValviVik.CribMaster.Data.Util
 
 					case ParseState.indecimal:
 						_nGuessType = 2;
+						break;
+
+					case ParseState.possiblelargefraction:
+						_nGuessType = String.IsNullOrEmpty(_strNumerator) ? 1 : 0;
 						break;
 				}
 			}
