@@ -36,17 +36,17 @@ namespace ValviVik.CribMaster.Data.Util
 					}
 				}
 
-				// The requested bin gets the same treatment as the primary bin, so a bin that is
-				// its own primary may be processed twice.
-				if(s.IsPriceType(PriceTypes.AverageCost) || (i != null && i.IsPriceType(PriceTypes.AverageCost)))
+				// The requested bin gets the same treatment as the primary bin; a bin that is
+				// its own primary is processed only once.
+				if(!ReferenceEquals(s, pPrimary) && (s.IsPriceType(PriceTypes.AverageCost) || (i != null && i.IsPriceType(PriceTypes.AverageCost))))
 				{
 					s.ResetPlantQuantity();
 				}
-				if(s.IsPriceType(PriceTypes.AverageCost))
+				if(!ReferenceEquals(s, pPrimary) && s.IsPriceType(PriceTypes.AverageCost))
 				{
 					s.OverrideIssuePrice = ComputeNewAverageCost(s, nDelta, nUnitCost);
 				}
-				if (bAdjustPP && s.IsRecoveryManaged)
+				if (bAdjustPP && !ReferenceEquals(s, pPrimary) && s.IsRecoveryManaged)
 				{
 					pendingPrice = s.GetLastPendingPriceChange();
 					if (pendingPrice != null)
