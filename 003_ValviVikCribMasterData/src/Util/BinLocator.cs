@@ -62,6 +62,9 @@ namespace ValviVik.CribMaster.Data.Util
             // Best to start with the lowest, in case we have a mixture of user defined, temporary and barcode scanner generated
             // bins, we want to try to use the user-defined ones!
 
+            // Zero means the current crib.
+            if(nCrib == 0) nCrib = Crib.CurrentCribNo;
+
             SQLFilterBuilder strFilter = GetAreaCribBinFilter(nCrib, pszItemNumber, bIncludeTemporary);
 
             return GetBinObjectWithFilter(nCrib, strFilter);
