@@ -156,7 +156,7 @@
                  else
                      strItemNo = MinorClass.ClassIDCode;
                  string strSuffix = String.Empty;
-                 bAppendedMinorSeq = AppendSequentialSuffix(out strSuffix, MinorClass, pCI, nFlags);
+                 bAppendedMinorSeq = MinorClass != null && AppendSequentialSuffix(out strSuffix, MinorClass, pCI, nFlags);
 
                  if (bAppendedMinorSeq)
                      strItemNo += strSuffix;
@@ -171,7 +171,7 @@
                      return strItemNo;
 
                  // If we didn't append the minor, try the major
-                 if (AppendSequentialSuffix(out strSuffix, MajorClass, pCI, nFlags))
+                 if (MajorClass != null && AppendSequentialSuffix(out strSuffix, MajorClass, pCI, nFlags))
                  {
                      strItemNo += strSuffix;
                      return strItemNo;
