@@ -122,12 +122,12 @@ namespace ValviVik.CribMaster.Data.Util
 	    {
             String key = GetNextKey(GetKeyGroup<T>());
 
-		    // After exhausted retries the key becomes empty. With AutoSaveKey true, that empty
-		    // value is still stored.
+		    // After exhausted retries the key becomes empty. That empty value is never stored, so
+		    // the stored key is kept.
 		    if(!CollisionIncrementKey<T>(ref key))
 			    key = String.Empty;
 
-		    if (AutoSaveKey)
+		    else if (AutoSaveKey)
 			    SetNextKey<T>(key);
 
 		    return key;
