@@ -22,6 +22,7 @@ namespace ValviVik.CribMaster.Data.Util
             // UnlinkAsset.
             if(target.EnablePreventiveMaintenance)
             {
+                target.UnlinkPending = false;
                 // Create a new <ITEM_ASSETS> or <USER1_ASSETS>-<USER6_ASSETS> instance if necessary
                 if(target.AssetObject == null) target.CreateLinkedAsset();
 
