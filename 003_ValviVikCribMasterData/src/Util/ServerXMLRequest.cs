@@ -74,9 +74,8 @@ namespace ValviVik.CribMaster.Data.Util
             bi.ImageSourceType = 1;
             bi.ImageDescription = this.Description;
             bi.FileExt = "XML";
-            ASCIIEncoding encoding = new ASCIIEncoding();            
-            // ASCII encoding replaces any non-ASCII character in the XML with '?', even though the
-            // declaration names utf-8.
+            UTF8Encoding encoding = new UTF8Encoding(false);            
+            // The XML is stored as UTF-8, matching the encoding its declaration names.
             bi.ImageData = encoding.GetBytes(xd.InnerXml);
             return bi;
         }
