@@ -533,6 +533,7 @@ namespace ValviVik.CribMaster.Data.Util
                 if(thisContext.TransactionInProgress)
                 {
                     ((TransactionableObject<T>)((T)this._arg)).Update(context);
+                    this.SaveResult = true;
                 }
                 else
                 {
