@@ -174,7 +174,7 @@ namespace ValviVik.CribMaster.Data
 		internal void Update(TransactionContext transaction, CommonItem parent)
 		{
 			
-			if (string.IsNullOrEmpty(Value) && !base.IsNew)
+			if ((IsDeleted || string.IsNullOrEmpty(Value)) && !base.IsNew)
 			{
 				AttributeValueObject.Delete(transaction);
 				LoadProperty(AttributeValueObjectProperty, AttributeValue.CreateChild(AttributeCINo, AttributeDefNo));

@@ -306,7 +306,7 @@ namespace ValviVik.CribMaster.Data.Options
             // Options with no ATRSettings row have nothing to write and are only marked old.
             if (ATRSettingsObject != null)
             {
-                if (ATRSettingsObject.DeferredDelete)
+                if (IsDeleted || ATRSettingsObject.DeferredDelete)
                 {
                     ATRSettingsObject.Delete(transaction);
                     // Both the object and its number are cleared, so a later save does not refer

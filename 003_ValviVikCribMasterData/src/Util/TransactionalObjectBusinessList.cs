@@ -93,6 +93,12 @@ namespace ValviVik.CribMaster.Data.Util
             try
             {
                 RaiseListChangedEvents = false;
+                foreach (C deletedChild in DeletedList)
+                {
+                    if (!deletedChild.IsNew)
+                        UpdateChild(transaction, deletedChild);
+                }
+                DeletedList.Clear();
                 for (int index = 0; index < Count; ++index)
                 {
                     if (this[index].IsDirty)
