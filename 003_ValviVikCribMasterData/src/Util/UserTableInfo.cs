@@ -348,7 +348,7 @@ namespace ValviVik.CribMaster.Data.Util
             var iObject = r as IActiveRecord;
             if (iObject != null)
             {
-                return iObject.IsActiveRecord;
+                return !iObject.IsActiveRecord;
             }
 
             throw new ArgumentException("Object does not implement IActiveRecord");
@@ -648,7 +648,8 @@ namespace ValviVik.CribMaster.Data.Util
             {
                 if (userTable.IsUsed(context.fAny))
                 {
-                    string value = source.UserTableDataCache[userTable.TableIndex].PrimaryDescription;
+                    var cacheItem = source.UserTableDataCache[userTable.TableIndex];
+                    string value = cacheItem != null ? cacheItem.PrimaryDescription : null;
                     ReflectHelper.SetPropertyValue(target, prefix + userTable.FieldName + descSuffix, value);
                 }
             }
@@ -764,7 +765,7 @@ namespace ValviVik.CribMaster.Data.Util
         {
             foreach (UserTableInfo userTable in UserTableInfoList.GlobalList)
             {
-                if (userTable.IsUsed() && ch == userTable.BarCodeCharacter)
+                if (userTable.IsUsed() && char.ToUpper(ch) == userTable.BarCodeCharacter)
                     return userTable;
             }
             return null;
