@@ -79,10 +79,13 @@ namespace ValviVik.CribMaster.Data.Util
                 try
                 {
                     p.WriteStream(ms);
-                    // Only a single action item is written; the list argument is not serialized
-                    // here.
+                    // The single action item is written first, then each item of the list.
                     if (AI != null)
                         AI.WriteStream(ms);
+                    if (AIS != null)
+                        foreach (ActionItem item in AIS)
+                            if (item != null)
+                                item.WriteStream(ms);
                     b.ImageData = ms.ToArray();
                 }
                 catch(Exception)
