@@ -11,7 +11,7 @@ namespace ValviVik.CribMaster.Data.Util
         public static DateTime StripMilliseconds(DateTime time)
         {
             if (time.Millisecond > 0)
-                return new DateTime(time.Year, time.Month, time.Day, time.Hour, time.Minute, time.Second);
+                return new DateTime(time.Year, time.Month, time.Day, time.Hour, time.Minute, time.Second, time.Kind);
             else
                 return time;
         }
@@ -22,7 +22,7 @@ namespace ValviVik.CribMaster.Data.Util
         public static void StripMilliseconds(ref DateTime time)
         {
             if (time.Millisecond > 0)
-                time = new DateTime(time.Year, time.Month, time.Day, time.Hour, time.Minute, time.Second);
+                time = new DateTime(time.Year, time.Month, time.Day, time.Hour, time.Minute, time.Second, time.Kind);
         }
 
         /// <summary>
@@ -33,7 +33,7 @@ namespace ValviVik.CribMaster.Data.Util
             if (time.HasValue && time.Value.Millisecond > 0)
             {
                 DateTime value = time.Value;
-                time = new DateTime(value.Year, value.Month, value.Day, value.Hour, value.Minute, value.Second);
+                time = new DateTime(value.Year, value.Month, value.Day, value.Hour, value.Minute, value.Second, value.Kind);
             }
         }
 
