@@ -1310,7 +1310,7 @@ public const string						NEW_WOID = "*New*";
                             sched.OverrideNextWODate = null;
                             sched.OverrideNextRunUnits = null;
 
-                            if (sched.NextRunUnits == null)
+                            if (sched.NextRunUnits != null)
                             {
                                 // Set everything to current values so interval can calc the next wo
                                 sched.BaseRunUnits = sched.NextRunUnits;
@@ -1507,11 +1507,12 @@ public const string						NEW_WOID = "*New*";
 
 				if (task != null)
 				{
-					newWOTask = WOTaskList.AddNew();
-					newWOTask.TaskNo = task.TaskNo;
 					int nSequence = 1;
 					if ( WOTaskList.Count > 0 )
 						nSequence = WOTaskList.Max(x => ((ISequence)x).Sequence) + 1;
+					newWOTask = WOTaskList.AddNew();
+					newWOTask.TaskNo = task.TaskNo;
+					((ISequence)newWOTask).Sequence = nSequence;
 				}
 			}
 
@@ -3580,7 +3581,7 @@ public const string						NEW_WOID = "*New*";
 		[ReadOnly(true)]
 		public WORMapperBusinessListBase<WODefSchedule> WODefScheduleList
 		{
-			get { return GetRelatedChildList<WODefSchedule>(WODefScheduleListProperty, string.Empty, "WOLocationEndTime, WOLocationHistoryNo"); }
+			get { return GetRelatedChildList<WODefSchedule>(WODefScheduleListProperty); }
 		}
 
 		[Browsable(false)]
