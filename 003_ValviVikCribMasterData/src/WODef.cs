@@ -213,7 +213,7 @@ namespace ValviVik.CribMaster.Data
             // The description is cut to fit the column so a long task description does not make
             // the save fail.
             int colSize = DatabaseHelper.GetColumnSize(typeof(WODef), "WODefDescription");
-            if (def.WODefDescription.Length > colSize)
+            if (def.WODefDescription != null && def.WODefDescription.Length > colSize)
                 def.WODefDescription = def.WODefDescription.Substring(0, colSize);
 
             if (def.IsNew)
@@ -255,9 +255,9 @@ namespace ValviVik.CribMaster.Data
                     task = WODefTask.CreateChild();
                     task.TaskNo = newTask.TaskNo;
                     // The new task goes after the highest existing sequence, with null counted as
-                    // 0. Example: sequences 0, 2 and null give 3. Max throws when the list is
-                    // empty, so the list must already hold at least one task here.
-                    task.TaskSequence = (short)(WODefTaskList.Max(x => x.TaskSequence ?? (short)0) + 1);
+                    // 0. Example: sequences 0, 2 and null give 3. An empty list gives sequence 0,
+                    // as for the first task in FromTask.
+                    task.TaskSequence = (short)(WODefTaskList.Select(x => x.TaskSequence ?? (short)0).DefaultIfEmpty((short)-1).Max() + 1);
                     WODefTaskList.Add(task);
                 }
             }
