@@ -248,8 +248,12 @@ namespace ValviVik.CribMaster.Data
                     if (!string.IsNullOrEmpty(this._assetID))
                     {
                         // The first asset with a matching ID is taken. When none matches, a null
-                        // is assigned, which clears AssetNo and the cached asset text.
-                        this.AssetObject = WORMapperBusinessBase<Asset>.GetFirst("AssetID={0}", "", value);
+                        // is assigned, which clears AssetNo and the cached asset text, and the
+                        // typed ID is then kept so ValidAssetID can report it.
+                        Asset asset = WORMapperBusinessBase<Asset>.GetFirst("AssetID={0}", "", value);
+                        this.AssetObject = asset;
+                        if (asset == null)
+                            this._assetID = value;
                     }
  
                     PropertyHasChanged("AssetID");
