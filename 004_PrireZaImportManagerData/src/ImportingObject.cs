@@ -501,9 +501,9 @@ namespace PrireZa.ImportManager.Data
 
                 if (include)
                 {
-                    // Add throws if the same property is added twice for one bin, so each property
-                    // may appear only once in a call.
-                    brs[s.CribBin].Add(br.Property, br.Description);
+                    // Only the first broken rule for a property is kept in the report for one bin.
+                    if (!brs[s.CribBin].ContainsKey(br.Property))
+                        brs[s.CribBin].Add(br.Property, br.Description);
                     result = true;
                 }
             }
