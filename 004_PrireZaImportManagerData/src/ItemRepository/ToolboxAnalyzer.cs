@@ -195,6 +195,7 @@ namespace PrireZa.ImportManager.Data.ItemRepository
             else
             {
                #region Non-Grouped Coil(s)
+               bool lastPositionFailed = false;
                // No next record
                if (bins.Count - 1 == i)
                {
@@ -225,6 +226,7 @@ namespace PrireZa.ImportManager.Data.ItemRepository
                      // ReSharper disable once HeapView.PossibleBoxingAllocation
                      // ReSharper disable once HeapView.BoxingAllocation
                      sizingResult = $"Last Coil in collection could not be determined - '{bins[i].CribBin}'";
+                     lastPositionFailed = true;
                   }
                }
                else
@@ -284,7 +286,10 @@ namespace PrireZa.ImportManager.Data.ItemRepository
                         continue;
                      }
                   } // End 10s
+               }
 
+               if (!lastPositionFailed)
+               {
                   // Determine pitch
                   int pValue = 0;
                   // Pitch comes from the first positive value among Maximum, BinCapacity,
@@ -321,7 +326,7 @@ namespace PrireZa.ImportManager.Data.ItemRepository
                   // E.g. a Maximum of 24 with a default qty of 3 gives a pitch of 8. Integer
                   // division drops any remainder.
                   pitch = pValue;
-               } // End Next Bin Found
+               } // End Determine Pitch
                #endregion
             }
 
