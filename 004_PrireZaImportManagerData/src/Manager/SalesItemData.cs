@@ -673,7 +673,7 @@ namespace PrireZa.ImportManager.Data.Manager
 			if( IsDeleted )
 			{
 				// delete the object
-				DataPortal_DeleteSelf();
+				Delete( context );
 				// A deleted object is only removed. The return keeps any later step in this method
 				// from running on it.
 				return;
