@@ -68,13 +68,13 @@ namespace PrireZa.ImportManager.Data
 		}
 
         /// <summary>
-        /// The rule passes for clean records and when the item list is null or empty. It fails only
-        /// while the record has pending changes and at least one item line is present.
+        /// The rule passes when the item list is null or empty. It fails only when UsageType was
+        /// changed while item lines existed and at least one item line is present.
         /// </summary>
         protected static bool NotAllowedIfHasItems(Opportunity target, Csla.Validation.RuleArgs e)
         {
             bool isValid = true;
-			if (target.IsDirty)
+			if (target._usageTypeChangedWithItems)
 			{
 				if (target.OpportunityItemList != null && target.OpportunityItemList.Count > 0)
 				{
@@ -188,6 +188,11 @@ namespace PrireZa.ImportManager.Data
         /// This is UsageType
         /// </summary>
         private byte? _usageType;
+
+        /// <summary>
+        /// Set when UsageType is changed while item lines exist
+        /// </summary>
+        private bool _usageTypeChangedWithItems;
 
         /// <summary>
         /// This is SortBy
@@ -400,6 +405,8 @@ namespace PrireZa.ImportManager.Data
                 if (_usageType != value)
                 {
                     OnPropertyChanging("UsageType", _usageType, "_usageType");
+                    if (this.OpportunityItemList != null && this.OpportunityItemList.Count > 0)
+                        _usageTypeChangedWithItems = true;
                     _usageType = value;
 
                     OnPropertyChanged("UsageType");
