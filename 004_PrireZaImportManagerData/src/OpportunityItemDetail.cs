@@ -179,10 +179,9 @@ namespace PrireZa.ImportManager.Data
         }
 
         /// <summary>
-        /// Shares the caption of TBCoilSize, so the two columns show the same heading at positions
-        /// 12 and 13.
+        /// Shown as the coil slot column, after TBCoilSize in display order.
         /// </summary>
-        [DisplayColumnAttribute("ToolBox Coil Size", 13)]
+        [DisplayColumnAttribute("ToolBox Coil Slot", 13)]
         public string TBCoilSlot
         {
             get

@@ -185,9 +185,9 @@ namespace PrireZa.ImportManager.Data
         }
 
         /// <summary>
-        /// Uses the same caption as TBCoilSize at a different display order.
+        /// Shown as the coil slot column, after TBCoilSize in display order.
         /// </summary>
-        [DisplayColumnAttribute("ToolBox Coil Size", 13)]
+        [DisplayColumnAttribute("ToolBox Coil Slot", 13)]
         public string TBCoilSlot
         {
             get

@@ -251,7 +251,7 @@ namespace PrireZa.ImportManager.Data
 
 
         /// <value>The TBCoilSlot.</value>
-        [ValviVik.CribMaster.Util.DisplayColumn("ToolBox Coil Size", 13)]
+        [ValviVik.CribMaster.Util.DisplayColumn("ToolBox Coil Slot", 13)]
         public string TBCoilSlot
 		{
 			get
