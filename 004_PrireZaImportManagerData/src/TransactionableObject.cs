@@ -264,7 +264,10 @@ namespace PrireZa.ImportManager.Data
 
             // if this is a child, just use CSLA to save up the object graph
             if (this.IsChild || this.EditLevel > 0)
+            {
                 savedBusinessObject = base.Save();
+                return savedBusinessObject;
+            }
 
             // Deleted objects skip the validity check, so a broken rule never blocks a delete.
             if (this.IsValid == false && this.IsDeleted == false)
@@ -401,6 +404,7 @@ namespace PrireZa.ImportManager.Data
                 if (localContext.TransactionInProgress)
                 {
                     ((TransactionableObject<T>)this._arg).Update(context);
+                    this.SaveResult = true;
                 }
                 else
                 {
