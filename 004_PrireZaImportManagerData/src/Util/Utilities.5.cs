@@ -34,15 +34,15 @@ namespace PrireZa.ImportManager.Data.Util
             d7 = (IUserTableData)s;
             // A dynamic argument makes this call bind at runtime, so the string cast is checked
             // only then.
-            d7.MonthlyRedFlag = (string)GetDecimalValueFromString(rec.MonthlyRedFlag);
+            d7.MonthlyRedFlag = (string)GetDecimalValueFromString(rec.MonthlyRedFlag)?.ToString();
 
             IUserTableData d8;
             d8 = (IUserTableData)s;
-            d8.YearlyRedFlag = (string)GetDecimalValueFromString(rec.YearlyRedFlag);
+            d8.YearlyRedFlag = (string)GetDecimalValueFromString(rec.YearlyRedFlag)?.ToString();
 
             IUserTableData d9;
             d9 = (IUserTableData)s;
-            d9.WeeklyRedFlag = (string)GetDecimalValueFromString(rec.WeeklyRedFlag);
+            d9.WeeklyRedFlag = (string)GetDecimalValueFromString(rec.WeeklyRedFlag)?.ToString();
 
             IUserTableData d10;
             d10 = (IUserTableData)s;
