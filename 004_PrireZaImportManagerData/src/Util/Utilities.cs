@@ -67,7 +67,7 @@ namespace PrireZa.ImportManager.Data.Util
                     var prop = ReflectHelper.GetProperty(destination.GetType(), propname, BindingFlags.Instance | BindingFlags.Public);
                     if (prop != null && prop.CanWrite)
                     {
-                        var val = prop.GetValue(obj, null);
+                        var val = ReflectHelper.GetProperty(obj.GetType(), propname, BindingFlags.Instance | BindingFlags.Public).GetValue(obj, null);
                         prop.SetValue(destination, val, null);
                     }
                 }
