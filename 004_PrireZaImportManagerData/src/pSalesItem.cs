@@ -203,8 +203,8 @@ namespace PrireZa.ImportManager.Data
             get{
                 // Each read runs a new query rather than caching. Only detail rows with a positive
                 // PSMaxLockerCapacity and a non-null PSLockerSize are returned. The filter column
-                // is OpportunityItemID, matched against this item's SalesItemID.
-                return Csla.WORMapper.WORMapperBusinessBase<SalesItemDetail>.GetList("OpportunityItemID = {0} AND PSMaxLockerCapacity > 0 AND PSLockerSize IS NOT NULL", "", SalesItemID);
+                // is SalesItemID, matched against this item's SalesItemID.
+                return Csla.WORMapper.WORMapperBusinessBase<SalesItemDetail>.GetList("SalesItemID = {0} AND PSMaxLockerCapacity > 0 AND PSLockerSize IS NOT NULL", "", SalesItemID);
             }
         }
 
