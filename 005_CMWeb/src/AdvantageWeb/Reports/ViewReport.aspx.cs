@@ -42,22 +42,27 @@ namespace AdvantageWeb.Reports
 
             if (!string.IsNullOrEmpty(reportPath))
             {
-                oRpt.Load(reportPath);
+                try
+                {
+                    oRpt.Load(reportPath);
 
-                CrystalReportViewer1.ReportSource = reportPath;
+                    CrystalReportViewer1.ReportSource = reportPath;
 
-                // Any non-null "UsePdf" value, even false, sends the report as a PDF download
-                // written straight into the response.
-                if (Session["UsePdf"] != null)
-                    oRpt.ExportToHttpResponse(ExportFormatType.PortableDocFormat, Response, false, "Report");
+                    // Any non-null "UsePdf" value, even false, sends the report as a PDF download
+                    // written straight into the response.
+                    if (Session["UsePdf"] != null)
+                        oRpt.ExportToHttpResponse(ExportFormatType.PortableDocFormat, Response, false, "Report");
 
-                CrystalReportViewer1.DataBind();
-                CrystalReportViewer1.ToolbarStyle.BackColor = System.Drawing.SystemColors.Control;
-                
-                // The viewer was given the path, not this document, so closing and disposing here
-                // frees only this loaded copy.
-                oRpt.Close();
-                oRpt.Dispose();
+                    CrystalReportViewer1.DataBind();
+                    CrystalReportViewer1.ToolbarStyle.BackColor = System.Drawing.SystemColors.Control;
+                }
+                finally
+                {
+                    // The viewer was given the path, not this document, so closing and disposing here
+                    // frees only this loaded copy.
+                    oRpt.Close();
+                    oRpt.Dispose();
+                }
             }
             else
             {
