@@ -57,6 +57,17 @@ namespace CMWeb.Areas.DataManager.Controllers
             return machine;
         }
 
+        /// <summary>
+        /// The field updates change and save a machine, so they need the rights of the machine
+        /// page (its Properties view), which [CheckPermission] checks there; these actions have no
+        /// view of their own for the attribute to find.
+        /// </summary>
+        private bool MayEditMachines()
+        {
+            var view = PrireZa.Web.Base.Managers.ViewManager.Global.GetView("/DataManager/MachineConfig/Properties");
+            return Csla.ApplicationContext.User.Identity.IsAuthenticated && view != null && view.IsEnabled(this, null);
+        }
+
         [HttpGet]
         [CheckPermission]
         [LicenseSecurity]
@@ -138,6 +149,9 @@ namespace CMWeb.Areas.DataManager.Controllers
         /// </summary>
         public ActionResult UpdateToolbox(int key, string field, string value)
         {
+            if (!MayEditMachines())
+                return new HttpUnauthorizedResult();
+
             Machine machine = Machine.Get(key);
             
             System.Reflection.PropertyInfo propInfo = ReflectHelper.GetProperty(typeof(Machine), field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public);
@@ -207,6 +221,9 @@ namespace CMWeb.Areas.DataManager.Controllers
         /// </summary>
         public ActionResult UpdateProStock(int key, string field, string value)
         {
+            if (!MayEditMachines())
+                return new HttpUnauthorizedResult();
+
             Machine machine = Machine.Get(key);
             
             System.Reflection.PropertyInfo propInfo = ReflectHelper.GetProperty(typeof(Machine), field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public);
