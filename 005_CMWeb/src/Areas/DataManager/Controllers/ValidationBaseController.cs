@@ -24,11 +24,11 @@ namespace CMWeb.Areas.DataManager.Controllers
             get {
                 bool showImportedRecs = true;
                 if (Request.Params["ShowImportedRecs"] != null) {
-                    // An unparsable request value is still saved to the session, but this request
+                    // An unparsable request value is not saved to the session, and this request
                     // keeps the default of true.
                     try {
+                        showImportedRecs = Convert.ToBoolean (Request.Params["ShowImportedRecs"]);
                         Session["ShowImportedRecs"] = Request.Params["ShowImportedRecs"];
-                        showImportedRecs = Convert.ToBoolean (Session["ShowImportedRecs"]);
                     } catch (Exception) {}
                 } else if (Session["ShowImportedRecs"] != null)
                     showImportedRecs = Convert.ToBoolean (Session["ShowImportedRecs"]);
