@@ -297,6 +297,7 @@ namespace CMWeb.Areas.ItemAnalyzer.Controllers
                 if (propertyname.Equals("WSBinSize", StringComparison.CurrentCultureIgnoreCase))
                     dtls.WSBinSize = value;
                 if (dtls.IsSavable) dtls.ApplyEdit();
+                ActiveOpportunityItem = ActiveOpportunityItem.Save();
                 ActiveObject = ActiveObject.Save();
             }
             catch (Exception e)
@@ -317,7 +318,7 @@ namespace CMWeb.Areas.ItemAnalyzer.Controllers
             {
                 try
                 {
-                    Utilities.DeletePendingObject<OpportunityItem>(SalesItemID);
+                    Utilities.DeletePendingObject<pSalesItem>(SalesItemID);
                 }
                 catch (Exception ex)
                 {
