@@ -179,7 +179,7 @@ namespace CMWeb.Areas.ItemAnalyzer.Controllers
             int cnt = 0;
             JavaScriptSerializer ser = new JavaScriptSerializer();
             Dictionary<string, bool> oppItemChecks = ser.Deserialize<Dictionary<string, bool>>(Request.Params["checkedItems"]);
-            bool overWriteAll = false;
+            bool overWriteAll = string.Equals(overwriterepository, "true", StringComparison.OrdinalIgnoreCase);
             
             foreach (OpportunityItem oppItem in OppItems)
             {
