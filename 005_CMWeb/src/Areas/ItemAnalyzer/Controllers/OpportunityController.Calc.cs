@@ -29,12 +29,10 @@ namespace CMWeb.Areas.ItemAnalyzer.Controllers
 
         private string GetXMLData(string reporttype, bool hideProLock)
         {
-            // Both flag lists are comma-separated strings; either array is null when its source
-            // value is missing.
+            // Both flag lists are comma-separated strings. repFreqFlags is null when its source
+            // value is missing; a missing MachineType gives an empty machFlags (no machines).
             string[] repFreqFlags = Session["RepFreq"]!= null ? Session["RepFreq"].ToString().Split(',') : null;
-            string[] machFlags = ActiveObject.MachineType != null ? ActiveObject.MachineType.Split(',') : null;
-            // Array.IndexOf throws when machFlags is null, so this line assumes MachineType is
-            // set.
+            string[] machFlags = ActiveObject.MachineType != null ? ActiveObject.MachineType.Split(',') : new string[0];
             if (Array.IndexOf(machFlags, "4") > -1) //HS Dashboard Graph should show Pro-Lock in chart when current item is Pro-Locked
                 hideProLock = false;
             if (!hideProLock && Convert.ToBoolean(PrireZa.Web.Base.Session.CMSession.Page["IsPushover"]))
