@@ -17,7 +17,11 @@ namespace CMWeb.Areas.Reports.Controllers
     /// </summary>
     public class BinLabelReportController : ReportController
     {
-        private static bool ShowAllCribs = false;
+        private bool ShowAllCribs
+        {
+            get { return (Session["BinLabelSection_ShowAllCribs"] as bool?) ?? false; }
+            set { Session["BinLabelSection_ShowAllCribs"] = value; }
+        }
 
         // lastRangerBO
         private static string RangerKey = "BinLabelSection_lastRangerBOObject";
