@@ -172,8 +172,8 @@ namespace CMWeb.Areas.Reports.Controllers
             if (drillDownDataSource == null)
             {
                 report.Dictionary.DataSources["DeadstockDetail"].Parameters["pNotIssuedSince"].Value = String.Format("\"{0}\"", deadReport.NotIssuedSince.Value.AddDays(1).AddSeconds(-1).ToString());//add 1day and subtract a 1 sec,because report sql use <=
-                if (!string.IsNullOrEmpty(Session["SelectedSiteId_Deadstock"].ToString()))
-                    Utils.SetSiteIDsVariable(Session["SelectedSiteId_Deadstock"].ToString(), report);
+                if (!string.IsNullOrEmpty(Convert.ToString(Session["SelectedSiteId_Deadstock"])))
+                    Utils.SetSiteIDsVariable(Convert.ToString(Session["SelectedSiteId_Deadstock"]), report);
                 else if (SiteFilterManager.IsSiteFilteringActive)
                 {
                     if (GlobalSettingsCache.CribSecurity)
@@ -182,15 +182,13 @@ namespace CMWeb.Areas.Reports.Controllers
                         report.Dictionary.Variables.Add("vSiteIDs", String.Format(SiteFilterManager.CreateInSiteFilter("CRIB", "SITEID", "SITEID", "", ""), "'" + ValviVik.CribMaster.BOL.WxUser.SecurityManager.Global.CurrentEmployee.EmployeeSiteID + "'"));
                 }
 
-                Utils.SetSiteIDsVariable(Session["SelectedSiteId_Deadstock"].ToString(), report);
-
                 Utils.SetItemClassVariable(deadReport.ItemClass, report);
                 Utils.SetItemTypeVariable(deadReport.ItemType, report, false);
                 Utils.SetBinTypeVariable(deadReport.BinType, report);
                 Utils.SetConsignmentVariable(deadReport.Consignment, report);
 
                 string reportTitle = MultiLanguageHelper.Localize("DeadstockBy");
-                reportTitle = reportTitle + " " + MultiLanguageHelper.Localize("Site") + ": " + Session["SelectedSiteId_Deadstock"].ToString();
+                reportTitle = reportTitle + " " + MultiLanguageHelper.Localize("Site") + ": " + Convert.ToString(Session["SelectedSiteId_Deadstock"]);
                 ((StiText)report.GetComponentByName("ReportTitleText")).Text.Value = reportTitle;
 
                 string reportHeader = MultiLanguageHelper.Localize("NotIssuedSince") + ": " + deadReport.NotIssuedSince.Value.AddDays(1).AddSeconds(-1).ToShortDateString();
