@@ -160,7 +160,7 @@ namespace ValviVik.Tests.Site
             Assert.Contains("D27|2727|2727-A|D27DRILL|Drill 27|Expendable|50|500.0000", Rows(Follow(Follow(chart, "InventoryValueBarDrill"), "GetReportSnapshot")));
             string[] pivot = Rows(Follow(Follow(dashboard, "DrillDown"), "_InventoryValuePivot"));
             Assert.Contains("D27|2727|Expendable|D27DRILL|500.0000", pivot);
-            Assert.Contains("D27|2727|Expendable|D27BIT|0.0000", pivot);
+            Assert.DoesNotContain("D27|2727|Expendable|D27BIT|0.0000", pivot);
         }
 
         [Fact]

@@ -82,6 +82,7 @@ namespace CMWeb.Areas.Reports.Controllers
         public ActionResult InventoryValueBarDrill(string SiteID)
         {
             Session["SelectedSiteId_InventoryValue"] = SiteID;
+            Session.Remove("stimulsoftdata_InventoryValue");
             return View("Drilldown");
         }
 
@@ -139,7 +140,6 @@ namespace CMWeb.Areas.Reports.Controllers
 
         {
             PivotDrillDownDataSource stimulsoftdata = Session["stimulsoftdata_InventoryValue"] as PivotDrillDownDataSource;
-            Session.Remove("stimulsoftdata_InventoryValue");
 
             InventoryValueReportModel pm = Session["InventoryValueReportModel"] as InventoryValueReportModel;
 
@@ -250,7 +250,7 @@ namespace CMWeb.Areas.Reports.Controllers
         {
 
             SQLFilterBuilder filterBuilder = new SQLFilterBuilder();
-            filterBuilder.Append(
+            filterBuilder.AppendFormat(
             @"SELECT 
 	            Crib.SiteID,
                 Crib.Crib,
@@ -266,7 +266,7 @@ namespace CMWeb.Areas.Reports.Controllers
                 LEFT OUTER JOIN INVENTRY ON STATION.Item = INVENTRY.ItemNumber 
 	            LEFT OUTER JOIN ItemType ON INVENTRY.ItemType = ItemType.ItemType
 
-            WHERE STATION.Item IS NOT NULL");
+            WHERE STATION.Item IS NOT NULL AND (Station.DateLastIssue <= {0} or Station.DateLastIssue IS NULL)", r.NotIssuedSince.Value.AddDays(1).AddSeconds(-1));
 
             if (!string.IsNullOrEmpty(r.SiteID)) filterBuilder.AppendWhereSQL(" and", Utils.GetSiteInClause(r.SiteID));
             if (!string.IsNullOrEmpty(r.ItemClass)) filterBuilder.AppendWhereSQL("and", Utils.GetItemClassInClause(r.ItemClass));
