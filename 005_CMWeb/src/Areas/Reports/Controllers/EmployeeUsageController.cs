@@ -249,7 +249,7 @@ namespace CMWeb.Areas.Reports.Controllers
             {
                 if (DatabaseHelper.GetProvider().IsOracleProvider)
                     filter.Append(@"
-                        select
+                        select * from (select
                             TO_DATE(TRUNC(TRANSDATE, 'MM')) as Month,	
 		                    EmployeeID,
 		                    SUM(CostSum) as Value
@@ -294,8 +294,10 @@ namespace CMWeb.Areas.Reports.Controllers
                 filter.AppendFormat(" AND (TransDate >= {0} and TransDate <= {1})" ,r.FromDate, r.ToDate.Value.AddDays(1).AddSeconds(-1));
                 if (DatabaseHelper.GetProvider().IsOracleProvider)
                 {
-                    filter.Append(" AND ROWNUM <= 10");
+                    // The ten-row cap goes on an outer query, so it applies after grouping and
+                    // ordering, as SQL Server's TOP 10 does.
                     filter.Append(" group by EmployeeID, TO_DATE(TRUNC(TRANSDATE, 'MM')) order by Month");
+                    filter.Append(") WHERE ROWNUM <= 10");
                 }
                 else
                     filter.Append(" group by EmployeeID, DATEADD(MONTH, DATEDIFF(MONTH, 0, TransDate), 0) order by Month");

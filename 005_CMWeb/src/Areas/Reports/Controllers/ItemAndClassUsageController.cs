@@ -240,7 +240,7 @@ namespace CMWeb.Areas.Reports.Controllers
 
             if (DatabaseHelper.GetProvider().IsOracleProvider)
                 filter.Append(
-@"select
+@"select * from (select
 	                            NVL(ITEMCLASS,'(None)') AS ItemClass, 
 	                            sum(NVL(CostSum,0)) AS Value
                             FROM XTransDay ");
@@ -286,10 +286,8 @@ namespace CMWeb.Areas.Reports.Controllers
             // midnight on day D covers up to 23:59:59 on D and the whole day is included. ToDate
             // must be set; reading .Value on an empty ToDate throws.
             filter.AppendFormat(" AND (TransDate >= {0} and TransDate <= {1})", r.FromDate, r.ToDate.Value.AddDays(1).AddSeconds(-1));
-            // Oracle has no TOP, so the ten-row cap goes in as a ROWNUM condition. It must be
-            // appended before "group by", because it belongs to the WHERE clause.
-            if (DatabaseHelper.GetProvider().IsOracleProvider)
-                filter.Append(" AND ROWNUM <= 10");
+            // Oracle has no TOP, so the sorted groups are wrapped and the ten-row cap goes in as a
+            // ROWNUM condition on the outer query, after "order by".
             filter.Append(" group by ItemClass");
 
             // The top and bottom charts share this query and differ only in sort direction, so the
@@ -304,6 +302,9 @@ namespace CMWeb.Areas.Reports.Controllers
                     filter.Append(" ORDER BY sum(isnull(CostSum,0)) desc");
                 else
                     filter.Append(" ORDER BY sum(isnull(CostSum,0)) asc");
+
+            if (DatabaseHelper.GetProvider().IsOracleProvider)
+                filter.Append(") WHERE ROWNUM <= 10");
 
             return SQLCommandDataTableParams.Execute(filter.GetFilterString(), "Base", filter.Parameters).AsEnumerable().ToList();
         }
@@ -348,7 +349,7 @@ namespace CMWeb.Areas.Reports.Controllers
 
             if (DatabaseHelper.GetProvider().IsOracleProvider)
                 filter.Append(
-@"select
+@"select * from (select
 	                            Item, 
 	                            sum(NVL(CostSum,0)) as Value
                             FROM XTransDay ");
@@ -386,8 +387,6 @@ namespace CMWeb.Areas.Reports.Controllers
                 filter.AppendWhereSQL("and", Utils.GetConsignmentWhereClause(r.Consignment));
 
             filter.AppendFormat(" AND (TransDate >= {0} and TransDate <= {1})", r.FromDate, r.ToDate.Value.AddDays(1).AddSeconds(-1));
-            if (DatabaseHelper.GetProvider().IsOracleProvider)
-                filter.Append(" AND ROWNUM <= 10");
             filter.Append(" group by Item");
 
             if (DatabaseHelper.GetProvider().IsOracleProvider)
@@ -400,6 +399,9 @@ namespace CMWeb.Areas.Reports.Controllers
                     filter.Append(" ORDER BY sum(isnull(CostSum,0)) desc");
                 else
                     filter.Append(" ORDER BY sum(isnull(CostSum,0)) asc");
+
+            if (DatabaseHelper.GetProvider().IsOracleProvider)
+                filter.Append(") WHERE ROWNUM <= 10");
 
             return SQLCommandDataTableParams.Execute(filter.GetFilterString(), "Base", filter.Parameters).AsEnumerable().ToList();
         }
@@ -456,9 +458,8 @@ namespace CMWeb.Areas.Reports.Controllers
 
                 header = MultiLanguageHelper.Localize("Dates") + ": " +
                         reportModel.FromDate.Value.ToShortDateString() + " - " + reportModel.ToDate.Value.ToShortDateString();
-                // ItemType must be non-null here, since its Length is read. An empty string adds
-                // no item type part to the header.
-                if (reportModel.ItemType.Length > 0)
+                // A null or empty ItemType adds no item type part to the header.
+                if (!String.IsNullOrEmpty(reportModel.ItemType))
                     header = header + " | " + MultiLanguageHelper.Localize("ItemType") + ": " + Utils.GetReportHeaderClause(ItemTypeList.GetList(), reportModel.ItemType);
 
                 // The selection is removed once used. Another snapshot without a fresh drill
@@ -498,9 +499,9 @@ namespace CMWeb.Areas.Reports.Controllers
             else
                 throw new ArgumentOutOfRangeException("Drill level not defined");
 
-            // TransType must be non-null here as well. It is shown as stored, not resolved to
+            // A null or empty TransType adds nothing. It is shown as stored, not resolved to
             // display names.
-            if (reportModel.TransType.Length > 0)
+            if (!String.IsNullOrEmpty(reportModel.TransType))
                 header = header + " | " + MultiLanguageHelper.Localize("TransType") + ": " + reportModel.TransType;
 
             // Consignment 1 means consignment only and 2 means non-consignment only. 0 or any
