@@ -253,7 +253,7 @@ namespace CMWeb.Areas.Reports.Controllers
             {
                 // A chosen bar-chart site takes precedence. Otherwise the user's site or crib
                 // security filter limits the report when site filtering is on.
-                if (!string.IsNullOrEmpty(Session["SelectedSiteId_Lowstock"].ToString()))
+                if (!string.IsNullOrEmpty(Convert.ToString(Session["SelectedSiteId_Lowstock"])))
                     Utils.SetSiteIDsVariable(Session["SelectedSiteId_Lowstock"].ToString(), report);
                 else if (SiteFilterManager.IsSiteFilteringActive)
                 {
@@ -269,7 +269,7 @@ namespace CMWeb.Areas.Reports.Controllers
                 Utils.SetBinQtyFlagVariable(r1.BinQtyFlag, report);
 
                 string title = MultiLanguageHelper.Localize("LowstockBy");
-                title = title + " " + MultiLanguageHelper.Localize("Site") + ": " + Session["SelectedSiteId_Lowstock"].ToString();
+                title = title + " " + MultiLanguageHelper.Localize("Site") + ": " + Convert.ToString(Session["SelectedSiteId_Lowstock"]);
                 ((StiSimpleText)(StiText)report.GetComponentByName("ReportTitleText")).Text.Value = title;
 
                 //report header
