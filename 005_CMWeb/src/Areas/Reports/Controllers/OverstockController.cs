@@ -233,7 +233,7 @@ namespace CMWeb.Areas.Reports.Controllers {
             if (ds == null) //main page. not drilldown form dashboard
             {
                 // A site chosen on the bar chart takes precedence over the user's site filter.
-                if (!string.IsNullOrEmpty(Session["SelectedSiteId_Overstock"].ToString()))
+                if (!string.IsNullOrEmpty(Convert.ToString(Session["SelectedSiteId_Overstock"])))
                     Utils.SetSiteIDsVariable(Session["SelectedSiteId_Overstock"].ToString(), report);
                 else if (SiteFilterManager.IsSiteFilteringActive) {
                     // With crib security on, sites are filtered by the employee's Id. Otherwise
@@ -258,7 +258,7 @@ namespace CMWeb.Areas.Reports.Controllers {
                 // Title
                 var title = MultiLanguageHelper.Localize("OverstockBy");
                 // The title shows the bar-chart site even when it is empty.
-                title = title + " " + MultiLanguageHelper.Localize("Site") + ": " + Session["SelectedSiteId_Overstock"].ToString();
+                title = title + " " + MultiLanguageHelper.Localize("Site") + ": " + Convert.ToString(Session["SelectedSiteId_Overstock"]);
                 ((Stimulsoft.Report.Components.StiSimpleText)report.GetComponentByName("ReportTitleText")).Text.Value = title;
 
                 // Quick header
