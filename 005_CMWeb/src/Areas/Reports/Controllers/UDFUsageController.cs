@@ -127,6 +127,11 @@ namespace CMWeb.Areas.Reports.Controllers
             return value == null ? null : value.Replace("'", "''");
         }
 
+        static string EscapeExpressionLiteral(string value)
+        {
+            return value == null ? null : value.Replace("\\", "\\\\").Replace("\"", "\\\"");
+        }
+
         static IList<DataRow> GetUDFUsageSummaryData(DateTime month, string udfValue, UDFUsageReportMonthlyModel r)
         {
             SQLFilterBuilder strSQL = new SQLFilterBuilder();
@@ -171,9 +176,9 @@ namespace CMWeb.Areas.Reports.Controllers
 	                UDFValue, 
 	                SUM(CostSum) as Value
                 FROM XUDFMonth
-                WHERE ");
+                WHERE 1=1 ");
             if (!string.IsNullOrEmpty(r.SiteID))
-                strSQL.AppendWhereSQL(string.Empty, Utils.GetSiteInClause(r.SiteID));
+                strSQL.AppendWhereSQL("AND", Utils.GetSiteInClause(r.SiteID));
             if (!string.IsNullOrEmpty(r.TransUserField))
                 strSQL.AppendWhereSQL("AND", string.Format("UserField = '{0}'", EscapeSqlLiteral(r.TransUserField)));
             if (!string.IsNullOrEmpty(r.UserValues))
@@ -204,7 +209,7 @@ namespace CMWeb.Areas.Reports.Controllers
                     report.Dictionary.Variables.Add("Dates", new DateTimeRange(date, date.AddMonths(1).AddSeconds(-1)));
                     report.Dictionary.DataSources["UDFUsage"].Parameters["pSiteID"].Value = string.Format("\"{0}\"", data[0]["SiteID"]);
                     report.Dictionary.DataSources["UDFUsage"].Parameters["pUserField"].Value = string.Format("\"{0}\"", rangerSessionData.TransUserField);
-                    report.Dictionary.DataSources["UDFUsage"].Parameters["pUDFValue"].Value = string.Format("\"{0}\"", Session["SelectedUDF_UDFusageValue"].ToString());
+                    report.Dictionary.DataSources["UDFUsage"].Parameters["pUDFValue"].Value = string.Format("\"{0}\"", EscapeExpressionLiteral(Session["SelectedUDF_UDFusageValue"].ToString()));
                     report.Dictionary.DataSources["UDFUsage"].Parameters["pItem"].Value = string.Format("\"{0}\"", data[0]["Item"]);
                     break;
                 case "fieldItemClass":
@@ -213,7 +218,7 @@ namespace CMWeb.Areas.Reports.Controllers
                     report.Dictionary.Variables.Add("Dates", new DateTimeRange(dateic, dateic.AddMonths(1).AddSeconds(-1)));
                     report.Dictionary.DataSources["UDFUsage"].Parameters["pSiteID"].Value = string.Format("\"{0}\"", data[0]["SiteID"]);
                     report.Dictionary.DataSources["UDFUsage"].Parameters["pUserField"].Value = string.Format("\"{0}\"", rangerSessionData.TransUserField);
-                    report.Dictionary.DataSources["UDFUsage"].Parameters["pUDFValue"].Value = string.Format("\"{0}\"", Session["SelectedUDF_UDFusageValue"].ToString());
+                    report.Dictionary.DataSources["UDFUsage"].Parameters["pUDFValue"].Value = string.Format("\"{0}\"", EscapeExpressionLiteral(Session["SelectedUDF_UDFusageValue"].ToString()));
                     report.Dictionary.DataSources["UDFUsage"].Parameters["pItemClass"].Value = string.Format("\"{0}\"", data[0]["ItemClass"]);
                     Utils.SetItemTypeVariable(rangerSessionData.ItemType, report);
                     Utils.SetConsignmentVariable(rangerSessionData.Consignment, report);
@@ -224,7 +229,7 @@ namespace CMWeb.Areas.Reports.Controllers
                     report.Dictionary.Variables.Add("Dates", new DateTimeRange(dates, dates.AddMonths(1).AddSeconds(-1)));
                     report.Dictionary.DataSources["UDFUsage"].Parameters["pSiteID"].Value = string.Format("\"{0}\"", data[0]["SiteID"]);
                     report.Dictionary.DataSources["UDFUsage"].Parameters["pUserField"].Value = string.Format("\"{0}\"", rangerSessionData.TransUserField);
-                    report.Dictionary.DataSources["UDFUsage"].Parameters["pUDFValue"].Value = string.Format("\"{0}\"", Session["SelectedUDF_UDFusageValue"].ToString());
+                    report.Dictionary.DataSources["UDFUsage"].Parameters["pUDFValue"].Value = string.Format("\"{0}\"", EscapeExpressionLiteral(Session["SelectedUDF_UDFusageValue"].ToString()));
                     Utils.SetItemClassVariable(rangerSessionData.ItemClass, report);
                     Utils.SetItemTypeVariable(rangerSessionData.ItemType, report);
                     Utils.SetConsignmentVariable(rangerSessionData.Consignment, report);
