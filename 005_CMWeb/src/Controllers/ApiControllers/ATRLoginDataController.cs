@@ -108,7 +108,7 @@ namespace CMWeb.Controllers.ApiControllers
         {
             var sql = new SQLFilterBuilder();
             if (DatabaseHelper.GetProvider().IsOracleProvider)
-                sql.Append("select EmployeeID, EMPLOYEE.Name, LoginHistoryDate, Crib \r\n                        from LoginHistory \r\n                            inner join EMPLOYEE on EMPLOYEE.ID = LoginHistory.EmployeeID\r\n\t                        inner join Crib ON Crib.DeviceComputerName = LoginHistory.TerminalID \r\n                        where Application = 'CMVEND' AND ROWNUM <= 1 ");
+                sql.Append("select EmployeeID, EMPLOYEE.Name, LoginHistoryDate, Crib \r\n                        from LoginHistory \r\n                            inner join EMPLOYEE on EMPLOYEE.ID = LoginHistory.EmployeeID\r\n\t                        inner join Crib ON Crib.DeviceComputerName = LoginHistory.TerminalID \r\n                        where Application = 'CMVEND' ");
             else
                 sql.Append("select top 1 EmployeeID, EMPLOYEE.Name, LoginHistoryDate, Crib \r\n                        from LoginHistory \r\n                            inner join EMPLOYEE on EMPLOYEE.ID = LoginHistory.EmployeeID\r\n\t                        inner join Crib ON Crib.DeviceComputerName = LoginHistory.TerminalID \r\n                        where Application = 'CMVEND' ");
 
@@ -120,7 +120,11 @@ namespace CMWeb.Controllers.ApiControllers
 
             sql.Append(" Order By LoginHistoryDate desc ");             
 
-            return SQLCommandDataTableParams.Execute(sql.GetFilterString(), "Base", sql.Parameters).AsEnumerable().ToList();
+            var query = sql.GetFilterString();
+            if (DatabaseHelper.GetProvider().IsOracleProvider)
+                query = "select * from (" + query + ") where ROWNUM <= 1";
+
+            return SQLCommandDataTableParams.Execute(query, "Base", sql.Parameters).AsEnumerable().ToList();
         }
 
     }
