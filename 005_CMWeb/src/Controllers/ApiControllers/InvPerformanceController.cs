@@ -74,8 +74,8 @@ namespace CMWeb.Controllers.ApiControllers
 	                            FROM XTransMonth
 	                            WHERE (TypeDescription = 'ISSUE' OR TypeDescription = 'ISSRT') ");
 
-                // Site and crib filters apply only to this month. LastMonthUsage joins on Item
-                // alone, so last month's total for an item spans every site and crib.
+                // Site and crib filters apply to this month here and to last month in
+                // LastMonthUsage, so both totals cover the same sites and cribs.
                 if (!string.IsNullOrEmpty(siteIDs))
                     cmd.AppendWhereSQL("AND", Utils.GetSiteInClause(siteIDs));
 
@@ -104,6 +104,12 @@ namespace CMWeb.Controllers.ApiControllers
                             FROM  ThisMonthUsage
                                 	INNER JOIN XTransMonth ON ThisMonthUsage.Item = XTransMonth.Item
                             WHERE (TypeDescription = 'ISSUE' OR TypeDescription = 'ISSRT')");
+
+                if (!string.IsNullOrEmpty(siteIDs))
+                    cmd.AppendWhereSQL("AND", Utils.GetSiteInClause(siteIDs));
+
+                if (!string.IsNullOrEmpty(cribs))
+                    cmd.AppendWhereSQL("AND", Utils.GetCribInClause(cribs));
 
                 cmd.AppendFormat(" AND TransDate = {0}", month.AddMonths(-1));
                 cmd.Append(@"    GROUP BY XTransMonth.Item )
@@ -145,6 +151,12 @@ namespace CMWeb.Controllers.ApiControllers
                                 FROM  ThisMonthUsage
                                 	    INNER JOIN XTransMonth ON ThisMonthUsage.Item = XTransMonth.Item
                                 WHERE (TypeDescription = 'ISSUE' OR TypeDescription = 'ISSRT')");
+
+                if (!string.IsNullOrEmpty(siteIDs))
+                    cmd.AppendWhereSQL("AND", Utils.GetSiteInClause(siteIDs));
+
+                if (!string.IsNullOrEmpty(cribs))
+                    cmd.AppendWhereSQL("AND", Utils.GetCribInClause(cribs));
 
                 cmd.AppendFormat(" AND TransDate = {0}", month.AddMonths(-1));
                 cmd.Append(@"    GROUP BY XTransMonth.Item )
@@ -196,6 +208,12 @@ namespace CMWeb.Controllers.ApiControllers
                                 		INNER JOIN XTransMonth ON ThisMonthUsage.Item = XTransMonth.Item
                                 WHERE (TypeDescription = 'ISSUE' OR TypeDescription = 'ISSRT')");
 
+                if (!string.IsNullOrEmpty(siteIDs))
+                    cmd.AppendWhereSQL("AND", Utils.GetSiteInClause(siteIDs));
+
+                if (!string.IsNullOrEmpty(cribs))
+                    cmd.AppendWhereSQL("AND", Utils.GetCribInClause(cribs));
+
                 cmd.AppendFormat(" AND TransDate = {0}", month.AddMonths(-1));
                 cmd.Append(@"    GROUP BY XTransMonth.Item )
                             SELECT ThisMonthUsage.Item,
@@ -236,6 +254,12 @@ namespace CMWeb.Controllers.ApiControllers
                                 FROM  ThisMonthUsage
                                 		INNER JOIN XTransMonth ON ThisMonthUsage.Item = XTransMonth.Item
                                 WHERE (TypeDescription = 'ISSUE' OR TypeDescription = 'ISSRT')");
+
+                if (!string.IsNullOrEmpty(siteIDs))
+                    cmd.AppendWhereSQL("AND", Utils.GetSiteInClause(siteIDs));
+
+                if (!string.IsNullOrEmpty(cribs))
+                    cmd.AppendWhereSQL("AND", Utils.GetCribInClause(cribs));
 
                 cmd.AppendFormat(" AND TransDate = {0}", month.AddMonths(-1));
                 cmd.Append(@"    GROUP BY XTransMonth.Item )
