@@ -220,6 +220,8 @@ namespace CMWeb.Controllers.ApiControllers
             // tables.
             if (!string.IsNullOrEmpty(siteIDs))
                 cmd.AppendWhereSQL("AND", Utils.GetSiteInClause(siteIDs, "c"));
+            else if (SiteFilterManager.IsSiteFilteringActive)
+                cmd.AppendWhereSQL("AND", Utils.GetSiteIDFilterString("c"));
 
             cmd.Append(@"    GROUP BY c.Crib 
                                 ORDER BY c.Crib ");

@@ -225,6 +225,8 @@ namespace CMWeb.Controllers.ApiControllers
 
             if (!string.IsNullOrEmpty(siteID))
                 f.AppendWhereSQL("AND", Utils.GetSiteInClause(siteID, "c"));
+            else if (SiteFilterManager.IsSiteFilteringActive)
+                f.AppendWhereSQL("AND", Utils.GetSiteIDFilterString("c"));
 
             f.Append(@"    GROUP BY c.Crib 
                                 ORDER BY Value DESC ");
