@@ -153,6 +153,7 @@ namespace CMWeb.Controllers.ApiControllers
             string[] ranges = invValueRangeLimit.Split('-');
 
             string sWhereSiteID = (SiteFilterManager.IsSiteFilteringActive) ? "WHERE "+ Utils.GetSiteIDFilterString("inv") : "";
+            string sWhereCribSiteID = (SiteFilterManager.IsSiteFilteringActive) ? "WHERE "+ Utils.GetSiteIDFilterString("c") : "";
             StringBuilder sbSelect = new StringBuilder("");
 
             if (DatabaseHelper.GetProvider().IsOracleProvider)
@@ -162,7 +163,7 @@ namespace CMWeb.Controllers.ApiControllers
                         NVL(sum(TotalPrice), 0) as INV_SUM
                     from CRIB c
 		                LEFT OUTER JOIN STATION s ON s.Crib = c.Crib 
-                    {2} 
+                    {3} 
                     group by c.Crib
                 )
                 select inv.SITEID, MAX(sp.SiteName) as Name, NVL(MAX(sp.Longitude), 0) as Longitude, NVL(MAX(sp.Latitude), 0) as Latitude,
@@ -176,7 +177,7 @@ namespace CMWeb.Controllers.ApiControllers
                     inner join SiteProfile sp on sp.SiteID = inv.SiteID
                 {2} 
                 group by inv.SiteID
-                order by 1", ranges[0], ranges[1], sWhereSiteID);
+                order by 1", ranges[0], ranges[1], sWhereSiteID, sWhereCribSiteID);
             else
                 sbSelect.AppendFormat(@" with invdata as (
                     select c.Crib,
@@ -184,7 +185,7 @@ namespace CMWeb.Controllers.ApiControllers
                         ISNULL(sum(TotalPrice), 0) as INV_SUM
                     from CRIB c
 		                LEFT OUTER JOIN STATION s ON s.Crib = c.Crib 
-                    {2} 
+                    {3} 
                     group by c.Crib
                 )
                 select inv.SITEID, MAX(sp.SiteName) as Name, ISNULL(MAX(sp.Longitude), 0) as Longitude, ISNULL(MAX(sp.Latitude), 0) as Latitude,
@@ -198,7 +199,7 @@ namespace CMWeb.Controllers.ApiControllers
                     inner join SiteProfile sp on sp.SiteID = inv.SiteID
                 {2} 
                 group by inv.SiteID
-                order by 1", ranges[0], ranges[1], sWhereSiteID);
+                order by 1", ranges[0], ranges[1], sWhereSiteID, sWhereCribSiteID);
 
             f.Append(sbSelect.ToString());
 
@@ -240,13 +241,13 @@ namespace CMWeb.Controllers.ApiControllers
             SQLFilterBuilder f = new SQLFilterBuilder();
 
             if (DatabaseHelper.GetProvider().IsOracleProvider)
-                f.Append(@"SELECT Item, 
+                f.Append(@"SELECT * FROM (SELECT Item, 
 	                            SUM(NVL(TotalPrice, 0)) as Value,
 	                            MAX(Description1) as Name
                             FROM Station s
                                 LEFT OUTER JOIN INVENTRY i on i.ItemNumber = s.Item
                                 INNER JOIN Crib c on c.Crib = s.Crib
-                            WHERE s.Item is not NULL AND ROWNUM <= 10");
+                            WHERE s.Item is not NULL ");
             else
                 f.Append(@"SELECT TOP 10  Item, 
 	                            SUM(isnull(TotalPrice, 0)) as Value,
@@ -270,6 +271,9 @@ namespace CMWeb.Controllers.ApiControllers
             f.Append(" ORDER BY Value");
             if(bTop)
                 f.Append(" DESC");
+
+            if (DatabaseHelper.GetProvider().IsOracleProvider)
+                f.Append(") WHERE ROWNUM <= 10");
 
             return SQLCommandDataTableParams.Execute(f.GetFilterString(), "Base", f.Parameters).AsEnumerable().ToList();
         }
