@@ -185,6 +185,8 @@ namespace CMWeb.Controllers.ApiControllers
             int _LeadTimeForPODetailsSum = GlobalSettingsCache.Get("Dashboard", "LeadTimeForPODetailsSum", 3);
             foreach (DataRow poRow in results)
             {
+                if (poRow["DateOrdered"] == DBNull.Value)
+                    continue;
                 cribOrdDetailList.Add(new OpenPODetailDto()
                 {
                     ID = Convert.ToInt32(poRow["ID"]),
@@ -240,7 +242,7 @@ namespace CMWeb.Controllers.ApiControllers
                     {1}
                 GROUP BY c.SiteID
                 HAVING count(pod.ID) > 0
-                ORDER BY count(pod.ID) desc", GlobalSettingsCache.Get("Dashboard", "LeadTimeForPODetailsSum", 2)
+                ORDER BY count(pod.ID) desc", GlobalSettingsCache.Get("Dashboard", "LeadTimeForPODetailsSum", 3)
                                         , _siteFilterQuery, _isnull, daysLogic);
             _sql.Append(_cmd.ToString());
 
@@ -269,9 +271,11 @@ namespace CMWeb.Controllers.ApiControllers
 		                            AND (pod.Type IS NULL OR pod.Type = 0 OR pod.Type = 1)
 		                            AND (PO.POStatusNo = 0 OR PO.POStatusNo = 2) ");
 
-            // A null or empty siteID applies no site restriction at all.
+            // A null or empty siteID falls back to the global site filter, when it is active.
             if (!string.IsNullOrEmpty(siteID))
                 _sql.AppendWhereSQL("AND", GetSiteInClause(siteID, "c"));
+            else if (SiteFilterManager.IsSiteFilteringActive)
+                _sql.AppendWhereSQL("AND", GetSiteIDFilterString("c"));
 
             _sql.Append(@" GROUP BY pod.Crib
                             HAVING count(pod.ID) > 0
