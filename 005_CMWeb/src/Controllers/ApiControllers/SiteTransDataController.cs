@@ -429,11 +429,13 @@ namespace CMWeb.Controllers.ApiControllers
 
             sb.AppendFormat(" AND TransDate >= {0} AND TransDate <= {1}", startDate, endDate);
 
-            // The site filter here is on the crib alias, and the user's general site filter is not
-            // added.
+            // The site filter here is on the crib alias; the user's general site filter is added
+            // only when no site is given.
             sb.Append(" WHERE 1=1 ");
             if (!string.IsNullOrEmpty(siteIDs))
                 sb.AppendWhereSQL("AND", Utils.GetSiteInClause(siteIDs, "c"));
+            else if (SiteFilterManager.IsSiteFilteringActive)
+                sb.AppendWhereSQL("AND", Utils.GetSiteIDFilterString("c"));
 
             sb.Append(@"    GROUP BY c.Crib ");
             if (bTrnValue)
@@ -449,16 +451,15 @@ namespace CMWeb.Controllers.ApiControllers
         {
             var sb = new SQLFilterBuilder();
 
-            // In the Oracle branch ROWNUM is applied before grouping and ordering, so it limits
-            // source rows rather than picking the ten ranked items; the SQL Server TOP 10 applies
-            // after ordering.
+            // In the Oracle branch ROWNUM is applied in an outer query after grouping and ordering,
+            // so it picks the ten ranked items; the SQL Server TOP 10 applies after ordering.
             if (DatabaseHelper.GetProvider().IsOracleProvider)
-                sb.Append(@"SELECT Item, 
+                sb.Append(@"SELECT * FROM (SELECT Item, 
 	                            SUM(NVL(CostSum, 0)) as Value,
 	                            SUM(NVL(ItemCount, 0)) as Qty,
 	                            MAX(Description1) as Name 
                             FROM XTRANSDAY
-                            WHERE (TypeDescription = 'ISSUE' OR TypeDescription = 'ISSRT') AND ROWNUM <= 10");
+                            WHERE (TypeDescription = 'ISSUE' OR TypeDescription = 'ISSRT')");
             else
                 sb.Append(@"SELECT TOP 10  Item, 
 	                            SUM(isnull(CostSum, 0)) as Value,
@@ -488,6 +489,9 @@ namespace CMWeb.Controllers.ApiControllers
                 orderBySB.AppendFormat(" ORDER BY Qty {0}, Value {0}, Item", bTop ? "DESC" : "");
 
             sb.Append(orderBySB.ToString());
+
+            if (DatabaseHelper.GetProvider().IsOracleProvider)
+                sb.Append(") WHERE ROWNUM <= 10");
 
             return SQLCommandDataTableParams.Execute(sb.GetFilterString(), "Base", sb.Parameters).AsEnumerable()
                 .ToList();
