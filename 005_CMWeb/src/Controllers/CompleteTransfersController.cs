@@ -740,7 +740,7 @@ public ActionResult _ItemSerialCheckGrid()
             bool continueTracking = true;
             string ctr = string.Empty;
             // Tracks every remaining transfer in one request. It stops at the list end or at a
-            // transfer whose validation returned a message but no result. State is reset for each
+            // transfer whose validation returned a message. State is reset for each
             // next transfer so one outcome does not carry over.
             while (continueTracking)
             {
@@ -767,7 +767,7 @@ public ActionResult _ItemSerialCheckGrid()
                     TrackedList.Add(CurrentTracker.TransferRequest);
                     success = true;
                 }
-                else if (string.IsNullOrEmpty(result))
+                else
                     continueTracking = false;
 
                 if (!string.IsNullOrEmpty(status) | success | (!success && string.IsNullOrEmpty(result)))
