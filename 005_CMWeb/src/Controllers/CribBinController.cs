@@ -594,7 +594,7 @@ namespace CMWeb.Controllers
                 Warning = s,
                 OrderNeedMessage = DateTime.Now.ToString(),
                 forceOrder = (forceOrder == null) ? "0" : forceOrder,
-                orderNowQuantity = ActiveObject.OrderNowQuantity
+                orderNowQuantity = station == null ? null : (object)station.OrderNowQuantity
             });
 
         }
@@ -751,8 +751,8 @@ namespace CMWeb.Controllers
                 return Json(
                 new
                 {
-                    Success = ActiveObject.IsValid,
-                    Broken = ActiveObject.BrokenRulesCollection.ToList()
+                    Success = false,
+                    Broken = new List<object>()
                 });
             }
         }
