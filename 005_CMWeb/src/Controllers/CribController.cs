@@ -539,7 +539,7 @@ namespace CMWeb.Controllers
 
             if (currentSetting && check)
             {
-                CycleCountSettings cribSetting = GetCurrentCycleCountSettings(true, currentCycleCountSetting.CycleCountSettingsNo);
+                CycleCountSettings cribSetting = GetCurrentCycleCountSettings(true, Convert.ToInt32(currentCycleCountSetting.CycleCountClassNo));
 
                 if (cribSetting == null)
                 {
