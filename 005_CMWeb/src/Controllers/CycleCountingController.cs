@@ -27,7 +27,11 @@ namespace CMWeb.Controllers
         private bool _showNeedsAdjust = true;
         private bool _showUncounted = true;
         private bool _showVerified = true;
-        private static bool _allCribs = false;
+        private bool _allCribs
+        {
+            get { return CMSession.Controller["CycleCountAllCribs"] != null && (bool)CMSession.Controller["CycleCountAllCribs"]; }
+            set { CMSession.Controller["CycleCountAllCribs"] = value; }
+        }
 
         private static int progress;
         int SelectedCrib
@@ -813,9 +817,9 @@ namespace CMWeb.Controllers
             }
             return Json(new
             {
-                success = string.IsNullOrEmpty(error) && settings.BrokenRulesCollection.Count == 0,
+                success = string.IsNullOrEmpty(error) && settings != null && settings.BrokenRulesCollection.Count == 0,
                 message = error,
-                brokenrules = settings.BrokenRulesCollection,
+                brokenrules = settings == null ? null : settings.BrokenRulesCollection,
                 sdate = sdate,
                 edate = edate
             }
