@@ -141,9 +141,9 @@ namespace CMWeb.Controllers {
 
         public ActionResult _INVENTRYGrid(string cmd, string flag) {
             IList list = GetList(typeof(INVENTRY), GetItemListFilter());
-            // The first row becomes ActiveObject, so the craft code and employee grids have an
-            // item to show before the user picks one.
-            if (list != null && list.Count > 0) ActiveObject = list[0] as INVENTRY;
+            // When no item is active, the first row becomes ActiveObject, so the craft code and
+            // employee grids have an item to show before the user picks one.
+            if (ActiveObject == null && list != null && list.Count > 0) ActiveObject = list[0] as INVENTRY;
             return PartialView(list);
         }
 
@@ -309,7 +309,7 @@ namespace CMWeb.Controllers {
                 // After the save, the grid rows are rebuilt from the saved parent so they show the
                 // new employee links.
                 var cc = CMSession.Controller["CraftCodeList"] as IList<CraftCode>;
-                this.CraftCodeIntermediateList = CraftCodeIntermediate.GetList(ilp, cc, ContextHelper.SelectedSiteID);
+                this.CraftCodeIntermediateList = CraftCodeIntermediate.GetList(_showGroups ? (IItemLimitParent)itemLimitGrpBindingSourceCurrent : ActiveObject, cc, ContextHelper.SelectedSiteID);
             }
             catch (Exception ex) {
                 errorMessage = ex.Message;
