@@ -399,6 +399,10 @@ namespace CMWeb.Controllers
 					UpdateField(_creator, propertyname, value);
 
 				}
+				else if (propertyname == "NextSerialId")
+				{
+					UpdateField(_creator, propertyname, value);
+				}
 				else if (propertyname.Contains("CribBin") || propertyname.Contains("SerialId") || (propertyname.Contains("StatusReasonCode")))
 				{
 					string[] strings = propertyname.Split('_');
@@ -519,7 +523,7 @@ namespace CMWeb.Controllers
 		private void addOnePerEmptyBinToSerialIdList()
 		{
 
-			for (int j = 0; j < _creator.Quantity; j++)
+			for (int j = 0; j < _creator.Quantity && j < _creator.StationList.Count; j++)
 			{
 				STATION cribBin = _creator.StationList[j];
 				if (!_creator.SerialIdsToCreate.HasCribBinInList(cribBin.CribBin))
@@ -1201,10 +1205,13 @@ namespace CMWeb.Controllers
 		{
 			if (ActiveObject == null && !string.IsNullOrEmpty(Id)) ActiveObject = GetObject(Id, false);
 
-			if (!string.IsNullOrEmpty(refresh))
+			bool hasCalibrationReference = ActiveObject.InventoryGauge != null && ActiveObject.InventoryGauge.CalibrationReferenceObject != null;
+
+			if (!string.IsNullOrEmpty(refresh) && hasCalibrationReference)
 				ActiveObject.InventoryGauge.CalibrationReferenceObject.ClearChildProperty("GaugeMeasurementList");
 
-			ViewData["defaultTolerance"] = ActiveObject.InventoryGauge.CalibrationReferenceObject.Tolerance;
+			if (hasCalibrationReference)
+				ViewData["defaultTolerance"] = ActiveObject.InventoryGauge.CalibrationReferenceObject.Tolerance;
 
 			if(ActiveObject.InventoryGauge != null && ActiveObject.InventoryGauge.CalibrationReferenceObject != null && ActiveObject.InventoryGauge.CalibrationReferenceObject.GaugeMeasurementList != null )
                 return PartialView(ActiveObject.InventoryGauge.CalibrationReferenceObject.GaugeMeasurementList);
