@@ -30,17 +30,32 @@ namespace CMWeb.Controllers
 	{
 		StringBuilder errorMessage = new StringBuilder();
 		/// <summary>
-		/// These filter flags and the error fields are static, so they are shared across every
-		/// request and user of this controller until the process restarts.
+		/// These filter flags are kept in the session, so each user toggles only their own.
 		/// </summary>
-		static bool _allCribs = false;
-		static bool _allItems = false;
-		static bool _restrictedItemsOnly = false;
-		static bool _recentlyIssued = false;
+		bool _allCribs
+		{
+			get { return CMSession.Controller["IssueAllCribs"] != null && (bool)CMSession.Controller["IssueAllCribs"]; }
+			set { CMSession.Controller["IssueAllCribs"] = value; }
+		}
+		bool _allItems
+		{
+			get { return CMSession.Controller["IssueAllItems"] != null && (bool)CMSession.Controller["IssueAllItems"]; }
+			set { CMSession.Controller["IssueAllItems"] = value; }
+		}
+		bool _restrictedItemsOnly
+		{
+			get { return CMSession.Controller["IssueRestrictedItemsOnly"] != null && (bool)CMSession.Controller["IssueRestrictedItemsOnly"]; }
+			set { CMSession.Controller["IssueRestrictedItemsOnly"] = value; }
+		}
+		bool _recentlyIssued
+		{
+			get { return CMSession.Controller["IssueRecentlyIssued"] != null && (bool)CMSession.Controller["IssueRecentlyIssued"]; }
+			set { CMSession.Controller["IssueRecentlyIssued"] = value; }
+		}
 
-		static string errorStatus = string.Empty;
-		static List<Csla.Validation.BrokenRule> _brokenRules = new List<Csla.Validation.BrokenRule>();
-		static int _status = 0;
+		string errorStatus = string.Empty;
+		List<Csla.Validation.BrokenRule> _brokenRules = new List<Csla.Validation.BrokenRule>();
+		int _status = 0;
 		Csla.WORMapper.Validation.BrokenRulesAnalyzer _analyzer;
 
 		enum BinOption
@@ -669,12 +684,12 @@ namespace CMWeb.Controllers
 			}
 			catch (Exception exception)
 			{
-				errorMessage.Append(exception.InnerException);
+				errorMessage.Append(exception.InnerException ?? exception);
 			}
 
 
-			// Success needs both no caught exception and status "9"; the inner exception goes into
-			// the error text, which is empty when there is none.
+			// Success needs both no caught exception and status "9"; the inner exception, or the
+			// exception itself when there is none, goes into the error text.
 			return this.Json(new
 			{
 				status = errorMessage.Length == 0 && e != null && e.Status == "9",
@@ -771,8 +786,8 @@ namespace CMWeb.Controllers
 					else
 					{
 						// Issues each uncommitted line in turn; the manager comes back replaced
-						// after every line, and each slot is swapped for the manager's SingleBin,
-						// committed or not.
+						// after every line, and each issued slot is swapped for the manager's
+						// SingleBin.
 						for (int i = 0; i < nCount; i++)
 						{
 							var bin = PickList[i];
@@ -788,11 +803,11 @@ namespace CMWeb.Controllers
 								else if (!String.IsNullOrEmpty(IssueMgr.SingleBin.ErrorMessage))
 									errorStatus = IssueMgr.SingleBin.ErrorMessage;
 
+								// Only the line just issued is refreshed and swapped for the
+								// manager's SingleBin.
+								PickList.PostTransactionRefresh(i);
+								PickList[i] = IssueMgr.SingleBin;
 							}
-							// This runs for committed lines too, so every slot ends up holding the
-							// manager's last SingleBin.
-							PickList.PostTransactionRefresh(i);
-							PickList[i] = IssueMgr.SingleBin;
 						}
 					}
 				}
@@ -1046,7 +1061,7 @@ namespace CMWeb.Controllers
 
 			// A checkout-changer validation error is collected for each bin and the loop goes on;
 			// any other error stops the loop and is added at the end.
-			foreach (string cribBin in binsToCount.Split(','))
+			foreach (string cribBin in binsToCount.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
 			{
 				try
 				{
@@ -1560,7 +1575,7 @@ namespace CMWeb.Controllers
 					{
 						// No items elsewhere, See if there are limits
 						// causing this lack of availability
-						if (WORMapperBusinessBase<STATION>.Exists(filter1.GetFilterString()))
+						if ((WORMapperBusinessBase<STATION>.GetReadOnlyList(filter1.GetFilterString(), string.Empty, filter1.Parameters) as IList<ValviVik.CribMaster.Data.STATION>).Count > 0)
 						{
 							break;
 						}
