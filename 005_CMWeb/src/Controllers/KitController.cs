@@ -576,7 +576,7 @@ namespace CMWeb.Controllers
                         }
                         else
                         {
-                            return Json(new { brokenRules = Enumerable.ToList(ActiveObject.BrokenRulesCollection), level = 3, transferBatchId = Assembler.TransferBatchId });
+                            return Json(new { brokenRules = Enumerable.ToList(TrnsfManager.BrokenRulesCollection), level = 3, transferBatchId = Assembler.TransferBatchId });
 
                         }
                     }
@@ -619,12 +619,12 @@ namespace CMWeb.Controllers
                 message = MultiLanguageHelper.Localize("UnableToAssembleKit") + ". " + _ex.Message;
             }
 
-            // TrnsfManager is read here outside the try block, so it must already be in session.
+            // TrnsfManager is read here outside the try block and may be missing from session.
             return Json(new
             {
                 message = message,
                 incompleteCount = incompleteCount,
-                completeCount = TrnsfManager.CompletedTransferCount,
+                completeCount = TrnsfManager == null ? 0 : TrnsfManager.CompletedTransferCount,
                 level = 4,
                 transferbatchId = Assembler.TransferBatchId,
                 kititemnumber = Assembler.KitItemNumber,
