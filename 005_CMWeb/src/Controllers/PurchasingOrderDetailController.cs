@@ -44,6 +44,7 @@ namespace CMWeb.Controllers
             }
             else
             {
+                Session["NewActiveObject"] = null;
                 ActiveObject = GetObject(id, true);
             }
 
@@ -82,7 +83,9 @@ namespace CMWeb.Controllers
         public JsonResult Save(PODETAIL viewmodel)
         {
             GetCustomFieldsValues(viewmodel);
-            return SaveAndReturn(viewmodel, null);
+            var result = SaveAndReturn(viewmodel, null);
+            Session["NewActiveObject"] = null;
+            return result;
         }
 
         public ActionResult UpdateCribBin(string value)
