@@ -401,7 +401,7 @@ namespace CMWeb.Controllers
 
             //only used when item is serialized; 
             if (captureType != null && (captureType.Equals(typeof(EMPLOYEE).Name)
-                || captureType.Equals("CribBin") || captureType.Equals("SerialInformation")))
+                || (captureType.Equals("CribBin") && AllowMultipleTags != true) || captureType.Equals("SerialInformation")))
             {
                 if (captureType != null && captureType.Equals(typeof(EMPLOYEE).Name))
                 {
