@@ -1067,7 +1067,9 @@ namespace CMWeb.Controllers
                 errorMessage = ex.Message;
             }
 
-            return Json(new { success = true, lotNo = Convert.ToInt32(lotNo) });
+            int parsedLotNo;
+            int.TryParse(lotNo, out parsedLotNo);
+            return Json(new { success = string.IsNullOrEmpty(errorMessage), message = errorMessage, lotNo = parsedLotNo });
         }
         #endregion
 
