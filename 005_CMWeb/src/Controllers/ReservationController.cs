@@ -243,7 +243,7 @@ namespace CMWeb.Controllers
 
         public JsonResult KitSelectionOkay(string status, string issueIncomplete, string index)
         {
-            errorStatus = string.Empty;
+            string errorStatus = string.Empty;
             int kitIndex = Convert.ToInt32(index);
             bool empty = false;
             string kitNumber = string.Empty;
@@ -317,8 +317,8 @@ namespace CMWeb.Controllers
 
         #region Helpers
         /// <summary>
-        /// This field is static, so every request and user shares it. It is reset at the start of
-        /// KitSelectionOkay.
+        /// This field is static, so every request and user shares it. KitSelectionOkay keeps its
+        /// own local error text instead.
         /// </summary>
         private static string errorStatus = string.Empty;
 
