@@ -43,9 +43,9 @@ namespace CMWeb.Controllers
             } else
             {
                 // A positive id loads a saved line. Otherwise the line is looked up in the
-                // header's in-memory list, where unsaved lines are held. Convert.ToInt16 throws on
-                // text that is not a number or that is beyond the short range.
-                if (Convert.ToInt16(id) > 0)
+                // header's in-memory list, where unsaved lines are held. Convert.ToInt32 throws on
+                // text that is not a number or that is beyond the int range.
+                if (Convert.ToInt32(id) > 0)
                     ActiveObject = GetObject(id, true);
                 else
                 {
