@@ -810,7 +810,14 @@ namespace CMWeb.Controllers
                 if (cmd == "CANCEL")
             {
                 // Cancel removes the line from the pick list instead of setting a lot.
-                RemoveItem(rb.CheckoutRecordId.ToString());
+                if (rb.CheckoutRecordId == 0)
+                {
+                    ReturnPickList.Remove(rb);
+                    CheckCanReturn();
+                    CMSession.Page["binList_" + rb.CribBin] = null;
+                }
+                else
+                    RemoveItem(rb.CheckoutRecordId.ToString());
             }
             else
             {
