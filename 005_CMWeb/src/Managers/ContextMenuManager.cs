@@ -216,8 +216,8 @@ namespace CMWeb.Managers
                     grdMenu1.GroupName = menu1.GroupName;
                     // A top-level entry is client-enabled only when it has no children, so
                     // clicking a parent just opens its submenu. Its own Enabled result from the
-                    // permission check is not copied.
-                    grdMenu1.ClientEnabled = menu1.Items.Count == 0;
+                    // permission check is also applied.
+                    grdMenu1.ClientEnabled = menu1.Items.Count == 0 && menu1.Enabled;
                     grdMenu1.Target = menu1.Target;
                     grdMenu1.ToolTip = menu1.ToolTip;
                     grdMenu1.Visible = menu1.Visible;
