@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Web;
+using System.Globalization;
 using ValviVik.CribMaster.Data;
 using ValviVik.CribMaster.BOL.WxUser;
 using ValviVik.CribMaster.Localization;
@@ -261,6 +262,16 @@ public static class Utils
         }
     }
 
+    private static string ToSqlLiteral(string value)
+    {
+        string v = value.Trim();
+        if (v.Length > 0 && v.All(c => c >= '0' && c <= '9'))
+            return v;
+        if (v.Length >= 2 && v[0] == '\'' && v[v.Length - 1] == '\'' && !v.Substring(1, v.Length - 2).Replace("''", "").Contains("'"))
+            return v;
+        return "'" + v.Replace("'", "''") + "'";
+    }
+
     internal static SQLFilterBuilder GetTransTypeInClause(string transTypeCSV)
     {
         SQLFilterBuilder f = new SQLFilterBuilder();
@@ -444,14 +455,15 @@ public static class Utils
 
         foreach (string str in values)
         {
+            string udfName = str.Remove(str.IndexOf('=')).Trim();
+            if (!udfName.All(c => char.IsLetterOrDigit(c) || c == '_' || c == '.'))
+                throw new ArgumentException("Invalid UDF name.");
             if (str.Contains("(None)"))
             {
-                string udfName = "";
-                udfName = str.Remove(str.IndexOf('=') - 1);
                 filter += string.Format("{0} IS NULL AND ", udfName);
             }
             else
-                filter += string.Format("{0} AND ", str);
+                filter += string.Format("{0} = {1} AND ", udfName, ToSqlLiteral(str.Substring(str.IndexOf('=') + 1)));
         }
 
         filter = filter.Remove(filter.Length - 5);
@@ -535,8 +547,11 @@ public static class Utils
                 str.Append(")");
                 filter = str.ToString();
             }
+            else if (siteProfList.Count == 1)
+                filter = string.IsNullOrEmpty(tablename) ? string.Format("SiteID = '{0}'", siteProfList[0].SiteID) : string.Format("{0}.SiteID = '{1}'", tablename, siteProfList[0].SiteID);
             else
-                filter = string.Format("= '{0}'", siteProfList[0].SiteID);
+                // No site profile: the employee sees no site's rows.
+                filter = "1=0";
         }
         return filter;
     }
@@ -620,7 +635,7 @@ public static class Utils
         if (pct == 0)
             s = "(Station.Quantity > Maximum)";
         else
-            s = String.Format("(Station.Quantity > (CAST(ROUND(Maximum * {0} ,0) AS INT)))", (1 + (Convert.ToSingle(pct) / 100)));
+            s = String.Format(CultureInfo.InvariantCulture, "(Station.Quantity > (CAST(ROUND(Maximum * {0} ,0) AS INT)))", (1 + (Convert.ToSingle(pct) / 100)));
 
         return s;
     }
@@ -843,7 +858,7 @@ public static class Utils
         if (pct == 0)
             expression = "SUM((STATION.Quantity - Maximum) * VItemCostWithBOM.COST) AS Value ";
         else
-            expression = String.Format("SUM((STATION.Quantity - CAST(ROUND(Maximum * {0} ,0) AS INT)) * VItemCostWithBOM.COST) AS Value ", (1 + (Convert.ToSingle(pct) / 100)));
+            expression = String.Format(CultureInfo.InvariantCulture, "SUM((STATION.Quantity - CAST(ROUND(Maximum * {0} ,0) AS INT)) * VItemCostWithBOM.COST) AS Value ", (1 + (Convert.ToSingle(pct) / 100)));
 
         return expression;
     }
@@ -856,7 +871,7 @@ public static class Utils
         if (pct == 0)
             expression = "((STATION.Quantity - Maximum) * VItemCostWithBOM.COST) AS Value ";
         else
-            expression = String.Format("(STATION.Quantity - CAST(ROUND(Maximum * {0} ,0) AS INT)) * VItemCostWithBOM.COST AS Value ", (1 + (Convert.ToSingle(pct) / 100)));
+            expression = String.Format(CultureInfo.InvariantCulture, "(STATION.Quantity - CAST(ROUND(Maximum * {0} ,0) AS INT)) * VItemCostWithBOM.COST AS Value ", (1 + (Convert.ToSingle(pct) / 100)));
 
         return expression;
     }
@@ -869,7 +884,7 @@ public static class Utils
         if (pct == 0)
             txt = "Maximum AS Threshold ";
         else
-            txt = String.Format("(CAST(ROUND(Maximum * {0} ,0) AS INT)) AS Threshold ", (1 + (Convert.ToSingle(pct) / 100)));
+            txt = String.Format(CultureInfo.InvariantCulture, "(CAST(ROUND(Maximum * {0} ,0) AS INT)) AS Threshold ", (1 + (Convert.ToSingle(pct) / 100)));
 
         return txt;
     }
