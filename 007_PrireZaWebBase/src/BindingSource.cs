@@ -96,7 +96,7 @@ namespace PrireZa.Web.Base
 			Type type = a.GetType();
 			var propertyInfo = type.GetProperty(prop);
 			var result = propertyInfo.GetValue(a, null);
-			bool ans = result.Equals(key);
+			bool ans = result != null && result.Equals(key);
 
 			return ans;
 		}
