@@ -68,9 +68,8 @@ namespace PrireZa.Web.Base.Html {
                     foreach(string replace in myStringArray) {
                         valX += replace.ToString();
                     }
-                    // This replaces every "id" substring, including inside other attribute names
-                    // or values.
-                    valX = valX.ToString().Replace("id", "class");
+                    // Only attributes named "id" are renamed to "class".
+                    valX = Regex.Replace(valX.ToString(), @"(?<=\s)id\=", "class=");
                     valX = Regex.Replace(valX, pattern4, replacement);
                     valX = Regex.Replace(valX, pattern5, replacement);
 
@@ -96,10 +95,12 @@ namespace PrireZa.Web.Base.Html {
 
                 }
 
-                // The attributes are applied to xmlDoc, not to xmlString, so they appear in the
-                // output only when that string is the untouched OuterXml taken above; for library
-                // icons it has already been rebuilt. Each property value is cast to string.
+                // The attributes are applied to xmlDoc (for library icons, reloaded from the rebuilt
+                // markup) and its OuterXml is taken again afterwards. Each property value is cast
+                // to string.
                 if(htmlAttributes != null) {
+                    if(isFromLibrary)
+                        xmlDoc.LoadXml(xmlString);
                     var attListProperties = htmlAttributes.GetType().GetProperties();
                     foreach(var info in attListProperties) {
                         if(xmlDoc.DocumentElement.Attributes[info.Name] != null)
@@ -110,6 +111,7 @@ namespace PrireZa.Web.Base.Html {
                             xmlDoc.DocumentElement.Attributes.Append(theAttribute);
                         }
                     }
+                    xmlString = xmlDoc.OuterXml;
                 }
             } catch(Exception ex) {
             }
