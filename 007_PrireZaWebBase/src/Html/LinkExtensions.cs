@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Web;
 using System.Web.Mvc;
 using System.Web.Mvc.Html;
 using System.Web.Routing;
@@ -52,7 +53,8 @@ namespace PrireZa.Web.Base.Html
 
 			if (showActionLinkAsDisabled)
 			{
-				var tagBuilder = new TagBuilder("span") { InnerHtml = linkText };
+				var tagBuilder = new TagBuilder("span");
+				tagBuilder.SetInnerText(linkText);
 				return MvcHtmlString.Create(tagBuilder.ToString());
 			}
 			return MvcHtmlString.Empty;
@@ -69,7 +71,8 @@ namespace PrireZa.Web.Base.Html
             var url = urlHelper.Action(actionName, controllerName, routeValues);
             var link = htmlHelper.ActionLink(linkText, actionName, controllerName, routeValues, htmlAttributes);
             // The URL is placed inside a single-quoted script string within the onclick attribute.
-            var result = link.ToHtmlString().Replace("<a ", "<a onclick=\"parent.OpenPage('', '" + url + "'); return false;\"");
+            var encodedUrl = HttpUtility.HtmlAttributeEncode(HttpUtility.JavaScriptStringEncode(url));
+            var result = link.ToHtmlString().Replace("<a ", "<a onclick=\"parent.OpenPage('', '" + encodedUrl + "'); return false;\"");
             return MvcHtmlString.Create(result);
         }
 	}
