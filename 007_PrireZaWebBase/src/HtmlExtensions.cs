@@ -110,7 +110,7 @@ namespace PrireZa.Web.Base
             // leaves canAccess false and gives denied. Short-circuiting means at most one Can*
             // check runs. field must not be null, since field.Name is read.
             bool canAccess = ((action == AuthorizationActions.ReadProperty) && item.CanReadProperty(field.Name)) ||
-                       ((action == AuthorizationActions.EditObject) && item.CanWriteProperty(field.Name)) ||
+                       ((action == AuthorizationActions.WriteProperty || action == AuthorizationActions.EditObject) && item.CanWriteProperty(field.Name)) ||
                        ((action == AuthorizationActions.ExecuteMethod) && item.CanExecuteMethod(field.Name));
 
             return canAccess ? granted : denied;
@@ -136,10 +136,10 @@ namespace PrireZa.Web.Base
                 return MvcHtmlString.Create(denied);
             }
 
-            // Same rule as above: only ReadProperty, EditObject and ExecuteMethod can grant
-            // access.
+            // Same rule as above: only ReadProperty, WriteProperty, EditObject and ExecuteMethod
+            // can grant access.
             bool canAccess = ((action == AuthorizationActions.ReadProperty) && item.CanReadProperty(field.Name)) ||
-                       ((action == AuthorizationActions.EditObject) && item.CanWriteProperty(field.Name)) ||
+                       ((action == AuthorizationActions.WriteProperty || action == AuthorizationActions.EditObject) && item.CanWriteProperty(field.Name)) ||
                        ((action == AuthorizationActions.ExecuteMethod) && item.CanExecuteMethod(field.Name));
 
             return canAccess ? granted : MvcHtmlString.Create(denied);
@@ -165,10 +165,10 @@ namespace PrireZa.Web.Base
                 return MvcHtmlString.Create(denied);
             }
 
-            // Same rule as above: only ReadProperty, EditObject and ExecuteMethod can grant
-            // access.
+            // Same rule as above: only ReadProperty, WriteProperty, EditObject and ExecuteMethod
+            // can grant access.
             bool canAccess = ((action == AuthorizationActions.ReadProperty) && item.CanReadProperty(field.Name)) ||
-                       ((action == AuthorizationActions.EditObject) && item.CanWriteProperty(field.Name)) ||
+                       ((action == AuthorizationActions.WriteProperty || action == AuthorizationActions.EditObject) && item.CanWriteProperty(field.Name)) ||
                        ((action == AuthorizationActions.ExecuteMethod) && item.CanExecuteMethod(field.Name));
 
             return canAccess ? MvcHtmlString.Create(granted) : MvcHtmlString.Create(denied);
@@ -217,7 +217,7 @@ namespace PrireZa.Web.Base
             }
 
             bool canAccess = ((action == AuthorizationActions.ReadProperty) && item.CanReadProperty(field.Name)) ||
-                       ((action == AuthorizationActions.EditObject) && item.CanWriteProperty(field.Name)) ||
+                       ((action == AuthorizationActions.WriteProperty || action == AuthorizationActions.EditObject) && item.CanWriteProperty(field.Name)) ||
                        ((action == AuthorizationActions.ExecuteMethod) && item.CanExecuteMethod(field.Name));
 
             // Only one of the two delegates is ever invoked.
