@@ -237,13 +237,13 @@ namespace PrireZa.Web.Base.Session
         {
             // Removes the value and drops the key from whichever tracking lists hold it, rewriting
             // only the lists that changed.
-            m_WebPage.Session.Remove(key);
+            WebPage.Session.Remove(key);
             // If app var, remove key from list
             if(m_AppVariables.Remove(key))
-                m_WebPage.Session[SESSION_APPVARS_NAME] = m_AppVariables;
+                WebPage.Session[SESSION_APPVARS_NAME] = m_AppVariables;
             // If page var, remove key from list
             if (m_PageVariables.Remove(key))
-                m_WebPage.Session[SESSION_PAGEVARS_NAME] = m_PageVariables;
+                WebPage.Session[SESSION_PAGEVARS_NAME] = m_PageVariables;
         }
         
         /// <summary>
@@ -253,11 +253,11 @@ namespace PrireZa.Web.Base.Session
         {
             // Session.Clear also drops both tracking lists and the DEFAULT_AUTH_SESSIONVARS
             // entries. The emptied lists are stored again so later instances find them.
-            m_WebPage.Session.Clear();
+            WebPage.Session.Clear();
             m_AppVariables.Clear();
             m_PageVariables.Clear();
-            m_WebPage.Session[SESSION_APPVARS_NAME] = m_AppVariables;
-            m_WebPage.Session[SESSION_PAGEVARS_NAME] = m_PageVariables;               
+            WebPage.Session[SESSION_APPVARS_NAME] = m_AppVariables;
+            WebPage.Session[SESSION_PAGEVARS_NAME] = m_PageVariables;               
         }
 
         /// <summary>
@@ -473,6 +473,7 @@ namespace PrireZa.Web.Base.Session
             IWebData[] webData = null;
 
             Cache mCache = context.Cache; 
+            webData = GetGlobalCache();
             IDictionaryEnumerator enumerator = mCache.GetEnumerator();
 
             while (enumerator.MoveNext()) 
@@ -480,6 +481,7 @@ namespace PrireZa.Web.Base.Session
                 string sKey = (string)enumerator.Key;
                 bool bRemove = true;
 
+                if (webData != null)
                 foreach (IWebData data in webData)
                {
                    if (sKey.Equals(data.Name))
@@ -487,9 +489,9 @@ namespace PrireZa.Web.Base.Session
                        bRemove = false;
                        break;
                     }
-                    if (bRemove)
-                        sKeyToRemove.Add(sKey);
                }
+                if (bRemove)
+                    sKeyToRemove.Add(sKey);
             }
 
             foreach (string key in sKeyToRemove)
