@@ -96,6 +96,8 @@ namespace PrireZa.Web.Base.UI.Attributes
                         filterContext.Result = new HttpUnauthorizedResult();
                     }
                 } //foreach (string type in filterContext.HttpContext.Request.AcceptTypes)   
+                if (filterContext.Result == null)
+                    filterContext.Result = new HttpUnauthorizedResult();
             } //if (filterContext.HttpContext.User.Identity.IsAuthenticated)
             else
             {
