@@ -65,7 +65,7 @@ namespace PrireZa.Web.Base.UI.Controllers
         {
             public void LoadProperty<P>(object obj, Csla.PropertyInfo<P> propertyInfo, P newValue)
             {
-                LoadProperty(obj, propertyInfo, newValue);
+                ((IManageProperties)obj).LoadProperty(propertyInfo, newValue);
             }
         }
 
