@@ -396,15 +396,17 @@ namespace PrireZa.Web.Base.UI
             foreach (var code in ContextHelper.CustomFieldManager.GetCustomFieldCodes(dd => string.IsNullOrEmpty(dd.DataSrcTable) && string.IsNullOrEmpty(dd.JoinedTable)))
             {
                 var ccf = code;
+                Type boType = DataHelper.Global.GetEntityType(ccf.BaseTable);
+                if (boType == null)
+                    continue;
                 if (ccf.DataType == DataDictionary.CustomFieldDataType.Date)
                 {
-                    // No null check on the resolved type here, so an unknown base table passes
-                    // null to Add and fails when used as a dictionary key.
-                    Add(DataHelper.Global.GetEntityType(ccf.BaseTable), ccf.ColumnName, GetShortDateTimeEditor);
+                    // Base tables whose type cannot be resolved are skipped above.
+                    Add(boType, ccf.ColumnName, GetShortDateTimeEditor);
                 }
                 else if (ccf.DataType == DataDictionary.CustomFieldDataType.Number)
                 {
-                    Add(DataHelper.Global.GetEntityType(ccf.BaseTable), ccf.ColumnName, GetSpinEditorRepositoryItem);
+                    Add(boType, ccf.ColumnName, GetSpinEditorRepositoryItem);
                 }
             }
         }
@@ -460,7 +462,7 @@ namespace PrireZa.Web.Base.UI
                 // until the session entry is cleared.
                 settings.Columns.Assign(CachedGridColumns[settings.Name]);
                 if (string.IsNullOrEmpty(settings.KeyFieldName))
-                    settings.KeyFieldName = settings.Columns.Cast<MVCxGridViewColumn>().Any(q => q.FieldName.Equals("Id", StringComparison.CurrentCultureIgnoreCase)) ? "Id" : settings.Columns[0].Name;
+                    settings.KeyFieldName = settings.Columns.Cast<MVCxGridViewColumn>().Any(q => q.FieldName.Equals("Id", StringComparison.CurrentCultureIgnoreCase)) ? "Id" : settings.Columns.Cast<MVCxGridViewColumn>().First().FieldName;
             }
             else
             {
@@ -950,8 +952,8 @@ namespace PrireZa.Web.Base.UI
         public static MVCxGridViewColumn GetPopupGridEdit(Editor e, string TableName, string DisplayMember)
         {
             // This overload ignores TableName and DisplayMember and returns a plain column of type
-            // BinaryImage.
-            MVCxGridViewColumn column = new MVCxGridViewColumn(e.FieldName, e.DisplayName, MVCxGridViewColumnType.BinaryImage);
+            // TextBox.
+            MVCxGridViewColumn column = new MVCxGridViewColumn(e.FieldName, e.DisplayName, MVCxGridViewColumnType.TextBox);
             return column;
         }
 
