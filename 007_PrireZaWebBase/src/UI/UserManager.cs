@@ -137,10 +137,11 @@ namespace PrireZa.Web.Base.UI
 
             #region Web session support
 
+            WxIdentity _identityValue;
             WxIdentity _identity
             {
-                get { return HttpContext.Current.Session["UserManager_identity"] as WxIdentity; }
-                set { HttpContext.Current.Session["UserManager_identity"] = value; }
+                get { return _identityValue; }
+                set { _identityValue = value; }
             }
             #endregion // web session
         }
