@@ -215,7 +215,7 @@ namespace PrireZa.Web.Base.Util.Helper
         {
             CheckEditPermission(settings, CanEdit);
             settings.ReadOnly = !settings.ClientEnabled;
-            settings.EncodeHtml = false;
+            settings.EncodeHtml = true;
             settings.Properties.ValidationSettings.Assign(BaseController.ModelValidationSettings);
             settings.Properties.ClientSideEvents.ValueChanged = "ValueChanged";
             settings.ShowModelErrors = true;
