@@ -193,7 +193,9 @@ namespace PrireZa.Web.Base.Util.Helper
 
             if (l.Count > 0)
             {
-                attribute = l.Where(q => q.Key.Name.Equals(propertyName, StringComparison.CurrentCultureIgnoreCase)).FirstOrDefault();
+                KeyValuePair<PropertyDescriptor, DisplayColumnAttribute> match = l.Where(q => q.Key.Name.Equals(propertyName, StringComparison.CurrentCultureIgnoreCase)).FirstOrDefault();
+                if (match.Key != null)
+                    attribute = match;
             }
 
             return attribute;
@@ -350,6 +352,7 @@ namespace PrireZa.Web.Base.Util.Helper
                                     {
                                         break;
                                     }
+                                    cell = null;
                                 }
 
                                 if (cell != null)
