@@ -152,7 +152,9 @@ namespace PrireZa.Web.Base.Util.Helper
 
         public static void ucParseConfigFileImport_FileUploadComplete(object sender, FileUploadCompleteEventArgs e)
         {
-            string resultFileName = UploadDirectory + string.Format("{0}", Path.GetFileNameWithoutExtension(e.UploadedFile.FileName) + "-" + Path.GetExtension(e.UploadedFile.FileName));
+            // A folder of its own per upload, so the saved name (a CSV's machine name) stays the file's.
+            string resultFileName = UploadDirectory + Guid.NewGuid() + "/" + string.Format("{0}", Path.GetFileNameWithoutExtension(e.UploadedFile.FileName) + "-" + Path.GetExtension(e.UploadedFile.FileName));
+            Directory.CreateDirectory(Path.GetDirectoryName(HttpContext.Current.Request.MapPath(resultFileName)));
             e.UploadedFile.SaveAs(HttpContext.Current.Request.MapPath(resultFileName));
             SavedFile = Path.GetFileName(resultFileName);
             ExcelParser excelParser = new ExcelParser(resultFileName);
@@ -170,7 +172,7 @@ namespace PrireZa.Web.Base.Util.Helper
 
         public static void ucParsepSalesItem_FileUploadComplete(object sender, FileUploadCompleteEventArgs e)
         {
-            WorkDirectory = UploadDirectory + string.Format("{0}", Path.GetFileNameWithoutExtension(e.UploadedFile.FileName) + "-" + Path.GetExtension(e.UploadedFile.FileName));
+            WorkDirectory = UploadDirectory + string.Format("{0}", Path.GetFileNameWithoutExtension(e.UploadedFile.FileName) + "-" + Guid.NewGuid() + Path.GetExtension(e.UploadedFile.FileName));
             e.UploadedFile.SaveAs(HttpContext.Current.Request.MapPath(WorkDirectory));
             SavedFile = Path.GetFileName(WorkDirectory);
             ExcelParser excelParser = new ExcelParser(WorkDirectory);
@@ -191,7 +193,7 @@ namespace PrireZa.Web.Base.Util.Helper
 
         public static void ucParseSalesItem_FileUploadComplete(object sender, FileUploadCompleteEventArgs e)
         {
-            WorkDirectory = UploadDirectory + string.Format("{0}", Path.GetFileNameWithoutExtension(e.UploadedFile.FileName) + "-" + Path.GetExtension(e.UploadedFile.FileName));
+            WorkDirectory = UploadDirectory + string.Format("{0}", Path.GetFileNameWithoutExtension(e.UploadedFile.FileName) + "-" + Guid.NewGuid() + Path.GetExtension(e.UploadedFile.FileName));
             e.UploadedFile.SaveAs(HttpContext.Current.Request.MapPath(WorkDirectory));
             SavedFile = Path.GetFileName(WorkDirectory);
             ExcelParser excelParser = new ExcelParser(WorkDirectory);
@@ -224,7 +226,9 @@ namespace PrireZa.Web.Base.Util.Helper
 
         public static void ucFileUpload_LinkedFilesUploadComplete(object sender, FileUploadCompleteEventArgs e)
         {
-            string resultFileName = LinkedFilesDirectory + string.Format("{0}", Path.GetFileNameWithoutExtension(e.UploadedFile.FileName) + Path.GetExtension(e.UploadedFile.FileName));
+            if (!e.UploadedFile.IsValid)
+                return;
+            string resultFileName = LinkedFilesDirectory + string.Format("{0}", Path.GetFileNameWithoutExtension(e.UploadedFile.FileName) + "-" + Guid.NewGuid() + Path.GetExtension(e.UploadedFile.FileName));
             e.UploadedFile.SaveAs(HttpContext.Current.Request.MapPath(resultFileName));
             SavedFile = Path.GetFileName(resultFileName);
         }
