@@ -59,7 +59,7 @@ namespace PrireZa.Web.Base.Util.Helper
             this.Sequence = sequence;
             // Unit.Value is a double. Convert.ToInt32 rounds half to even (120.5 gives 120), and
             // the unit type is dropped.
-            this.Width = Convert.ToInt32(unit.Value);
+            this.Width = unit.IsEmpty ? -1 : Convert.ToInt32(unit.Value);
         }
 
         public override string ToString()
