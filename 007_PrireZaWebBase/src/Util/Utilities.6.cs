@@ -95,14 +95,14 @@ namespace PrireZa.Web.Base.Util
                 // Items that use a ProStock locker keep their bin counts null.
                 if (!(opportunityItem.UsePSLocker ?? false))
                 {
-                    // These are integer divisions, so they truncate instead of rounding up. For
-                    // example, 25 / 10 gives 2, and 5 / 10 gives 0.
-                    opportunityItem.PSWeeklyBinsNeeded = (opportunityItem.GetWeeklyReplenValue() / Convert.ToInt32(opportunityItem.PSBinSize)).ToString();
-                    opportunityItem.PSBiWeeklyBinsNeeded = (Convert.ToInt32(opportunityItem.BiWeeklyReplen) / Convert.ToInt32(opportunityItem.PSBinSize)).ToString();
-                    opportunityItem.PSWeekly2xBinsNeeded = (Convert.ToInt32(opportunityItem.WeeklyReplen2x) / Convert.ToInt32(opportunityItem.PSBinSize)).ToString();
-                    opportunityItem.PSWeekly3xBinsNeeded = (Convert.ToInt32(opportunityItem.WeeklyReplen3x) / Convert.ToInt32(opportunityItem.PSBinSize)).ToString();
-                    opportunityItem.PSWeekly4xBinsNeeded = (Convert.ToInt32(opportunityItem.WeeklyReplen4x) / Convert.ToInt32(opportunityItem.PSBinSize)).ToString();
-                    opportunityItem.PSWeekly5xBinsNeeded = (Convert.ToInt32(opportunityItem.WeeklyReplen5x) / Convert.ToInt32(opportunityItem.PSBinSize)).ToString();
+                    // These divisions round up. For
+                    // example, 25 / 10 gives 3, and 5 / 10 gives 1.
+                    opportunityItem.PSWeeklyBinsNeeded = Math.Ceiling(Convert.ToDecimal(opportunityItem.GetWeeklyReplenValue()) / Convert.ToInt32(opportunityItem.PSBinSize)).ToString();
+                    opportunityItem.PSBiWeeklyBinsNeeded = Math.Ceiling(Convert.ToDecimal(opportunityItem.BiWeeklyReplen) / Convert.ToInt32(opportunityItem.PSBinSize)).ToString();
+                    opportunityItem.PSWeekly2xBinsNeeded = Math.Ceiling(Convert.ToDecimal(opportunityItem.WeeklyReplen2x) / Convert.ToInt32(opportunityItem.PSBinSize)).ToString();
+                    opportunityItem.PSWeekly3xBinsNeeded = Math.Ceiling(Convert.ToDecimal(opportunityItem.WeeklyReplen3x) / Convert.ToInt32(opportunityItem.PSBinSize)).ToString();
+                    opportunityItem.PSWeekly4xBinsNeeded = Math.Ceiling(Convert.ToDecimal(opportunityItem.WeeklyReplen4x) / Convert.ToInt32(opportunityItem.PSBinSize)).ToString();
+                    opportunityItem.PSWeekly5xBinsNeeded = Math.Ceiling(Convert.ToDecimal(opportunityItem.WeeklyReplen5x) / Convert.ToInt32(opportunityItem.PSBinSize)).ToString();
                 }
             }
 
