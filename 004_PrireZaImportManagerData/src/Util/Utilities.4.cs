@@ -26,12 +26,17 @@ namespace PrireZa.ImportManager.Data.Util
             PwdChanger.Credential = ValviVik.CribMaster.BOL.WxUser.WxCredential.Create(e, false);
             e.PasswordChanger = PwdChanger;
             byte al;
-            // A null or empty access level leaves the existing level untouched; any other text
-            // that is not a byte from 0 to 255 stores 4.
+            // A null or empty access level leaves the existing level untouched; a level name is
+            // translated to its key, and any other text that is not a byte from 0 to 255 stores 4.
             if (!string.IsNullOrEmpty(rec.EmployeeAccessLevel))
             {
-                if (!byte.TryParse(rec.EmployeeAccessLevel, out al))
-                    al = 4;
+                string level = rec.EmployeeAccessLevel;
+                if (!byte.TryParse(level, out al))
+                {
+                    var named = System.Linq.Enumerable.FirstOrDefault(ValviVik.CribMaster.Data.NameValueLists.EmployeeAccessLevelList.GetList(), p => p.Value.Equals(level, System.StringComparison.InvariantCultureIgnoreCase));
+                    if (named == null || !byte.TryParse(named.Key.ToString(), out al))
+                        al = 4;
+                }
                 e.EmployeeAccessLevel = al;
             }
         }

@@ -647,9 +647,9 @@ namespace PrireZa.Web.Base.Util
                     if (!string.IsNullOrEmpty(item.EmployeeAccessLevel))
                     {
                         // A non-empty access level that does not parse as a byte (0..255) falls
-                        // back to 4. Text such as a level name is not translated here, so "Admin"
-                        // becomes 4, and "300" also becomes 4 because it overflows a byte.
-                        if (!byte.TryParse(item.EmployeeAccessLevel, out empAccessLevel)) empAccessLevel = 4;
+                        // back to 4. A level name is first translated to its key, so an unknown
+                        // name becomes 4, and "300" also becomes 4 because it overflows a byte.
+                        if (!byte.TryParse(TranslateAccessCode(item.EmployeeAccessLevel), out empAccessLevel)) empAccessLevel = 4;
                         newRecord.EmployeeAccessLevel = empAccessLevel;
                     }
 
