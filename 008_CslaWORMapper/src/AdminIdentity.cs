@@ -146,6 +146,7 @@ namespace Csla.WORMapper
       }
       else
       {
+        info.AddValue("_isAuthenticated", this._isAuthenticated);
       }
     }
 
@@ -157,6 +158,7 @@ namespace Csla.WORMapper
     /// <param name="context">Serialization context.</param>
     protected AdminIdentity(SerializationInfo info, StreamingContext context)
     {
+      this._isAuthenticated = info.GetBoolean("_isAuthenticated");
     }
     #endregion
   }
