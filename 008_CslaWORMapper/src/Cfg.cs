@@ -800,7 +800,7 @@ namespace Csla.WORMapper
                         foreach (DatabaseResetClass drc in resetClasses)
                         {
                             // only reset for defined databases
-                            if (LookupTable.ContainsKey(drc.Attribute.DatabaseKey) || string.IsNullOrEmpty(drc.Attribute.DatabaseKey))
+                            if (string.IsNullOrEmpty(drc.Attribute.DatabaseKey) || LookupTable.ContainsKey(drc.Attribute.DatabaseKey))
                             {
                                 Debug.WriteLine(string.Format("OnLoad - Calling database resetter '{0}' for class '{1}', priority '{2}'",
                                     drc.Attribute.ResetMethodName, drc.ResetClassType.Name, drc.Attribute.Priority));
@@ -1227,10 +1227,14 @@ namespace Csla.WORMapper
         {
             protected override void DataPortal_Execute()
             {
-                // This command reads the table directly, not through GetDatabaseConfiguration, so
-                // the key must already have been set up, or the lookup throws
-                // KeyNotFoundException.
-                var dbConfig = Cfg.LookupTable[_databaseKey];
+                // The key is set up on first use through GetDatabaseConfiguration; a key with an
+                // empty configuration returns an empty string.
+                var dbConfig = Cfg.GetDatabaseConfiguration(_databaseKey);
+                if (dbConfig == null)
+                {
+                    _result = string.Empty;
+                    return;
+                }
                 Provider provider = Cfg.ConnectionStringProviderType(dbConfig.ConnectionString);
                 string strResult = string.Empty;
 
