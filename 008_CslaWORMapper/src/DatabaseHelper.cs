@@ -70,6 +70,11 @@ namespace Csla.WORMapper
             // Clear the lookup table
             lock (_syncLock)
             {
+                foreach (DatabaseInfo info in LookupTable.Values)
+                {
+                    info.ColumnInfoCollectionMap.Clear();
+                    info.MappedFieldLookupTable.Clear();
+                }
                 LookupTable.Clear();
             }
 		}
@@ -128,7 +133,7 @@ namespace Csla.WORMapper
             DatabaseInfo databaseInfo = GetDatabaseInfo(databaseKey);
 
             bool bCached;
-            lock (databaseInfo)
+            lock (_syncLock)
             {
                 bCached = databaseInfo.MappedFieldLookupTable.TryGetValue(type, out list);
             }
@@ -141,7 +146,7 @@ namespace Csla.WORMapper
                     list = CommandWithArg<List<string>, MappedFieldListCommand, Type>.Execute(databaseKey, type);
                 }
                 
-                lock (databaseInfo)
+                lock (_syncLock)
                 {
                     List<string> reply;
                     bCached = databaseInfo.MappedFieldLookupTable.TryGetValue(type, out reply);
