@@ -1393,7 +1393,8 @@ namespace Csla.WORMapper
 
         int IListServer.FindIncremental(CriteriaOperator expression, string value, int startIndex, bool searchUp, bool ignoreStartRow, bool allowLoop)
         {
-            return ((IListServer)this).GetRowIndexByKey(this.FindKeyByCriteriaOperator(expression));
+            return ((IListServer)this).GetRowIndexByKey(this.FindKeyByCriteriaOperator(
+                new FunctionOperator(FunctionOperatorType.StartsWith, expression, new OperandValue(value))));
         }
 
         private object FindKeyByCriteriaOperator(CriteriaOperator filterCriteria)
@@ -2066,9 +2067,9 @@ namespace Csla.WORMapper
 
         public void CopyTo(Array array, int index)
         {
-            foreach (int value in array)
+            for (int i = 0; i < Count; i++)
             {
-                array.SetValue(value, index);
+                array.SetValue(this[i], index);
                 index++;
             }
         }
