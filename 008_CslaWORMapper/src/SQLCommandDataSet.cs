@@ -109,7 +109,7 @@ namespace Csla.WORMapper
 
         public int Count
         {
-            get { return _data.GetUpperBound(0); }
+            get { return _data.Length; }
         }
     }
 
@@ -173,7 +173,7 @@ namespace Csla.WORMapper
 
         public int Count
         {
-            get { return _data.GetUpperBound(0); }
+            get { return _data.GetLength(0); }
         }
     }
 
