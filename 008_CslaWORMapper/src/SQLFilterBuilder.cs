@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Globalization;
 using System.Text;
 using DevExpress.Data.Filtering;
 using DevExpress.Data.Filtering.Helpers;
@@ -124,13 +125,13 @@ namespace Csla.WORMapper
                 }
                 else if (oParam.GetType() == typeof(Decimal))
                 {
-                    // Decimal is formatted with the current culture, so the decimal separator
-                    // follows the thread culture.
-                    oRes = ((Decimal)oParam).ToString();
+                    // Decimal is formatted with the invariant culture, so the decimal separator
+                    // is always a period.
+                    oRes = ((Decimal)oParam).ToString(CultureInfo.InvariantCulture);
                 }
                 else
                 {
-                    oRes = oParam.ToString();
+                    oRes = Convert.ToString(oParam, CultureInfo.InvariantCulture);
                 }
 
                 arr.Add(oRes);
