@@ -110,22 +110,24 @@ namespace Csla.WORMapper
             }
             public override CriteriaToStringVisitResult Visit(BinaryOperator operand)
             {
-                // Every equality is rewritten as LIKE, not =. Other binary operators keep the base
-                // rendering.
-                if (operand.OperatorType == BinaryOperatorType.Equal)
+                // Every equality with a value is rewritten as LIKE, not =. Other binary operators,
+                // and equalities between properties or expressions, keep the base rendering.
+                if (operand.OperatorType == BinaryOperatorType.Equal && operand.RightOperand is OperandValue)
                 {
                     var op = "{0}";
                     var left = Process(operand.LeftOperand);
 
                     // A True or False literal becomes " 1" or " 0" with a leading space; the
                     // Boolean branch below overwrites this when the right operand is a bool.
-                    var right = operand.RightOperand.LegacyToString().Replace("True", " 1").Replace("False", " 0");
+                    var right = operand.RightOperand.LegacyToString();
+                    if (right == "True" || right == "False")
+                        right = right.Replace("True", " 1").Replace("False", " 0");
                     // Remove the single quote if it exists since we're likely handling a Boolean here
                     if (right.Length > 2)
                     {
                         if (right[0] == '\'')
                         {
-                            right = right.Substring(1, right.Length - 2);
+                            right = right.Substring(1, right.Length - 2).Replace("''", "'");
                         }
                     }
                     // Additional modification allowing for Decimal and Boolean values
@@ -133,8 +135,7 @@ namespace Csla.WORMapper
                     if (rightOperandValue is Decimal)
                     {
                         // Remove the unneeded decimals (with full precision) so the SQL will work properly
-                        right = Decimal.Parse(rightOperandValue.ToString()).ToString("G29");
-                        ((OperandValue)operand.RightOperand).Value = right;
+                        right = Decimal.Parse(rightOperandValue.ToString()).ToString("G29", System.Globalization.CultureInfo.InvariantCulture);
                     }
                     else if (rightOperandValue is Boolean)
                         right = rightOperandValue.ToString().Replace("True", "1").Replace("False", "0");
@@ -297,7 +298,7 @@ namespace Csla.WORMapper
 
             public override CriteriaToStringVisitResult Visit(BinaryOperator operand)
             {
-                if (operand.OperatorType == BinaryOperatorType.Equal)
+                if (operand.OperatorType == BinaryOperatorType.Equal && operand.RightOperand is OperandValue)
                 {
                     var op = "{0}";
                     var left = Process(operand.LeftOperand);
@@ -310,7 +311,7 @@ namespace Csla.WORMapper
                     {
                         if (right[0] == '\'')
                         {
-                            right = right.Substring(1, right.Length - 2);
+                            right = right.Substring(1, right.Length - 2).Replace("''", "'");
                         }
                     }
                     // Additional modification allowing for Decimal and Boolean values
@@ -318,8 +319,7 @@ namespace Csla.WORMapper
                     if (rightOperandValue is Decimal)
                     {
                         // Remove the unneeded decimals (with full precision) so the SQL will work properly
-                        right = Decimal.Parse(rightOperandValue.ToString()).ToString("G29");
-                        ((OperandValue)operand.RightOperand).Value = right;
+                        right = Decimal.Parse(rightOperandValue.ToString()).ToString("G29", System.Globalization.CultureInfo.InvariantCulture);
                     }
                     else if (rightOperandValue is Boolean)
                         right = rightOperandValue.ToString().Replace("True", "1").Replace("False", "0");
