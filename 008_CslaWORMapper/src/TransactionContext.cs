@@ -539,6 +539,7 @@ namespace Csla.WORMapper
         public static TransactionContext Enlist(string databaseKey, TransactionContext active)
         {
             TransactionContext activeContext = null;
+            bool created = false;
 
             try
             {
@@ -566,6 +567,7 @@ namespace Csla.WORMapper
                     // A fresh isolated context is started and recorded in the enlist list of
                     // active, so committing or rolling back active also finishes it.
                     activeContext = new TransactionContext(databaseKey);
+                    created = true;
                     activeContext.BeginTrans();
                     if (active._enlisted == null)
                         active._enlisted = new List<TransactionContext>(1);
@@ -576,7 +578,7 @@ namespace Csla.WORMapper
             {
                 // Detaching releases the local-context slot and the thread owner held by a partly
                 // started context.
-                if (activeContext != null)
+                if (activeContext != null && created)
                     activeContext.DetachContext();
 
                 throw;
