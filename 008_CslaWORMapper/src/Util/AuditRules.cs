@@ -254,7 +254,12 @@ namespace Csla.WORMapper.Util
             // The result is computed once per type and never invalidated, so rules added later do
             // not change an answer already cached. Two threads may both run the command, and the
             // last write wins.
-            if (!AuditEnabledCache.TryGetValue(objectType, out bEnabled))
+            bool bCached;
+            lock (_syncLockCache)
+            {
+                bCached = AuditEnabledCache.TryGetValue(objectType, out bEnabled);
+            }
+            if (!bCached)
             {
                 // Runs through the data portal, so the decision is made where the rules are
                 // registered.
