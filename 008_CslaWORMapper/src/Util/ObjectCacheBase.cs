@@ -275,6 +275,7 @@ namespace Csla.WORMapper.Util
             {
                 ObjectCacheObj cacheObj = null;
 
+                lock (SyncRoot)
                 if (LookupCache.ContainsKey(cacheKey))
                 {
                     cacheObj = LookupCache[cacheKey];
@@ -305,6 +306,7 @@ namespace Csla.WORMapper.Util
                 {
                     ObjectCacheObj cacheObj = null;
 
+                    lock (SyncRoot)
                     if (LookupCache.ContainsKey(cacheKey))
                     {
                         cacheObj = LookupCache[cacheKey];
@@ -339,6 +341,7 @@ namespace Csla.WORMapper.Util
             bool isCacheable = IsCacheable(cacheKey);
             if (isCacheable)
             {                
+                lock (SyncRoot)
                 if (LookupCache.ContainsKey(cacheKey))
                 {
                     cacheObj = LookupCache[cacheKey];
@@ -353,7 +356,7 @@ namespace Csla.WORMapper.Util
                 RemoveKey(cacheKey);
                 throw;
             }
-            if (cacheObj != null)
+            if (cacheObj != null) lock (SyncRoot)
             {
                 cacheObj._cachedObj = obj;
                 cacheObj._expiration = GetCurrentTime() + TimeSpan.FromSeconds((double)CacheDuration);
