@@ -579,7 +579,9 @@ namespace Csla.WORMapper.Util
         key = GetIndexZeroOrValue(primaryKeyValue).ToString();
       else
         key = GetIndexZeroOrValue(primaryKeyValue);
-      clause.Append(GetClause(commands, key, ForeignColumnName, " AND "));
+      clause.Append(GetClause(commands,
+        (_flags & IntegrityRule.DRT_COMPOSITEKEY) != 0 && primaryKeyValue.GetType().IsArray ? primaryKeyValue : key,
+        ForeignColumnName, " AND "));
 
       // For a self-referencing table the row that owns the key is excluded, so a record pointing
       // at itself is not counted as a reference.
@@ -724,7 +726,7 @@ namespace Csla.WORMapper.Util
         columns = Csla.WORMapper.DataHelper.Global.GetPrimaryKeys(ForeignType);
         // If the primary key is single, assume it is the foreign key
         // If this is the assumption, return null
-        if (columns.GetLength(0) > 1)
+        if (columns.GetLength(0) <= 1)
           columns = null;
       }
       return columns;
