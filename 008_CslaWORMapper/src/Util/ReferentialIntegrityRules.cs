@@ -240,6 +240,7 @@ namespace Csla.WORMapper.Util
                     throw new WxException("Could not acquire lock to complete referential integrity rule initialiation");
                 try
                 {
+                    _reentrancyStack++; // increment count on nesting
                     if (!_allManagersLoaded)
                     {
                         Cfg.Logger.Debug("ReferentialIntegrityRules: CheckManagersLoaded()");
@@ -249,8 +250,7 @@ namespace Csla.WORMapper.Util
                         types.Sort();
 
                         // Allocate structures to track re-entrancy - avoids false negative results from foreach loop below
-                        Debug.Assert((_reentrancyStack == 0) || (_reentrancyCheck != null));
-                        _reentrancyStack++; // increment count on nesting
+                        Debug.Assert((_reentrancyStack == 1) || (_reentrancyCheck != null));
                         if (_reentrancyCheck == null)
                         {
                             Debug.Assert(_reentrancyStack == 1);
