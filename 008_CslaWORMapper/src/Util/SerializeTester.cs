@@ -130,9 +130,11 @@ namespace Csla.WORMapper.Util
 
             // Because LZF fails with 'output buffer full' exceptions if the output buffer size is 0
             // and cannot take a special 'run-length output buffer size estimation' argument to avoid this exception,
-            // size the output buffer exactly to the size of the entire original buffer
-            comprBytes = new byte[bytes.GetLength(0)];
+            // size the output buffer larger than the entire original buffer, as for the timed Deflate test
+            comprBytes = new byte[(int)Math.Max(100, bytes.GetLength(0) * 1.2)];
             int ncomprBytes = CompressLZF(bytes, comprBytes);
+            if (ncomprBytes == 0)
+                throw new InvalidOperationException("Compression buffer exceeded");
 
             int incomprBytesLen = bytes.GetLength(0); // prep work
             start = DateTime.Now;
