@@ -117,9 +117,10 @@ namespace Csla.WORMapper.Validation
 					existsCmd.FieldName = className + "." + ((ColumnNameRuleArgs)e).ColumnName;
 				else
 					existsCmd.FieldName = className + "." + WORMapperBusinessBase<T>.ColumnInfoCollection.GetColumnName(e.PropertyName);
-				// Any existing row with this value breaks the rule, so on an object that is
-				// already saved, its own row would also count.
-				if (existsCmd.ExecuteForType(typeof(T), val))
+				// Any existing row with this value breaks the rule; a saved object of the type whose
+				// value is unchanged is not checked, since its own row would also count.
+				WORMapperBusinessBase<T> saved = target as WORMapperBusinessBase<T>;
+				if ((saved == null || saved.IsNew || saved.IsDirtyProperty(e.PropertyName)) && existsCmd.ExecuteForType(typeof(T), val))
 				{	// exists - error
 					e.Description = string.Format(Resources.IDS_MSG_RECORDALREADYEXISTS, typeof(T).Name, existsCmd.FieldName, val);
 					return false;
