@@ -503,7 +503,7 @@ namespace Csla.WORMapper
 
                 // Properties from a custom type descriptor replace the cache shared by all lists
                 // of C.
-                if (item is ICustomTypeDescriptor)
+                if ((listAccessors == null || listAccessors.Length == 0) && item is ICustomTypeDescriptor)
                 {
                     WORMapperBusinessListBase<C>._properties = ((ICustomTypeDescriptor)item).GetProperties(new List<Attribute> { new BrowsableAttribute(true) }.ToArray());
                     return WORMapperBusinessListBase<C>._properties;
