@@ -210,8 +210,7 @@ namespace Csla.WORMapper
         /// <returns>A reference to the fetched collection.</returns>
         public static WORMapperEditableRootList<C> Get(string property, string value)
         {
-            var criteria = new Criteria(property, value);
-            return DataPortal.Fetch<WORMapperEditableRootList<C>>(criteria);
+            return Get(new string[] { value }, property);
         }
 
         /// <summary>
