@@ -78,7 +78,10 @@ namespace DevExpress.DashboardWeb.Native {
                 XElement element = JsonHelper.JsonToXml(requestJson).Element("dashboard");
                 element.Name = "Dashboard";
                 DashboardClientXmlAdapter.UnpatchDashboardXML(element);
-                XDocument doc = new XDocument(element);
+                XDocument doc = ValidateDashboard(new XDocument(element));
+                if(doc == null) {
+                    throw new HttpException(400, string.Format("The dashboard \"{0}\" is broken.", name));
+                }
                 string id = EditableStorage.AddDashboard(doc, name);
                 // The new dashboard is reloaded so that the response is validated and carries its
                 // service links.
