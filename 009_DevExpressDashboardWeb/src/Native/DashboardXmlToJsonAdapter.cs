@@ -53,9 +53,17 @@ namespace DevExpress.DashboardWeb.Native
             XElement userDataElement = itemsElement.Element("UserData");
             if (userDataElement != null)
             {
-                // XElement.Parse throws if the text is not well-formed XML, for example an empty
-                // UserData value.
-                XElement element = XElement.Parse(userDataElement.Value);
+                // Text that is not well-formed XML, for example an empty UserData value, is what
+                // Patch left untouched, so it is kept as it is.
+                XElement element;
+                try
+                {
+                    element = XElement.Parse(userDataElement.Value);
+                }
+                catch (System.Xml.XmlException)
+                {
+                    return;
+                }
                 userDataElement.RemoveAll();
                 userDataElement.Add(element);
             }
