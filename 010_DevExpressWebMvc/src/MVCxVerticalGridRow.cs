@@ -86,6 +86,8 @@ namespace DevExpress.Web.Mvc {
 			if(row != null) {
 				HeaderTemplateContent = row.HeaderTemplateContent;
 				HeaderTemplateContentMethod = row.HeaderTemplateContentMethod;
+				HeaderCaptionTemplateContent = row.HeaderCaptionTemplateContent;
+				HeaderCaptionTemplateContentMethod = row.HeaderCaptionTemplateContentMethod;
 				DataItemTemplateContent = row.DataItemTemplateContent;
 				DataItemTemplateContentMethod = row.DataItemTemplateContentMethod;
 				EditItemTemplateContent = row.EditItemTemplateContent;
