@@ -14,7 +14,7 @@ namespace ValviVik.CribMaster.Util
             uint cbSize,
             [MarshalAs(UnmanagedType.LPStr)] String pwzMimeProposed,
             uint dwMimeFlags,
-            out uint ppwzMimeOut,
+            out IntPtr ppwzMimeOut,
             uint dwReserved);
 
         private static Dictionary<String, String> MIMETypeMappings = new Dictionary<string, string>()
@@ -92,11 +92,11 @@ namespace ValviVik.CribMaster.Util
 
             try
             {
-                uint mimetype;
-                // The size is always 256, the length of the buffer built in CheckType(filePath).
-                FindMimeFromData(0, null, buffer, 256, null, 0, out mimetype, 0);
+                IntPtr mimetype;
+                // The size is the length of the buffer; CheckType(filePath) builds one of 256 bytes.
+                FindMimeFromData(0, null, buffer, (uint)buffer.Length, null, 0, out mimetype, 0);
                 // The returned value is treated as a pointer to a UTF-16 string.
-                IntPtr mimeTypePtr = new IntPtr(mimetype);
+                IntPtr mimeTypePtr = mimetype;
                 return Marshal.PtrToStringUni(mimeTypePtr);
             }
             catch (Exception ex)
