@@ -191,7 +191,8 @@ namespace ValviVik.CribMaster.Util
         // (such as www.microsoft.com)
         public static Socket ConnectSocket(string server, int port)
         {
-            // Stays null, and null is returned, when DNS gives no addresses.
+            // Stays null, and null is returned, when DNS gives no addresses or none of them
+            // accepts the connection.
             Socket s = null;
             IPHostEntry hostEntry = null;
 
@@ -209,7 +210,15 @@ namespace ValviVik.CribMaster.Util
                 Socket tempSocket =
                     new Socket(ipe.AddressFamily, SocketType.Stream, ProtocolType.Tcp);
 
-                tempSocket.Connect(ipe);
+                try
+                {
+                    tempSocket.Connect(ipe);
+                }
+                catch (SocketException)
+                {
+                    tempSocket.Close();
+                    continue;
+                }
 
                 if (tempSocket.Connected)
                 {
