@@ -24,8 +24,7 @@ namespace ValviVik.CribMaster.Util
         public const Int16 SQL_FETCH_NEXT = 1;
         public const Int16 SQL_FETCH_FIRST = 2;
         /// <summary>
-        /// Capacity of the name buffers. In GetOdbcDrivers the same size bounds the driver
-        /// description.
+        /// Capacity of the DSN name buffer.
         /// </summary>
         public const int MAX_DSN_LENGTH = 32;
 
@@ -261,7 +260,7 @@ namespace ValviVik.CribMaster.Util
             Int16 retValue = 0;
             // In this method ServerName receives the driver description and Description receives
             // the attribute bytes.
-            StringBuilder ServerName = new StringBuilder(MAX_DSN_LENGTH);
+            StringBuilder ServerName = new StringBuilder(Int16.MaxValue);
             byte[] Description = new byte[512];
             Int16 NameLen1 = 0, NameLen2 = 0;
             List<OdbcDriver> dataSources = new List<OdbcDriver>();
@@ -305,10 +304,10 @@ namespace ValviVik.CribMaster.Util
                         // NameLen2 is the attribute byte count. Each null ends one pair, and the
                         // trailing iVar++ steps over it. For example, "A=1", null, "B=2", null
                         // gives A = "1" and B = "2".
-                        while (iVar < NameLen2)
+                        while (iVar < NameLen2 && iVar < Description.Length)
                         {
                             StringBuilder sb = new StringBuilder();
-                            while ((char)Description[iVar] != 0 && iVar < NameLen2)
+                            while (iVar < NameLen2 && iVar < Description.Length && (char)Description[iVar] != 0)
                             {
                                 sb.Append((char)Description[iVar++]);
                             }
