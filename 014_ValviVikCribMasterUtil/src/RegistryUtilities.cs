@@ -34,7 +34,7 @@ namespace ValviVik.CribMaster.Util
         {
             foreach (string valueName in sourceKey.GetValueNames())
             {
-                object objValue = sourceKey.GetValue(valueName);
+                object objValue = sourceKey.GetValue(valueName, null, RegistryValueOptions.DoNotExpandEnvironmentNames);
                 RegistryValueKind valKind = sourceKey.GetValueKind(valueName);
                 // Passing the source kind keeps the stored value type instead of inferring it from
                 // the object.
