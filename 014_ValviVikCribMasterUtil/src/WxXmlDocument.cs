@@ -548,15 +548,15 @@ namespace ValviVik.CribMaster.Util
         // Indent is written before the tag is pushed, so the opening tag sits at its parent's
         // depth.
         XmlIndent();
-        // Anything after the first space is dropped, so only the element name is written and
-        // stored; attributes are not emitted.
+        // Anything after the first space is dropped from the stored name, so only the element
+        // name is used for the closing tag; the full tag text, attributes included, is written.
         int i = myTag.IndexOf(" ");
         if (i > -1)
           myTag = myTag.Substring(0, i);
 
         _xmlTags.AddLast(myTag);
         Write("<");
-        Write(myTag);
+        Write(s);
         Write(">");
         EndLine();
       }
