@@ -12,7 +12,7 @@ namespace SelviRio.MobiView4.Api.Common {
         
         private bool keepAlive=true;
 
-        private NetworkCredential credential;
+        private NetworkCredential credential = new NetworkCredential();
 
         private UriBuilder uriBuilder;
 
