@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Net;
 using System.Net.Security;
 using SelviRio.MobiView4.Api.Service.Locator;
 
@@ -7,6 +9,7 @@ namespace SelviRio.MobiView4.Api.Common
 	public class MobileViewServiceLocator
 	{
 		private static bool ignoreSslCertificateErrors = false;
+		private static readonly HashSet<string> knownHosts = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
 
 		protected string host;
 		protected int port;
@@ -43,12 +46,25 @@ namespace SelviRio.MobiView4.Api.Common
 			System.Security.Cryptography.X509Certificates.X509Chain chain,
 			SslPolicyErrors sslPolicyErrors)
 		{
-			if (ignoreSslCertificateErrors)
+			if (ignoreSslCertificateErrors && IsKnownHost(sender))
 			{
 				return sslPolicyErrors == SslPolicyErrors.RemoteCertificateNameMismatch || sslPolicyErrors == SslPolicyErrors.None;
 			}
 
 			return sslPolicyErrors == SslPolicyErrors.None;
+		}
+
+		private static bool IsKnownHost(object sender)
+		{
+			HttpWebRequest request = sender as HttpWebRequest;
+			if (request == null || request.RequestUri == null)
+			{
+				return false;
+			}
+			lock (knownHosts)
+			{
+				return knownHosts.Contains(request.RequestUri.Host);
+			}
 		}
 
 		static MobileViewServiceLocator()
@@ -333,6 +349,10 @@ namespace SelviRio.MobiView4.Api.Common
 				apiServiceBase.SetHost(host);
 				apiServiceBase.SetPort(port);
 				apiServiceBase.SetSecured(secured);
+				lock (knownHosts)
+				{
+					knownHosts.Add(new Uri(apiServiceBase.Url).Host);
+				}
 			}
 			else
 			{
