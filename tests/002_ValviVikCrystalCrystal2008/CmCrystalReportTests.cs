@@ -147,7 +147,7 @@ namespace ValviVik.Tests.Crystal2008
             Assert.Equal("({ITEM.Cost} > 0) AND ({ITEM.Crib} = '1')", rpt.GetSelectionFormula());
 
             rpt.SetSelectionFormula("");
-            rpt.SetSelectionFormula("{ITEM.NoSuchField} = 1"); // refused by the engine; the filter stays
+            Assert.Throws<Exception>(() => rpt.SetSelectionFormula("{ITEM.NoSuchField} = 1")); // refused by the engine, and the caller told; the filter stays
             Assert.Equal("({ITEM.Cost} > 0) AND ({ITEM.Crib} = '1')", rpt.GetSelectionFormula());
         }
 
