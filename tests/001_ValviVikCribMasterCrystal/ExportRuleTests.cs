@@ -34,12 +34,30 @@ namespace ValviVik.Tests.CribMasterCrystal
         {
             ReportFiles.AddPOs("TRK", 90601, 90602);
             ReportFiles.AddPOs("OTHER", 90603);
-            string rpt = ReportFiles.Crystal("<Formula Name='ExportTrackingField'>{PO.Type}</Formula><Selection>{PO.Vendor} = 'TRK'</Selection>");
+            string rpt = TrackedReport("TRK");
 
             CmCrystal.ExportReportRequest(new CmReportRequest(rpt, PrintCode.CrxEmail));
 
             Assert.Equal(0L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM PO WHERE Vendor = 'TRK' AND Type IS NULL")));
             Assert.Equal(DBNull.Value, Scalar("SELECT Type FROM PO WHERE PONumber = 90603"));
+        }
+
+        [Fact]
+        public void ExportedRowsAreMarkedDoneAfterTheExport()
+        {
+            ReportFiles.AddPOs("DONE", 90611, 90612);
+
+            CmCrystal.ExportReportRequest(new CmReportRequest(TrackedReport("DONE"), PrintCode.CrxEmail));
+
+            Assert.Equal(2L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM PO WHERE Vendor = 'DONE' AND Type = 1")));
+        }
+
+        /// <summary>A Crystal report of a vendor's POs whose export tracks its rows in PO.Type.</summary>
+        static string TrackedReport(string vendor)
+        {
+            return ReportFiles.Write(".rpt", "<Report><Table Name='PO'><Field Name='PONumber' /><Field Name='Vendor' /><Field Name='Type' Type='Number' /></Table>" +
+                "<Formula Name='ExportTrackingField'>{PO.Type}</Formula><Selection>{PO.Vendor} = '" + vendor + "'</Selection>" +
+                "<Data><Row><Value>1</Value><Value>" + vendor + "</Value><Value>2</Value></Row></Data></Report>");
         }
 
         [Fact]
