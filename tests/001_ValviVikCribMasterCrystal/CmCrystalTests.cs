@@ -83,6 +83,20 @@ namespace ValviVik.Tests.CribMasterCrystal
         }
 
         [Fact]
+        public void ServerExportCountsEachPOOnce()
+        {
+            ReportFiles.AddPOs("SRV", 90311, 90312);
+            CmReportRequest crr = new CmReportRequest(ReportFiles.Crystal(), PrintCode.CrxEmail);
+            crr.PONumbers.Add(90311);
+            crr.PONumbers.Add(90312);
+
+            using (new TestLocalSettings("PrintLocally", false))
+                Assert.Equal(2, CmCrystal.ExportReportRequest(crr).Count);
+
+            Assert.Equal(2L, Convert.ToInt64(CribMasterDatabase.Scalar("SELECT SUM(PrintCount) FROM PO WHERE Vendor = 'SRV'")));
+        }
+
+        [Fact]
         public void StimulsoftReportIsPrintedAndItsPOCounted()
         {
             ReportFiles.AddPOs("PRN", 90301);
