@@ -48,6 +48,35 @@ namespace ValviVik.Tests.CribMasterData
         }
 
         [Fact]
+        public void AreaFilterOfACribNotInTheCacheNamesThatCrib()
+        {
+            Stock.Crib(10);
+            Assert.Equal("CRIB=77", Crib.GetAreaFilter(77, "CRIB"));
+        }
+
+        [Fact]
+        public void LotNumberMovedToAnItemHoldingItIsRefused()
+        {
+            foreach (string number in new[] { "LI1", "LI2" })
+            {
+                INVENTRY item = Stock.Item(number);
+                item.TrackLotNumber = true;
+                item.Save();
+            }
+            LotNumber lot = LotNumber.Create();
+            lot.LotItemNumber = "LI1";
+            lot.LotNumberMember = "L-1";
+            lot.Save();
+            LotNumber other = LotNumber.Create();
+            other.LotItemNumber = "LI2";
+            other.LotNumberMember = "L-1";
+            other = other.Save();
+
+            other.LotItemNumber = "LI1";
+            Assert.False(other.IsValid);
+        }
+
+        [Fact]
         public void AccessCodeOfAnItemIsNotDeleted()
         {
             ACCESSCODE code = ACCESSCODE.Create();
