@@ -105,6 +105,24 @@ namespace ValviVik.Tests.CribMasterData
         }
 
         [Fact]
+        public void RemovedSiteAccessIsNoAccess()
+        {
+            EMPLOYEE employee = EMPLOYEE.Create();
+            employee.Id = "SEC4";
+            employee.Name = "Employee SEC4";
+            EmployeeSite site = employee.EmployeeSiteList.AddNew();
+            site.SiteID = "DEFAULT";
+            site.SiteAccessOption = EmployeeSite.ACCESS_PRIMARY;
+            employee = employee.Save();
+
+            EmployeeSiteCache cache = new EmployeeSiteCache();
+            cache.Attach(employee);
+            Assert.True(cache.RemoveSiteAccess("DEFAULT"));
+            Assert.Equal(EmployeeSite.ACCESS_DENY, cache.GetSiteAccessType("DEFAULT"));
+            Assert.True(cache.IsNoneSiteAccess("DEFAULT"));
+        }
+
+        [Fact]
         public void SiteAccessGrantIsAuditedWhenAskedFor()
         {
             Stock.Crib(10);
