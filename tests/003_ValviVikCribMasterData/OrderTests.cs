@@ -45,6 +45,30 @@ namespace ValviVik.Tests.CribMasterData
         }
 
         [Fact]
+        public void OrderLineOfANonTaxableSupplierCarriesNoSalesTax()
+        {
+            Stock.Item("TX1");
+            int taxable = Convert.ToInt32(CribMasterDatabase.Scalar("INSERT INTO ALTVENDOR (ItemNumber, VendorNumber, Cost, SalesTaxable) VALUES ('TX1', 'VTX1', 4, 1); SELECT LAST_INSERT_ID()"));
+            int exempt = Convert.ToInt32(CribMasterDatabase.Scalar("INSERT INTO ALTVENDOR (ItemNumber, VendorNumber, Cost, SalesTaxable) VALUES ('TX1', 'VTX2', 4, 0); SELECT LAST_INSERT_ID()"));
+            GlobalSettingsCache.Write("Options", "SalesTax", "10");
+            try
+            {
+                PendingOrder line = PendingOrder.Create();
+                line.Quantity = 5;
+                line.Cost = 4m;
+                line.AltVendorNo = taxable;
+                Assert.Equal(2m, line.TotalSalesTax);
+
+                line.AltVendorNo = exempt;
+                Assert.Equal(0m, line.TotalSalesTax);
+            }
+            finally
+            {
+                GlobalSettingsCache.Write("Options", "SalesTax", "0");
+            }
+        }
+
+        [Fact]
         public void KitComponentsAreNumberedAndSummedPerItem()
         {
             Stock.Item("KC1");

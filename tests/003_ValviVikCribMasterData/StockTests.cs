@@ -64,6 +64,37 @@ namespace ValviVik.Tests.CribMasterData
         }
 
         [Fact]
+        public void CorrectedQuantityKeepsTheUnitPriceAndScalesTheCost()
+        {
+            Stock.Item("ST7");
+            Stock.TransType("ISSUE");
+            Stock.TransType("XTRAN");
+            TRANS issue = TRANS.Create(Stock.Bin(10, "S07", "ST7"), "ISSUE");
+            issue.Quantity = 3;
+            issue = issue.Save();
+            CribMasterDatabase.Scalar("UPDATE TRANS SET Cost = 7.5 WHERE Transnumber = " + issue.Transnumber);
+
+            issue = TRANS.Get(issue.Transnumber);
+            issue.Quantity = 1;
+            Assert.Equal(2.5m, issue.OriginalPrice);
+            issue.Save();
+
+            Assert.Equal(2.5m, CribMasterDatabase.Scalar("SELECT Cost FROM TRANS WHERE Transnumber = " + issue.Transnumber));
+            Assert.Equal(7.5m, CribMasterDatabase.Scalar("SELECT Cost FROM TRANS WHERE TypeDescription = 'XTRAN' AND BatchId = " + issue.Transnumber));
+        }
+
+        [Fact]
+        public void FifoPricedBinIsRefusedWhileFifoIsOff()
+        {
+            Stock.Item("ST8");
+            STATION bin = Stock.Bin(10, "S08", "ST8");
+            Assert.True(bin.IsValid);
+
+            bin.PriceType = (short)PriceTypes.FIFO;
+            Assert.False(bin.IsValid);
+        }
+
+        [Fact]
         public void BackDatedReturnRaisesTheLaterBinQuantities()
         {
             DateTime today = DateTime.Today;
