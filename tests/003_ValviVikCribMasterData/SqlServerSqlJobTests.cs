@@ -74,11 +74,8 @@ namespace ValviVik.Tests.CribMasterData
 
             ToolBag bag = ToolBag.GetSuggestedToolbag("TB27'S");
 
-            // The window is this hour give or take three, within one day: around midnight it is empty.
-            if (DateTime.Now.AddHours(-3).Hour > DateTime.Now.AddHours(3).Hour)
-                Assert.Null(bag);
-            else
-                Assert.Equal("TB27A", Assert.Single(bag.ToolBagDetailList).ItemNumber);
+            // The window is this hour give or take three, across midnight too.
+            Assert.Equal("TB27A", Assert.Single(bag.ToolBagDetailList).ItemNumber);
         }
 
         [Fact]
