@@ -33,7 +33,7 @@ namespace ValviVik.Tests.ImportManagerData
             Bin(61, "1-06", "T1", 5);       // Dual 5
             Bin(61, "1-10", "T3", 12);      // position 10: Single 12
             Bin(61, "2-XX", "T5", 7);       // no position number: the bin is not sized
-            Bin(61, "3-01", "T4", 7);       // last bin, not at 10: Dual, pitch unknown, smallest approved
+            Bin(61, "3-01", "T4", 7);       // last bin, not at 10: Dual 7
 
             var analyzer = new ToolboxAnalyzer();
             analyzer.GetItemSizeProfiles(61);
@@ -42,7 +42,7 @@ namespace ValviVik.Tests.ImportManagerData
             Assert.Equal("Large/9 Dual/5", Sizes("T1"));
             Assert.Equal("Dual/10", Sizes("T2"));
             Assert.Equal("Single/12", Sizes("T3"));
-            Assert.Equal("Dual/5", Sizes("T4"));
+            Assert.Equal("Dual/7", Sizes("T4"));
             Assert.Equal(new[] { "61-2-XX" }, analyzer.FailedBins.ToArray());
 
             // The repository gets each item's largest size; an item already there keeps its own.
