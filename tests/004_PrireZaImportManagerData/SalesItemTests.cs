@@ -1,4 +1,5 @@
 using System;
+using PrireZa.ImportManager.Data;
 using PrireZa.ImportManager.Data.Manager;
 using Xunit;
 
@@ -52,6 +53,24 @@ namespace ValviVik.Tests.ImportManagerData
             Assert.ThrowsAny<Exception>(() => item.Save());
             Assert.Equal(0L, pending.Scalar("SELECT COUNT(*) FROM pSalesItem WHERE MfrPartNumber = 'NEW-1'"));
             Assert.Equal(0L, pending.Scalar("SELECT COUNT(*) FROM OpportunityItem WHERE WeeklyReplen = '3'"));
+        }
+
+        [Fact]
+        public void OpportunityWithItemsTakesEditsButKeepsItsUsageType()
+        {
+            int opp = pending.Insert("INSERT INTO Opportunity (Name, OpportunityDescription, UsageType) VALUES ('Edited', 'First look', 1)");
+            pending.Insert("INSERT INTO OpportunityItem (OpportunityID, CustomerItemNumber) VALUES (" + opp + ", 'E-1')");
+
+            Opportunity opportunity = Opportunity.Get(opp);
+            opportunity.OpportunityDescription = "Second look";
+            opportunity.CheckBusinessRules();
+            Assert.True(opportunity.IsValid);
+            opportunity.Save();
+            Assert.Equal("Second look", pending.Scalar("SELECT OpportunityDescription FROM Opportunity WHERE OpportunityID = " + opp));
+
+            opportunity = Opportunity.Get(opp);
+            opportunity.UsageType = 2;
+            Assert.False(opportunity.IsValid);
         }
     }
 }

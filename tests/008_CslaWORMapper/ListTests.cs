@@ -69,5 +69,24 @@ namespace ValviVik.Tests.CslaWORMapper
             Assert.Equal(10, list.Count);
             Assert.Equal(241, list[0].Quantity);
         }
+
+        [Fact]
+        public void PagedListFiltersOnEqualText()
+        {
+            NewVendor("EQTX", "Equal Co");
+            NewItem("Nut's", "EQTX", 1);
+            NewItem("EQTX", "EQTX", 2);
+            NewItem("Bolt", "EQTX", 3);
+
+            var list = PagedEditableRootListBase<Item>.Get("VendorNo = {0}", "Quantity", "EQTX");
+            list.FilterCriteria = DevExpress.Data.Filtering.CriteriaOperator.Parse("Description = 'Nut''s'");
+            Assert.Equal(1, list.Count);
+            Assert.Equal(1, list[0].Quantity);
+
+            // A property compared with another property.
+            list.FilterCriteria = DevExpress.Data.Filtering.CriteriaOperator.Parse("[Description] = [VendorNo]");
+            Assert.Equal(1, list.Count);
+            Assert.Equal(2, list[0].Quantity);
+        }
     }
 }

@@ -1,6 +1,8 @@
 using System;
 using System.Data;
+using System.Globalization;
 using System.Linq;
+using System.Threading;
 using Csla.WORMapper;
 using Xunit;
 using static ValviVik.Tests.CslaWORMapper.BusinessObjectTests;
@@ -64,6 +66,22 @@ namespace ValviVik.Tests.CslaWORMapper
             Assert.Equal("SQLC", set.Tables[0].Rows[0][0]);
 
             Assert.Equal("Clamp", SQLCommandScalar<Item, string>.Execute("Description", "VendorNo", "SQLC"));
+        }
+
+        [Fact]
+        public void FilterBuilderWritesDecimalsWithAPeriodInAnyCulture()
+        {
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            try
+            {
+                Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+                var filter = new SQLFilterBuilder("Quantity >= {0} AND Quantity <= {1}", 1.5m, 12.5);
+                Assert.Equal("Quantity >= 1.5 AND Quantity <= 12.5", filter.ToString());
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
         }
     }
 }
