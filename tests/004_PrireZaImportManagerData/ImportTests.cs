@@ -60,6 +60,18 @@ namespace ValviVik.Tests.ImportManagerData
         }
 
         [Fact]
+        public void StagedAccessLevelNameIsImportedAsItsLevel()
+        {
+            live.Scalar("INSERT INTO SYSTEMVALUE (SVType, SVNumber, SVName) VALUES (42, 2, 'Crib Manager')");
+            ValviVik.CribMaster.Data.NameValueLists.EmployeeAccessLevelList.ResetList();
+            pending.Insert("INSERT INTO pEmployee (JobID, EmpId, LastName, FirstName, Name, EmployeePassword, EmployeeAccessLevel) VALUES (14, 'E14', 'Moss', 'Max', 'Max Moss', 'pw', 'crib manager')");
+
+            Import(14);
+
+            Assert.Equal(2, Convert.ToInt32(live.Scalar("SELECT EmployeeAccessLevel FROM EMPLOYEE WHERE Id = 'E14'")));
+        }
+
+        [Fact]
         public void OneTableImportMovesOnlyThatTable()
         {
             StageUser(3, 21, "U3A", "Bay 3");

@@ -70,6 +70,9 @@ namespace ValviVik.Tests.WebBase
             columns = Columns(typeof(Tool));
             Assert.Equal(new[] { "Name", "Size", "Note" }, columns.Select(c => c.FieldName));
             Assert.Equal(new[] { true, true, false }, columns.Select(c => c.Visible));
+
+            // The grid's second load takes its columns from the cache, with the same key.
+            Assert.Equal(new[] { "Name", "Size", "Note" }, Columns(typeof(Tool)).Select(c => c.FieldName));
         }
 
         [Fact]

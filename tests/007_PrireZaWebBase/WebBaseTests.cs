@@ -3,12 +3,18 @@ using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.ComponentModel;
 using System.Globalization;
+using System.Security.Principal;
+using System.Web;
 using System.Web.Mvc;
+using System.Web.Routing;
 using Csla.WORMapper;
 using PrireZa.ImportManager.Data;
 using PrireZa.Web.Base;
+using PrireZa.Web.Base.UI;
+using PrireZa.Web.Base.UI.Attributes;
 using PrireZa.Web.Base.UI.Controllers;
 using PrireZa.Web.Base.Util;
+using ValviVik.CribMaster.BOL.WxUser;
 using ValviVik.CribMaster.Data;
 using ValviVik.CribMaster.Data.Security;
 using ValviVik.Tests.ImportManagerData;
@@ -155,6 +161,51 @@ namespace ValviVik.Tests.WebBase
             Guid clientId = new Guid(web.Base.Response.Cookies["LicenseID"].Value);
             Assert.Same(result, executed.Result);
             Assert.False(PrireZa.Web.Base.Security.LicensingHelper.CheckLicensing(clientId));
+        }
+
+        /// <summary>A request of a script that accepts JSON only.</summary>
+        class JsonRequest : FakeRequest
+        {
+            public JsonRequest() : base("POST", new NameValueCollection()) { }
+            public override string[] AcceptTypes { get { return new[] { "application/json" }; } }
+            public override RequestContext RequestContext { get; set; }
+        }
+
+        class JsonContext : FakeHttpContext
+        {
+            readonly JsonRequest request = new JsonRequest();
+            public JsonContext(HttpSessionStateBase session) : base("POST", new NameValueCollection(), session) { }
+            public override HttpRequestBase Request { get { return request; } }
+        }
+
+        [Fact]
+        public void PermissionFilterStopsTheActionOfAUserWithoutTheRightWhateverTheRequestAccepts()
+        {
+            // No screen of the site is this action, so no user has the right to it.
+            var web = new WebRequest("PendingUser1", "Purge", "POST", null);
+            var user = new GenericPrincipal(new GenericIdentity("WB-U3", "Forms"), null);
+            web.Current.User = user;
+            var context = new JsonContext(new HttpSessionStateWrapper(web.Current.Session)) { User = user };
+            var page = new PendingUser1Controller();
+            page.ControllerContext = new ControllerContext(new RequestContext(context, web.RouteData), page);
+            context.Request.RequestContext = page.ControllerContext.RequestContext;
+            var authorization = new AuthorizationContext(page.ControllerContext, new ReflectedActionDescriptor(typeof(PendingUser1Controller).GetMethod("GridProperties"), "Purge", new ReflectedControllerDescriptor(typeof(PendingUser1Controller))));
+
+            new CheckPermissionAttribute().OnAuthorization(authorization);
+
+            Assert.IsType<HttpUnauthorizedResult>(authorization.Result);
+        }
+
+        [Fact]
+        public void EachUserOfASessionKeepsItsOwnIdentity()
+        {
+            new WebRequest("Account", "LogOn", "POST", null);
+
+            var first = new UserManager.User(WxIdentity.GetUserIdentity("WB-U1", ""));
+            var second = new UserManager.User(WxIdentity.GetUserIdentity("WB-U2", ""));
+
+            Assert.Equal("WB-U1", first.ID);
+            Assert.Equal("WB-U2", second.ID);
         }
 
         [DisplayName("Tool Crib")]
