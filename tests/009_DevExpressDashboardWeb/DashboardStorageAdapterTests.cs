@@ -110,8 +110,22 @@ namespace ValviVik.Tests.DevExpressDashboardWeb
             var adapter = new DashboardStorageAdapter(storage, Url);
 
             Assert.Equal(400, StatusOf(() => adapter.SaveDashboard("x", "{not json")));
-            Assert.Equal(400, StatusOf(() => adapter.SaveDashboard("x", "{\"UserData\":\"no xml\"}")));
             Assert.Empty(storage.Dashboards);
+        }
+
+        [Fact]
+        public void EmptyOrTextUserDataSavesBackAsItCame()
+        {
+            var storage = new MemoryDashboardStorage();
+            storage.Dashboards["empty"] = XDocument.Parse("<Dashboard><Title Text=\"Empty\" /><UserData></UserData></Dashboard>");
+            storage.Dashboards["text"] = XDocument.Parse("<Dashboard><Title Text=\"Text\" /><UserData>no xml</UserData></Dashboard>");
+            var adapter = new DashboardStorageAdapter(storage, Url);
+            foreach (string id in new[] { "empty", "text" })
+            {
+                XDocument original = new XDocument(storage.Dashboards[id]);
+                adapter.SaveDashboard(id, adapter.LoadDashboard(id));
+                Assert.True(XNode.DeepEquals(original.Root, storage.Dashboards[id].Root), storage.Dashboards[id].ToString());
+            }
         }
 
         [Fact]
@@ -125,6 +139,16 @@ namespace ValviVik.Tests.DevExpressDashboardWeb
             Assert.Equal("d1", answer["dashboardId"]);
             Assert.Equal("Mine", storage.Names["d1"]);
             Assert.Equal("New", (string)storage.Dashboards["d1"].Root.Element("Title").Attribute("Text"));
+        }
+
+        [Fact]
+        public void NewDashboardWithCredentialsInADataSourceIsNotStored()
+        {
+            string request = "{\"name\":\"Mine\",\"dashboard\":{\"DataSources\":{\"Item1\":{\"@ItemType\":\"SqlDataSource\",\"@Name\":\"Orders\"," +
+                "\"Connection\":{\"@Name\":\"x\",\"@ConnectionString\":\"Server=127.0.0.1;Password=secret\"}}}}}";
+            var storage = new MemoryDashboardStorage();
+            Assert.Throws<DashboardUnsafeConnectionException>(() => new DashboardStorageAdapter(storage, Url).CreateNewDashboard(request));
+            Assert.Empty(storage.Dashboards);
         }
 
         [Fact]

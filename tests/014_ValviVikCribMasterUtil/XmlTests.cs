@@ -27,7 +27,7 @@ namespace ValviVik.Tests.Util
             doc.XmlWrite("Empty", "");
             doc.XmlPop("Request");
             string xml = doc.MyStringWriter.ToString();
-            Assert.Equal("<Request>\n  <Item>\n    <Note>&lt;a &amp; &quot;b&quot;&gt;</Note>\n    <Qty>3</Qty>\n  </Item>\n</Request>\n", xml);
+            Assert.Equal("<Request>\n  <Item id='1'>\n    <Note>&lt;a &amp; &quot;b&quot;&gt;</Note>\n    <Qty>3</Qty>\n  </Item>\n</Request>\n", xml);
 
             var back = Load(xml);
             Assert.Equal("<a & \"b\">", back.GetStringFromNode(back.DocumentElement, "Item/Note"));

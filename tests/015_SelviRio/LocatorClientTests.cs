@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Net;
+using System.Net.Security;
 using System.Reflection;
 using System.Threading;
 using System.Web.Services.Protocols;
@@ -166,6 +167,23 @@ namespace ValviVik.Tests.SelviRio
             Assert.Equal(new long[] { 2, 3 }, Ids(near.Result));
             Assert.IsType<SoapException>(missing.Error);
             Assert.Throws<TargetInvocationException>(() => missing.Result);
+        }
+
+        [Fact]
+        public void IgnoredCertificateNameErrorsCoverOnlyTheLocatorsHost()
+        {
+            // The locator's services are set up for 127.0.0.1; the check is the process's, for every HTTPS connection.
+            RemoteCertificateValidationCallback check = ServicePointManager.ServerCertificateValidationCallback;
+            try
+            {
+                MobileViewServiceLocator.IgnoreSslCertificateErrors = true;
+                Assert.True(check(WebRequest.Create("https://127.0.0.1:" + site.Port + "/"), null, null, SslPolicyErrors.RemoteCertificateNameMismatch));
+                Assert.False(check(WebRequest.Create("https://www.example.com/"), null, null, SslPolicyErrors.RemoteCertificateNameMismatch));
+            }
+            finally
+            {
+                MobileViewServiceLocator.IgnoreSslCertificateErrors = false;
+            }
         }
 
         [Fact]
