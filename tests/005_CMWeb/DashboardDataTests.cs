@@ -134,6 +134,8 @@ namespace ValviVik.Tests.Site
             SitePage pivot = Follow(drill, "_DeadstockPivot");
             Assert.Contains("D27|D27DRILL|Drill 27|2727|2727-A|500.0000|50", Rows(pivot));
             Assert.Contains(Rows(Follow(drill, "GetReportSnapshot")), r => r.StartsWith("2727-A|D27DRILL|Drill 27|") && r.Contains("|0|500.0000|50|10.0"));
+            // The viewer asks for the report again (a reload): it still answers with the bins.
+            Assert.Contains(Rows(Follow(drill, "GetReportSnapshot")), r => r.StartsWith("2727-A|D27DRILL|Drill 27|"));
             // The pivot's item cell opens the report of its item.
             Follow(pivot, "_DeadstockPivot\\?rowIndex");
             Assert.Contains("Deadstock By Item: D27DRILL", Follow(drill, "GetReportSnapshot").Html);
@@ -204,6 +206,7 @@ namespace ValviVik.Tests.Site
             SitePage pivot = Follow(drill, "_LowstockPivot");
             Assert.Contains("D27|2727-B|D27BIT|Bit 27|0|2|0|5", Rows(pivot));
             Assert.Contains("2727-B|D27BIT|Bit 27|0|5|2|", Rows(Follow(drill, "GetReportSnapshot")));
+            Assert.Contains("2727-B|D27BIT|Bit 27|0|5|2|", Rows(Follow(drill, "GetReportSnapshot")));
             Follow(pivot, "_LowstockPivot\\?rowIndex");
             Assert.Contains("Lowstock By Item: D27BIT", Follow(drill, "GetReportSnapshot").Html);
         }
@@ -217,6 +220,7 @@ namespace ValviVik.Tests.Site
             Assert.Contains(Rows(pivot), r => r.StartsWith("D27|2727-A|D27DRILL|Drill 27|50|0|0|10|50|500.0"));
             // The pivot's site opens its drill, and the drill its report.
             Assert.Contains(Rows(Follow(Follow(pivot, "OverstockPivotDrill"), "GetReportSnapshot")), r => r.StartsWith("2727-A|D27DRILL|Drill 27|50|0|") && r.Contains("|500.0"));
+            Assert.Contains(Rows(Follow(drill, "GetReportSnapshot")), r => r.StartsWith("2727-A|D27DRILL|Drill 27|50|0|"));
             Follow(pivot, "_OverstockPivot\\?rowIndex");
             Assert.Contains("Overstock By Item: D27DRILL", Follow(drill, "GetReportSnapshot").Html);
         }
@@ -251,6 +255,20 @@ namespace ValviVik.Tests.Site
             Assert.Contains(Rows(Follow(Follow(over, "OverStockFromDrill[^\"]*siteid=D27"), "_OverstockBar")), r => r.StartsWith("D27|400.0"));
             // The vending cribs' sync report.
             Assert.Contains(Rows(Follow(Follow(health, "ATRStatusDrillDown"), "StiViewerSnapshot")), r => r.StartsWith("D27|2727|Crib 27|") && r.EndsWith("|5"));
+        }
+
+        [Fact]
+        public void InvPerformanceComparesLastMonthOnTheSameSite()
+        {
+            // Last month the drill was also issued on another site, D28 (4 at 10).
+            if (Convert.ToInt32(site.Sql("SELECT COUNT(*) FROM SITEPROFILE WHERE SiteID = 'D28'")) == 0)
+                site.Sql("INSERT INTO SITEPROFILE (SiteID, SiteName) VALUES ('D28', 'Site 28');" +
+                    "INSERT INTO CRIB (Crib, Name, SiteID, CribType) VALUES (2828, 'Crib 28', 'D28', 27);" +
+                    "INSERT INTO TRANS (Crib, CribBin, Item, TypeDescription, Transdate, Quantity, Cost) VALUES (2828, '2828-A', 'D27DRILL', 'ISSUE', NOW() - INTERVAL 1 MONTH, 4, 40)");
+            SitePage page = browser.Get("Reports/XDashboard/XDashboard?viewName=InvPerformance");
+            string action = Regex.Match(page.Html, "<form id=\"xdashboard\" method=\"get\" action=\"([^\"]*)\">").Groups[1].Value;
+            page = browser.Get(action.TrimStart('/') + "?viewName=InvPerformance&siteID=D27&crib=");
+            Assert.Equal("[{\"Item\":\"D27DRILL\",\"ThisMonth\":30.0,\"LastMonth\":0.0}]", Follow(page, "InvPerformance").Html);
         }
 
         [Fact]

@@ -276,6 +276,9 @@ namespace ValviVik.Tests.Site
             // The answer is the saved machine in JSON.
             Assert.Contains("\"RowCount\":8", browser.Post("DataManager/MachineConfig/UpdateToolbox", Form("key", box.ToString(), "field", "RowCount", "value", "8")).Html);
             Assert.Equal(8, Convert.ToInt32(site.Sql("SELECT RowCount FROM " + pending + ".Machine WHERE MachineID = @0", box)));
+            // Without a log-on the same update changes nothing.
+            site.Client().Post("DataManager/MachineConfig/UpdateToolbox", Form("key", box.ToString(), "field", "RowCount", "value", "9"));
+            Assert.Equal(8, Convert.ToInt32(site.Sql("SELECT RowCount FROM " + pending + ".Machine WHERE MachineID = @0", box)));
 
             // An item at row 2, slot 3 is placed there; one past the last slot is not placed.
             browser.Post("DataManager/MachineConfig/AddNewItem", Form("CMModelUpdate", "true", "MachineID", box.ToString(), "ItemNumber", "TB16-1", "TotalBins", "1", "DesiredRow", "2", "DesiredSlot", "3"));
@@ -308,6 +311,11 @@ namespace ValviVik.Tests.Site
             object spare = site.Sql("SELECT SalesItemID FROM " + pending + ".pSalesItem WHERE CustomerItemNumber = 'C16-X'");
             Assert.Contains("\"success\":true", browser.Post("ItemAnalyzer/Item/_SalesItemsList", Form("cmd", "delete", "Id", spare.ToString())).Html);
             Assert.Equal(0L, Convert.ToInt64(site.Sql("SELECT COUNT(*) FROM " + pending + ".pSalesItem WHERE CustomerItemNumber = 'C16-X'")));
+            // The list's DeleteItem deletes the repository item it is given.
+            browser.Post("ItemAnalyzer/Item/SaveOpportunityItem?pageId=Item_GridProperties_", Form("CMModelUpdate", "true", "CustomerItemNumber", "C16-Y", "ItemDescription", "Spare 16", "PLMaxLockerCapacity", "1"));
+            spare = site.Sql("SELECT SalesItemID FROM " + pending + ".pSalesItem WHERE CustomerItemNumber = 'C16-Y'");
+            Assert.DoesNotContain("C16-Y", browser.Post("ItemAnalyzer/Item/DeleteItem", Form("SalesItemID", spare.ToString())).Html);
+            Assert.Equal(0L, Convert.ToInt64(site.Sql("SELECT COUNT(*) FROM " + pending + ".pSalesItem WHERE CustomerItemNumber = 'C16-Y'")));
 
             // Neither a customer item number nor maker and part number with an issue type: refused.
             browser.Get("ItemAnalyzer/Item/GridProperties");
