@@ -129,6 +129,27 @@ namespace ValviVik.Tests.Site
         }
 
         [Fact]
+        public void ReservationLineNumberedBeyondTheShortRangeOpensFromItsReservation()
+        {
+            site.Sql("INSERT IGNORE INTO RESERVATIONSTATUS (ReservationStatus, ReservationStatusDesc) VALUES (0, 'Open')");
+            AddItem("R51RESITEM");
+            site.Sql("INSERT INTO STATION (CribBin, Crib, Bin, Item, BinQuantity) VALUES ('1-R51RES', 1, 'R51RES', 'R51RESITEM', 4)");
+            SiteClient browser = LogIn("R51RES");
+            Assert.Contains("\"Success\":true", browser.Submit(browser.Get("Reservation/Properties/-1"), Fields("ReservationStatus", "0", "ReservedForEmployee", "R51RES")).Html);
+            object number = site.Sql("SELECT MAX(ReservationNo) FROM RESERVATION WHERE ReservedForEmployee = 'R51RES'");
+            Match add = Regex.Match(browser.Get("Reservation/Properties/" + number).Html, "href=\"/([^\"]*ReservationDetail/Properties/-1\\?ReservationNo=" + number + ")\"");
+            Assert.Contains("\"Success\":true", browser.Submit(browser.Get(add.Groups[1].Value), Fields("ReservationItemNumber", "R51RESITEM", "ReservationCribBin", "1-R51RES", "ReservationQuantity", "2")).Html);
+            // A line numbered as the lines of a long-used database are.
+            site.Sql("UPDATE RESERVATIONDETAIL SET ReservationDetailNo = 40051 WHERE ReservationNo = @0", number);
+
+            Match line = Regex.Match(browser.Get("Reservation/Properties/" + number).Html, "href=\"/([^\"]*ReservationDetail/Properties/40051)\"");
+            Assert.True(line.Success);
+            SitePage page = browser.Get(line.Groups[1].Value);
+            Assert.Equal(200, page.Status);
+            Assert.Contains("R51RESITEM", page.Html);
+        }
+
+        [Fact]
         public void SerialIdIsSavedForAKnownSerializedItemOnly()
         {
             AddItem("R14SERITEM", serialized: 1);
@@ -317,6 +338,22 @@ namespace ValviVik.Tests.Site
             Assert.Contains("\"wasAdded\":true", browser.Submit(popup, Fields("tag", "E20000000000000000002424")).Html);
             Assert.Contains("\"status\":1", browser.Submit(FormAt(popup, "/btnAssignTagsClick"), Fields("tag", "E20000000000000000002424", "overrideCribValue", "")).Html);
             Assert.Equal("R24TAGITEM", site.Sql("SELECT ItemNumber FROM RFID WHERE RFID = 'E20000000000000000002424' AND SerialID = 'R24TAGSER'"));
+        }
+
+        [Fact]
+        public void RfidTagIsAddedToTheBinOfAnUnserializedItemBesideTheTagItHas()
+        {
+            AddItem("R51TAGITEM");
+            site.Sql("INSERT INTO STATION (CribBin, Crib, Bin, Item, BinQuantity) VALUES ('1-R51TAG', 1, 'R51TAG', 'R51TAGITEM', 4);" +
+                "INSERT INTO RFID (RFID, CribBin, ItemNumber, Status) VALUES ('E20000000000000000005151', '1-R51TAG', 'R51TAGITEM', 0)");
+            SiteClient browser = LogIn("R51TAG");
+            Match link = Regex.Match(browser.Get("CribBin/CribBinGridProperties").Html, "href=\"/([^\"]*_AssignTagsPopup/1-R51TAG\\?[^\"]*)\"");
+            SitePage popup = browser.Get(HttpUtility.HtmlDecode(link.Groups[1].Value));
+            Assert.Contains("Multiple Tag IDs are permitted", popup.Html);
+
+            Assert.Contains("\"wasAdded\":true", browser.Submit(popup, Fields("tag", "E20000000000000000005152")).Html);
+            Assert.Contains("\"status\":1", browser.Submit(FormAt(popup, "/btnAssignTagsClick"), Fields("tag", "E20000000000000000005152", "overrideCribValue", "")).Html);
+            Assert.Equal(2L, site.Sql("SELECT COUNT(*) FROM RFID WHERE CribBin = '1-R51TAG'"));
         }
 
         [Fact]

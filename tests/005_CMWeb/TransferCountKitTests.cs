@@ -192,6 +192,27 @@ namespace ValviVik.Tests.Site
         }
 
         [Fact]
+        public void AllCribsOnOneUsersCountSheetLeavesAnotherUsersSheetOnItsCrib()
+        {
+            site.AddEmployee("M2CAC1", "Cac123");
+            site.AddEmployee("M2CAC2", "Cac123");
+            site.Sql("INSERT IGNORE INTO CRIB (Crib, Name, SiteID) VALUES (818, 'Crib 818', 'DEFAULT')");
+            AddItem("CAC-I1", "1-CAC1", 5, 10);
+            site.Sql("INSERT INTO STATION (CribBin, Crib, Bin, Item, BinQuantity) VALUES ('818-CAC1', 818, 'CAC1', 'CAC-I1', 3);" +
+                "INSERT INTO ITEMINVENTORY (CribBin, Crib, ItemNumber, Description1, BinQuantity, DateRequested) VALUES ('1-CAC1', 1, 'CAC-I1', 'CAC-I1', 5, NOW()), ('818-CAC1', 818, 'CAC-I1', 'CAC-I1', 3, NOW())");
+            SiteClient first = site.LogIn("M2CAC1", "Cac123"), second = site.LogIn("M2CAC2", "Cac123");
+
+            SitePage sheet = first.Get("Go/CycleCounting/CycleCounting/?crib=1");
+            Assert.DoesNotContain("<td>818-CAC1</td>", sheet.Html);
+            Assert.Contains("<td>818-CAC1</td>", Send(first, sheet, "_ItemInventoryList", "value=\"allcribs\"", "cmd", "allcribs").Html);
+            string other = second.Get("Go/CycleCounting/CycleCounting/?crib=1").Html;
+            Send(first, sheet, "_ItemInventoryList", "value=\"allcribs\"", "cmd", "allcribs");
+
+            Assert.Contains("<td>1-CAC1</td>", other);
+            Assert.DoesNotContain("<td>818-CAC1</td>", other);
+        }
+
+        [Fact]
         public void SerialsOfTheCribAreCountedByScanAndTheCountStampsThemButAnUnknownSerialIsNotCounted()
         {
             site.AddEmployee("M2SIC1", "Sic123");
