@@ -4,7 +4,7 @@ namespace ValviVik.CribMaster.Data
 {
     /// <summary>
     /// The mapped fields of STATION, one per column; the mapper reads and writes them by name through
-    /// the IObjectHelper indexer (STATION.7.cs), and the properties in the other pieces wrap them.
+    /// the IObjectHelper indexer (STATION.Mapping.cs), and the properties in the other pieces wrap them.
     /// </summary>
     public partial class STATION
     {

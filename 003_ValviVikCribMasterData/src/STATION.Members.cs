@@ -19,7 +19,7 @@ namespace ValviVik.CribMaster.Data
     /// <summary>
     /// The STATION members the other pieces call: crib-bin names, bin and price types, the crib,
     /// primary bin and supplier of a bin, its issue price, quantities read from the database, and
-    /// the business rules that AddBusinessRules (STATION.2.cs) registers.
+    /// the business rules that AddBusinessRules (STATION.BusinessRules.cs) registers.
     /// </summary>
     public partial class STATION
     {
