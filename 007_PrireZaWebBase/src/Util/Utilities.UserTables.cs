@@ -11,7 +11,7 @@ namespace PrireZa.Web.Base.Util
 {
     public partial class Utilities
     {
-        // User tables 4 to 6 import as tables 1 to 3 do (Utilities.2.cs): a valid record under
+        // User tables 4 to 6 import as tables 1 to 3 do (Utilities.CribMasterRecords.cs): a valid record under
         // "Import" is saved and its pending row marked 3; otherwise the row is counted and marked
         // 1 (valid) or 2 (invalid).
         private static void CreateCribMasterUser4(string XmlData, string Command, string JobId, Dictionary<string, Dictionary<string, string>> brs, out int goodRecords, out int badRecords)
