@@ -4,6 +4,8 @@ using System.Collections.Generic;
 namespace ValviVik.CribMaster.Util
 {
     /// <summary>
+    /// Contract for pairing two lists by key: items whose keys match go to MatchedItems, the rest to
+    /// the matching Unmatched callback.<para/>
     /// K is the key type, and it has to be comparable, so that two list can be sorted.
     /// L is the left side item type.
     /// R is the right side item type.
