@@ -2923,7 +2923,7 @@ INSERT INTO ITEMTYPE (ItemType, ItemTypeDesc) VALUES
 -- where classes are added, opens on the first of these settings.
 INSERT INTO CYCLECOUNTCLASS (CycleCountClassID, Description) VALUES ('A', 'Class A');
 INSERT INTO CYCLECOUNTSETTINGS (Crib, CycleCountClassNo, CycleDuration, SubCycleType, ExpectedAccuracy) VALUES (0, 1, 12, 0, 95);
--- The report sections of the report pages (R1-R17) with one report each: its file in the reports
+-- The report sections of the report pages with one report each: its file in the reports
 -- folder of the Options_DataPath setting (a new site has none, so the site folder's Reports/).
 INSERT INTO REPORTSECTION (ReportSectionId, ReportSectionName) VALUES
   (3, 'Cycle Counting'), (4, 'Bin Labels'), (5, 'Bin Master'), (6, 'Items Checked Out'), (8, 'Employee Master'),

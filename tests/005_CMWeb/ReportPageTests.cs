@@ -39,7 +39,7 @@ namespace ValviVik.Tests.Site
             return Convert.ToString(site.Sql("INSERT INTO REPORTS (ReportSectionId, ReportName, ReportFilename) VALUES (@0, @1, @2); SELECT LAST_INSERT_ID()", section, name, file));
         }
 
-        // R1-R15, R17: each page of the menu (the PO page in the purchasing menu) with its report section.
+        // Each page of the menu (the PO page in the purchasing menu) with its report section.
         [Theory]
         [InlineData("REPORTS/BinLabelReport/BinLabelReport", 4, "Bin Labels")]
         [InlineData("REPORTS/BINREPORT/BINREPORT", 5, "Bin Master")]
@@ -94,7 +94,7 @@ namespace ValviVik.Tests.Site
             return option.Groups[1].Value;
         }
 
-        // R1-R15, R17: the report each page has on a new database reads the page's table with the selection;
+        // The report each page has on a new database reads the page's table with the selection;
         // an empty selection lists every row.
         [Theory]
         [InlineData("REPORTS/BinLabelReport/BinLabelReport", "Bin labels", "INSERT INTO STATION (CribBin, Crib, Bin, Item) VALUES ('91-RNL1', 91, 'RNL1', 'RNLITEM1'), ('91-RNL2', 91, 'RNL2', 'RNLITEM2')", "Item = 'RNLITEM1'", "RNLITEM1", "RNLITEM2")]
@@ -167,7 +167,7 @@ namespace ValviVik.Tests.Site
             SitePage refused = browser.Get("REPORTS/RedFlagReport/RedFlagReport");
             Assert.Equal("Error", refused.Title);
             Assert.Contains("Authorization Denied", refused.Html);
-            // R16: no user table here is a menu item, so its report is no screen.
+            // No user table here is a menu item, so its report is no screen.
             Assert.Contains("Authorization Denied", browser.Get("Reports/CostCenterReport/User6Report").Html);
         }
 
@@ -211,7 +211,7 @@ namespace ValviVik.Tests.Site
             site.AddEmployee("RPSCHED", "Report123");
             SiteClient browser = site.LogIn("RPSCHED", "Report123");
 
-            // R34: the report chosen and previewed on its page, with its selection, is the one the page's Schedule link schedules.
+            // The report chosen and previewed on its page, with its selection, is the one the page's Schedule link schedules.
             SitePage page = browser.Get("REPORTS/PendingOrderReport/PendingOrderReport");
             browser.Submit(page, Fields("reportId", report, "selection", "Id LIKE 'RPSCHED%'"));
             Assert.Contains("href=\"/Reports/ReportSchedule/ScheduleReport\"", page.Html);
@@ -263,7 +263,7 @@ namespace ValviVik.Tests.Site
             SitePage page = browser.Get("REPORTS/PendingOrderReport/PendingOrderReport");
             browser.Submit(page, Fields("reportId", report, "selection", "Id LIKE 'RPSCH40%'"));
 
-            // R34: the schedule shows the report's selection with the criteria lookups; the one saved is the one typed and chosen there.
+            // The schedule shows the report's selection with the criteria lookups; the one saved is the one typed and chosen there.
             // A Custom one of the custom date type chosen runs next the day after the type's present range (this month).
             SitePage schedule = browser.Get("Reports/ReportSchedule/ScheduleReport");
             Assert.Contains("value=\"Id LIKE &#39;RPSCH40%&#39;\"", schedule.Html);
@@ -309,7 +309,7 @@ namespace ValviVik.Tests.Site
             site.AddEmployee("RPDESIGN", "Report123");
             SiteClient browser = site.LogIn("RPDESIGN", "Report123");
 
-            // R33: nothing is open in the designer yet, so there is nothing to save.
+            // Nothing is open in the designer yet, so there is nothing to save.
             Assert.Equal("{\"error\":\"Could not save report\"}", browser.Post("Reports/ReportDesigner/SaveReportTemplate", Fields()).Html);
 
             SitePage designer = browser.Submit(browser.Get("Reports/ReportDesigner/NewReport"), Fields("ReportName", "RPD bins", "TemplateValue", "Bins"));
@@ -331,7 +331,7 @@ namespace ValviVik.Tests.Site
             site.AddEmployee("RDTRANS", "Report123");
             SiteClient browser = site.LogIn("RDTRANS", "Report123");
 
-            // R33: each template the page offers gives its table's query, with the selection's place; its report is saved in the template's section and reopened.
+            // Each template the page offers gives its table's query, with the selection's place; its report is saved in the template's section and reopened.
             foreach (string[] template in new[] { new[] { "Employee", "EMPLOYEE", "37" }, new[] { "Purchasing", "PODETAIL", "29" }, new[] { "BinLabels", "STATION", "18" } })
             {
                 SitePage made = browser.Submit(browser.Get("Reports/ReportDesigner/NewReport"), Fields("ReportName", "RDT " + template[0], "TemplateValue", template[0]));
