@@ -465,9 +465,9 @@ namespace ValviVik.CribMaster.Data
         {
             get
             {
-                // Only BinType 2 bins report secondaries: the bins whose PrimaryCribBin points at
+                // Only primary bins report secondaries: the bins whose PrimaryCribBin points at
                 // this one.
-                if (BinType.GetValueOrDefault(0) == 2)
+                if (BinType.GetValueOrDefault(0) == (byte)BinTypes.Primary)
                     return WORMapperBusinessBase<STATION>.Count("PrimaryCribBin = {0}", new object[] { CribBin });
                 return 0;
             }

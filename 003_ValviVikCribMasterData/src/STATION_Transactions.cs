@@ -407,9 +407,9 @@ namespace ValviVik.CribMaster.Data
 		/// <param name="parms">Contains the orderings parameters</param>
 		private void DemoteBin(TransactionContext transaction, STATION bin, OrderingParameters parms)
 		{
-			// Bin type 3 is one of the types the promotion query selects, so a demoted bin is
+			// Secondary is one of the bin types the promotion query selects, so a demoted bin is
 			// picked up again by a later promotion in the same crib.
-			bin.BinType = 3; // clear the binType and set to alternate
+			bin.BinType = (byte)BinTypes.Secondary; // clear the binType and set to alternate
 			bin.PrimaryCribBin = CribBin; // clear primary and set to promoted
 
 			// Clear the Vendor

@@ -1,6 +1,7 @@
 using System;
 using Csla;
 using System.Data.SqlClient;
+using ValviVik.CribMaster.Data;
 
 namespace PrireZa.ImportManager.Data.Util
 {
@@ -16,16 +17,16 @@ namespace PrireZa.ImportManager.Data.Util
             {
 
                 case "NORMAL":
-                    x = 0;
+                    x = (byte)STATION.BinTypes.Normal;
                     break;
                 case "TEMPORARY":
-                    x = 1;
+                    x = (byte)STATION.BinTypes.Temporary;
                     break;
                 case "PRIMARY":
-                    x = 2;
+                    x = (byte)STATION.BinTypes.Primary;
                     break;
                 case "SECONDARY":
-                    x = 3;
+                    x = (byte)STATION.BinTypes.Secondary;
                     break;
             }
             return x;
