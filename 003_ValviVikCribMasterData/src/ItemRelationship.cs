@@ -69,7 +69,7 @@ namespace ValviVik.CribMaster.Data
         {
             base.DataPortal_Create();
             //When New the Related Qty is 1
-            RelatedQuantity = (int)1;
+            RelatedQuantity = 1;
             // New links start with quantity 1, which meets the minimum-quantity rule below, and
             // with type id 1.
             RelationshipTypeId = 1;

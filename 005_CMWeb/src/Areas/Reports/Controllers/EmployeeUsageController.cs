@@ -349,8 +349,8 @@ namespace CMWeb.Areas.Reports.Controllers
             
           
             
-                report.Dictionary.Variables.Add("Dates", (DateTimeRange)new DateTimeRange(sDate, eDate.AddDays(1).AddSeconds(-1)));
-                report.Dictionary.Variables.Add("vEmployeeIDs", (string)string.Format("EmployeeID = '{0}'",data[0]["EmployeeID"]));
+                report.Dictionary.Variables.Add("Dates", new DateTimeRange(sDate, eDate.AddDays(1).AddSeconds(-1)));
+                report.Dictionary.Variables.Add("vEmployeeIDs", string.Format("EmployeeID = '{0}'",data[0]["EmployeeID"]));
                 if (gridTotals == GridTotals.GT || data == null)
                 {
                     Utils.SetItemClassVariable(re.ItemClass,report);
@@ -369,7 +369,7 @@ namespace CMWeb.Areas.Reports.Controllers
                 {
                     dlevel = Utils.GetDrillDownlevel(fieldName.Substring(5), DDPath);
                     if (drillDownPath.Contains("Crib") && !(dlevel < Utils.GetDrillDownlevel("Crib", DDPath)))
-                        report.Dictionary.Variables.Add("vCrib", (string)string.Format("Crib = {0}", data[0]["Crib"]));
+                        report.Dictionary.Variables.Add("vCrib", string.Format("Crib = {0}", data[0]["Crib"]));
                     else if (SiteFilterManager.IsSiteFilteringActive)
                     {
                         if(GlobalSettingsCache.CribSecurity)
@@ -379,7 +379,7 @@ namespace CMWeb.Areas.Reports.Controllers
                     }
 
                     if (drillDownPath.Contains("Item") && !(dlevel < Utils.GetDrillDownlevel("Item", DDPath)))
-                        report.Dictionary.Variables.Add("vItem", (string)string.Format("Item = '{0}'", data[0]["Item"]));
+                        report.Dictionary.Variables.Add("vItem", string.Format("Item = '{0}'", data[0]["Item"]));
 
                     if (drillDownPath.Contains("ItemClass") && !(dlevel < Utils.GetDrillDownlevel("ItemClass", DDPath)))
                     {
