@@ -134,7 +134,7 @@ namespace ValviVik.CribMaster.Data.Custom
       filter.Append(ForeignKeyTable);
       filter.Append('.');
       filter.Append(this.FirstForeignColumnName);
-      // The key value is formatted straight into the clause text, not passed as a parameter.
+      // AppendFormat passes the key value as a parameter of the filter.
       filter.AppendFormat("= {0}", primaryKeyValue);
       return filter;
     }
