@@ -17,40 +17,23 @@ namespace PrireZa.ImportManager.Data.Util
         /// </summary>
         public static void CopyUserXData(dynamic rec, IUserTableData s)
         {
-            IUserTableData d;
-            // Every local below refers to the same object s.
-            d = (IUserTableData)s;
-            d.Id = (string)rec.Id;
+            s.Id = (string)rec.Id;
 
-            IUserTableData d2;
-            d2 = (IUserTableData)s;
-            d2.Name = (string)rec.Name;
+            s.Name = (string)rec.Name;
 
-            IUserTableData d6;
-            d6 = (IUserTableData)s;
-            d6.Comments = (string)rec.Comments;
+            s.Comments = (string)rec.Comments;
 
-            IUserTableData d7;
-            d7 = (IUserTableData)s;
             // A dynamic argument makes this call bind at runtime, so the string cast is checked
             // only then.
-            d7.MonthlyRedFlag = (string)GetDecimalValueFromString(rec.MonthlyRedFlag)?.ToString();
+            s.MonthlyRedFlag = (string)GetDecimalValueFromString(rec.MonthlyRedFlag)?.ToString();
 
-            IUserTableData d8;
-            d8 = (IUserTableData)s;
-            d8.YearlyRedFlag = (string)GetDecimalValueFromString(rec.YearlyRedFlag)?.ToString();
+            s.YearlyRedFlag = (string)GetDecimalValueFromString(rec.YearlyRedFlag)?.ToString();
 
-            IUserTableData d9;
-            d9 = (IUserTableData)s;
-            d9.WeeklyRedFlag = (string)GetDecimalValueFromString(rec.WeeklyRedFlag)?.ToString();
+            s.WeeklyRedFlag = (string)GetDecimalValueFromString(rec.WeeklyRedFlag)?.ToString();
 
-            IUserTableData d10;
-            d10 = (IUserTableData)s;
-            d10.UserLocalID = (string)rec.UserLocalID;
+            s.UserLocalID = (string)rec.UserLocalID;
 
-            IUserTableData d11;
-            d11 = (IUserTableData)s;
-            d11.UserSiteID = (string)rec.UserSiteID;
+            s.UserSiteID = (string)rec.UserSiteID;
         }
     }
 }
