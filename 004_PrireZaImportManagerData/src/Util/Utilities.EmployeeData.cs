@@ -1,7 +1,33 @@
+using System;
+using System.Linq;
+using ValviVik.CribMaster.Data.NameValueLists;
+
 namespace PrireZa.ImportManager.Data.Util
 {
     public partial class Utilities
     {
+        /// <summary>
+        /// Turns an access-level name into its numeric key. Null, empty and numeric strings are
+        /// returned unchanged. A name is matched against EmployeeAccessLevelList ignoring case, and
+        /// an unknown name is returned as is, so "Admin" gives its key and "xyz" stays "xyz".
+        /// </summary>
+        public static string TranslateAccessCode(string value)
+        {
+            int val;
+            bool result;
+
+            if (string.IsNullOrEmpty(value)) return value;
+
+            result = int.TryParse(value, out val);
+            if (result) return value;
+
+            var nameValueList = EmployeeAccessLevelList.GetList();
+            // Only the first match is used if the list holds the same name more than once.
+            var matchedRecord = nameValueList.Where(p => p.Value.Equals(value, StringComparison.InvariantCultureIgnoreCase)).FirstOrDefault();
+            if (matchedRecord != null) return matchedRecord.Key.ToString();
+            else return value;
+        }
+
         public static void CopyEmployeeData(dynamic rec, ValviVik.CribMaster.Data.EMPLOYEE e)
         {
             e.Id = rec.EmpId;
@@ -30,13 +56,7 @@ namespace PrireZa.ImportManager.Data.Util
             // translated to its key, and any other text that is not a byte from 0 to 255 stores 4.
             if (!string.IsNullOrEmpty(rec.EmployeeAccessLevel))
             {
-                string level = rec.EmployeeAccessLevel;
-                if (!byte.TryParse(level, out al))
-                {
-                    var named = System.Linq.Enumerable.FirstOrDefault(ValviVik.CribMaster.Data.NameValueLists.EmployeeAccessLevelList.GetList(), p => p.Value.Equals(level, System.StringComparison.InvariantCultureIgnoreCase));
-                    if (named == null || !byte.TryParse(named.Key.ToString(), out al))
-                        al = 4;
-                }
+                if (!byte.TryParse(TranslateAccessCode(rec.EmployeeAccessLevel), out al)) al = 4;
                 e.EmployeeAccessLevel = al;
             }
         }

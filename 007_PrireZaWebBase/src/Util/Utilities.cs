@@ -504,28 +504,6 @@ namespace PrireZa.Web.Base.Util
 
         #region CreateCribMaseterRecord
         /// <summary>
-        /// Turns an access-level name into its numeric key. Null, empty and numeric strings are
-        /// returned unchanged. A name is matched against EmployeeAccessLevelList ignoring case, and
-        /// an unknown name is returned as is, so "Admin" gives its key and "xyz" stays "xyz".
-        /// </summary>
-        private static string TranslateAccessCode(string value)
-        {
-            int val;
-            bool result;
-
-            if (string.IsNullOrEmpty(value)) return value;
-
-            result = int.TryParse(value, out val);
-            if (result) return value;
-
-            var nameValueList = EmployeeAccessLevelList.GetList();
-            // Only the first match is used if the list holds the same name more than once.
-            var matchedRecord = nameValueList.Where(p => p.Value.Equals(value, StringComparison.InvariantCultureIgnoreCase)).FirstOrDefault();
-            if (matchedRecord != null) return matchedRecord.Key.ToString();
-            else return value;
-        }
-
-        /// <summary>
         /// The returned dictionary is filled only by the validation path. It maps record id to
         /// field-to-message pairs. An unknown ObjectType leaves it empty with both counts at 0.
         /// </summary>
@@ -649,7 +627,7 @@ namespace PrireZa.Web.Base.Util
                         // A non-empty access level that does not parse as a byte (0..255) falls
                         // back to 4. A level name is first translated to its key, so an unknown
                         // name becomes 4, and "300" also becomes 4 because it overflows a byte.
-                        if (!byte.TryParse(TranslateAccessCode(item.EmployeeAccessLevel), out empAccessLevel)) empAccessLevel = 4;
+                        if (!byte.TryParse(PrireZa.ImportManager.Data.Util.Utilities.TranslateAccessCode(item.EmployeeAccessLevel), out empAccessLevel)) empAccessLevel = 4;
                         newRecord.EmployeeAccessLevel = empAccessLevel;
                     }
 
