@@ -29,7 +29,7 @@ namespace CMWeb.Controllers
         private bool _showVerified = true;
         private bool _allCribs
         {
-            get { return CMSession.Controller["CycleCountAllCribs"] != null && (bool)CMSession.Controller["CycleCountAllCribs"]; }
+            get { return CMSession.Controller["CycleCountAllCribs"] as bool? ?? false; }
             set { CMSession.Controller["CycleCountAllCribs"] = value; }
         }
 

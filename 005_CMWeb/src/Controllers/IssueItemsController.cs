@@ -34,22 +34,22 @@ namespace CMWeb.Controllers
 		/// </summary>
 		bool _allCribs
 		{
-			get { return CMSession.Controller["IssueAllCribs"] != null && (bool)CMSession.Controller["IssueAllCribs"]; }
+			get { return CMSession.Controller["IssueAllCribs"] as bool? ?? false; }
 			set { CMSession.Controller["IssueAllCribs"] = value; }
 		}
 		bool _allItems
 		{
-			get { return CMSession.Controller["IssueAllItems"] != null && (bool)CMSession.Controller["IssueAllItems"]; }
+			get { return CMSession.Controller["IssueAllItems"] as bool? ?? false; }
 			set { CMSession.Controller["IssueAllItems"] = value; }
 		}
 		bool _restrictedItemsOnly
 		{
-			get { return CMSession.Controller["IssueRestrictedItemsOnly"] != null && (bool)CMSession.Controller["IssueRestrictedItemsOnly"]; }
+			get { return CMSession.Controller["IssueRestrictedItemsOnly"] as bool? ?? false; }
 			set { CMSession.Controller["IssueRestrictedItemsOnly"] = value; }
 		}
 		bool _recentlyIssued
 		{
-			get { return CMSession.Controller["IssueRecentlyIssued"] != null && (bool)CMSession.Controller["IssueRecentlyIssued"]; }
+			get { return CMSession.Controller["IssueRecentlyIssued"] as bool? ?? false; }
 			set { CMSession.Controller["IssueRecentlyIssued"] = value; }
 		}
 

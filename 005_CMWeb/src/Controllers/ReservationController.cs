@@ -316,12 +316,6 @@ namespace CMWeb.Controllers
         #endregion JSON Actions
 
         #region Helpers
-        /// <summary>
-        /// This field is static, so every request and user shares it. KitSelectionOkay keeps its
-        /// own local error text instead.
-        /// </summary>
-        private static string errorStatus = string.Empty;
-
         private void AddKitItems(KitBOM bom)
         {
             // The sorted copy is not used further below; the items are added from bom itself.
