@@ -51,7 +51,7 @@ namespace ValviVik.CribMaster.Util
                 {
                     // Dynamic assemblies are skipped because they do not support manifest resource
                     // calls.
-                    if (!(b is System.Reflection.Emit.AssemblyBuilder) && !b.IsDynamic)
+                    if (!b.IsDynamic)
                     {
                         if (null != (stream = GetResourceStream(b, fileName)))
                             return stream;

@@ -137,12 +137,7 @@ namespace PrireZa.Web.Base.UI
 
             #region Web session support
 
-            WxIdentity _identityValue;
-            WxIdentity _identity
-            {
-                get { return _identityValue; }
-                set { _identityValue = value; }
-            }
+            WxIdentity _identity;
             #endregion // web session
         }
         #endregion

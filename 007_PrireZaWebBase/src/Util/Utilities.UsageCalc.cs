@@ -95,8 +95,7 @@ namespace PrireZa.Web.Base.Util
                 // Items that use a ProStock locker keep their bin counts null.
                 if (!(opportunityItem.UsePSLocker ?? false))
                 {
-                    // These divisions round up. For
-                    // example, 25 / 10 gives 3, and 5 / 10 gives 1.
+                    // These divisions round up. For example, 25 / 10 gives 3, and 5 / 10 gives 1.
                     opportunityItem.PSWeeklyBinsNeeded = Math.Ceiling(Convert.ToDecimal(opportunityItem.GetWeeklyReplenValue()) / Convert.ToInt32(opportunityItem.PSBinSize)).ToString();
                     opportunityItem.PSBiWeeklyBinsNeeded = Math.Ceiling(Convert.ToDecimal(opportunityItem.BiWeeklyReplen) / Convert.ToInt32(opportunityItem.PSBinSize)).ToString();
                     opportunityItem.PSWeekly2xBinsNeeded = Math.Ceiling(Convert.ToDecimal(opportunityItem.WeeklyReplen2x) / Convert.ToInt32(opportunityItem.PSBinSize)).ToString();
