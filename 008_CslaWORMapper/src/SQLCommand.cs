@@ -77,12 +77,12 @@ namespace Csla.WORMapper
 
         public static int Execute(string sqlText, params object[] parameters)
         {
-            // Uses the "Base" database key. Note that a string first argument here binds as a
-            // parameter, not as a key.
-            return Execute(sqlText, "Base", parameters);
+            // Uses the "Base" database key. ExecuteEx takes the key first so a string parameter
+            // is not mistaken for a key.
+            return ExecuteEx("Base", sqlText, parameters);
         }
 
-        public static int Execute(string sqlText, string databaseKey, params object[] parameters)
+        public static int ExecuteEx(string databaseKey, string sqlText, params object[] parameters)
         {
             SQLCommandParams command = new SQLCommandParams(sqlText, databaseKey, parameters);
             SQLCommandParams result = DataPortal.Execute<SQLCommandParams>(command);

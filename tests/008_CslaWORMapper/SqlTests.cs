@@ -54,7 +54,7 @@ namespace ValviVik.Tests.CslaWORMapper
             NewVendor("SQLC", "Sql Co");
             NewItem("Clamp", "SQLC", 2);
 
-            Assert.Equal(1, SQLCommandParams.Execute("UPDATE ITEM SET Quantity = Quantity + {0} WHERE VendorNo = {1}", WORMapperDatabase.Key, 5, "SQLC"));
+            Assert.Equal(1, SQLCommandParams.ExecuteEx(WORMapperDatabase.Key, "UPDATE ITEM SET Quantity = Quantity + {0} WHERE VendorNo = {1}", 5, "SQLC"));
             Assert.Equal("Sql Co", SQLCommandScalarStringParams.ExecuteEx(WORMapperDatabase.Key, "SELECT VendorName FROM VENDOR WHERE VendorNo = {0}", "SQLC"));
             Assert.Equal(string.Empty, SQLCommandScalarStringParams.ExecuteEx(WORMapperDatabase.Key, "SELECT VendorName FROM VENDOR WHERE VendorNo = {0}", "NONE"));
             Assert.Equal(7, SQLCommandScalarParamsEx<int>.ExecuteEx(WORMapperDatabase.Key, "SELECT Quantity FROM ITEM WHERE VendorNo = {0}", "SQLC"));
@@ -66,6 +66,12 @@ namespace ValviVik.Tests.CslaWORMapper
             Assert.Equal("SQLC", set.Tables[0].Rows[0][0]);
 
             Assert.Equal("Clamp", SQLCommandScalar<Item, string>.Execute("Description", "VendorNo", "SQLC"));
+        }
+
+        [Fact]
+        public void SqlCommandParamsTakesAStringValueAsAParameter()
+        {
+            Assert.Equal(1, SQLCommandParams.Execute("UPDATE SITEPROFILE SET SiteName = SiteName WHERE SiteID = {0}", "DEFAULT"));
         }
 
         [Fact]
