@@ -88,5 +88,23 @@ namespace ValviVik.Tests.CslaWORMapper
             Assert.Equal(1, list.Count);
             Assert.Equal(2, list[0].Quantity);
         }
+
+        [Serializable]
+        public class ItemQuantity : Csla.WORMapper.Util.FieldSet<ItemQuantity>
+        {
+            static readonly Csla.WORMapper.Util.FieldMappedProperty<int> QuantityProperty = RegisterProperty(new Csla.WORMapper.Util.FieldMappedProperty<int>("Quantity", "Quantity"));
+            static ItemQuantity() { TableSpecification = "ITEM"; DatabaseKey = WORMapperDatabase.Key; }
+            public int Quantity { get { return GetProperty(QuantityProperty); } }
+        }
+
+        [Fact]
+        public void FieldSetListReadsTheRequestedPage()
+        {
+            NewVendor("FSET", "Field Co");
+            for (int i = 1; i <= 5; i++)
+                NewItem("Set " + i, "FSET", i);
+
+            Assert.Equal(new[] { 3, 4 }, ItemQuantity.GetList("VendorNo = {0}", "Quantity", 2, 2, "FSET").Select(i => i.Quantity));
+        }
     }
 }

@@ -53,7 +53,7 @@ namespace Csla.WORMapper.Util
 			TransactionContext tx = TransactionContext.GetTransactionContext(databaseKey);
 			
 			if (searchCriteria.PageSize > 0) 
-				selectClause = selectClause.Insert(6, string.Format(" TOP {0}", searchCriteria.PageSize));			
+				selectClause = selectClause.Insert(6, string.Format(" TOP {0}", searchCriteria.PageSize * searchCriteria.PageIndex));			
 
 			IDataReader dr;
 			string sql;
@@ -72,6 +72,9 @@ namespace Csla.WORMapper.Util
 				{
 					dr = tx.GetDataReader(sql, searchCriteria.Parameters);
 				}
+				// The rows of the pages before the requested one are read past.
+				if (searchCriteria.PageSize > 0)
+					for (int skip = (searchCriteria.PageIndex - 1) * searchCriteria.PageSize; skip > 0 && dr.Read(); skip--) { }
 
             return dr;
         }
