@@ -88,9 +88,8 @@ namespace ValviVik.CribMaster.Data
 					return;
 				}
 
-				// With no item there is nothing to size, so Auto and Rework pendings are dropped
-				// and the method stops, but only when the bin has a CribBin key; otherwise it
-				// carries on.
+				// With no item there is nothing to size, so the method stops; Auto and Rework
+				// pendings are dropped when the bin has a CribBin key.
 				if (string.IsNullOrEmpty(this.Item) || this.InventoryItem == null)
 				{
 					if (!string.IsNullOrEmpty(CribBin))
@@ -99,10 +98,10 @@ namespace ValviVik.CribMaster.Data
 						{
 							return po.Type == (int)PendingOrderType.Types.Auto || po.Type == (int)PendingOrderType.Types.Rework;
 						});
-						if (strOut != null)
-							strOut.Append("This Bin has no Item Number");
-						return;
 					}
+					if (strOut != null)
+						strOut.Append("This Bin has no Item Number");
+					return;
 				}
 
 				// if we get here, we should have a bin with an item assigned to it

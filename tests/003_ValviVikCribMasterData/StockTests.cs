@@ -174,5 +174,15 @@ namespace ValviVik.Tests.CribMasterData
             Assert.Equal(queued + 1, Convert.ToInt64(CribMasterDatabase.Scalar("SELECT COUNT(*) FROM BINARYIMAGE")));
             Assert.False(receipt.AutoSend);
         }
+
+        [Fact]
+        public void BinWithoutAnItemOrKeyComputesNoOrderNeed()
+        {
+            System.Text.StringBuilder message = new System.Text.StringBuilder();
+            STATION bin = STATION.Create();
+            bin.CribBin = null;
+            bin.ComputeOrderNeed(message);
+            Assert.Equal("This Bin has no Item Number", message.ToString());
+        }
     }
 }
