@@ -503,9 +503,9 @@ namespace ValviVik.CribMaster.Data
         public static bool GetAllowReturnIfNoUniqueBinOption(ItemTypes itemType)
         {
             if (itemType == ItemTypes.Gauge)
-                return GlobalSettingsCache.Get("Options", "SIDReturnIfNoBin", false);
-            else
                 return GlobalSettingsCache.Get("Options", "GaugeReturnIfNoBin", false);
+            else
+                return GlobalSettingsCache.Get("Options", "SIDReturnIfNoBin", false);
         }
         public bool GetAllowReturnIfNoUniqueBinOption()
         {

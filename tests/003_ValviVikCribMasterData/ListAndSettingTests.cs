@@ -70,5 +70,14 @@ namespace ValviVik.Tests.CribMasterData
                 File.Delete(file);
             }
         }
+
+        [Fact]
+        public void ReturnWithoutAUniqueBinFollowsTheItemTypesOwnSetting()
+        {
+            GlobalSettingsCache.Write("Options", "GaugeReturnIfNoBin", true);
+            GlobalSettingsCache.Write("Options", "SIDReturnIfNoBin", false);
+            Assert.True(INVENTRY.GetAllowReturnIfNoUniqueBinOption(ItemTypes.Gauge));
+            Assert.False(INVENTRY.GetAllowReturnIfNoUniqueBinOption(ItemTypes.Expendable));
+        }
     }
 }
