@@ -46,6 +46,15 @@ namespace ValviVik.CribMaster.Data
             return "_reqDetReasonCode";
         }
 
+        /// <summary>
+        /// Both key parts are joined with a comma so two rows that share a reason code but differ in
+        /// status get distinct ids.
+        /// </summary>
+        protected override object GetIdValue()
+        {
+            return _reqDetReasonCode + "," + _reqDetStatusNo.ToString();
+        }
+
         [DataObjectField(true, false)]
         public string ReqDetReasonCode
         {

@@ -101,5 +101,21 @@ namespace ValviVik.Tests.CribMasterData
             VENDOR.DeleteByKey("V3");
             Assert.Equal(0L, CribMasterDatabase.Scalar("SELECT COUNT(*) FROM BLANKETPO WHERE VendorNumber = 'V3'"));
         }
+
+        [Fact]
+        public void ReasonCodeLosesEachStatusRemovedFromIt()
+        {
+            ReqDetReasonCode code = ReqDetReasonCode.Create();
+            code.ReqDetReasonCodeMember = "RS1";
+            code.AddStatus(1);
+            code.AddStatus(2);
+            code = code.Save();
+            Assert.Equal(2L, CribMasterDatabase.Scalar("SELECT COUNT(*) FROM REQDETREASONCODEEXT WHERE ReqDetReasonCode = 'RS1'"));
+
+            code.RemoveStatus(1);
+            code.RemoveStatus(2);
+            code.Save();
+            Assert.Equal(0L, CribMasterDatabase.Scalar("SELECT COUNT(*) FROM REQDETREASONCODEEXT WHERE ReqDetReasonCode = 'RS1'"));
+        }
     }
 }
