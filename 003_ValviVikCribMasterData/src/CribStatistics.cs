@@ -77,7 +77,6 @@ namespace ValviVik.CribMaster.Data
             }
         }
 
-        [DisplayColumn("# of bins", 1)]
         public int? Crib
         {
             get
@@ -95,6 +94,7 @@ namespace ValviVik.CribMaster.Data
             }
         }
 
+        [DisplayColumn("# of bins", 1)]
         public int? BinCount
         {
             get

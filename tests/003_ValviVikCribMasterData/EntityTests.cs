@@ -1,6 +1,8 @@
+using System.Linq;
 using Csla;
 using Csla.Validation;
 using ValviVik.CribMaster.Data;
+using ValviVik.CribMaster.Util;
 using Xunit;
 
 namespace ValviVik.Tests.CribMasterData
@@ -116,6 +118,13 @@ namespace ValviVik.Tests.CribMasterData
             code.RemoveStatus(2);
             code.Save();
             Assert.Equal(0L, CribMasterDatabase.Scalar("SELECT COUNT(*) FROM REQDETREASONCODEEXT WHERE ReqDetReasonCode = 'RS1'"));
+        }
+
+        [Fact]
+        public void StatisticsGridShowsTheBinCountUnderItsHeading()
+        {
+            Assert.Equal("BinCount", typeof(CribStatistics).GetProperties().Single(p =>
+                (p.GetCustomAttributes(typeof(DisplayColumnAttribute), false).FirstOrDefault() as DisplayColumnAttribute)?.Caption == "# of bins").Name);
         }
     }
 }
