@@ -19,6 +19,15 @@ namespace ValviVik.Tests.CribMasterData
         }
 
         [Fact]
+        public void PendingChangesAreListedInRevisionOrder()
+        {
+            // The upgrade runs the list from the first change above the stored revision, so a change
+            // listed after a later revision would run a second time.
+            SchemaChange[] list = SchemaChangeMgr.PendingSchemaChangeList;
+            Assert.Equal(list.OrderBy(c => c.Revision), list);
+        }
+
+        [Fact]
         public void EveryMappedTableAnswers()
         {
             SchemaCheckList checks = SchemaCheckList.GetList();

@@ -621,15 +621,15 @@ namespace ValviVik.CribMaster.Data.Schema
 			new SchemaChange("pSalesItem", "PLMaxLockerCapacity", ChangeType.DCM_ADDFIELD, DataTypeEnum.dbInteger, 0, 3 ), 
 			new SchemaChange("pSalesItem", "DefaultIssueType", ChangeType.DCM_ADDFIELD, DataTypeEnum.dbText, 12, 3 ), 
 			new SchemaChange("pSalesItem", "CustomerItemNumber", ChangeType.DCM_ADDFIELD, DataTypeEnum.dbText, 30, 3 ), 
-			new SchemaChange("pSalesItem", "PSPieBin", ChangeType.DCM_ADDFIELD, DataTypeEnum.dbBoolean, 0, 4 ), 
 			new ExecuteFunctionSchemaChange( new SchemaChangeExecute(CustomChanges.AddSolGenUsageTypes), "", ChangeType.DCM_EXECFUNCTION, 3 ){RefName1="Add Usage Types to Solution Generator"},
+			new SchemaChange("pSalesItem", "PSPieBin", ChangeType.DCM_ADDFIELD, DataTypeEnum.dbBoolean, 0, 4 ), 
 
 			//Opportunity Item
 			new SchemaChange("OpportunityItem", "PLPushover", ChangeType.DCM_ADDFIELD, DataTypeEnum.dbBoolean, 0, 4 ), 
+			new SchemaChange("OpportunityItem", "PSPieBin", ChangeType.DCM_ADDFIELD, DataTypeEnum.dbBoolean, 0, 4 ),
 
 			//Opportunity
 			new SchemaChange("Opportunity", "SafetyStockLevel",ChangeType.DCM_ADDFIELD, DataTypeEnum.dbByte, 0, 5 ), 
-			new SchemaChange("OpportunityItem", "PSPieBin", ChangeType.DCM_ADDFIELD, DataTypeEnum.dbBoolean, 0, 4 ),
 			new ExecuteFunctionSchemaChange( new SchemaChangeExecute(CustomChanges.AddSolGenStockLevelTypes), "", ChangeType.DCM_EXECFUNCTION, 5 ){RefName1="Add Safety Stock Level types to Solution Generator"},
 			
 			//Opportunity Item
