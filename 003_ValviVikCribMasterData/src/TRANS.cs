@@ -851,7 +851,7 @@ namespace ValviVik.CribMaster.Data
             bool result = true;
             if (!String.IsNullOrEmpty(target.Bin)
                 && (target.Crib.GetValueOrDefault() != STATION.CribOf(target.CribBin) 
-                    || target.Crib == null))
+                    && target.Crib != null))
             {
                 target.CribBin = STATION.GetCribBin(target.Crib.Value, STATION.BinOf(target.CribBin));
             } 

@@ -44,6 +44,18 @@ namespace ValviVik.Tests.CribMasterData
         }
 
         [Fact]
+        public void ClearedCribLeavesTheCribBinAndIsReportedMissing()
+        {
+            Stock.Item("ST9");
+            TRANS issue = TRANS.Create(Stock.Bin(10, "S09", "ST9"), "ISSUE");
+
+            // Crib's setter is internal to the product.
+            typeof(TRANS).GetProperty("Crib").SetValue(issue, null);
+            Assert.Equal("10-S09", issue.CribBin);
+            Assert.Contains(issue.BrokenRulesCollection, r => r.Property == "Crib");
+        }
+
+        [Fact]
         public void CorrectedTransactionKeepsTheOriginalAsXtran()
         {
             Stock.Item("ST2");
