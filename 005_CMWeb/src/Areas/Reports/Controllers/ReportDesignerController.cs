@@ -276,7 +276,7 @@ namespace CMWeb.Areas.Reports.Controllers
     {
       var cultureName = Stimulsoft.Report.Mvc.StiMvcDesigner.GetLocalizationName(Request);
       var dir = Server.MapPath("~/Content/Localization/");
-      return Stimulsoft.Report.Mvc.StiMvcDesigner.GetLocalizationResult(dir + cultureName);
+      return Stimulsoft.Report.Mvc.StiMvcDesigner.GetLocalizationResult(dir + Path.GetFileName(cultureName));
     }
     [CheckPermission]
     [LicenseSecurity]
