@@ -1,15 +1,18 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Security.Principal;
 using System.Web.Mvc;
 using System.Xml.Linq;
 using CMWeb.Areas.DataManager.Reports;
 using CMWeb.Areas.Reports.Controllers;
+using CMWeb.Areas.Reports.Models;
 using CMWeb.Util;
 using DevExpress.DataAccess.ConnectionParameters;
 using DevExpress.Web.Mvc;
 using DevExpress.XtraReports.UI;
 using PrireZa.ImportManager.Data;
+using ValviVik.CribMaster.Data.Util;
 using ValviVik.CribMaster.BOL.Ranger;
 using ValviVik.Tests.ImportManagerData;
 using ValviVik.Tests.WebBase;
@@ -86,6 +89,29 @@ namespace ValviVik.Tests.Site
             Assert.Equal(new[] { "Base" }, connections.GetConnectionDescriptions().Keys);
             var parameters = Assert.IsType<CustomStringConnectionParameters>(connections.GetDataConnectionParameters("Base"));
             Assert.Contains("Initial Catalog=" + live.Name, parameters.ConnectionString);
+        }
+
+        [Fact]
+        public void EmployeeUsageUnderSiteFilteringLeavesOutAnotherSitesUsage()
+        {
+            // The viewer's site U1 has a child site U2 (an employee and an issue there); U3EMP drew 2 on site U3.
+            live.Scalar("INSERT INTO SITEPROFILE (SiteID, SiteName, PARENTSITEID) VALUES ('U1', 'U1', NULL), ('U2', 'U2', 'U1'), ('U3', 'U3', NULL);" +
+                "INSERT INTO CRIB (Crib, Name, SiteID) VALUES (5302, 'U2', 'U2'), (5303, 'U3', 'U3');" +
+                "INSERT INTO EMPLOYEE (Id, Name, EmployeeSiteID) VALUES ('U1VIEW', 'V', 'U1'), ('U2EMP', 'E', 'U2'), ('U3EMP', 'E', 'U3');" +
+                "INSERT INTO TRANS (Crib, Item, TypeDescription, Transdate, Quantity, Cost, IssuedTo) VALUES (5302, 'U', 'ISSUE', NOW(), 1, 1, 'U2EMP'), (5303, 'U', 'ISSUE', NOW(), 2, 10, 'U3EMP')");
+            var web = new WebRequest("EmployeeUsage", "_EmployeeUsageStackedBar", "GET", null);
+            web.Current.User = new GenericPrincipal(new GenericIdentity("U1VIEW"), new string[0]);
+            GlobalSettingsCache.Write("Options", "SiteFiltering", true);
+            try
+            {
+                var chart = (PartialViewResult)web.Attach(new EmployeeUsageController())._EmployeeUsageStackedBar(
+                    new EmployeeUsageReportMonthlyModel { EmployeeID = "U3EMP", FromDate = DateTime.Today.AddDays(-1), ToDate = DateTime.Today });
+                Assert.Empty((System.Collections.IEnumerable)chart.Model);
+            }
+            finally
+            {
+                GlobalSettingsCache.Write("Options", "SiteFiltering", false);
+            }
         }
 
         int NewMachine(byte type, int rows)

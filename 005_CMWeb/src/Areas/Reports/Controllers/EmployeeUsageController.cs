@@ -222,7 +222,7 @@ namespace CMWeb.Areas.Reports.Controllers
                 if(GlobalSettingsCache.CribSecurity)
                     filter.AppendWhereSQL("and", string.Format("Exists (select e.ID from vemployeesite ves inner join employee e on e.EmployeeSiteID = ves.SITEID where XEmployeeDay.EmployeeID = e.ID and ves.EMPLOYEEID = {0} and ves.SITEACCESSOPTION <> 0)", QuoteSqlLiteral(Global.CurrentEmployee.Id)));
                 else
-                    filter.AppendWhereSQL("and", string.Format("(XEmployeeDay.SiteID={0} OR EXISTS (SELECT * FROM SITEPROFILE sp inner join employee e on e.EmployeeSiteID = sp.SITEID inner join XEmployeeDay xed on sp.SITEID = xed.SiteID WHERE sp.PARENTSITEID={0})) ", QuoteSqlLiteral(Global.CurrentEmployee.EmployeeSiteID)));
+                    filter.AppendWhereSQL("and", string.Format("(XEmployeeDay.SiteID={0} OR EXISTS (SELECT * FROM SITEPROFILE sp WHERE sp.SITEID = XEmployeeDay.SiteID AND sp.PARENTSITEID={0})) ", QuoteSqlLiteral(Global.CurrentEmployee.EmployeeSiteID)));
             }
 
             if (!string.IsNullOrEmpty(r.TransType))
@@ -277,7 +277,7 @@ namespace CMWeb.Areas.Reports.Controllers
                     if(GlobalSettingsCache.CribSecurity)
                         filter.AppendWhereSQL("and", string.Format("Exists (select e.ID from vemployeesite ves inner join employee e on e.EmployeeSiteID = ves.SITEID where XEmployeeDay.EmployeeID = e.ID and ves.EMPLOYEEID = {0} and ves.SITEACCESSOPTION <> 0)", QuoteSqlLiteral(Global.CurrentEmployee.Id)));
                     else
-                        filter.AppendWhereSQL("and", string.Format("(XEmployeeDay.SiteID={0} OR EXISTS (SELECT * FROM SITEPROFILE sp inner join employee e on e.EmployeeSiteID = sp.SITEID inner join XEmployeeDay xed on sp.SITEID = xed.SiteID WHERE sp.PARENTSITEID={0})) ", QuoteSqlLiteral(Global.CurrentEmployee.EmployeeSiteID)));
+                        filter.AppendWhereSQL("and", string.Format("(XEmployeeDay.SiteID={0} OR EXISTS (SELECT * FROM SITEPROFILE sp WHERE sp.SITEID = XEmployeeDay.SiteID AND sp.PARENTSITEID={0})) ", QuoteSqlLiteral(Global.CurrentEmployee.EmployeeSiteID)));
                 }
 
                 if (!string.IsNullOrEmpty(r.TransType))
@@ -362,7 +362,7 @@ namespace CMWeb.Areas.Reports.Controllers
                         if(GlobalSettingsCache.CribSecurity)
                             report.Dictionary.Variables.Add("vSites", string.Format("Exists (select e.ID from vemployeesite ves inner join employee e on e.EmployeeSiteID = ves.SITEID where XEmployeeDay.EmployeeID = e.ID and ves.EMPLOYEEID = {0} and ves.SITEACCESSOPTION <> 0)", QuoteSqlLiteral(Global.CurrentEmployee.Id)));
                         else
-                            report.Dictionary.Variables.Add("vSites", string.Format("(XEmployeeDay.SiteID={0} OR EXISTS (SELECT * FROM SITEPROFILE sp inner join employee e on e.EmployeeSiteID = sp.SITEID inner join XEmployeeDay xed on sp.SITEID = xed.SiteID WHERE sp.PARENTSITEID={0})) ", QuoteSqlLiteral(Global.CurrentEmployee.EmployeeSiteID)));
+                            report.Dictionary.Variables.Add("vSites", string.Format("(XEmployeeDay.SiteID={0} OR EXISTS (SELECT * FROM SITEPROFILE sp WHERE sp.SITEID = XEmployeeDay.SiteID AND sp.PARENTSITEID={0})) ", QuoteSqlLiteral(Global.CurrentEmployee.EmployeeSiteID)));
                     }
                 }
                 else
@@ -375,7 +375,7 @@ namespace CMWeb.Areas.Reports.Controllers
                         if(GlobalSettingsCache.CribSecurity)
                             report.Dictionary.Variables.Add("vSites", string.Format("Exists (select e.ID from vemployeesite ves inner join employee e on e.EmployeeSiteID = ves.SITEID where XEmployeeDay.EmployeeID = e.ID and ves.EMPLOYEEID = {0} and ves.SITEACCESSOPTION <> 0)", QuoteSqlLiteral(Global.CurrentEmployee.Id)));
                         else
-                            report.Dictionary.Variables.Add("vSites", string.Format("(XEmployeeDay.SiteID={0} OR EXISTS (SELECT * FROM SITEPROFILE sp inner join employee e on e.EmployeeSiteID = sp.SITEID inner join XEmployeeDay xed on sp.SITEID = xed.SiteID WHERE sp.PARENTSITEID={0})) ", QuoteSqlLiteral(Global.CurrentEmployee.EmployeeSiteID)));
+                            report.Dictionary.Variables.Add("vSites", string.Format("(XEmployeeDay.SiteID={0} OR EXISTS (SELECT * FROM SITEPROFILE sp WHERE sp.SITEID = XEmployeeDay.SiteID AND sp.PARENTSITEID={0})) ", QuoteSqlLiteral(Global.CurrentEmployee.EmployeeSiteID)));
                     }
 
                     if (drillDownPath.Contains("Item") && !(dlevel < Utils.GetDrillDownlevel("Item", DDPath)))
