@@ -240,6 +240,20 @@ namespace ValviVik.Tests.Site
         }
 
         [Fact]
+        public void StockUsageReportOfAMonthCellEndsWithThatMonth()
+        {
+            // Site H15: a drill issued on the 10th of last month, a bit on the 1st of this month.
+            site.Sql("INSERT INTO SITEPROFILE (SiteID, SiteName) VALUES ('H15', 'Site 15'); INSERT INTO CRIB (Crib, Name, SiteID, CribType) VALUES (1515, 'Crib 15', 'H15', 27);" +
+                "INSERT INTO TRANS (Crib, CribBin, Item, TypeDescription, Transdate, Quantity, Cost) VALUES (1515, '1515-A', 'D27DRILL', 'ISSUE', @0, 1, 10), (1515, '1515-B', 'D27BIT', 'ISSUE', @1, 1, 4)",
+                MonthStart.AddMonths(-1).AddDays(9), MonthStart);
+            SitePage drill = Follow(Dashboard("StockUsage", "FromDate", From, "ToDate", To, "siteids", "H15"), "DrillDown");
+            browser.Get(HttpUtility.HtmlDecode(Regex.Match(Follow(drill, "_StockUsagePivot").Html, "href=\"/([^\"]*)\">1515 " + LastMonth + "<").Groups[1].Value));
+            string[] report = Rows(Follow(drill, "GetReportSnapshot"));
+            Assert.Contains(report, r => r.Contains("|D27DRILL|"));
+            Assert.DoesNotContain(report, r => r.Contains("|D27BIT|"));
+        }
+
+        [Fact]
         public void SystemHealthGlobalChartsGiveTheSitesDeadLowAndOverStock()
         {
             SitePage health = browser.Get("Reports/SystemHealth/SystemHealth");

@@ -349,7 +349,7 @@ namespace CMWeb.Areas.Reports.Controllers
             
           
             
-                report.Dictionary.Variables.Add("Dates", new DateTimeRange(sDate, eDate.AddDays(1).AddSeconds(-1)));
+                report.Dictionary.Variables.Add("Dates", new DateTimeRange(sDate, eDate.Date.AddDays(1).AddSeconds(-1)));
                 report.Dictionary.Variables.Add("vEmployeeIDs", string.Format("EmployeeID = '{0}'",data[0]["EmployeeID"]));
                 if (gridTotals == GridTotals.GT || data == null)
                 {

@@ -371,7 +371,7 @@ namespace CMWeb.Areas.Reports.Controllers
 
             // The end bound is pushed one day further and one second back, so a date-only ToDate
             // still covers that whole day in the report.
-            report.Dictionary.Variables.Add("Dates", new DateTimeRange(start, end.AddDays(1).AddSeconds(-1)));
+            report.Dictionary.Variables.Add("Dates", new DateTimeRange(start, end.Date.AddDays(1).AddSeconds(-1)));
             report.Dictionary.Variables.Add("vSiteIDs", string.Format("SiteID = '{0}'", data[0]["SiteID"]));
 
             if (datatype == GridTotals.GT || data == null)

@@ -360,7 +360,7 @@ namespace CMWeb.Areas.Reports.Controllers
                 if (gridTotal == GridTotals.RT)
                     report.Dictionary.Variables.Add("Dates", new Stimulsoft.Report.DateTimeRange(model.FromDate.Value, model.ToDate.Value.AddDays(1).AddSeconds(-1)));
                 else
-                    report.Dictionary.Variables.Add("Dates", new Stimulsoft.Report.DateTimeRange(fromDate, toDate.AddDays(1).AddSeconds(-1)));
+                    report.Dictionary.Variables.Add("Dates", new Stimulsoft.Report.DateTimeRange(fromDate, toDate.Date.AddDays(1).AddSeconds(-1)));
 
                 if ((drillDownStr.Contains("SiteID")) && (Utils.GetDrillDownlevel("SiteID", splitDrilldown) <= siteLevel))
                 {
