@@ -254,6 +254,17 @@ namespace ValviVik.Tests.Site
         }
 
         [Fact]
+        public void SiteUsageReportOfAnItemCellWithAQuoteInItsNumber()
+        {
+            site.Sql("INSERT INTO SITEPROFILE (SiteID, SiteName) VALUES ('H5', 'Site 5'); INSERT INTO CRIB (Crib, Name, SiteID, CribType) VALUES (1505, 'Crib 5', 'H5', 27);" +
+                "INSERT INTO INVENTRY (ItemNumber, Description1, ItemType) VALUES ('H5O''RING', 'O-ring 5', 0);" +
+                "INSERT INTO TRANS (Crib, CribBin, Item, TypeDescription, Transdate, Quantity, Cost) VALUES (1505, '1505-A', 'H5O''RING', 'ISSUE', NOW(), 4, 2)");
+            SitePage month = Follow(Follow(Dashboard("SiteUsage", "FromDate", From, "ToDate", To, "siteids", "H5"), "_SiteUsageStackedBar"), "SiteUsageStackedBarDrill\\?month=" + ThisMonth);
+            browser.Get(HttpUtility.HtmlDecode(Regex.Match(Follow(month, "_SiteUsagePivot").Html, "href=\"/([^\"]*)\">H5O&#39;RING<").Groups[1].Value));
+            Assert.Contains(Rows(Follow(month, "GetReportSnapshot")), r => r.Contains("|H5O'RING|O-ring 5|"));
+        }
+
+        [Fact]
         public void SystemHealthGlobalChartsGiveTheSitesDeadLowAndOverStock()
         {
             SitePage health = browser.Get("Reports/SystemHealth/SystemHealth");

@@ -372,7 +372,7 @@ namespace CMWeb.Areas.Reports.Controllers
             // The end bound is pushed one day further and one second back, so a date-only ToDate
             // still covers that whole day in the report.
             report.Dictionary.Variables.Add("Dates", new DateTimeRange(start, end.Date.AddDays(1).AddSeconds(-1)));
-            report.Dictionary.Variables.Add("vSiteIDs", string.Format("SiteID = '{0}'", data[0]["SiteID"]));
+            report.Dictionary.Variables.Add("vSiteIDs", string.Format("SiteID = '{0}'", data[0]["SiteID"].ToString().Replace("'", "''")));
 
             if (datatype == GridTotals.GT || data == null)
             {
@@ -393,7 +393,7 @@ namespace CMWeb.Areas.Reports.Controllers
                     report.Dictionary.Variables.Add("vCrib", string.Format("Crib = {0}", data[0]["Crib"]));
 
                 if (DrillDownSearchPath.Contains("Item") && Level >= Utils.GetDrillDownlevel("Item", DrillDownpath))
-                    report.Dictionary.Variables.Add("vItem", string.Format("Item = '{0}'", data[0]["Item"]));
+                    report.Dictionary.Variables.Add("vItem", string.Format("Item = '{0}'", data[0]["Item"].ToString().Replace("'", "''")));
 
                 if (DrillDownSearchPath.Contains("ItemClass") && Level >= Utils.GetDrillDownlevel("ItemClass", DrillDownpath))
                 {
@@ -413,7 +413,7 @@ namespace CMWeb.Areas.Reports.Controllers
                 {
                     if (dpath.Contains("User") && nIndex <= Level)
                     {
-                        pathstructure += string.Format("{0} = '{1}'|", dpath, data[0][dpath].ToString());
+                        pathstructure += string.Format("{0} = '{1}'|", dpath, data[0][dpath].ToString().Replace("'", "''"));
                     }
                     nIndex++;
                 }
