@@ -237,6 +237,9 @@ namespace ValviVik.Tests.Site
             string[] pivot = Rows(Follow(Follow(Dashboard("StockUsage", "FromDate", From, "ToDate", To, "siteids", "D27"), "DrillDown"), "_StockUsagePivot"));
             Assert.Contains(pivot, r => r.StartsWith("D27|2727|") && r.EndsWith("|8.0000|2"));
             Assert.Contains(pivot, r => r.StartsWith("D27|2727|") && r.EndsWith("|30.0000|3"));
+            // With no site chosen, every site's.
+            pivot = Rows(Follow(Follow(Dashboard("StockUsage", "FromDate", From, "ToDate", To), "DrillDown"), "_StockUsagePivot"));
+            Assert.Contains(pivot, r => r.StartsWith("D27|2727|") && r.EndsWith("|30.0000|3"));
         }
 
         [Fact]

@@ -112,7 +112,7 @@ namespace CMWeb.Areas.Reports.Controllers
             // The bound parameter is replaced by the model kept in session, so the grid always
             // reflects the last valid Save and never the query string.
             r = Session["StockUsageReportModel"] as UsageReportMonthlyModel;
-            var sites = r.SiteID.Split(new Char[] { ',' });
+            var sites = r.SiteID?.Split(new Char[] { ',' });
 
             // The query is re-run on every pivot callback, including paging and drill-down clicks.
             transdetailrows = GetStockUsageDetailData(r);
