@@ -114,6 +114,29 @@ namespace ValviVik.Tests.Site
             }
         }
 
+        [Fact]
+        public void StockUsageUnderCribSecurityServesAnEmployeeWithAQuoteInItsId()
+        {
+            live.Scalar("INSERT INTO SITEPROFILE (SiteID, SiteName) VALUES ('U4', 'U4'); INSERT INTO CRIB (Crib, Name, SiteID) VALUES (5304, 'U4', 'U4');" +
+                "INSERT INTO EMPLOYEE (Id, Name, EmployeeSiteID) VALUES ('U4''V', 'V', 'U4'); INSERT INTO EMPLOYEESITE (EmployeeID, SiteID, SiteAccessOption) VALUES ('U4''V', 'U4', 1);" +
+                "INSERT INTO TRANS (Crib, Item, TypeDescription, Transdate, Quantity, Cost) VALUES (5304, 'U', 'ISSUE', NOW(), 1, 3)");
+            var web = new WebRequest("StockUsage", "_StockUsagePivot", "GET", null);
+            web.Current.User = new GenericPrincipal(new GenericIdentity("U4'V"), new string[0]);
+            web.Current.Session["StockUsageReportModel"] = new UsageReportMonthlyModel { FromDate = DateTime.Today, ToDate = DateTime.Today };
+            GlobalSettingsCache.Write("Options", "SiteFiltering", true);
+            GlobalSettingsCache.CribSecurity = true;
+            try
+            {
+                var pivot = (PartialViewResult)web.Attach(new StockUsageController())._StockUsagePivot(null, null, null, null, null);
+                Assert.Equal("U4", Assert.Single((System.Collections.Generic.List<StockUsageMonthModel>)pivot.Model).SiteID);
+            }
+            finally
+            {
+                GlobalSettingsCache.Write("Options", "SiteFiltering", false);
+                GlobalSettingsCache.CribSecurity = false;
+            }
+        }
+
         int NewMachine(byte type, int rows)
         {
             int machine = pending.Insert("INSERT INTO Machine (JobID, MachineName, MachineType, CribNumber, StartingDrawerNo, RowCount) VALUES (51, 'M" + type + "', " + type + ", 9, 4, " + rows + ")");

@@ -224,8 +224,8 @@ namespace CMWeb.Areas.Reports.Controllers
                 // With crib security, the filter is built from the employee Id. Without it, the
                 // filter is built from the employee's own site ID.
                 if (GlobalSettingsCache.CribSecurity)
-                    sb.AppendWhereSQL(" and", string.Format(SiteFilterManager.CreateSiteFilter("XTransDay", "SITEID", "SITEID", "", ""),
-                        "'" + SecurityManager.Global.CurrentEmployee.Id + "'"));
+                    sb.AppendWhereSQL(" and", SiteFilterManager.CreateSiteFilter("XTransDay", "SITEID", "SITEID", "", ""),
+                        SecurityManager.Global.CurrentEmployee.Id);
                 else
                 {
                     sb.AppendWhereSQL(" and", string.Format(SiteFilterManager.CreateInSiteFilter("XTransDay", "SITEID", "SITEID", "", ""),
@@ -332,7 +332,7 @@ namespace CMWeb.Areas.Reports.Controllers
                 {
                     if (GlobalSettingsCache.CribSecurity)
                         report.Dictionary.Variables.Add("vSiteIDs", string.Format(SiteFilterManager.CreateSiteFilter("XTransDay", "SITEID", "SITEID", "", ""),
-                            "'" + SecurityManager.Global.CurrentEmployee.Id + "'"));
+                            "'" + SecurityManager.Global.CurrentEmployee.Id.Replace("'", "''") + "'"));
                     else
                     {
                         report.Dictionary.Variables.Add("vSiteIDs", string.Format(SiteFilterManager.CreateInSiteFilter("XTransDay", "SITEID", "SITEID", "", ""),
@@ -374,7 +374,7 @@ namespace CMWeb.Areas.Reports.Controllers
                 {
                     if (GlobalSettingsCache.CribSecurity)
                         report.Dictionary.Variables.Add("vSiteIDs", string.Format(SiteFilterManager.CreateSiteFilter("XTransDay", "SITEID", "SITEID", "", ""),
-                            "'" + SecurityManager.Global.CurrentEmployee.Id + "'"));
+                            "'" + SecurityManager.Global.CurrentEmployee.Id.Replace("'", "''") + "'"));
                     else
                     {
                         report.Dictionary.Variables.Add("vSiteIDs", string.Format(SiteFilterManager.CreateInSiteFilter("XTransDay", "SITEID", "SITEID", "", ""),
