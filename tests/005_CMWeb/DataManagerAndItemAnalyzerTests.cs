@@ -344,6 +344,10 @@ namespace ValviVik.Tests.Site
             Assert.Contains("Rows failed: 1. Failed row numbers: 13", Upload(browser, "ItemAnalyzer/Item/FileImport", "ucParseConfigFile", "items.xlsx", workbook).Html);
             Assert.Equal("Uploaded 16", site.Sql("SELECT ItemDescription FROM " + pending + ".pSalesItem WHERE CustomerItemNumber = 'U16-1'"));
             Assert.Equal(0L, Convert.ToInt64(site.Sql("SELECT COUNT(*) FROM " + pending + ".pSalesItem WHERE ItemDescription = 'Nameless 16'")));
+            // The upload is the user's own: its page shows it, another user's does not.
+            Assert.Contains("<p id=\"uploaded\">Items$</p>", browser.Get("ItemAnalyzer/Item/GridProperties").Html);
+            site.AddEmployee("IA16C", "Ia16pass");
+            Assert.DoesNotContain("id=\"uploaded\"", site.LogIn("IA16C", "Ia16pass").Get("ItemAnalyzer/Item/GridProperties").Html);
 
             // The repository built from the cribs' bins takes the toolbox item of crib 1 (its bin's position 10 sizes it whatever bin follows).
             site.Sql("INSERT INTO INVENTRY (ItemNumber, Description1, TrackLotNumber) VALUES ('TB16', 'Toolbox 16', 0); INSERT INTO STATION (CribBin, Crib, Bin, Item, BinCapacity) VALUES ('01-TB16', 1, 'TB-10', 'TB16', 10)");

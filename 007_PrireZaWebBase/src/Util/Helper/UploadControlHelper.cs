@@ -33,27 +33,43 @@ namespace PrireZa.Web.Base.Util.Helper
             }
         }
 
-        public static string ImportObject { get; set; }
+        /// <summary>
+        /// The upload's state is the user's own, kept in the session under its name: an upload's
+        /// callback and the action or later request that reads what it left run in that user's
+        /// session, so another user's upload never takes the file, job or site.
+        /// </summary>
+        private static T UploadState<T>(string name)
+        {
+            object value = HttpContext.Current.Session["UploadControlHelper_" + name];
+            return value == null ? default(T) : (T)value;
+        }
 
-        public static string RuleFile { get; set; }
+        private static void UploadState(string name, object value)
+        {
+            HttpContext.Current.Session["UploadControlHelper_" + name] = value;
+        }
 
-        public static int JobId { get; set; }
+        public static string ImportObject { get { return UploadState<string>("ImportObject"); } set { UploadState("ImportObject", value); } }
 
-        public static int OpportunityId { get; set; }
+        public static string RuleFile { get { return UploadState<string>("RuleFile"); } set { UploadState("RuleFile", value); } }
 
-        public static int ApproveFlag { get; set; }
+        public static int JobId { get { return UploadState<int>("JobId"); } set { UploadState("JobId", value); } }
 
-        public static int MatchingFlag { get; set; }
+        public static int OpportunityId { get { return UploadState<int>("OpportunityId"); } set { UploadState("OpportunityId", value); } }
 
-        public static int importedrows { get; set; }
+        public static int ApproveFlag { get { return UploadState<int>("ApproveFlag"); } set { UploadState("ApproveFlag", value); } }
 
-        public static string SiteID { get; set; }
+        public static int MatchingFlag { get { return UploadState<int>("MatchingFlag"); } set { UploadState("MatchingFlag", value); } }
 
-        public static string Status { get; set; }
+        public static int importedrows { get { return UploadState<int>("importedrows"); } set { UploadState("importedrows", value); } }
 
-        public static string SavedFile { get; set; }
+        public static string SiteID { get { return UploadState<string>("SiteID"); } set { UploadState("SiteID", value); } }
 
-        public static string ObjectType { get; set; }
+        public static string Status { get { return UploadState<string>("Status"); } set { UploadState("Status", value); } }
+
+        public static string SavedFile { get { return UploadState<string>("SavedFile"); } set { UploadState("SavedFile", value); } }
+
+        public static string ObjectType { get { return UploadState<string>("ObjectType"); } set { UploadState("ObjectType", value); } }
 
         public class UploadControlFilesStorage
         {
@@ -72,9 +88,9 @@ namespace PrireZa.Web.Base.Util.Helper
             }
         }
 
-        public static List<string> uploadedList = null;
+        public static List<string> uploadedList { get { return UploadState<List<string>>("uploadedList"); } set { UploadState("uploadedList", value); } }
 
-        public static DataSet machineConfigurationDataSet = null;
+        public static DataSet machineConfigurationDataSet { get { return UploadState<DataSet>("machineConfigurationDataSet"); } set { UploadState("machineConfigurationDataSet", value); } }
 
         #endregion
 
@@ -161,7 +177,7 @@ namespace PrireZa.Web.Base.Util.Helper
             e.CallbackData = String.Format(MultiLanguageHelper.Localize("File_0_has_been_processed") + "<br>", HttpUtility.HtmlEncode(e.UploadedFile.FileName)) + excelParser.ParseExcelFile(JobId, SiteID);
         }
         
-        public static string WorkDirectory { get; set; }
+        public static string WorkDirectory { get { return UploadState<string>("WorkDirectory"); } set { UploadState("WorkDirectory", value); } }
 
         public static void HideFileTab(MVCxSpreadsheet spreadsheet)
         {
