@@ -216,8 +216,8 @@ namespace CMWeb
         }
 
         /// <summary>
-        /// Non-HTTP exceptions count as 500; codes other than 404 and 500 redirect back to the path
-        /// that was asked for.
+        /// Non-HTTP exceptions count as 500; codes other than 404 (a forbidden or bad request, say)
+        /// go to the error page too, as the path asked for would only fail again.
         /// </summary>
         protected void Application_Error(object sender, EventArgs e)
         {
@@ -245,7 +245,7 @@ namespace CMWeb
             }
             else
             {
-                targetPath = Request.Path;
+                targetPath = "~/Home/Error";
             }
 
             // Before the session is acquired (a path refused by request validation) there is no

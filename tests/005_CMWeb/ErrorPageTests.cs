@@ -33,6 +33,8 @@ namespace ValviVik.Tests.Site
             Assert.Equal("/Home/Error", refused.Address.AbsolutePath);
             Assert.Equal("Error", refused.Title);
             Assert.DoesNotContain("PlNoSuchScreen", refused.Html);
+            // A forbidden path (403) ends on the error page too, not in a loop of redirects to itself.
+            Assert.Equal("/Home/Error", browser.Get("Web.config").Address.AbsolutePath);
         }
     }
 }
