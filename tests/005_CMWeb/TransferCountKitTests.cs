@@ -313,10 +313,10 @@ namespace ValviVik.Tests.Site
             string lot = site.Sql("SELECT LotNo FROM LOTNUMBER WHERE LotNumber = 'TLT-A'").ToString();
             SiteClient browser = site.LogIn("M2TLT1", "Tlt123");
 
-            // Transfer now refuses it without its lot (the second time as the lot to ask); the source bins offer the item's lots.
+            // Transfer now refuses it without its lot, the second time asking for the item's lot; the source bins offer the item's lots.
             SitePage screen = EnterTransfer(browser, "TLT-I1", "1-TLT1", "1-TLT2", "3");
             Assert.Contains("A lot number is required for item", Send(browser, screen, "OnTransferNow", null, "status", "1").Html);
-            Assert.Contains("A lot number is required for item", Send(browser, screen, "OnTransferNow", null, "status", "1").Html);
+            Assert.Contains("{\"LNValid\":\"true\",\"ItemNumber\":\"TLT-I1\"}", Send(browser, screen, "OnTransferNow", null, "status", "1").Html);
             SitePage from = browser.Get("Go/TransferItems/_FromLocationGrid/");
             Assert.Contains(">TLT-A</option>", from.Html);
             Send(browser, from, "LotNumberOkay", null, "lotNo", lot);

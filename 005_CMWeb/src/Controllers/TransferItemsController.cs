@@ -346,16 +346,16 @@ namespace CMWeb.Controllers
                         }
                         else
                         {
-                            if (CMSession.Controller["LotNumberItemNumber"] != null)
-                            {
-                                return Json(new { LNValid = "true", ItemNumber = CMSession.Controller["LotNumberItemNumber"].ToString()});
-                            }
-
-                            else if (ExceptionHelper.GetFirstBrokenRule(tr, RuleSeverity.Warning, ref message))
+                            if (ExceptionHelper.GetFirstBrokenRule(tr, RuleSeverity.Warning, ref message))
                                 status = "2";
                             else
                                 status = "9";
                         }
+                    }
+                    // CheckFixableRules names the item only when the lot it needs is missing: the lot is asked for.
+                    else if (CMSession.Controller["LotNumberItemNumber"] != null)
+                    {
+                        return Json(new { LNValid = "true", ItemNumber = CMSession.Controller["LotNumberItemNumber"].ToString()});
                     }
                     else
                     {
