@@ -350,7 +350,7 @@ namespace CMWeb.Areas.Reports.Controllers
           
             
                 report.Dictionary.Variables.Add("Dates", new DateTimeRange(sDate, eDate.Date.AddDays(1).AddSeconds(-1)));
-                report.Dictionary.Variables.Add("vEmployeeIDs", string.Format("EmployeeID = '{0}'",data[0]["EmployeeID"].ToString().Replace("'", "''")));
+                report.Dictionary.Variables.Add("vEmployeeIDs", string.Format("EmployeeID = {0}", QuoteSqlLiteral(data[0]["EmployeeID"])));
                 if (gridTotals == GridTotals.GT || data == null)
                 {
                     Utils.SetItemClassVariable(re.ItemClass,report);
@@ -379,7 +379,7 @@ namespace CMWeb.Areas.Reports.Controllers
                     }
 
                     if (drillDownPath.Contains("Item") && !(dlevel < Utils.GetDrillDownlevel("Item", DDPath)))
-                        report.Dictionary.Variables.Add("vItem", string.Format("Item = '{0}'", data[0]["Item"].ToString().Replace("'", "''")));
+                        report.Dictionary.Variables.Add("vItem", string.Format("Item = {0}", QuoteSqlLiteral(data[0]["Item"])));
 
                     if (drillDownPath.Contains("ItemClass") && !(dlevel < Utils.GetDrillDownlevel("ItemClass", DDPath)))
                     {
@@ -396,7 +396,7 @@ namespace CMWeb.Areas.Reports.Controllers
                     {
                         if (fieldKey.Contains("User") && !(idx > dlevel))
                         {
-                            udfNameValues += string.Format("{0} = '{1}'|", fieldKey, data[0][fieldKey].ToString().Replace("'", "''"));
+                            udfNameValues += string.Format("{0} = {1}|", fieldKey, QuoteSqlLiteral(data[0][fieldKey]));
                         }
                         idx++;
                     }
