@@ -257,6 +257,24 @@ namespace ValviVik.Tests.Site
         }
 
         [Fact]
+        public void UsageReportsOfATotalOnAUserField()
+        {
+            // Site H26: a drill issued this month to H26EMP for DEPT26, one row of each pivot, so its totals are at index 1.
+            site.Sql("INSERT INTO SITEPROFILE (SiteID, SiteName) VALUES ('H26', 'Site 26'); INSERT INTO CRIB (Crib, Name, SiteID, CribType) VALUES (1526, 'Crib 26', 'H26', 27);" +
+                "INSERT INTO EMPLOYEE (Id, Name, EmployeeSiteID) VALUES ('H26EMP', 'Worker 26', 'H26');" +
+                "INSERT INTO TRANS (Crib, CribBin, Item, TypeDescription, Transdate, Quantity, Cost, IssuedTo, User1) VALUES (1526, '1526-A', 'D27DRILL', 'ISSUE', NOW(), 1, 10, 'H26EMP', 'DEPT26')");
+            Func<SitePage, string, string[]> report = (page, click) => { browser.Get(click); return Rows(Follow(page, "GetReportSnapshot")); };
+            SitePage month = Follow(Follow(Dashboard("SiteUsage", "FromDate", From, "ToDate", To, "siteids", "H26"), "_SiteUsageStackedBar"), "SiteUsageStackedBarDrill\\?month=" + ThisMonth);
+            Assert.Contains(report(month, "Reports/SiteUsage/_SiteUsagePivot?rowIndex=1&columnIndex=0&FieldName=fieldUser1GT*"), r => r.Contains("|D27DRILL|"));
+            SitePage drill = Follow(Dashboard("StockUsage", "FromDate", From, "ToDate", To, "siteids", "H26"), "DrillDown");
+            Follow(drill, "_StockUsagePivot");
+            Assert.Contains(report(drill, "Reports/StockUsage/_StockUsagePivot?rowIndex=1&columnIndex=1&fieldName=fieldUser1GT*"), r => r.Contains("|D27DRILL|"));
+            Assert.Contains(report(drill, "Reports/StockUsage/_StockUsagePivot?rowIndex=1&columnIndex=0&fieldName=fieldUser1CT*"), r => r.Contains("|D27DRILL|"));
+            month = Follow(Follow(Dashboard("EmployeeUsage", "FromDate", From, "ToDate", To, "employees", "H26EMP"), "_EmployeeUsageStackedBar"), "EmployeeUsageLineDrill\\?month=" + ThisMonth);
+            Assert.Contains(report(month, "Reports/EmployeeUsage/_EmployeeUsagePivot?rowIndex=1&columnIndex=0&FieldName=fieldUser1GT*"), r => r.Contains("|D27DRILL|"));
+        }
+
+        [Fact]
         public void SiteUsageReportOfAnItemCellWithAQuoteInItsNumber()
         {
             site.Sql("INSERT INTO SITEPROFILE (SiteID, SiteName) VALUES ('H5', 'Site 5'); INSERT INTO CRIB (Crib, Name, SiteID, CribType) VALUES (1505, 'Crib 5', 'H5', 27);" +

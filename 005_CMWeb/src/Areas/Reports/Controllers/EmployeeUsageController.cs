@@ -338,7 +338,7 @@ namespace CMWeb.Areas.Reports.Controllers
            
 
             int userIdx = -1;
-            if (fieldName.Contains("User"))
+            if (fieldName.Contains("User") && !fieldName.EndsWith("*"))
                 userIdx = Convert.ToInt16(fieldName.Substring(fieldName.Length - 1));
 
             string drillDownPath = (string)CMSession.Controller["EmployeeUsageDrillDownPath"];

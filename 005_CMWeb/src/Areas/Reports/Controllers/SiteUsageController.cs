@@ -360,8 +360,9 @@ namespace CMWeb.Areas.Reports.Controllers
 
             int UserIndex = -1;
             // User fields end in a single digit that is later used as a one-based index into
-            // UserTableInfoList, so only User1..User9 can be parsed here.
-            if (field.Contains("User")) UserIndex = Convert.ToInt16(field.Substring(field.Length - 1));
+            // UserTableInfoList, so only User1..User9 can be parsed here. A total's field still
+            // ends in its marker and names no user column.
+            if (field.Contains("User") && !field.EndsWith("*")) UserIndex = Convert.ToInt16(field.Substring(field.Length - 1));
 
             string DrillDownSearchPath = (string)PrireZa.Web.Base.Session.CMSession.Controller["SiteUsageDrillDownPath"];
             string[] DrillDownpath = DrillDownSearchPath.Split('|');

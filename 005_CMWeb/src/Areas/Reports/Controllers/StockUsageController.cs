@@ -310,8 +310,9 @@ namespace CMWeb.Areas.Reports.Controllers
             }
 
             // User field names end in a single digit from 1 to 6, which is used later as a 1-based
-            // index into the user table list.
-            if (fieldName.Contains("User"))
+            // index into the user table list. A total's field still ends in its marker and names
+            // no user column.
+            if (fieldName.Contains("User") && !fieldName.EndsWith("*"))
                 userColumn = Convert.ToInt16(fieldName.Substring(fieldName.Length - 1));
 
             // The pivot's drill-down path is a '|'-separated list of field names in level order. A
