@@ -349,7 +349,7 @@ namespace CMWeb.Areas.Reports.Controllers
                 if (gridTotal == GridTotals.GT)
                     report.Dictionary.Variables.Add("Dates", new Stimulsoft.Report.DateTimeRange(model.FromDate.Value, model.ToDate.Value.AddDays(1).AddSeconds(-1)));
                 else
-                    report.Dictionary.Variables.Add("Dates", new Stimulsoft.Report.DateTimeRange(fromDate, toDate));
+                    report.Dictionary.Variables.Add("Dates", new Stimulsoft.Report.DateTimeRange(fromDate, toDate.Date.AddDays(1).AddSeconds(-1)));
             }
             else if (gridTotal == GridTotals.RT || gridTotal == GridTotals.NT)
             {
