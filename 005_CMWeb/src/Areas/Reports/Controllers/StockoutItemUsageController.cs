@@ -118,11 +118,9 @@ namespace CMWeb.Areas.Reports.Controllers
         public ActionResult GetReportSnapshot(UsageReportModel r)
         {
 
-            // The drill-down rows are used once and removed, so a second snapshot request without
-            // a new cell click finds null and fails at dataSource[0].
+            // The drill-down rows stay in session, so the viewer asking for the snapshot again (a
+            // refresh) gets the same cell's report.
             var dataSource = Session["stimulsoftdata_StockoutItemusage"] as PivotDrillDownDataSource;
-
-            Session.Remove("stimulsoftdata_StockoutItemusage");
             
                 var modelSave = Session["StockoutItemUsageReportModel"] as UsageReportMonthlyModel;
                 StiReport report = Utils.LoadReport("~/Content/Reports/StockoutItemUsage.mrt", r.Consignment);
