@@ -116,9 +116,8 @@ namespace CMWeb.Areas.Reports.Controllers
         {
             var dataSource = Session["stimulsoftdata_Stockoutusage"] as PivotDrillDownDataSource;
 
-            Session.Remove("stimulsoftdata_Stockoutusage");
-            // This throws if no drill-down has ever set the field name. Unlike the rows, the field
-            // name is not cleared, so it remains for the next request.
+            // This throws if no drill-down has ever set the field name. Like the rows, the field
+            // name is kept, so the viewer asking again (a refresh) gets the same cell's report.
             var fieldName = Session["FieldName_StockoutUsage"].ToString();
             
                 var modelSave = Session["StockoutUsageReportModel"] as UsageReportMonthlyModel;
