@@ -650,6 +650,10 @@ namespace ValviVik.Tests.Site
             Assert.Contains("\"transferCreated\":true", browser.Post("Go/Kit/InspectKitSave/", Form("pageId", page)).Html);
             Assert.Equal("1-KIN-C1 1-KIN-K1 2", site.Sql("SELECT CONCAT(CribBinFrom, ' ', CribBinTo, ' ', Quantity) FROM TRANSFERS WHERE KitSerialId = 'KIN-S1'"));
             Assert.Contains("cannot be marked complete: 1-KIN-K1 is missing or still has transfers", browser.Post("Go/Kit/InspectKitMarkComplete/", Form("pageId", page)).Html);
+            // Delete asks first, then deletes the kit's transfers and leaves the kit as it was.
+            Assert.Contains("Confirm to delete this transfer!", browser.Post("Go/Kit/InspectKitDeleteTransfers/", Form("pageId", page)).Html);
+            Assert.Contains("\"success\":true", browser.Post("Go/Kit/InspectKitDeleteTransfers/", Form("pageId", page, "status", "2")).Html);
+            Assert.Equal("0 2", site.Sql("SELECT CONCAT(COUNT(t.KitSerialId), ' ', MAX(s.AssemblyStatus)) FROM ITEMSERIAL s LEFT JOIN TRANSFERS t ON t.KitSerialId = s.SerialID WHERE s.SerialID = 'KIN-S1'"));
 
             browser.Post("Go/Kit/_InspectKitGrid/", Form("pageId", page, "cmd", "DELETETRANSFERS"));
             Assert.Contains("Mark assembly KIN-S1 complete?", browser.Post("Go/Kit/InspectKitMarkComplete/", Form("pageId", page)).Html);

@@ -926,38 +926,26 @@ namespace CMWeb.Controllers
 
 
         /// <summary>
-        /// Same two-step flow as InspectKitMarkComplete, but the confirmation status is "2".
+        /// Two-step flow: an empty status asks to confirm the deletion by returning "2". Status "2"
+        /// deletes the transfers of the kit serial and returns "9".
         /// </summary>
         public JsonResult InspectKitDeleteTransfers(string status)
         {
             string errorMsg = string.Empty;
             string messages = string.Empty;
 
-            List<KitManager.KitEssence> missingComponents;
-
             try
             {
-                ItemSerial sObj = InspectKitBOM.GetItemSerialObject();
-
-                if (string.IsNullOrEmpty(status) && sObj != null)
-                {
-                    if (InspectKitBOM.HasMissingComponents(out missingComponents))
-                        errorMsg = string.Format(ValviVik.CribMaster.BOL.Properties.Resources.IDS_MSG_ASSEMBLYCOMPONENTSMISSINGCANNOTMARKCOMPLETE, InspectKitBOM.KitSerialId, (int)KitDefManager.KitTypes.MRP, missingComponents[0].ItemNumber);
-                    else if (Transfers.Count("KITSERIALID={0}", InspectKitBOM.KitSerialId) > 0)
-                        errorMsg = string.Format(ValviVik.CribMaster.BOL.Properties.Resources.IDS_MSG_ASSEMBLYCOMPONENTSMISSINGCANNOTMARKCOMPLETE, InspectKitBOM.KitSerialId, (int)KitDefManager.KitTypes.MRP, InspectKitBOM.CribBin, AssemblyStatusList.GetDescription((int)ItemSerial.AssemblyStatuses.Completed));
-                }
-
                 if (string.IsNullOrEmpty(errorMsg))
                 {
                     if (string.IsNullOrEmpty(status))
                     {
-                        messages = string.Format(ValviVik.CribMaster.BOL.Properties.Resources.IDS_MARKASSEMBLYCOMPLETE, InspectKitBOM.KitSerialId);
+                        messages = MultiLanguageHelper.Localize("ConfirmTransferDeletion");
                         status = "2";
                     }
                     else if (status == "2")
                     {
-                        sObj.AssemblyStatus = (byte)ItemSerial.AssemblyStatuses.Completed;
-                        sObj.Save();
+                        InspectKitBOM = InspectKitBOM.DeleteTransfers();
                         status = "9";
                     }
                 }
