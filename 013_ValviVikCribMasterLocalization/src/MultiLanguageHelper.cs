@@ -625,11 +625,20 @@ namespace ValviVik.CribMaster.Localization
                             // all. Keys that exist with empty values are not added again.
                             if (addToResource && MultiLanguageHelper.ResourceManager.GetString(keyword) == null)
                             {
+                                // The writer makes the culture file anew, so the entries it
+                                // already holds are read first and written back with the new one,
+                                // which is added only when the file does not hold it yet.
+                                List<ResXDataNode> entries = new List<ResXDataNode>();
+                                if (File.Exists(keyfile))
+                                    using (ResXResourceReader resxReader = new ResXResourceReader(keyfile) { UseResXDataNodes = true })
+                                        entries.AddRange(resxReader.Cast<DictionaryEntry>().Select(e => (ResXDataNode)e.Value));
                                 ResXResourceWriter resxWriter = new ResXResourceWriter(keyfile);
+                                entries.ForEach(resxWriter.AddResource);
                                 // The new entry has an empty value, so until someone fills it in,
                                 // GetValue treats it as missing and Localize keeps the original
                                 // text.
-                                resxWriter.AddResource(keyword, string.Empty);
+                                if (!entries.Any(e => e.Name.Equals(keyword, StringComparison.InvariantCultureIgnoreCase)))
+                                    resxWriter.AddResource(keyword, string.Empty);
                                 resxWriter.Generate();
                                 resxWriter.Close();
 

@@ -146,6 +146,32 @@ namespace ValviVik.Tests.Localization
             }
         }
 
+        /// <summary>Recording runs while localizationkeywords.txt lies in the base folder; a language folder holds the Keywords satellite.</summary>
+        [Fact]
+        public void AMissingKeywordIsAddedOnceToTheCultureFileBesideItsTranslations()
+        {
+            string baseDir = AppDomain.CurrentDomain.BaseDirectory, list = Path.Combine(baseDir, "localizationkeywords.txt"), nl = Path.Combine(baseDir, "nl");
+            string keyfile = Path.Combine(nl, typeof(CommonResources.Keywords).FullName.Replace(".", "\\") + ".nl.resx");
+            try
+            {
+                File.WriteAllText(list, "Other\n");
+                Directory.CreateDirectory(Path.GetDirectoryName(keyfile));
+                File.WriteAllText(Path.Combine(nl, "CommonResources.resources.dll"), "");
+                using (ResXResourceWriter w = new ResXResourceWriter(keyfile))
+                    w.AddResource("Crib", "Magazijn");
+
+                MultiLanguageHelper.Localize("Bins");
+                MultiLanguageHelper.Localize("Bins");
+                Assert.Equal(new[] { "Bins=", "Crib=Magazijn" }, System.Xml.Linq.XDocument.Load(keyfile).Root.Elements("data")
+                    .Select(d => d.Attribute("name").Value + "=" + d.Element("value").Value).OrderBy(s => s));
+            }
+            finally
+            {
+                File.Delete(list);
+                Directory.Delete(nl, true);
+            }
+        }
+
         private class RecordingResourceManager : ResourceManager
         {
             public readonly List<string> Keys = new List<string>();
