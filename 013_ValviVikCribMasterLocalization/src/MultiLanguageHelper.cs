@@ -654,6 +654,11 @@ namespace ValviVik.CribMaster.Localization
                                     // resolving external resources.
                                     doc.XmlResolver = null;
                                     doc.Load(valuefile);
+                                    // This runs once for each language folder found, and again
+                                    // when the keyword is missed later, so a keyword the neutral
+                                    // resx file already holds is not added to it again.
+                                    if (doc.DocumentElement.SelectNodes("data").Cast<XmlElement>().Any(e => e.GetAttribute("name").Equals(keyword, StringComparison.InvariantCultureIgnoreCase)))
+                                        continue;
                                     node = doc.CreateElement("data");
                                     att1 = doc.CreateAttribute("name");
                                     // The prefix "xml" in this name binds the attribute to the XML
@@ -671,10 +676,8 @@ namespace ValviVik.CribMaster.Localization
                                     node.AppendChild(node1);
                                     node.AppendChild(node2);
                                     doc.DocumentElement.AppendChild(node);
-                                    // This runs once for each language folder found, so a keyword
-                                    // missing from several cultures is added to the neutral resx
-                                    // file more than once. Any failure here is swallowed, and the
-                                    // loop moves on to the next folder.
+                                    // Any failure here is swallowed, and the loop moves on to the
+                                    // next folder.
                                     doc.Save(valuefile);
 
                                 }
