@@ -1003,10 +1003,7 @@ namespace ValviVik.CribMaster.Localization
                                 }
                             }
                             _resources.ApplyResources(ctl, ctl.Name);
-                            // The loop stops after the first control that is neither a layout
-                            // control nor a grid. Controls after it in this collection are not
-                            // visited. Exceptions for each control are swallowed without logging.
-                            break;
+                            // Exceptions for each control are swallowed without logging.
                         }
                     }
                     catch { }

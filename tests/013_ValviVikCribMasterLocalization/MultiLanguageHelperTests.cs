@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Resources;
 using System.Threading;
 using System.Windows.Forms;
@@ -169,6 +170,39 @@ namespace ValviVik.Tests.Localization
             {
                 File.Delete(list);
                 Directory.Delete(nl, true);
+            }
+        }
+
+        /// <summary>Control mode applies the Keywords resources of the culture's satellite by component name; WinForms needs an X display (xvfb-run).</summary>
+        [Fact]
+        public void ControlModeAppliesTheResourcesOfEveryNamedComponent()
+        {
+            AssemblyName name = typeof(CommonResources.Keywords).Assembly.GetName();
+            name.Name += ".resources";
+            name.CultureInfo = new CultureInfo("da");
+            string da = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "da");
+            try
+            {
+                System.Reflection.Emit.AssemblyBuilder satellite = AppDomain.CurrentDomain.DefineDynamicAssembly(name, System.Reflection.Emit.AssemblyBuilderAccess.Save, Directory.CreateDirectory(da).FullName);
+                IResourceWriter w = satellite.DefineDynamicModule(name.Name, name.Name + ".dll").DefineResource("CommonResources.Keywords.da.resources", "", ResourceAttributes.Public);
+                w.AddResource("lblName.Text", "Navn");
+                w.AddResource("lblCost.Text", "Pris");
+                satellite.Save(name.Name + ".dll");
+                MultiLanguageHelper.SetUICulture("da");
+
+                using (Panel outer = new Panel())
+                {
+                    Label label = new Label { Name = "lblName", Text = "Name" }, cost = new Label { Name = "lblCost", Text = "Cost" };
+                    Panel panel = new Panel();
+                    panel.Controls.AddRange(new Control[] { label, cost });
+                    outer.Controls.Add(panel);
+                    MultiLanguageHelper.Translate(outer, MultiLanguageHelper.TranslationMode.Control);
+                    Assert.Equal(new[] { "Navn", "Pris" }, new[] { label.Text, cost.Text });
+                }
+            }
+            finally
+            {
+                Directory.Delete(da, true);
             }
         }
 
