@@ -1228,10 +1228,9 @@ namespace ValviVik.CribMaster.Localization
             try
             {
                 _resources = new ComponentResourceManager(typeof(CommonResources.Keywords));
-                // Every entry in Items is cast to LayoutControlItem. The first entry of another
-                // type, such as a nested group, throws, and this ends the loop. The exception is
-                // logged.
-                foreach (DevExpress.XtraLayout.LayoutControlItem item in layoutControlGroup.Items)
+                // Every entry in Items, an item or a nested group alike, gets the resources of its
+                // own Name.
+                foreach (DevExpress.XtraLayout.BaseLayoutItem item in layoutControlGroup.Items)
                 {
                     _resources.ApplyResources(item, item.Name);
                 }

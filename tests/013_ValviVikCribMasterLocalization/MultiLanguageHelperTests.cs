@@ -187,6 +187,7 @@ namespace ValviVik.Tests.Localization
                 IResourceWriter w = satellite.DefineDynamicModule(name.Name, name.Name + ".dll").DefineResource("CommonResources.Keywords.da.resources", "", ResourceAttributes.Public);
                 w.AddResource("lblName.Text", "Navn");
                 w.AddResource("lblCost.Text", "Pris");
+                w.AddResource("grpCrib.Text", "Lager");
                 satellite.Save(name.Name + ".dll");
                 MultiLanguageHelper.SetUICulture("da");
 
@@ -199,6 +200,13 @@ namespace ValviVik.Tests.Localization
                     MultiLanguageHelper.Translate(outer, MultiLanguageHelper.TranslationMode.Control);
                     Assert.Equal(new[] { "Navn", "Pris" }, new[] { label.Text, cost.Text });
                 }
+
+                LayoutControlGroup root = new LayoutControlGroup();
+                LayoutControlItem first = root.AddItem(new LayoutControlItem { Name = "lblName", Text = "Name" });
+                LayoutControlGroup crib = root.AddItem(new LayoutControlGroup { Name = "grpCrib", Text = "Crib" });
+                LayoutControlItem last = root.AddItem(new LayoutControlItem { Name = "lblCost", Text = "Cost" });
+                MultiLanguageHelper.Translate(root, MultiLanguageHelper.TranslationMode.Control);
+                Assert.Equal(new[] { "Navn", "Lager", "Pris" }, new[] { first.Text, crib.Text, last.Text });
             }
             finally
             {
