@@ -124,11 +124,11 @@ namespace ValviVik.CribMaster.Util
 
         public static void MoveDown(IList<T> source, T element, int nStartIndex, Comparison<T> comparer)
         {
-            // The last position's number is Count - 1 + start. With 4 items numbered from 1, an
-            // item at 4 does not move.
+            // After renumbering, the last position's number is Count - 1 + start. With 4 items
+            // numbered from 1, an item at 4 does not move.
+            List<T> list = GetSortedList(source, true, nStartIndex, comparer);
             if (element.Sequence < source.Count -1 + nStartIndex)
             {
-                List<T> list = GetSortedList(source, true, nStartIndex, comparer);
                 int nCurrentPos = list.IndexOf(element);
 
                 if (nCurrentPos < source.Count - 1)

@@ -90,6 +90,14 @@ namespace ValviVik.Tests.Util
         }
 
         [Fact]
+        public void MoveDownRenumbersThenSwapsWithTheSuccessor()
+        {
+            var rows = Rows(1, 5, 6);
+            ResequenceHelper<Row>.MoveDown(rows, rows[1], 1);
+            Assert.Equal("a1 b3 c2", string.Join(" ", rows));
+        }
+
+        [Fact]
         public void MoveDownSwapsWithTheSuccessorAndEndsStayPut()
         {
             var rows = Rows(1, 2, 3);
