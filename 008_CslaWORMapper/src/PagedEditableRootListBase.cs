@@ -1519,7 +1519,7 @@ namespace Csla.WORMapper
             if (rowIndex < 0)
             {
                 Dictionary<object, int> primaryKeyMap = this.KeyToRowIndexMap;
-                if (!primaryKeyMap.TryGetValue(key, out rowIndex))
+                if (key == null || !primaryKeyMap.TryGetValue(key, out rowIndex))
                     rowIndex = -1;
             }
             return rowIndex;

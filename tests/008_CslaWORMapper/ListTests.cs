@@ -89,6 +89,20 @@ namespace ValviVik.Tests.CslaWORMapper
             Assert.Equal(2, list[0].Quantity);
         }
 
+        [Fact]
+        public void PagedListFindsTheFirstRowStartingWithTheTypedText()
+        {
+            NewVendor("FIND", "Find Co");
+            NewItem("Anvil", "FIND", 1);
+            NewItem("Bench", "FIND", 2);
+            NewItem("Brace", "FIND", 3);
+
+            DevExpress.Data.IListServer list = PagedEditableRootListBase<Item>.Get("VendorNo = {0}", "Quantity", "FIND");
+            var description = new DevExpress.Data.Filtering.OperandProperty("Description");
+            Assert.Equal(2, list.FindIncremental(description, "Br", 0, false, false, true));
+            Assert.Equal(-1, list.FindIncremental(description, "Chisel", 0, false, false, true));
+        }
+
         [Serializable]
         public class ItemQuantity : Csla.WORMapper.Util.FieldSet<ItemQuantity>
         {
