@@ -652,7 +652,8 @@ namespace ValviVik.Tests.Site
             Assert.Contains("cannot be marked complete: 1-KIN-K1 is missing or still has transfers", browser.Post("Go/Kit/InspectKitMarkComplete/", Form("pageId", page)).Html);
             // Delete asks first, then deletes the kit's transfers and leaves the kit as it was.
             Assert.Contains("Confirm to delete this transfer!", browser.Post("Go/Kit/InspectKitDeleteTransfers/", Form("pageId", page)).Html);
-            Assert.Contains("\"success\":true", browser.Post("Go/Kit/InspectKitDeleteTransfers/", Form("pageId", page, "status", "2")).Html);
+            string confirm = Regex.Match(kit.Html, "InspectKitDeleteTransfers/\"[^>]*>.*?name=\"status\" value=\"([^\"]*)\"", RegexOptions.Singleline).Groups[1].Value;
+            Assert.Contains("\"success\":true", browser.Post("Go/Kit/InspectKitDeleteTransfers/", Form("pageId", page, "status", confirm)).Html);
             Assert.Equal("0 2", site.Sql("SELECT CONCAT(COUNT(t.KitSerialId), ' ', MAX(s.AssemblyStatus)) FROM ITEMSERIAL s LEFT JOIN TRANSFERS t ON t.KitSerialId = s.SerialID WHERE s.SerialID = 'KIN-S1'"));
 
             browser.Post("Go/Kit/_InspectKitGrid/", Form("pageId", page, "cmd", "DELETETRANSFERS"));
