@@ -382,7 +382,7 @@ namespace ValviVik.CribMaster.Data
 
         public void NeedToRecountReportsChoosen()
         {
-            ValidationRules.CheckRules("NumberOfReportsChoosen");
+            ValidationRules.CheckRules("ReportsChoosen");
         }
 
         public void ReCheckRules()

@@ -50,6 +50,18 @@ namespace ValviVik.Tests.CribMasterData
         }
 
         [Fact]
+        public void ScheduleRecountsItsReportsWhenOneIsChosen()
+        {
+            ReportSchedule.RangerBOFactory = id => ValviVik.CribMaster.BOL.Ranger.RangerBO.Create(id);
+            ReportSchedule schedule = ReportSchedule.Create();
+            Assert.Contains(schedule.BrokenRulesCollection, r => r.Property == "ReportsChoosen");
+
+            schedule.RangerBO.ReportsChoosen.Add(ValviVik.CribMaster.Data.Ranger.ChosenReport.Create("Items.rpt", "Items"));
+            schedule.NeedToRecountReportsChoosen();
+            Assert.DoesNotContain(schedule.BrokenRulesCollection, r => r.Property == "ReportsChoosen");
+        }
+
+        [Fact]
         public void AreaFilterOfACribNotInTheCacheNamesThatCrib()
         {
             Stock.Crib(10);
