@@ -397,7 +397,7 @@ namespace ValviVik.CribMaster.Data.Schema
 						// give all employees registered w/ per-crib security admin privileges for admin function a "Site" access level
 						context.ExecuteCommand("UPDATE EMPLOYEE SET EMPLOYEEACCESSLEVEL = {0} WHERE EMPLOYEESITEID = {1} AND (EMPLOYEEINACTIVE IS NULL OR EMPLOYEEINACTIVE <> 1) AND " +
                             "EXISTS (SELECT * FROM VEmployeePermissions WHERE EMPLOYEEID = EMPLOYEE.ID AND FUNCTIONID={2} AND SCOPETYPE={3}) ",
-							AccessLevels.alCribMusterManagement, SiteProfile.DEFAULTID, nFcnID, ScopeTypes.stAllSites);
+							AccessLevels.alSiteLimited, SiteProfile.DEFAULTID, nFcnID, ScopeTypes.stAllSites);
 					}
 				}
 				else
@@ -424,7 +424,7 @@ namespace ValviVik.CribMaster.Data.Schema
 							// set access level to Site for all employees w/ per-crib security manager privelidges
 							context.ExecuteCommand("UPDATE EMPLOYEE SET EMPLOYEEACCESSLEVEL = {0} WHERE (EMPLOYEEINACTIVE IS NULL OR EMPLOYEEINACTIVE <> 1) AND " +
                                 "EXISTS (SELECT * FROM VEmployeePermissions WHERE EMPLOYEEID = EMPLOYEE.ID AND FUNCTIONID={1} AND SCOPETYPE={2}) ", 
-								AccessLevels.alCribMusterManagement, nFcnID, ScopeTypes.stAllSites);
+								AccessLevels.alSiteLimited, nFcnID, ScopeTypes.stAllSites);
 						}
 					}
 
