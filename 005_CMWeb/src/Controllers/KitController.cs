@@ -936,18 +936,15 @@ namespace CMWeb.Controllers
 
             try
             {
-                if (string.IsNullOrEmpty(errorMsg))
+                if (string.IsNullOrEmpty(status))
                 {
-                    if (string.IsNullOrEmpty(status))
-                    {
-                        messages = MultiLanguageHelper.Localize("ConfirmTransferDeletion");
-                        status = "2";
-                    }
-                    else if (status == "2")
-                    {
-                        InspectKitBOM = InspectKitBOM.DeleteTransfers();
-                        status = "9";
-                    }
+                    messages = MultiLanguageHelper.Localize("ConfirmTransferDeletion");
+                    status = "2";
+                }
+                else if (status == "2")
+                {
+                    InspectKitBOM = InspectKitBOM.DeleteTransfers();
+                    status = "9";
                 }
             }
             catch (Exception _ex)
